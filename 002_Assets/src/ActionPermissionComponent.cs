@@ -1,0 +1,33 @@
+using System;
+using cmb;
+using UnityEngine;
+
+/// <summary>
+/// Client view of the character's action permission list; Start must run before any check, or the
+/// permissions object is null.
+/// </summary>
+public class ActionPermissionComponent : uLink.MonoBehaviour
+{
+	private Ciu actionPermissions;
+	private void Start()
+	{
+		CharacterData character = base.GetComponent<NetworkUserClientState>().Character;
+		this.actionPermissions = new Ciu(character.actionPermissionList);
+	}
+	public bool CheckActionAllowed<T>() where T : struct, IConvertible
+	{
+		return this.actionPermissions.CheckActionAllowed<T>();
+	}
+	public bool CheckActionAllowedSpecific<T>(T flag) where T : struct, IConvertible
+	{
+		return this.actionPermissions.CheckActionAllowedSpecific<T>(flag);
+	}
+	public T GetFirstBlockingFlag<T>() where T : struct, IConvertible
+	{
+		return this.actionPermissions.GetFirstBlockingFlag<T>();
+	}
+	public string ToString<T>() where T : struct, IConvertible
+	{
+		return this.actionPermissions.ToString<T>();
+	}
+}

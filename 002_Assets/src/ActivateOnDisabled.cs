@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ActivateOnDisabled : ActivateOn
+{
+	/// <summary>
+	/// Called by name with the Pawn. The pawn argument is ignored.
+	/// </summary>
+	public void OnDisabled(Pawn pawn)
+	{
+		this.Activate();
+	}
+}

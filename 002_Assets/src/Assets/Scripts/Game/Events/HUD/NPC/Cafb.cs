@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying only a proxy HUD component reference.
+	/// </summary>
+	public class Cafb : Cueb
+	{
+		public ProxyHUDComponent proxyHUDComponent;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying a locator HUD component reference.
+	/// </summary>
+	public class Cbfb : Cueb
+	{
+		public LocatorHUDComponent locatorHUDComponent;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying a locator HUD component, as a distinct type.
+	/// </summary>
+	public class Ccfb : Cueb
+	{
+		public LocatorHUDComponent locatorHUDComponent;
+	}
+}

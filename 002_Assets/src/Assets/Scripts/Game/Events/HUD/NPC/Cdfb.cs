@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying a title, owner, selection list, position and scale.
+	/// </summary>
+	public class Cdfb : Cueb
+	{
+		public string titleText;
+
+		public GameObject owningObject;
+
+		public List<Chkb> selections;
+
+		public Vector3 position;
+
+		public Vector3 scale;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying only the owning game object.
+	/// </summary>
+	public class Cefb : Cueb
+	{
+		public GameObject owningObject;
+	}
+}

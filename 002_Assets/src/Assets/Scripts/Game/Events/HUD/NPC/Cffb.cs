@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying an in-game map icon component.
+	/// </summary>
+	public class Cffb : Cueb
+	{
+		public InGameMapIconComponent inGameMapIconComponent;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.HUD.NPC
+{
+	/// <summary>
+	/// HUD event carrying an in-game map icon component, as a distinct type.
+	/// </summary>
+	public class Cgfb : Cueb
+	{
+		public InGameMapIconComponent inGameMapIconComponent;
+	}
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Game.Events.Notifications
+{
+	/// <summary>
+	/// Payload-less notification event; listeners react to the type alone.
+	/// </summary>
+	public class Cjfb : Cueb
+	{
+	}
+}

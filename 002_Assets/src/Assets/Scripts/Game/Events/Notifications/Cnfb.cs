@@ -1,0 +1,18 @@
+namespace Assets.Scripts.Game.Events.Notifications
+{
+	/// <summary>
+	/// Notification with text, state, duration, faction and priority.
+	/// </summary>
+	public class Cnfb : Cueb
+	{
+		public string text;
+
+		public bool state;
+
+		public int duration;
+
+		public Faction faction;
+
+		public TUUINotification.PriorityLevel priority;
+	}
+}

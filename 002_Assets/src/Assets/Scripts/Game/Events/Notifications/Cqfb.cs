@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.Notifications
+{
+	/// <summary>
+	/// Notification tying a player object to an action string and an icon.
+	/// </summary>
+	public class Cqfb : Cueb
+	{
+		public GameObject player;
+
+		public string action;
+
+		public string icon;
+	}
+}

@@ -1,0 +1,18 @@
+namespace Assets.Scripts.Game.Events.Notifications
+{
+	/// <summary>
+	/// Kick notice carrying a kick type and timers for the remaining time.
+	/// </summary>
+	public class Ctfb : Cueb
+	{
+		public string title;
+
+		public string details;
+
+		public Cet.KickType type;
+
+		public float timeTillKick;
+
+		public float currentTime;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Notifications
+{
+	/// <summary>
+	/// Notification with a title and details, as a distinct dispatch type.
+	/// </summary>
+	public class Cwfb : Cueb
+	{
+		public string title;
+
+		public string details;
+	}
+}

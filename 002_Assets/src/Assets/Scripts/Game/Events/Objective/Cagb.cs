@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Objective
+{
+	/// <summary>
+	/// Objective event referencing a capture point, as a distinct type.
+	/// </summary>
+	public class Cagb : Cueb
+	{
+		public KOTHCapturePointComponent capturePoint;
+	}
+}

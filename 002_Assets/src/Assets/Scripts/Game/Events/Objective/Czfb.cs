@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Objective
+{
+	/// <summary>
+	/// Objective event referencing a capture point component.
+	/// </summary>
+	public class Czfb : Cueb
+	{
+		public KOTHCapturePointComponent capturePoint;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Amount paired with a uLink network view id.
+	/// </summary>
+	public class Cahb : Cueb
+	{
+		public uLink.NetworkViewID viewID;
+
+		public int amount;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Context trigger with a duration.
+	/// </summary>
+	public class Cajb : Cueb
+	{
+		public ContextTrigger contextTriggerComponent;
+
+		public float duration;
+	}
+}

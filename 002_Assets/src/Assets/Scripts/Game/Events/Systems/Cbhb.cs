@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Relic reward with a heading and a display duration.
+	/// </summary>
+	public class Cbhb : Cueb
+	{
+		public int relicReward;
+
+		public TextID heading;
+
+		public float duration;
+	}
+}

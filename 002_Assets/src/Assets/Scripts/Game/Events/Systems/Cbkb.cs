@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a no-hide flag.
+	/// </summary>
+	public class Cbkb : Cueb
+	{
+		public bool noHideEnabled;
+	}
+}

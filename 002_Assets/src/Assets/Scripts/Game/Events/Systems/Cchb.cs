@@ -1,0 +1,16 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Toast with heading, relic values and a public mission flag.
+	/// </summary>
+	public class Cchb : Cueb
+	{
+		public TextID toastHeading;
+
+		public float endPartialRelics;
+
+		public float relicReward;
+
+		public bool fromPublicMission;
+	}
+}

@@ -1,0 +1,18 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Carries a list of ruleset ids and a selection set instead of mode names.
+	/// </summary>
+	public class Cdgb : Cueb
+	{
+		public WelreLia.GameModeRulesetId[] GameModeRulesets;
+
+		public Ckc.GameModeSelectionSets selectionSet;
+
+		public string BotBuildName;
+
+		public bool VehicleMode;
+
+		public bool UseMatchmaking;
+	}
+}

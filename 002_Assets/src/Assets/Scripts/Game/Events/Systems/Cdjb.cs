@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying one bool value.
+	/// </summary>
+	public class Cdjb : Cueb
+	{
+		public bool value;
+	}
+}

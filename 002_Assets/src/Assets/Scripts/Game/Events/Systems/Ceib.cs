@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Toast with a text id and seconds.
+	/// </summary>
+	public class Ceib : Cfhb
+	{
+		public TextID textID;
+
+		public int seconds;
+	}
+}

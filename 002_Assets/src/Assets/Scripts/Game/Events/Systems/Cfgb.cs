@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying only a bot build name.
+	/// </summary>
+	public class Cfgb : Cueb
+	{
+		public string BotBuildName;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Identifies a bot and a slot, without an item.
+	/// </summary>
+	public class Chgb : Cueb
+	{
+		public int botUID;
+
+		public int slotnum;
+	}
+}

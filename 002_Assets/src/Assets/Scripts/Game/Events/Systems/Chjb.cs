@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a slot index.
+	/// </summary>
+	public class Chjb : Cueb
+	{
+		public int slot;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event identifying a bot and an item.
+	/// </summary>
+	public class Cigb : Cueb
+	{
+		public int botUID;
+
+		public int itemUID;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a player name.
+	/// </summary>
+	public class Cihb : Cueb
+	{
+		public string playerName;
+	}
+}

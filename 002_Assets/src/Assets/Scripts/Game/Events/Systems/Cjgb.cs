@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Bot and item pair, as a distinct dispatch type.
+	/// </summary>
+	public class Cjgb : Cueb
+	{
+		public int botUID;
+
+		public int itemUID;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a health value.
+	/// </summary>
+	public class Cjjb : Cueb
+	{
+		public float health;
+	}
+}

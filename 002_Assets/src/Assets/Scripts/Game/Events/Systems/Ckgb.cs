@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Bot and item pair with a count.
+	/// </summary>
+	public class Ckgb : Cueb
+	{
+		public int botUID;
+
+		public int itemUID;
+
+		public int count;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying an accepted flag.
+	/// </summary>
+	public class Ckhb : Cueb
+	{
+		public bool accepted;
+	}
+}

@@ -1,0 +1,15 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// The position name is required at construction.
+	/// </summary>
+	public class Ckib : Cueb
+	{
+		public Ckib(string posName)
+		{
+			this.posName = posName;
+		}
+
+		public string posName;
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Kill log entry with a killer, a receiver and an icon.
+	/// </summary>
+	public class Ckjb : Cueb
+	{
+		public GameObject killer;
+
+		public GameObject receiver;
+
+		public string killLogIcon;
+	}
+}

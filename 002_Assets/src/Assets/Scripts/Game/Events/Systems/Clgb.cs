@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying only a bot uid.
+	/// </summary>
+	public class Clgb : Cueb
+	{
+		public int botUID;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Player name, as a distinct dispatch type.
+	/// </summary>
+	public class Clhb : Cueb
+	{
+		public string playerName;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a refund amount.
+	/// </summary>
+	public class Cmgb : Cueb
+	{
+		public int RefundAmount;
+	}
+}

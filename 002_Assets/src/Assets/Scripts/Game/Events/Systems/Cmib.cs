@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a current value.
+	/// </summary>
+	public class Cmib : Cueb
+	{
+		public float current;
+	}
+}

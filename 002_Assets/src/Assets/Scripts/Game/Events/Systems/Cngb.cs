@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying only an item uid.
+	/// </summary>
+	public class Cngb : Cueb
+	{
+		public int itemUID;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Nullable colours let a sender leave either colour unset.
+	/// </summary>
+	public class Cogb : Cueb
+	{
+		public Color? colorA;
+
+		public Color? colorB;
+	}
+}

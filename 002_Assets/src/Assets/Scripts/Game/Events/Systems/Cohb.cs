@@ -1,0 +1,37 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Matchmaking status update. Progress and wait times travel as display strings, with one wait
+	/// time also kept as a float.
+	/// </summary>
+	public class Cohb : Cueb
+	{
+		/// <summary>
+		/// Two progress strings sent as preformatted text.
+		/// </summary>
+		public string progressa;
+
+		public string progressd;
+
+		public string buttonLabelProgress;
+
+		public string gameMap;
+
+		public string gameMode;
+
+		public Cvn gameTier;
+
+		public string avgWaitTime;
+
+		public string currentWaitTime;
+
+		/// <summary>
+		/// Numeric copy of the current wait, apart from its display string.
+		/// </summary>
+		public float fCurrnetWaitTime;
+
+		public string gameModeTextID;
+
+		public Cfb matchmakingPanel;
+	}
+}

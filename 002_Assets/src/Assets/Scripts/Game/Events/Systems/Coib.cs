@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Objective covering several health components.
+	/// </summary>
+	public class Coib : Cueb
+	{
+		public List<HealthComponent> healthComponents;
+		
+		public string icon;
+
+		public TextID Objective;
+	}
+}

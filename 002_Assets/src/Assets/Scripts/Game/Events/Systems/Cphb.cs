@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying one close flag.
+	/// </summary>
+	public class Cphb : Cueb
+	{
+		public bool close;
+	}
+}

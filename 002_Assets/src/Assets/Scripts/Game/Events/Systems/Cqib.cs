@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Objective covering a single health component.
+	/// </summary>
+	public class Cqib : Cueb
+	{
+		public HealthComponent healthComponent;
+
+		public string icon;
+
+		public TextID Objective;
+	}
+}

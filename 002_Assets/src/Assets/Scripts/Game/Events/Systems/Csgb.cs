@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying one active flag.
+	/// </summary>
+	public class Csgb : Cueb
+	{
+		public bool active;
+	}
+}

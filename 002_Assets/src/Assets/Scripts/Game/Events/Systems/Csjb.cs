@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Fade to black in three phases: in, hold, out.
+	/// </summary>
+	public class Csjb : Cueb
+	{
+		public float fadeToBlackInDuration;
+
+		public float fadeToBlackOutDuration;
+
+		public float holdAtBlackDuration;
+	}
+}

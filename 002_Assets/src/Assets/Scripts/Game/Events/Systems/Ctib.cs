@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a kill count.
+	/// </summary>
+	public class Ctib : Cueb
+	{
+		public int killCount;
+	}
+}

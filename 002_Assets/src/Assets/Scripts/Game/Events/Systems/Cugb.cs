@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// HUD text id, bar colour and icon index.
+	/// </summary>
+	public class Cugb : Cueb
+	{
+		public TextID textHUDId;
+
+		public Color barColour;
+
+		public int iconIdx;
+	}
+}

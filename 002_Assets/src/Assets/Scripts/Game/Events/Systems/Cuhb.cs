@@ -1,0 +1,18 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Mode, map, icon and tier, with an own-faction filter flag.
+	/// </summary>
+	public class Cuhb : Cueb
+	{
+		public string mode;
+
+		public string map;
+
+		public string icon;
+
+		public Cvn tier;
+
+		public bool onlyShowOwnFactionProgress;
+	}
+}

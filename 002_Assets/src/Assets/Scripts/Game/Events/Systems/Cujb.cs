@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event referencing a proxy object.
+	/// </summary>
+	public class Cujb : Cueb
+	{
+		public GameObject proxyObject;
+	}
+}

@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Header and title ids with a challenge flag.
+	/// </summary>
+	public class Cvhb : Cueb
+	{
+		public TextID headerTextID;
+
+		public TextID titleTextID;
+
+		public bool challengeMode;
+	}
+}

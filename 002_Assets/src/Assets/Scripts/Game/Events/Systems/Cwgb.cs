@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying one time value.
+	/// </summary>
+	public class Cwgb : Cueb
+	{
+		public float time;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Toast carrying a new value and a matchmaking component.
+	/// </summary>
+	public class Cwhb : Cfhb
+	{
+		public string newValue;
+
+		public Cfb matchmakingComponent;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Proxy object, as a distinct dispatch type.
+	/// </summary>
+	public class Cwjb : Cueb
+	{
+		public GameObject proxyObject;
+	}
+}

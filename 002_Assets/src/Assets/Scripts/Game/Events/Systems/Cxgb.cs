@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Mission state with remaining time, total score and description.
+	/// </summary>
+	public class Cxgb : Cueb
+	{
+		public float timeTillEndMission;
+
+		public int totalScore;
+
+		public TextID missionDescription;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Toast with a heading and a relic reward.
+	/// </summary>
+	public class Cxhb : Cfhb
+	{
+		public TextID heading;
+
+		public int relicReward;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a tracking objective value.
+	/// </summary>
+	public class Cxib : Cueb
+	{
+		public int trackingObjective;
+	}
+}

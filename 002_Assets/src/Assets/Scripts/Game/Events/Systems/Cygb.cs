@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying only a mission description id.
+	/// </summary>
+	public class Cygb : Cueb
+	{
+		public TextID missionDescription;
+	}
+}

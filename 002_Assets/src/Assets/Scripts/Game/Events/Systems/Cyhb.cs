@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Invite toast; subclasses add the invite source.
+	/// </summary>
+	public class Cyhb : Cfhb
+	{
+		public string inviter;
+	}
+}

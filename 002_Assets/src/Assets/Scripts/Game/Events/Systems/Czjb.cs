@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a buff flag.
+	/// </summary>
+	public class Czjb : Cueb
+	{
+		public bool m_HasBuff;
+	}
+}

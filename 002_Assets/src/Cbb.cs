@@ -1,0 +1,48 @@
+using TFUMod;
+using UnityEngine;
+
+public class Cbb
+{
+	private string baseClientErrorUrl;
+
+	public Cbb(string baseUrl)
+	{
+		baseClientErrorUrl = baseUrl;
+	}
+
+	public void HandleError(Cjs result, string details)
+	{
+		// Each result picks a help page under the base URL. Any result not handled here falls
+		// through to a generic error page that carries the result code and the details as query
+		// text.
+		if (result == Cjs.InvalidVersion || result == Cjs.ServerRestart)
+		{
+			Hooks.OpenURL(baseClientErrorUrl + "/error/game-updated");
+		}
+		else if (result == Cjs.Banned)
+		{
+			Hooks.OpenURL(baseClientErrorUrl + "/banned");
+		}
+		else if (result == Cjs.ServerFull)
+		{
+			Hooks.OpenURL(baseClientErrorUrl + "/error/server-full");
+		}
+		else if (result == Cjs.ServerNotAcceptingUser)
+		{
+			Hooks.OpenURL(baseClientErrorUrl + "/error/maintenance");
+		}
+		else if (result == Cjs.InactivityKicked)
+		{
+			ClientApplication.instance.OpenFeedbackPage();
+		}
+		else if (result == Cjs.InDebt)
+		{
+			Hooks.OpenURL(baseClientErrorUrl + "/en/support/billing/disputed-payment-login-issue");
+		}
+		else
+		{
+			// The details are added to the query string as they are, without URL encoding.
+			Hooks.OpenURL(string.Format("{0}/error?errorCode={1}&description={2}", baseClientErrorUrl, result, details));
+		}
+	}
+}

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+/// <summary>
+/// Holds a list of predicates over Cln and keeps a mode only when every predicate accepts it; an
+/// empty list accepts every mode.
+/// </summary>
+public class Crn
+{
+    List<Func<Cln, bool>> queries;
+    public Crn()
+    {
+        queries = new List<Func<Cln, bool>>();
+    }
+    public Crn(Func<Cln, bool> query)
+    {
+        queries = new List<Func<Cln, bool>>();
+        queries.Add(query);
+    }
+    public void Add(Func<Cln, bool> query)
+    {
+        queries.Add(query);
+    }
+    /// <summary>
+    /// Returns null, not an empty list, when the input is null, so callers must check for both.
+    /// </summary>
+    public List<Cln> Query(IEnumerable<Cln> modes)
+    {
+        if(modes == null)
+        {
+            return null;
+        }
+        // TrueForAll stops at the first predicate that rejects the mode, so later predicates are
+        // not evaluated for it.
+        Func<Cln, bool> matchesAll = ((Cln mode) =>
+        {
+            return queries.TrueForAll((Func<Cln, bool> q) =>
+            {
+                return q(mode);
+            });
+        });
+        return modes.Where(matchesAll).ToList();
+    }
+    public bool IsValid(Cln mode)
+    {
+        Predicate<Func<Cln, bool>> matches = ((Func<Cln, bool> q) =>
+        {
+            return q(mode);
+        });
+        // A null mode is rejected before any predicate runs, so predicates here never see null;
+        // Query does not guard null elements this way.
+        return mode == null ? false : queries.TrueForAll(matches);
+    }
+    public static Func<Cln, bool> MatchName(string name)
+    {
+        return ((Cln mode) =>
+        {
+            return mode.name == name;
+        });
+    }
+    public static Func<Cln, bool> MatchBaseName(string name)
+    {
+        return ((Cln mode) =>
+        {
+            return mode.BaseName == name;
+        });
+    }
+    public static Func<Cln, bool> ActiveGameMode()
+    {
+        return ((Cln mode) =>
+        {
+            return RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(mode);
+        });
+    }
+    /// <summary>
+    /// Modes that are not faction specific pass for every faction; faction-specific ones pass only
+    /// for their allowed faction.
+    /// </summary>
+    public static Func<Cln, bool> Faction(Faction faction)
+    {
+        return ((Cln mode) =>
+        {
+            if(!mode.isFactionSpecific)
+            {
+                return true;
+            }
+            if(mode.isFactionSpecific && mode.allowedFaction == faction)
+            {
+                return true;
+            }
+            return false;
+        });
+    }
+    /// <summary>
+    /// Accepts every mode, so adding this predicate never narrows a query.
+    /// </summary>
+    public static Func<Cln, bool> Tier(Cvn tier)
+    {
+        return ((Cln mode) =>
+        {
+            return true;
+        });
+    }
+    /// <summary>
+    /// The tier argument is not used; only the mode's quick-match flag decides.
+    /// </summary>
+    public static Func<Cln, bool> QuickMatch(Cvn tier)
+    {
+        return ((Cln mode) =>
+        {
+            return mode.IsEnabledInQuickMatch;
+        });
+    }
+    /// <summary>
+    /// Compares modifications by name, so two distinct instances with the same name count as a
+    /// match.
+    /// </summary>
+    public static Func<Cln, bool> ContainsModification(GameModeModification modification)
+    {
+        return ((Cln mode) =>
+        {
+            return mode.ActiveModifications.Exists((GameModeModification m) =>
+            {
+                return m.name == modification.name;
+            });
+        });
+    }
+    public static Func<Cln, bool> ContainsModification<TModification>() where TModification : GameModeModification
+    {
+        return ((Cln mode) =>
+        {
+            return Cmn.HasActiveModification<TModification>(mode);
+        });
+    }
+    /// <summary>
+    /// Requires the same multiset of names regardless of order: [B, A] matches [A, B], but [A] does
+    /// not match [A, A]. Both lists null counts as a match, one null does not.
+    /// </summary>
+    public static Func<Cln, bool> MatchModifications(List<GameModeModification> modifications)
+    {
+        return ((Cln mode) =>
+        {
+            if(modifications == null && mode.ActiveModifications == null)
+            {
+                return true;
+            }
+            if(modifications == null || mode.ActiveModifications == null)
+            {
+                return false;
+            }
+            return mode.ActiveModifications.OrderBy<GameModeModification, string>((GameModeModification m) =>
+            {
+                return m.name;
+            }).Select<GameModeModification, string>((GameModeModification m) =>
+            {
+                return m.name;
+            }).SequenceEqual<string>(modifications.OrderBy<GameModeModification, string>((GameModeModification m) =>
+            {
+                return m.name;
+            }).Select<GameModeModification, string>((GameModeModification m) =>
+            {
+                return m.name;
+            }));
+        });
+    }
+}

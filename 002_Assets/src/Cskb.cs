@@ -1,0 +1,100 @@
+public static class Cskb
+{
+	private static void _ShowVideoPopup(string a, string b, bool c)
+	{
+		// The popup reads these values when it opens, so they must be set before the open event is
+		// sent.
+		Ckeb.instance.SetValue("VideoPopup.VideoName", a);
+		Ckeb.instance.SetValue("VideoPopup.Title", b);
+		Ckeb.instance.SetValue("VideoPopup.Description", string.Format(TextManager.Text(TextID.UIKnowledgeBaseDeployVideoDescription), b));
+		Ckeb.instance.SetValue<bool>("VideoPopup.ShowKBExtras", c);
+		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIVideoPopup", TUUILayer.Popup3, false), true);
+	}
+
+	public static void ShowVideoPopup(string a, TextID b, bool c = false)
+	{
+		ShowVideoPopup(a, TextManager.Text(b), c);
+	}
+
+	public static void ShowVideoPopup(string a, string b, bool c = false)
+	{
+		_ShowVideoPopup(a, b, c);
+	}
+
+	private static void _ShowConfirmationBoxOneButton(string a, string b, TUUILayer c)
+	{
+		Ckeb.instance.SetValue("MessageBox.Text", b);
+		Ckeb.instance.SetValue("MessageBox.Title", a);
+		// Both click flags are reset so a caller polling them does not see the result of an
+		// earlier box.
+		Ckeb.instance.SetValue("MessageBox.ConfirmClicked", false);
+		Ckeb.instance.SetValue("MessageBox.CancelClicked", false);
+		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmBoxSingleButton", c, false), true);
+	}
+
+	public static void ShowConfirmationBoxOneButton(string a, string b, TUUILayer c = TUUILayer.Popup3)
+	{
+		_ShowConfirmationBoxOneButton(a, b, c);
+	}
+
+	private static void _ShowConfirmationBoxTwoButton(string a, string b, TUUILayer c)
+	{
+		Ckeb.instance.SetValue("MessageBox.Text", b);
+		Ckeb.instance.SetValue("MessageBox.Title", a);
+		Ckeb.instance.SetValue("MessageBox.ConfirmClicked", false);
+		Ckeb.instance.SetValue("MessageBox.CancelClicked", false);
+		// Same values as the one-button box, but opens the two-button scene.
+		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UICOverwritePopup", c, false), true);
+	}
+
+	public static void ShowConfirmationBoxTwoButton(string a, string b, TUUILayer c = TUUILayer.Popup3)
+	{
+		_ShowConfirmationBoxTwoButton(a, b, c);
+	}
+
+	private static void _ShowMessageBox(string a)
+	{
+		Ckeb.instance.SetValue("MessageBox.MainText", a);
+		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIMessageBox", TUUILayer.Popup3, false), true);
+	}
+
+	public static void ShowMessageBox(string a)
+	{
+		// Raw strings may not be localized, so this overload logs a warning; the TextID and Cxq
+		// overloads do not.
+		Logging.Logger.Warning(UILog.INTERNAL, "Localization: ShowMessageBox: '" + a + "'\n May not be localized");
+		_ShowMessageBox(a);
+	}
+
+	public static void ShowMessageBox(Cxq a)
+	{
+		_ShowMessageBox(a.GetLocalizedText());
+	}
+
+	public static void ShowMessageBox(TextID a)
+	{
+		_ShowMessageBox(TextManager.Text(a));
+	}
+
+	/// <summary>
+	/// Closes the background and all four menu layers, then opens the HUD on HUD0.
+	/// </summary>
+	public static void CloseHangar()
+	{
+		TUUILayer[] array = new TUUILayer[]
+		{
+			TUUILayer.Background,
+			TUUILayer.Menu0,
+			TUUILayer.Menu1,
+			TUUILayer.Menu2,
+			TUUILayer.Menu3
+		};
+		for (int i = 0; i < array.Length; i++)
+		{
+			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(array[i], false), true);
+		}
+		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHud", TUUILayer.HUD0, false), true);
+		Cf.OpenPlayerWaiting();
+		TutorialSequence.OpenTutorialUI();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Event carrying a probe object. Listeners receive it by exact type.
+/// </summary>
+public class Cveb : Cueb
+{
+	public GameObject probe;
+}

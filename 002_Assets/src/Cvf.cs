@@ -1,0 +1,6 @@
+public static class Cvf
+{
+    public static void Unused<T>(this T value)
+    {
+    } // method Unused
+} // class Cvf

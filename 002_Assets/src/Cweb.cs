@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Event carrying a probe object, kept as a type separate from the other probe event.
+/// </summary>
+public class Cweb : Cueb
+{
+	public GameObject probe;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Event carrying a bot spine transform and a terrain reference.
+/// </summary>
+public class Cyeb : Cueb
+{
+	public Transform botSpine;
+
+	public Terrain terrain;
+}

@@ -1,0 +1,47 @@
+using Logging;
+using System;
+using UnityEngine;
+
+public class DisplayNameProviderClient : uLink.MonoBehaviour
+{
+	private Action<Cgc, string[]> displayNameSettingCallback;
+	/// <summary>
+	/// Holds a placeholder until the server sends the real name.
+	/// </summary>
+	public Cxc displayName { get; private set; }
+	public void Awake()
+	{
+		displayName = new Cxc("Placeholder");
+	}
+	[RPC]
+	private void ReceiveDisplayName(string newDisplayName)
+	{
+		displayName.DisplayNamePlain = newDisplayName;
+		BroadcastMessage("OnDisplayName", this, SendMessageOptions.DontRequireReceiver);
+	}
+	public void SetDisplayName(string newName, Action<Cgc, string[]> callback)
+	{
+		displayNameSettingCallback = callback;
+		base.networkView.RPC("SetDisplayName", uLink.RPCMode.Server, newName);
+		// If no reply comes within the action timeout, the callback gets SERVER_ERROR; a reply
+		// clears the callback first, so only one of the two results is delivered.
+		base.StartCoroutine(Cgd.Delayed(Cph.ActionTimeout(), delegate
+		{
+			if (displayNameSettingCallback != null)
+			{
+				Logging.Logger.Warning(GameEngineLog.CLIENT, "SetDisplayName: Timed out waiting for server response");
+				displayNameSettingCallback(Cgc.SERVER_ERROR, null);
+			}
+		}));
+	}
+	[RPC]
+	private void DisplayNameSettingReply(Cgc result, string[] values)
+	{
+		if (displayNameSettingCallback != null)
+		{
+			displayNameSettingCallback(result, values);
+		}
+		// Cleared even if null so the pending timeout finds nothing to report.
+		displayNameSettingCallback = null;
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+[Cmf(Cnf.ShowHexAndToggle)]
+public enum ELogGenericSystem
+{
+	/// <summary>
+	/// UsefulUtils is implicitly 2.
+	/// </summary>
+	UidUtils = 1,
+	UsefulUtils,
+}

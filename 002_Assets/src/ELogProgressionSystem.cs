@@ -1,0 +1,18 @@
+using System;
+
+[Serializable]
+[Cmf(Cnf.ShowHexAndToggle)]
+public enum ELogProgressionSystem
+{
+	/// <summary>
+	/// This enum uses single-bit values. BotStats is implicitly 2.
+	/// </summary>
+	Assets = 1,
+	BotStats,
+	Levelling = 4,
+	Session = 8,
+	Cheats = 16,
+	SaveData = 32,
+	SyncData = 64,
+	Components = 128,
+}

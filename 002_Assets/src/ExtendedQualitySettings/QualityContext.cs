@@ -1,0 +1,43 @@
+using System;
+using ExtendedQualitySettings;
+using UnityEngine;
+
+namespace ExtendedQualitySettings
+{
+	[Serializable]
+	public class QualityContext
+	{
+		public const Cto allCullingLayers = Cto.Everything;
+
+		[HideInInspector]
+		public Cso postProcessors;
+
+		[HideInInspector]
+		public TerrainContext terrainSettings = new TerrainContext();
+
+		public ClipPlanes clipPlanes = new ClipPlanes();
+
+		public Cto layerMask = Cto.Everything;
+
+		public RenderingPath renderingPath = RenderingPath.Forward;
+
+		public bool HDR;
+
+		public TerrainContextMultipliers terrainContextMultipliers = new TerrainContextMultipliers();
+
+		/// <summary>
+		/// Copies references, not contents: the clip planes, terrain settings and multipliers
+		/// objects become shared with source, so editing one changes both.
+		/// </summary>
+		public void Copy(QualityContext source)
+		{
+			this.terrainSettings = source.terrainSettings;
+			this.clipPlanes = source.clipPlanes;
+			this.postProcessors = source.postProcessors;
+			this.layerMask = source.layerMask;
+			this.renderingPath = source.renderingPath;
+			this.HDR = source.HDR;
+			this.terrainContextMultipliers = source.terrainContextMultipliers;
+		}
+	}
+}

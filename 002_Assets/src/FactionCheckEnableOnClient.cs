@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Deactivates this object on clients whose faction differs from the set one.
+/// </summary>
+public class FactionCheckEnableOnClient : MonoBehaviour
+{
+	public Faction faction;
+
+	private void OnEnable()
+	{
+		if (Cf.GetFactionClient(null) != this.faction)
+		{
+			base.gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Forwarder
+{
+    public Component source;
+    public Component destination;
+}

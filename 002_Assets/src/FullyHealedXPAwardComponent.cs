@@ -1,0 +1,10 @@
+using talneria;
+
+/// <summary>
+/// XP award that names the experience entry by uid.
+/// </summary>
+public class FullyHealedXPAwardComponent : XPAwardComponent
+{
+	[Cfk]
+	public int XPUid;
+}

@@ -1,0 +1,77 @@
+using System;
+using PropertySystem;
+using UnityEngine;
+
+namespace Game.Progression.Session
+{
+	/// <summary>
+	/// A container class uses for syncing Progression Session data
+	/// </summary>
+	[Serializable]
+	public class ProgressionSessionSyncDataContainer
+	{
+		/// <summary>
+		/// Differs from updateId because this updateId lives on owner and
+		///  does not stream the progression sync data to the server
+		/// </summary>
+		[Cpt(Cnt.syncOwner)]
+		public int SyncDataUpdateId;
+
+		/// <summary>
+		/// Data associated with all the commander data sync with owner only, used to calculate Progression sessions and perform actions
+		///  on Owner only (example: Hud Timer calcs)
+		/// </summary>
+		[Cpt(Cnt.syncOwner)]
+		public ProgressionSessionSyncData CommanderSyncData;
+
+		/// <summary>
+		/// Data associated with all the bots (not including the one owned by the commander), this array will keep sync with owner only
+		///  and is used to update the Choose Bot Screen
+		/// </summary>
+		[Cpt(Cnt.syncOwner)]
+		public ProgressionSessionSyncData[] BotSyncData;
+	}
+
+	/// <summary>
+	/// A container class used for syncing Progression Session data
+	/// </summary>
+	[Serializable]
+	public class ProgressionSessionSyncData
+	{
+		// Reference to owner progressionData
+		[Cpt(Cnt.syncOwner)]
+		public Caq ProgressionDataOwner;
+		[Cpt(Cnt.syncOwner)]
+		public WelreLia.Bot BotId;
+		[Cpt(Cnt.syncOwner)]
+		public bool IsSessionActive;
+		[Cpt(Cnt.syncOwner)]
+		public int StartXP;
+		[Cpt(Cnt.syncOwner)]
+		public int CurrentXP;
+		[Cpt(Cnt.syncOwner)]
+		public int EndXP;
+		[Cpt(Cnt.syncOwner)]
+		public ProgressionSessionLevelSyncData StartLevelInfo = new ProgressionSessionLevelSyncData();
+		[Cpt(Cnt.syncOwner)]
+		public ProgressionSessionLevelSyncData NextLevelInfo = new ProgressionSessionLevelSyncData();
+		[Cpt(Cnt.syncOwner)]
+		public int SessionLevelGainCount;
+		/// <summary>
+		/// Holds the levels gained this session; SessionLevelGainCount tracks how many of them are
+		/// in use.
+		/// </summary>
+		[Cpt(Cnt.syncOwner)]
+		public ProgressionSessionLevelSyncData[] SessionLevelGainHistory;
+		
+	}
+
+	[Serializable]
+	public class ProgressionSessionLevelSyncData
+	{
+		[Cpt(Cnt.syncOwner)]
+		public int Level;
+		[Cpt(Cnt.syncOwner)]
+		public int LevelXP;
+	}
+}

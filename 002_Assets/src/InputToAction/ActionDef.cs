@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace InputToAction
+{
+	[Serializable]
+	public class ActionDef
+	{
+		public Cao m_MouseAction;
+
+		public KeyCode key;
+
+		public ActionIndex action;
+
+		public Cbo modifier;
+
+		/// <summary>
+		/// The Context toggles never change this for entries bound to Escape.
+		/// </summary>
+		public bool m_IsEnabled;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs in edit mode, but has no members.
+/// </summary>
+[ExecuteInEditMode()]
+public class LODReport : MonoBehaviour {
+}

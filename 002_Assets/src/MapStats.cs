@@ -1,0 +1,21 @@
+using System;
+using PropertySystem;
+
+[Serializable]
+public class MapStats
+{
+	[Crt]
+	[Cpt(Cnt.syncOwner | Cnt.save)]
+	public WelreLia.MapId m_Uid;
+	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Crt]
+	public GameModeStats[] m_GameModeStats;
+	[Cpt(Cnt.syncOwner | Cnt.save)]
+	public float m_PointsScore;
+	[Cpt(Cnt.syncOwner | Cnt.save)]
+	public float m_TimePlayed;
+	[Cpt(Cnt.syncOwner | Cnt.save)]
+	public ResultStats m_ResultStats = new ResultStats();
+	[Cpt(Cnt.syncOwner | Cnt.save)]
+	public WeaponProficiencyStats m_WeaponProficiencyStats = new WeaponProficiencyStats();
+}

@@ -1,0 +1,18 @@
+/// <summary>
+/// OffMesh and All are explicit values 1 and 2, so these are ordered levels rather than combinable
+/// bits.
+/// </summary>
+public enum OffMeshHandling
+{
+	None,
+	OffMesh = 1,
+	All = 2,
+}
+/// <summary>
+/// tris holds integers and verts holds Clx entries.
+/// </summary>
+public struct NavMeshData
+{
+	public Pathfinding.Clx[] verts;
+	public int[] tris;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using uLink;
+
+/// <summary>
+/// Adds nothing to CharacterControlProxy.
+/// </summary>
+public class NpcControlProxy : CharacterControlProxy
+{
+}

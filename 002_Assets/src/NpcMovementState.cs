@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("")]
+public class NpcMovementState : MonoBehaviour
+{
+	[HideInInspector]
+	public float turnRateDegreesPerSecondClockwise;
+}

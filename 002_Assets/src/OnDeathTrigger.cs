@@ -1,0 +1,17 @@
+using global::UnityEngine;
+using ObjectiveId = talneria.Cfk;
+using ObjectiveTracker = Ccp;
+
+public class OnDeathTrigger : MonoBehaviour
+{
+    /// <summary>
+    /// Runs on death and adds one to the configured objective each time.
+    /// </summary>
+    private void OnDeath()
+    {
+        ObjectiveTracker.IncrementObjective(objective, 1);
+    }
+
+    [ObjectiveId]
+    public int objective;
+}

@@ -1,0 +1,23 @@
+using TextArguments = Cxq;
+using UnityEngine;
+
+/// <summary>
+/// Placeholder. Interaction is always refused with a work-in-progress message.
+/// </summary>
+public class PhotonCannonTrigger : ContextTrigger
+{
+  public override void Start() { }
+
+  public override bool CanInteract(GameObject activator, out TextArguments namedArguments)
+  {
+    namedArguments = TextArguments.New("Photon Cannon is WIP!", new object[0]);
+    return false;
+  }
+
+  public override void Interact(GameObject activator)
+  {
+    if (!this.CanInteract(activator))
+      return;
+    this.CanInteract(activator);
+  }
+}

@@ -1,0 +1,13 @@
+using System;
+using GameplayFactionId = Ctm;
+
+/// <summary>
+/// Holds settings only and requires a BoxCollider.
+/// </summary>
+[global::UnityEngine.RequireComponent(typeof(global::UnityEngine.BoxCollider))]
+public class PlayerSensorTrigger_Kill : global::uLink.MonoBehaviour
+{
+    public global::System.Boolean oneShot;
+
+    public GameplayFactionId gameplayFaction;
+}

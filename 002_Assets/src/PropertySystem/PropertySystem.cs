@@ -1,0 +1,244 @@
+namespace PropertySystem
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Text;
+	using UnityEngine;
+	using Object = System.Object;
+
+	public class Cyt : Exception
+	{
+		public Cyt(Type type, string memberPath, string part)
+			: base(string.Format("Cannot find member {0} in type {1}. {2} part doesn't exist", memberPath, type, part))
+		{
+		}
+	}
+
+	/// <summary>
+	/// Holds per-field handlers indexed by the schema's changeHandlerId plus one handler for any
+	/// change on the container.
+	/// </summary>
+	internal class Cau
+	{
+		private Cglb[] changeHandlers;
+		private Cglb overallChangeHandlers;
+
+		internal Czt AddChangeHandler(Cxt container, string memberPath, Cglb handler)
+		{
+			Ceu.SchemaContainer schema = Ceu.GetSchema(container.GetType());
+
+			if (changeHandlers == null)
+			{
+				// Sized from the schema on first registration only, so every id from that schema
+				// fits.
+				changeHandlers = new Cglb[schema.FieldsCount];
+			}
+			Ceu.Schema current = schema.root;
+
+			// An empty path registers on the root field; otherwise parts are split on dots, e.g.
+			// "a.@.b".
+			if (memberPath != string.Empty)
+			{
+				string[] parts = memberPath.Split(new char[] { '.' });
+
+				for (int i = 0; i < parts.Length; i++)
+				{
+					string text = parts[i];
+					List<Ceu.Schema> members = current.fieldType.members;
+
+					if (members == null)
+					{
+						throw new Cyt(container.GetType(), memberPath, text);
+					}
+					// "@" selects the single element member of an array; any other name must match
+					// a member exactly or Cyt is thrown.
+					if (text == "@" && members.Count == 1 && members[0].@field.name == "@")
+					{
+						current = members[0];
+					}
+					else
+					{
+						current = members.Find((Ceu.Schema s) => s.@field.name == text);
+						if (current == null)
+						{
+							throw new Cyt(container.GetType(), memberPath, text);
+						}
+					}
+				}
+			}
+			int changeHandlerId = current.@field.changeHandlerId;
+			changeHandlers[changeHandlerId] += handler;
+			return new Czt
+			{
+				handler = handler,
+				id = changeHandlerId
+			};
+		}
+
+		internal void RemoveChangeHandler(Czt registration)
+		{
+			// Assumes the array exists, which holds only after an earlier AddChangeHandler on this
+			// instance.
+			changeHandlers[registration.id] -= registration.handler;
+		}
+
+		internal Cglb AddOverallChangeHandler(Cglb handler)
+		{
+			overallChangeHandlers += handler;
+			return handler;
+		}
+
+		internal void RemoveOverallChangeHandler(Cglb handler)
+		{
+			overallChangeHandlers -= handler;
+		}
+
+		/// <summary>
+		/// Handler exceptions are logged and swallowed so one failing handler does not stop the
+		/// change or the overall handler.
+		/// </summary>
+		internal void OnChange(int handlerId, bool skipOverall, Cxt container, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
+		{
+			if (changeHandlers != null && changeHandlers[handlerId] != null)
+			{
+				try
+				{
+					changeHandlers[handlerId](container, path, oldValue, newValue);
+				}
+				catch (Exception ex)
+				{
+					Logging.Logger.ErrorFormat<GameEngineLog>(GameEngineLog.PROPERTY_SYSTEM, "Exception in property change handler: {0}", new object[] { ex });
+				}
+			}
+			// The overall handler runs only when notifyOverall is set and skipOverall is not.
+			if (notifyOverall && !skipOverall && this.overallChangeHandlers != null)
+			{
+				try
+				{
+					this.overallChangeHandlers(container, path, oldValue, newValue);
+				}
+				catch (Exception ex2)
+				{
+					Logging.Logger.ErrorFormat<GameEngineLog>(GameEngineLog.PROPERTY_SYSTEM, "Exception in property overall change handler: {0}", new object[] { ex2 });
+				}
+			}
+		}
+	}
+
+	public abstract class Cbu : Cxt
+	{
+		private readonly bmb.Cwt state = new bmb.Cwt();
+		private readonly Cau changeHandlers = new Cau();
+
+		object Cxt.CreateState()
+		{
+			// State is a new instance of the concrete container type, so a parameterless
+			// constructor is needed.
+			return Activator.CreateInstance(base.GetType());
+		}
+
+		bmb.Cwt Cxt.State
+		{
+			get
+			{
+				return this.state;
+			}
+		}
+
+		object Cxt.EmptyState { get; set; }
+
+		void Cxt.OnChange(int handlerId, bool skipOverall, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
+		{
+			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
+		}
+
+		public Czt AddChangeHandler(string memberPath, Cglb handler)
+		{
+			return this.changeHandlers.AddChangeHandler(this, memberPath, handler);
+		}
+
+		public void RemoveChangeHandler(Czt registration)
+		{
+			this.changeHandlers.RemoveChangeHandler(registration);
+		}
+
+		public Cglb AddOverallChangeHandler(Cglb handler)
+		{
+			return this.changeHandlers.AddOverallChangeHandler(handler);
+		}
+
+		public void RemoveOverallChangeHandler(Cglb handler)
+		{
+			this.changeHandlers.RemoveOverallChangeHandler(handler);
+		}
+	}
+
+	public abstract class PropertyContainerComponent : uLink.MonoBehaviour, Cxt
+	{
+		private const string statesName = "PropertyContainersStates";
+		private readonly bmb.Cwt state = new bmb.Cwt();
+		private readonly Cau changeHandlers = new Cau();
+
+		object Cxt.CreateState()
+		{
+			// All state components are kept on one child object, created on first use under this
+			// transform.
+			GameObject gameObject = Cpf.FindChildGameObjectByName(base.gameObject, statesName, true);
+
+			if (gameObject == null)
+			{
+				gameObject = new GameObject(statesName);
+				gameObject.transform.parent = base.transform;
+			}
+			return gameObject.AddComponent(base.GetType());
+		}
+
+		bmb.Cwt Cxt.State
+		{
+			get
+			{
+				return this.state;
+			}
+		}
+
+		object Cxt.EmptyState { get; set; }
+
+		void Cxt.OnChange(int handlerId, bool skipOverall, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
+		{
+			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
+		}
+
+		public Czt AddChangeHandler(string memberPath, Cglb handler)
+		{
+			return this.changeHandlers.AddChangeHandler(this, memberPath, handler);
+		}
+
+		public void RemoveChangeHandler(Czt registration)
+		{
+			this.changeHandlers.RemoveChangeHandler(registration);
+		}
+
+		private void Awake()
+		{
+			// The state-holder child gets no StateSyncClientManager; any other container object
+			// gets one if absent.
+			if (base.gameObject.name != "PropertyContainersStates")
+			{
+				StateSyncClientManager component = base.GetComponent<StateSyncClientManager>();
+
+				if (component == null)
+				{
+					base.gameObject.AddComponent<StateSyncClientManager>();
+				}
+			}
+		}
+	}
+
+	public class Ccu : ApplicationException
+	{
+		public Ccu(string message)
+			: base(message)
+		{
+		}
+	}
+}

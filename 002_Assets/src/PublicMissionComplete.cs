@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PublicMissionComplete : MonoBehaviour, Cjq
+{
+    public bool autoStart;
+}

@@ -1,0 +1,7 @@
+using uLink;
+using UnityEngine;
+
+public class PublicMissionGotoDestination : uLink.MonoBehaviour
+{
+    public GameObject mustCarryItem;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PublicMissionSpawnSpot : MonoBehaviour
+{
+    public void Start()
+    {
+    }
+
+}

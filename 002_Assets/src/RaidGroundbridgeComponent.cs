@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(DeactivateTrigger))]
+[RequireComponent(typeof(ActivateTrigger))]
+public class RaidGroundbridgeComponent : MonoBehaviour
+{
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using uLink;
+
+/// <summary>
+/// Shows this object's health as a boss bar on the score bar while it is enabled.
+/// </summary>
+public class ScorebarObjectiveComponent_Boss : uLink.MonoBehaviour
+{    
+    public string icon;
+    public TextID textID;
+    
+    private void SetupEventListener()
+    {
+        var data = new ScorebarBossToggleEvent();
+        data.icon = icon;
+        data.healthComponent = GetComponent<HealthComponent>();
+        data.Objective = textID;
+        ScorebarEventProxy.instance.DispatchEvent(data,true);
+    }
+    
+    void OnDisable()
+    {
+        var data = new ScorebarBossUntoggleEvent();
+        ScorebarEventProxy.instance.DispatchEvent(data,true);
+    }
+
+    void OnEnable()
+    {
+        SetupEventListener();
+    }
+
+    /// <summary>
+    /// This is sent again on spawn so a player who spawns later still gets the bar.
+    /// </summary>
+    [RPC]
+    void OnEQPlayerSpawnedClient()
+    {
+        SetupEventListener();
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using uLink;
+
+/// <summary>
+/// Same as the boss bar, but it sends TAS boss events.
+/// </summary>
+public class ScorebarObjectiveComponent_TASBoss : uLink.MonoBehaviour
+{    
+    public string icon;
+    public TextID textID;
+    
+    private void SetupEventListener()
+    {
+        var data = new ScorebarTASBossToggleEvent();
+        data.icon = icon;
+        data.healthComponent = GetComponent<HealthComponent>();
+        data.Objective = textID;
+        ScorebarEventProxy.instance.DispatchEvent(data,true);
+    }
+
+    void OnDisable()
+    {
+        var data = new ScorebarTASBossUntoggleEvent();
+        ScorebarEventProxy.instance.DispatchEvent(data,true);
+    }
+
+    void OnEnable()
+    {
+        SetupEventListener();
+    }
+
+    /// <summary>
+    /// This is re-sent on spawn so later spawners see the bar.
+    /// </summary>
+    [RPC]
+    void OnEQPlayerSpawnedClient()
+    {
+        SetupEventListener();
+    }
+}

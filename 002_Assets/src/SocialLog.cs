@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+[Cmf(Cnf.ShowHexAndToggle)]
+public enum SocialLog
+{
+	/// <summary>
+	/// Only bit 1 is defined.
+	/// </summary>
+	CHALLENGE = 1,
+}

@@ -1,0 +1,38 @@
+using System.Linq;
+using cmb;
+using Logging;
+using UnityEngine;
+
+/// <summary>
+/// Formats system messages from the server or the local client and delivers them both as text and
+/// as raw id plus arguments.
+/// </summary>
+internal class SystemMessaging : ChatLoggableBehaviour
+{
+	public delegate void MessageHandler(string message, string fromString, Cbt type);
+	public delegate void MessageHandlerRaw(Cbt type, TextID textID, string fromString, params object[] args);
+
+	public event SystemMessaging.MessageHandler OnMessage;
+	public event SystemMessaging.MessageHandlerRaw OnMessageRaw;
+
+	[RPC]
+	private void ReceiveSystemMessage(Cbt type, TextID textID, string fromString, Cct args)
+	{
+		// The server arguments are flattened to an object array so local and remote messages share
+		// one path.
+		object[] args2 = Enumerable.ToArray<object>(Enumerable.Cast<object>(args));
+		this.LocalSystemMessage(type, textID, fromString, args2);
+	}
+
+	public void LocalSystemMessage(Cbt type, TextID textID, string fromString, params object[] args)
+	{
+		string text = Cxq.New(textID, args).ToString();
+		base.Log("system message {0}: {1}", new object[]
+		{
+			type,
+			text
+		});
+		this.OnMessage?.Invoke(text, fromString, type);
+		this.OnMessageRaw?.Invoke(type, textID, fromString, args);
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Dispatches a scene close event on click, on double click or at start, depending on the trigger.
+/// </summary>
+public class TUUIButtonCloseScene : MonoBehaviour
+{
+    public enum Trigger
+    {
+        OnClick,
+        OnDoubleClick,
+        OnStart
+    }
+
+    public Trigger trigger;
+    public string sceneName;
+
+    private void Start()
+    {
+        if ((!base.enabled) || (trigger != Trigger.OnStart))
+        {
+            return;
+        }
+        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+    }
+
+    protected void OnClick()
+    {
+        // A double click also sends OnClick, so both triggers close the scene from this one
+        // handler.
+        if ((!base.enabled) || ((trigger != Trigger.OnClick) && (trigger != Trigger.OnDoubleClick)))
+        {
+            return;
+        }
+        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+    }
+}

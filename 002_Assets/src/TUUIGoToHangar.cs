@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TUUIGoToHangar : MonoBehaviour {
+
+    void OnEnable()
+    {
+        // The cursor is freed while this button is shown so it can be clicked; the click locks it
+        // again before leaving.
+        InputManager.UnlockCursor(gameObject);  
+    }
+
+    void OnClick()
+    {
+        InputManager.LockCursor(gameObject);
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
+        Cf.OpenHangar();
+    }
+}

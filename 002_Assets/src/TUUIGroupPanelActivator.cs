@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class TUUIGroupPanelActivator : MonoBehaviour {
+
+	public TUUIPopupWindowsController WinController;
+
+	void Start () {
+        Creb.instance.AddEventListener<Cdjb>(this, HideShowPanel);
+	}
+
+    void HideShowPanel(Cdjb Event)
+    {
+        if (WinController)
+        {
+            // Panel index 1 of the popup controller is opened or closed by the event's value.
+            WinController.OpenClosePanel(1, Event.value);
+        }
+    }
+
+
+    void OnDestroy()
+    {
+        Creb.instance.RemoveEventListener<Cdjb>(HideShowPanel);
+    }
+}

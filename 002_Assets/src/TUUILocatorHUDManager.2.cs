@@ -1,0 +1,6 @@
+public partial class TUUILocatorHUDManager
+{
+    private void Update()
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public partial class TUUILocatorHUDManager
+{
+    private void Start()
+    {
+        if (!this.UICamera)
+        {
+            // Falls back to the camera of the nearest UICamera among the parents, including
+            // inactive ones.
+            this.UICamera = this.gameObject.GetComponentInParents<UICamera>(true).camera;
+        }
+
+        ClientMain.instance.AddEventListener<LocatorHUDAddedEvent>(
+            listener: this,
+            eventHandler: this.AddLocatorHUDInstance);
+        ClientMain.instance.AddEventListener<LocatorHUDRemovedEvent>(
+            listener: this,
+            eventHandler: this.RemoveLocatorHUDInstance);
+
+        // Catches locators that existed before the listeners were registered; assets must already
+        // be loaded.
+        var locatorComponents = (
+            LocatorHUDComponent[])FindObjectsOfType(typeof(LocatorHUDComponent));
+
+        foreach (var locatorComponent in locatorComponents)
+        {
+            if (locatorComponent.enabled &&
+                PrefabAssetStreamer.AssetsAreLoaded(
+                    entity: locatorComponent,
+                    requestAssetTypes: 0))
+            {
+                this.AddLocatorHUDInstance(
+                    locatorHUDComponent: locatorComponent);
+            }
+        }
+    }
+}

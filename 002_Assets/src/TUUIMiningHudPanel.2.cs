@@ -1,0 +1,6 @@
+public partial class TUUIMiningHudPanel
+{
+    private void Update()
+    {
+    }
+}

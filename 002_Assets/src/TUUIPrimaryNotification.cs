@@ -1,0 +1,79 @@
+using UnityEngine;
+
+/// <summary>
+/// Queues primary notifications; kill events also carry both players' names and bot names.
+/// </summary>
+public class TUUIPrimaryNotification : TUUINotification
+{
+    public override void Start()
+    {
+        base.Start();
+        Events.instance.AddEventListener<NotifyPrimaryNotification>(this, InstantiatePrimaryNotification);
+    }
+    
+    void OnDestroy()
+    {
+        Events.instance.RemoveEventListener<NotifyPrimaryNotification>(InstantiatePrimaryNotification);
+    }
+
+    /// <summary>
+    /// Returns the bot id for a remote proxy or, failing that, the local client state; empty when
+    /// neither is found.
+    /// </summary>
+    string GetBotRef(GameObject a)
+    {
+        var networkUserStateComponent = a.GetComponentInParents<NetworkUserProxyState>(true);
+
+        var tempString = string.Empty;
+
+        if (networkUserStateComponent)
+        {
+            PlayerControlProxy control = networkUserStateComponent.GetComponentInChildren<PlayerControlProxy>();
+
+            if (control != null && control.GetBotData() != null)
+            {
+                tempString = control.GetBotData().BotUID.ToString();
+            }
+        }
+        else
+        {
+            var attackerData = a.GetComponentInParents<NetworkUserClientState> (true);
+
+            if (attackerData)
+            {
+                tempString = attackerData.Character.currentBotId.ToString();
+            }
+        }
+
+        return tempString;
+    }
+    
+    void InstantiatePrimaryNotification(NotifyPrimaryNotification notify)
+    {
+        if (notify.killer && notify.target)
+        {
+            GameObject temp1 = notify.killer;
+            GameObject temp2 = notify.target;
+            
+            string name1 = temp1.GetComponentInParents<DisplayNameProviderClient>(true).displayName.DisplayNamePlain;
+            string botRef1 = GetBotRef (temp1);
+            // Example: bot id 12 loads "BotData/12Data"; an empty id gives "BotData/Data".
+            string resourceName1 = "BotData/" + botRef1 + "Data";
+            // Assumes the asset loads; the localised name is read without a null check.
+            BotData bot1 = (BotData)Resources.Load(resourceName1, typeof(BotData));
+            string botName1 = TextManager.Text(bot1._localisedNameTextID);
+
+            string name2 = temp2.GetComponentInParents<DisplayNameProviderClient>(true).displayName.DisplayNamePlain;
+            string botRef2 = GetBotRef (temp2);
+            string resourceName2 = "BotData/" + botRef2 + "Data";
+            BotData bot2 = (BotData)Resources.Load(resourceName2, typeof(BotData));
+            string botName2 = TextManager.Text(bot2._localisedNameTextID);
+            
+            AddNotificationToQueue(notify.text, notify.state, notify.duration, notify.faction, notify.priority,
+            notificationType.primary_death, name1, botName1, botRef1, name2, botName2, botRef2);
+        }
+        
+        else	AddNotificationToQueue(notify.text, notify.state, notify.duration, notify.faction, notify.priority,
+        notificationType.primary, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+    }
+}

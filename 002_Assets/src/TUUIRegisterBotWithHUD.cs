@@ -1,0 +1,30 @@
+using uLink;
+using UnityEngine;
+
+/// <summary>
+/// Tells the HUD to track this bot's spine bone against the given terrain once, on start.
+/// </summary>
+public class TUUIRegisterBotWithHUD : MonoBehaviour
+{
+    public Terrain terrain;
+
+    // Use this for initialization
+    void Start()
+    {
+        UUIEvent_TrackBotOnHUD newTrackingEvent = new UUIEvent_TrackBotOnHUD();
+
+        PlayerControl botParent = GetComponent<PlayerControl>();
+        
+        newTrackingEvent.botSpine = botParent.SpineBaseBone();
+        newTrackingEvent.terrain = terrain;
+
+        // Needs a PlayerControl on the same object, or the spine lookup fails.
+        UUIEventHandler.instance.DispatchEvent(newTrackingEvent, true);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,101 @@
+using Fabric;
+using UnityEngine;
+using JsonFx.Json;
+
+using Jboy;
+using Logging;
+
+using WelreLia;
+using TUUI;
+using TUCore;
+using uLobby;
+using talneriaITE;
+using talneria;
+using TFUCore;
+using TFUGame;
+using TFUGameplay;
+using TFUGameplayGroundVehicle;
+using TFURTS;
+using TFUVFX;
+using TFUNetAppTemplate;
+using TFUFrontEndCommon;
+using TFUCommon;
+using TFUSinglePlayer;
+using TFUCheats;
+using TFUFrontEnd;
+using TFURTSTown;
+
+/// <summary>
+/// Builds the Defence scorebar layout from the lane count and keeps the energon counters up to
+/// date.
+/// </summary>
+public class TUUIScorebarDefenceManager : MonoBehaviour
+{
+    public GameObject singleLanePrefab;
+    public GameObject tripleLanePrefab;
+
+    [HideInInspector]
+    public UILabel autobotScoreLabelComponent;
+    [HideInInspector]
+    public UILabel decepticonScoreLabelComponent;
+
+    [HideInInspector]
+    public GameObject counterPanel;
+    
+    private UILabel counterLabel;
+
+    // Use this for initialization
+    private void Start()
+    {
+        if (this.counterPanel != null)
+        {
+            this.counterLabel = this.counterPanel.GetComponentInChildren<UILabel>();
+        }
+
+        // The map status must already exist when Start runs, because it is read here without a
+        // null check.
+        GameModeDefenceStatus status = talneria.Cf.GetDefenceMapStatus();
+        int numLanes = 0;
+        if (status.m_topLaneStatuses.Count > 0)
+        {
+            numLanes++;
+        }
+        if (status.m_centreLaneStatuses.Count > 0)
+        {
+            numLanes++;
+        }
+        if (status.m_bottomLaneStatuses.Count > 0)
+        {
+            numLanes++;
+        }
+
+        // Only a map with top, centre and bottom lanes all filled gets the triple-lane layout; two
+        // lanes or fewer fall back to the single-lane prefab.
+        if (3 == numLanes)
+        {
+            Csk.AddChild(this.gameObject, this.tripleLanePrefab);
+        } 
+        else 
+        {
+            Csk.AddChild(this.gameObject, this.singleLanePrefab);
+        }
+    }
+
+    private void Update()
+    {
+        // Searching for counter panel
+        if (this.counterLabel == null)
+        {
+            if (this.counterPanel != null)
+            {   
+                this.counterLabel = this.counterPanel.GetComponentInChildren<UILabel>(); 
+            }
+            return;
+        }
+
+        this.autobotScoreLabelComponent.text = talneria.Cf.GetAutobotEnergonPool().ToString();
+        this.decepticonScoreLabelComponent.text = talneria.Cf.GetDecepticonEnergonPool().ToString();
+        this.counterLabel.text = talneria.Cf.GetMapEnergonPoolLeft().ToString();
+
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class TUUIScroller : MonoBehaviour
+{
+	public UIScrollView draggablePanel;
+	public float factor = 0.1f;
+	private void Start()
+	{
+		if (draggablePanel == null)
+		{
+			draggablePanel = Csk.FindInParents<UIScrollView>(base.gameObject);
+		}
+	}
+	/// <summary>
+	/// Scrolls on release only, and only while active and a scroll view was found.
+	/// </summary>
+	private void OnPress(bool isPressed)
+	{
+		if (!isPressed && base.enabled && Csk.GetActive(base.gameObject) && draggablePanel != null)
+		{
+			draggablePanel.Scroll(factor);
+		}
+	}
+}

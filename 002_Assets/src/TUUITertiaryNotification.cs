@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Routes GUI message events into the shared notification queue, always tagged as tertiary
+/// notifications.
+/// </summary>
+public class TUUITertiaryNotification : TUUINotification
+{
+    public TUUITertiaryNotification()
+    {
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        // Registered in Start after base setup and removed in OnDestroy, so a destroyed instance
+        // is not called back.
+        TUEvent.instance.AddEventListener<TUEventGuiMessageNotification>(this, InstantiateTertiaryNotification);
+    }
+
+    private void OnDestroy()
+    {
+        TUEvent.instance.RemoveEventListener<TUEventGuiMessageNotification>(InstantiateTertiaryNotification);
+    }
+
+    private void InstantiateTertiaryNotification(TUEventGuiMessageNotification theEvent)
+    {
+        AddNotificationToQueue(theEvent.text, theEvent.state, theEvent.duration, theEvent.faction, theEvent.priority, notificationType.tertiary);
+    }
+}

@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// Challenge invite toast, answered with the Y or N keys or with buttons.
+/// </summary>
+public class TUUIToastPopUpChallenge : TUUIToastPopUpBase
+{
+    private TUEventInviteToastPopUp challengeEventData;
+    public UILabel labelTitle;
+    public UILabel labelExplanation;
+    public UILabel labelPlayerName;
+    
+    public TUUIToastPopUpChallenge()
+    {
+    }
+
+    public override void OnInit(TUEventToastPopUp theEvent)
+    {
+        this.challengeEventData = (TUEventInviteToastPopUp)theEvent;
+        // A challenge result event closes the toast without sending any answer.
+        TUEvent.instance.AddEventListener<InviteResultChallengeResultEvent>(this, this.ChallengeCancelled);
+        this.labelTitle.text = TextManager.Text(TextID.UIGameChallengeToastPopupTitle);
+        this.labelExplanation.text = "Accept Challenge from";
+        this.labelPlayerName.text = this.challengeEventData.eventChallengeInvite.senderDisplayName + "?";
+    }
+
+    private void Update()
+    {
+        // Key presses are ignored while chat has input focus, so typing Y or N does not answer.
+        if (InputManager.CurrentContext() == InputToAction.TCC.Chat)
+        {
+            return;
+        }
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.TCC.InGame))
+        {
+            this.OnYesClicked();
+        }
+        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.TCC.InGame))
+        {
+            this.OnNoClicked();
+        }
+    }
+
+    public void OnYesClicked()
+    {
+        // The answer is sent before hiding; the toast then fades and is destroyed.
+        this.challengeEventData.challengeComponent.AcceptChallengeInvite();
+        base.Hide();
+    }
+
+    public void OnNoClicked()
+    {
+        this.challengeEventData.challengeComponent.DeclineChallengeInvite();
+        base.Hide();
+    }
+
+    public override void ContentRefresh(TUEventToastPopUp theEvent)
+    {
+    }
+
+    private void ChallengeCancelled(InviteResultChallengeResultEvent innerEvent)
+    {
+        this.Hide();
+    }
+}

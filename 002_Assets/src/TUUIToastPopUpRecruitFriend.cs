@@ -1,0 +1,32 @@
+using TFUMod;
+using UnityEngine;
+
+/// <summary>
+/// Recruit pop-up: both buttons dispatch the same cancel event before hiding.
+/// </summary>
+public class TUUIToastPopupRecruitFriend : TUUIToastPopUpBase
+{
+	public override void OnInit(ToastPopUpData data)
+	{	
+	}
+	
+	private void OnRecruitClick()
+	{
+		Hooks.OpenURL("https://www.game-community.example/community/recruit-a-friend");
+		// Both handlers pass true as the event's default value.
+		bool defaultValue = true;
+		EventManager.instance.DispatchEvent<ToastPopUpCancelEventData>(new ToastPopUpCancelEventData(), defaultValue);
+		Hide();
+	}
+	
+	private void OnCancelClick()
+	{
+		bool defaultValue = true;
+		EventManager.instance.DispatchEvent<ToastPopUpCancelEventData>(new ToastPopUpCancelEventData(), defaultValue);
+		Hide();
+	}
+	
+	public override void ContentRefresh(ToastPopUpData data)
+	{
+	}
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class TUUIToastPopupMatchmaking : TUUIToastPopUpBase {
+
+	public GameObject labelProgressTextObject;
+	public GameObject abandonObject;
+	public GameObject goNowObject;
+
+	private UILabel labelProgressText ; 
+
+	// Use this for initialization
+	void Awake () {
+		labelProgressText = labelProgressTextObject.GetComponent<UILabel>();
+	}
+	
+	public override void OnInit (ToastPopUpData data)
+	{
+		ToastPopUpMatchmakingData toastPopUpMatchmakingData = (ToastPopUpMatchmakingData)data;
+		if(toastPopUpMatchmakingData != null)
+		{
+			// A null value keeps the previous progress text on screen.
+			if(toastPopUpMatchmakingData.newValue != null)
+			{
+				labelProgressText.text = toastPopUpMatchmakingData.newValue;
+			}
+		}
+	}
+	
+	public override void ContentRefresh (ToastPopUpData data)
+	{
+		Init(data);	
+	}
+	
+}

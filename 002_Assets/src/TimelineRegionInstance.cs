@@ -1,0 +1,6 @@
+using Fabric;
+using UnityEngine;
+
+public class TimelineRegionInstance : ComponentInstance {
+  public bool _regionIsActive = false;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TutorialClearObjectiveComponent : TutorialActionComponent
+{
+    public override void DoActions(GameObject player, params object[] data)
+    {
+        UITutorialObjective.Instance.ClearObjective();
+        SetComplete(player);
+    }
+}

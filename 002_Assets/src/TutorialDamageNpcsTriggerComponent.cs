@@ -1,0 +1,7 @@
+/// <summary>
+/// Marker subclass distinguishing damage goals.
+/// </summary>
+public class TutorialDamageNpcsTriggerComponent : TutorialNpcTriggerComponent
+{
+
+}

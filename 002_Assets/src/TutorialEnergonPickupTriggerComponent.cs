@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker trigger with no members of its own.
+/// </summary>
+public class TutorialEnergonPickupTriggerComponent : TutorialTriggerComponent
+{
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class TutorialHangarOverviewComponent : TutorialActionComponent
+{
+	public enum Show
+	{
+		Show,
+		Hide
+	}
+
+	public Show show;
+
+	/// <summary>
+	/// Toggles the overview and completes at once, without waiting for anything.
+	/// </summary>
+	public override void DoActions(GameObject a, params object[] data)
+	{
+		if (show == Show.Show)
+		{
+			ClientFunctions.ShowUIOverview(true);
+		}
+		else
+		{
+			ClientFunctions.ShowUIOverview(false);
+		}
+
+		// Send a message that the component is complete
+		SetComplete(a);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Logging;
+
+/// <summary>
+/// Adds nothing to TutorialTriggerComponent.
+/// </summary>
+public class TutorialOpenHangarTrigger : TutorialTriggerComponent
+{
+}

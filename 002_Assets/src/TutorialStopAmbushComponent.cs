@@ -1,0 +1,4 @@
+public class TutorialStopAmbushComponent : TutorialActionComponent
+{
+    public TutorialStartAmbushComponent ambushComponent;
+}

@@ -1,0 +1,133 @@
+using Jboy;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Drives the full-screen fade overlay and the loading wheel from fade and loading-wheel events
+/// sent through TUUIEventManager.
+/// </summary>
+public class UIDeploying : MonoBehaviour
+{
+    public GameObject loadingWheelObject;
+
+    public GameObject fadeToBlackObject;
+
+    public UILabel loadingLabel;
+
+    public UILabel loadingProgressLabel;
+
+    private void Start()
+    {
+        TUUIEventManager instance = TUUIEventManager.instance;
+        instance.AddEventListener<TUUIEvent_Fade>(this, new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
+        TUUIEventManager eventManager = TUUIEventManager.instance;
+        eventManager.AddEventListener<TUUIEvent_LoadingWheel>(this, new TUUIEventManager.EventDelegate<TUUIEvent_LoadingWheel>(this.OnLoadingWheelEvent));
+    }
+
+    private void OnDisable()
+    {
+        TUUIEventManager instance = TUUIEventManager.instance;
+        instance.RemoveEventListener<TUUIEvent_Fade>(new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
+        TUUIEventManager eventManager = TUUIEventManager.instance;
+        eventManager.RemoveEventListener<TUUIEvent_LoadingWheel>(new TUUIEventManager.EventDelegate<TUUIEvent_LoadingWheel>(this.OnLoadingWheelEvent));
+    }
+
+    private void OnFadeEvent(TUUIEvent_Fade fadeEvent)
+    {
+        // Stops any running fade so two coroutines never fight over the same widget alpha when
+        // fade events arrive in quick succession.
+        base.StopAllCoroutines();
+        if (fadeEvent.toBlack)
+        {
+            this.fadeToBlackObject.SetActive(true);
+            if (fadeEvent.showDeployingWheel)
+            {
+                this.loadingWheelObject.SetActive(true);
+                this.loadingLabel.text = "DEPLOYING";
+                this.loadingProgressLabel.enabled = false;
+            }
+            // With a duration of zero or less no coroutine starts, so the overlay is switched on
+            // at whatever alpha the widget already had.
+            if (fadeEvent.duration > 0f)
+            {
+                base.StartCoroutine(this.FadeToBlack(fadeEvent.duration));
+            }
+        }
+        else
+        {
+            if (fadeEvent.duration > 0f)
+            {
+                base.StartCoroutine(this.FadeFromBlack(fadeEvent.duration));
+            }
+            else
+            {
+                // An instant fade-out hides the overlay object; a timed fade-out only drives alpha
+                // to zero and leaves the object active, so IsFadeShown stays true afterwards.
+                this.fadeToBlackObject.SetActive(false);
+            }
+            this.loadingWheelObject.SetActive(false);
+        }
+    }
+
+    private IEnumerator FadeToBlack(float duration)
+    {
+        // Alpha is ramped linearly: with duration 0.5 it rises by 2 per second, so about 30 frames
+        // at 60 fps reach 1. It may overshoot 1 on the last frame.
+        UIWidget widget = GameObjectUtil.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true);
+        widget.alpha = 0f;
+        while (widget.alpha < 1f)
+        {
+            widget.alpha += 1f / duration * Time.deltaTime;
+            yield return null;
+        }
+    }
+
+    private IEnumerator FadeFromBlack(float duration)
+    {
+        UIWidget widget = GameObjectUtil.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true);
+        widget.alpha = 1f;
+        while (widget.alpha > 0f)
+        {
+            widget.alpha -= 1f / duration * Time.deltaTime;
+            yield return null;
+        }
+    }
+
+    /// <summary>
+    /// A percentage of -1 means progress is unknown and shows SYNCING with no number; 0 shows
+    /// LOADING with the number hidden.
+    /// </summary>
+    private void OnLoadingWheelEvent(TUUIEvent_LoadingWheel loadingWheelEvent)
+    {
+        bool flag = !this.loadingWheelObject;
+        if (flag)
+        {
+            Debug.LogError("loadingWheelObject is null, cannot set to be active");
+        }
+        else
+        {
+            this.loadingWheelObject.SetActive(loadingWheelEvent.isShowing);
+            bool flag2 = loadingWheelEvent.percentage == -1;
+            if (flag2)
+            {
+                this.loadingLabel.text = "SYNCING";
+                this.loadingProgressLabel.enabled = false;
+            }
+            else
+            {
+                this.loadingLabel.text = "LOADING";
+                this.loadingProgressLabel.text = loadingWheelEvent.percentage + "%";
+                this.loadingProgressLabel.enabled = (loadingWheelEvent.percentage != 0);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Reports active-in-hierarchy, so it is false if a parent is inactive even when the overlay
+    /// itself is switched on.
+    /// </summary>
+    public bool IsFadeShown()
+    {
+        return this.fadeToBlackObject.activeInHierarchy;
+    }
+}

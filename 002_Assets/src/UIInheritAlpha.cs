@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// This runs in the editor as well as in play mode.
+/// </summary>
+[ExecuteInEditMode]
+public class UIInheritAlpha : MonoBehaviour 
+	{
+
+}

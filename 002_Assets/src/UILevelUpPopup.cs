@@ -1,0 +1,104 @@
+using Fabric;
+using Game.Progression;
+using WelreLia;
+using UnityEngine;
+
+/// <summary>
+/// Level-up reward popup; its content is passed through the shared value store under "LevelUp."
+/// keys.
+/// </summary>
+public class UILevelUpPopup : TUUIBaseScene
+{
+	public void ConfirmClicked()
+	{
+		Close();
+	}
+
+	/// <summary>
+	/// Only closes, and clears the server's session unlocks, when it was shown with
+	/// closeContinuously; otherwise this does nothing.
+	/// </summary>
+	public static void Close()
+	{
+		bool value = Ckeb.instance.GetValue<bool>("LevelUp.ClearOnClose");
+		if (value)
+		{
+			NetworkUserClientState component = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>();
+			component.networkView.RPC("ClearAllSessionUnlocks", uLink.RPCMode.Server);
+			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UILevelUpPopup"));
+		}
+	}
+
+	public static void Show(Cfq powerCoreInfo, bool closeContinuously = false)
+	{
+		bool value = false;
+		bool value2 = false;
+		bool value3 = false;
+		if (powerCoreInfo.powerCoreExpandedCount > 0)
+		{
+			value2 = true;
+			Ckeb.instance.SetValue("LevelUp.HasPowerCore", true);
+		}
+		else
+		{
+			Ckeb.instance.SetValue("LevelUp.HasPowerCore", false);
+		}
+		Ckeb.instance.SetValue("LevelUp.RankIcon", powerCoreInfo.currentLevel.ToString("D3"));
+		Ckeb.instance.SetValue("LevelUp.LevelReached", powerCoreInfo.currentLevel.ToString());
+		Ckeb.instance.SetValue("LevelUp.RelicsAmount", "+" + powerCoreInfo.relicsAwarded + " Relics");
+		Ckeb.instance.SetValue("LevelUp.TuningPointsAmount", string.Format(TextManager.Text(TextID.UIHangarLevelUpTuningPointInfo), powerCoreInfo.statPointsUnlocked.ToString()));
+		switch (powerCoreInfo.powerCoreType)
+		{
+		case PowerCoreType.Common:
+			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue01");
+			value = true;
+			break;
+		case PowerCoreType.Uncommon:
+			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue02");
+			value = true;
+			break;
+		case PowerCoreType.Rare:
+			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue03");
+			value = true;
+			break;
+		case PowerCoreType.Legendary:
+			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue04");
+			value = true;
+			break;
+		}
+		Ckeb.instance.SetValue("LevelUp.PowerCoreTypeUnlocked", value);
+		// Only one advice line is shown: a power core type unlock wins over a slot expansion, and
+		// tuning point advice appears only when neither applies.
+		if (value2 && value)
+		{
+			value2 = false;
+		}
+		value3 = (!value && !value2);
+		Ckeb.instance.SetValue("LevelUp.AdviseTuningPoint", value3);
+		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreSlot", value2);
+		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreType", value);
+		Ckeb.instance.SetValue("LevelUp.ClearOnClose", closeContinuously);
+		AudioManager.PostEvent("GUI/Commander_LevelUp", EventAction.PlaySound, null);
+		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UILevelUpPopup", TUUILayer.Popup3));
+	}
+
+	public static void Show(bool closeContinuously = false)
+	{
+		GameObject localUser = Cf.GetLocalUser();
+		CharacterData character = localUser.GetComponent<NetworkUserClientState>().Character;
+		int currentLevel = character.CharacterProgressionInfo.CommanderProgressionInfo.CurrentLevel;
+		// Levels at or below zero show no popup.
+		if (currentLevel <= 0)
+		{
+			return;
+		}
+		int lastKnownLevelUp = character.lastKnownLevelUp;
+		if (lastKnownLevelUp != currentLevel)
+		{
+			Cfq powerCoreInfo = Czp.Instance.BuildLevelUpList(lastKnownLevelUp, currentLevel);
+			// The displayed level is one higher than CurrentLevel.
+			powerCoreInfo.currentLevel = currentLevel + 1;
+			Show(powerCoreInfo, closeContinuously);
+		}
+	}
+}

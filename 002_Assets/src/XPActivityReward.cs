@@ -1,0 +1,17 @@
+using System;
+
+[Serializable]
+public class XPActivityReward
+{
+	[talneria.Cfk]
+	public int rewardUid;
+
+	/// <summary>
+	/// Defaults to 1, which leaves the reward unscaled.
+	/// </summary>
+	public float mapModifier = 1f;
+
+	public Ctm faction = Ctm.NO_FACTION;
+
+	public int bonusRelics;
+}
