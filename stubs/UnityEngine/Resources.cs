@@ -1,0 +1,42 @@
+// Stand-in for the engine (UnityEngine): Resources. There are no assets in this build: loads find nothing;
+// FindObjectsOfTypeAll searches the live scene, inactive objects included.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class Resources
+    {
+        public static Object Load(string path) => null;
+        public static Object Load(string path, Type systemTypeInstance) => null;
+        public static T Load<T>(string path) where T : Object => null;
+        public static Object[] LoadAll(string path) => new Object[0];
+        public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
+        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static ResourceRequest LoadAsync(string path) => new ResourceRequest();
+        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest();
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest();
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_Done = true, m_Progress = 1f };
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static Object[] FindObjectsOfTypeAll(Type type) => EngineHost.FindObjects(type, true).ToArray();
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+            => EngineHost.FindObjects(typeof(T), true).ConvertAll(o => (T)o).ToArray();
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public ResourceRequest() { m_Done = true; m_Progress = 1f; }
+        public Object asset => null;
+    }
+
+    // A background operation (level load, resource request); done when the engine finished it.
+    public class AsyncOperation : YieldInstruction
+    {
+        internal volatile bool m_Done;
+        internal float m_Progress;
+
+        public bool isDone => m_Done;
+        public float progress => m_Progress;
+        public int priority { get; set; }
+        public bool allowSceneActivation { get; set; } = true;
+    }
+}
