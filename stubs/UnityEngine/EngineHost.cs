@@ -18,7 +18,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
         static readonly List<PendingLoad> s_PendingLoads = new List<PendingLoad>();
-        static bool s_InFrame;
 
         /// <summary>Set once Application.Quit was called.</summary>
         public static bool QuitRequested { get; private set; }
@@ -58,7 +57,6 @@ namespace UnityEngine
             LoadedLevels.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
-            s_InFrame = false;
             Time.Reset();
             Application.Reset();
             PlayerPrefs.Open(null);
@@ -68,25 +66,20 @@ namespace UnityEngine
         /// coroutines, deferred destroys, level loads (with OnLevelWasLoaded).</summary>
         public static void Frame()
         {
-            s_InFrame = true;
-            try
-            {
-                Time.BeginFrame();
-                RunStarts();
-                Time.s_InFixedStep = true;
-                foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "FixedUpdate");
-                Time.s_InFixedStep = false;
-                foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "Update");
-                RunInvokes();
-                foreach (Coroutine c in Coroutines()) if (!c.m_Done && c.Ready()) c.Advance();
-                foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "LateUpdate");
-                foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "OnGUI");
-                foreach (Coroutine c in Coroutines())
-                    if (!c.m_Done && c.m_Waiting is WaitForEndOfFrame) c.Advance();
-                RunDestroys();
-                RunLoads();
-            }
-            finally { s_InFrame = false; }
+            Time.BeginFrame();
+            RunStarts();
+            Time.s_InFixedStep = true;
+            foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "FixedUpdate");
+            Time.s_InFixedStep = false;
+            foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "Update");
+            RunInvokes();
+            foreach (Coroutine c in Coroutines()) if (!c.m_Done && c.Ready()) c.Advance();
+            foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "LateUpdate");
+            foreach (MonoBehaviour b in Behaviours()) if (Runs(b)) Call(b, "OnGUI");
+            foreach (Coroutine c in Coroutines())
+                if (!c.m_Done && c.m_Waiting is WaitForEndOfFrame) c.Advance();
+            RunDestroys();
+            RunLoads();
         }
 
         /// <summary>Runs frames (with a short sleep) until done() or the timeout; true if done.</summary>
@@ -232,7 +225,7 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float delay)
         {
-            foreach (var p in s_PendingDestroy) if (ReferenceEquals(p.Key, obj)) return;
+            if (s_PendingDestroy.Exists(p => ReferenceEquals(p.Key, obj))) return;
             s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
@@ -241,7 +234,7 @@ namespace UnityEngine
             foreach (var p in s_PendingDestroy.ToArray())
             {
                 if (p.Value > Time.time) continue;
-                s_PendingDestroy.Remove(p);
+                s_PendingDestroy.RemoveAll(x => ReferenceEquals(x.Key, p.Key));
                 if (!p.Key.m_Destroyed) DestroyNow(p.Key);
             }
         }
@@ -256,13 +249,13 @@ namespace UnityEngine
                     foreach (GameObject g in tree)
                         foreach (Component c in g.m_Components.ToArray()) if (c is MonoBehaviour b) EndBehaviour(b);
                     Transform t = go.transform;
-                    t.m_Parent?.m_Children.Remove(t);
+                    t.m_Parent?.m_Children.RemoveAll(x => ReferenceEquals(x, t));
                     t.m_Parent = null;
                     foreach (GameObject g in tree)
                     {
                         foreach (Component c in g.m_Components) c.m_Destroyed = true;
+                        s_GameObjects.RemoveAll(x => ReferenceEquals(x, g));
                         g.m_Destroyed = true;
-                        s_GameObjects.Remove(g);
                     }
                     break;
                 case Transform _:
@@ -270,14 +263,14 @@ namespace UnityEngine
                     break;
                 case Component comp:
                     if (comp is MonoBehaviour mb) EndBehaviour(mb);
-                    comp.m_GameObject?.m_Components.Remove(comp);
+                    comp.m_GameObject?.m_Components.RemoveAll(x => ReferenceEquals(x, comp));
                     comp.m_Destroyed = true;
                     break;
                 case ScriptableObject so:
                     Call(so, "OnDisable");
                     Call(so, "OnDestroy");
+                    s_ScriptableObjects.RemoveAll(x => ReferenceEquals(x, so));
                     so.m_Destroyed = true;
-                    s_ScriptableObjects.Remove(so);
                     break;
                 default:
                     obj.m_Destroyed = true;
