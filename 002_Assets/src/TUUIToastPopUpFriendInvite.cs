@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Friend invite toast; a Y or N key press or a button sends the reply for the inviter.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Mission result toast that builds one row of name, score and time labels per player from template

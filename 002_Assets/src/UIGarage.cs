@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using Game.Progression.LevellingData;
 using JsonFx.Json;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class UIGarage : MonoBehaviour
 {

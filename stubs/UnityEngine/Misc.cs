@@ -1,6 +1,6 @@
-// Stand-in for the engine (UnityEngine): gizmos, the profiler, the cursor, web cams, movies and the legacy
-// GUIText/GUITexture and NetworkView components. They keep their values; nothing is drawn, played or measured
-// beyond what .NET reports.
+// Stand-in for the engine (UnityEngine): gizmos, the profiler, the cursor, web cams, movies, text assets and the
+// legacy GUIText/GUITexture and NetworkView components. They keep their values; nothing is drawn, played or
+// measured beyond what .NET reports.
 using System;
 
 namespace UnityEngine
@@ -66,6 +66,14 @@ namespace UnityEngine
         public void Pause() { }
     }
 
+    public partial class WWW
+    {
+        private MovieTexture m_Movie;
+
+        /// <summary>The download as a movie: one that never becomes ready (nothing decodes it).</summary>
+        public MovieTexture movie { get { return m_Movie ?? (m_Movie = new MovieTexture()); } }
+    }
+
     public sealed class GUIText : Behaviour
     {
         public string text { get; set; } = "";
@@ -79,4 +87,11 @@ namespace UnityEngine
 
     /// <summary>The legacy networking's view component; the game's networking is uLink's.</summary>
     public sealed class NetworkView : Behaviour { }
+
+    /// <summary>A text or binary file among the assets.</summary>
+    public class TextAsset : Object
+    {
+        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+        public byte[] bytes { get; internal set; } = new byte[0];
+    }
 }
