@@ -106,14 +106,7 @@ public partial class Patcher : MonoBehaviour
             if (!Chars.IsNullOrWhiteSpace(www.error))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.Error + www.error);
-                progressCallback(ErrorMessages.Error + www.error, PROGRESS_NONE, null);
-                yield break;
-            }
-
-            if (www.bytes == null || www.bytes.Length <= 0)
-            {
-                Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoData);
-                progressCallback(ErrorMessages.NoData, PROGRESS_NONE, null);
+                progressCallback(ErrorMessages.Error + www.error, PROGRESS_DONE, null);
                 yield break;
             }
 
@@ -121,7 +114,7 @@ public partial class Patcher : MonoBehaviour
             if (!www.HasStatusCode(out statusCode))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoStatusCode);
-                progressCallback(ErrorMessages.NoStatusCode, PROGRESS_NONE, null);
+                progressCallback(ErrorMessages.NoStatusCode, PROGRESS_DONE, null);
                 yield break;
             }
 
@@ -140,15 +133,22 @@ public partial class Patcher : MonoBehaviour
                 // unexpected
                 default:
                     Logging.Logger.Error(GameLog.GAME, ErrorMessages.UnexpectedStatusCode + statusCode.Value);
-                    progressCallback(ErrorMessages.UnexpectedStatusCode + statusCode.Value, PROGRESS_NONE, null);
+                    progressCallback(ErrorMessages.UnexpectedStatusCode + statusCode.Value, PROGRESS_DONE, null);
                     yield break;
+            }
+
+            if (www.bytes == null || www.bytes.Length <= 0)
+            {
+                Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoData);
+                progressCallback(ErrorMessages.NoData, PROGRESS_DONE, null);
+                yield break;
             }
 
             string contentType;
             if (!www.HasContentType(out contentType))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoContentType);
-                progressCallback(ErrorMessages.NoContentType, PROGRESS_NONE, null);
+                progressCallback(ErrorMessages.NoContentType, PROGRESS_DONE, null);
                 yield break;
             }
 
@@ -156,7 +156,7 @@ public partial class Patcher : MonoBehaviour
             {
                 string err = ErrorMessages.GetInvalidContentTypeMessage(contentType, MimeTypeXmlText);
                 Logging.Logger.ErrorConcat(GameLog.GAME, err, " url: ", www.url);
-                progressCallback(err, PROGRESS_NONE, null);
+                progressCallback(err, PROGRESS_DONE, null);
                 yield break;
             }
 
@@ -180,16 +180,16 @@ public partial class Patcher : MonoBehaviour
 
             if (exception != null)
             {
-                progressCallback("Corrupt update client data.", PROGRESS_NONE, null);
+                progressCallback("Corrupt update client data.", PROGRESS_DONE, null);
             }
             else if (patchInfo == null)
             {
-                progressCallback("Corrupt update client data.", PROGRESS_NONE, null);
+                progressCallback("Corrupt update client data.", PROGRESS_DONE, null);
             }
             else if (!patchInfo.Action.HasValue)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoPatchAction);
-                progressCallback("Corrupt update client data.", PROGRESS_NONE, null);
+                progressCallback("Corrupt update client data.", PROGRESS_DONE, null);
             }
             else
             {
@@ -233,14 +233,14 @@ public partial class Patcher : MonoBehaviour
             if (!Chars.IsNullOrWhiteSpace(www.error))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.Error + www.error);
-                progressCallback(ErrorMessages.Error + www.error, PROGRESS_NONE);
+                progressCallback(ErrorMessages.Error + www.error, PROGRESS_DONE);
                 yield break;
             }
 
             if (www.bytes == null || www.bytes.Length <= 0)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoData);
-                progressCallback(ErrorMessages.NoData, PROGRESS_NONE);
+                progressCallback(ErrorMessages.NoData, PROGRESS_DONE);
                 yield break;
             }
 
@@ -248,14 +248,14 @@ public partial class Patcher : MonoBehaviour
             if (!www.HasStatusCode(out statusCode))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoStatusCode);
-                progressCallback(ErrorMessages.NoStatusCode, PROGRESS_NONE);
+                progressCallback(ErrorMessages.NoStatusCode, PROGRESS_DONE);
                 yield break;
             }
 
             if (statusCode.Value != 200)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.UnexpectedStatusCode + statusCode.Value);
-                progressCallback(ErrorMessages.UnexpectedStatusCode + statusCode.Value, PROGRESS_NONE);
+                progressCallback(ErrorMessages.UnexpectedStatusCode + statusCode.Value, PROGRESS_DONE);
                 yield break;
             }
 
@@ -264,7 +264,7 @@ public partial class Patcher : MonoBehaviour
             if (!www.HasContentType(out contentType))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoContentType);
-                progressCallback(ErrorMessages.NoContentType, PROGRESS_NONE);
+                progressCallback(ErrorMessages.NoContentType, PROGRESS_DONE);
                 yield break;
             }
 
@@ -277,7 +277,7 @@ public partial class Patcher : MonoBehaviour
             catch (Exception ex)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.UnableToWritePatcherToDisk + ex.Message);
-                progressCallback(ErrorMessages.UnableToWritePatcherToDisk + ex.Message, PROGRESS_NONE);
+                progressCallback(ErrorMessages.UnableToWritePatcherToDisk + ex.Message, PROGRESS_DONE);
                 yield break;
             }
         }
@@ -311,14 +311,14 @@ public partial class Patcher : MonoBehaviour
             if (!Chars.IsNullOrWhiteSpace(www.error))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.Error + www.error);
-                progressCallback(ErrorMessages.Error + www.error, PROGRESS_NONE);
+                progressCallback(ErrorMessages.Error + www.error, PROGRESS_DONE);
                 yield break;
             }
 
             if (www.bytes == null || www.bytes.Length <= 0)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoData);
-                progressCallback(ErrorMessages.NoData, PROGRESS_NONE);
+                progressCallback(ErrorMessages.NoData, PROGRESS_DONE);
                 yield break;
             }
 
@@ -326,14 +326,14 @@ public partial class Patcher : MonoBehaviour
             if (!www.HasStatusCode(out statusCode))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoStatusCode);
-                progressCallback(ErrorMessages.NoStatusCode, PROGRESS_NONE);
+                progressCallback(ErrorMessages.NoStatusCode, PROGRESS_DONE);
                 yield break;
             }
 
             if (statusCode.Value != 200)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.UnexpectedStatusCode + statusCode.Value);
-                progressCallback(ErrorMessages.UnexpectedStatusCode + statusCode.Value, PROGRESS_NONE);
+                progressCallback(ErrorMessages.UnexpectedStatusCode + statusCode.Value, PROGRESS_DONE);
                 yield break;
             }
 
@@ -342,7 +342,7 @@ public partial class Patcher : MonoBehaviour
             if (!www.HasContentType(out contentType))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.NoContentType);
-                progressCallback(ErrorMessages.NoContentType, PROGRESS_NONE);
+                progressCallback(ErrorMessages.NoContentType, PROGRESS_DONE);
                 yield break;
             }
 
@@ -355,7 +355,7 @@ public partial class Patcher : MonoBehaviour
             catch (Exception ex)
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.UnableToWritePatchToDisk + ex.Message);
-                progressCallback(ErrorMessages.UnableToWritePatchToDisk + ex.Message, PROGRESS_NONE);
+                progressCallback(ErrorMessages.UnableToWritePatchToDisk + ex.Message, PROGRESS_DONE);
                 yield break;
             }
         }
@@ -372,11 +372,11 @@ public partial class Patcher : MonoBehaviour
             if (Verify(patchInfo.PatchSig, PatchPath))
                 ApplyPatch(PatchPath);
             else
-                progressCallback(ErrorMessages.PatchFailedSigCheck, PROGRESS_NONE);
+                progressCallback(ErrorMessages.PatchFailedSigCheck, PROGRESS_DONE);
         }
         else
         {
-            progressCallback(ErrorMessages.PatcherFailedSigCheck, PROGRESS_NONE);
+            progressCallback(ErrorMessages.PatcherFailedSigCheck, PROGRESS_DONE);
         }
     }
 

@@ -159,9 +159,8 @@ public class UIPatcher : MonoBehaviour
                     return;
                 }
 
-                // Reaching full progress with no patch info counts as a failed check, whatever the
-                // error text says.
-                m_CurrentState = EState.CHECK_ERROR;
+                // Full progress with no patch info: an error text is a failed check, none is "no update".
+                m_CurrentState = Cgh.IsNullOrWhiteSpace(m_ErrorMessageRaw) ? EState.DONE : EState.CHECK_ERROR;
             }
         });
     }
