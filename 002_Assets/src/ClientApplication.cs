@@ -605,7 +605,10 @@ public class ClientApplication : uLink.MonoBehaviour
     CHANGE_SERVER,
     LOADING_GAME_MODE,
     IN_GAME,
-    IN_GAME_SPECTATING
+    IN_GAME_SPECTATING,
+    COMPANION_APP_ERROR,
+    CHANGE_MODE,
+    LOADSCENE
   }
 
   private void HandleError(AppErrorCode code, string description)

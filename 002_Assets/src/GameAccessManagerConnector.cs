@@ -43,6 +43,43 @@ public class GameAccessManagerConnector : MonoBehaviour
 		}
 	}
 
+	public static GameAccessManagerConnector Create()
+	{
+		return new GameObject("GameAccessManagerConnector").AddComponent<GameAccessManagerConnector>();
+	}
+
+	/// <summary>
+	/// Fetches the lobby list, then hands on the client parameters built from it and the given CDN
+	/// address and index version, or the message of a failed fetch.
+	/// </summary>
+	public void Connect(string lobbyHost, string gameCdnAddress, int bundleIndexVersion, Action<ClientParameters> successCallback, Action<string> failureCallback)
+	{
+		Fetch();
+		StartCoroutine(HandOn(gameCdnAddress, bundleIndexVersion, successCallback, failureCallback));
+	}
+
+	private IEnumerator HandOn(string gameCdnAddress, int bundleIndexVersion, Action<ClientParameters> successCallback, Action<string> failureCallback)
+	{
+		while (IsFetching)
+		{
+			yield return null;
+		}
+		if (GameOffline)
+		{
+			failureCallback(Message ?? OfflineMessage);
+			yield break;
+		}
+		ClientParameters clientParameters = new ClientParameters();
+		clientParameters.defaultLobby = DefaultLobby;
+		clientParameters.lobbyHosts = Lobbies;
+		if (!Cgh.IsNullOrWhiteSpace(gameCdnAddress))
+		{
+			clientParameters.gameCdnAddress = gameCdnAddress;
+		}
+		clientParameters.bundleIndexVersion = bundleIndexVersion;
+		successCallback(clientParameters);
+	}
+
 	private IEnumerator Connect()
 	{
 		try
