@@ -50,6 +50,7 @@ namespace UnityEngine
         public static bool supportsGyroscope => false;
         public static bool supportsAccelerometer => false;
         public static bool supportsLocationService => false;
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => false;
     }
 
     public enum DeviceType
