@@ -1,4 +1,3 @@
-using OneEuroFilterNamespace;
 using UnityEngine;
 using Logging;
 using Jboy;

@@ -1,5 +1,4 @@
 using Fabric;
-using JsonFx.Json;
 using Jboy;
 using Logging;
 using System.Collections;

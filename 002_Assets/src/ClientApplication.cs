@@ -1,4 +1,3 @@
-using Jboy.Core;
 using Logging;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using Ionic.Zlib;
-using JsonFx.Json;
 using Jboy;
 using Logging;
 using System;

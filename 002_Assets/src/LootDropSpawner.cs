@@ -5,7 +5,6 @@ using UnityEngine;
 using WelreLia;
 using uLink;
 using Logging;
-using Trinity;
 
 public class LootDropSpawner : uLink.MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
-using JsonFx.Json;
 
 [System.Serializable]
 public class LootDropTableEntry 

@@ -3,7 +3,7 @@ using UnityEngine;
 using AudioEventField = Cul;
 using StringChecks = Cgh;
 using AudioEventArgs = Fabric.Cscb;
-using AudioEventAction = Fabric.Cocb;
+using AudioEventAction = Fabric.ActionType;
 using TextArguments = Cxq;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using HarmonyResources;
 using TFUtilities;
 using LobbySystemShared;
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using JsonFx.Json;
 using UnityEngine;
 using Game.Progression.SaveData;
 using Game.Progression.Session;

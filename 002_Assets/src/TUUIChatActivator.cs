@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
-using InControl;
 using Logging;
 using UnityEngine;
 using uLink;

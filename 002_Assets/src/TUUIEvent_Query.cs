@@ -1,5 +1,4 @@
 using Jboy;
-using JsonFx.Json;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using Fabric;
 using UnityEngine;
-using JsonFx.Json;
 using Jboy;
 using Logging;
 using WelreLia;

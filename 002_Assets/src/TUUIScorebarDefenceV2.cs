@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Fabric;
 using UnityEngine;
-using JsonFx.Json;
 using Jboy;
 using Logging;
 using WelreLia;

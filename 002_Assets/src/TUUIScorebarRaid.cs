@@ -1,5 +1,4 @@
 using talneria;
-using tv.tunnel.client;
 using WelreLia;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Syvinex.Core;
 using UnityEngine;
 
 /// <summary>

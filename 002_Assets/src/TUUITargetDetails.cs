@@ -1,5 +1,4 @@
 using System;
-using Syvinex.Core;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
-using VFVisualEditor;
 
 /// <summary>
 /// Stores a collection of commands.

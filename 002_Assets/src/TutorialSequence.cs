@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
-using Jboy.Common;
 using Logging;
 using Internal.TUUI;
 using UnityEngine;

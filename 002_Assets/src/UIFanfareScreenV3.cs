@@ -5,7 +5,6 @@ using Fabric;
 using Game;
 using Game.Progression;
 using Game.Progression.Session;
-using JsonFx.Json;
 using Logging;
 using UnityEngine;
 

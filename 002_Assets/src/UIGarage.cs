@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Game.Progression.LevellingData;
-using JsonFx.Json;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

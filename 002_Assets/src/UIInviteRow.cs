@@ -1,5 +1,4 @@
 using Jboy;
-using Jboy.Core;
 using Logging;
 using UnityEngine;
 

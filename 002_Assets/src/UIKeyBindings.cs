@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Jboy;
-using JsonFx.Json;
 using Logging;
 using UnityEngine;
 

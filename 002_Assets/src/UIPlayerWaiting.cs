@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Progression;
-using Jboy.Localization;
-using Jboy.Messaging;
 using Logging;
 using UnityEngine;
 
@@ -87,7 +85,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		AudioManager.PlayMusic("Music_PreMatch");
 		Fabric.SwitchPresetData switchPresetData = new Fabric.SwitchPresetData();
 		switchPresetData._targetPreset = "Mixer_PreMatch";
-		AudioManager.PostEvent("DynamicMixer", Fabric.Cocb.SwitchPreset, switchPresetData);
+		AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, switchPresetData);
 		if (!RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser)
 		{
 			NetworkUserSingleton.OnNetworkUserReady += OnUserInstantiated;
@@ -685,12 +683,12 @@ public class UIPlayerWaiting : MonoBehaviour
 			{
 				if (num != m_NextGameAudioTimer && num != 0)
 				{
-					AudioManager.PostEvent("GUI/Generic/TimerTick", Fabric.Cocb.PlaySound);
+					AudioManager.PostEvent("GUI/Generic/TimerTick", Fabric.ActionType.PlaySound);
 					m_NextGameAudioTimer = num;
 				}
 				else if (num != m_NextGameAudioTimer && num == 0)
 				{
-					AudioManager.PostEvent("GUI/Generic/TimerTickLast", Fabric.Cocb.PlaySound);
+					AudioManager.PostEvent("GUI/Generic/TimerTickLast", Fabric.ActionType.PlaySound);
 					m_NextGameAudioTimer = num;
 				}
 			}

@@ -1,0 +1,2 @@
+global using Cqi = EnumExtensions;
+global using Cocb = Fabric.ActionType;
