@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 namespace TFUMod
 {

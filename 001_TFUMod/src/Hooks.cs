@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 namespace TFUMod
 {

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using FlagsField = Cmf;
+using GameAccess = Cnf;
 
 [System.Serializable]
 public class AnimTransitionInfo

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Logging;
 using UnityEngine;
+using EnumFlagsDisplay = Cnf;
 
 public class AnimationEventHandler : MonoBehaviour {
   ////////////////////////

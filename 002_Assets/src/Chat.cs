@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using PropertySystem;
+using TextType = Ccs;
 
 /// <summary>
 /// Client chat window. It holds all channels in one list, capped at maxEntries, and sends messages

@@ -1,6 +1,7 @@
 using Logging;
 using System;
 using UnityEngine;
+using DisplayName = PlayerDisplayName;
 
 /// <summary>
 /// Client side of player challenges. It holds at most one outgoing and one incoming invite. Most

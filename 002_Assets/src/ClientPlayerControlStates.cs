@@ -1,5 +1,7 @@
 using UnityEngine;
 using PropertySystem;
+using Property = PropertySystem.SyncPropertyAttribute;
+using Flags = PropertySystem.PropertyFlags;
 
 //-----------------------------------------------
 // Normalized direction packed into 30 bits

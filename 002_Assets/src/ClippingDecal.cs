@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using Poly = DecalPolygon;
 
 /// <summary>
 /// Decal whose mesh is the hit object's triangles clipped to a box around the decal.

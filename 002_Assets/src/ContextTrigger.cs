@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TUUINotification;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 {

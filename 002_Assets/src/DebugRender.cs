@@ -1,5 +1,8 @@
 using System.Collections;
 using UnityEngine;
+using Capsule = CollisionCapsule;
+using Cone = CollisionCone;
+using Sphere = CollisionSphere;
 /// <summary>
 /// Draws debug lines each frame after the camera renders. Lines queued through the static Draw
 /// methods last one rendered frame because Update clears both lists.

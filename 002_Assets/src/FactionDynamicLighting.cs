@@ -1,4 +1,5 @@
 using UnityEngine;
+using MatchScore = IGameUI;
 
 /// <summary>
 /// Shifts the RenderTweener fraction toward the team with more lives left, with -1..1 mapping to

@@ -3,6 +3,8 @@ using UnityEngine;
 using uLink;
 using SyncStructs;
 using System.Collections.Generic;
+using MessageCenter = IGameUI;
+using NetworkState = Co;
 
 [RequireComponent(typeof(uLinkNetworkView))]
 public class NetPlayerClient : uLink.MonoBehaviour

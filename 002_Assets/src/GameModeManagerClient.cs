@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Jboy;
 using Logging;
+using ServerStates = Cmo;
 
 /// <summary>
 /// Client half of the match rules: sets up per-mode components when a mode loads and answers

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Language = TextLookup;
 
 [Serializable]
 public class GroundBridgeNodeData : ScriptableObject 

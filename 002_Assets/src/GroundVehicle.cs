@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Fabric;
 using Logging;
 using UnityEngine;
+using MathUtils = MathExtensions;
 
 [RequireComponent(typeof(AntiRollBars))]
 [Serializable]

@@ -1,5 +1,6 @@
 using WelreLia;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 public class GroundbridgeQuickMatch : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using DisplayName = PlayerDisplayName;
 
 /// <summary>
 /// Client view of the local player's group, rebuilt from the synced groupInfo property whenever the

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Logging;
 using UnityEngine;
+using ND = IGameUI;
 
 /// <summary>
 /// The InputManager provides a single interface for querying mouse and keyboard actions.  It manages mapping key presses

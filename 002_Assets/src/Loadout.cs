@@ -3,6 +3,8 @@ using UnityEngine;
 using WelreLia;
 using PropertySystem;
 using ItemTools;
+using SyncType = PropertySystem.PropertyFlags;
+using SyncVar = PropertySystem.SyncPropertyAttribute;
 
 /// <summary>
 /// A bot setup with its skin, tint, consumables, shields, power cores and probe, synced to all

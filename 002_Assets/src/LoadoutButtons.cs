@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
+using PointOfSale = MarketplaceCatalog;
+using Profile = Ch;
 
 /// <summary>
 /// Hangar loadout panel: reads the selected bot's installed items and publishes display state as

@@ -3,6 +3,7 @@ using UnityEngine;
 using uLink;
 using TUUI;
 using WelreLia;
+using EnumFlagsDisplay = Cnf;
 
 public class LogicCapturePoint : KOTHCapturePointComponent
 {

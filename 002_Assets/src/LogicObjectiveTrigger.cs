@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Promotion.Missions;
 using Logging;
+using BitMask = Cmf;
 
 /* 
  * Handles what happens when you enter a capture point, such as

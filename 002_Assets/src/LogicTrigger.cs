@@ -64,7 +64,7 @@ public class LogicTrigger : MonoBehaviour
 			{
 				if (trigger.objective.IsUidValid())
 				{
-					CampaignObjectiveProvider.RegisterListener(trigger.objective, new CampaignObjectiveProvider.ObjectiveListener(Callback), trigger.targetValue );
+					CampaignObjectiveProvider.RegisterListener(trigger.objective, new ObjectiveChangedCallback(Callback), trigger.targetValue );
 				}
 			}
 			
@@ -88,7 +88,7 @@ public class LogicTrigger : MonoBehaviour
 	{
 		foreach (Trigger trigger in triggers)
 		{
-			CampaignObjectiveProvider.DeRegisterListener(trigger.objective, new CampaignObjectiveProvider.ObjectiveListener(Callback));
+			CampaignObjectiveProvider.DeRegisterListener(trigger.objective, new ObjectiveChangedCallback(Callback));
 		}
 	}
 	

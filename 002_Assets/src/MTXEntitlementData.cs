@@ -1,5 +1,7 @@
 using System;
 using PropertySystem;
+using PropertyField = PropertySystem.SyncPropertyAttribute;
+using PropertyFlag = PropertySystem.PropertyFlags;
 
 /// <summary>
 /// Entitlement chosen by a player at the end of a battle.

@@ -1,5 +1,7 @@
 using System;
 using PropertySystem;
+using PropertyField = PropertySystem.SyncPropertyAttribute;
+using PropertyFlag = PropertySystem.PropertyFlags;
 
 /// <summary>
 /// Represents a pending delta to the player's wallet.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using PropertySystem;
+using PropertyField = PropertySystem.SyncPropertyAttribute;
+using PropertyFlag = PropertySystem.PropertyFlags;
 
 /// <summary>
 /// Collection of pending additions/subtractions to the wallet, to be committed atomically.

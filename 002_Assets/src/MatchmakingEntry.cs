@@ -1,4 +1,6 @@
 using Logging;
+using EnumDisplay = Cmf;
+using EnumDisplayMode = Cnf;
 
 /// <summary>
 /// One queued request, keyed only by recepientCharId; state, skill score and wait time are packed

@@ -1,6 +1,7 @@
 using System;
 using PropertySystem;
 using uLink;
+using SyncMode = PropertySystem.PropertyFlags;
 
 [Serializable]
 public class MatchmakingInfo {

@@ -1,6 +1,8 @@
 using Logging;
 using uLink;
 using UnityEngine;
+using EnumDisplay = Cmf;
+using EnumDisplayMode = Cnf;
 
 /// <summary>
 /// Tuning constants and lookup tables for matchmaking; the enums here are matched elsewhere by

@@ -7,6 +7,7 @@ using WelreLia;
 using TFUBeaconTypes;
 using Logging;
 using Assembly_CSharp.src.Weapon;
+using Helper = MathExtensions;
 
 public class NPCClient : uLink.MonoBehaviour
 {

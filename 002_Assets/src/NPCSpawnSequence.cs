@@ -1,5 +1,6 @@
 using UnityEngine;
 using WelreLia;
+using FlagsDisplay = Cmf;
 
 public class NPCSpawnSequence : MonoBehaviour, ITrackedEntity, IMapIconData
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Logging;
 using TUUIndex;
+using FlagsEditor = Cmf;
 
 
 /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Logging;
 using UnityEngine;
+using GameItem = Cko;
 
 [Serializable]
 public class ItemUnlocks

@@ -100,7 +100,7 @@ public sealed class Objectives
 		}
 	}
 
-	public static void RegisterListener(int objectiveId, ObjectiveChangedCallback callback, int value)
+	public static void RegisterListener(int objectiveId, ObjectiveChangedCallback callback, int value = 0)
 	{
 		ObjectiveListener listener = new ObjectiveListener(callback, value);
 		if (Objectives.Instance.listeners.ContainsKey(objectiveId))

@@ -5,6 +5,8 @@ using Fabric;
 using Logging;
 using WelreLia;
 using UnityEngine;
+using CapsuleData = CollisionCapsule;
+using MathUtils = MathExtensions;
 
 public class PlayerControlClient : PlayerControl
 {

@@ -2,6 +2,8 @@ using Logging;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Cone = CollisionCone;
+using MathUtils = MathExtensions;
 
 public class PlayerTargeting : MonoBehaviour
 {

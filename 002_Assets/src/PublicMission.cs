@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using Logging;
+using Assets.Scripts.Game.Events.Systems;
 
 public class PublicMission : uLink.MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using System.Collections;
 using Fabric;
 using UnityEngine;
+using HUD = IGameUI;
 /// <summary>
 /// Minimap icon that follows this object. It swaps its icon by side, group and death, and it is
 /// pinned at the minimap edge when out of range.

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using uLink;
 using talneria;
+using HUD = IGameUI;
 
 /// <summary>
 /// Client side of raids. It shows start and end messages, raises RaidWarning, sets raid objectives

@@ -2,6 +2,7 @@ using System;
 
 using UnityEngine;
 using Fabric;
+using MathUtils = MathExtensions;
 
 [AddComponentMenu("Fabric/Components/RandomPreloadableAudioComponent")]
 public class RandomPreloadableAudioComponent : FabricComponent

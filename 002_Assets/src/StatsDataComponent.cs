@@ -1,5 +1,6 @@
 using PropertySystem;
 using System;
+using SyncTarget = PropertySystem.PropertyFlags;
 
 /// <summary>
 /// Per-faction end-of-match stats and medals; stats sync only to others, medals to everyone.

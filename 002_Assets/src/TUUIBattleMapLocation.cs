@@ -2,6 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System;
 using PropertySystem;
+using Tier = Cvn;
 
 /// <summary>
 /// Shows one battle map location: publishes its name and lock state to the UI controller on wake,

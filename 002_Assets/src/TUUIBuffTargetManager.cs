@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Buff = BuffDataContainer;
 
 /// <summary>
 /// Shows up to three buff icons on the current target, highlighted ones first, and ticks their fill

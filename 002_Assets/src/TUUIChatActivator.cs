@@ -4,6 +4,7 @@ using InControl;
 using Logging;
 using UnityEngine;
 using uLink;
+using Filter = Cds;
 
 /// <summary>
 /// Start falls back to GetComponent when popupController is not assigned, and the attribute

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Chat;
+using Filter = Cds;
 
 /// <summary>
 /// Holds chat state and options that outlive the window: tabs, private conversations, unread counts

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Filter = Cds;
 
 /// <summary>
 /// Builds the colored NGUI label for one chat line from its channel, sender type and sender name.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Filter = Cds;
 
 /// <summary>
 /// On right-click of a chat line, fills the DataStore with menu labels for that sender and asks for

@@ -213,17 +213,17 @@ public class TUUICombatTooltips : MonoBehaviour
 	/// <summary>
 	/// Categories other than Defensive, Offensive and Utility use defaultColor.
 	/// </summary>
-	Color GetCategoryColor(GlobalTypes.ModuleSlot.ModuleCategory category)
+	Color GetCategoryColor(AbilityCategory category)
 	{
-		if(category == GlobalTypes.ModuleSlot.ModuleCategory.Defensive)
+		if(category == AbilityCategory.Defensive)
 		{
 			return defensiveColor;
 		}
-		else if (category == GlobalTypes.ModuleSlot.ModuleCategory.Offensive)
+		else if (category == AbilityCategory.Offensive)
 		{
 			return offensiveColor;
 		}
-		else if(category == GlobalTypes.ModuleSlot.ModuleCategory.Utility)
+		else if(category == AbilityCategory.Utility)
 		{
 			return utilityColor;
 		}

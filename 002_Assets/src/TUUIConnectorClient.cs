@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Logging;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Routes interface events to server RPCs, and only while the screen that owns each event is

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using uLink;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Leader-only radial menu: Q toggles it, 1 to 8 pick IconNames entries, 9 sends "Remove", 0 closes

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 public class TUUIGroupPanelActivator : MonoBehaviour {
 

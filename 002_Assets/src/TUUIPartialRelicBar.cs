@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Animates a slider toward the partial reward fraction, filling to the top and draining once per

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Fabric;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Drives three panels (incoming countdown, progress, results), of which only the one matching

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Logging;
 using UnityEngine;
+using NetworkUser = IGameUI;
 
 public class TUUIRoot : UIRoot
 {

@@ -24,6 +24,7 @@ using TFUSinglePlayer;
 using TFUCheats;
 using TFUFrontEnd;
 using TFURTSTown;
+using Assets.Scripts.Game.Events.Systems;
 
 public class TUUIScorebarDefenceV2 : MonoBehaviour
 {

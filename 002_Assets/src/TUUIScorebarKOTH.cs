@@ -2,6 +2,7 @@ using talneria;
 using tv.tunnel.client;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Score bar for the capture-point mode: the left and right targets are set from the local faction,

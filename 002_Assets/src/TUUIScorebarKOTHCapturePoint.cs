@@ -2,6 +2,7 @@ using talneria;
 using tv.tunnel.client;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// One capture point icon on the score bar. It colours its status sprite as ally, enemy or neutral

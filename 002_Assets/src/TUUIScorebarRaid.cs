@@ -2,6 +2,7 @@ using talneria;
 using tv.tunnel.client;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Raid bar showing attacker progress as "count/target" with a matching slider, shown only while a

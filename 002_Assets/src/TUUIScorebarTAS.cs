@@ -2,6 +2,7 @@ using talneria;
 using tv.tunnel.client;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Capture-and-shield score bar: scores, boss health, buff timers, generator shield colours and

@@ -2,6 +2,7 @@ using talneria;
 using tv.tunnel.client;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Team deathmatch bar: kills against the kill limit, with the local side on the left.

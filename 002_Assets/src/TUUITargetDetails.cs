@@ -1,6 +1,7 @@
 using System;
 using Syvinex.Core;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// The target panel, which follows the proxy HUD manager's current target. It shows name, health,

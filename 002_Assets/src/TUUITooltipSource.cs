@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Sends show and hide tooltip events for this object; which input starts a show depends on the

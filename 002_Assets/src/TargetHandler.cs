@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
+using Cone = CollisionCone;
+using Sphere = CollisionSphere;
+using EnumFlagsDisplay = Cnf;
 
 [Serializable]
 public class TargetRangeInfo {

@@ -9,6 +9,7 @@ using Jboy.Common;
 using Logging;
 using Internal.TUUI;
 using UnityEngine;
+using EnumMask = Cmf;
 
 public class TutorialSequence : uLink.MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using Logging;
 using UnityEngine;
+using EnumFlagsDisplay = Cnf;
 
 /// <summary>
 /// While managing, watches the player's form, weapon and area and shows a corrective popup for the

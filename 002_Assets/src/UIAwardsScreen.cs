@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Logging;
 using WelreLia;
+using Scoreboard = Cg;
 
 /// <summary>
 /// Awards screen: one tab per enum of award UIDs, listing every award in that enum with the earned

@@ -4,6 +4,9 @@ using WelreLia;
 using System.Text.RegularExpressions;
 using System;
 using System.Linq;
+using EnumDisplay = Cmf;
+using EnumDisplayMode = Cnf;
+using Scoreboard = Cg;
 
 /// <summary>
 /// Booster popup: lists owned boosters for the selected tab filtered by category, and activates the

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Get = IGameUI;
 
 public class UIDeathScreen : TUUIBaseScene
 {

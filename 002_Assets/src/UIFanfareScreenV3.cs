@@ -8,6 +8,8 @@ using Game.Progression.Session;
 using JsonFx.Json;
 using Logging;
 using UnityEngine;
+using GameItem = Cko;
+using SessionInfo = CommanderProgressionSessionInfo;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {

@@ -5,6 +5,7 @@ using System;
 using System.Text;
 using UnityEngine;
 using AnimationOrTween;
+using ClientServices = IGameUI;
 
 /// <summary>
 /// Social panel with three friend sections (invites, online, offline) and one ignore section. Rows

@@ -6,6 +6,7 @@ using Game.Progression.LevellingData;
 using JsonFx.Json;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using Assets.Scripts.Game.Events.Systems;
 
 public class UIGarage : MonoBehaviour
 {

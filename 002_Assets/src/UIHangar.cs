@@ -3,6 +3,7 @@ using Game.MTX;
 using System;
 using System.Linq;
 using UnityEngine;
+using Frontend = IGameUI;
 
 //--------------------------------------------------------------
 // Class: UIHangar

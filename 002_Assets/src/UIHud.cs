@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Game.Progression;
 using Fabric;
 using UnityEngine;
+using Frontend = IGameUI;
 
 //--------------------------------------------------------------
 // Class: UIHud

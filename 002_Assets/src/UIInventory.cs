@@ -7,6 +7,7 @@ using UnityEngine;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Reflection;
+using EnumFlagsDisplay = Cmf;
 
 public class UIInventory : TUUIBaseScene
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using WelreLia;
 using UnityEngine;
+using GameItem = Cko;
+using LoadoutItem = HangarItemData;
 
 public class UILoadout : TUUIBaseScene
 {

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Pause menu scene. Each of logout, exit-map and surrender sets its own awaiting flag and the

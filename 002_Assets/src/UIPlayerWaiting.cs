@@ -6,6 +6,8 @@ using Jboy.Localization;
 using Jboy.Messaging;
 using Logging;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
+using Assets.Scripts.Game.Events.Notifications;
 
 public class UIPlayerWaiting : MonoBehaviour
 {

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using Transformers;
 using UnityEngine;
 using WelreLia;
+using PointOfSale = MarketplaceCatalog;
 
 /**
  * This is a convenient serializable definition of the recommendation payload which

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Transformers;
 using UnityEngine;
 using WelreLia;
+using PointOfSale = MarketplaceCatalog;
+using RepairJob = HCurrentRepairJobInfo;
 
 public class UIRepairBay : TUUIBaseScene
 {

@@ -321,7 +321,7 @@ public class UIShopBundles : TUUIBaseScene
 		SetProperty("PackSubTitle", TextManager.Text((TextID)Enum.Parse(typeof(TextID), packageDisplayData.subTitleTextID)));
 		SetProperty("BundleName", package.id);
 		SetProperty("BundleDesc", "Description for: " + package.id);
-		UIShop.Inventory_TintItem tintItem = null;
+		Cjkb tintItem = null;
 		// The price is held in hundredths. For example, 1999 becomes "19" and "99", shown as
 		// "19.99".
 		var priceInt = package.price / 100;
@@ -390,13 +390,13 @@ public class UIShopBundles : TUUIBaseScene
         return bot;
     }
 
-	void SetDataStoreValuesForTintItem(string storeValuePrefix, UIShop.Inventory_TintItem item)
+	void SetDataStoreValuesForTintItem(string storeValuePrefix, Cjkb item)
 	{
 		this.SetProperty(storeValuePrefix + ".ColourA", item.colorA);
 		this.SetProperty(storeValuePrefix + ".ColourB", item.colorB);
 	}
 
-	void SetDataStoreValuesForItem(string storeValuePrefix, UIShop.Inventory_Item item)
+	void SetDataStoreValuesForItem(string storeValuePrefix, HangarItemData item)
 	{
 		this.SetProperty(storeValuePrefix + ".Amount", item.batchQuantity.ToString());
 		// The amount is shown only for batches larger than one.

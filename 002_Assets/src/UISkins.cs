@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
 using Utils;
+using PointOfSale = MarketplaceCatalog;
 
 /// <summary>
 /// Garage side panel listing colour schemes for the selected vehicle, split into a shop grid and an

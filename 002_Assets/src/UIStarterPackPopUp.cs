@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using WelreLia;
+using GameItem = Cko;
+using PointOfSale = MarketplaceCatalog;
 
 public class UIStarterPackPopUp : TUUIBaseScene
 {

@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
+using PointOfSale = MarketplaceCatalog;
+using RepairPack = HangarItemData;
 
 public class UIStatus : TUUIBaseScene
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Logging;
+using Tier = Cvn;
 
 public class UITierProgression : MonoBehaviour
 {

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using Logging;
 using uLink;
+using PropertyAttribute = PropertySystem.SyncPropertyAttribute;
 
 
 namespace PropertySystem {

@@ -12,6 +12,7 @@ namespace PropertySystem
 	[Flags]
 	public enum PropertyFlags : byte
 	{
+		Default = 0,
 		syncOwner = 1,
 		syncOthers = 2,
 		syncAll = 3,

@@ -1,3 +1,4 @@
+using PropertyUsage = PropertySystem.SyncPropertyAttribute;
 namespace Game.Progression.SaveData
 {
     using PropertySystem;
