@@ -13,7 +13,7 @@ namespace TFUMod
     public class ClientTools : MonoBehaviour
     {
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        private const InputToAction.Czn PlayContext = (InputToAction.Czn)1;
+        private const InputToAction.InputContext PlayContext = (InputToAction.InputContext)1;
         private const Faction DecepticonFaction = (Faction)1;
         private const Logging.LogLevel VerboseLevel = (Logging.LogLevel)3;
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using Jboy;
 using Fabric;
 using Logging;
+using CloakStateFlags = CloakState;
 
 
 /// <summary>

@@ -90,7 +90,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 
 	protected string GetInteractKeyName()
 	{
-		return InputManager.GetKeyName(InputToAction.Czn.InGame, InputToAction.Cco.action, InputToAction.ActionIndex.ContextInteraction, InputToAction.Cdo.ShortName);
+		return InputManager.GetKeyName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.ContextInteraction, InputToAction.ActionNameFormat.ShortName);
 	}
 
 	public Cxq GetCostText()
@@ -143,12 +143,12 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 			}
 			if (m_isInteractOverTime)
 			{
-				if (InputManager.CurrentContext() == InputToAction.Czn.InGame)
+				if (InputManager.CurrentContext() == InputToAction.InputContext.InGame)
 				{
 					// Starts an over-time interaction only on a press that was not also released
 					// this frame, and only once, because interacting latches until release or a
 					// server denial.
-					if (!interacting && CanInteract(m_playerInside) && InputManager.IsActionPressed(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame) && !InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame))
+					if (!interacting && CanInteract(m_playerInside) && InputManager.IsActionPressed(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame) && !InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame))
 					{
 						interacting = true;
 						base.networkView.RPC(this, "RequestInteractStart", uLink.RPCMode.Server);
@@ -156,7 +156,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 						startEvent.contextTriggerComponent = this;
 						Creb.instance.DispatchEvent(startEvent, true);
 					}
-					if (interacting && InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame))
+					if (interacting && InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame))
 					{
 						interacting = false;
 						base.networkView.RPC(this, "RequestInteractStop", uLink.RPCMode.Server);
@@ -165,7 +165,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 					}
 				}
 			}
-			else if (InputManager.IsActionPressed(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame) && InputManager.CurrentContext() == InputToAction.Czn.InGame)
+			else if (InputManager.IsActionPressed(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame) && InputManager.CurrentContext() == InputToAction.InputContext.InGame)
 			{
 				RequestInteract(m_playerInside);
 			}

@@ -556,7 +556,7 @@ public class Csr
     int nextPacketPos;
     Crr.STATE[] floorStates;
     float[][] lastPacketPCM;
-    velvimex.Cpr bitUnpacker = new velvimex.Cpr();
+    Vorbis.BitArray bitUnpacker = new Vorbis.BitArray();
     int lastPacketN, lastPacketEnd, lastPacketNoResidueBits;
     float[][] vector;
     float[][] residueVectorMap;

@@ -15,7 +15,7 @@ public class Ctr
     {
         // Byte 0 holds the channel count. The bit-packed setup follows from byte 1.
         channels = header[0];
-        velvimex.Cpr bitUnpacker = new velvimex.Cpr(header, 1, header.Length);
+        Vorbis.BitArray bitUnpacker = new Vorbis.BitArray(header, 1, header.Length);
         // Block sizes are stored as exponents of two, so 8 gives 256.
         blocksize0 = (1 << bitUnpacker.ReadBits(4));
         blocksize1 = (1 << bitUnpacker.ReadBits(4));

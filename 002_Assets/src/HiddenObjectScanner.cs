@@ -25,7 +25,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 		}
 		// Only the owner reads input; the scan itself is asked of the server, which decides
 		// whether it runs.
-		if (base.networkView.isOwner && InputManager.IsActionPressed(InputToAction.ActionIndex.ScanForEnergon, InputToAction.Czn.InGame) && !this.playerControl.IsInInnerBase() && !this.playerControl.GetEquipmentDisabled())
+		if (base.networkView.isOwner && InputManager.IsActionPressed(InputToAction.ActionIndex.ScanForEnergon, InputToAction.InputContext.InGame) && !this.playerControl.IsInInnerBase() && !this.playerControl.GetEquipmentDisabled())
 		{
 			if (!this.playerControl.m_BlockScannerInput)
 			{
@@ -48,7 +48,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 				this.playerControl.m_BlockScannerInput = false;
 			}
 		}
-		else if (base.networkView.isOwner && InputManager.IsActionPressed(InputToAction.ActionIndex.ScanForEnergon, InputToAction.Czn.InGame) && !this.playerControl.GetEquipmentDisabled())
+		else if (base.networkView.isOwner && InputManager.IsActionPressed(InputToAction.ActionIndex.ScanForEnergon, InputToAction.InputContext.InGame) && !this.playerControl.GetEquipmentDisabled())
 		{
 			string notificationText = Cyq.Lookup("UIGameCannotUseScanning", true);
 			Cf.SecondaryNotification(notificationText, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);

@@ -45,7 +45,7 @@ public class InputManager : RegistrySingleton<InputManager>
 	
 	private bool _m_CurrentCursorLockedStatus;
 	
-    public InputToAction.Context GetContext( InputToAction.Contexts context )
+    public InputToAction.Context GetContext( InputToAction.InputContext context )
     {
         return m_Contexts[ (int)context ];
     }
@@ -100,7 +100,7 @@ public class InputManager : RegistrySingleton<InputManager>
         LoadSchema( schemaFileName );
 
         // Start in the free mouse context
-        _SetContext( InputToAction.Contexts.FreeMouseMode );
+        _SetContext( InputToAction.InputContext.FreeMouseMode );
     }
 
     private void OnClientStateChanged( ClientApplication.ClientState newState )
@@ -124,7 +124,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
     //////////////
 
-    public InputToAction.Contexts GetContext()
+    public InputToAction.InputContext GetContext()
     {
         return m_CurrentContextIndex;
     }
@@ -134,13 +134,13 @@ public class InputManager : RegistrySingleton<InputManager>
         return m_DetectAwayFromKeyboard;
     }
 
-    public void _SetContext( InputToAction.Contexts context )
+    public void _SetContext( InputToAction.InputContext context )
     {
         m_ContextStack.Clear();
         _PushContext( context );
     }
 
-    public void _PushContext( InputToAction.Contexts context )
+    public void _PushContext( InputToAction.InputContext context )
     {
         m_ContextStack.Add( context );
         m_CurrentContextIndex = context;
@@ -151,7 +151,7 @@ public class InputManager : RegistrySingleton<InputManager>
         m_Released.SetAll( false );
     }
 
-    public void _PopContext( InputToAction.Contexts context )
+    public void _PopContext( InputToAction.InputContext context )
     {
         // The bottom entry is never popped, so the stack keeps at least one context once it has
         // been set.
@@ -174,11 +174,11 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public void _LockContext( InputToAction.Contexts context, UnityEngine.Object obj )
+    public void _LockContext( InputToAction.InputContext context, UnityEngine.Object obj )
     {
         // A second lock is refused while one is active. Passing None always passes this check, and
         // it is how the lock is cleared.
-        if( m_LockedContext != InputToAction.Contexts.None && context != InputToAction.Contexts.None )
+        if( m_LockedContext != InputToAction.InputContext.None && context != InputToAction.InputContext.None )
         {
             Debug.LogWarning( "Trying to lock context " + context.ToString() +
                 " from " + (obj == null ? "Null" : obj.ToString()) + " but it's already been locked." );
@@ -187,7 +187,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
         // Locking InGame is ignored. HandleLockedContext only pushes the locked context while
         // InGame is current, so InGame could never take effect as a lock.
-        if( context != InputToAction.Contexts.InGame )
+        if( context != InputToAction.InputContext.InGame )
         {
             m_LockedContext = context;
 
@@ -246,7 +246,7 @@ public class InputManager : RegistrySingleton<InputManager>
     {
         // With no context, every axis is forced to zero so nothing reads stale mouse or movement
         // values.
-        if( m_CurrentContextIndex != InputToAction.Contexts.None )
+        if( m_CurrentContextIndex != InputToAction.InputContext.None )
         {
             InputToAction.Context context = m_Contexts[(int)m_CurrentContextIndex];
 
@@ -309,11 +309,11 @@ public class InputManager : RegistrySingleton<InputManager>
 
             if( m_IsSinglePlayer )
             {
-                _SetContext( InputToAction.Contexts.InGame );
+                _SetContext( InputToAction.InputContext.InGame );
             }
 
-            if( m_CurrentContextIndex == InputToAction.Contexts.FreeMouseMode ||
-                m_CurrentContextIndex == InputToAction.Contexts.Chat )
+            if( m_CurrentContextIndex == InputToAction.InputContext.FreeMouseMode ||
+                m_CurrentContextIndex == InputToAction.InputContext.Chat )
             {
                 RaycastHit raycastHit = new RaycastHit();
 
@@ -325,13 +325,13 @@ public class InputManager : RegistrySingleton<InputManager>
 
                     // This pops a second time for the case where chat sat on top of free mouse
                     // mode, so that one click gets back to the context beneath both.
-                    if( m_CurrentContextIndex == InputToAction.Contexts.FreeMouseMode ||
-                        m_CurrentContextIndex == InputToAction.Contexts.Chat )
+                    if( m_CurrentContextIndex == InputToAction.InputContext.FreeMouseMode ||
+                        m_CurrentContextIndex == InputToAction.InputContext.Chat )
                     {
                         _PopContext( m_CurrentContextIndex );
                     }
 
-                    if( m_CurrentContextIndex == InputToAction.Contexts.InGame )
+                    if( m_CurrentContextIndex == InputToAction.InputContext.InGame )
                     {
                         _LockCursor( this, CursorLockMode.Lock );
                     }
@@ -359,7 +359,7 @@ public class InputManager : RegistrySingleton<InputManager>
     {
         // The locked context is pushed every frame in which InGame becomes current. It is not
         // cleared here, so it keeps taking over until it is locked again with None.
-        if( m_LockedContext != InputToAction.Contexts.None && m_CurrentContextIndex == InputToAction.Contexts.InGame )
+        if( m_LockedContext != InputToAction.InputContext.None && m_CurrentContextIndex == InputToAction.InputContext.InGame )
         {
             _PushContext( m_LockedContext );
 
@@ -388,24 +388,24 @@ public class InputManager : RegistrySingleton<InputManager>
             }
             // ToggleFreeMouseMode is checked in both contexts. The else keeps one press from both
             // pushing and popping in the same frame.
-            if( IsActionPressed( InputToAction.ActionIndex.ToggleFreeMouseMode, InputToAction.Contexts.InGame ) )
+            if( IsActionPressed( InputToAction.ActionIndex.ToggleFreeMouseMode, InputToAction.InputContext.InGame ) )
             {
                 _LockCursor(this, CursorLockMode.Unlock);
-                _PushContext( InputToAction.Contexts.FreeMouseMode );
+                _PushContext( InputToAction.InputContext.FreeMouseMode );
             }
-            else if( IsActionPressed( InputToAction.ActionIndex.ToggleFreeMouseMode, InputToAction.Contexts.FreeMouseMode ) )
+            else if( IsActionPressed( InputToAction.ActionIndex.ToggleFreeMouseMode, InputToAction.InputContext.FreeMouseMode ) )
             {
                 _LockCursor(this, CursorLockMode.Lock);
-                _PopContext( InputToAction.Contexts.FreeMouseMode );
+                _PopContext( InputToAction.InputContext.FreeMouseMode );
             }
         }
         else
         {
-            if( IsActionPressed( InputToAction.ActionIndex.TogglePauseMenu, InputToAction.Contexts.InGame ) )
+            if( IsActionPressed( InputToAction.ActionIndex.TogglePauseMenu, InputToAction.InputContext.InGame ) )
             {
                 // In single player the pause toggle drops all contexts. With None current, every
                 // axis reads zero and every action query fails its context check.
-                _SetContext ( InputToAction.Contexts.None );
+                _SetContext ( InputToAction.InputContext.None );
             }
         }
     }
@@ -560,7 +560,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return InputToAction.MouseActions.None;
     }
 
-    private InputToAction.Contexts LoadSchema( string schemattext )
+    private InputToAction.InputContext LoadSchema( string schemattext )
     {
         const string delimiterSet = ", = ";
 
@@ -619,7 +619,7 @@ public class InputManager : RegistrySingleton<InputManager>
                                     }
                                     else
                                     {
-                                        InputToAction.Contexts contextIndex;
+                                        InputToAction.InputContext contextIndex;
 
                                         if( !EnumUtil.TryParse( tokens[ 1 ], out contextIndex ) )
                                         {
@@ -641,28 +641,28 @@ public class InputManager : RegistrySingleton<InputManager>
                                 case "leftKey":
                                     if( tokens.Length == 2 )
                                     {
-                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.DirectionalKeys.leftKey, ref context.leftKey );
+                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.BindingKeySlot.leftKey, ref context.leftKey );
                                     }
                                     break;
 
                                 case "rightKey":
                                     if( tokens.Length == 2 )
                                     {
-                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.DirectionalKeys.rightKey, ref context.rightKey );
+                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.BindingKeySlot.rightKey, ref context.rightKey );
                                     }
                                     break;
 
                                 case "upKey":
                                     if( tokens.Length == 2 )
                                     {
-                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.DirectionalKeys.upKey, ref context.upKey );
+                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.BindingKeySlot.upKey, ref context.upKey );
                                     }
                                     break;
 
                                 case "downKey":
                                     if( tokens.Length == 2 )
                                     {
-                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.DirectionalKeys.downKey, ref context.downKey );
+                                        LoadDirectionalKey( tokens[ 1 ], context.m_ContextIndex, InputToAction.BindingKeySlot.downKey, ref context.downKey );
                                     }
                                     break;
 
@@ -679,7 +679,7 @@ public class InputManager : RegistrySingleton<InputManager>
                                             break;
                                         }
 
-                                        InputToAction.KeyBinding stashedKey = new InputToAction.KeyBinding( context.m_ContextIndex, InputToAction.DirectionalKeys.action, action.action, KeyCode.None, InputToAction.MouseActions.None );
+                                        InputToAction.DefinitionReference stashedKey = new InputToAction.DefinitionReference( context.m_ContextIndex, InputToAction.BindingKeySlot.action, action.action, KeyCode.None, InputToAction.MouseActions.None );
                                         // A binding the user has stored wins over the schema, and
                                         // then the schema modifier is not applied to it.
                                         if( OptionsManager.GetKeyBinding( ref stashedKey ) )
@@ -748,17 +748,17 @@ public class InputManager : RegistrySingleton<InputManager>
 
                 if( numContextsLoaded > 0 )
                 {
-                    return InputToAction.Contexts.None;
+                    return InputToAction.InputContext.None;
                 }
             }
         }
 
-        return InputToAction.Contexts.None;
+        return InputToAction.InputContext.None;
     }
 
-    private void LoadDirectionalKey( string keyCodeString, InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, ref InputToAction.ActionDef direction )
+    private void LoadDirectionalKey( string keyCodeString, InputToAction.InputContext context, InputToAction.BindingKeySlot directionalKey, ref InputToAction.ActionDef direction )
     {
-        InputToAction.KeyBinding keyBinding = new InputToAction.KeyBinding( context, directionalKey, InputToAction.ActionIndex.None, KeyCode.None, InputToAction.MouseActions.None );
+        InputToAction.DefinitionReference keyBinding = new InputToAction.DefinitionReference( context, directionalKey, InputToAction.ActionIndex.None, KeyCode.None, InputToAction.MouseActions.None );
         if( OptionsManager.GetKeyBinding( ref keyBinding ) )
         {
             Logger.InfoFormat( GameLog.CONFIGURATION, "Key {0}.{1} assigned by user to {2}"
@@ -805,7 +805,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return true;
     }
 
-    public static void SaveUserDefinedKey( InputToAction.KeyBinding keyBinding )
+    public static void SaveUserDefinedKey( InputToAction.DefinitionReference keyBinding )
     {
         OptionsManager.SetKeyBinding( keyBinding );
     }
@@ -831,7 +831,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
     public KeyNamesTable keyNamesTable;
     
-    public static string GetKeyName(InputToAction.KeyBinding keyBinding, bool hasActionIndex, InputToAction.KeyNameType nameType)
+    public static string GetKeyName(InputToAction.DefinitionReference keyBinding, bool hasActionIndex, InputToAction.ActionNameFormat nameType)
 	{
 		if(hasActionIndex)
 		{
@@ -842,14 +842,14 @@ public class InputManager : RegistrySingleton<InputManager>
         	return GetKeyName(keyBinding.mouseKey, keyBinding.keyboardKey, nameType);
         }
 	}
-    public static string GetKeyName(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex, InputToAction.KeyNameType nameType)
+    public static string GetKeyName(InputToAction.InputContext context, InputToAction.BindingKeySlot directionalKey, InputToAction.ActionIndex actionIndex, InputToAction.ActionNameFormat nameType)
     {
 		InputToAction.MouseActions mouseKey = GetMouseAction(context, directionalKey, actionIndex);
         KeyCode key = GetKeyCode(context, directionalKey, actionIndex);
 		
         return GetKeyName(mouseKey, key, nameType);
     }
-	public static string GetKeyName(InputToAction.MouseActions mouseKey, KeyCode key, InputToAction.KeyNameType nameType)
+	public static string GetKeyName(InputToAction.MouseActions mouseKey, KeyCode key, InputToAction.ActionNameFormat nameType)
     {
 		if(mouseKey != InputToAction.MouseActions.None)
 		{            
@@ -866,7 +866,7 @@ public class InputManager : RegistrySingleton<InputManager>
     }
 
     // Returns the sprite name; spriteBackground holds the background to use if the key name doesn't fit on the key sprite
-    public static string GetKeySpriteName(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex, out string spriteBackground, InputToAction.KeyNameType nameType = InputToAction.KeyNameType.FullName)
+    public static string GetKeySpriteName(InputToAction.InputContext context, InputToAction.BindingKeySlot directionalKey, InputToAction.ActionIndex actionIndex, out string spriteBackground, InputToAction.ActionNameFormat nameType = InputToAction.ActionNameFormat.FullName)
     {
         InputToAction.MouseActions mouseKey = GetMouseAction(context, directionalKey, actionIndex);
 
@@ -915,12 +915,12 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public static InputToAction.Contexts CurrentContext()
+    public static InputToAction.InputContext CurrentContext()
     {
         return instance.GetContext();
     }
 
-    public static void SetContext(InputToAction.Contexts context)
+    public static void SetContext(InputToAction.InputContext context)
     {
         // This skips the reset when the context is already current. The instance method always
         // clears the stack.
@@ -930,22 +930,22 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public static void PushContext(InputToAction.Contexts context)
+    public static void PushContext(InputToAction.InputContext context)
     {
         instance._PushContext( context );
     }
 
-    public static void PopContext(InputToAction.Contexts context)
+    public static void PopContext(InputToAction.InputContext context)
     {
         instance._PopContext( context );
     }
 
-    public static void LockContext(InputToAction.Contexts context, UnityEngine.Object obj)
+    public static void LockContext(InputToAction.InputContext context, UnityEngine.Object obj)
     {
         instance._LockContext( context, obj );
     }
 
-    public static InputToAction.MouseActions GetMouseAction(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex )
+    public static InputToAction.MouseActions GetMouseAction(InputToAction.InputContext context, InputToAction.BindingKeySlot directionalKey, InputToAction.ActionIndex actionIndex )
 	{
         InputToAction.Context inputToActionContext = instance.GetContext( context );
         if( inputToActionContext == null )
@@ -955,7 +955,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
         switch(directionalKey)
 		{
-			case InputToAction.DirectionalKeys.action:
+			case InputToAction.BindingKeySlot.action:
 			{
 				int actionIndexValue = inputToActionContext.ActionArrayIndex(actionIndex);
 				if(actionIndexValue != -1)
@@ -964,19 +964,19 @@ public class InputManager : RegistrySingleton<InputManager>
 				}
 				break;
 			}
-			case InputToAction.DirectionalKeys.leftKey:
+			case InputToAction.BindingKeySlot.leftKey:
 			{
 				return inputToActionContext.leftKey.m_MouseAction;
 			}
-			case InputToAction.DirectionalKeys.rightKey:
+			case InputToAction.BindingKeySlot.rightKey:
 			{
 				return inputToActionContext.rightKey.m_MouseAction;
 			}
-			case InputToAction.DirectionalKeys.upKey:
+			case InputToAction.BindingKeySlot.upKey:
 			{
 				return inputToActionContext.upKey.m_MouseAction;
 			}
-			case InputToAction.DirectionalKeys.downKey:
+			case InputToAction.BindingKeySlot.downKey:
 			{
 				return inputToActionContext.downKey.m_MouseAction;
 			}	
@@ -985,7 +985,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return InputToAction.MouseActions.None;
 	}	
 
-    public static KeyCode GetKeyCode(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex )
+    public static KeyCode GetKeyCode(InputToAction.InputContext context, InputToAction.BindingKeySlot directionalKey, InputToAction.ActionIndex actionIndex )
 	{
         InputToAction.Context inputToActionContext = instance.GetContext( context );
         if( inputToActionContext == null )
@@ -995,7 +995,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
         switch(directionalKey)
 		{
-			case InputToAction.DirectionalKeys.action:
+			case InputToAction.BindingKeySlot.action:
 			{
 				int actionIndexValue = inputToActionContext.ActionArrayIndex(actionIndex);
 				if(actionIndexValue != -1)
@@ -1004,19 +1004,19 @@ public class InputManager : RegistrySingleton<InputManager>
 				}
 				break;
 			}
-			case InputToAction.DirectionalKeys.leftKey:
+			case InputToAction.BindingKeySlot.leftKey:
 			{
 				return inputToActionContext.leftKey.key;
 			}
-			case InputToAction.DirectionalKeys.rightKey:
+			case InputToAction.BindingKeySlot.rightKey:
 			{
 				return inputToActionContext.rightKey.key;
 			}
-			case InputToAction.DirectionalKeys.upKey:
+			case InputToAction.BindingKeySlot.upKey:
 			{
 				return inputToActionContext.upKey.key;
 			}
-			case InputToAction.DirectionalKeys.downKey:
+			case InputToAction.BindingKeySlot.downKey:
 			{
 				return inputToActionContext.downKey.key;
 			}	
@@ -1025,7 +1025,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return KeyCode.None;
 	}
 	
-	public static InputToAction.KeyBinding[] GetActionsFromMouseAction(InputToAction.Contexts context, InputToAction.MouseActions key)
+	public static InputToAction.DefinitionReference[] GetActionsFromMouseAction(InputToAction.InputContext context, InputToAction.MouseActions key)
 	{
 		if(key == InputToAction.MouseActions.None)
 		{
@@ -1042,24 +1042,24 @@ public class InputManager : RegistrySingleton<InputManager>
 		}
 		
 		// Search the context for the key
-		List<InputToAction.KeyBinding> outList = new List<InputToAction.KeyBinding>();
+		List<InputToAction.DefinitionReference> outList = new List<InputToAction.DefinitionReference>();
 		// Only the first matching directional key is reported. If a directional key matches, the
 		// actions are not searched, so the same key bound to an action is not listed.
 		if(inputToActionContext.leftKey.m_MouseAction == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.leftKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.leftKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
 		}
 		else if(inputToActionContext.rightKey.m_MouseAction == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.rightKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.rightKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
 		}
 		else if(inputToActionContext.upKey.m_MouseAction == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.upKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.upKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
 		}
 		else if(inputToActionContext.downKey.m_MouseAction == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.downKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.downKey, InputToAction.ActionIndex.None, KeyCode.None, key) );
 		}
 		else
 		{
@@ -1067,7 +1067,7 @@ public class InputManager : RegistrySingleton<InputManager>
 			{
 				if(inputToActionContext.actions[ i ].m_MouseAction == key)
 				{
-					outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.action, inputToActionContext.actions[ i ].action, KeyCode.None, key) );
+					outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.action, inputToActionContext.actions[ i ].action, KeyCode.None, key) );
 				}
 			}
 		}
@@ -1075,7 +1075,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return outList.ToArray();
 	}
 	
-    public static InputToAction.KeyBinding[] GetActionsFromKey(InputToAction.Contexts context, KeyCode key)
+    public static InputToAction.DefinitionReference[] GetActionsFromKey(InputToAction.InputContext context, KeyCode key)
 	{
 		if(key == KeyCode.None)
 		{
@@ -1092,24 +1092,24 @@ public class InputManager : RegistrySingleton<InputManager>
 		}
 		
 		// Search the context for the key
-		List<InputToAction.KeyBinding> outList = new List<InputToAction.KeyBinding>();
+		List<InputToAction.DefinitionReference> outList = new List<InputToAction.DefinitionReference>();
 		// Directional matches short-circuit the action search here too, the same way as in the
 		// mouse version.
 		if(inputToActionContext.leftKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.leftKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.leftKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
 		}
 		else if(inputToActionContext.rightKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.rightKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.rightKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
 		}
 		else if(inputToActionContext.upKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.upKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.upKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
 		}
 		else if(inputToActionContext.downKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.downKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.downKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
 		}
 		else
 		{
@@ -1117,7 +1117,7 @@ public class InputManager : RegistrySingleton<InputManager>
 			{
 				if(inputToActionContext.actions[ i ].key == key)
 				{
-					outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.action, inputToActionContext.actions[ i ].action, key, InputToAction.MouseActions.None) );
+					outList.Add( new InputToAction.DefinitionReference(context, InputToAction.BindingKeySlot.action, inputToActionContext.actions[ i ].action, key, InputToAction.MouseActions.None) );
 				}
 			}
 		}
@@ -1126,11 +1126,11 @@ public class InputManager : RegistrySingleton<InputManager>
 	}
 	
     // This is for UI selector handling on menus due to temporary contexts
-    public void _RemoveContextFromStack( InputToAction.Contexts context )
+    public void _RemoveContextFromStack( InputToAction.InputContext context )
     {
         m_ContextStack.Remove( context );
     }
-    public static void RemoveContextFromStack( InputToAction.Contexts context )
+    public static void RemoveContextFromStack( InputToAction.InputContext context )
     {
         // The current context is never removed this way. Use PopContext for that.
         if( instance.m_CurrentContextIndex != context )
@@ -1139,7 +1139,7 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public static float Horizontal(InputToAction.Contexts context) 
+    public static float Horizontal(InputToAction.InputContext context) 
 	{
 		// Every axis and action query returns a neutral value unless the asked context is the one
 		// on top.
@@ -1151,7 +1151,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return instance.m_MovementAxes.x;
 	}
 	
-	public static float Vertical(InputToAction.Contexts context) 
+	public static float Vertical(InputToAction.InputContext context) 
 	{
 		if ( instance.m_CurrentContextIndex != context )
 		{
@@ -1161,7 +1161,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return instance.m_MovementAxes.y;
 	}
 	
-	public static float MouseHorizontal(InputToAction.Contexts context) 
+	public static float MouseHorizontal(InputToAction.InputContext context) 
 	{
 		if ( instance.m_CurrentContextIndex != context )
 		{
@@ -1171,7 +1171,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return instance.m_MouseAxes.x;
 	}
 	
-	public static float MouseVertical(InputToAction.Contexts context) 
+	public static float MouseVertical(InputToAction.InputContext context) 
 	{
 		if ( instance.m_CurrentContextIndex != context )
 		{
@@ -1181,7 +1181,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return instance.m_MouseAxes.y;
     }
 
-    public static float MouseWheel(InputToAction.Contexts context)
+    public static float MouseWheel(InputToAction.InputContext context)
     {
         if( instance.m_CurrentContextIndex != context )
         {
@@ -1191,7 +1191,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return instance.m_MouseWheel;
     }
 
-    public static float GetZoom( InputToAction.Contexts context )
+    public static float GetZoom( InputToAction.InputContext context )
     {
         float zoom = 0.0f;
         // Zoom in wins over zoom out. The step is 0.1 per frame while the action is held, not
@@ -1207,7 +1207,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return zoom;
     }
 	
-	public static bool IsActionNotHeld(InputToAction.ActionIndex action, InputToAction.Contexts context)
+	public static bool IsActionNotHeld(InputToAction.ActionIndex action, InputToAction.InputContext context)
 	{
 		// This also returns false when the context is not current, so false does not mean the
 		// action is held.
@@ -1220,7 +1220,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return !instance.m_Held.Get( (int)action );
 	}
 
-    public static bool IsActionHeld( InputToAction.ActionIndex action, InputToAction.Contexts context )
+    public static bool IsActionHeld( InputToAction.ActionIndex action, InputToAction.InputContext context )
     {
         if ( action == InputToAction.ActionIndex.None || 
                 instance.m_CurrentContextIndex != context )
@@ -1231,7 +1231,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return instance.m_Held.Get( (int)action );
     }
 
-    public static bool IsActionPressed( InputToAction.ActionIndex action, InputToAction.Contexts context )
+    public static bool IsActionPressed( InputToAction.ActionIndex action, InputToAction.InputContext context )
     {
         if( action == InputToAction.ActionIndex.None || 
                 instance.m_CurrentContextIndex != context )
@@ -1242,7 +1242,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return instance.m_Pressed.Get( (int)action );
     }
 
-    public static bool IsActionReleased( InputToAction.ActionIndex action, InputToAction.Contexts context )
+    public static bool IsActionReleased( InputToAction.ActionIndex action, InputToAction.InputContext context )
     {
         if( action == InputToAction.ActionIndex.None ||
                 instance.m_CurrentContextIndex != context )
@@ -1253,7 +1253,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return instance.m_Released.Get( (int)action );
     }
 
-	public static KeyCode Key(InputToAction.ActionIndex action, InputToAction.Contexts context)
+	public static KeyCode Key(InputToAction.ActionIndex action, InputToAction.InputContext context)
 	{
 		if ( action == InputToAction.ActionIndex.None ||
 				 instance.m_CurrentContextIndex != context )
@@ -1264,7 +1264,7 @@ public class InputManager : RegistrySingleton<InputManager>
 		return instance.Key( action );
 	}	
 
-	public static InputToAction.MouseActions MouseAction(InputToAction.ActionIndex action, InputToAction.Contexts context)
+	public static InputToAction.MouseActions MouseAction(InputToAction.ActionIndex action, InputToAction.InputContext context)
 	{
 		if ( action == InputToAction.ActionIndex.None ||
 				 instance.m_CurrentContextIndex != context )
@@ -1289,7 +1289,7 @@ public class InputManager : RegistrySingleton<InputManager>
         m_DetectAwayFromKeyboard.ClientStateChanged( obj );
     }
     
-    public static void EnableAllAndDisableSpecificActions( InputToAction.Contexts context, InputToAction.ActionIndex[] actions, bool resetActionsToDefault )
+    public static void EnableAllAndDisableSpecificActions( InputToAction.InputContext context, InputToAction.ActionIndex[] actions, bool resetActionsToDefault )
     {
         if( instance )
         {
@@ -1298,7 +1298,7 @@ public class InputManager : RegistrySingleton<InputManager>
         }
 	}
 
-    public static void DisableAllAndEnableSpecificActions( InputToAction.Contexts context, InputToAction.ActionIndex[] actions, bool resetActionsToDefault )
+    public static void DisableAllAndEnableSpecificActions( InputToAction.InputContext context, InputToAction.ActionIndex[] actions, bool resetActionsToDefault )
     {
         if( instance )
         {
@@ -1306,7 +1306,7 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public static void SetMovementAxesEnabledState( InputToAction.Contexts context, bool state )
+    public static void SetMovementAxesEnabledState( InputToAction.InputContext context, bool state )
     {
         if( instance )
         {
@@ -1314,7 +1314,7 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public static void SetActionEnabledState( InputToAction.Contexts context, InputToAction.ActionIndex action, bool state )
+    public static void SetActionEnabledState( InputToAction.InputContext context, InputToAction.ActionIndex action, bool state )
     {
         if( instance )
         {
@@ -1322,7 +1322,7 @@ public class InputManager : RegistrySingleton<InputManager>
         }
     }
 
-    public static void SetAllActionsEnabledState( InputToAction.Contexts context, bool state, bool resetActionsToDefault )
+    public static void SetAllActionsEnabledState( InputToAction.InputContext context, bool state, bool resetActionsToDefault )
     {
         if( instance )
         {
@@ -1433,7 +1433,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
     private List<WeakReference> m_CursorUnlockers = new List<WeakReference>();
 
-    private List<InputToAction.Contexts> m_ContextStack = new List<InputToAction.Contexts>( 8 );
+    private List<InputToAction.InputContext> m_ContextStack = new List<InputToAction.InputContext>( 8 );
     /// <summary>
     /// There are 10 slots indexed by the Contexts value. A context that is absent from the schema
     /// stays null.
@@ -1459,10 +1459,10 @@ public class InputManager : RegistrySingleton<InputManager>
     private bool m_DisableMouseButtons = false;
 
     // For giving priority to certain contexts and automatically clearing out temporary overrides once spent
-    private InputToAction.Contexts m_LockedContext = InputToAction.Contexts.None;
+    private InputToAction.InputContext m_LockedContext = InputToAction.InputContext.None;
     private WeakReference m_LockedContextLocker;
 
-    private InputToAction.Contexts m_CurrentContextIndex = InputToAction.Contexts.None;
+    private InputToAction.InputContext m_CurrentContextIndex = InputToAction.InputContext.None;
 
     BitArray m_Held = new BitArray( Enum.GetNames( typeof( InputToAction.ActionIndex ) ).Length );
     BitArray m_Pressed = new BitArray( Enum.GetNames( typeof( InputToAction.ActionIndex ) ).Length );

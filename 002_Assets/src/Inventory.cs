@@ -13,13 +13,13 @@ public class InventoryItem
     /// <summary>
     /// Synced only to the owning client and saved, so other players never receive it.
     /// </summary>
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), ItemDB]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), ItemDB]
     public int uid;
 
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save)]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
     public int count;
 
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save)]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
     public bool isNewlyAcquired;
 
     #endregion
@@ -34,38 +34,38 @@ public class Inventory
 {
     #region Versioning System
 
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] bots;
     //  Skins
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] skins;
     // Tints
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] tints;
     // Boosters
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] boosters;
     // Collectibles
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] collectibles;
     // Consumables
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] consumables;
     // PowerCores
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] powerCores;
     // Titles
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] titles;
     // BotUpgrade
-    [PropertySystem.SyncVar(PropertySystem.SyncType.syncOwner | PropertySystem.SyncType.save), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save), PropertySystem.VersionListener]
     public InventoryItem[] upgrades;
 
     /// <summary>
     /// Loadouts sync to all clients rather than only the owner, so other players can see them; the
     /// empty default keeps it non-null before any sync.
     /// </summary>
-    [PropertySystem.SyncVar(PropertySystem.SyncType.all), PropertySystem.VersionListener]
+    [PropertySystem.SyncProperty(PropertySystem.PropertyFlags.all), PropertySystem.VersionListener]
     public LoadOut[] loadOut = new LoadOut[0];
     #endregion
 }

@@ -16,7 +16,7 @@ public class KeyNamesTable : ScriptableObject
     private Dictionary<KeyCode, KeyName> keyNames = null;
     private Dictionary<InputToAction.MouseAction, MouseActionName> mouseActionNames = null;
 
-    public string GetKeyName(KeyCode a, InputToAction.StringLength b)
+    public string GetKeyName(KeyCode a, InputToAction.ActionNameFormat b)
     {
         // Initialize the dictionaries if they are null
         if (keyNames == null)
@@ -30,12 +30,12 @@ public class KeyNamesTable : ScriptableObject
         {
             // Acronym falls back to the short name and then to the full name when the shorter form
             // is not defined.
-            if (b == InputToAction.StringLength.Acronym && keyNames[a].acronym.Exists())
+            if (b == InputToAction.ActionNameFormat.Acronym && keyNames[a].acronym.Exists())
             {
                 return keyNames[a].acronym.GetText();
             }
 
-            if (b == InputToAction.StringLength.ShortName || b == InputToAction.StringLength.Acronym)
+            if (b == InputToAction.ActionNameFormat.ShortName || b == InputToAction.ActionNameFormat.Acronym)
             {
                 if (keyNames[a].shortName.Exists())
                 {
@@ -58,7 +58,7 @@ public class KeyNamesTable : ScriptableObject
         return a.ToString();
     }
 
-    public string GetMouseActionName(InputToAction.MouseAction a, InputToAction.StringLength b)
+    public string GetMouseActionName(InputToAction.MouseAction a, InputToAction.ActionNameFormat b)
     {
         // Initialize the dictionaries if they are null
         if (mouseActionNames == null)
@@ -69,12 +69,12 @@ public class KeyNamesTable : ScriptableObject
 
         if (mouseActionNames.ContainsKey(a))
         {
-            if (b == InputToAction.StringLength.Acronym && mouseActionNames[a].acronym.Exists())
+            if (b == InputToAction.ActionNameFormat.Acronym && mouseActionNames[a].acronym.Exists())
             {
                 return mouseActionNames[a].acronym.GetText();
             }
 
-            if (b == InputToAction.StringLength.ShortName || b == InputToAction.StringLength.Acronym)
+            if (b == InputToAction.ActionNameFormat.ShortName || b == InputToAction.ActionNameFormat.Acronym)
             {
                 if (mouseActionNames[a].shortName.Exists())
                 {

@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using AudioEventField = Cul;
-using StringChecks = Cgh;
+using StringChecks = StringExtensions;
 using AudioEventArgs = Fabric.Cscb;
-using AudioEventAction = Fabric.Cocb;
-using TextArguments = Cxq;
+using AudioEventAction = Fabric.ActionType;
+using TextArguments = LocalizedString;
 
 /// <summary>
 /// Healing station. It stays unusable until construction finishes, then refuses the wrong faction

@@ -1,8 +1,8 @@
 using System;
-using TextArguments = Cxq;
-using Localizer = Cyq;
-using MatchmakingRules = Cuc;
-using ClientServices = Cf;
+using TextArguments = LocalizedString;
+using Localizer = TextLookup;
+using MatchmakingRules = MatchmakingTypeExtensions;
+using ClientServices = IGameUI;
 
 /// <summary>
 /// Map transfer point. It shows the destination and sends the player into the configured game mode.

@@ -100,7 +100,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 				if (CanInteractBase(playerInside))
 				{
 					SetDisplayText(interactText);
-					if (InputManager.IsActionPressed(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame))
+					if (InputManager.IsActionPressed(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame))
 					{
 						interacting = true;
 						// Sent every frame the action reads as pressed while interaction is
@@ -108,7 +108,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 						base.networkView.RPC("RequestInteractStart", uLink.RPCMode.Server, 0, false);
 					}
 				}
-				if (interacting && InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame))
+				if (interacting && InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame))
 				{
 					interacting = false;
 					base.networkView.RPC("RequestInteractStop", uLink.RPCMode.Server);
@@ -118,7 +118,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 			{
 				SetDisplayText(interactText);
 				// Single-shot interaction fires on release, not on press.
-				if (InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.Czn.InGame))
+				if (InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame))
 				{
 					InteractBase(playerInside, 0);
 				}

@@ -11,27 +11,27 @@ public class ItemUnlocks
 	/// Synced to the owning client and saved with the character; starts empty so lookups can read
 	/// Length without a null check.
 	/// </summary>
-	[PropertySystem.Synced(PropertySystem.SyncFlags.syncOwner | PropertySystem.SyncFlags.save)]
+	[PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
 	public UnlockTracker[] m_unlockTrackers = new UnlockTracker[0];
 }
 
 [Serializable]
 public class UnlockTracker
 {
-	[PropertySystem.Synced(PropertySystem.SyncFlags.syncOwner | PropertySystem.SyncFlags.save)]
+	[PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
 	public int m_itemUid;
-	[PropertySystem.Synced(PropertySystem.SyncFlags.syncOwner | PropertySystem.SyncFlags.save)]
+	[PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
 	public float m_remainingTime;
-	[PropertySystem.Synced(PropertySystem.SyncFlags.syncOwner | PropertySystem.SyncFlags.save)]
+	[PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
 	public UnlockRequirementTracker[] m_requirementTrackers;
 }
 
 [Serializable]
 public class UnlockRequirementTracker
 {
-	[PropertySystem.Synced(PropertySystem.SyncFlags.syncOwner | PropertySystem.SyncFlags.save)]
+	[PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
 	public int m_requirementUid;
-	[PropertySystem.Synced(PropertySystem.SyncFlags.syncOwner | PropertySystem.SyncFlags.save)]
+	[PropertySystem.SyncProperty(PropertySystem.PropertyFlags.syncOwner | PropertySystem.PropertyFlags.save)]
 	public int m_currentValue;
 
 	public UnlockRequirementTracker()

@@ -1,6 +1,6 @@
 using global::UnityEngine;
 using ObjectiveId = talneria.Cfk;
-using ObjectiveTracker = Ccp;
+using ObjectiveTracker = Objectives;
 
 public class OnDeathTrigger : MonoBehaviour
 {

@@ -63,7 +63,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
     {
         return new SavedKeyBinding
         {
-            contextIndex = (InputToAction.Czn)a.Read<byte>(new object[0]),
+            contextIndex = (InputToAction.InputContext)a.Read<byte>(new object[0]),
             command = a.Read<byte>(new object[0]),
             key = a.Read<short>(new object[0])
         };
@@ -497,7 +497,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
     /// Updates or appends a binding in the account options but does not send to the server; call
     /// UpdateKeyBindings to push changes.
     /// </summary>
-    public static void SetKeyBinding(InputToAction.Ceo keyBinding)
+    public static void SetKeyBinding(InputToAction.DefinitionReference keyBinding)
     {
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
@@ -511,7 +511,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
             // Key encoding: mouse keys are stored as mouseKey + 1, keyboard keys as KeyCode + 16.
             // Example: mouse button 0 gives 1; KeyCode 97 gives 113. GetKeyBinding decodes with
             // the same offsets.
-            newKeyBinding.key = (short)((keyBinding.mouseKey != InputToAction.Cao.None) ? ((int)(keyBinding.mouseKey + 1)) : ((int)keyBinding.keyboardKey + 16));
+            newKeyBinding.key = (short)((keyBinding.mouseKey != InputToAction.MouseAction.None) ? ((int)(keyBinding.mouseKey + 1)) : ((int)keyBinding.keyboardKey + 16));
             // Context and command together identify a binding; at most one entry per pair is kept,
             // so an existing one only gets its key replaced.
             int num = Array.FindIndex<SavedKeyBinding>(networkUserClientState.Account.m_Options.keyBindings, (SavedKeyBinding item) => item.contextIndex == newKeyBinding.contextIndex && item.command == newKeyBinding.command);
@@ -529,12 +529,12 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         }
     }
 
-    public static bool GetKeyBinding(ref InputToAction.Ceo keyBinding)
+    public static bool GetKeyBinding(ref InputToAction.DefinitionReference keyBinding)
     {
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            InputToAction.Czn contextIndex = keyBinding.contextIndex;
+            InputToAction.InputContext contextIndex = keyBinding.contextIndex;
             // Must use the same command encoding as SetKeyBinding, or lookups will miss the stored
             // entries.
             byte command = (byte)(((int)keyBinding.keyIndex == 0) ? ((int)keyBinding.actionIndex + 5) : ((int)keyBinding.keyIndex - 1));
@@ -548,7 +548,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
                 {
                     // Keys below 16 decode as mouse with no keyboard key; 16 and above decode as
                     // keyboard with the mouse key set to -1.
-                    keyBinding.mouseKey = (InputToAction.Cao)((key < 16) ? (key - 1) : -1);
+                    keyBinding.mouseKey = (InputToAction.MouseAction)((key < 16) ? (key - 1) : -1);
                     keyBinding.keyboardKey = ((key >= 16) ? ((KeyCode)(key - 16)) : KeyCode.None);
                     return true;
                 }

@@ -4,7 +4,7 @@ using WelreLia;
 public class PassiveData : AbstractConfigData
 {
 	public ModuleData module;
-	public WelreLia.AbilityCategory m_AbilityCategory;
+	public AbilityCategory m_AbilityCategory;
 	public string m_Icon;
 
 	/// <summary>

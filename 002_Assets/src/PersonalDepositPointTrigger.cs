@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using global::UnityEngine;
-using TextArguments = Cxq;
-using InputContext = InputToAction.Czn;
-using InputActionKind = InputToAction.Cco;
-using KeyNameFormat = InputToAction.Cdo;
+using TextArguments = LocalizedString;
+using InputContext = InputToAction.InputContext;
+using InputActionKind = InputToAction.BindingKeySlot;
+using KeyNameFormat = InputToAction.ActionNameFormat;
 
 /// <summary>
 /// Energon deposit point. It plays a beam per depositing player and one shared ejector effect while

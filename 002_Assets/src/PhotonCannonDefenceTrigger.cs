@@ -1,8 +1,8 @@
 using System;
 using global::UnityEngine;
-using TextArguments = Cxq;
+using TextArguments = LocalizedString;
 using ObjectiveId = talneria.Cfk;
-using ObjectiveTracker = Ccp;
+using ObjectiveTracker = Objectives;
 using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;
 

@@ -1,4 +1,4 @@
-using TextArguments = Cxq;
+using TextArguments = LocalizedString;
 using UnityEngine;
 
 /// <summary>

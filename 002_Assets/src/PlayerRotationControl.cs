@@ -133,8 +133,8 @@ public class PlayerRotationControl : MonoBehaviour
 		// No mouse input while spawning or hidden, so the aim cannot drift during a respawn.
 		if (!m_PlayerControlClient.IsSpawning() && m_PlayerControlClient.IsVisible())
 		{
-			zero.x = InputManager.MouseHorizontal(InputToAction.Czn.InGame);
-			zero.y = InputManager.MouseVertical(InputToAction.Czn.InGame);
+			zero.x = InputManager.MouseHorizontal(InputToAction.InputContext.InGame);
+			zero.y = InputManager.MouseVertical(InputToAction.InputContext.InGame);
 			if (OptionsManager.GetCameraInvertYAxis(m_NetworkUserClientState))
 			{
 				zero.y *= -1f;

@@ -1,8 +1,8 @@
 using global::UnityEngine;
 using ObjectiveId = talneria.Cfk;
-using ObjectiveTracker = Ccp;
-using PlayerLookup = Clp;
-using FactionMapping = Cbm;
+using ObjectiveTracker = Objectives;
+using PlayerLookup = ReferenceExtensions;
+using FactionMapping = FactionUtils;
 using GameplayFactionId = Ctm;
 using DeathEventInfo = Cvm;
 

@@ -1,6 +1,6 @@
 using System;
 using global::UnityEngine;
-using FactionMapping = Cbm;
+using FactionMapping = FactionUtils;
 using GameplayFactionId = Ctm;
 
 /// <summary>

@@ -123,21 +123,21 @@ public class PowerCoreData : ScriptableObject, IItemData
 	/// <summary>
 	/// Weapon and Attack both map to Offensive. A value outside the enum returns None.
 	/// </summary>
-	public static WelreLia.AbilityCategory GetAbilityCategoryFromPowerCoreCategory(PowerCoreData.PowerCoreCategory a)
+	public static AbilityCategory GetAbilityCategoryFromPowerCoreCategory(PowerCoreData.PowerCoreCategory a)
 	{
 		if (a == PowerCoreData.PowerCoreCategory.Weapon || a == PowerCoreData.PowerCoreCategory.Attack)
 		{
-			return WelreLia.AbilityCategory.Offensive;
+			return AbilityCategory.Offensive;
 		}
 		else if (a == PowerCoreData.PowerCoreCategory.Defence)
 		{
-			return WelreLia.AbilityCategory.Defensive;
+			return AbilityCategory.Defensive;
 		}
 		else if (a == PowerCoreData.PowerCoreCategory.Utility)
 		{
-			return WelreLia.AbilityCategory.Utility;
+			return AbilityCategory.Utility;
 		}
-		return WelreLia.AbilityCategory.None;
+		return AbilityCategory.None;
 	}
 
 	#region ItemInterface

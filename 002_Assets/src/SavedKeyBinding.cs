@@ -13,7 +13,7 @@ public class SavedKeyBinding
     /// with it.
     /// </summary>
     [Cpt(Cnt.syncOwner | Cnt.save)]
-    public InputToAction.Czn contextIndex;
+    public InputToAction.InputContext contextIndex;
     [Cpt(Cnt.syncOwner | Cnt.save)]
     public byte command;
     /// <summary>

@@ -123,7 +123,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
             {
                 if (!lowHealth)
                 {
-                    AudioManager.PostEvent("GUI/CombatHud/Plasma_ImpactPositive", Fabric.Cocb.PlaySound, gameObject);
+                    AudioManager.PostEvent("GUI/CombatHud/Plasma_ImpactPositive", Fabric.ActionType.PlaySound, gameObject);
                 }
             }
             else if (damageType == ModuleEffect.DamageType.Physical)
@@ -131,7 +131,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
                 subOptimal = true;
                 if (!lowHealth)
                 {
-                    AudioManager.PostEvent("GUI/CombatHud/Physical_ImpactNegative", Fabric.Cocb.PlaySound, gameObject);
+                    AudioManager.PostEvent("GUI/CombatHud/Physical_ImpactNegative", Fabric.ActionType.PlaySound, gameObject);
                 }
             }
         }
@@ -141,7 +141,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
             {
                 if (!lowHealth)
                 {
-                    AudioManager.PostEvent("GUI/CombatHud/Physical_ImpactPositive", Fabric.Cocb.PlaySound, gameObject);
+                    AudioManager.PostEvent("GUI/CombatHud/Physical_ImpactPositive", Fabric.ActionType.PlaySound, gameObject);
                 }
             }
             else if (damageType == ModuleEffect.DamageType.Plasma)
@@ -149,7 +149,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
                 subOptimal = true;
                 if (!lowHealth)
                 {
-                    AudioManager.PostEvent("GUI/CombatHud/Plasma_ImpactNegative", Fabric.Cocb.PlaySound, gameObject);
+                    AudioManager.PostEvent("GUI/CombatHud/Plasma_ImpactNegative", Fabric.ActionType.PlaySound, gameObject);
                 }
             } 
         }
@@ -170,7 +170,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
             {
                 if (!lowHealth)
                 {
-                    AudioManager.PostEvent("GUI/CombatHud/Electrical_ImpactPositive", Fabric.Cocb.PlaySound, gameObject);
+                    AudioManager.PostEvent("GUI/CombatHud/Electrical_ImpactPositive", Fabric.ActionType.PlaySound, gameObject);
                 }
                 damageTypeIconName = electricalIconName;
             }
@@ -633,7 +633,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
         hitmarkData.Add(newData);
         if(!localPlayer)
         {
-            AudioManager.PostEvent("GUI/CombatHud/TargetAbsorbed_Impact", Fabric.Cocb.PlaySound, gameObject);
+            AudioManager.PostEvent("GUI/CombatHud/TargetAbsorbed_Impact", Fabric.ActionType.PlaySound, gameObject);
         }
     }
 
@@ -641,7 +641,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
     {
         if (playClang && !localPlayer)
         {
-            AudioManager.PostEvent("GUI/CombatHud/TargetImmune_Impact", Fabric.Cocb.PlaySound, gameObject);
+            AudioManager.PostEvent("GUI/CombatHud/TargetImmune_Impact", Fabric.ActionType.PlaySound, gameObject);
         }
 
         HitmarkData newData = new HitmarkData();

@@ -96,7 +96,7 @@ public class TUUIPropertyLinker : MonoBehaviour
 	[SerializeField]
 	private string m_UIValuePath;
 
-	private PropertySystem.Czt m_PropertyChangeHandlerHandle;
+	private PropertySystem.PropertyChangeListener m_PropertyChangeHandlerHandle;
 
 	private PropertySystem.Cbu m_Container;
 

@@ -64,7 +64,7 @@ public class TUUIScene : MonoBehaviour
 	}
 
 	public bool unlockCursor;
-	public InputToAction.Czn m_InputContext;
+	public InputToAction.InputContext m_InputContext;
 	public bool m_LockInputContext;
 	public float hideDelay;
 	public int destroyDelay = 1;
@@ -126,12 +126,12 @@ public class TUUIScene : MonoBehaviour
 			// Close releases the cursor lock and pops the input context the same way hide does, so
 			// a screen closed while visible does not leave its context pushed.
 			InputManager.LockCursor(this);
-			if (m_InputContext != InputToAction.Czn.None)
+			if (m_InputContext != InputToAction.InputContext.None)
 			{
 				InputManager.PopContext(m_InputContext);
 				if (m_LockInputContext)
 				{
-					InputManager.LockContext(InputToAction.Czn.None, null);
+					InputManager.LockContext(InputToAction.InputContext.None, null);
 				}
 			}
 			bShowRequest = false;
@@ -190,7 +190,7 @@ public class TUUIScene : MonoBehaviour
 		{
 			InputManager.UnlockCursor(this);
 		}
-		if (m_InputContext != InputToAction.Czn.None)
+		if (m_InputContext != InputToAction.InputContext.None)
 		{
 			InputManager.PushContext(m_InputContext);
 			if (m_LockInputContext)
@@ -218,12 +218,12 @@ public class TUUIScene : MonoBehaviour
 		bool bCloseImmediately = m_bCloseImmediately;
 		StopCoroutine("OnShow");
 		InputManager.LockCursor(this);
-		if (m_InputContext != InputToAction.Czn.None)
+		if (m_InputContext != InputToAction.InputContext.None)
 		{
 			InputManager.PopContext(m_InputContext);
 			if (m_LockInputContext)
 			{
-				InputManager.LockContext(InputToAction.Czn.None, null);
+				InputManager.LockContext(InputToAction.InputContext.None, null);
 			}
 		}
 		bShowRequest = false;
@@ -295,12 +295,12 @@ public class TUUIScene : MonoBehaviour
 		// Destroy undoes the cursor and input context state again, in case the object is destroyed
 		// without a close event.
 		InputManager.LockCursor(this);
-		if (m_InputContext != InputToAction.Czn.None)
+		if (m_InputContext != InputToAction.InputContext.None)
 		{
 			InputManager.PopContext(m_InputContext);
 			if (m_LockInputContext)
 			{
-				InputManager.LockContext(InputToAction.Czn.None, null);
+				InputManager.LockContext(InputToAction.InputContext.None, null);
 			}
 		}
 	}

@@ -72,7 +72,7 @@ public class TUUIScorebarDefenceBaseGlow : MonoBehaviour
         }
 
         // Grab the status
-        GameModeDefenceStatus status = talneria.Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus status = Cf.GetDefenceMapStatus();
         if(null == status)
         {
             return;
@@ -82,7 +82,7 @@ public class TUUIScorebarDefenceBaseGlow : MonoBehaviour
         this.iconSprite.fillAmount = status.GetFactionBaseHealth(this.faction) / 100f;
 
         // Update the local player's faction
-        Faction faction = talneria.Cf.GetFactionClient(null);
+        Faction faction = Cf.GetFactionClient(null);
 
         // Autobots
         if (faction == Faction.AUTOBOT)

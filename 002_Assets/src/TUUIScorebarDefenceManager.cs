@@ -54,7 +54,7 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
 
         // The map status must already exist when Start runs, because it is read here without a
         // null check.
-        GameModeDefenceStatus status = talneria.Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus status = Cf.GetDefenceMapStatus();
         int numLanes = 0;
         if (status.m_topLaneStatuses.Count > 0)
         {
@@ -93,9 +93,9 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
             return;
         }
 
-        this.autobotScoreLabelComponent.text = talneria.Cf.GetAutobotEnergonPool().ToString();
-        this.decepticonScoreLabelComponent.text = talneria.Cf.GetDecepticonEnergonPool().ToString();
-        this.counterLabel.text = talneria.Cf.GetMapEnergonPoolLeft().ToString();
+        this.autobotScoreLabelComponent.text = Cf.GetAutobotEnergonPool().ToString();
+        this.decepticonScoreLabelComponent.text = Cf.GetDecepticonEnergonPool().ToString();
+        this.counterLabel.text = Cf.GetMapEnergonPoolLeft().ToString();
 
     }
 }

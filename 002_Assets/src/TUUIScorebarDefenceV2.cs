@@ -102,7 +102,7 @@ public abstract class TUUIScorebarDefenceV2HUDElement : MonoBehaviour
             this.registered = true;
             if (this.hudElementTrigger && WelreLia.UidUtils.IsUidValid(this.hudElementTrigger.valueObjective))
             {
-                talneria.Ccp.RegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet, 1);
+                Ccp.RegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet, 1);
             }
         }
     }
@@ -113,7 +113,7 @@ public abstract class TUUIScorebarDefenceV2HUDElement : MonoBehaviour
         // trigger is assigned throws.
         if (WelreLia.UidUtils.IsUidValid(this.hudElementTrigger.valueObjective))
         {
-            talneria.Ccp.DeRegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet);
+            Ccp.DeRegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet);
         }
     }
     private void OnObjectiveSet(int uid, int val)
@@ -150,7 +150,7 @@ public class TUUIScorebarDefenceV2HUDElement_Label : TUUIScorebarDefenceV2HUDEle
             UILabel label = this.GetComponent<UILabel>();
             if (label)
             {
-                int val = talneria.Ccp.GetObjective(this.hudElementTrigger.valueObjective);
+                int val = Ccp.GetObjective(this.hudElementTrigger.valueObjective);
                 // The text is a format string; for example "{0} left" with the value 3 gives "3
                 // left".
                 label.text = string.Format(text, val);
@@ -163,7 +163,7 @@ public class TUUIScorebarDefenceV2HUDElement_ProgressBar : TUUIScorebarDefenceV2
 {
     override public void DoUpdate()
     {
-        float val = talneria.Ccp.GetObjective(this.hudElementTrigger.valueObjective);
+        float val = Ccp.GetObjective(this.hudElementTrigger.valueObjective);
         float maxVal = this.hudElementTrigger.maxValue;
         // For example a value of 30 with a maximum of 120 gives 0.25, or 0.75 when InvertValue is
         // set.
@@ -561,31 +561,31 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     {
         if (UidUtils.IsUidValid(this.objectiveAutobot))
         {
-            talneria.Ccp.RegisterListener(this.objectiveAutobot, this.OnObjective, 1);
+            Ccp.RegisterListener(this.objectiveAutobot, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon))
         {
-            talneria.Ccp.RegisterListener(this.objectiveDecepticon, this.OnObjective, 1);
+            Ccp.RegisterListener(this.objectiveDecepticon, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.objectiveAutobot2))
         {
-            talneria.Ccp.RegisterListener(this.objectiveAutobot2, this.OnObjective, 1);
+            Ccp.RegisterListener(this.objectiveAutobot2, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon2))
         {
-            talneria.Ccp.RegisterListener(this.objectiveDecepticon2, this.OnObjective, 1);
+            Ccp.RegisterListener(this.objectiveDecepticon2, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveAutobot))
         {
-            talneria.Ccp.RegisterListener(this.powerobjectiveAutobot, this.OnObjective, 1);
+            Ccp.RegisterListener(this.powerobjectiveAutobot, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveDecepticon))
         {
-            talneria.Ccp.RegisterListener(this.powerobjectiveDecepticon, this.OnObjective, 1);
+            Ccp.RegisterListener(this.powerobjectiveDecepticon, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.redenergonobjective))
         {
-            talneria.Ccp.RegisterListener(this.redenergonobjective, this.OnObjective, 1);
+            Ccp.RegisterListener(this.redenergonobjective, this.OnObjective, 1);
         }
         // Forcing writes every label with 0 so none shows its default text before the first
         // objective value arrives.
@@ -596,31 +596,31 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     {
         if (UidUtils.IsUidValid(this.objectiveAutobot))
         {
-            talneria.Ccp.DeRegisterListener(this.objectiveAutobot, this.OnObjective);
+            Ccp.DeRegisterListener(this.objectiveAutobot, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon))
         {
-            talneria.Ccp.DeRegisterListener(this.objectiveDecepticon, this.OnObjective);
+            Ccp.DeRegisterListener(this.objectiveDecepticon, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.objectiveAutobot2))
         {
-            talneria.Ccp.DeRegisterListener(this.objectiveAutobot2, this.OnObjective);
+            Ccp.DeRegisterListener(this.objectiveAutobot2, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon2))
         {
-            talneria.Ccp.DeRegisterListener(this.objectiveDecepticon2, this.OnObjective);
+            Ccp.DeRegisterListener(this.objectiveDecepticon2, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveAutobot))
         {
-            talneria.Ccp.DeRegisterListener(this.powerobjectiveAutobot, this.OnObjective);
+            Ccp.DeRegisterListener(this.powerobjectiveAutobot, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveDecepticon))
         {
-            talneria.Ccp.DeRegisterListener(this.powerobjectiveDecepticon, this.OnObjective);
+            Ccp.DeRegisterListener(this.powerobjectiveDecepticon, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.redenergonobjective))
         {
-            talneria.Ccp.DeRegisterListener(this.redenergonobjective, this.OnObjective);
+            Ccp.DeRegisterListener(this.redenergonobjective, this.OnObjective);
         }
     }
     private void OnObjective(int uid, int val)

@@ -23,7 +23,7 @@ public class TUUISquadCommands : MonoBehaviour
 		{
 			return;
 		}
-		if (InputManager.IsActionHeld(InputToAction.ActionIndex.SquadVoiceCommand, InputToAction.Czn.InGame) && !this.BuffPanel.panelActive)
+		if (InputManager.IsActionHeld(InputToAction.ActionIndex.SquadVoiceCommand, InputToAction.InputContext.InGame) && !this.BuffPanel.panelActive)
 		{
 			if (!this.panelActive)
 			{

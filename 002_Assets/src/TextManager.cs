@@ -69,13 +69,13 @@ public class LocalizedString
         ls.localizedText = first.GetLocalizedText() + separator + second.GetLocalizedText();
         return ls;
     }
-    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex actionIndex, InputToAction.KeyIndex keyIndex)
+    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex actionIndex, InputToAction.BindingKeySlot keyIndex)
     {
         // Only looks up a key name when the text has placeholders to fill.
         int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
         if (count > 0 && actionIndex != InputToAction.ActionIndex.None)
         {
-            string keyName = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndex, actionIndex, InputToAction.KeyNameType.ShortName);
+            string keyName = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndex, actionIndex, InputToAction.ActionNameFormat.ShortName);
             return LocalizedString.New(textid, keyName).GetLocalizedText();
         }
         else
@@ -84,7 +84,7 @@ public class LocalizedString
             return LocalizedString.New(textid, new object[0]).GetLocalizedText();
         }
     }
-    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex[] actionIndices, InputToAction.KeyIndex[] keyIndices)
+    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex[] actionIndices, InputToAction.BindingKeySlot[] keyIndices)
     {
         int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
         if (count > 0 && actionIndices != null && keyIndices != null)
@@ -100,7 +100,7 @@ public class LocalizedString
             // warning.
             for (int n = 0; n < actionIndices.Length && n < keyIndices.Length && n < count; ++n)
             {
-                keyNames[n] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndices[n], actionIndices[n], InputToAction.KeyNameType.ShortName);
+                keyNames[n] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndices[n], actionIndices[n], InputToAction.ActionNameFormat.ShortName);
             }
             // A string[] goes in as the whole params array, so each key name fills one placeholder
             // in order.

@@ -180,7 +180,7 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 			var keyNames = new string[numFormatParams];
 			for (int i = 0; i < actionIndexes.Length; i++)
 			{
-				keyNames[i] = InputManager.GetKeyName(InputToAction.CONTEXT.InGame, keyIndexes[i],
+				keyNames[i] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndexes[i],
 													  actionIndexes[i], InputToAction.NameSource.ShortName);
 			}
 			

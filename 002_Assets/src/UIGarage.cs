@@ -897,7 +897,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     public void DeployTheBot()
     {
-        InputManager.PopContext(InputToAction.Czn.Chat);
+        InputManager.PopContext(InputToAction.InputContext.Chat);
         InputManager.LockCursor(RegistrySingleton<InputManager>.instance);
 
         WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");

@@ -288,7 +288,7 @@ public class UIHangar : TUUIBaseScene
 
 			SetProperty("Commander.Name", Frontend.GetDisplayName());
 			
-			Game.Progression.LevellingData.LevelProgressData data = null;
+			Game.Progression.LevellingData.LevellingCommanderProgressionInfo data = null;
 			if (progressionManager.GetLevellingDataCommander(out data))
 			{
 				// The level is padded to three digits for the icon name and to two digits for

@@ -11,9 +11,9 @@ public class UIKeyBindingImage : MonoBehaviour
 	[SerializeField]
 	private InputToAction.InputContextIndex contextIndex = InputToAction.InputContextIndex.InGame;
 	[SerializeField]
-	private InputToAction.KeyIndex keyIndex;
+	private InputToAction.BindingKeySlot keyIndex;
 	[SerializeField]
-	private InputToAction.KeyNameType keyNameType = InputToAction.KeyNameType.Acronym;
+	private InputToAction.ActionNameFormat keyNameType = InputToAction.ActionNameFormat.Acronym;
 	[SerializeField]
 	private InputToAction.ActionIndex actionIndex;
 	[SerializeField]

@@ -117,8 +117,8 @@ public class UIKeyBindings : MonoBehaviour
         // Entry names use the group name while action names use the context, for example
         // "Group.Fire" versus "Vehicle.Fire"; ReloadKeyBindings and FindFunctionName map one to
         // the other through the ActionName property.
-        string entryName = group.groupName + "." + ((command.keyIndex == InputToAction.KeyIndex.action) ? command.actionIndex.ToString() : command.keyIndex.ToString());
-        string keyName = InputManager.GetKeyName(command.contextIndex, command.keyIndex, command.actionIndex, InputToAction.KeyNameFormat.FullName);
+        string entryName = group.groupName + "." + ((command.keyIndex == InputToAction.BindingKeySlot.action) ? command.actionIndex.ToString() : command.keyIndex.ToString());
+        string keyName = InputManager.GetKeyName(command.contextIndex, command.keyIndex, command.actionIndex, InputToAction.ActionNameFormat.FullName);
 
         GameObject newBinding = Utility.AddChild(KeyBindingPanel, KeyBindingEntryPrefab);
         newBinding.name = entryName;
@@ -183,7 +183,7 @@ public class UIKeyBindings : MonoBehaviour
             string action = GetProperty<string>(entry.name, "ActionName");
             if (!string.IsNullOrWhiteSpace(action))
             {
-                SetProperty(action, "Key", InputManager.GetKeyName(GetKeyChangeFromActionName(action), true, InputToAction.KeyNameFormat.FullName));
+                SetProperty(action, "Key", InputManager.GetKeyName(GetKeyChangeFromActionName(action), true, InputToAction.ActionNameFormat.FullName));
                 SetProperty(action, "Selected", false);
                 SetProperty(action, "Empty", false);
             }
@@ -191,14 +191,14 @@ public class UIKeyBindings : MonoBehaviour
         UpdateSelectKeyMessage();
     }
 
-    private string GetActionName(InputToAction.KeyChange keyChange)
+    private string GetActionName(InputToAction.DefinitionReference keyChange)
     {
         return GetActionName(keyChange.contextIndex, keyChange.keyIndex, keyChange.actionIndex);
     }
 
-    private string GetActionName(InputToAction.ContextIndex context, InputToAction.KeyIndex key, InputToAction.ActionIndex action)
+    private string GetActionName(InputToAction.InputContext context, InputToAction.BindingKeySlot key, InputToAction.ActionIndex action)
     {
-        return context.ToString() + "." + ((key == InputToAction.KeyIndex.action) ? action.ToString() : key.ToString());
+        return context.ToString() + "." + ((key == InputToAction.BindingKeySlot.action) ? action.ToString() : key.ToString());
     }
 
     /// <summary>
@@ -206,21 +206,21 @@ public class UIKeyBindings : MonoBehaviour
     /// an ActionIndex. Enum.Parse throws on unknown names; a name without exactly one dot returns a
     /// default KeyChange.
     /// </summary>
-    private InputToAction.KeyChange GetKeyChangeFromActionName(string actionName)
+    private InputToAction.DefinitionReference GetKeyChangeFromActionName(string actionName)
     {
         string[] actionParams = actionName.Split('.');
         if (actionParams.Length != 2)
         {
             Logging.Logger.ErrorFormat(UILog.OPTIONS, "GetKeyChangeFromActionName - actionName is invalid - {0}", actionName);
-            return new InputToAction.KeyChange();
+            return new InputToAction.DefinitionReference();
         }
-        InputToAction.KeyChange keyChange = new InputToAction.KeyChange();
-        keyChange.contextIndex = (InputToAction.ContextIndex)Enum.Parse(typeof(InputToAction.ContextIndex), actionParams[0]);
-        keyChange.keyIndex = InputToAction.KeyIndex.action;
+        InputToAction.DefinitionReference keyChange = new InputToAction.DefinitionReference();
+        keyChange.contextIndex = (InputToAction.InputContext)Enum.Parse(typeof(InputToAction.InputContext), actionParams[0]);
+        keyChange.keyIndex = InputToAction.BindingKeySlot.action;
         keyChange.actionIndex = InputToAction.ActionIndex.None;
-        if (Enum.IsDefined(typeof(InputToAction.KeyIndex), actionParams[1]))
+        if (Enum.IsDefined(typeof(InputToAction.BindingKeySlot), actionParams[1]))
         {
-            keyChange.keyIndex = (InputToAction.KeyIndex)Enum.Parse(typeof(InputToAction.KeyIndex), actionParams[1]);
+            keyChange.keyIndex = (InputToAction.BindingKeySlot)Enum.Parse(typeof(InputToAction.BindingKeySlot), actionParams[1]);
         }
         else
         {
@@ -229,10 +229,10 @@ public class UIKeyBindings : MonoBehaviour
         return keyChange;
     }
 
-    private List<InputToAction.KeyChange> changedKeys = new List<InputToAction.KeyChange>();
-    private List<InputToAction.KeyChange> emptyKeys = new List<InputToAction.KeyChange>();
+    private List<InputToAction.DefinitionReference> changedKeys = new List<InputToAction.DefinitionReference>();
+    private List<InputToAction.DefinitionReference> emptyKeys = new List<InputToAction.DefinitionReference>();
 
-    private string FindFunctionName(InputToAction.KeyChange keyChange)
+    private string FindFunctionName(InputToAction.DefinitionReference keyChange)
     {
         string actionName = GetActionName(keyChange);
         for (int i = 0; i < KeyBindingPanel.transform.childCount; i++)
@@ -333,19 +333,19 @@ public class UIKeyBindings : MonoBehaviour
 
     private void ValidateKey(List<InputToAction.MouseAction> mouseActions, List<KeyCode> keys)
     {
-        InputToAction.KeyChange selectedNewKeyChange = GetKeyChangeFromActionName(selectedAction);
-        InputToAction.KeyChange selectedKeyChange = null;
-        List<InputToAction.KeyChange> keyChangesList = new List<InputToAction.KeyChange>();
+        InputToAction.DefinitionReference selectedNewKeyChange = GetKeyChangeFromActionName(selectedAction);
+        InputToAction.DefinitionReference selectedKeyChange = null;
+        List<InputToAction.DefinitionReference> keyChangesList = new List<InputToAction.DefinitionReference>();
 
         if (mouseActions.Count > 0)
         {
             InputToAction.MouseAction mouseAction = mouseActions[0];
-            selectedKeyChange = new InputToAction.KeyChange(selectedNewKeyChange.contextIndex, selectedNewKeyChange.keyIndex, selectedNewKeyChange.actionIndex, KeyCode.None, mouseAction);
+            selectedKeyChange = new InputToAction.DefinitionReference(selectedNewKeyChange.contextIndex, selectedNewKeyChange.keyIndex, selectedNewKeyChange.actionIndex, KeyCode.None, mouseAction);
             keyChangesList = InputManager.GetActionsFromMouseAction(selectedNewKeyChange.contextIndex, mouseActions[0]).ToList();
         }
         else if (keys.Count > 0)
         {
-            selectedKeyChange = new InputToAction.KeyChange(selectedNewKeyChange.contextIndex, selectedNewKeyChange.keyIndex, selectedNewKeyChange.actionIndex, keys[0], InputToAction.MouseAction.None);
+            selectedKeyChange = new InputToAction.DefinitionReference(selectedNewKeyChange.contextIndex, selectedNewKeyChange.keyIndex, selectedNewKeyChange.actionIndex, keys[0], InputToAction.MouseAction.None);
             // Cancel Key Binding (key = escape)
             if (keys[0] == KeyCode.Escape)
             {
@@ -361,11 +361,11 @@ public class UIKeyBindings : MonoBehaviour
         // Filter Key Bindings that doesn't get to be validated (e.g. Escape key)
         foreach (ActionCommand hiddenCommand in keyBindingTable.hiddenCommands)
         {
-            keyChangesList.RemoveAll(x => x.contextIndex == hiddenCommand.contextIndex && x.keyIndex == InputToAction.KeyIndex.action && x.actionIndex == hiddenCommand.actionIndex);
+            keyChangesList.RemoveAll(x => x.contextIndex == hiddenCommand.contextIndex && x.keyIndex == InputToAction.BindingKeySlot.action && x.actionIndex == hiddenCommand.actionIndex);
         }
 
         // Remove Duplicates within keyChangesList that are already in changedKeys
-        foreach (InputToAction.KeyChange changedKey in changedKeys)
+        foreach (InputToAction.DefinitionReference changedKey in changedKeys)
         {
             // Pending edits override stored bindings: commands already changed this session are
             // dropped from the conflict list, then added back only if their new key matches the
@@ -378,14 +378,14 @@ public class UIKeyBindings : MonoBehaviour
         }
         
         // Remove Duplicates within keyChangesList that are already in emptyKeys
-        foreach (InputToAction.KeyChange emptyKey in emptyKeys)
+        foreach (InputToAction.DefinitionReference emptyKey in emptyKeys)
         {
             // Commands emptied this session hold no key, so they cannot conflict.
             keyChangesList.RemoveAll(x => x.HasSameCommand(emptyKey));
         }
 
         // Special Workaround to filter grouped connected actions shown as empty on the table, but triggering availability of grouped actions
-        if (selectedKeyChange.keyIndex == InputToAction.KeyIndex.action)
+        if (selectedKeyChange.keyIndex == InputToAction.BindingKeySlot.action)
         {
             // Bot and vehicle groups may share keys with each other; a key from the other group is
             // not treated as a conflict.
@@ -425,7 +425,7 @@ public class UIKeyBindings : MonoBehaviour
         }
     }
 
-    private IEnumerator ValidateKeyConfirmBox(InputToAction.KeyChange selectedKeyChange, List<InputToAction.KeyChange> keyChangesList)
+    private IEnumerator ValidateKeyConfirmBox(InputToAction.DefinitionReference selectedKeyChange, List<InputToAction.DefinitionReference> keyChangesList)
     {
         waitingForConfirmation = true;
 
@@ -467,13 +467,13 @@ public class UIKeyBindings : MonoBehaviour
     /// <summary>
     /// Keeps at most one pending change per command and removes the command from the empty set.
     /// </summary>
-    private void ChangeKey(InputToAction.KeyChange keyChange)
+    private void ChangeKey(InputToAction.DefinitionReference keyChange)
     {
         emptyKeys.RemoveAll(x => x.HasSameCommand(keyChange));
         changedKeys.RemoveAll(x => x.HasSameCommand(keyChange));
         changedKeys.Add(keyChange);
         string actionName = GetActionName(keyChange);
-        string newKeyName = InputManager.GetKeyName(keyChange, false, InputToAction.KeyNameFormat.FullName);
+        string newKeyName = InputManager.GetKeyName(keyChange, false, InputToAction.ActionNameFormat.FullName);
         SetProperty(actionName, "Key", newKeyName);
         SetProperty(actionName, "Empty", false);
         SetProperty(selectedAction, "Selected", false);
@@ -481,7 +481,7 @@ public class UIKeyBindings : MonoBehaviour
         UpdateSelectKeyMessage();
     }
 
-    private void ResetKey(InputToAction.KeyChange keyChange)
+    private void ResetKey(InputToAction.DefinitionReference keyChange)
     {
         string actionName = GetActionName(keyChange);
         // A command emptied by an earlier confirm stays empty on cancel; otherwise its key from
@@ -493,14 +493,14 @@ public class UIKeyBindings : MonoBehaviour
         UpdateSelectKeyMessage();
     }
 
-    private bool IsKeyEmpty(InputToAction.KeyChange keyChange)
+    private bool IsKeyEmpty(InputToAction.DefinitionReference keyChange)
     {
         return emptyKeys.Any((x) => x.HasSameCommand(keyChange));
     }
 
-    private void EmptyKeys(InputToAction.KeyChange[] keyChanges)
+    private void EmptyKeys(InputToAction.DefinitionReference[] keyChanges)
     {
-        foreach (InputToAction.KeyChange keyChange in keyChanges)
+        foreach (InputToAction.DefinitionReference keyChange in keyChanges)
         {
             // The key shown before emptying is kept as OldKey so a later cancel can restore it.
             emptyKeys.Add(keyChange);
@@ -539,12 +539,12 @@ public class UIKeyBindings : MonoBehaviour
             Logging.Logger.ErrorFormat(UILog.OPTIONS, "Key Bindings - Apply button was clicked when there are still empty keys - it should be disabled.");
             return;
         }
-        foreach (InputToAction.KeyChange keyChange in changedKeys)
+        foreach (InputToAction.DefinitionReference keyChange in changedKeys)
         {
             InputManager.SaveUserDefinedKey(keyChange);
 
             // Apply modifications to the grouped action commands
-            if (keyChange.keyIndex == InputToAction.KeyIndex.action)
+            if (keyChange.keyIndex == InputToAction.BindingKeySlot.action)
             {
                 // Connected actions take the same key as their bound action; only the first group
                 // that matches is used.
@@ -554,7 +554,7 @@ public class UIKeyBindings : MonoBehaviour
                     {
                         foreach (ActionCommand connectedActionCommand in connectedCommandsGroup.connectedActions)
                         {
-                            InputToAction.KeyChange connectedKeyChange = new InputToAction.KeyChange(connectedActionCommand.contextIndex, InputToAction.KeyIndex.action, connectedActionCommand.actionIndex, keyChange.keyboardKey, keyChange.mouseKey);
+                            InputToAction.DefinitionReference connectedKeyChange = new InputToAction.DefinitionReference(connectedActionCommand.contextIndex, InputToAction.BindingKeySlot.action, connectedActionCommand.actionIndex, keyChange.keyboardKey, keyChange.mouseKey);
                             InputManager.SaveUserDefinedKey(connectedKeyChange);
                         }
                         break; // inner foreach

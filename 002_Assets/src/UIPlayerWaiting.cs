@@ -89,7 +89,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		AudioManager.PlayMusic("Music_PreMatch");
 		Fabric.SwitchPresetData switchPresetData = new Fabric.SwitchPresetData();
 		switchPresetData._targetPreset = "Mixer_PreMatch";
-		AudioManager.PostEvent("DynamicMixer", Fabric.Cocb.SwitchPreset, switchPresetData);
+		AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, switchPresetData);
 		if (!RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser)
 		{
 			NetworkUserSingleton.OnNetworkUserReady += OnUserInstantiated;
@@ -183,8 +183,8 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
 		GameModeManager.OnInitialisedCallback -= OnGameModeInitialise;
-		InputManager.PopContext(InputToAction.Czn.NoInputWithPause);
-		InputManager.SetContext(InputToAction.Czn.InGame);
+		InputManager.PopContext(InputToAction.InputContext.NoInputWithPause);
+		InputManager.SetContext(InputToAction.InputContext.InGame);
 		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"));
 		Cf.RefreshPlayerCombatPanel();
 		WelreLia.Music musicForCurrentGameMode = Ca.GetMusicForCurrentGameMode();
@@ -687,12 +687,12 @@ public class UIPlayerWaiting : MonoBehaviour
 			{
 				if (num != m_NextGameAudioTimer && num != 0)
 				{
-					AudioManager.PostEvent("GUI/Generic/TimerTick", Fabric.Cocb.PlaySound);
+					AudioManager.PostEvent("GUI/Generic/TimerTick", Fabric.ActionType.PlaySound);
 					m_NextGameAudioTimer = num;
 				}
 				else if (num != m_NextGameAudioTimer && num == 0)
 				{
-					AudioManager.PostEvent("GUI/Generic/TimerTickLast", Fabric.Cocb.PlaySound);
+					AudioManager.PostEvent("GUI/Generic/TimerTickLast", Fabric.ActionType.PlaySound);
 					m_NextGameAudioTimer = num;
 				}
 			}

@@ -8,7 +8,7 @@ public class VFX_PlayAudioEvent : MonoBehaviour {
 	void Start () 
 	{
 		// Posted once on Start, with this object passed as the event's object.
-		AudioManager.PostEvent(clipName, Fabric.Cocb.PlaySound, gameObject);	
+		AudioManager.PostEvent(clipName, Fabric.ActionType.PlaySound, gameObject);	
 	}
 	
 	void Update()

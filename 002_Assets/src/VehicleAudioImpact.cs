@@ -92,7 +92,7 @@ public class VehicleAudioImpact : MonoBehaviour
         {
             // The scrape loop is stopped here, because Update no longer runs to stop it once the
             // component is disabled.
-            AudioManager.PostEvent(scrapeSound.fabricEventName, Fabric.Cocb.StopSound, gameObject);
+            AudioManager.PostEvent(scrapeSound.fabricEventName, Fabric.ActionType.StopSound, gameObject);
 			scrapeSound = null;
         }
 	}
@@ -103,7 +103,7 @@ public class VehicleAudioImpact : MonoBehaviour
 		// more than 0.1 s means contact has ended, so the loop is stopped.
 		if (scrapeSound != null && Time.time - lastScrapeTime > 0.1f)
 		{
-            AudioManager.PostEvent(scrapeSound.fabricEventName, Fabric.Cocb.StopSound, gameObject);
+            AudioManager.PostEvent(scrapeSound.fabricEventName, Fabric.ActionType.StopSound, gameObject);
 			scrapeSound = null;
 		}
 	}

@@ -40,6 +40,7 @@ public static class WWWExtensions
         }
         return null;
     }
+    public static bool HasStatusCode(this WWW request, out int? statusCode) { statusCode = request.GetStatusCode(); return statusCode.HasValue; }
     public static string GetContentType(this WWW request)
     {
         if ((object)request == null || (object)request.responseHeaders == null || request.responseHeaders.Count == 0)
