@@ -1,6 +1,7 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// One capture point icon on the score bar. It colours its status sprite as ally, enemy or neutral

@@ -1,6 +1,7 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Raid bar showing attacker progress as "count/target" with a matching slider, shown only while a

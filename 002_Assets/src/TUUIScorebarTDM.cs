@@ -1,6 +1,7 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Team deathmatch bar: kills against the kill limit, with the local side on the left.

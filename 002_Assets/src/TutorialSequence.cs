@@ -8,6 +8,7 @@ using System.Text;
 using Logging;
 using Internal.TUUI;
 using UnityEngine;
+using EnumMask = Cmf;
 
 public class TutorialSequence : uLink.MonoBehaviour
 {

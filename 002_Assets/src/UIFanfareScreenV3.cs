@@ -7,6 +7,8 @@ using Game.Progression;
 using Game.Progression.Session;
 using Logging;
 using UnityEngine;
+using GameItem = Cko;
+using SessionInfo = CommanderProgressionSessionInfo;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Game.Progression.LevellingData;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 public class UIGarage : MonoBehaviour
 {
@@ -894,7 +895,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     public void DeployTheBot()
     {
-        InputManager.PopContext(InputToAction.Czn.Chat);
+        InputManager.PopContext(InputToAction.InputContext.Chat);
         InputManager.LockCursor(RegistrySingleton<InputManager>.instance);
 
         WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");

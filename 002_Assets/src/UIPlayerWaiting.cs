@@ -4,6 +4,8 @@ using System.Linq;
 using Game.Progression;
 using Logging;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
+using Assets.Scripts.Game.Events.Notifications;
 
 public class UIPlayerWaiting : MonoBehaviour
 {
@@ -179,8 +181,8 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
 		GameModeManager.OnInitialisedCallback -= OnGameModeInitialise;
-		InputManager.PopContext(InputToAction.Czn.NoInputWithPause);
-		InputManager.SetContext(InputToAction.Czn.InGame);
+		InputManager.PopContext(InputToAction.InputContext.NoInputWithPause);
+		InputManager.SetContext(InputToAction.InputContext.InGame);
 		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"));
 		Cf.RefreshPlayerCombatPanel();
 		WelreLia.Music musicForCurrentGameMode = Ca.GetMusicForCurrentGameMode();
