@@ -1,5 +1,4 @@
 using System;
-using cmb;
 using UnityEngine;
 
 /// <summary>

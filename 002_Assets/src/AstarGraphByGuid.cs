@@ -1,4 +1,3 @@
-using fmb;
 using Logging;
 using Pathfinding;
 using System;

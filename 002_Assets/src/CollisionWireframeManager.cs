@@ -1,4 +1,3 @@
-using TUDebugTools;
 using UnityEngine;
 
 public class CollisionWireframeManager : RegistrySingleton<CollisionWireframeManager>

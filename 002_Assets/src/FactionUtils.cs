@@ -1,5 +1,4 @@
 using Logging;
-using BaseData;
 
 /// <summary>
 /// This is the preferred class to use when determining which faction an object is associated with.

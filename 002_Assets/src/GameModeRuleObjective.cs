@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using uLink;
 using talneria;
-using tfu;
-using tfu.faction_war;
 
 /// <summary>
 /// Objective id with a target value and the winning faction; the id field is marked Cfk.

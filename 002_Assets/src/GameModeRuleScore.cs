@@ -1,7 +1,5 @@
 using UnityEngine;
 using uLink;
-using tfu;
-using tfu.faction_war;
 
 /// <summary>
 /// Holds both factions' scores, set from the network, and exposes the last initialised instance

@@ -1,7 +1,5 @@
 using UnityEngine;
 using uLink;
-using tfu;
-using tfu.faction_war;
 
 /// <summary>
 /// Tracks remaining lives per faction; the fields named Kills hold lives values.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using uLink;
-using tfu;
-using tfu.faction_war;
 
 /// <summary>
 /// Holds the remaining match time and the pre-start delay, both in seconds and updated from the

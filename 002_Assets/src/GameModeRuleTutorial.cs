@@ -2,8 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;
-using tfu;
-using tfu.faction_war;
 
 /// <summary>
 /// Keeps a list of tutorial sequences; Init does nothing.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using WelreLia;
-using Promotion;
 using UISupport;
 using Logging;
 

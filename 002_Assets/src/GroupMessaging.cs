@@ -1,4 +1,3 @@
-using cmb;
 using UnityEngine;
 
 internal class GroupMessaging : ChatLoggableBehaviour

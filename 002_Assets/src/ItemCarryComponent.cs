@@ -1,6 +1,5 @@
 using UnityEngine;
 using uLink;
-using TUUI;
 using WelreLia;
 
 public class ItemCarryComponent : uLink.MonoBehaviour {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;
-using TUUI;
 using WelreLia;
 
 public class LogicCapturePoint : KOTHCapturePointComponent

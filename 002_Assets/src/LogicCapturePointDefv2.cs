@@ -1,4 +1,3 @@
-using TUUI;
 using UnityEngine;
 using uLink;
 using WelreLia;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using cmb;
 using Logging;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Logging;
-using TUUIndex;
 
 /// <summary>
 /// Casts a ray at one of up to nine points on a target's bounds and remembers per target and per

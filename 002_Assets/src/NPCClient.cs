@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
-using TFUBeaconTypes;
 using Logging;
-using Assembly_CSharp.src.Weapon;
 
 public class NPCClient : uLink.MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using uLink;
 using Logging;
-using TUUIndex;
 
 /// <summary>
 /// Carries no data or logic of its own.

@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using uLink;
 using Logging;
-using TFUtilities;
 
 /// <summary>
 /// Keeps the last 20 server states, newest at index 0, and renders the character a fixed delay

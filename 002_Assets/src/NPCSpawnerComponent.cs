@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Logging;
-using TUUIndex;
 
 
 /// <summary>

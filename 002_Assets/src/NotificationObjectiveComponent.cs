@@ -1,7 +1,6 @@
 using UnityEngine;
 using Fabric;
 using Logging;
-using TUUIndex;
 
 public class NotificationObjectiveComponent : MonoBehaviour {
 	public TextID notificationMessage;

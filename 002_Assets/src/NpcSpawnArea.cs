@@ -1,7 +1,6 @@
 using UnityEngine;
 using talneria;
 using Logging;
-using TUUIndex;
 
 /// <summary>
 /// Spawn budget and timing settings for an area of NPC spawns; all logic lives elsewhere.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HarmonyResources;
-using TFUtilities;
 using LobbySystemShared;
 
 public class PhysicsObject : MonoBehaviour {

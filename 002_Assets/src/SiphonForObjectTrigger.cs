@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using WelreLia = GameEnumsUids.ArrayNames;
 
 /// <summary>
 /// Context trigger for a siphon point: a player who is not carrying an item interacts over

@@ -1,5 +1,4 @@
 using System.Linq;
-using cmb;
 using Logging;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Fireteam;
 using UnityEngine;
 using Logging;
 #pragma warning disable 168

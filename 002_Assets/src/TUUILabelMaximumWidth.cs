@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fireteam;
 
 /// <summary>
 /// Caps label width: wider labels shrink their text into maximumWidth, narrower ones resize freely.

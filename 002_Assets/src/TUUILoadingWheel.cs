@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fireteam;
 
 /// <summary>
 /// Loading overlay: the Container child is hidden at Awake and shown or hidden by loading events

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fireteam;
 
 /// <summary>
 /// Shows or hides a capture point's locator HUD, off-screen arrow and asset panel by hill state and

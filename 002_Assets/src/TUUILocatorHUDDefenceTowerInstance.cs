@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fireteam;
 
 /// <summary>
 /// Locator HUD for a defence tower: finds the tower's lane and slot in the defence map status,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fireteam;
 
 /// <summary>
 /// Game mode locator: adds rotation, scale and enemy hiding on top of the base LateUpdate.

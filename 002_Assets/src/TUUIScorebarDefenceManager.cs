@@ -6,24 +6,8 @@ using Jboy;
 using Logging;
 
 using WelreLia;
-using TUUI;
-using TUCore;
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 
 /// <summary>
 /// Builds the Defence scorebar layout from the lane count and keeps the energon counters up to

@@ -4,24 +4,9 @@ using JsonFx.Json;
 using Jboy;
 using Logging;
 using WelreLia;
-using TUCore;
 
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 
 /// <summary>
 /// Scorebar marker for one objective: colour by owner, health bar, attack glow, shield and

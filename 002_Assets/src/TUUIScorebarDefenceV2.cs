@@ -6,24 +6,9 @@ using JsonFx.Json;
 using Jboy;
 using Logging;
 using WelreLia;
-using TUCore;
 
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 
 public class TUUIScorebarDefenceV2 : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using System.Linq;
 using Common;
 using Common.Logging;
-using MechEngineering;
-using MechEngineering.Player;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using WelreLia = GameEnumsUids.ArrayNames;
 
 /// <summary>
 /// Faction plate that opens the hangar for the local player, then powers down on every client

@@ -7,7 +7,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Jboy.Common;
 using Logging;
-using Internal.TUUI;
 using UnityEngine;
 
 public class TutorialSequence : uLink.MonoBehaviour

@@ -1,4 +1,3 @@
-using PrefabIdentifiers;
 using UnityEngine;
 
 public class TutorialStartAmbushComponent : TutorialActionComponent, IAIAmbushListener

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Transformers;
 using UnityEngine;
 using WelreLia;
 using GameModeSelectionSets = QuickMatchSelection.GameModeSelectionSets;

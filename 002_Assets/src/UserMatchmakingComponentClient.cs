@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Text;
-using cmb;
 using Logging;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using uLink;
-using CytaFen;
 
 public partial class WeaponControlClient : WeaponControl
 {

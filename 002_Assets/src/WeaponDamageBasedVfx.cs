@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using WelreLia = GameEnumsUids.ArrayNames;
 
 /// <summary>
 /// Editor data for one set of weighted flinch animations: which weapons, the damage ceiling, and

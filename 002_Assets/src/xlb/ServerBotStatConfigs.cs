@@ -6,7 +6,6 @@ using Game;
 using Game.Progression;
 using Game.Progression.Assets;
 using UnityEngine;
-using lmb;
 using Logging;
 
 namespace xlb

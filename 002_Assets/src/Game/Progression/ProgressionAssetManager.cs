@@ -2,7 +2,6 @@ namespace Game.Progression
 {
     using Game.Progression.LevellingData;
     using Game.Progression.Assets;
-    using Utilities;
     using Logging;
     using System;
     using System.Collections.Generic;

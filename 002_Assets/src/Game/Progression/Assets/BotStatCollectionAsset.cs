@@ -1,5 +1,4 @@
 using System;
-using lmb;
 using Logging;
 using talneria;
 using WelreLia;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using lmb;
 using Logging;
 using talneria;
 using WelreLia;
