@@ -123,7 +123,7 @@ namespace TFUMod
                 if (account == null) { return false; }
                 // True from here on even if the settings restore below fails, since the account
                 // data is already applied.
-                PropertySystem.Ceu.Deserialize(new uLink.BitStream(data, false), (PropertySystem.Cxt)account);
+                PropertySystem.PropertySerializer.Deserialize(new uLink.BitStream(data, false), (PropertySystem.IPropertyHolder)account);
             }
             catch (Exception ex) { Log.Error("sync account", ex); return false; }
 

@@ -55,11 +55,11 @@ public class MatchmakingPanel
 	public MatchmakingPanel(CharacterData character)
 	{
 		this.characterData = character;
-		character.AddChangeHandler("matchmakingInfo.progressInQueue", new PropertySystem.Cglb(this.ProgressChangeHandler));
-		character.AddChangeHandler("matchmakingInfo.targetGameMode", new PropertySystem.Cglb(this.GameModeChangeHandler));
-		character.AddChangeHandler("matchmakingInfo.avgWaitTimeForReqGame", new PropertySystem.Cglb(this.AvgWaitTimeChangeHandler));
-		character.AddChangeHandler("matchmakingInfo.stateFlags", new PropertySystem.Cglb(this.StateChangeHandler));
-		character.AddChangeHandler("matchmakingInfo.skillScoreBoundary", new PropertySystem.Cglb(this.SkillscoreBoundaryChangeHandler));
+		character.AddChangeHandler("matchmakingInfo.progressInQueue", new PropertySystem.PropertyChangedHandler(this.ProgressChangeHandler));
+		character.AddChangeHandler("matchmakingInfo.targetGameMode", new PropertySystem.PropertyChangedHandler(this.GameModeChangeHandler));
+		character.AddChangeHandler("matchmakingInfo.avgWaitTimeForReqGame", new PropertySystem.PropertyChangedHandler(this.AvgWaitTimeChangeHandler));
+		character.AddChangeHandler("matchmakingInfo.stateFlags", new PropertySystem.PropertyChangedHandler(this.StateChangeHandler));
+		character.AddChangeHandler("matchmakingInfo.skillScoreBoundary", new PropertySystem.PropertyChangedHandler(this.SkillscoreBoundaryChangeHandler));
 		this.m_UIMatchmakingAvailble = false;
 		this.SetMsgState(MatchmakingPanel.MsgState.Hidden);
 		// Until the queue UI reports availability, UpdatePanel returns early and queued events

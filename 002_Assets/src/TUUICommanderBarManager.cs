@@ -16,7 +16,7 @@ public class TUUICommanderBarManager : MonoBehaviour {
 
     public GameObject boostedRankIcon;
 
-    private PropertySystem.ChangeHandlerHandle CommanderProgressionInfoHandler;
+    private PropertySystem.PropertyChangeListener CommanderProgressionInfoHandler;
     private ProgressionManagerClient progressionManager;
 
     /// <summary>

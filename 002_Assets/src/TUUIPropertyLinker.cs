@@ -36,7 +36,7 @@ public class TUUIPropertyLinker : MonoBehaviour
 		this.m_Container = container;
 		// The handle is stored so OnDestroy can unregister; without that the container would keep
 		// calling into a destroyed component.
-		this.m_PropertyChangeHandlerHandle = this.m_Container.AddChangeHandler(this.m_Property, new PropertySystem.Cglb(this.PropertyChanged));
+		this.m_PropertyChangeHandlerHandle = this.m_Container.AddChangeHandler(this.m_Property, new PropertySystem.PropertyChangedHandler(this.PropertyChanged));
 		// The field is read by reflection to seed the current value, so m_Property must name a
 		// public field, or GetField returns null and this throws.
 		this.SetValue(this.m_Container.GetType().GetField(this.m_Property).GetValue(this.m_Container));

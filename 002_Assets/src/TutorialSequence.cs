@@ -64,7 +64,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 	private List<GameObject> activeLocators = new List<GameObject>();
 
 	private bool loadingScreenComplete;
-	private PropertySystem.Callback m_tutorialStateChangeHandler;
+	private PropertySystem.PropertyChangeListener m_tutorialStateChangeHandler;
 
 	void _Start()
 	{

@@ -26,7 +26,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 	private void Awake()
 	{
 		CharacterData character = base.GetComponent<NetworkUserClientState>().Character;
-		character.AddChangeHandler("matchmakingInfo.targetMatchmakingType", new PropertySystem.Cglb(this.OnStateChange));
+		character.AddChangeHandler("matchmakingInfo.targetMatchmakingType", new PropertySystem.PropertyChangedHandler(this.OnStateChange));
 		this.mmPanel = new MatchmakingPanel(base.GetComponent<NetworkUserClientState>().Character);
 		base.StartCoroutine(this.UpdatePanel());
 		PlayerControlClient.OnPlayerSpawnedHandler += new PlayerControlClient.OnPlayerSpawned(this.OnPlayerSpawned);

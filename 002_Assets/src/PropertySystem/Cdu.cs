@@ -7,6 +7,12 @@ namespace PropertySystem
 	using System.Text;
 	using UnityEngine;
 	using Object = System.Object;
+	using Cxt = IPropertyHolder;
+	using Cnt = PropertyFlags;
+	using Cpt = SyncPropertyAttribute;
+	using Cst = PropertyEnablerAttribute;
+	using Ccj = PathHolder;
+	using Cnc = global::MatchmakingInfoExtensions;
 
 	public static class Cdu
 	{

@@ -8,6 +8,12 @@ using uLink;
 
 
 namespace PropertySystem {
+    using PropertyContainer = IPropertyHolder;
+    using PropertyAttribute = SyncPropertyAttribute;
+    using PropertyValidator = Cdu;
+    using DataAttributeBuildException = Ccu;
+    using CustomAttributeExtensions = global::MatchmakingInfoExtensions;
+
     /// <summary>
     /// Builds a reflected schema for each property container type once, then uses it to find, write
     /// and read per-member differences against a last-sent state.

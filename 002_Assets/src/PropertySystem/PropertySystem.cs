@@ -5,6 +5,10 @@ namespace PropertySystem
 	using System.Text;
 	using UnityEngine;
 	using Object = System.Object;
+	using Cxt = IPropertyHolder;
+	using Cglb = PropertyChangedHandler;
+	using Czt = PropertyChangeListener;
+	using Ceu = PropertySerializer;
 
 	public class Cyt : Exception
 	{

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using PropertyState = bmb.Cwt;
 
 namespace PropertySystem
 {
@@ -12,6 +13,7 @@ namespace PropertySystem
 	[Flags]
 	public enum PropertyFlags : byte
 	{
+		Default = 0,
 		syncOwner = 1,
 		syncOthers = 2,
 		syncAll = 3,
@@ -23,16 +25,6 @@ namespace PropertySystem
 	{
 		defaultFrequency,
 		instantly,
-	}
-
-	/// <summary>
-	/// Stored as a byte, so there can be at most 256 scopes.
-	/// </summary>
-	public enum PropertyScope : byte
-	{
-		Account,
-		Character,
-		Server,
 	}
 
 	public interface IPropertyHolder
