@@ -798,9 +798,9 @@ public class NetPlayerProxy : uLink.MonoBehaviour
 
     /// <summary>
     /// Received states are kept in a 20-entry ring. Update reads index 0 as the newest state, so
-    /// the RingList must keep the latest addition at index 0.
+    /// the RingBuffer keeps the latest addition at index 0.
     /// </summary>
-    RingList<NetworkState> states = new RingList<NetworkState>(20);
+    RingBuffer<NetworkState> states = new RingBuffer<NetworkState>(20);
 
     /// <summary>
     /// Remote players are drawn 0.2 s in the past, so there are usually two received states on
@@ -1032,7 +1032,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     {
         // On respawn the buffer is replaced, so the old positions are neither interpolated nor
         // extrapolated across the respawn.
-        states = new RingList<NetworkState>(20);
+        states = new RingBuffer<NetworkState>(20);
     }
 
     [UnityEngine.RPC]

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-using NullableEnumPatchAction = System.Nullable<PatchAction>;
+using NullableEnumPatchAction = System.Nullable<UpdateRequirement>;
 
 public class PatchInfo
 {

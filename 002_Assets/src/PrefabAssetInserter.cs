@@ -14,7 +14,7 @@ public static class PrefabAssetInserter
 		if (obj is MonoBehaviour)
 		{
 			// Scripts: insert using the field list for their type
-			FieldReflector<StreamedAssetAttribute>.Field[] fields = StreamedAssetFieldCache.instance.ForType(obj.GetType());
+			AttributedFieldCache<StreamedAssetAttribute>.Field[] fields = StreamedAssetFieldCache.instance.ForType(obj.GetType());
 			// The component itself is passed as the owner so errors point at it, and as the root
 			// of the recursion.
 			ScriptAssetInserter.InsertAssetsIntoScriptObjectRecursive(obj, obj, prefab, fields, sequenceId);

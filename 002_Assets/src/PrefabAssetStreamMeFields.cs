@@ -7,7 +7,7 @@ using Logging;
 /// </summary>
 internal static class PrefabAssetStreamMeFields
 {
-    internal static readonly Cdx<Cjt> instance = new Cdx<Cjt>(false, false, null, true, new Selector());
+    internal static readonly AttributedFieldCache<Cjt> instance = new AttributedFieldCache<Cjt>(false, false, null, true, new Selector());
 
     /// <summary>
     /// Accepts only fields whose element type is a class; arrays are judged by their element type.
@@ -29,7 +29,7 @@ internal static class PrefabAssetStreamMeFields
         }
 
         // All nested fields must share the same sequence id, otherwise no attributes apply.
-        Cjt[] Ccx<Cjt>.CoalesceAttributes(Cdx<Cjt>.Field[] nestedFields)
+        Cjt[] Ccx<Cjt>.CoalesceAttributes(AttributedFieldCache<Cjt>.Field[] nestedFields)
         {
             // This assumes at least one nested field. The first field's attributes are kept only
             // if every other field has attributes with the same SequenceId in element 0.

@@ -20,6 +20,9 @@ using Logging;
 [AddComponentMenu("")] // Hide from "AddComponent"
 public sealed class PrefabAssetStreamer : MonoBehaviour
 {
+    /// <summary>When the asset a [PrefabAssetPath] field names is streamed.</summary>
+    public enum StreamingPolicy { Always }
+
     public delegate int PriorityEvaluator(int greatestLoadedSequenceId);
     public PriorityEvaluator priorityEvaluator {get; set;}
     public string bundleName; // full path (from asset folder), but no extension, that gets included in the build

@@ -5,9 +5,9 @@ using Logging;
 
 internal static class ScriptAssetInserter
 {
-	internal static void InsertAssetsIntoScriptObjectRecursive(UnityEngine.Object owner, object instance, object instanceFromPrefab, FieldReflector<StreamedAssetAttribute>.Field[] fields, int sequenceId)
+	internal static void InsertAssetsIntoScriptObjectRecursive(UnityEngine.Object owner, object instance, object instanceFromPrefab, AttributedFieldCache<StreamedAssetAttribute>.Field[] fields, int sequenceId)
 	{
-		foreach (FieldReflector<StreamedAssetAttribute>.Field f in fields)
+		foreach (AttributedFieldCache<StreamedAssetAttribute>.Field f in fields)
 		{
 			// Only fields whose first attribute has this sequence ID are handled. Fields with no
 			// attributes are handled in every pass.

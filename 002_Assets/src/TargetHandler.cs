@@ -27,7 +27,7 @@ public class TargetingData {
   }
 
   public TargetingType m_Type = TargetingType.Single;
-  [SerializeField, talneria.Bound(1, 8)]
+  [SerializeField, talneria.NumericField(1, 8)]
   public int m_RangeRating = 1;
   public float m_TargetingRange = 100.0f;
   public float m_BaseCriticalChance = 0.15f;

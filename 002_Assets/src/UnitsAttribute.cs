@@ -4,7 +4,7 @@ using System.ComponentModel;
 /// <summary>
 /// Attribute that specifyes units of measurement for a property that contains measurable value.
 /// </summary>
-[ImmutableObject(true), AttributeUsage(AttributeTargets.Property, Inherited = false)]
+[ImmutableObject(true), AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = false)]
 public sealed class UnitsAttribute : Attribute {
   readonly string units;
 

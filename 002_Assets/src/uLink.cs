@@ -80,7 +80,7 @@ public enum Ccs
 public interface Ccx<TAttribute> where TAttribute : System.Attribute
 {
 	bool CheckField(System.Reflection.FieldInfo field, bool isInherited, System.Type declaringType, TAttribute[] attributes);
-	TAttribute[] CoalesceAttributes(Cdx<TAttribute>.Field[] fields);
+	TAttribute[] CoalesceAttributes(AttributedFieldCache<TAttribute>.Field[] fields);
 }
 
 public enum Ccz

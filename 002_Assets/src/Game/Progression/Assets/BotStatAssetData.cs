@@ -26,7 +26,7 @@ namespace Game.Progression.Assets
     /// <summary>
     /// Must fit in an unsigned 16-bit value, 0-65535.
     /// </summary>
-    [SerializeField, Bound(talneria.PrimitiveType.UnsignedShort)]
+    [SerializeField, NumericField(TriggerProperties.PropertyNumberLimiter.UnsignedShort)]
     private int m_maxAssignablePoints;
 
     public int MaxAssignablePoints
@@ -37,7 +37,7 @@ namespace Game.Progression.Assets
     /// <summary>
     /// A per-point percentage limited to 0-100 in the inspector.
     /// </summary>
-    [SerializeField, Bound(0f, 100f)]
+    [SerializeField, NumericField(0f, 100f)]
     private float m_percentagePerPoint;
 
     public float PercentagePerPoint

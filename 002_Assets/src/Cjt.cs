@@ -1,0 +1,24 @@
+using System;
+
+/// <summary>
+/// [PrefabAssetStreamMe]: a field of a class type whose asset is streamed in with the prefab
+/// (PrefabAssetStreamMeFields collects these fields). SequenceId is the streaming pass that loads
+/// it; Option says how the asset is picked.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+public sealed class Cjt : Attribute
+{
+    public Cjt(ushort sequenceId = 0)
+    {
+        SequenceId = sequenceId;
+    }
+
+    public Cjt(ECjtOption option)
+    {
+        Option = option;
+    }
+
+    public int SequenceId { get; private set; }
+
+    public ECjtOption Option { get; private set; }
+}

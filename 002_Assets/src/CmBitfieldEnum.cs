@@ -1,0 +1,18 @@
+using System;
+
+/// <summary>A bit-field enum field and how the inspector shows it.</summary>
+[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+public sealed class CmBitfieldEnum : Attribute
+{
+    public enum Display
+    {
+        ShowHexAndToggle,
+    }
+
+    public CmBitfieldEnum(Display display)
+    {
+        DisplayMode = display;
+    }
+
+    public Display DisplayMode { get; private set; }
+}

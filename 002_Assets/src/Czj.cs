@@ -1,0 +1,5 @@
+/// <summary>How a numeric field shows its number in the inspector (talneria.NumericFieldAttribute).</summary>
+public enum Czj
+{
+    Default,
+}

@@ -1,0 +1,6 @@
+/// <summary>How a [Cjt] field's asset is picked: from the field itself, or by the generic asset of its kind.</summary>
+public enum ECjtOption
+{
+    m_Auto,
+    m_Generic,
+}

@@ -1,0 +1,5 @@
+/// <summary>How serious a missing value is, for [RequiredValue].</summary>
+public enum ErrorLevel
+{
+    NoError,
+}
