@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using uLink;
 using WelreLia;
+using EnumFlagsDisplay = Cnf;
 
 public class LogicCapturePoint : KOTHCapturePointComponent
 {

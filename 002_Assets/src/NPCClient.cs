@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
 using Logging;
+using Helper = MathExtensions;
 
 public class NPCClient : uLink.MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Logging;
+using FlagsEditor = Cmf;
 
 
 /// <summary>

@@ -9,6 +9,7 @@ using WelreLia;
 
 using uLobby;
 using talneria;
+using Assets.Scripts.Game.Events.Systems;
 
 public class TUUIScorebarDefenceV2 : MonoBehaviour
 {

@@ -8,6 +8,7 @@ using System.Text;
 using Jboy.Common;
 using Logging;
 using UnityEngine;
+using EnumMask = Cmf;
 
 public class TutorialSequence : uLink.MonoBehaviour
 {

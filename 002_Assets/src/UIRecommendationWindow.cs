@@ -2,6 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using WelreLia;
+using PointOfSale = MarketplaceCatalog;
 
 /**
  * This is a convenient serializable definition of the recommendation payload which

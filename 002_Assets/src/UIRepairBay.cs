@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
+using PointOfSale = MarketplaceCatalog;
+using RepairJob = HCurrentRepairJobInfo;
 
 public class UIRepairBay : TUUIBaseScene
 {
