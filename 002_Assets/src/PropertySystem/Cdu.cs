@@ -8,8 +8,6 @@ namespace PropertySystem
 	using UnityEngine;
 	using Object = System.Object;
 	using Cxt = IPropertyHolder;
-	using Cnt = PropertyFlags;
-	using Cpt = SyncPropertyAttribute;
 	using Cst = PropertyEnablerAttribute;
 	using Ccj = PathHolder;
 	using Cnc = global::MatchmakingInfoExtensions;

@@ -10,7 +10,6 @@ using PropertyAttribute = PropertySystem.SyncPropertyAttribute;
 
 namespace PropertySystem {
     using PropertyContainer = IPropertyHolder;
-    using PropertyAttribute = SyncPropertyAttribute;
     using PropertyValidator = Cdu;
     using DataAttributeBuildException = Ccu;
     using CustomAttributeExtensions = global::MatchmakingInfoExtensions;
