@@ -5,24 +5,9 @@ using UnityEngine;
 using Jboy;
 using Logging;
 using WelreLia;
-using TUCore;
 
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 using Assets.Scripts.Game.Events.Systems;
 
 public class TUUIScorebarDefenceV2 : MonoBehaviour

@@ -7,6 +7,10 @@ namespace PropertySystem
 	using System.Text;
 	using UnityEngine;
 	using Object = System.Object;
+	using Cxt = IPropertyHolder;
+	using Cst = PropertyEnablerAttribute;
+	using Ccj = PathHolder;
+	using Cnc = global::MatchmakingInfoExtensions;
 
 	public static class Cdu
 	{

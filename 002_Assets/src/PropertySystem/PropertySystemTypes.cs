@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using PropertyState = bmb.Cwt;
 
 namespace PropertySystem
 {
@@ -24,16 +25,6 @@ namespace PropertySystem
 	{
 		defaultFrequency,
 		instantly,
-	}
-
-	/// <summary>
-	/// Stored as a byte, so there can be at most 256 scopes.
-	/// </summary>
-	public enum PropertyScope : byte
-	{
-		Account,
-		Character,
-		Server,
 	}
 
 	public interface IPropertyHolder
