@@ -220,7 +220,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 		tuUISelectorHUDEvent.scale = Vector3.one;
 		tuUISelectorHUDEvent.position = Vector3.zero;
 
-		TUEvent<TUEventIds>.instance.DispatchEvent (tuUISelectorHUDEvent, true);
+		Creb.instance.DispatchEvent (tuUISelectorHUDEvent, true);
 	
 		// SEND OUT MESSAGES
 		if (!m_buildsTowersOnly)
@@ -241,7 +241,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 	
 		TUUISelectorHUD.HideTUUISelectorHUDEvent tuUIHideSelectorHUDEvent = new TUUISelectorHUD.HideTUUISelectorHUDEvent ();	
 		tuUIHideSelectorHUDEvent.owningObject = this.gameObject;
-		TUEvent<TUEventIds>.instance.DispatchEvent (tuUIHideSelectorHUDEvent, true);
+		Creb.instance.DispatchEvent (tuUIHideSelectorHUDEvent, true);
 
 		if (!m_buildsTowersOnly)
 		{

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using uLink;
-using SyncStructs;
 using System.Collections.Generic;
 
 [RequireComponent(typeof(uLinkNetworkView))]

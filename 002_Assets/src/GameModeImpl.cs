@@ -134,7 +134,7 @@ public class GameModeImpl : ScriptableObject, IGameMode
     /// <summary>
     /// Built from the per-faction limits, not from playerLimit.
     /// </summary>
-    public PlayerSettings.Limits playerLimits { get { return PlayerSettings.Limits.GetNew(autobotLimit, decepticonLimit); } }
+    public FactionCounts playerLimits { get { return FactionCounts.GetNew(autobotLimit, decepticonLimit); } }
 
 
     public bool hasTimeLimit

@@ -77,7 +77,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
         
 
         voteToast.overrideAny = true;
-        TUUIController.instance.DispatchEvent(voteToast, true);
+        Creb.instance.DispatchEvent(voteToast, true);
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
         voteToast.overrideAny = true;
         // Only the Vote pop-up type is hidden, not SurrenderVote.
         voteToast.toastType = TUUIToastPopUp.ToastType.Vote;
-        TUUIController.instance.DispatchEvent(voteToast, true);
+        Creb.instance.DispatchEvent(voteToast, true);
     }
 
     public enum VoteType

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WelreLia;
 using Promotion;
-using UISupport;
 using Logging;
 
 /*
@@ -121,7 +120,7 @@ public class GroundBridgeTrigger : ContextTrigger
 		popupIsShown = false;
 		
 		TUUIRoot.TUUIEvent_CloseScene tuUIEventCloseScene = new TUUIRoot.TUUIEvent_CloseScene("UIGroundBridge", false);
-		TUEvent<TUEventIds>.instance.DispatchEvent(tuUIEventCloseScene, true);
+		Creb.instance.DispatchEvent(tuUIEventCloseScene, true);
 
 		return true;
 	}

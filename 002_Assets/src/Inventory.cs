@@ -1,5 +1,4 @@
 using System;
-using ItemTools;
 
 /// <summary>
 /// One stack of an item: catalogue uid, how many are held, and whether the player has yet to see

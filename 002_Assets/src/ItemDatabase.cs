@@ -5,7 +5,6 @@ using System.Diagnostics;
 
 using Logging;
 using WelreLia;
-using ItemTools;
 
 /// <summary>
 /// Catalogue mapping item uids to resource paths; items are loaded from Resources on each lookup

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WelreLia;
 using PropertySystem;
-using ItemTools;
 
 /// <summary>
 /// A bot setup with its skin, tint, consumables, shields, power cores and probe, synced to all

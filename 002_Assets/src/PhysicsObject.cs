@@ -1,7 +1,6 @@
 using UnityEngine;
 using HarmonyResources;
 using TFUtilities;
-using LobbySystemShared;
 
 public class PhysicsObject : MonoBehaviour {
 	private Material material;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using HarmonyResources;
 using TFUtilities;
-using LobbySystemShared;
 
 /// <summary>
 /// Caps live debris pieces and removes root objects whose debris has all gone.

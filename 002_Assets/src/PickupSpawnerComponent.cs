@@ -1,5 +1,4 @@
 using System;
-using Account;
 using WelreLia;
 using UnityEngine;
 

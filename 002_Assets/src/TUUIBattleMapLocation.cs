@@ -14,10 +14,10 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     public TextID mapName;
     public TUUITooltipSource tooltipComponent;
     public string mapImage;
-    private List<BattleMode.UGameMode> gameModes;
+    private List<GameMode> gameModes;
     private bool showTooltip = false;
 
-    public List<BattleMode.UGameMode> GameModes
+    public List<GameMode> GameModes
     {
         get { return gameModes; }
     }
@@ -246,7 +246,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     /// <summary>
     /// Returns the player counts for this gamemode
     /// </summary>
-    private string GetPlayersString(BattleMode.UGameMode mode)
+    private string GetPlayersString(GameMode mode)
     {
         string players = string.Empty;
 
@@ -269,7 +269,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     /// <summary>
     /// Returns the average queue time for the gamemode
     /// </summary>
-    private string GetQueueTime(UserMatchmakingComponentClient matchmaking, Faction faction, BattleMode.UGameMode mode)
+    private string GetQueueTime(UserMatchmakingComponentClient matchmaking, Faction faction, GameMode mode)
     {
         string averageQueue = string.Empty;
 
@@ -293,7 +293,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     /// </summary>
     private class BattleMapRulesetData
     {
-        public BattleMode.UGameMode gameMode;
+        public GameMode gameMode;
         public bool locked;
         public bool useTier;
     }

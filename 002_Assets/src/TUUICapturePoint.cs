@@ -1,5 +1,4 @@
 using UnityEngine;
-using KOTH;
 
 /// <summary>
 /// Colours a capture-point locator marker by owner and fills one side's capture bar from the signed

@@ -42,7 +42,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 	private string displayName;
 	
 	private NetPlayerProxy netPlayerProxy;
-	private Founder.Level lastFounderLvl;
+	private Clt lastFounderLvl;
 	
 	/// <summary>
 	/// Runs every frame from Update, so each label write is guarded by an equality check to avoid
@@ -202,7 +202,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 			var founder = networkUserStateComponent.Account.founderLevel;
 			// Only the NONE case is handled here; other tiers are left for CheckFounder to set up
 			// on a later frame.
-			if (founder == Founder.Level.NONE) {
+			if (founder == Clt.NONE) {
 				founderIcon.gameObject.SetActive(false);
 				modIcon.gameObject.SetActive(networkUserStateComponent.Character.isAdmin);
 			}
@@ -233,7 +233,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 			if (founder == lastFounderLvl) {
 				return;
 			}
-			if (founder == Founder.Level.NONE) {
+			if (founder == Clt.NONE) {
 				founderIcon.gameObject.SetActive(false);
 				modIcon.gameObject.SetActive(networkUserStateComponent.Character.isAdmin);
 			} else {
@@ -246,10 +246,10 @@ public class TUUIPlayerNameplate : MonoBehaviour
 					sprite = "Founders_D_";
 				}
 				switch (founder) {
-					case Founder.Level.BRONZE:   sprite += "Bronze"; break;
-					case Founder.Level.SILVER:   sprite += "Silver"; break;
-					case Founder.Level.GOLD:     sprite += "Gold"; break;
-					case Founder.Level.PLATINUM: sprite += "Plat"; break;
+					case Clt.BRONZE:   sprite += "Bronze"; break;
+					case Clt.SILVER:   sprite += "Silver"; break;
+					case Clt.GOLD:     sprite += "Gold"; break;
+					case Clt.PLATINUM: sprite += "Plat"; break;
 				}
 				founderIcon.spriteName = sprite;
 				founderIcon.gameObject.SetActive(true);

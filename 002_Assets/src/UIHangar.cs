@@ -1,5 +1,3 @@
-using Game.Items;
-using Game.MTX;
 using System;
 using System.Linq;
 using UnityEngine;

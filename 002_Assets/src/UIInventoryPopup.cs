@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using WelreLia;
-using UILibraryTypes.Effects;
 using Game.Progression;
 
 public class UIInventoryPopup : TUUIBaseScene

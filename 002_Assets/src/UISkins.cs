@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Garage side panel listing colour schemes for the selected vehicle, split into a shop grid and an
@@ -55,20 +54,20 @@ public class UISkins : TUUIBaseScene
                 tUUISkinSelectedEvent.colorA = m_selectedItem.colorA;
                 tUUISkinSelectedEvent.colorB = m_selectedItem.colorB;
             }
-            global::Utils.EventManager.instance.DispatchEvent(tUUISkinSelectedEvent);
+            Creb.instance.DispatchEvent(tUUISkinSelectedEvent);
         }
     }
 
     private void Awake()
     {
-        global::Utils.EventManager.instance.AddEventListener(this, new global::Utils.EventManager.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
+        Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
     }
 
     protected override void InternalStart()
     {
         UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Resprays);
         UpdateItems();
-        global::Utils.EventManager.instance.AddEventListener(this, new global::Utils.EventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
+        Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
         DataStoreManager.instance.AddListener<global::WelreLia.Bot>("Garage.SelectedBot.UID", OnBotChanged);
         SetCurrentEquippedToggle();
     }
@@ -76,8 +75,8 @@ public class UISkins : TUUIBaseScene
     protected override void InternalOnDestroy()
     {
         DataStoreManager.instance.RemoveListener<global::WelreLia.Bot>("Garage.SelectedBot.UID", OnBotChanged);
-        global::Utils.EventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
-        global::Utils.EventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
+        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
     }
 
     private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen a)
@@ -311,7 +310,7 @@ public class UISkins : TUUIBaseScene
             SKU skuByItemExternalId = mtx.GetSkuByItemExternalId("skins", fullUidName);
             if (skuByItemExternalId != null)
             {
-                global::Utils.EventManager.instance.AddEventListener(this, new global::Utils.EventManager.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
+                Creb.instance.AddEventListener(this, new Creb.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
                 UIPOSConfirmation.gameItemUID = uID;
                 UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
                 UIPOSConfirmation.itemName = m_ShopItems[index].name;
@@ -389,7 +388,7 @@ public class UISkins : TUUIBaseScene
                 {
                     UIPOSConfirmation.gameItemUID = uID;
                     UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
-                    global::Utils.EventManager.instance.AddEventListener(this, new global::Utils.EventManager.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
+                    Creb.instance.AddEventListener(this, new Creb.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
                     ShopPopupUtils.OpenUIPOSConfirmation();
                 }
             }
@@ -432,7 +431,7 @@ public class UISkins : TUUIBaseScene
                 TUUINetworkEvent tUUINetworkEvent = new TUUINetworkEvent();
                 tUUINetworkEvent.botUID = (int)value;
                 tUUINetworkEvent.itemUID = uID;
-                global::Utils.EventManager.instance.DispatchEvent(tUUINetworkEvent);
+                Creb.instance.DispatchEvent(tUUINetworkEvent);
             }
             else
             {
@@ -444,7 +443,7 @@ public class UISkins : TUUIBaseScene
                     TUUINetworkTintEvent tUUINetworkTintEvent = new TUUINetworkTintEvent();
                     tUUINetworkTintEvent.botUID = (int)value;
                     tUUINetworkTintEvent.itemUID = (int)num;
-                    global::Utils.EventManager.instance.DispatchEvent(tUUINetworkTintEvent);
+                    Creb.instance.DispatchEvent(tUUINetworkTintEvent);
                 }
             }
             SetProperty<bool>("EnableEquip", false);

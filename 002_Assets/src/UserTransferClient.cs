@@ -152,7 +152,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         if (ClientApplication.instance.CurrentGameMode.AutoCloseLoadingScreen)
         {
             // Change the mixer preset if it's specified
-            string mixerPreset = GameMode.GetAudioMixerPresetForCurrentGameMode();
+            string mixerPreset = GameModeAudio.GetAudioMixerPresetForCurrentGameMode();
             if (string.IsNullOrEmpty(mixerPreset))
             {
                 mixerPreset = "Mixer_Ingame";

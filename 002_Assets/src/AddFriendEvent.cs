@@ -1,0 +1,5 @@
+/// <summary>Asks the friends list to send a friend request to a player.</summary>
+public class AddFriendEvent : Cueb
+{
+    public string playerName;
+}

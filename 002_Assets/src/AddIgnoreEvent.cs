@@ -1,0 +1,5 @@
+/// <summary>Asks the friends list to put a player on the ignore list.</summary>
+public class AddIgnoreEvent : Cueb
+{
+    public string playerName;
+}

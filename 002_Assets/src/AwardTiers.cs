@@ -1,0 +1,5 @@
+/// <summary>Tier of an award or achievement.</summary>
+public enum AwardTiers
+{
+    Complete,
+}

@@ -1,0 +1,5 @@
+/// <summary>Why a faction selection failed.</summary>
+public enum Cbc
+{
+    SERVER_ERROR,
+}

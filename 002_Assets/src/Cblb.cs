@@ -1,0 +1,7 @@
+/// <summary>Which kind of tooltip a tooltip source opens.</summary>
+public enum Cblb
+{
+    Default,
+    Groundbridge,
+    GroundbridgeTier,
+}

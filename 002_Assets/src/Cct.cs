@@ -1,0 +1,5 @@
+/// <summary>Arguments that fill a system message's text.</summary>
+public class Cct
+{
+    public object[] args;
+}

@@ -1,0 +1,4 @@
+// SKELETON
+public class Chd<T1, T2>
+{
+}

@@ -1,0 +1,7 @@
+// SKELETON
+namespace Game.Progression.LevellingData
+{
+    public class LevellingData
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// SKELETON
+namespace Game.Progression
+{
+    public enum ProgressionOwner
+    {
+    }
+}

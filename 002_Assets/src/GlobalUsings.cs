@@ -1,0 +1,53 @@
+// One name a line for a class the files use under another name (see README: "Twins").
+
+// The one event bus (Creb), which the files reach under these names as well.
+global using EventDispatcher = Creb;
+global using EventDispatch = Creb;
+global using TUUIEventDispatcher = Creb;
+global using EventCenterTFUMOD = Creb;
+global using GameEventDispatcher = Creb;
+global using BaseEventManager = Creb;
+global using TUEventManager = Creb;
+global using EventMgr = Creb;
+global using EventService = Creb;
+global using EventBroker = Creb;
+global using UUIEventHandler = Creb;
+global using UIEventDispatcher = Creb;
+global using ClientMain = Creb;
+global using ScorebarEventProxy = Creb;
+global using GameAlertManager = Creb;
+global using Events = Creb;
+global using TUEvent = Creb;
+// The UI data store (TUUIDataStore), under these names as well.
+global using UIDataStore = TUUIDataStore;
+global using TUUIDatastoreManager = TUUIDataStore;
+global using UIPropertyStore = TUUIDataStore;
+global using TUUIControlSettings = TUUIDataStore;
+global using UIDataset = TUUIDataStore;
+global using BlackboardClient = TUUIDataStore;
+global using TUUIDataModel = TUUIDataStore;
+global using UIDataBinder = TUUIDataStore;
+global using TUUIController = TUUIDataStore;
+// Game modes: the asset class is GameModeImpl.
+global using GameMode = GameModeImpl;
+// Homing data: sent over the wire, and resolved on the client.
+global using RPCHomingInfo = ProjectileTargetData;
+global using HomingInfo = ProjectileTargetListenerData;
+// Friend and ignore list answers.
+global using RemoveFriendResponse = Cns;
+global using RemoveIgnoreResponse = Cps;
+global using Cfb = MatchmakingPanel;
+global using Chkb = DefenceSelection;
+global using TUUISelectorSelection = DefenceSelection;
+global using GroundBridgeNode = GameModeImpl;
+global using RuleSet = IGameModeRuleset;
+global using Cdd = FactionCounts;
+global using QueueTimeList = FactionCounts;
+global using Cic = QueueStatus;
+global using Ckc = MatchmakingSettings;
+global using QuickMatchSelection = MatchmakingSettings;
+global using Css = MarketplaceCallback;
+global using MarketplaceError = Cqs;
+global using MatchmakingConstants = WaitingTimes;
+global using AudioEventName = Cul;
+global using AudioEvent = Cul;

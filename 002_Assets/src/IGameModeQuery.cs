@@ -1,0 +1,4 @@
+// SKELETON
+public interface IGameModeQuery
+{
+}

@@ -1,0 +1,4 @@
+// SKELETON
+public interface IListenedEvent<T1, T2>
+{
+}

@@ -1,0 +1,7 @@
+namespace Networking
+{
+/// <summary>Network base of the car commands' cars.</summary>
+public abstract class CarNetwork : uLink.MonoBehaviour
+{
+}
+}

@@ -1,0 +1,2 @@
+// SKELETON
+public delegate void ObjectiveChangedCallback();

@@ -1,0 +1,4 @@
+// SKELETON
+public class UIPopup_TU_StatInfo
+{
+}

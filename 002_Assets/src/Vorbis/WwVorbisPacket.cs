@@ -1,0 +1,7 @@
+// SKELETON
+namespace Vorbis
+{
+    public class WwVorbisPacket
+    {
+    }
+}

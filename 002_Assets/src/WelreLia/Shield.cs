@@ -1,0 +1,7 @@
+// SKELETON
+namespace WelreLia
+{
+    public enum Shield
+    {
+    }
+}
