@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WelreLia;
 using PropertySystem;
-using ItemTools;
 using SyncType = PropertySystem.PropertyFlags;
 using SyncVar = PropertySystem.SyncPropertyAttribute;
 

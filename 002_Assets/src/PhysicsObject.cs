@@ -1,5 +1,4 @@
 using UnityEngine;
-using LobbySystemShared;
 
 public class PhysicsObject : MonoBehaviour {
 	private Material material;
