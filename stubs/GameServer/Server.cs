@@ -241,20 +241,16 @@ namespace GameServer
 
     public static class Program
     {
-        /// <summary>GameServer [--ini path/to/tfu_mod.ini] [--port N]: runs until Ctrl+C.</summary>
+        /// <summary>GameServer [port] [path/to/tfu_mod.ini]: the port given, else the ini's; runs until Ctrl+C.</summary>
         public static int Main(string[] args)
         {
             string ini = null;
             int port = -1;
-            for (int i = 0; i + 1 < args.Length; i += 2)
+            foreach (string arg in args)
             {
-                if (args[i] == "--ini") { ini = args[i + 1]; }
-                else if (args[i] == "--port" && int.TryParse(args[i + 1], out port)) { }
-                else
-                {
-                    Console.Error.WriteLine("usage: GameServer [--ini path/to/tfu_mod.ini] [--port N]");
-                    return 2;
-                }
+                int number;
+                if (int.TryParse(arg, out number)) { port = number; }
+                else { ini = arg; }
             }
             Server server = ini != null ? Server.FromIni(ini) : new Server(Server.DefaultPort, Server.DefaultGameMode);
             if (port >= 0) { server = new Server(port, server.GameMode); }

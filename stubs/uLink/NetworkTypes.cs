@@ -23,6 +23,12 @@ namespace uLink
             get { return Network.status == NetworkStatus.Connected && (id == 0 || id == Network.player.id); }
         }
 
+        /// <summary>The server's address for the server while this peer connects or is connected to it (else null).</summary>
+        public System.Net.IPEndPoint endpoint
+        {
+            get { return id == 0 ? Network.serverEndPoint : null; }
+        }
+
         /// <summary>Round trip time in milliseconds; the stand-in does not measure it.</summary>
         public int averagePing { get { return 0; } }
 
