@@ -432,7 +432,9 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; }
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
     }
 
     public enum LightType { Spot = 0, Directional = 1, Point = 2 }
@@ -452,6 +454,9 @@ namespace UnityEngine
         public Material material { get; set; }
         public float orthographicSize { get; set; } = 10f;
         public bool orthographic { get; set; }
+
+        /// <summary>The older name of orthographicSize.</summary>
+        public float orthoGraphicSize { get { return orthographicSize; } set { orthographicSize = value; } }
     }
 
     public class LensFlare : Behaviour
