@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 using WelreLia;
 using PropertySystem;
-using ItemTools;
+using SyncType = PropertySystem.PropertyFlags;
+using SyncVar = PropertySystem.SyncPropertyAttribute;
 
 /// <summary>
 /// A bot setup with its skin, tint, consumables, shields, power cores and probe, synced to all

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Logging;
-using TUUIndex;
+using FlagsEditor = Cmf;
 
 
 /// <summary>

@@ -1,7 +1,4 @@
 using UnityEngine;
-using HarmonyResources;
-using TFUtilities;
-using LobbySystemShared;
 
 public class PhysicsObject : MonoBehaviour {
 	private Material material;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using HarmonyResources;
-using TFUtilities;
-using LobbySystemShared;
 
 /// <summary>
 /// Caps live debris pieces and removes root objects whose debris has all gone.

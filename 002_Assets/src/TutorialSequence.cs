@@ -5,10 +5,9 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
-using Jboy.Common;
 using Logging;
-using Internal.TUUI;
 using UnityEngine;
+using EnumMask = Cmf;
 
 public class TutorialSequence : uLink.MonoBehaviour
 {
@@ -65,7 +64,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 	private List<GameObject> activeLocators = new List<GameObject>();
 
 	private bool loadingScreenComplete;
-	private PropertySystem.Callback m_tutorialStateChangeHandler;
+	private PropertySystem.PropertyChangeListener m_tutorialStateChangeHandler;
 
 	void _Start()
 	{

@@ -5,9 +5,10 @@ using Fabric;
 using Game;
 using Game.Progression;
 using Game.Progression.Session;
-using JsonFx.Json;
 using Logging;
 using UnityEngine;
+using GameItem = Cko;
+using SessionInfo = CommanderProgressionSessionInfo;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {

@@ -1,8 +1,7 @@
-using Game.Items;
-using Game.MTX;
 using System;
 using System.Linq;
 using UnityEngine;
+using Frontend = IGameUI;
 
 //--------------------------------------------------------------
 // Class: UIHangar
@@ -287,7 +286,7 @@ public class UIHangar : TUUIBaseScene
 
 			SetProperty("Commander.Name", Frontend.GetDisplayName());
 			
-			Game.Progression.LevellingData.LevelProgressData data = null;
+			Game.Progression.LevellingData.LevellingCommanderProgressionInfo data = null;
 			if (progressionManager.GetLevellingDataCommander(out data))
 			{
 				// The level is padded to three digits for the icon name and to two digits for

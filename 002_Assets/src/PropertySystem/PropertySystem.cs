@@ -5,6 +5,9 @@ namespace PropertySystem
 	using System.Text;
 	using UnityEngine;
 	using Object = System.Object;
+	using Cxt = IPropertyHolder;
+	using Cglb = PropertyChangedHandler;
+	using Ceu = PropertySerializer;
 
 	public class Cyt : Exception
 	{
