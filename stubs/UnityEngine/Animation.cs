@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        internal readonly Animation m_Owner;
+        internal Animation m_Owner;
         private float m_Time;
         private float m_Stamp;
         private bool m_Enabled;
@@ -103,7 +103,15 @@ namespace UnityEngine
 
         internal bool Playing { get { return enabled; } }
 
-        private readonly List<Transform> m_Mixing = new List<Transform>();
+        internal AnimationState CopyFor(Animation owner)
+        {
+            var c = (AnimationState)MemberwiseClone();
+            c.m_Owner = owner;
+            c.m_Mixing = new List<Transform>(m_Mixing);
+            return c;
+        }
+
+        private List<Transform> m_Mixing = new List<Transform>();
         public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
         public void AddMixingTransform(Transform mix, bool recursive) { if (!m_Mixing.Contains(mix)) m_Mixing.Add(mix); }
         public void RemoveMixingTransform(Transform mix) { m_Mixing.Remove(mix); }
@@ -111,8 +119,19 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
-        private readonly List<AnimationState> m_States = new List<AnimationState>();
-        private readonly List<string> m_Queue = new List<string>();
+        private List<AnimationState> m_States = new List<AnimationState>();
+        private List<string> m_Queue = new List<string>();
+
+        // A copy made by Instantiate starts with the original's states: it takes its own.
+        private List<AnimationState> States
+        {
+            get
+            {
+                if (m_States.Count > 0 && m_States[0].m_Owner != this)
+                    m_States = m_States.ConvertAll(s => s.CopyFor(this));
+                return m_States;
+            }
+        }
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
@@ -124,40 +143,40 @@ namespace UnityEngine
 
         private AnimationState Find(string name)
         {
-            foreach (var s in m_States) if (s.name == name) return s;
+            foreach (var s in States) if (s.name == name) return s;
             return null;
         }
 
-        public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States).GetEnumerator(); }
+        public IEnumerator GetEnumerator() { return new List<AnimationState>(States).GetEnumerator(); }
 
-        public int GetClipCount() { return m_States.Count; }
+        public int GetClipCount() { return States.Count; }
 
         public void AddClip(AnimationClip clip, string newName)
         {
             var old = Find(newName);
-            if (old != null) m_States.Remove(old);
-            m_States.Add(new AnimationState(this, clip, newName));
+            if (old != null) States.Remove(old);
+            States.Add(new AnimationState(this, clip, newName));
         }
 
         public void RemoveClip(string clipName)
         {
             var s = Find(clipName);
-            if (s != null) m_States.Remove(s);
+            if (s != null) States.Remove(s);
         }
 
-        public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
+        public void RemoveClip(AnimationClip clip) { States.RemoveAll(s => s.clip == clip); }
 
         public AnimationClip GetClip(string name) { var s = Find(name); return s != null ? s.clip : null; }
 
         private AnimationState Default()
         {
             if (clip == null) return null;
-            foreach (var s in m_States) if (s.clip == clip) return s;
+            foreach (var s in States) if (s.clip == clip) return s;
             AddClip(clip, clip.name);
             return Find(clip.name);
         }
 
-        public bool isPlaying { get { foreach (var s in m_States) if (s.Playing) return true; return false; } }
+        public bool isPlaying { get { foreach (var s in States) if (s.Playing) return true; return false; } }
 
         public bool IsPlaying(string name) { var s = Find(name); return s != null && s.Playing; }
 
@@ -171,7 +190,7 @@ namespace UnityEngine
         {
             var s = Find(animation);
             if (s == null) return false;
-            foreach (var o in m_States)
+            foreach (var o in States)
                 if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.enabled = false;
             s.enabled = false;
             s.time = 0f;
@@ -188,7 +207,7 @@ namespace UnityEngine
         {
             var s = Find(animation);
             if (s == null) return;
-            if (s.enabled) { foreach (var o in m_States) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.enabled = false; s.weight = 1f; }
+            if (s.enabled) { foreach (var o in States) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.enabled = false; s.weight = 1f; }
             else Play(animation, mode);
         }
 
@@ -216,7 +235,7 @@ namespace UnityEngine
             return s;
         }
 
-        public void Stop() { foreach (var s in m_States) { s.enabled = false; s.time = 0f; } m_Queue.Clear(); }
+        public void Stop() { foreach (var s in States) { s.enabled = false; s.time = 0f; } m_Queue.Clear(); }
 
         public void Stop(string name)
         {
@@ -226,7 +245,7 @@ namespace UnityEngine
             s.time = 0f;
         }
 
-        public void Rewind() { foreach (var s in m_States) s.time = 0f; }
+        public void Rewind() { foreach (var s in States) s.time = 0f; }
         public void Rewind(string name) { var s = Find(name); if (s != null) s.time = 0f; }
 
         /// <summary>Nothing is posed; starts a queued state once the others are done.</summary>
@@ -286,5 +305,11 @@ namespace UnityEngine
 
         private readonly HashSet<string> m_Triggers = new HashSet<string>();
         public void SetTrigger(string name) { m_Triggers.Add(name); }
+    }
+
+    public sealed partial class GameObject
+    {
+        /// <summary>Nothing is posed: there are no bones to move.</summary>
+        public void SampleAnimation(AnimationClip clip, float time) { }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the engine (UnityEngine): cameras. They keep their settings and do the projection maths
 // (world <-> viewport <-> screen, perspective or orthographic) from their transform; nothing is rendered.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -12,19 +11,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        private static readonly List<Camera> s_Cameras = new List<Camera>();
-
-        public Camera() { lock (s_Cameras) s_Cameras.Add(this); }
-
-        private static List<Camera> Live()
-        {
-            lock (s_Cameras)
-            {
-                s_Cameras.RemoveAll(c => c == null);
-                return new List<Camera>(s_Cameras);
-            }
-        }
-
         private static bool Working(Camera c) { return c.enabled && c.gameObject.activeInHierarchy; }
 
         /// <summary>The first working camera whose object is tagged "MainCamera".</summary>
@@ -32,7 +18,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in Live()) if (Working(c) && c.gameObject.CompareTag("MainCamera")) return c;
+                foreach (var c in FindObjectsOfType<Camera>()) if (Working(c) && c.gameObject.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -42,7 +28,7 @@ namespace UnityEngine
 
         public static Camera[] allCameras
         {
-            get { return Live().FindAll(Working).ToArray(); }
+            get { return Array.FindAll(FindObjectsOfType<Camera>(), Working); }
         }
 
         public float fieldOfView { get; set; } = 60f;

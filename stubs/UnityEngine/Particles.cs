@@ -21,7 +21,7 @@ namespace UnityEngine
             public uint randomSeed { get; set; }
         }
 
-        private readonly List<Particle> m_Particles = new List<Particle>();
+        private List<Particle> m_Particles = new List<Particle>();
         private bool m_Playing, m_Paused;
 
         public bool enableEmission { get; set; } = true;

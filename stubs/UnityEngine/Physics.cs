@@ -94,6 +94,13 @@ namespace UnityEngine
             return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
         }
 
+        /// <summary>The point of the bounds nearest to the position (the position itself when inside).</summary>
+        public Vector3 ClosestPointOnBounds(Vector3 position)
+        {
+            Bounds b = bounds;
+            return Vector3.Min(Vector3.Max(position, b.min), b.max);
+        }
+
         /// <summary>No physics scene: the ray hits nothing.</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {

@@ -309,15 +309,19 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public int[] triangles { get; set; } = new int[0];
         public int vertexCount { get { return vertices.Length; } }
+
+        /// <summary>One index list (the triangles) per mesh here.</summary>
+        public int subMeshCount { get { return 1; } }
         public Bounds bounds { get; set; }
 
         public void Clear()
         {
-            vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0];
+            vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; uv2 = new Vector2[0];
             colors = new Color[0]; colors32 = new Color32[0]; triangles = new int[0]; bounds = new Bounds();
         }
 
@@ -345,7 +349,7 @@ namespace UnityEngine
             {
                 if (m_Mesh != null && !m_Owned)
                 {
-                    var m = new Mesh { name = m_Mesh.name + " Instance", vertices = m_Mesh.vertices, normals = m_Mesh.normals, tangents = m_Mesh.tangents, uv = m_Mesh.uv, colors = m_Mesh.colors, colors32 = m_Mesh.colors32, triangles = m_Mesh.triangles, bounds = m_Mesh.bounds };
+                    var m = new Mesh { name = m_Mesh.name + " Instance", vertices = m_Mesh.vertices, normals = m_Mesh.normals, tangents = m_Mesh.tangents, uv = m_Mesh.uv, uv2 = m_Mesh.uv2, colors = m_Mesh.colors, colors32 = m_Mesh.colors32, triangles = m_Mesh.triangles, bounds = m_Mesh.bounds };
                     m_Mesh = m;
                     m_Owned = true;
                 }
@@ -442,6 +446,15 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
+        /// <summary>The working lights of that type whose object is on that layer.</summary>
+        public static Light[] GetLights(LightType type, int layer)
+        {
+            var r = new List<Light>();
+            foreach (Light l in FindObjectsOfType<Light>())
+                if (l.type == type && l.gameObject.layer == layer && l.isActiveAndEnabled) r.Add(l);
+            return r.ToArray();
+        }
+
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
@@ -508,5 +521,53 @@ namespace UnityEngine
         public static void End() { }
         public static void Color(Color c) { }
         public static void Vertex3(float x, float y, float z) { }
+    }
+
+    public partial class WWW
+    {
+        private Texture2D m_Texture;
+
+        /// <summary>
+        /// The download as a texture of the image's size (read from a PNG or JPEG header; the pixels are not
+        /// decoded, as nothing draws them), or the engine's 8x8 stand-in when the bytes are no such image.
+        /// </summary>
+        public Texture2D texture
+        {
+            get
+            {
+                if (m_Texture != null || !isDone) return m_Texture;
+                int w, h;
+                if (!ImageSize(bytes, out w, out h)) { w = 8; h = 8; }
+                m_Texture = new Texture2D(w, h, TextureFormat.ARGB32, false);
+                return m_Texture;
+            }
+        }
+
+        private static bool ImageSize(byte[] b, out int w, out int h)
+        {
+            w = h = 0;
+            if (b.Length >= 24 && b[0] == 137 && b[1] == 80 && b[2] == 78 && b[3] == 71)
+            {
+                w = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
+                h = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
+                return w > 0 && h > 0;
+            }
+            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return false;
+            int i = 2;
+            while (i + 9 < b.Length)
+            {
+                if (b[i] != 0xFF) { i++; continue; }
+                byte m = b[i + 1];
+                int len = (b[i + 2] << 8) | b[i + 3];
+                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                {
+                    h = (b[i + 5] << 8) | b[i + 6];
+                    w = (b[i + 7] << 8) | b[i + 8];
+                    return w > 0 && h > 0;
+                }
+                i += 2 + len;
+            }
+            return false;
+        }
     }
 }

@@ -2,7 +2,6 @@
 // sample, scaled by size.y; flat, as no terrain asset is loaded) and splat weights, and answers height, normal
 // and weight queries from them with real interpolation; nothing is drawn.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -75,22 +74,13 @@ namespace UnityEngine
 
     public sealed class Terrain : Behaviour
     {
-        private static readonly List<Terrain> s_Terrains = new List<Terrain>();
-
-        public Terrain() { lock (s_Terrains) s_Terrains.Add(this); }
-
-        /// <summary>The most recently made terrain that is still there and working.</summary>
+        /// <summary>The first working terrain in the scene.</summary>
         public static Terrain activeTerrain
         {
             get
             {
-                lock (s_Terrains)
-                {
-                    s_Terrains.RemoveAll(t => t == null);
-                    for (int i = s_Terrains.Count - 1; i >= 0; i--)
-                        if (s_Terrains[i].enabled && s_Terrains[i].gameObject.activeInHierarchy) return s_Terrains[i];
-                    return null;
-                }
+                foreach (var t in FindObjectsOfType<Terrain>()) if (t.enabled) return t;
+                return null;
             }
         }
 
