@@ -16,22 +16,15 @@ namespace UnityEngine
     public class AnimationEvent
     {
         public float time { get; set; }
-        public string functionName { get; set; }
         public string stringParameter { get; set; }
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
         public AnimationState animationState { get; internal set; }
     }
 
     public class AnimationClip : Object
     {
-        private readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
-        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
     }
 
     public class AnimationState
@@ -134,9 +127,7 @@ namespace UnityEngine
         }
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
         public AnimationCullingType cullingType { get; set; }
 
         public AnimationState this[string name] { get { return Find(name); } }
@@ -266,7 +257,6 @@ namespace UnityEngine
         internal float m_NormalizedTime;
         public int nameHash { get { return m_Name; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public bool IsName(string name) { return Animator.StringToHash(name) == m_Name; }
     }
 
     /// <summary>An animator without a controller: it keeps the state it is told to play and its settings.</summary>

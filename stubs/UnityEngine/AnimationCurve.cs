@@ -7,20 +7,18 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
+            inTangent = outTangent = 0f;
         }
 
         public float time { get; set; }
         public float value { get; set; }
-        public float inTangent { get; set; }
-        public float outTangent { get; set; }
+
+        // The slopes into and out of the key (flat for keys made from a time and a value).
+        internal float inTangent, outTangent;
     }
 
     [Serializable]
@@ -44,8 +42,6 @@ namespace UnityEngine
         }
 
         public int length { get { return m_Keys.Count; } }
-
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
 
         /// <summary>Inserts the key in time order; -1 when a key already sits at that time.</summary>
         public int AddKey(Keyframe key)

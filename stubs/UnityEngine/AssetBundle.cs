@@ -10,13 +10,9 @@ namespace UnityEngine
 
         internal AssetBundle(byte[] data) { m_Data = data ?? new byte[0]; }
 
-        public Object mainAsset { get { return null; } }
-
         public bool Contains(string name) { return false; }
         public Object Load(string name) { return null; }
         public Object Load(string name, Type type) { return null; }
-        public Object[] LoadAll() { return new Object[0]; }
-        public Object[] LoadAll(Type type) { return new Object[0]; }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(); }
 
         public void Unload(bool unloadAllLoadedObjects) { m_Data = new byte[0]; }
@@ -26,18 +22,12 @@ namespace UnityEngine
             if (binary == null) throw new ArgumentNullException("binary");
             return new AssetBundleCreateRequest(new AssetBundle(binary));
         }
-
-        public static AssetBundle CreateFromFile(string path)
-        {
-            return System.IO.File.Exists(path) ? new AssetBundle(System.IO.File.ReadAllBytes(path)) : null;
-        }
     }
 
     public sealed class AssetBundleRequest : AsyncOperation
     {
         internal AssetBundleRequest() { m_Done = true; m_Progress = 1f; }
         public Object asset { get { return null; } }
-        public Object[] allAssets { get { return new Object[0]; } }
     }
 
     public sealed class AssetBundleCreateRequest : AsyncOperation

@@ -10,9 +10,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }
-        public int samples { get; set; }
-        public int channels { get; set; } = 2;
-        public int frequency { get; set; } = 44100;
     }
 
     public class AudioSource : Behaviour
@@ -28,7 +25,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
-        public int priority { get; set; } = 128;
 
         private static float Now { get { return Time.realtimeSinceStartup; } }
 

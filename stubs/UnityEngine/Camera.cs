@@ -45,7 +45,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
         public RenderingPath actualRenderingPath { get { return renderingPath == RenderingPath.UsePlayerSettings ? RenderingPath.Forward : renderingPath; } }
-        public RenderTexture targetTexture { get; set; }
 
         /// <summary>The part of the screen drawn to, from 0 to 1 on each side.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -54,16 +53,12 @@ namespace UnityEngine
         {
             get
             {
-                float w = targetTexture != null ? targetTexture.width : Screen.width;
-                float h = targetTexture != null ? targetTexture.height : Screen.height;
                 Rect r = rect;
-                return new Rect(r.x * w, r.y * h, r.width * w, r.height * h);
+                return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height);
             }
             set
             {
-                float w = targetTexture != null ? targetTexture.width : Screen.width;
-                float h = targetTexture != null ? targetTexture.height : Screen.height;
-                rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+                rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height);
             }
         }
 
@@ -84,8 +79,6 @@ namespace UnityEngine
             set { m_Aspect = value; }
         }
 
-        public void ResetAspect() { m_Aspect = -1f; }
-
         public Matrix4x4 projectionMatrix
         {
             get
@@ -96,13 +89,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>World to view space: camera at the origin looking down -z (the engine's convention).</summary>
-        public Matrix4x4 worldToCameraMatrix
+        /// <summary>View space to world: the view looks down -z (the engine's convention).</summary>
+        public Matrix4x4 cameraToWorldMatrix
         {
-            get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, 1f)).inverse; }
+            get { return Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, 1f)) * Matrix4x4.Scale(new Vector3(1f, 1f, -1f)); }
         }
-
-        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
         // The camera's own frame: x right, y up, z forward, unscaled.
         private Vector3 ToLocal(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
@@ -132,13 +123,13 @@ namespace UnityEngine
             return ToWorld(new Vector3((position.x - 0.5f) * 2f * hw, (position.y - 0.5f) * 2f * hh, position.z));
         }
 
-        public Vector3 ViewportToScreenPoint(Vector3 position)
+        private Vector3 ViewportToScreenPoint(Vector3 position)
         {
             Rect p = pixelRect;
             return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position)
+        private Vector3 ScreenToViewportPoint(Vector3 position)
         {
             Rect p = pixelRect;
             return new Vector3(p.width != 0f ? (position.x - p.x) / p.width : 0f, p.height != 0f ? (position.y - p.y) / p.height : 0f, position.z);
@@ -150,7 +141,7 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         /// <summary>From the near plane through the screen point.</summary>
-        public Ray ViewportPointToRay(Vector3 position)
+        private Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
@@ -158,9 +149,6 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-
-        /// <summary>Nothing renders.</summary>
-        public void Render() { }
 
         /// <summary>Nothing renders, so no cube map is made.</summary>
         public bool RenderToCubemap(RenderTexture cubemap, int faceMask) { return false; }

@@ -30,24 +30,10 @@ namespace UnityEngine
 
     public class GUIContent
     {
-        public GUIContent() : this("", null, "") { }
-        public GUIContent(string text) : this(text, null, "") { }
-        public GUIContent(Texture image) : this("", image, "") { }
-        public GUIContent(string text, Texture image) : this(text, image, "") { }
-        public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
-
-        public GUIContent(string text, Texture image, string tooltip)
-        {
-            this.text = text;
-            this.image = image;
-            this.tooltip = tooltip;
-        }
-
-        public GUIContent(GUIContent src) : this(src.text, src.image, src.tooltip) { }
+        public GUIContent() : this("") { }
+        public GUIContent(string text) { this.text = text; }
 
         public string text { get; set; }
-        public Texture image { get; set; }
-        public string tooltip { get; set; }
 
         public static GUIContent none { get { return new GUIContent(""); } }
     }
@@ -63,8 +49,7 @@ namespace UnityEngine
             onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive); onFocused = Copy(other.onFocused);
             border = Copy(other.border); padding = Copy(other.padding); margin = Copy(other.margin);
             alignment = other.alignment; fontStyle = other.fontStyle; fontSize = other.fontSize;
-            wordWrap = other.wordWrap; richText = other.richText;
-            fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
+            wordWrap = other.wordWrap;
         }
 
         private static GUIStyleState Copy(GUIStyleState s) { return new GUIStyleState { background = s.background, textColor = s.textColor }; }
@@ -86,9 +71,6 @@ namespace UnityEngine
         public FontStyle fontStyle { get; set; }
         public int fontSize { get; set; }
         public bool wordWrap { get; set; }
-        public bool richText { get; set; }
-        public float fixedWidth { get; set; }
-        public float fixedHeight { get; set; }
 
         public static GUIStyle none { get { return new GUIStyle(); } }
 
@@ -105,15 +87,14 @@ namespace UnityEngine
             string[] lines = (content != null ? content.text ?? "" : "").Split('\n');
             int longest = 0;
             foreach (var l in lines) longest = Math.Max(longest, l.Length);
-            float w = fixedWidth > 0f ? fixedWidth : (float)Math.Ceiling(longest * CharWidth) + padding.horizontal;
-            float h = fixedHeight > 0f ? fixedHeight : lines.Length * LineHeight + padding.vertical;
+            float w = (float)Math.Ceiling(longest * CharWidth) + padding.horizontal;
+            float h = lines.Length * LineHeight + padding.vertical;
             return new Vector2(w, h);
         }
 
         /// <summary>The height the text takes at that width, wrapping words when the style wraps.</summary>
         public float CalcHeight(GUIContent content, float width)
         {
-            if (fixedHeight > 0f) return fixedHeight;
             string text = content != null ? content.text ?? "" : "";
             int perLine = Math.Max(1, (int)((width - padding.horizontal) / CharWidth));
             int lines = 0;
@@ -140,12 +121,10 @@ namespace UnityEngine
         public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
         public GUIStyle button { get; set; } = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
         public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
-        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-        public GUIStyle window { get; set; } = new GUIStyle { name = "window", alignment = TextAnchor.UpperCenter };
 
-        public GUIStyle FindStyle(string styleName)
+        internal GUIStyle FindStyle(string styleName)
         {
-            foreach (var s in new[] { box, label, button, toggle, textField, window })
+            foreach (var s in new[] { box, label, button, toggle })
                 if (string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
             return null;
         }
@@ -197,7 +176,6 @@ namespace UnityEngine
         public static int depth { get; set; }
         public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
         public static Color contentColor { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public static Color backgroundColor { get; set; } = new Color(1f, 1f, 1f, 1f);
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         public static void Label(Rect position, string text) { }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public struct Particle
         {
             public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
             public float lifetime { get; set; }
             public float startLifetime { get; set; }
             public float size { get; set; }
@@ -28,14 +27,12 @@ namespace UnityEngine
         public float emissionRate { get; set; } = 10f;
         public float startSpeed { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
-        public float startLifetime { get; set; } = 5f;
-        public Color startColor { get; set; } = new Color(1f, 1f, 1f, 1f);
+        private const float StartLifetime = 5f;
         public float playbackSpeed { get; set; } = 1f;
         public ParticleSystemSimulationSpace simulationSpace { get; set; }
 
         public int particleCount { get { return m_Particles.Count; } }
         public bool isPlaying { get { return m_Playing; } }
-        public bool isPaused { get { return m_Paused; } }
         public bool isStopped { get { return !m_Playing && !m_Paused; } }
 
         private IEnumerable<ParticleSystem> Systems(bool withChildren)
@@ -68,14 +65,13 @@ namespace UnityEngine
         public void Emit(int count)
         {
             Vector3 at = simulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero;
-            Color c = startColor;
+            Color c = new Color(1f, 1f, 1f, 1f);
             for (int i = 0; i < count; i++)
                 m_Particles.Add(new Particle
                 {
                     position = at,
-                    velocity = transform.forward * startSpeed,
-                    lifetime = startLifetime,
-                    startLifetime = startLifetime,
+                    lifetime = StartLifetime,
+                    startLifetime = StartLifetime,
                     size = startSize,
                     color = c,
                     randomSeed = (uint)Random.Range(int.MinValue, int.MaxValue)
@@ -102,7 +98,6 @@ namespace UnityEngine
     public class ParticleEmitter : Component
     {
         public bool enabled { get; set; } = true;
-        public bool emit { get; set; } = true;
         public float minSize { get; set; } = 0.1f;
         public float maxSize { get; set; } = 0.1f;
         public float minEnergy { get; set; } = 3f;
@@ -114,6 +109,5 @@ namespace UnityEngine
         public int particleCount { get; private set; }
 
         public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { particleCount++; }
-        public void ClearParticles() { particleCount = 0; }
     }
 }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
 
     [Flags]
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
@@ -26,7 +25,6 @@ namespace UnityEngine
         public float sleepVelocity { get; set; } = 0.14f;
         public float sleepAngularVelocity { get; set; } = 0.14f;
         public Vector3 centerOfMass { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -53,20 +51,12 @@ namespace UnityEngine
         public void Sleep() { m_Sleeping = true; }
     }
 
-    public class ConstantForce : Behaviour
-    {
-        public Vector3 force { get; set; }
-        public Vector3 relativeForce { get; set; }
-        public Vector3 torque { get; set; }
-        public Vector3 relativeTorque { get; set; }
-    }
+    public class ConstantForce : Behaviour { }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         /// <summary>The world box around the collider's shape (the object's position for a plain collider).</summary>
         public Bounds bounds { get { return WorldBounds(); } }
@@ -142,7 +132,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
 
         internal override Bounds WorldBounds()
         {
@@ -157,9 +146,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
         public float stepOffset { get; set; } = 0.3f;
-        public bool detectCollisions { get; set; } = true;
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
 
@@ -196,18 +183,13 @@ namespace UnityEngine
     {
         public float spring;
         public float damper;
-        public float targetPosition;
     }
 
     public struct WheelHit
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Vector3 forwardDir { get; set; }
-        public Vector3 sidewaysDir { get; set; }
         public float force { get; set; }
-        public float forwardSlip { get; set; }
-        public float sidewaysSlip { get; set; }
         public Collider collider { get; set; }
     }
 
@@ -221,9 +203,6 @@ namespace UnityEngine
         public WheelFrictionCurve sidewaysFriction { get; set; }
         public float mass { get; set; } = 1f;
         public float steerAngle { get; set; }
-        public float motorTorque { get; set; }
-        public float brakeTorque { get; set; }
-        public float rpm { get { return 0f; } }
 
         /// <summary>Nothing under the wheel.</summary>
         public bool isGrounded { get { return false; } }
@@ -237,15 +216,7 @@ namespace UnityEngine
         internal override Bounds WorldBounds() { float r = radius * MaxScale(); return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r)); }
     }
 
-    public class HingeJoint : Component
-    {
-        public Rigidbody connectedBody { get; set; }
-        public Vector3 axis { get; set; } = Vector3.right;
-        public Vector3 anchor { get; set; }
-        public bool useSpring { get; set; }
-        public JointSpring spring { get; set; }
-        public float angle { get { return 0f; } }
-    }
+    public class HingeJoint : Component { }
 
     public struct RaycastHit
     {
@@ -254,7 +225,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct ContactPoint
@@ -270,19 +240,15 @@ namespace UnityEngine
         public Vector3 relativeVelocity { get; set; }
         public Collider collider { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }
 
     public class ControllerColliderHit
     {
-        public CharacterController controller { get; set; }
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Vector3 moveDirection { get; set; }
-        public float moveLength { get; set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -292,7 +258,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         private static readonly bool[,] s_Ignored = new bool[32, 32];
 
@@ -307,7 +272,7 @@ namespace UnityEngine
             lock (s_Ignored) { s_Ignored[layer1, layer2] = ignore; s_Ignored[layer2, layer1] = ignore; }
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        internal static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
             if (layer1 < 0 || layer1 >= 32 || layer2 < 0 || layer2 >= 32) return false;
             lock (s_Ignored) return s_Ignored[layer1, layer2];
@@ -328,7 +293,7 @@ namespace UnityEngine
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) { return new Collider[0]; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) { return new Collider[0]; }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return false; }
         public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers) { return false; }
     }

@@ -9,13 +9,11 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16, ARGBInt = 17, RGInt = 18, RInt = 19 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Shader : Object
     {
         private static readonly Dictionary<string, Shader> s_Found = new Dictionary<string, Shader>();
-        private static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         private static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
         private static readonly HashSet<string> s_Keywords = new HashSet<string>();
 
@@ -30,16 +28,6 @@ namespace UnityEngine
                 Shader s;
                 if (!s_Found.TryGetValue(name, out s) || s == null) s_Found[name] = s = new Shader(name);
                 return s;
-            }
-        }
-
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id)) s_Ids[name] = id = s_Ids.Count + 1;
-                return id;
             }
         }
 
@@ -109,8 +97,6 @@ namespace UnityEngine
             return v is Vector4 w ? w : new Vector4(0f, 0f, 0f, 0f);
         }
         public Texture GetTexture(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) ? v as Texture : null; }
-        public Vector2 GetTextureOffset(string propertyName) { object v; return m_Props.TryGetValue(propertyName + "@offset", out v) ? (Vector2)v : new Vector2(0f, 0f); }
-        public Vector2 GetTextureScale(string propertyName) { object v; return m_Props.TryGetValue(propertyName + "@scale", out v) ? (Vector2)v : new Vector2(1f, 1f); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -125,9 +111,7 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -150,13 +134,6 @@ namespace UnityEngine
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return;
             m_Pixels[y * width + x] = color;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Min(Math.Max(x, 0), width - 1);
-            y = Math.Min(Math.Max(y, 0), height - 1);
-            return m_Pixels[y * width + x];
         }
 
         /// <summary>Row by row from the bottom row up.</summary>
@@ -270,10 +247,10 @@ namespace UnityEngine
         public bool isCubemap { get; set; }
         public static RenderTexture active { get; set; }
 
+        // Made on first use; nothing renders into a texture here, so only GetTemporary's textures are made.
         private bool m_Created;
-        public bool Create() { m_Created = true; return true; }
+        internal void Create() { m_Created = true; }
         public bool IsCreated() { return m_Created; }
-        public void Release() { m_Created = false; }
         public void DiscardContents() { }
 
         /// <summary>Hands out a released texture of the same shape when there is one, else a new one.</summary>
@@ -429,9 +406,8 @@ namespace UnityEngine
             m_Positions[index] = position;
         }
 
-        public Color startColor { get; private set; }
-        public Color endColor { get; private set; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+        private Color m_StartColor, m_EndColor;
+        public void SetColors(Color start, Color end) { m_StartColor = start; m_EndColor = end; }
     }
 
     public class TrailRenderer : Renderer
@@ -456,8 +432,6 @@ namespace UnityEngine
         }
 
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
         public LightType type { get; set; } = LightType.Point;
         public LightShadows shadows { get; set; }
     }
@@ -466,7 +440,6 @@ namespace UnityEngine
     {
         public Material material { get; set; }
         public float orthographicSize { get; set; } = 10f;
-        public bool orthographic { get; set; }
 
         /// <summary>The older name of orthographicSize.</summary>
         public float orthoGraphicSize { get { return orthographicSize; } set { orthographicSize = value; } }
@@ -493,7 +466,6 @@ namespace UnityEngine
     {
         private LOD[] m_Lods = new LOD[0];
         public bool enabled { get; set; } = true;
-        public int lodCount { get { return m_Lods.Length; } }
         public void SetLODS(LOD[] lods) { m_Lods = lods == null ? new LOD[0] : (LOD[])lods.Clone(); }
         public void RecalculateBounds() { }
     }
