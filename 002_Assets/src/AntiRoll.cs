@@ -1,3 +1,4 @@
+global using AntiRollBar = AntiRoll;
 using System.Diagnostics;
 using UnityEngine;
 using Debug = UnityEngine.Debug;

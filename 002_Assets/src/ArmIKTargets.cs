@@ -1,3 +1,4 @@
+global using Cp = ArmIKTargets;
 using UnityEngine;
 
 /// <summary>

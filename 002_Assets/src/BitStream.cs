@@ -1,3 +1,4 @@
+global using BitBuffer = BitStream;
 using System;
 using UnityEngine;
 

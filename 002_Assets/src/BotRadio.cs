@@ -1,3 +1,5 @@
+global using Cxl = BotRadio;
+global using BotSpeech = BotRadio;
 using System.Collections.Generic;
 using Logging;
 using UnityEngine;

@@ -1,3 +1,4 @@
+global using UIModuleInfo = BuffDataCollection;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using BuffInfo = BuffDataContainer;
 using UnityEngine;
 
 /// <summary>

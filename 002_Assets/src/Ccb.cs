@@ -1,3 +1,5 @@
+global using LoginDetails = Ccb;
+global using EmailLoginData = Ccb;
 using System.Net;
 
 public class Ccb

@@ -1,3 +1,5 @@
+global using LoginSuccessData = Cdb;
+global using LoginResponseData = Cdb;
 /// <summary>
 /// This is the result of a successful login. The mock returns Faction.UNKNOWN as forcedFaction,
 /// with admin set.

@@ -1,3 +1,5 @@
+global using ModuleEffectsMessage = Cdn;
+global using AddModuleEffectData = Cdn;
 using System.Collections.Generic;
 using Fabric;
 using UnityEngine;

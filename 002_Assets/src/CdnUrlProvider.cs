@@ -1,3 +1,4 @@
+global using Cxr = CdnUrlProvider;
 using System.Text;
 
 /// <summary>

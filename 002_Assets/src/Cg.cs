@@ -1,3 +1,6 @@
+global using PlayerInventory = Cg;
+global using InventoryManager = Cg;
+global using InventoryHelper = Cg;
 #pragma warning disable 414,649
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+global using SendChallengeInviteResponse = ChallengeResult;
+global using ChallengeSendResponse = ChallengeResult;
 /// <summary>
 /// Values count from SUCCESS at zero in declaration order, so new codes belong at the end to keep
 /// existing numbers.

@@ -1,3 +1,4 @@
+global using LobbyReplyCode = CharacterLoginResult;
 /// <summary>
 /// OK is zero and every other value is a failure reason, numbered by declaration order.
 /// </summary>

@@ -1,3 +1,4 @@
+global using Cfs = ChatMessage;
 using Logging;
 using UnityEngine;
 

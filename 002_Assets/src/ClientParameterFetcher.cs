@@ -1,3 +1,5 @@
+global using Cy = LobbyAddress;
+global using Cx = ClientParameters;
 using System;
 using UnityEngine;
 

@@ -1,3 +1,5 @@
+global using CloakedVehicleUpdate = PlayerStateForProxyVehicle;
+global using CloakedRobotUpdate = PlayerStateForProxyBot;
 using UnityEngine;
 using PropertySystem;
 using Property = PropertySystem.SyncPropertyAttribute;

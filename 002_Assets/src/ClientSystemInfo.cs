@@ -1,3 +1,4 @@
+global using Cxh = ClientSystemInfo;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,3 +1,7 @@
+global using InspectorEnum = Cmf;
+global using EnumMaskFlag = Cmf;
+global using EnumFlagsField = Cmf;
+global using EnumFlags = Cmf;
 using System;
 
 /// <summary>

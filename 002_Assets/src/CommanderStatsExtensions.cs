@@ -1,3 +1,4 @@
+global using Cmq = CommanderStatsExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

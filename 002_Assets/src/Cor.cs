@@ -1,3 +1,4 @@
+global using Ctl = Cor;
 using UnityEngine;
 
 /// <summary>

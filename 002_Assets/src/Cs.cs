@@ -1,3 +1,4 @@
+global using GroundVehicleInterface = Cs;
 using UnityEngine;
 
 /// <summary>

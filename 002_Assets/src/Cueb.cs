@@ -1,3 +1,4 @@
+global using TUUIEvent = Cueb;
 /// <summary>
 /// Root event type. Every payload dispatched through the bus derives from it.
 /// </summary>

@@ -1,3 +1,4 @@
+global using Ckp = CustomCodecs;
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;

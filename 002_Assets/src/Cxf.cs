@@ -1,3 +1,4 @@
+global using CollectionUtil = Cxf;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+global using Cyr = DirectUrlProvider;
 /// <summary>
 /// Returns the identifier unchanged, for when it is already a full URL.
 /// </summary>

@@ -1,3 +1,4 @@
+global using Cqi = EnumExtensions;
 using UnityEngine;
 
 public static class EnumExtensions

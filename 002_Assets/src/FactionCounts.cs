@@ -1,3 +1,5 @@
+global using QueueTimeList = FactionCounts;
+global using Cdd = FactionCounts;
 using System;
 using Logging;
 using uLink;

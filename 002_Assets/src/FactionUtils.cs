@@ -1,3 +1,4 @@
+global using Cbm = FactionUtils;
 using Logging;
 
 /// <summary>

@@ -1,3 +1,4 @@
+global using Cxi = GUIExtensions;
 using UnityEngine;
 using System;
 

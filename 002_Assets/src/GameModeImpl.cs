@@ -1,3 +1,5 @@
+global using GroundBridgeNode = GameModeImpl;
+global using GameMode = GameModeImpl;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,3 +1,4 @@
+global using Cpkb = HangarLogicHandler;
 using UnityEngine;
 using System;
 using System.Linq;

@@ -1,3 +1,4 @@
+global using RuleSet = IGameModeRuleset;
 // SKELETON
 public interface IGameModeRuleset
 {

@@ -1,3 +1,11 @@
+global using GameClientUtils = IGameUI;
+global using GameClientState = IGameUI;
+global using ClientUtils = IGameUI;
+global using ClientHelpers = IGameUI;
+global using ClientGameState = IGameUI;
+global using ClientFunctions = IGameUI;
+global using ClientFacade = IGameUI;
+global using Cf = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;

@@ -1,3 +1,4 @@
+global using Can = KnockbackMotion;
 using UnityEngine;
 using Fabric;
 

@@ -1,3 +1,5 @@
+global using LayerUtils = Layers;
+global using Ccm = Layers;
 using UnityEngine;
 using Logging;
 

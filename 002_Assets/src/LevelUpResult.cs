@@ -1,3 +1,5 @@
+global using SetLevellingXPData = LevelUpResult;
+global using Cfq = LevelUpResult;
 using UnityEngine;
 using Game.Progression.Session;
 

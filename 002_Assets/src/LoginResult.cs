@@ -1,3 +1,5 @@
+global using LobbyLoginErrorType = LoginResult;
+global using Cac = LoginResult;
 /// <summary>
 /// Numeric values follow declaration order from zero, so reordering or inserting entries changes
 /// existing codes.

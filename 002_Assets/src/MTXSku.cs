@@ -1,3 +1,5 @@
+global using MarketplaceSku = MTXSku;
+global using Cys = MTXSku;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

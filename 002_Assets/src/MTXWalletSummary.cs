@@ -1,3 +1,4 @@
+global using Cat = MTXWalletSummary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,3 +1,4 @@
+global using Css = MarketplaceCallback;
 using System;
 using Logging;
 using UnityEngine;

@@ -1,3 +1,4 @@
+global using Cvs = MarketplaceCatalog;
 using System;
 using uLink;
 using System.Linq;

@@ -1,3 +1,5 @@
+global using MTXVirtualItem = MarketplaceItem;
+global using Cus = MarketplaceItem;
 using UnityEngine;
 using uLink;
 

@@ -1,3 +1,5 @@
+global using MTXPriceStrategy = MarketplaceOffer;
+global using Cxs = MarketplaceOffer;
 using UnityEngine;
 using uLink;
 

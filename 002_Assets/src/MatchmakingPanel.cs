@@ -1,3 +1,4 @@
+global using Cfb = MatchmakingPanel;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,3 +1,6 @@
+global using QuickMatchSelection = MatchmakingSettings;
+global using Ckc = MatchmakingSettings;
+global using GameModeSelection = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;

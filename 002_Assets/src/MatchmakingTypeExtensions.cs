@@ -1,3 +1,4 @@
+global using Cuc = MatchmakingTypeExtensions;
 using uLink;
 
 public static class MatchmakingTypeExtensions {

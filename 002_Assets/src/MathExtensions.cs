@@ -1,3 +1,4 @@
+global using Czg = MathExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,3 +1,4 @@
+global using NPCSync = NpcNetState;
 using UnityEngine;
 using uLink;
 

@@ -1,3 +1,7 @@
+global using ObjectiveManager = Objectives;
+global using CcpLocal = Objectives;
+global using Ccp = Objectives;
+global using CampaignObjectiveProvider = Objectives;
 using System;
 using System.Collections.Generic;
 using Logging;

@@ -1,3 +1,4 @@
+global using Cxw = PhysicsExtension;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+global using PlayerStateFlags = PlayerState;
 using Logging;
 
 /// <summary>

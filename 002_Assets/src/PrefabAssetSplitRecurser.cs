@@ -1,3 +1,4 @@
+global using Cht = PrefabAssetSplitRecurser;
 using System;
 using System.Linq;
 using UnityEngine;

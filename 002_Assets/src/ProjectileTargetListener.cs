@@ -1,3 +1,6 @@
+global using HomingInfo = ProjectileTargetListenerData;
+global using RPCHomingInfo = ProjectileTargetData;
+global using Cfn = ProjectileTargetData;
 using UnityEngine;
 
 public class ProjectileTargetData

@@ -1,3 +1,4 @@
+global using Cin = PullEffect;
 using System.Runtime.CompilerServices;
 using Logging;
 using UnityEngine;

@@ -1,3 +1,4 @@
+global using Cic = QueueStatus;
 using System;
 using uLink;
 public class QueueStatus

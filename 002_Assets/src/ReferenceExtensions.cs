@@ -1,3 +1,4 @@
+global using Clp = ReferenceExtensions;
 using UnityEngine;
 using Logging;
 

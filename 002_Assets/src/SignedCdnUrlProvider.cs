@@ -1,3 +1,4 @@
+global using Czr = SignedCdnUrlProvider;
 using System;
 using System.Security.Cryptography;
 using System.Text;

@@ -1,3 +1,6 @@
+global using Cgh = StringExtensions;
+global using StringUtil = StringExtensions;
+global using FormatHelper = StringExtensions;
 using System.Globalization;
 using System.IO;
 using System.Linq;

@@ -1,3 +1,4 @@
+global using ChatUIData = TUUIChatData;
 using System.Collections.Generic;
 using Chat;
 using Filter = Cds;

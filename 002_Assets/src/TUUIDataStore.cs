@@ -1,3 +1,13 @@
+global using TUUIController = TUUIDataStore;
+global using UIDataBinder = TUUIDataStore;
+global using TUUIDataModel = TUUIDataStore;
+global using BlackboardClient = TUUIDataStore;
+global using UIDataset = TUUIDataStore;
+global using TUUIControlSettings = TUUIDataStore;
+global using UIPropertyStore = TUUIDataStore;
+global using TUUIDatastoreManager = TUUIDataStore;
+global using UIDataStore = TUUIDataStore;
+global using Ckeb = TUUIDataStore;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+global using TUUISceneRequest = TUUIOpenSceneAdditional;
 using System;
 using UnityEngine;
 using Fabric;

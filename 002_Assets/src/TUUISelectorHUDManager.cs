@@ -1,3 +1,5 @@
+global using TUUISelectorSelection = DefenceSelection;
+global using Chkb = DefenceSelection;
 using uLobby;
 
 using UnityEngine;

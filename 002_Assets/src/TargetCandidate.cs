@@ -1,3 +1,5 @@
+global using RetrieveHardLockedObjectResponse = TargetCandidate;
+global using Cq = TargetCandidate;
 using UnityEngine;
 
 public class TargetCandidate

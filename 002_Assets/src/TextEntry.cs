@@ -1,3 +1,4 @@
+global using TextEntryData = TextEntry;
 /// <summary>
 /// Immutable: all fields are readonly and set only by the constructor.
 /// </summary>

@@ -1,3 +1,10 @@
+global using LocalizedTextID = LocalizedString;
+global using LocalizedText = LocalizedString;
+global using Cyq = TextLookup;
+global using Cxq = LocalizedString;
+global using StringID = LocalizedString;
+global using LocalisedString = LocalizedString;
+global using LocString = LocalizedString;
 using System;
 using System.Collections.Generic;
 using Logging;

@@ -1,3 +1,5 @@
+global using Cjh = TypeExtensions;
+global using TypeNameUtil = TypeExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+global using Cgu = UnitsAttribute;
 using System;
 using System.ComponentModel;
 

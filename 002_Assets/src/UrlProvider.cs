@@ -1,3 +1,4 @@
+global using Cwr = UrlProvider;
 /// <summary>
 /// Base for turning a resource identifier into the URL the client fetches it from.
 /// </summary>

@@ -1,3 +1,4 @@
+global using Cnh = Vector3Extensions;
 using UnityEngine;
 public static class Vector3Extensions
 {

@@ -1,3 +1,4 @@
+global using Coh = WWWExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,3 +1,5 @@
+global using MatchmakingConstants = WaitingTimes;
+global using Cjc = WaitingTimes;
 using System;
 using System.Text;
 /// <summary>

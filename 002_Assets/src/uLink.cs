@@ -1,3 +1,41 @@
+global using MarketplaceError = Cqs;
+global using RemoveIgnoreResponse = Cps;
+global using RemoveFriendResponse = Cns;
+global using TrainingMissionTierEnum = Cvn;
+global using SendIgnoreResponse = Cos;
+global using SendFriendInviteResponse = Cms;
+global using QuestDifficulty = Cpm;
+global using ProxyNetState = Co;
+global using PlayerMenuSelections = Cgkb;
+global using ObjectiveChangedCallback = Celb;
+global using MatchmakingTier = Cvn;
+global using MatchmakingProgressField = Cmc;
+global using MatchmakingMapTier = Cvn;
+global using LoginMode = Cfc;
+global using InspectorEnumMode = Cnf;
+global using IItemData = Cko;
+global using IGameItem = Cko;
+global using IEnergonStore = Cxm;
+global using HookList = Cjr;
+global using HangarTutorialType = Cndb;
+global using GameplayFaction = Ctm;
+global using GameModeTier = Cvn;
+global using GameModeRuleset = Cun;
+global using GameModeHUDElements = Cxn;
+global using FlagsEditorMode = Cnf;
+global using FlagsDisplayMode = Cnf;
+global using EnumMaskStyle = Cnf;
+global using EnumMaskFlagMode = Cnf;
+global using EnumFlagsDisplayMode = Cnf;
+global using EnergonType = Cwm;
+global using CoreItemData = Cko;
+global using ChatFilter = Cds;
+global using ChallengeCancelledReason = Cbs;
+global using ButtonAction = Cgkb;
+global using BotRig = Cem;
+global using BitMaskDisplay = Cnf;
+global using AppErrorCode = Cjs;
+global using AbilityCategory = Clm;
 public enum Cbn
 {
 	Lane01,

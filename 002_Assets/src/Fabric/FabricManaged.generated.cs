@@ -1,3 +1,4 @@
+global using Cocb = Fabric.ActionType;
 using Fabric.TimelineComponent;
 
 namespace Fabric

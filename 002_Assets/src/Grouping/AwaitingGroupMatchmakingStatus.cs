@@ -1,3 +1,4 @@
+global using Cru = Grouping.AwaitingGroupMatchmakingStatus;
 namespace Grouping
 {
   /// <summary>

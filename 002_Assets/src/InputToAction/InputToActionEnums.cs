@@ -1,3 +1,6 @@
+global using Czn = InputToAction.InputContext;
+global using Cco = InputToAction.BindingKeySlot;
+global using Cao = InputToAction.MouseAction;
 using System;
 
 namespace InputToAction

@@ -1,3 +1,5 @@
+global using SyncedProperty = PropertySystem.SyncPropertyAttribute;
+global using Cpt = PropertySystem.SyncPropertyAttribute;
 using System;
 using System.ComponentModel;
 using UnityEngine;

@@ -1,3 +1,4 @@
+global using Ceu = PropertySystem.PropertySerializer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,10 @@
+global using PropertyUsageFlags = PropertySystem.PropertyFlags;
+global using PropertySync = PropertySystem.PropertyFlags;
+global using Czt = PropertySystem.PropertyChangeListener;
+global using Cnt = PropertySystem.PropertyFlags;
+global using ChangeHandlerId = PropertySystem.PropertyChangeListener;
+global using ChangeHandlerHandle = PropertySystem.PropertyChangeListener;
+global using PropertyScope = PropertySystem.PropertyFlags;
 using System;
 using System.Text;
 using PropertyState = bmb.Cwt;

@@ -1,3 +1,4 @@
+global using Cyj = TriggerProperties.PropertyNumberLimiter;
 namespace TriggerProperties
 {
   /// <summary>

@@ -1,3 +1,4 @@
+global using Cpr = Vorbis.BitArray;
 using System;
 
 namespace Vorbis

@@ -1,3 +1,4 @@
+global using Cqr = Vorbis.Codebook;
 using System;
 using UnityEngine;
 

@@ -1,3 +1,7 @@
+global using RangeGenericProperty = talneria.RangePropertyAttribute;
+global using IntRange = talneria.RangePropertyAttribute;
+global using Cak = talneria.NumericFieldAttribute;
+global using Cck = talneria.TextFieldAttribute;
 namespace talneria
 {
 	using System;

@@ -1,3 +1,4 @@
+global using ProgressionRecipient = Game.Progression.IdStatusType;
 namespace Game.Progression
 {
     public enum IdTuningType

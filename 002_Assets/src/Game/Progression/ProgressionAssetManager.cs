@@ -1,3 +1,4 @@
+global using Czp = Game.Progression.ProgressionAssetManager;
 namespace Game.Progression
 {
     using Game.Progression.LevellingData;

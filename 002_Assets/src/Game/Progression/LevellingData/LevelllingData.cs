@@ -1,3 +1,7 @@
+global using LevellingProgress = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
+global using Cxp = Game.Progression.LevellingData.LevellingBotProgressionInfo;
+global using CommanderLevellingData = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
+global using BotLevellingData = Game.Progression.LevellingData.LevellingBotProgressionInfo;
 using System;
 using System.Collections.Generic;
 using Game.Progression.SaveData;

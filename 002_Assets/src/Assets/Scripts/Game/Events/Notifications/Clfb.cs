@@ -1,3 +1,5 @@
+global using TUUIEvent_LoadingWheel = Assets.Scripts.Game.Events.Notifications.Clfb;
+global using LoadingSceneStateEvent = Assets.Scripts.Game.Events.Notifications.Clfb;
 using Assets.Scripts.Game.Events.HUD.NPC;
 
 namespace Assets.Scripts.Game.Events.Notifications

@@ -1,3 +1,5 @@
+global using UIPrimaryNotificationEvent = Assets.Scripts.Game.Events.Notifications.Cmfb;
+global using NotifyPrimaryNotification = Assets.Scripts.Game.Events.Notifications.Cmfb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Notifications

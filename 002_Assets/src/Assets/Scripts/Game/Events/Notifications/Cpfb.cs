@@ -1,3 +1,4 @@
+global using KillReceivedEvent = Assets.Scripts.Game.Events.Notifications.Cpfb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Notifications

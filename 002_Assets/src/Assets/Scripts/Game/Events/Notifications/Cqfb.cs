@@ -1,3 +1,4 @@
+global using GenericLogReceivedEvent = Assets.Scripts.Game.Events.Notifications.Cqfb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Notifications

@@ -1,3 +1,5 @@
+global using UIAwardBannerEvent = Assets.Scripts.Game.Events.Notifications.Csfb;
+global using ChampAwardEventArg = Assets.Scripts.Game.Events.Notifications.Csfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

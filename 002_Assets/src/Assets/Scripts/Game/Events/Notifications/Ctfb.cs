@@ -1,3 +1,4 @@
+global using AwayNotification = Assets.Scripts.Game.Events.Notifications.Ctfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using TCMDInteractStart = Assets.Scripts.Game.Events.Systems.Cajb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

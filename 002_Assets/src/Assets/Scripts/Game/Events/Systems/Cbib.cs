@@ -1,3 +1,4 @@
+global using TUEventInviteToastPopUp = Assets.Scripts.Game.Events.Systems.Cbib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

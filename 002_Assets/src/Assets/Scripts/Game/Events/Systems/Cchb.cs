@@ -1,3 +1,4 @@
+global using PartialRelicRewardToast = Assets.Scripts.Game.Events.Systems.Cchb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using QuickMatchData = Assets.Scripts.Game.Events.Systems.Cdgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

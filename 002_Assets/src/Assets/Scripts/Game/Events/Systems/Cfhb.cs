@@ -1,3 +1,5 @@
+global using TUEventToastPopUp = Assets.Scripts.Game.Events.Systems.Cfhb;
+global using ToastPopUpData = Assets.Scripts.Game.Events.Systems.Cfhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

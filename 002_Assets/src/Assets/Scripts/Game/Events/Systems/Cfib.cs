@@ -1,3 +1,5 @@
+global using TUUIToastPopUpVoteData = Assets.Scripts.Game.Events.Systems.Cfib;
+global using TUEventSurrenderVote = Assets.Scripts.Game.Events.Systems.Cfib;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems

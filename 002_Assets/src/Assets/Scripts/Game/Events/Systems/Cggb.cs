@@ -1,3 +1,6 @@
+global using TUUIEvent_AutoEquipPowerCore = Assets.Scripts.Game.Events.Systems.Cggb;
+global using EVent_EquipTecIntegrator = Assets.Scripts.Game.Events.Systems.Cggb;
+global using EquipPowerCoreEvent = Assets.Scripts.Game.Events.Systems.Cggb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

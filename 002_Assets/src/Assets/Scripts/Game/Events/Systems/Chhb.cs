@@ -1,3 +1,4 @@
+global using TUEventMissionToastPopup = Assets.Scripts.Game.Events.Systems.Chhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

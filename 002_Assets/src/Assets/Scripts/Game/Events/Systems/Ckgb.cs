@@ -1,3 +1,5 @@
+global using TUUIRepairJobEvent = Assets.Scripts.Game.Events.Systems.Ckgb;
+global using ApplyConsumable_EventData = Assets.Scripts.Game.Events.Systems.Ckgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,5 @@
+global using StartMiningObjectiveMessage = Assets.Scripts.Game.Events.Systems.Clib;
+global using ScorebarEnergonToggleEvent = Assets.Scripts.Game.Events.Systems.Clib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,5 @@
+global using UpdateConnectingPopupData = Assets.Scripts.Game.Events.Systems.Cohb;
+global using UIMatchmakingProgressEvent = Assets.Scripts.Game.Events.Systems.Cohb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using StartGeneratorObjectiveMessage = Assets.Scripts.Game.Events.Systems.Coib;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.Game.Events.Systems

@@ -1,3 +1,5 @@
+global using TUUITooltipSceneEvent = Assets.Scripts.Game.Events.Systems.Cpgb;
+global using ShowTooltipEvent = Assets.Scripts.Game.Events.Systems.Cpgb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems

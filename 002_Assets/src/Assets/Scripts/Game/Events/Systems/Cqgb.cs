@@ -1,3 +1,4 @@
+global using UILocalUserBotDeployMessage = Assets.Scripts.Game.Events.Systems.Cqgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,5 @@
+global using UIMatchmakingOpenEvent = Assets.Scripts.Game.Events.Systems.Cqhb;
+global using InitMatchmaking = Assets.Scripts.Game.Events.Systems.Cqhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,5 @@
+global using StartBossObjectiveMessage = Assets.Scripts.Game.Events.Systems.Cqib;
+global using GameAlertStartBossObjective_TAS = Assets.Scripts.Game.Events.Systems.Cqib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

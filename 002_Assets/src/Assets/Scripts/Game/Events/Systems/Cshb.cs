@@ -1,3 +1,5 @@
+global using UIMatchmakingStartingMatchEvent = Assets.Scripts.Game.Events.Systems.Cshb;
+global using StartingMatchTimer = Assets.Scripts.Game.Events.Systems.Cshb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

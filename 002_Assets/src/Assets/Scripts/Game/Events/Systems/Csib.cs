@@ -1,3 +1,4 @@
+global using StartWavesObjectiveMessage = Assets.Scripts.Game.Events.Systems.Csib;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.Game.Events.Systems

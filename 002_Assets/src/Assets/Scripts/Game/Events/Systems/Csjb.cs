@@ -1,3 +1,4 @@
+global using UIFadeInOutEvent = Assets.Scripts.Game.Events.Systems.Csjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

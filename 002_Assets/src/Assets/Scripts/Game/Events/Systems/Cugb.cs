@@ -1,3 +1,5 @@
+global using UISetPublicMissionDataEvent = Assets.Scripts.Game.Events.Systems.Cugb;
+global using GameAlertPublicMissionSetDisplayData = Assets.Scripts.Game.Events.Systems.Cugb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems

@@ -1,3 +1,5 @@
+global using TUUIEvent_QuickMatchSearchingFor = Assets.Scripts.Game.Events.Systems.Cuhb;
+global using InitGameMapMode = Assets.Scripts.Game.Events.Systems.Cuhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using ToastPopUpRelicRewardData = Assets.Scripts.Game.Events.Systems.Cxhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

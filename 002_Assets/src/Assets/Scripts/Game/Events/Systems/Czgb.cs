@@ -1,3 +1,4 @@
+global using UIRewardCompleteScreenShowEvent = Assets.Scripts.Game.Events.Systems.Czgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

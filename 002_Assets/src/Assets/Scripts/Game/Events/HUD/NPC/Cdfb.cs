@@ -1,3 +1,4 @@
+global using AddSelectorHUDMessage = Assets.Scripts.Game.Events.HUD.NPC.Cdfb;
 using System.Collections.Generic;
 using UnityEngine;
 

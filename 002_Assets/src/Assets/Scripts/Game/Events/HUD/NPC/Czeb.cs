@@ -1,3 +1,4 @@
+global using WatchObjectChanged = Assets.Scripts.Game.Events.HUD.NPC.Czeb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.HUD.NPC
