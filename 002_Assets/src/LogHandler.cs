@@ -1,4 +1,5 @@
 using System;
+using CUtils = StringExtensions;
 using System.IO;
 using System.Threading;
 using Logging;
