@@ -1,4 +1,4 @@
-// SKELETON
-public class ClientEvent_PlayerUpdate
+/// <summary>Raised when the local player's data has changed.</summary>
+public class ClientEvent_PlayerUpdate : Cueb
 {
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class CloudDialogAcceptSelectedEvent
+/// <summary>The player's answer to the last group invitation dialog.</summary>
+public class CloudDialogAcceptSelectedEvent : Cueb
 {
+    public bool accepted;
 }

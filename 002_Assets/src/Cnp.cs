@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>The player's state as the sensor triggers see it.</summary>
 public class Cnp
 {
 }

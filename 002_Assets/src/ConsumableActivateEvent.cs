@@ -1,4 +1,5 @@
-// SKELETON
-public class ConsumableActivateEvent
+/// <summary>Raised when a consumable slot is activated.</summary>
+public class ConsumableActivateEvent : Cueb
 {
+    public int consumableSlot;
 }

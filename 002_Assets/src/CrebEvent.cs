@@ -1,4 +1,4 @@
-// SKELETON
-public class CrebEvent
+/// <summary>Base of events sent on the Creb bus.</summary>
+public class CrebEvent : Cueb
 {
 }

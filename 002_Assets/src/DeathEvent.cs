@@ -1,4 +1,8 @@
-// SKELETON
-public class DeathEvent
+using UnityEngine;
+
+/// <summary>Raised when a unit dies.</summary>
+public class DeathEvent : Cueb
 {
+    public GameObject victim;
+    public GameObject dealer;
 }

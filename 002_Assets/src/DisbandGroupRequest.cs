@@ -1,4 +1,4 @@
-// SKELETON
-public class DisbandGroupRequest
+/// <summary>Asks the grouping window to disband the player's group.</summary>
+public class DisbandGroupRequest : Cueb
 {
 }

@@ -1,4 +1,7 @@
-// SKELETON
+/// <summary>Difficulty of an energon quest.</summary>
 public enum EnergonQuestDifficulty
 {
+    Easy,
+    Medium,
+    Hard,
 }

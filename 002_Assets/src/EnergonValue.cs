@@ -1,4 +1,6 @@
-// SKELETON
+/// <summary>Kinds of energon a store holds.</summary>
 public enum EnergonValue
 {
+    Blue,
+    Red,
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class EquipmentActivateEvent
+/// <summary>Raised when an equipment slot is activated.</summary>
+public class EquipmentActivateEvent : Cueb
 {
+    public int equipmentSlot;
 }

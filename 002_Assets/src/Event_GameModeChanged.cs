@@ -1,4 +1,5 @@
-// SKELETON
-public class Event_GameModeChanged
+/// <summary>Raised when the selected game-mode ruleset changes; null means all of them.</summary>
+public class Event_GameModeChanged : Cueb
 {
+    public IGameModeRuleset ruleset;
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class GameEvent
+/// <summary>Base of the game's UI events sent on the event bus.</summary>
+public class GameEvent : Cueb
 {
 }

@@ -1,4 +1,5 @@
-// SKELETON
+/// <summary>Which players a local system line in the chat is meant for.</summary>
 public enum SysMsgType
 {
+    All,
 }

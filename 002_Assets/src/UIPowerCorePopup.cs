@@ -309,7 +309,7 @@ public class UIPowerCorePopup : TUUIBaseScene
             progressionManagerClient = networkUser.GetComponent<ProgressionManagerClient>();
             if (progressionManagerClient != null)
             {
-                Game.Progression.LevellingData.LevellingData cmdLevellingData;
+                CommanderLevellingData cmdLevellingData;
                 progressionManagerClient.GetLevellingDataCommander(out cmdLevellingData);
                 if (cmdLevellingData != null)
                 {
@@ -330,7 +330,7 @@ public class UIPowerCorePopup : TUUIBaseScene
             progressionManagerClient = networkUser.GetComponent<ProgressionManagerClient>();
             if (progressionManagerClient != null)
             {
-                Game.Progression.LevellingData.LevellingData cmdLevellingData;
+                CommanderLevellingData cmdLevellingData;
                 progressionManagerClient.GetLevellingDataCommander(out cmdLevellingData);
                 if (cmdLevellingData != null)
                 {

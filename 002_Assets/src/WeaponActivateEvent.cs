@@ -1,4 +1,5 @@
-// SKELETON
-public class WeaponActivateEvent
+/// <summary>Raised when a weapon slot is activated.</summary>
+public class WeaponActivateEvent : Cueb
 {
+    public int weaponSlot;
 }

@@ -169,7 +169,7 @@ public class WeaponData : AbstractConfigData, IItemData
 	public float m_ProjectileFlightStartPercentage;
 
 	// building
-	public Cfg.EBuildCat m_AbilityCategory;
+	public AbilityCategory m_AbilityCategory;
 
 	//IK
 	public enum IKType
@@ -350,5 +350,5 @@ public class WeaponData : AbstractConfigData, IItemData
 	public RecipeItem[] GetRecipe() { return new RecipeItem[1]; }
 	public bool GetExcludeFromDatabase() { return m_ExcludeFromDatabase; }
 	public ItemUnlockData GetItemUnlockData() { return m_ItemUnlockData; }
-	public Cfg.EBuildCat GetAbilityCategory() { return m_AbilityCategory; }
+	public AbilityCategory GetAbilityCategory() { return m_AbilityCategory; }
 }

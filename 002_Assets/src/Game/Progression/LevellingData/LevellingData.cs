@@ -1,7 +1,0 @@
-// SKELETON
-namespace Game.Progression.LevellingData
-{
-    public class LevellingData
-    {
-    }
-}

@@ -1,0 +1,30 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ChatTests
+{
+    // A muted character's line is not sent: TUUIChat asks the mod's hook first, and the hook puts
+    // the mute notice into the game's chat instead.
+    [Fact]
+    public void AMutedCharactersLineIsRefusedWithTheMuteNotice()
+    {
+        EngineHost.Reset();
+        GameObject user = new GameObject("user");
+        NetworkUserClient client = user.AddComponent<NetworkUserClient>();
+        NetworkUserClientState state = user.AddComponent<NetworkUserClientState>();
+        state.Character.mutedUntil = DateTime.UtcNow.AddMinutes(30);
+        RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser = client;
+
+        Chat chat = RegistrySingleton<Chat>.instance;
+        TUUIChat window = new GameObject("chat window").AddComponent<TUUIChat>();
+        window.chatComponent = chat;
+
+        window.SendChat("hello everyone");
+
+        string[] lines = chat.GetMessages().Select(m => m.text).ToArray();
+        Assert.Contains("You are muted for 30 more minutes.", lines);
+        Assert.DoesNotContain(lines, l => l.Contains("hello everyone"));
+    }
+}
