@@ -21,10 +21,11 @@ public class ChatTests
         TUUIChat window = new GameObject("chat window").AddComponent<TUUIChat>();
         window.chatComponent = chat;
 
-        window.SendChat("hello everyone");
+        // A private line: when sent, it is also written into the chat as the player's own line.
+        window.SendChat("/w friend hello there");
 
         string[] lines = chat.GetMessages().Select(m => m.text).ToArray();
         Assert.Contains("You are muted for 30 more minutes.", lines);
-        Assert.DoesNotContain(lines, l => l.Contains("hello everyone"));
+        Assert.DoesNotContain(lines, l => l.Contains("hello there"));
     }
 }
