@@ -1,4 +1,5 @@
-// SKELETON
-public class GameAlertKOTHLocationActive
+/// <summary>A capture point became the active one.</summary>
+public class GameAlertKOTHLocationActive : Cueb
 {
+    public KOTHCapturePointComponent capturePoint;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class GameAlertPublicMissionProgress
+/// <summary>Progress (0..1) of the running public mission.</summary>
+public class GameAlertPublicMissionProgress : Cueb
 {
+    public float progress;
 }

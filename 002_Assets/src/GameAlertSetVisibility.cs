@@ -1,4 +1,5 @@
-// SKELETON
-public class GameAlertSetVisibility
+/// <summary>Shows or hides the public mission's scorebar.</summary>
+public class GameAlertSetVisibility : Cueb
 {
+    public bool active;
 }

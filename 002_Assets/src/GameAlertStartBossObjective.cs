@@ -1,4 +1,4 @@
-// SKELETON
-public class GameAlertStartBossObjective
+/// <summary>The raid's boss objective started.</summary>
+public class GameAlertStartBossObjective : Cueb
 {
 }

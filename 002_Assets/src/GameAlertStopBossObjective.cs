@@ -1,4 +1,4 @@
-// SKELETON
-public class GameAlertStopBossObjective
+/// <summary>The raid's boss objective ended.</summary>
+public class GameAlertStopBossObjective : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class GameAlertStopBossObjective_TAS
+/// <summary>The boss objective of the TAS mode ended.</summary>
+public class GameAlertStopBossObjective_TAS : Cueb
 {
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class GameAlertUpdateObjective
+/// <summary>The objective the raid scorebar tracks changed.</summary>
+public class GameAlertUpdateObjective : Cueb
 {
+    public int trackingObjective;
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class GameOverEvent
+/// <summary>The match is over.</summary>
+public class GameOverEvent : Cueb
 {
 }

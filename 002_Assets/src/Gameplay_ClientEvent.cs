@@ -1,4 +1,4 @@
-// SKELETON
-public class Gameplay_ClientEvent
+/// <summary>Raised when the local player respawns in a match.</summary>
+public class Gameplay_ClientEvent : Cueb
 {
 }

@@ -68,3 +68,19 @@ global using IItemData = Cko;
 global using Kick = NetworkKick;
 global using KickUtility = NetworkKick;
 global using AfkDetection = NetworkKick;
+global using GameModeContext = Cln;
+global using GameModeDescriptor = Cln;
+global using GameModeSettingsJson = Cln;
+global using GameModeLoadInfo = GameModeImpl;
+global using GameModeManagerState = Cmo;
+global using GameModeState = Cmo;
+// What OnDeath, OnEnabled and OnDisabled are sent with: the health data (Cum).
+global using DeathData = Cum;
+global using DamageInfo = Cum;
+global using ReplicatedDeathMessage = Cum;
+global using Pawn = Cum;
+// Toast popups: the payload base and the relic reward toast.
+global using ToastPopUpData = Assets.Scripts.Game.Events.Systems.Cfhb;
+global using ToastPopUpRelicRewardData = Assets.Scripts.Game.Events.Systems.Cxhb;
+global using CBEventToast = TUEventGroupInviteToastPopUp;
+global using Global = Cln;

@@ -1,4 +1,13 @@
-// SKELETON
-public class GroundDefinition
+/// <summary>What a vehicle drives on, for its sounds.</summary>
+public static class GroundDefinition
 {
+    public enum TerrainType
+    {
+        Default,
+        Dirt,
+        Grass,
+        Metal,
+        Concrete,
+        Water,
+    }
 }

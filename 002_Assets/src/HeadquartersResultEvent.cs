@@ -1,4 +1,5 @@
-// SKELETON
-public class HeadquartersResultEvent
+/// <summary>Shows or hides the headquarters timer.</summary>
+public class HeadquartersResultEvent : Cueb
 {
+    public bool active;
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class HideHudEvent
+/// <summary>Hides the HUD.</summary>
+public class HideHudEvent : Cueb
 {
 }

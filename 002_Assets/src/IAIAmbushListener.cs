@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>Told when an AI ambush starts.</summary>
 public interface IAIAmbushListener
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>Something that carries a colour tint.</summary>
 public interface IColourable
 {
 }

@@ -1,4 +1,5 @@
-// SKELETON
+/// <summary>A component that stores energon of a kind.</summary>
 public interface IEnergonStoreComponent
 {
+    EnergonValue GetEnergonType();
 }

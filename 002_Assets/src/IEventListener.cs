@@ -1,4 +1,4 @@
-// SKELETON
-public interface IEventListener<T>
+/// <summary>Listens for events carrying a TEventParameter.</summary>
+public interface IEventListener<TEventParameter>
 {
 }

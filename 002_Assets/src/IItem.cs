@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>Something that can drop as loot.</summary>
 public interface IItem
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public interface IListenedEvent<T1, T2>
+/// <summary>An event that listeners of type TListener subscribe to.</summary>
+public interface IListenedEvent<TListener, TEventParameter>
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>Something shown with an icon on the map.</summary>
 public interface IMapIconData
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>A component that carries network information.</summary>
 public interface INetworkInfo
 {
 }

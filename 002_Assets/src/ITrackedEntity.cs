@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>Something the HUD tracks.</summary>
 public interface ITrackedEntity
 {
 }

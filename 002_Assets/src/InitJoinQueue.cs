@@ -1,4 +1,4 @@
-// SKELETON
-public class InitJoinQueue
+/// <summary>The player joined a matchmaking queue.</summary>
+public class InitJoinQueue : Cueb
 {
 }

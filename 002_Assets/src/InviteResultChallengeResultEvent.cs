@@ -1,4 +1,4 @@
-// SKELETON
-public class InviteResultChallengeResultEvent
+/// <summary>The answer to a challenge invitation arrived.</summary>
+public class InviteResultChallengeResultEvent : Cueb
 {
 }

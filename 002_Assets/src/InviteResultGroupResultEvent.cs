@@ -1,4 +1,4 @@
-// SKELETON
-public class InviteResultGroupResultEvent
+/// <summary>The answer to a group invitation arrived.</summary>
+public class InviteResultGroupResultEvent : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class KellyButtonStatusChangeEvent
+/// <summary>The selector HUD opened.</summary>
+public class KellyButtonStatusChangeEvent : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class KellyButtonStatusChangeEvent_OFF
+/// <summary>The selector HUD closed.</summary>
+public class KellyButtonStatusChangeEvent_OFF : Cueb
 {
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class KickRequest
+/// <summary>Asks the grouping window to kick the member in a slot (1-based).</summary>
+public class KickRequest : Cueb
 {
+    public int slot;
 }

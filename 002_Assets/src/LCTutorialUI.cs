@@ -1,4 +1,12 @@
-// SKELETON
-public class LCTutorialUI
+/// <summary>The hangar tutorials.</summary>
+public static class LCTutorialUI
 {
+    public enum TutorialType
+    {
+        Status,
+        Tuning,
+        Resprays,
+        Foundry,
+        Store,
+    }
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class LastFriendInviteEvent
+/// <summary>The player's answer to the last friend invitation.</summary>
+public class LastFriendInviteEvent : Cueb
 {
+    public bool accepted;
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class LeaveRequest
+/// <summary>Asks the grouping window to leave the group.</summary>
+public class LeaveRequest : Cueb
 {
 }

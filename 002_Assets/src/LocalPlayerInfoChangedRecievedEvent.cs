@@ -1,4 +1,4 @@
-// SKELETON
-public class LocalPlayerInfoChangedRecievedEvent
+/// <summary>The local player's data changed.</summary>
+public class LocalPlayerInfoChangedRecievedEvent : Cueb
 {
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class LocatorHUDAddedEvent
+/// <summary>A locator HUD element appeared.</summary>
+public class LocatorHUDAddedEvent : Cueb
 {
+    public LocatorHUDComponent locatorHUDComponent;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class LocatorHUDRemovedEvent
+/// <summary>A locator HUD element went away.</summary>
+public class LocatorHUDRemovedEvent : Cueb
 {
+    public LocatorHUDComponent locatorHUDComponent;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class MTXWalletUpdateEvent
+/// <summary>A wallet's balance changed.</summary>
+public class MTXWalletUpdateEvent : Cueb
 {
+    public MTXWalletIDType idType;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class MinimapZoomChangedEvent
+/// <summary>The minimap's zoom level changed.</summary>
+public class MinimapZoomChangedEvent : Cueb
 {
+    public int level;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class MiningProbeDeployedEvent
+/// <summary>A mining probe was deployed.</summary>
+public class MiningProbeDeployedEvent : Cueb
 {
+    public MiningProbe probe;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class MiningProbeRemovedEvent
+/// <summary>A mining probe went away.</summary>
+public class MiningProbeRemovedEvent : Cueb
 {
+    public MiningProbe probe;
 }

@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>The category view of module data.</summary>
 public interface ModuleDataCategory
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class ModuleInfoUpdatedEventArg
+/// <summary>The HUD's module (buff) information changed.</summary>
+public class ModuleInfoUpdatedEventArg : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
+/// <summary>A music transition in progress.</summary>
 public class MusicTransition
 {
 }

@@ -1,4 +1,6 @@
-// SKELETON
-public class NPCSpawner
+using UnityEngine;
+
+/// <summary>Spawns NPCs for the tutorial triggers.</summary>
+public class NPCSpawner : MonoBehaviour
 {
 }

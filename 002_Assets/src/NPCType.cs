@@ -1,4 +1,5 @@
-// SKELETON
+/// <summary>The old NPC kinds (kept for data that still names them).</summary>
 public enum NPCType
 {
+    None,
 }

@@ -1,4 +1,5 @@
-// SKELETON
+/// <summary>Which NPC a spawner or spawn area makes.</summary>
 public class NPCTypes
 {
+    public int npc;
 }

@@ -1,2 +1,2 @@
-// SKELETON
-public delegate void ObjectiveChangedCallback();
+/// <summary>Called when an objective's value changes.</summary>
+public delegate void ObjectiveChangedCallback(int objectiveId, int value);

@@ -1,4 +1,9 @@
-// SKELETON
+/// <summary>What a player is reported for.</summary>
 public enum OffenceType
 {
+    None,
+    Cheating,
+    Harassment,
+    OffensiveName,
+    Other,
 }

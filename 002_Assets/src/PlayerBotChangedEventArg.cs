@@ -1,4 +1,4 @@
-// SKELETON
-public class PlayerBotChangedEventArg
+/// <summary>The local player's bot changed.</summary>
+public class PlayerBotChangedEventArg : Cueb
 {
 }

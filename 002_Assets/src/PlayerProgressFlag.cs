@@ -1,4 +1,6 @@
-// SKELETON
+/// <summary>Flags of a player's progress state.</summary>
+[System.Flags]
 public enum PlayerProgressFlag
 {
+    None = 0,
 }

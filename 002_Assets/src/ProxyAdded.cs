@@ -1,4 +1,4 @@
-// SKELETON
-public class ProxyAdded
+/// <summary>A player proxy was added.</summary>
+public class ProxyAdded : Cueb
 {
 }

@@ -1,4 +1,7 @@
-// SKELETON
-public class ProxyAddedEvent
+using UnityEngine;
+
+/// <summary>A player's network object was added.</summary>
+public class ProxyAddedEvent : Cueb
 {
+    public GameObject proxyObject;
 }

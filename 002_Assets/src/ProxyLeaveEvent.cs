@@ -1,4 +1,7 @@
-// SKELETON
-public class ProxyLeaveEvent
+using UnityEngine;
+
+/// <summary>A player's network object left.</summary>
+public class ProxyLeaveEvent : Cueb
 {
+    public GameObject proxyObject;
 }

@@ -1,4 +1,7 @@
-// SKELETON
-public class ProxySpawnedEvent
+using UnityEngine;
+
+/// <summary>A player's bot spawned.</summary>
+public class ProxySpawnedEvent : Cueb
 {
+    public GameObject proxyObject;
 }

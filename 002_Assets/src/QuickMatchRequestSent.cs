@@ -1,4 +1,4 @@
-// SKELETON
-public class QuickMatchRequestSent
+/// <summary>A quick-match request went to the server.</summary>
+public class QuickMatchRequestSent : Cueb
 {
 }

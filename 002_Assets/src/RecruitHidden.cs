@@ -1,4 +1,4 @@
-// SKELETON
-public class RecruitHidden
+/// <summary>The recruit-a-friend toast was hidden.</summary>
+public class RecruitHidden : Cueb
 {
 }

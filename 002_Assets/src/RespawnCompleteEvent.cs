@@ -1,4 +1,4 @@
-// SKELETON
-public class RespawnCompleteEvent
+/// <summary>The local player has respawned.</summary>
+public class RespawnCompleteEvent : Cueb
 {
 }

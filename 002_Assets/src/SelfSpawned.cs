@@ -1,4 +1,4 @@
-// SKELETON
-public class SelfSpawned
+/// <summary>The local player's bot spawned.</summary>
+public class SelfSpawned : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class ShowHudEvent
+/// <summary>Shows the HUD again.</summary>
+public class ShowHudEvent : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class SocialRightCloseWindow
+/// <summary>Closes the queue window of the social panel.</summary>
+public class SocialRightCloseWindow : Cueb
 {
 }

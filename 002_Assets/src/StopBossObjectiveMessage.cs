@@ -1,4 +1,4 @@
-// SKELETON
-public class StopBossObjectiveMessage
+/// <summary>The PvE boss objective ended.</summary>
+public class StopBossObjectiveMessage : Cueb
 {
 }

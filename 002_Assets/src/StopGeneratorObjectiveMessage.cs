@@ -1,4 +1,4 @@
-// SKELETON
-public class StopGeneratorObjectiveMessage
+/// <summary>The PvE generator objective ended.</summary>
+public class StopGeneratorObjectiveMessage : Cueb
 {
 }

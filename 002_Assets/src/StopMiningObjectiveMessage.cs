@@ -1,4 +1,4 @@
-// SKELETON
-public class StopMiningObjectiveMessage
+/// <summary>The PvE mining objective ended.</summary>
+public class StopMiningObjectiveMessage : Cueb
 {
 }

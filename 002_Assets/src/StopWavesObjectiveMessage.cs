@@ -1,4 +1,4 @@
-// SKELETON
-public class StopWavesObjectiveMessage
+/// <summary>The PvE waves objective ended.</summary>
+public class StopWavesObjectiveMessage : Cueb
 {
 }

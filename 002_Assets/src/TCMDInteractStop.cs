@@ -1,4 +1,4 @@
-// SKELETON
-public class TCMDInteractStop
+/// <summary>An interaction over time stopped.</summary>
+public class TCMDInteractStop : Cueb
 {
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class TFAwayFromKeyboard
+/// <summary>The player went away from the keyboard.</summary>
+public class TFAwayFromKeyboard : Cueb
 {
 }

@@ -1,4 +1,6 @@
-// SKELETON
-public class TUEventFriendListInviteToastPopUp
+/// <summary>Toast asking the player to accept a friend invitation.</summary>
+public class TUEventFriendListInviteToastPopUp : Assets.Scripts.Game.Events.Systems.Cfhb
 {
+    public UIFriendsList friendsList;
+    public string inviter;
 }

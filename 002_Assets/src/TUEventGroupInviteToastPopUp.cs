@@ -1,4 +1,6 @@
-// SKELETON
-public class TUEventGroupInviteToastPopUp
+/// <summary>Toast asking the player to accept a group invitation.</summary>
+public class TUEventGroupInviteToastPopUp : Assets.Scripts.Game.Events.Systems.Cfhb
 {
+    public GroupingUserClient groupingUser;
+    public string inviter;
 }

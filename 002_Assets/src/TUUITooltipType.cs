@@ -1,4 +1,5 @@
-// SKELETON
+/// <summary>Kinds of tooltip the tooltip scene shows.</summary>
 public enum TUUITooltipType
 {
+    Default,
 }

@@ -1,4 +1,8 @@
-// SKELETON
-public class UIGameModeHUD
+/// <summary>The game-mode HUD.</summary>
+public static class UIGameModeHUD
 {
+    public enum GameplayScoreBarType
+    {
+        None,
+    }
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class UpdateMiningObjectiveMessage
+/// <summary>The PvE mining objective's count changed.</summary>
+public class UpdateMiningObjectiveMessage : Cueb
 {
+    public int current;
 }

@@ -1,4 +1,5 @@
-// SKELETON
-public class UpdateWavesObjectiveMessage
+/// <summary>The PvE waves objective's kill count changed.</summary>
+public class UpdateWavesObjectiveMessage : Cueb
 {
+    public int killCount;
 }

@@ -1,4 +1,5 @@
-// SKELETON
+/// <summary>Errors of the chat (XMPP) connection.</summary>
 public enum XmppError
 {
+    None,
 }
