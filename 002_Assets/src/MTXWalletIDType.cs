@@ -1,4 +1,6 @@
-// SKELETON
+/// <summary>Which wallet a balance belongs to.</summary>
 public enum MTXWalletIDType
 {
+    ACCOUNT,
+    CHARACTER,
 }

@@ -1,4 +1,4 @@
-// SKELETON
-public class UIFriendsListTable
+/// <summary>The friends list's table of sections (friends, invitations).</summary>
+public class UIFriendsListTable : UITable
 {
 }

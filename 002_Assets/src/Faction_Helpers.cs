@@ -1,4 +1,0 @@
-// SKELETON
-public class Faction_Helpers
-{
-}

@@ -1,7 +1,0 @@
-// SKELETON
-namespace Game.Progression
-{
-    public class ProgressionConfig
-    {
-    }
-}

@@ -1,4 +1,0 @@
-// SKELETON
-public enum GameModeHUD
-{
-}

@@ -1,4 +1,0 @@
-// SKELETON
-public class UIPopup_TU_StatInfo
-{
-}

@@ -1,7 +1,0 @@
-// SKELETON
-namespace Vorbis
-{
-    public class WwVorbisPacket
-    {
-    }
-}

@@ -1,7 +1,0 @@
-// SKELETON
-namespace WelreLia
-{
-    public class Faction
-    {
-    }
-}
