@@ -45,7 +45,6 @@ global using Cdd = FactionCounts;
 global using QueueTimeList = FactionCounts;
 global using Cic = QueueStatus;
 global using Ckc = MatchmakingSettings;
-global using QuickMatchSelection = MatchmakingSettings;
 global using Css = MarketplaceCallback;
 global using MarketplaceError = Cqs;
 global using MatchmakingConstants = WaitingTimes;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Transformers;
 using UnityEngine;
 using WelreLia;
-using GameModeSelectionSets = QuickMatchSelection.GameModeSelectionSets;
+using GameModeSelectionSets = MatchmakingSettings.GameModeSelectionSets;
 
 /// <summary>
 /// The script for the UIQuickMatch scene.

@@ -81,7 +81,7 @@ public class UIStarterPackPopUp : TUUIBaseScene
 
     public void OnCloseClicked()
     {
-        global::Utils.EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
     }
 
     public void OnBuyClicked()
@@ -95,6 +95,6 @@ public class UIStarterPackPopUp : TUUIBaseScene
     private void OnLightboxClose(object sender, EventArgs args)
     {
         RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard().SetStopDetecting(false);
-        global::Utils.EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
     }
 }
