@@ -1,3 +1,8 @@
+global using Player = Cum;
+global using Pawn = Cum;
+global using ReplicatedDeathMessage = Cum;
+global using DamageInfo = Cum;
+global using DeathData = Cum;
 using System.Collections.Generic;
 using Logging;
 using UnityEngine;

@@ -1,3 +1,4 @@
+global using GameModeLoadInfo = GameModeImpl;
 global using GroundBridgeNode = GameModeImpl;
 global using GameMode = GameModeImpl;
 using System;

@@ -1,3 +1,4 @@
+global using TerrainType = GroundDefinition.TerrainType;
 /// <summary>What a vehicle drives on, for its sounds.</summary>
 public static class GroundDefinition
 {

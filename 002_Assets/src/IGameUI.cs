@@ -1,3 +1,4 @@
+global using ChatAccess = IGameUI;
 global using GameClientUtils = IGameUI;
 global using GameClientState = IGameUI;
 global using ClientUtils = IGameUI;

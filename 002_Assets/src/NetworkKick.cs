@@ -1,3 +1,6 @@
+global using AfkDetection = NetworkKick;
+global using KickUtility = NetworkKick;
+global using Kick = NetworkKick;
 public class NetworkKick
 {
     /// <summary>

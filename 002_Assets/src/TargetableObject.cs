@@ -1,3 +1,4 @@
+global using Target = TargetableObject;
 using UnityEngine;
 
 public class TargetableObject

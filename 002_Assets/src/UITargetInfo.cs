@@ -1,3 +1,4 @@
+global using UiTargetInfo = UITargetInfo;
 using UnityEngine;
 
 /// <summary>What the local player targets, for the HUD.</summary>

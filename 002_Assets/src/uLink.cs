@@ -1,3 +1,16 @@
+global using Global = Cln;
+global using GameModeState = Cmo;
+global using GameModeManagerState = Cmo;
+global using GameModeSettingsJson = Cln;
+global using GameModeDescriptor = Cln;
+global using GameModeContext = Cln;
+global using PlayStyle = Cwn;
+global using IGameMode = Cln;
+global using ScorebarPrefabType = Cxn;
+global using FanfareMode = Ckn;
+global using IGameModeRuleset = Cun;
+global using EBotRigType = Cem;
+global using RuleSet = Cun;
 global using MarketplaceError = Cqs;
 global using RemoveIgnoreResponse = Cps;
 global using RemoveFriendResponse = Cns;

@@ -1,3 +1,5 @@
+global using Caq = Game.Progression.ProgressionOwner;
+global using ProgressionDataOwner = Game.Progression.ProgressionOwner;
 namespace Game.Progression
 {
     /// <summary>Whose progression data a record holds: the commander's or a bot's.</summary>

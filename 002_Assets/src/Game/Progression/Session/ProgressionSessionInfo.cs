@@ -1,3 +1,4 @@
+global using CommanderProgressionSessionInfo = Game.Progression.Session.ProgressionSessionInfo;
 namespace Game.Progression.Session
 {
     using Game.Progression;

@@ -1,3 +1,5 @@
+global using ChatPromptEvent = Assets.Scripts.Game.Events.Systems.Cnhb;
+global using CBEventCancelToast = Assets.Scripts.Game.Events.Systems.Cnhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
