@@ -2,7 +2,6 @@ using Logging;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TUUINotification;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
 

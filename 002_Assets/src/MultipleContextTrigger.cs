@@ -1,7 +1,6 @@
 using Logging;
 using System.Collections;
 using System.Collections.Generic;
-using TUUINotification;
 using UnityEngine;
 
 public class MultipleContextTrigger : uLink.MonoBehaviour

@@ -3,7 +3,6 @@ using Logging;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TUUIRoot;
 using WelreLia;
 using UnityEngine;
 

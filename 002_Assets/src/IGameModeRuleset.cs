@@ -1,5 +1,0 @@
-global using RuleSet = IGameModeRuleset;
-// SKELETON
-public interface IGameModeRuleset
-{
-}
