@@ -1,4 +1,5 @@
-// SKELETON
+global using Chn = DamageOverrideChain;
+/// <summary>The damage override carried with a set of module effects (usually none).</summary>
 public class DamageOverrideChain
 {
 }
