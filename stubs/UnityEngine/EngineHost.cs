@@ -340,7 +340,8 @@ namespace UnityEngine
                     if (e.Due > Time.time || !b.m_Invokes.Contains(e)) continue;
                     if (e.Rate < 0f) b.m_Invokes.Remove(e);
                     else e.Due += Math.Max(e.Rate, 0.0001f);
-                    Call(b, e.MethodName);
+                    if (!Message(b, e.MethodName, null, false))
+                        Debug.LogError("Trying to Invoke method: " + b.GetType().Name + "." + e.MethodName + " couldn't be called.");
                 }
             }
         }
