@@ -21,21 +21,17 @@ namespace UnityEngine
         [ThreadStatic] static bool s_InLogCallback;
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
 
         public static string dataPath => s_DataPath;
         public static string persistentDataPath => s_PersistentDataPath;
         public static string temporaryCachePath => s_TemporaryCachePath;
         public static string streamingAssetsPath => s_DataPath + "/StreamingAssets";
-        public static string productName => s_ProductName;
-        public static string companyName => "";
         public static string version => "1.0";
         public static string unityVersion => "4.6.9f1";
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isWebPlayer => false;
-        public static bool isMobilePlatform => false;
         public static bool isLoadingLevel => EngineHost.LoadPending;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
@@ -73,12 +69,10 @@ namespace UnityEngine
         }
 
         public static void ExternalCall(string functionName, params object[] args) { }
-        public static void ExternalEval(string script) { }
 
         public static void Quit() => EngineHost.RequestQuit();
 
         public static void RegisterLogCallback(LogCallback handler) => s_LogCallback = handler;
-        public static void RegisterLogCallbackThreaded(LogCallback handler) => s_LogCallback = handler;
 
         internal static void CallLogCallbacks(string condition, string stackTrace, LogType type)
         {
@@ -88,7 +82,6 @@ namespace UnityEngine
             {
                 s_LogCallback?.Invoke(condition, stackTrace, type);
                 logMessageReceived?.Invoke(condition, stackTrace, type);
-                logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
             }
             catch (Exception e)
             {
@@ -104,7 +97,6 @@ namespace UnityEngine
             s_Levels.Clear();
             s_LogCallback = null;
             logMessageReceived = null;
-            logMessageReceivedThreaded = null;
             runInBackground = false;
             targetFrameRate = -1;
         }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public sealed class Debug
     {
         public static bool isDebugBuild => false;
-        public static bool developerConsoleVisible { get; set; }
 
         public static void Log(object message) => Write(LogType.Log, message, null);
         public static void Log(object message, Object context) => Write(LogType.Log, message, null);
@@ -40,8 +39,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
 
         static void Write(LogType type, object message, string stackTrace)
         {

@@ -18,19 +18,13 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
-        public static void ResetInputAxes() { }
-        public static string[] GetJoystickNames() => new string[0];
 
         public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool anyKey => false;
         public static bool anyKeyDown => false;
         public static string inputString => "";
-        public static bool mousePresent => false;
-        public static int touchCount => 0;
         public static Vector3 acceleration => Vector3.zero;
         public static IMECompositionMode imeCompositionMode { get; set; }
-        public static string compositionString => "";
         public static Vector2 compositionCursorPos { get; set; }
     }
 

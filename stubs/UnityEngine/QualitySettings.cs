@@ -13,8 +13,6 @@ namespace UnityEngine
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
         [System.Obsolete("use GetQualityLevel / SetQualityLevel")]
         public static QualityLevel currentLevel { get => (QualityLevel)s_Level; set => s_Level = (int)value; }
-        public static void IncreaseLevel() => SetQualityLevel(s_Level + 1);
-        public static void DecreaseLevel() => SetQualityLevel(s_Level - 1);
 
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }

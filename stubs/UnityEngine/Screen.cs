@@ -11,7 +11,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static bool lockCursor { get; set; }
         public static bool showCursor { get; set; } = true;
-        public static int sleepTimeout { get; set; }
         public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {

@@ -8,25 +8,21 @@ namespace UnityEngine
     {
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_LastFrame;
-        static float s_Time, s_UnscaledTime, s_DeltaTime = 0.02f, s_UnscaledDeltaTime = 0.02f, s_SmoothDeltaTime = 0.02f;
+        static float s_Time, s_DeltaTime = 0.02f, s_UnscaledDeltaTime = 0.02f, s_SmoothDeltaTime = 0.02f;
         static float s_LevelLoadTime;
         static int s_FrameCount;
         internal static bool s_InFixedStep;
 
         public static float time => s_Time;
-        public static float unscaledTime => s_UnscaledTime;
         public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float smoothDeltaTime => s_SmoothDeltaTime;
-        public static float fixedTime => s_Time;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        const float maximumDeltaTime = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => s_FrameCount;
-        public static int renderedFrameCount => s_FrameCount;
         public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
         public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
-        public static int captureFramerate { get; set; }
 
         internal static void BeginFrame()
         {
@@ -37,7 +33,6 @@ namespace UnityEngine
             s_DeltaTime = dt * timeScale;
             s_SmoothDeltaTime += (s_DeltaTime - s_SmoothDeltaTime) * 0.2f;
             s_Time += s_DeltaTime;
-            s_UnscaledTime += dt;
             s_FrameCount++;
         }
 
@@ -46,7 +41,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_LastFrame = s_Clock.Elapsed.TotalSeconds;
-            s_Time = s_UnscaledTime = s_LevelLoadTime = 0f;
+            s_Time = s_LevelLoadTime = 0f;
             s_DeltaTime = s_UnscaledDeltaTime = s_SmoothDeltaTime = 0.02f;
             s_FrameCount = 0;
             s_InFixedStep = false;

@@ -16,11 +16,9 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public bool hasChanged { get; set; } = true;
-
-        public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
+        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
+        public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
@@ -70,11 +68,6 @@ namespace UnityEngine
         {
             Vector3 v = m_LocalRotation * Vector3.Scale(m_LocalScale, vector);
             return (object)m_Parent == null ? v : m_Parent.TransformVector(v);
-        }
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            Vector3 v = (object)m_Parent == null ? vector : m_Parent.InverseTransformVector(vector);
-            return Vector3.Scale(Reciprocal(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * v);
         }
 
         static Vector3 Reciprocal(Vector3 s)
@@ -169,7 +162,6 @@ namespace UnityEngine
             foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
         }
 
-        public int GetSiblingIndex() => (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if ((object)m_Parent == null) return;
@@ -177,7 +169,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         // A child by name, or a path of names separated by '/'; inactive children count.

@@ -109,8 +109,6 @@ namespace UnityEngine
 
         public bool isDone => m_Done;
         public float progress => m_Done ? 1f : 0f;
-        public float uploadProgress => m_Done ? 1f : 0f;
-        public int bytesDownloaded => m_Done ? m_Bytes.Length : 0;
         public string error => m_Done ? m_Error : null;
         public byte[] bytes => m_Done ? m_Bytes : new byte[0];
         public int size => bytes.Length;
@@ -140,10 +138,6 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
 
-        public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
-        public static string EscapeURL(string s, Encoding e) => s == null ? null : System.Web.HttpUtility.UrlEncode(s, e);
-        public static string UnEscapeURL(string s) => UnEscapeURL(s, Encoding.UTF8);
-        public static string UnEscapeURL(string s, Encoding e) => s == null ? null : System.Web.HttpUtility.UrlDecode(s, e);
     }
 
     // Form fields for a POST: url-encoded, or multipart once binary data is added.
