@@ -1,5 +1,4 @@
-// Stand-in for the engine (UnityEngine): the 4x4 matrix, with real arithmetic (row/column fields, index i = row + 4 * column),
-// and a transform's matrices.
+// Stand-in for the engine (UnityEngine): the 4x4 matrix, with real arithmetic (row/column fields, index i = row + 4 * column).
 using System;
 
 namespace UnityEngine
@@ -177,20 +176,5 @@ namespace UnityEngine
             return string.Format("{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
                 m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
         }
-    }
-
-    public partial class Transform
-    {
-        /// <summary>Local space to world space: the parents' matrices times this one's position, rotation and scale.</summary>
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, localScale);
-                return (object)parent == null ? m : parent.localToWorldMatrix * m;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
     }
 }
