@@ -5,7 +5,7 @@ using UnityEngine;
 public static class NGUITools
 {
     /// <summary>A new empty child of parent, on the parent's layer.</summary>
-    public static GameObject AddChild(GameObject parent)
+    public static GameObject AddChild(this GameObject parent)
     {
         GameObject go = new GameObject();
         if (parent != null)
@@ -21,7 +21,7 @@ public static class NGUITools
     }
 
     /// <summary>A copy of prefab as a child of parent, placed at the parent's origin on the parent's layer.</summary>
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    public static GameObject AddChild(this GameObject parent, GameObject prefab)
     {
         GameObject go = Object.Instantiate(prefab) as GameObject;
         if (go != null && parent != null)

@@ -4,6 +4,12 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
+    /// <summary>The clipping modes under the name some files give them; the values are UIDrawCall.Clipping's.</summary>
+    public static class ClipMethod
+    {
+        public const UIDrawCall.Clipping None = UIDrawCall.Clipping.None;
+    }
+
     [SerializeField] private float mAlpha = 1f;
     [SerializeField] private int mDepth = 0;
     [SerializeField] private UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
