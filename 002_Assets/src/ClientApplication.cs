@@ -1,4 +1,3 @@
-using Jboy.Core;
 using Logging;
 using System;
 using System.Collections;
@@ -605,7 +604,10 @@ public class ClientApplication : uLink.MonoBehaviour
     CHANGE_SERVER,
     LOADING_GAME_MODE,
     IN_GAME,
-    IN_GAME_SPECTATING
+    IN_GAME_SPECTATING,
+    COMPANION_APP_ERROR,
+    CHANGE_MODE,
+    LOADSCENE
   }
 
   private void HandleError(AppErrorCode code, string description)

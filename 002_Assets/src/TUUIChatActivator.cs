@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
-using InControl;
 using Logging;
 using UnityEngine;
 using uLink;
+using Filter = Cds;
 
 /// <summary>
 /// Start falls back to GetComponent when popupController is not assigned, and the attribute

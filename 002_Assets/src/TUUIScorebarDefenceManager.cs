@@ -1,29 +1,12 @@
 using Fabric;
 using UnityEngine;
-using JsonFx.Json;
 
 using Jboy;
 using Logging;
 
 using WelreLia;
-using TUUI;
-using TUCore;
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 
 /// <summary>
 /// Builds the Defence scorebar layout from the lane count and keeps the energon counters up to
@@ -54,7 +37,7 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
 
         // The map status must already exist when Start runs, because it is read here without a
         // null check.
-        GameModeDefenceStatus status = talneria.Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus status = Cf.GetDefenceMapStatus();
         int numLanes = 0;
         if (status.m_topLaneStatuses.Count > 0)
         {
@@ -93,9 +76,9 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
             return;
         }
 
-        this.autobotScoreLabelComponent.text = talneria.Cf.GetAutobotEnergonPool().ToString();
-        this.decepticonScoreLabelComponent.text = talneria.Cf.GetDecepticonEnergonPool().ToString();
-        this.counterLabel.text = talneria.Cf.GetMapEnergonPoolLeft().ToString();
+        this.autobotScoreLabelComponent.text = Cf.GetAutobotEnergonPool().ToString();
+        this.decepticonScoreLabelComponent.text = Cf.GetDecepticonEnergonPool().ToString();
+        this.counterLabel.text = Cf.GetMapEnergonPoolLeft().ToString();
 
     }
 }

@@ -1,27 +1,11 @@
 using Fabric;
 using UnityEngine;
-using JsonFx.Json;
 using Jboy;
 using Logging;
 using WelreLia;
-using TUCore;
 
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 
 /// <summary>
 /// Scorebar marker for one objective: colour by owner, health bar, attack glow, shield and
@@ -130,7 +114,7 @@ public class TUUIScorebarDefenceTarget : MonoBehaviour
     private void SetConnections(bool autobotConnector, bool decepticonConnector)
     {
         // Find which faction the user is
-        Faction playerFaction = talneria.Cf.GetFactionClient(null);
+        Faction playerFaction = Cf.GetFactionClient(null);
 
         // Enable the connections for the player's faction
         if (playerFaction == Faction.AUTOBOT)

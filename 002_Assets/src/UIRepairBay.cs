@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Transformers;
 using UnityEngine;
 using WelreLia;
+using PointOfSale = MarketplaceCatalog;
+using RepairJob = HCurrentRepairJobInfo;
 
 public class UIRepairBay : TUUIBaseScene
 {
