@@ -1,4 +1,0 @@
-// SKELETON
-public class UIUtil
-{
-}
