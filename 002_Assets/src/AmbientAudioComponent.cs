@@ -14,7 +14,7 @@ public class AmbientAudioComponent : MonoBehaviour
 		// A null event means no event was available, so nothing is posted.
 		if (null != audioEvent)
 		{
-			AudioManager.PostEvent(audioEvent, Fabric.EventAction.PlaySound, base.gameObject);
+			AudioManager.PostEvent(audioEvent, Fabric.ActionType.PlaySound, base.gameObject);
 		}
 	}
 
@@ -23,7 +23,7 @@ public class AmbientAudioComponent : MonoBehaviour
 		string audioEvent = this.GetAudioEvent();
 		if (null != audioEvent)
 		{
-			AudioManager.PostEvent(audioEvent, Fabric.EventAction.StopSound, base.gameObject);
+			AudioManager.PostEvent(audioEvent, Fabric.ActionType.StopSound, base.gameObject);
 		}
 	}
 

@@ -64,7 +64,7 @@ public class AnimationEventHandler : MonoBehaviour {
 
     switch (eventData.eventAction) {
       case AudioEventAction.OneShot:
-        AudioManager.PostEvent(eventName, Fabric.EventAction.PlaySound, gameObject);
+        AudioManager.PostEvent(eventName, Fabric.ActionType.PlaySound, gameObject);
         break;
       // A Start marker reached while the clip runs backwards acts as a stop, so reversing an
       // animation through the marker undoes the sound.
@@ -104,10 +104,10 @@ public class AnimationEventHandler : MonoBehaviour {
     }
 
     if (!activeAudioEvents.Contains(eventName)) {
-      AudioManager.PostEvent(eventName, Fabric.EventAction.PlaySound, gameObject);
+      AudioManager.PostEvent(eventName, Fabric.ActionType.PlaySound, gameObject);
       activeAudioEvents.Add(eventName);
     } else if (isLooping) {
-      AudioManager.PostEvent(eventName, Fabric.EventAction.PlaySound, gameObject);
+      AudioManager.PostEvent(eventName, Fabric.ActionType.PlaySound, gameObject);
     }
   }
 
@@ -119,7 +119,7 @@ public class AnimationEventHandler : MonoBehaviour {
     HashSet<string> activeAudioEvents;
 
     if (allActiveAudioEvents.TryGetValue(animState, out activeAudioEvents) && activeAudioEvents.Remove(eventName)) {
-      AudioManager.PostEvent(eventName, Fabric.EventAction.StopSound, gameObject);
+      AudioManager.PostEvent(eventName, Fabric.ActionType.StopSound, gameObject);
 
       if (activeAudioEvents.Count == 0) {
         allActiveAudioEvents.Remove(animState);
@@ -141,7 +141,7 @@ public class AnimationEventHandler : MonoBehaviour {
       if (!animState.enabled) {
         // If the current animature stops, we need to stop any audio it had playing
         foreach (string eventName in activeAudioEvents) {
-          AudioManager.PostEvent(eventName, Fabric.EventAction.StopSound, gameObject);
+          AudioManager.PostEvent(eventName, Fabric.ActionType.StopSound, gameObject);
         }
 
         removeAnimStates.Add(animState);

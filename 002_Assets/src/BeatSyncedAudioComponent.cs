@@ -35,7 +35,7 @@ public class BeatSyncedAudioComponent : Fabric.FabricComponent
 			else
 			{
 				// Fabric treats the instance as playing while it waits for its scheduled start.
-				queuedInstance._componentStatus = Fabric.EventComponentStatus.Playing;
+				queuedInstance._componentStatus = Fabric.ComponentStatus.Playing;
 			}
 		}
 	}

@@ -22,7 +22,7 @@ public class BitCrusherDSPFilter : DSPComponent
 		{
 			OnInitialise("BitCrusherDSP");
 		}
-		Type = Fabric.DSPComponentType.BitCrusher;
+		Type = Fabric.ObjectType.BitCrusher;
 		AddParameter("WetMix", _WetMix);
 		AddParameter("EffectGain", _EffectGain);
 		AddParameter("BitCount", _BitCount);

@@ -13,7 +13,7 @@ public class ComponentInstance {
 
   public Transform _transform = null;
 
-  public Fabric.Cmbb _updateContext = new Fabric.Cmbb();
+  public Fabric.UpdateContext _updateContext = new Fabric.UpdateContext();
 
   public float _triggerTime = 0.0F;
   public float _volumeOffset = 0.0F;

@@ -151,7 +151,7 @@ public class ConstructableComponent : uLink.MonoBehaviour
 
         if (!StringUtils.IsNullOrWhiteSpace(m_constructionIdleSoundEffect))
         {
-            AudioManager.PostEvent(m_constructionIdleSoundEffect, Fabric.EventAction.StopSound, gameObject);
+            AudioManager.PostEvent(m_constructionIdleSoundEffect, Fabric.ActionType.StopSound, gameObject);
         }
 
         if (!StringUtils.IsNullOrWhiteSpace(m_constructionSuccessfulSoundEffect))

@@ -361,7 +361,7 @@ public class DamageStagesVFXComponent : MonoBehaviour
         // add transition sound if appropriate
         if (!StringUtils.IsNullOrWhiteSpace(m_trasitionSoundEffects))
         {
-            AudioManager.PostEvent(m_trasitionSoundEffects, Fabric.EventAction.PlaySound, gameObject);
+            AudioManager.PostEvent(m_trasitionSoundEffects, Fabric.ActionType.PlaySound, gameObject);
         }
 
         DisableAll();

@@ -37,7 +37,7 @@ public class FactionSounds
 
 		// If the chosen name is empty or null, nothing is posted.
 		if (!string.IsNullOrEmpty(useSoundEffect))
-		{ AudioManager.PostEvent(useSoundEffect, soundType, requestingGameObject); }
+		{ AudioManager.PostEvent(useSoundEffect, Fabric.ActionType.PlaySound, soundType, requestingGameObject); }
 	}
 
 	public void Play(GameObject requestingGameObject, bool musicSource=false)

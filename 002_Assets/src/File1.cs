@@ -592,11 +592,11 @@ public class NetPlayerClient : uLink.MonoBehaviour
             if (oldICR < 100f &&
                 newICR >= 100f)
             {
-                AudioManager.PostEvent("GUI/CombatHud/SpecialReady_Level1",Fabric.EventAction.PlaySound,gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/SpecialReady_Level1",Fabric.ActionType.PlaySound,gameObject);
             }
             else if (newICR >= 300f)
             {
-                AudioManager.PostEvent("GUI/CombatHud/SpecialReady_Level2",Fabric.EventAction.PlaySound,gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/SpecialReady_Level2",Fabric.ActionType.PlaySound,gameObject);
             }
         }
     }

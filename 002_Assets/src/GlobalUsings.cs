@@ -1,2 +1,9 @@
 global using Cqi = EnumExtensions;
 global using Cocb = Fabric.ActionType;
+global using FabricInstance = ComponentInstance;
+global using Cobb = ComponentInstance;
+global using AudioSourceWrapper = AudioComponentInstance;
+global using ComponentState = Chbb;
+global using Clbb = Fabric.ComponentStatus;
+global using Cxd = UnityEngine.GameObject;
+global using EffectType = Fabric.ObjectType;

@@ -391,11 +391,11 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             if (healthDamage != 0f && this.m_IsLocalClient)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Impact", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Impact", Fabric.ActionType.PlaySound, base.gameObject);
             }
             if (shieldDamage != 0f && this.m_IsLocalClient)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Impact", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Impact", Fabric.ActionType.PlaySound, base.gameObject);
             }
         }
         // Tells the local player's control who attacked when the victim belongs to this connection
@@ -421,7 +421,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         if (!string.IsNullOrEmpty(this.m_onAttackedSoundEffect))
         {
-            AudioManager.PostEvent(this.m_onAttackedSoundEffect, Fabric.Action.PlaySound, base.gameObject);
+            AudioManager.PostEvent(this.m_onAttackedSoundEffect, Fabric.ActionType.PlaySound, base.gameObject);
         }
     }
 
@@ -527,7 +527,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         if (!string.IsNullOrEmpty(this.m_onDeathSoundEffect))
         {
-            AudioManager.PostEvent(this.m_onDeathSoundEffect, Fabric.Action.PlaySound, base.gameObject);
+            AudioManager.PostEvent(this.m_onDeathSoundEffect, Fabric.ActionType.PlaySound, base.gameObject);
         }
     }
 
@@ -696,7 +696,7 @@ public class HealthComponent : uLink.MonoBehaviour
                     {
                         if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
                         {
-                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.Action.StopSound, base.gameObject);
+                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.ActionType.StopSound, base.gameObject);
                         }
                         this.m_CurrentHealthFXIndex = -1;
                         if (this.m_CurrentHealthVE != null)
@@ -714,7 +714,7 @@ public class HealthComponent : uLink.MonoBehaviour
                         }
                         if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
                         {
-                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, base.gameObject, default(Fabric.EventCategory));
+                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, base.gameObject, default(Fabric.Cscb));
                         }
                         // DSP audio and parameter events affect the listener's mix, so they are
                         // posted only for the locally owned unit.
@@ -722,13 +722,13 @@ public class HealthComponent : uLink.MonoBehaviour
                         {
                             if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPAudio.IsNullOrWhiteSpace())
                             {
-                                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPAudio, Fabric.Action.PlaySound, base.gameObject);
+                                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPAudio, Fabric.ActionType.PlaySound, base.gameObject);
                             }
                             if (this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent != null && this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent.Length > 0)
                             {
                                 for (int j = 0; j < this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent.Length; j++)
                                 {
-                                    AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_EventName, Fabric.Action.SetDSPParameter, this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_DSPParameterData, base.gameObject, default(Fabric.EventCategory), false);
+                                    AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_EventName, Fabric.ActionType.SetDSPParameter, this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_DSPParameterData, base.gameObject, default(Fabric.Cscb), false);
                                 }
                             }
                         }
@@ -778,12 +778,12 @@ public class HealthComponent : uLink.MonoBehaviour
                 VisualEffect.Play(this.m_ShieldDepletedVFX, base.gameObject, null, 0u, 1f, null);
                 if (!this.m_ShieldDepletedAudio.IsNullOrWhiteSpace())
                 {
-                    AudioManager.PostEvent(this.m_ShieldDepletedAudio, base.gameObject, default(Fabric.EventCategory));
+                    AudioManager.PostEvent(this.m_ShieldDepletedAudio, base.gameObject, default(Fabric.Cscb));
                 }
             }
             if (this.m_IsLocalClient)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Depleted", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Depleted", Fabric.ActionType.PlaySound, base.gameObject);
             }
         }
         this.m_Shields = newShields;
@@ -815,11 +815,11 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             if (this.m_Shields < this.m_MaxShields)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Recharge", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Recharge", Fabric.ActionType.PlaySound, base.gameObject);
             }
             if (this.m_Health < this.m_MaxHealth)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Recharge", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Recharge", Fabric.ActionType.PlaySound, base.gameObject);
             }
         }
     }
@@ -832,7 +832,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
             {
-                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.Action.StopSound, base.gameObject);
+                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.ActionType.StopSound, base.gameObject);
             }
             this.m_CurrentHealthFXIndex = -1;
             if (this.m_CurrentHealthVE != null)

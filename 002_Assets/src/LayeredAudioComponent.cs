@@ -322,11 +322,11 @@ public class LayeredAudioComponent : Fabric.FabricComponent
 		{
 			// The volume is restored because PlayStage sets inactive layers to 0.
 			layer.Volume = 1.0f;
-			layerInstance._fadeParameter.SetTarget(Fabric.AudioListener.Get(), 1.0f, layer.FadeInTime, layer.FadeInCurve);
+			layerInstance._fadeParameter.SetTarget(Fabric.FabricTimer.Get(), 1.0f, layer.FadeInTime, layer.FadeInCurve);
 		}
 		else
 		{
-			layerInstance._fadeParameter.SetTarget(Fabric.AudioListener.Get(), 0.0f, layer.FadeOutTime, layer.FadeOutCurve);
+			layerInstance._fadeParameter.SetTarget(Fabric.FabricTimer.Get(), 0.0f, layer.FadeOutTime, layer.FadeOutCurve);
 		}
 	}
 
@@ -445,19 +445,19 @@ public class LayeredAudioComponent : Fabric.FabricComponent
 	{
 		switch (eventRef.EventAction)
 		{
-		case Fabric.EventAction.EnableLayer:
+		case Fabric.ActionType.EnableLayer:
 			{
 				string layerName = (string)eventRef._parameter;
 				SetLayerActiveSynced(layerName, true);
 				return Fabric.EventResult.Handled;
 			}
-		case Fabric.EventAction.DisableLayer:
+		case Fabric.ActionType.DisableLayer:
 			{
 				string layerName = (string)eventRef._parameter;
 				SetLayerActiveSynced(layerName, false);
 				return Fabric.EventResult.Handled;
 			}
-		case Fabric.EventAction.SwitchLayers:
+		case Fabric.ActionType.SwitchLayers:
 			{
 				string layerName = (string)eventRef._parameter;
 				SwitchLayersSynced(layerName);

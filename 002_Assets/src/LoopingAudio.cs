@@ -55,7 +55,7 @@ public sealed class LoopingAudio : MonoBehaviour
         }
         if (this.activeEvents.Remove(eventName) && this.haveTriggeredEvents)
         {
-            AudioManager.PostEvent(eventName, Fabric.EventAction.StopSound, base.gameObject);
+            AudioManager.PostEvent(eventName, Fabric.ActionType.StopSound, base.gameObject);
         }
     }
 
@@ -92,7 +92,7 @@ public sealed class LoopingAudio : MonoBehaviour
         {
             foreach (string str in this.activeEvents)
             {
-                AudioManager.PostEvent(str, Fabric.EventAction.PlaySound, base.gameObject);
+                AudioManager.PostEvent(str, Fabric.ActionType.PlaySound, base.gameObject);
             }
             this.haveTriggeredEvents = true;
         }

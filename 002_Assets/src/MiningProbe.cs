@@ -193,8 +193,8 @@ public class MiningProbe : uLink.MonoBehaviour
 
 		AudioManager.PostEvent("Mining/Extraction_Start", gameObject);
 		AudioManager.PostEvent("Mining/Beam_start", gameObject);
-		AudioManager.PostEvent("Mining/Extraction_Loop", Fabric.EventAction.PlaySound, gameObject);
-		AudioManager.PostEvent("Mining/Beam_Loop", Fabric.EventAction.PlaySound, gameObject);
+		AudioManager.PostEvent("Mining/Extraction_Loop", Fabric.ActionType.PlaySound, gameObject);
+		AudioManager.PostEvent("Mining/Beam_Loop", Fabric.ActionType.PlaySound, gameObject);
 	}
 
 	private void UpdateProbeEffects()
@@ -217,8 +217,8 @@ public class MiningProbe : uLink.MonoBehaviour
 		Destroy (activeVfxOnPlayer);
 
 		AudioManager.PostEvent("Mining/Beam_End", gameObject);
-		AudioManager.PostEvent("Mining/Extraction_Loop", Fabric.EventAction.StopSound, gameObject);
-		AudioManager.PostEvent("Mining/Beam_Loop", Fabric.EventAction.StopSound, gameObject);
+		AudioManager.PostEvent("Mining/Extraction_Loop", Fabric.ActionType.StopSound, gameObject);
+		AudioManager.PostEvent("Mining/Beam_Loop", Fabric.ActionType.StopSound, gameObject);
 	}
 
 	[RPC]

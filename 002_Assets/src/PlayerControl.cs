@@ -1100,7 +1100,7 @@ public class PlayerControl : uLink.MonoBehaviour
         }
         
         // Stops the V2R transform sound that was started in HandleCommonInitialTransformation.
-        AudioManager.PostEvent( "Bots/" + m_PlayerInterface.GetBotData().NumericName + "/Transform_V2R", Fabric.StopSoundType.StopSound, gameObject );
+        AudioManager.PostEvent( "Bots/" + m_PlayerInterface.GetBotData().NumericName + "/Transform_V2R", Fabric.ActionType.StopSound, gameObject );
         
         return true;
     }

@@ -386,14 +386,14 @@ public class ProxyHUDComponent : MonoBehaviour
 						// found.
 						float customHitmarkDuration = this.moduleControl.GetCustomHitmarkDuration(ModuleEffectGroup.ModuleHitmark.Stunned);
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalStunned), TUUICriticalNotifications.notificationPriority.stunned, customHitmarkDuration, false, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/Stunned", Fabric.EventAction.PlaySound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/Stunned", Fabric.ActionType.PlaySound, base.gameObject);
 					}
 					else
 					{
 						// A removal passes 0 duration with the flag set to true, which clears the
 						// notification of that priority.
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalStunned), TUUICriticalNotifications.notificationPriority.stunned, 0f, true, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/Stunned", Fabric.EventAction.StopSound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/Stunned", Fabric.ActionType.StopSound, base.gameObject);
 					}
 				}
 				return;
@@ -420,12 +420,12 @@ public class ProxyHUDComponent : MonoBehaviour
 					{
 						float customHitmarkDuration3 = this.moduleControl.GetCustomHitmarkDuration(ModuleEffectGroup.ModuleHitmark.WeaponJammed);
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalWeaponJammed), TUUICriticalNotifications.notificationPriority.weaponDisabled, customHitmarkDuration3, false, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/WeaponDisabled_Activate", Fabric.EventAction.PlaySound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/WeaponDisabled_Activate", Fabric.ActionType.PlaySound, base.gameObject);
 					}
 					else
 					{
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalWeaponJammed), TUUICriticalNotifications.notificationPriority.weaponDisabled, 0f, true, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/WeaponDisabled_Activate", Fabric.EventAction.StopSound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/WeaponDisabled_Activate", Fabric.ActionType.StopSound, base.gameObject);
 					}
 				}
 				return;
@@ -437,12 +437,12 @@ public class ProxyHUDComponent : MonoBehaviour
 					{
 						float customHitmarkDuration4 = this.moduleControl.GetCustomHitmarkDuration(ModuleEffectGroup.ModuleHitmark.EquipmentBlocked);
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalStunnedEquipmentDisabled), TUUICriticalNotifications.notificationPriority.equipmentDisabled, customHitmarkDuration4, false, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/EquipmentDisabled_Activate", Fabric.EventAction.PlaySound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/EquipmentDisabled_Activate", Fabric.ActionType.PlaySound, base.gameObject);
 					}
 					else
 					{
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalStunnedEquipmentDisabled), TUUICriticalNotifications.notificationPriority.equipmentDisabled, 0f, true, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/EquipmentDisabled_Activate", Fabric.EventAction.StopSound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/EquipmentDisabled_Activate", Fabric.ActionType.StopSound, base.gameObject);
 					}
 				}
 				return;
@@ -454,12 +454,12 @@ public class ProxyHUDComponent : MonoBehaviour
 					{
 						float customHitmarkDuration5 = this.moduleControl.GetCustomHitmarkDuration(ModuleEffectGroup.ModuleHitmark.Immobolized);
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalImmobilized), TUUICriticalNotifications.notificationPriority.weaponDisabled, customHitmarkDuration5, false, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/Immobilised", Fabric.EventAction.PlaySound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/Immobilised", Fabric.ActionType.PlaySound, base.gameObject);
 					}
 					else
 					{
 						LogicToUIPassthrough.CriticalNotification(TextManager.Text(TextID.UIGameCriticalImmobilized), TUUICriticalNotifications.notificationPriority.weaponDisabled, 0f, true, null);
-						AudioManager.PostEvent("StatusEffects/Debuffs/Immobilised", Fabric.EventAction.StopSound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/Immobilised", Fabric.ActionType.StopSound, base.gameObject);
 					}
 				}
 				return;
@@ -469,11 +469,11 @@ public class ProxyHUDComponent : MonoBehaviour
 				{
 					if (apply)
 					{
-						AudioManager.PostEvent("StatusEffects/Debuffs/Slow", Fabric.EventAction.PlaySound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/Slow", Fabric.ActionType.PlaySound, base.gameObject);
 					}
 					else
 					{
-						AudioManager.PostEvent("StatusEffects/Debuffs/Slow", Fabric.EventAction.StopSound, base.gameObject);
+						AudioManager.PostEvent("StatusEffects/Debuffs/Slow", Fabric.ActionType.StopSound, base.gameObject);
 					}
 				}
 				return;

@@ -158,7 +158,7 @@ internal class ShieldAnimator : MonoBehaviour
             {
                 // The loop started on activation must be stopped by name here, or it keeps playing
                 // after the shield is gone.
-                AudioManager.PostEvent("Equipment/EnergonShield_" + faction + "_Loop", Fabric.EventAction.StopSound, gameObject);
+                AudioManager.PostEvent("Equipment/EnergonShield_" + faction + "_Loop", Fabric.ActionType.StopSound, gameObject);
                 AudioManager.PostEvent("Equipment/EnergonShield_" + faction + "_Deactivate", gameObject);
             }
             break;

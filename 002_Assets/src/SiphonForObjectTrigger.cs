@@ -84,7 +84,7 @@ public class SiphonForObjectTrigger : ContextTrigger
 		// Sounds are chosen by this siphon point's own faction, not the player's; a faction
 		// outside the two supported ones yields a null audio set here.
 		AudioManager.PostEvent(GetAudioSet(FactionProvider.GetFaction(gameObject, true)).siphonStart, gameObject);
-		AudioManager.PostEvent(GetAudioSet(FactionProvider.GetFaction(gameObject, true)).siphonLoop, Fabric.EventAction.PlaySound, gameObject);
+		AudioManager.PostEvent(GetAudioSet(FactionProvider.GetFaction(gameObject, true)).siphonLoop, Fabric.ActionType.PlaySound, gameObject);
 	}
 
 	[RPC]
@@ -104,7 +104,7 @@ public class SiphonForObjectTrigger : ContextTrigger
 		AudioManager.PostEvent(GetAudioSet(FactionProvider.GetFaction(gameObject, true)).siphonEnd, gameObject);
 		// The loop started in StartSiphonEffect is stopped explicitly, and this runs even when no
 		// beam was found.
-		AudioManager.PostEvent(GetAudioSet(FactionProvider.GetFaction(gameObject, true)).siphonLoop, Fabric.EventAction.StopSound, gameObject);
+		AudioManager.PostEvent(GetAudioSet(FactionProvider.GetFaction(gameObject, true)).siphonLoop, Fabric.ActionType.StopSound, gameObject);
 	}
 
 	public Transform GetParticleTargetJoint(GameObject player){	

@@ -110,7 +110,7 @@ public class TUUIChampAwardNotification : MonoBehaviour
                 DataBindingManager.instance.SetValue<string>("ChampAwardNotification.StreakNumber", ChamAwardNotificationList[0].m_event.streakNum);
                 DataBindingManager.instance.SetValue<string>("ChampAwardNotification.Icon", ChamAwardNotificationList[0].m_event.iconName);
                 SetDataShowPanel(true);
-                AudioManager.PostEvent("GUI/Achievement/Notification", Fabric.EventAction.PlaySound, null);
+                AudioManager.PostEvent("GUI/Achievement/Notification", Fabric.ActionType.PlaySound, null);
             }
         }
     }

@@ -220,7 +220,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
 
         if (playSound)
         {
-            AudioManager.PostEvent("GUI/Combat/Functionality_Impaired", Fabric.EventAction.PlaySound, this.gameObject);
+            AudioManager.PostEvent("GUI/Combat/Functionality_Impaired", Fabric.ActionType.PlaySound, this.gameObject);
         }
     }
 

@@ -163,7 +163,7 @@ public class TUUISelectorHUD : MonoBehaviour
         iconCancelComponent.buildUIComponent = selections[0].buildUITrigger;
         iconCancelComponent.playerRadialMenu = !(selections[0].playerRadialMenu == null);
 
-        AudioManager.PostEvent("GUI/Build_Interface_Appear", Fabric.AudioAction.PlaySound, gameObject);
+        AudioManager.PostEvent("GUI/Build_Interface_Appear", Fabric.ActionType.PlaySound, gameObject);
     }
 
     private void Update()
@@ -173,7 +173,7 @@ public class TUUISelectorHUD : MonoBehaviour
         if (destroy)
         {
             InputManager.LockCursor(owningObject);
-            AudioManager.PostEvent("GUI/Build_Interface_Disappear", Fabric.AudioAction.PlaySound, gameObject.transform.root.parent);
+            AudioManager.PostEvent("GUI/Build_Interface_Disappear", Fabric.ActionType.PlaySound, gameObject.transform.root.parent);
             Destroy(gameObject);
         }
 

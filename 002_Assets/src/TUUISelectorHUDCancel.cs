@@ -48,7 +48,7 @@ public class TUUISelectorHUDCancel : MonoBehaviour
                 isActive = true;
                 defaultLabelObject.SetActive(false);
                 textPanelTween.Play(true);
-                AudioManager.PostEvent("GUI/Build_Interface_Mouseover", Fabric.AudioAction.PlaySound, gameObject);
+                AudioManager.PostEvent("GUI/Build_Interface_Mouseover", Fabric.ActionType.PlaySound, gameObject);
             }
         }
     }

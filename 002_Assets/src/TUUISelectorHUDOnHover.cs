@@ -199,7 +199,7 @@ public class TUUISelectorHUDOnHover : MonoBehaviour
                 costLabelComponent.text = cost.ToString();
 
                 textPanelTween.Play(true);
-                AudioManager.PostEvent("GUI/Build_Interface_Mouseover", Fabric.AudioAction.PlaySound, gameObject);
+                AudioManager.PostEvent("GUI/Build_Interface_Mouseover", Fabric.ActionType.PlaySound, gameObject);
             }
         }
     }
@@ -223,7 +223,7 @@ public class TUUISelectorHUDOnHover : MonoBehaviour
             NetworkUserClient net = RegistrySingleton <NetworkUserSingleton>.instance.OwnerNetworkUser;
             if (cost > HangarManagerClient.GetTotalRawEnergon(net))
             {
-                AudioManager.PostEvent("GUI/Build_Interface_Click_Negative", Fabric.AudioAction.PlaySound, gameObject);
+                AudioManager.PostEvent("GUI/Build_Interface_Click_Negative", Fabric.ActionType.PlaySound, gameObject);
                 return;
             }
         }
@@ -263,6 +263,6 @@ public class TUUISelectorHUDOnHover : MonoBehaviour
             break;
         }
 
-        AudioManager.PostEvent("GUI/Build_Interface_Click_Positive", Fabric.AudioAction.PlaySound, gameObject);
+        AudioManager.PostEvent("GUI/Build_Interface_Click_Positive", Fabric.ActionType.PlaySound, gameObject);
     }
 }

@@ -63,7 +63,7 @@ public class TUUISniper : MonoBehaviour
             }
 
             // Scope in SFX
-            AudioManager.PostEvent("Weapons/Shared_Foley/Scopes/TypeA/Scope_In", Fabric.EventAction.PlaySound, gameObject);
+            AudioManager.PostEvent("Weapons/Shared_Foley/Scopes/TypeA/Scope_In", Fabric.ActionType.PlaySound, gameObject);
         }
     }
     void SetSniperInactive()
@@ -81,7 +81,7 @@ public class TUUISniper : MonoBehaviour
             }
 
             // Scope out SFX
-            AudioManager.PostEvent("Weapons/Shared_Foley/Scopes/TypeA/Scope_Out", Fabric.EventAction.PlaySound, gameObject);
+            AudioManager.PostEvent("Weapons/Shared_Foley/Scopes/TypeA/Scope_Out", Fabric.ActionType.PlaySound, gameObject);
         }
     }
 

@@ -724,7 +724,7 @@ public class TUUITeamView : TUUIBaseScene
 		arrowUpTransform.gameObject.SetActive(false);
 		tweener.ResetToStart();
 		tweener.PlayForward();
-		AudioManager.PostEvent("GUI/Notification/SwapBotStart", Fabric.EventAction.PlaySound, null);
+		AudioManager.PostEvent("GUI/Notification/SwapBotStart", Fabric.ActionType.PlaySound, null);
 		yield return new WaitForSeconds(0.5f);
 		Logger.WarningFormat(UILog.HUD, "BotSubstitution {0} <=> {1} - Step 2 starting", e.oldBotId, e.newBotId);
 		arrowDownTransform.gameObject.SetActive(true);
@@ -748,7 +748,7 @@ public class TUUITeamView : TUUIBaseScene
 		yield return null;
 		Logger.WarningFormat(UILog.HUD, "BotSubstitution {0} <=> {1} - Step 4 starting", e.oldBotId, e.newBotId);
 		tweener.PlayReverse();
-		AudioManager.PostEvent("GUI/Notification/SwapBotEnd", Fabric.EventAction.PlaySound, null);
+		AudioManager.PostEvent("GUI/Notification/SwapBotEnd", Fabric.ActionType.PlaySound, null);
 		yield return new WaitForSeconds(0.5f);
 		UIPropertyStore.instance.SetValue(property + ".NewBotNameActive", false);
 		Logger.WarningFormat(UILog.HUD, "hiding botSubstitutionPanel");

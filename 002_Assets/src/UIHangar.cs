@@ -339,9 +339,9 @@ public class UIHangar : TUUIBaseScene
     void OnEnable()
     {
 		//--- Audio
-        AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = "Mixer_Hangar" });
-        AudioManager.PostEvent("DSP/BitCrusher/DeathDeactivate", Fabric.EventAction.PlaySound, this.gameObject);
-        AudioManager.PostEvent("DSP/FilterLowpass/Health75Up", Fabric.EventAction.PlaySound, this.gameObject);
+        AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = "Mixer_Hangar" });
+        AudioManager.PostEvent("DSP/BitCrusher/DeathDeactivate", Fabric.ActionType.PlaySound, this.gameObject);
+        AudioManager.PostEvent("DSP/FilterLowpass/Health75Up", Fabric.ActionType.PlaySound, this.gameObject);
 
 		lastTrack = AudioManager.SuspendMusic();
 		AudioManager.PlayMusic("Music_Hangar");
@@ -499,7 +499,7 @@ public class UIHangar : TUUIBaseScene
 
                 if (string.IsNullOrEmpty(mixer))
                     mixer = "Mixer_Ingame";
-                AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = mixer });
+                AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = mixer });
             }
         }
 

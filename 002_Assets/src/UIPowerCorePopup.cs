@@ -475,7 +475,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         // the popup closes. The flag is cleared only after that call returns.
         if (m_bAwaitingDestroyConfirmation)
         {
-            AudioManager.PostEvent("GUI/Hangar/PowerCore_Destroy", Fabric.EventAction.PlaySound, null);
+            AudioManager.PostEvent("GUI/Hangar/PowerCore_Destroy", Fabric.ActionType.PlaySound, null);
             TUUIEvent_UnEquipPowerCore triggerEvent = new TUUIEvent_UnEquipPowerCore();
             triggerEvent.botUID = (int)tuBot;
             triggerEvent.slotnum = m_ConfirmedSlotNum;

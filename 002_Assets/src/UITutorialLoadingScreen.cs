@@ -436,7 +436,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		{
 			Fabric.SwitchPresetData switchPresetData = new Fabric.SwitchPresetData ();
 			switchPresetData._targetPreset = mixer;
-			AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, switchPresetData);
+			AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, switchPresetData);
 		}
 	}
 	

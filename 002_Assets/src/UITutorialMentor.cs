@@ -181,7 +181,7 @@ public class UITutorialMentor : MonoBehaviour
 		m_FrameBottomAlphaIn.Play(true);
 		m_FrameTopAlphaIn.Play(true);
 	
-		AudioManager.PostEvent("GUI/Tutorial/Panel_Open", Fabric.EventAction.PlaySound, gameObject);
+		AudioManager.PostEvent("GUI/Tutorial/Panel_Open", Fabric.ActionType.PlaySound, gameObject);
 	}
 	
 	public void ExpandFrame()
@@ -302,7 +302,7 @@ public class UITutorialMentor : MonoBehaviour
 		
 		retryHidePanel = false;
 
-		AudioManager.PostEvent("GUI/Tutorial/Panel_Close", Fabric.EventAction.PlaySound, gameObject);
+		AudioManager.PostEvent("GUI/Tutorial/Panel_Close", Fabric.ActionType.PlaySound, gameObject);
 		StopSpeech();
 	}
 	
@@ -476,6 +476,6 @@ public class UITutorialMentor : MonoBehaviour
 	void StopSpeech()
 	{
 		if (!StringUtils.IsNullOrWhiteSpace(currentSpeechEvent))
-			AudioManager.PostEvent(currentSpeechEvent, Fabric.EventAction.StopSound, null);
+			AudioManager.PostEvent(currentSpeechEvent, Fabric.ActionType.StopSound, null);
 	}
 }

@@ -136,7 +136,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         {
             SwitchPresetData data = new SwitchPresetData();
             data._targetPreset = "Mixer_Loading";
-            AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, data);
+            AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, data);
 
             // The track is suspended only when playLoadingAudio is true. Its name is kept for
             // CleanupAudioAfterLoadingScene to resume; otherwise nothing is resumed.
@@ -160,7 +160,7 @@ public class UserTransferClient : uLink.MonoBehaviour
 
             SwitchPresetData data = new SwitchPresetData();
             data._targetPreset = mixerPreset;
-            AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, data);
+            AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, data);
 
             if (!string.IsNullOrEmpty(this.suspendedMusic))
             {

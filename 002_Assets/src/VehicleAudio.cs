@@ -593,7 +593,7 @@ public class VehicleAudio : MonoBehaviour
 			return false;
 		}
 		
-		return AudioManager.PostEvent(audio.m_EventName, Fabric.EventAction.PlaySound, this.gameObject);
+		return AudioManager.PostEvent(audio.m_EventName, Fabric.ActionType.PlaySound, this.gameObject);
 	}
 	
 	protected void Stop(FabricAudio audio)
@@ -603,7 +603,7 @@ public class VehicleAudio : MonoBehaviour
 			return;
 		}
 		
-		AudioManager.PostEvent(audio.m_EventName, Fabric.EventAction.StopSound, this.gameObject);
+		AudioManager.PostEvent(audio.m_EventName, Fabric.ActionType.StopSound, this.gameObject);
 	}
 	
 	protected bool IsPlaying(FabricAudio audio)
@@ -623,7 +623,7 @@ public class VehicleAudio : MonoBehaviour
 			return;
 		}
 		
-		m_FabricEvent.EventAction = Fabric.EventAction.SetVolume;
+		m_FabricEvent.EventAction = Fabric.ActionType.SetVolume;
 		m_FabricEvent._eventName = audio.m_EventName;
 		m_FabricEvent.parentGameObject = gameObject;
 		// Limits the change to the event instance on this GameObject, so other vehicles posting
@@ -641,7 +641,7 @@ public class VehicleAudio : MonoBehaviour
 			return;
 		}
 		
-		m_FabricEvent.EventAction = Fabric.EventAction.SetPitch;
+		m_FabricEvent.EventAction = Fabric.ActionType.SetPitch;
 		m_FabricEvent._eventName = audio.m_EventName;
 		m_FabricEvent.parentGameObject = gameObject;
 		m_FabricEvent.requireParentGameObjectMatch = true;
@@ -657,7 +657,7 @@ public class VehicleAudio : MonoBehaviour
 			return;
 		}
 		
-		m_FabricEvent.EventAction = Fabric.EventAction.SetTime;
+		m_FabricEvent.EventAction = Fabric.ActionType.SetTime;
 		m_FabricEvent._eventName = audio.m_EventName;
 		m_FabricEvent.parentGameObject = gameObject;
 		m_FabricEvent.requireParentGameObjectMatch = true;
