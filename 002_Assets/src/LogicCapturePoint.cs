@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;
-using TUUI;
 using WelreLia;
+using EnumFlagsDisplay = Cnf;
 
 public class LogicCapturePoint : KOTHCapturePointComponent
 {

@@ -4,9 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
-using TFUBeaconTypes;
 using Logging;
-using Assembly_CSharp.src.Weapon;
+using Helper = MathExtensions;
 
 public class NPCClient : uLink.MonoBehaviour
 {

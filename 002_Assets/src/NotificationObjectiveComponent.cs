@@ -1,7 +1,6 @@
 using UnityEngine;
 using Fabric;
 using Logging;
-using TUUIndex;
 
 public class NotificationObjectiveComponent : MonoBehaviour {
 	public TextID notificationMessage;
@@ -18,7 +17,7 @@ public class NotificationObjectiveComponent : MonoBehaviour {
 		Tertiary
 	}
 	
-	public InputToAction.KeyIndex[] keyIndexes;
+	public InputToAction.BindingKeySlot[] keyIndexes;
 	public InputToAction.ActionIndex[] actionIndexes;
 	
 	private string notificationText;

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Logging;
 using UnityEngine;
 using uLink;
+using Filter = Cds;
 
 /// <summary>
 /// Start falls back to GetComponent when popupController is not assigned, and the attribute

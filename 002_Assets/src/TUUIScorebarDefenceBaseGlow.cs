@@ -3,24 +3,9 @@ using UnityEngine;
 using Jboy;
 using Logging;
 using WelreLia;
-using TUCore;
 
 using uLobby;
-using talneriaITE;
 using talneria;
-using TFUCore;
-using TFUGame;
-using TFUGameplay;
-using TFUGameplayGroundVehicle;
-using TFURTS;
-using TFUVFX;
-using TFUNetAppTemplate;
-using TFUFrontEndCommon;
-using TFUCommon;
-using TFUSinglePlayer;
-using TFUCheats;
-using TFUFrontEnd;
-using TFURTSTown;
 
 /// <summary>
 /// Scorebar icon for one faction's HQ in Defence: fills with base health, shows shield links for
@@ -71,7 +56,7 @@ public class TUUIScorebarDefenceBaseGlow : MonoBehaviour
         }
 
         // Grab the status
-        GameModeDefenceStatus status = talneria.Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus status = Cf.GetDefenceMapStatus();
         if(null == status)
         {
             return;
@@ -81,7 +66,7 @@ public class TUUIScorebarDefenceBaseGlow : MonoBehaviour
         this.iconSprite.fillAmount = status.GetFactionBaseHealth(this.faction) / 100f;
 
         // Update the local player's faction
-        Faction faction = talneria.Cf.GetFactionClient(null);
+        Faction faction = Cf.GetFactionClient(null);
 
         // Autobots
         if (faction == Faction.AUTOBOT)

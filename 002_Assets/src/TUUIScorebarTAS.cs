@@ -1,6 +1,7 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
+using Root = IGameUI;
 
 /// <summary>
 /// Capture-and-shield score bar: scores, boss health, buff timers, generator shield colours and

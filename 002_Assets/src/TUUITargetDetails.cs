@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// The target panel, which follows the proxy HUD manager's current target. It shows name, health,

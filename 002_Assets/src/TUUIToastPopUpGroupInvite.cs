@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Group invite toast; it also closes on any group invite result event.
@@ -28,16 +27,16 @@ public class TUUIToastPopUpGroupInvite : TUUIToastPopUpBase
 
     private void Update()
     {
-        if (InputManager.CurrentContext() == InputToAction.TCC.Chat)
+        if (InputManager.CurrentContext() == InputToAction.InputContext.Chat)
         {
             return;
         }
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.InputContext.InGame))
         {
             OnYesClicked();
         }
         else 
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.InputContext.InGame))
         {
             OnNoClicked();
         }
