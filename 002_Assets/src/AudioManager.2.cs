@@ -19,7 +19,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
 
     private static IEnumerator<Void> loader;
 
-    private static EventManager eventManager = null;
+    private static Fabric.EventManager eventManager = null;
 
     private static HashSet<string> eventSet;
 
@@ -85,12 +85,12 @@ public class AudioManager : RegistrySingleton<AudioManager>
     private static IEnumerator<Void> Load()
     {
         // Find the EventManager in the scene.
-        UnityEngine.Object[] eventManagers = FindObjectsOfType(typeof(EventManager));
+        UnityEngine.Object[] eventManagers = FindObjectsOfType(typeof(Fabric.EventManager));
         // A second FindObjectsOfType runs when the first returns nothing; if both are empty,
         // eventManager stays null and every PostEvent overload returns false from then on.
         if (eventManagers.Length == 0)
         {
-            eventManagers = FindObjectsOfType(typeof(EventManager));
+            eventManagers = FindObjectsOfType(typeof(Fabric.EventManager));
             if (eventManagers.Length == 0)
             {
                 yield break;
@@ -102,7 +102,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         {
             Logging.Logger.Error(GameLog.AUDIO, "Too many Fabric.EventManagers!");
         }
-        eventManager = ((EventManager)eventManagers[0]);
+        eventManager = ((Fabric.EventManager)eventManagers[0]);
         // The volume roots are captured once, here, together with their volumes at this moment;
         // components created afterwards are not scaled by the user volume settings.
         InitialiseUserVolumeControls();
@@ -863,7 +863,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
     {
         // This calls EventManager.Instance directly, without CheckLoaded and without replacing
         // tags in eventName.
-        return EventManager.Instance.IsEventActive(eventName, gameObject);
+        return Fabric.EventManager.Instance.IsEventActive(eventName, gameObject);
     }
 
     public static Cscb InitParams_ImportantToPlayer

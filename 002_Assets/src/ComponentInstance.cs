@@ -8,8 +8,8 @@ public class ComponentInstance {
 
   public ComponentInstance[] childInstances = null;
 
-  public Cxd _parentGameObject = null;
-  public Cxd _parentGameObjectForInstanceLimiting = null;
+  public GameObject _parentGameObject = null;
+  public GameObject _parentGameObjectForInstanceLimiting = null;
 
   public Transform _transform = null;
 
@@ -27,7 +27,7 @@ public class ComponentInstance {
 
   public PlayerMixAudioComponent _playerMixModifiers = null;
 
-  public Clbb _componentStatus = Clbb.Stopped;
+  public ComponentStatus _componentStatus = ComponentStatus.Stopped;
 
   public int _delaySamples = 0;
   public double _playScheduled = 0.0;

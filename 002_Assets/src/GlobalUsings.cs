@@ -1,11 +1,5 @@
-global using Cqi = EnumExtensions;
-global using Cocb = Fabric.ActionType;
 global using FabricInstance = ComponentInstance;
 global using Cobb = ComponentInstance;
-global using AudioSourceWrapper = AudioComponentInstance;
-global using ComponentState = Chbb;
-global using Clbb = Fabric.ComponentStatus;
-global using Cxd = UnityEngine.GameObject;
 global using EffectType = Fabric.ObjectType;
 // Names the files use for classes declared under another name, one line a name (this file merges
 // as a union, so each part adds its own lines).

@@ -21,7 +21,7 @@ public sealed class LoopingAudio : MonoBehaviour
         // Update plays it later.
         if (this.activeEvents.Add(eventName) && this.haveTriggeredEvents)
         {
-            AudioManager.PostEvent(eventName, EventAction.PlaySound, base.gameObject);
+            AudioManager.PostEvent(eventName, ActionType.PlaySound, base.gameObject);
         }
     }
 

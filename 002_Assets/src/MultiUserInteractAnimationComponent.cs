@@ -67,11 +67,11 @@ public class MultiUserInteractAnimationComponent : uLink.MonoBehaviour {
             PlayAnim("Active");
 
             if (!StringUtils.IsNullOrWhiteSpace(audioSet.active)) {
-                AudioManager.PostEvent(audioSet.active, EventAction.PlaySound, gameObject);
+                AudioManager.PostEvent(audioSet.active, ActionType.PlaySound, gameObject);
             }
 
             if (!StringUtils.IsNullOrWhiteSpace(audioSet.idle)) {
-                AudioManager.PostEvent(audioSet.idle, EventAction.StopSound, gameObject);
+                AudioManager.PostEvent(audioSet.idle, ActionType.StopSound, gameObject);
             }
 
             if (!StringUtils.IsNullOrWhiteSpace(audioSet.start)) {
@@ -79,11 +79,11 @@ public class MultiUserInteractAnimationComponent : uLink.MonoBehaviour {
             }
         } else {
             if (!StringUtils.IsNullOrWhiteSpace(audioSet.active)) {
-                AudioManager.PostEvent(audioSet.active, EventAction.StopSound, gameObject);
+                AudioManager.PostEvent(audioSet.active, ActionType.StopSound, gameObject);
             }
 
             if (!StringUtils.IsNullOrWhiteSpace(audioSet.idle)) {
-                AudioManager.PostEvent(audioSet.idle, EventAction.PlaySound, gameObject);
+                AudioManager.PostEvent(audioSet.idle, ActionType.PlaySound, gameObject);
             }
 
             if (!StringUtils.IsNullOrWhiteSpace(audioSet.end)) {

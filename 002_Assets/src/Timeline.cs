@@ -325,7 +325,7 @@ public class Timeline : MonoBehaviour
                     TimelineAudioInstance instance = currentlyPlayingAudio[i];
                     if (instance.rawEventName == a_cd.audioEventName)
                     {
-                        AudioManager.PostEvent(audioStringTagsReplaced, EventAction.StopSound, instance.gameObject);
+                        AudioManager.PostEvent(audioStringTagsReplaced, ActionType.StopSound, instance.gameObject);
 
                         Logger.DebugConcat(GameLog.TIMELINE,
                             "AudioManager.PostEvent audioStop",
@@ -491,7 +491,7 @@ public class Timeline : MonoBehaviour
     private static TimelineAudioInstance PlaySound(string label, string rawEventName, string eventNameWithTagsReplaced, GameObject gameObjectForAudio,
         AudioManager.InitializationParameters initParams)
     {
-        AudioManager.PostEvent(eventNameWithTagsReplaced, EventAction.PlaySound, null, gameObjectForAudio, initParams);
+        AudioManager.PostEvent(eventNameWithTagsReplaced, ActionType.PlaySound, null, gameObjectForAudio, initParams);
 
         Logger.DebugConcat(GameLog.TIMELINE,
             "AudioManager.PostEvent ", label,
@@ -875,7 +875,7 @@ public class Timeline : MonoBehaviour
     {
         foreach (var instance in currentlyPlayingAudio)
         {
-            AudioManager.PostEvent(instance.eventNameWithTagsReplaced, EventAction.StopSound,
+            AudioManager.PostEvent(instance.eventNameWithTagsReplaced, ActionType.StopSound,
                 instance.gameObject);
         }
 

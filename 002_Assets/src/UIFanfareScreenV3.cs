@@ -989,7 +989,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			UIDataBinder.instance.SetValue("Fanfare.Accolades.Award" + awardCounter + ".XPGained", "+" + awards[i].m_totalGainedXP + " XP");
 			UIDataBinder.instance.SetValue("Fanfare.Accolades.Award" + awardCounter + ".Times", awards[i].m_times);
 			AccoladePos[awardCounter].to = new Vector3(badgeIconPositions[awardCounter], 0f);
-			AudioManager.PostEvent("GUI/FanfareScreen/AchievementItem_XPGain", EventAction.PlaySound);
+			AudioManager.PostEvent("GUI/FanfareScreen/AchievementItem_XPGain", ActionType.PlaySound);
 			AccoladePos[awardCounter].ResetToBeginning();
 			AccoladePos[awardCounter].Play(forward: true);
 			AccoladeAlpha[awardCounter].Play(forward: true);
@@ -1078,7 +1078,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			UIDataBinder.instance.SetValue("Fanfare.BotsPlayed.BotPlayed" + count + ".XpGained", "+" + m_BotsPlayed[k].totalGainedXp + " XP");
 			UIDataBinder.instance.SetValue("Fanfare.BotsPlayed.BotPlayed" + count + ".Name", m_BotsPlayed[k].botName);
 			botsPlayedPos[count].to = new Vector3(badgeIconPositions[count], 0f, 0f);
-			AudioManager.PostEvent("GUI/FanfareScreen/Bot_XPGain", EventAction.PlaySound);
+			AudioManager.PostEvent("GUI/FanfareScreen/Bot_XPGain", ActionType.PlaySound);
 			botsPlayedPos[count].ResetToBeginning();
 			botsPlayedPos[count].Play(forward: true);
 			botsPlayedAlpha[count].Play(forward: true);
@@ -1217,9 +1217,9 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 					{
 						StartCoroutine(Coroutine_PlayProgressAnimationLevel(progressCurrentGainedXP, nextLevelXP, nextLevel, currentLevelXP, nextLevelXP, duration));
 						PlayStatWidgetCounter(1, nextLevelXP - progressCurrentGainedXP, duration);
-						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.PlaySound);
+						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.PlaySound);
 						yield return new WaitForSeconds(duration);
-						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.StopSound);
+						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.StopSound);
 						// overflowXP is the XP left over past the boundary. Example: at 900 with
 						// 300 to add and the boundary at 1000, overflow = -(1000 - 1200) = 200 and
 						// progress moves to 1000.
@@ -1256,10 +1256,10 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 					else if (pendingLevelUp)
 					{
 						StartCoroutine(Coroutine_PlayProgressAnimationLevel(progressCurrentGainedXP, nextLevelXP, nextLevel, currentLevelXP, nextLevelXP, duration));
-						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.PlaySound);
+						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.PlaySound);
 						PlayStatWidgetCounter(1, nextLevelXP - progressCurrentGainedXP, duration);
 						yield return new WaitForSeconds(duration);
-						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.StopSound);
+						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.StopSound);
 						overflowXP = (nextLevelXP - (progressCurrentGainedXP + (int)remainingXP)) * -1;
 						progressCurrentGainedXP += (int)remainingXP - overflowXP;
 						UIDataBinder.instance.SetValue("Fanfare.ProgressWidget.ProgressValueLeft", progressCurrentGainedXP.ToString());
@@ -1290,13 +1290,13 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 						StartCoroutine(Coroutine_PlayProgressAnimationLevel(progressCurrentGainedXP, progressCurrentGainedXP + (int)remainingXP, nextLevel, currentLevelXP, nextLevelXP, duration));
 						if ((int)remainingXP > 0)
 						{
-							AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.PlaySound);
+							AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.PlaySound);
 						}
 						PlayStatWidgetCounter(1, (int)remainingXP, duration);
 						progressCurrentGainedXP += (int)remainingXP;
 						UIDataBinder.instance.SetValue("Fanfare.ProgressWidget.ProgressValueLeft", progressCurrentGainedXP.ToString());
 						yield return new WaitForSeconds(duration);
-						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.StopSound);
+						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.StopSound);
 						running = false;
 					}
 					else
@@ -1304,13 +1304,13 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 						StartCoroutine(Coroutine_PlayProgressAnimationLevel(progressCurrentGainedXP, progressCurrentGainedXP + (int)remainingXP, nextLevel, currentLevelXP, currentLevelXP, duration));
 						if ((int)remainingXP > 0)
 						{
-							AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.PlaySound);
+							AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.PlaySound);
 						}
 						PlayStatWidgetCounter(1, (int)remainingXP, duration);
 						progressCurrentGainedXP += (int)remainingXP;
 						UIDataBinder.instance.SetValue("Fanfare.ProgressWidget.ProgressValueLeft", progressCurrentGainedXP.ToString());
 						yield return new WaitForSeconds(duration);
-						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.StopSound);
+						AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.StopSound);
 						running = false;
 					}
 				}
@@ -1437,7 +1437,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 				levelUpItemType.SetActive(false);
 			}
 		}
-		AudioManager.PostEvent("GUI/Commander_LevelUp", EventAction.PlaySound);
+		AudioManager.PostEvent("GUI/Commander_LevelUp", ActionType.PlaySound);
 		levelUpWidget.Play(forward: true);
 		yield return new WaitForSeconds(levelUpDuration * 0.8f);
 		levelUpWidget.Play(forward: false);
@@ -1470,11 +1470,11 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		{
 			if (winningFaction == Faction.AUTOBOT)
 			{
-				AudioManager.PostEvent("GUI/FanfareScreen/Autobots_Win", EventAction.PlaySound);
+				AudioManager.PostEvent("GUI/FanfareScreen/Autobots_Win", ActionType.PlaySound);
 			}
 			else
 			{
-				AudioManager.PostEvent("GUI/FanfareScreen/Decepticons_Win", EventAction.PlaySound);
+				AudioManager.PostEvent("GUI/FanfareScreen/Decepticons_Win", ActionType.PlaySound);
 			}
 			spinningLogoAlpha.Play(forward: true);
 			spinningLogoActive = true;
@@ -1484,12 +1484,12 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		}
 		SwitchPresetData data = new SwitchPresetData();
 		data._targetPreset = "Mixer_EndGame";
-		AudioManager.PostEvent("DynamicMixer", EventAction.SwitchPreset, data);
+		AudioManager.PostEvent("DynamicMixer", ActionType.SwitchPreset, data);
 		AudioManager.PlayMusic(MusicTrack);
 		if (fanfareMode == GameModeType.PvP)
 		{
 			FactionScoresAlpha.Play(forward: true);
-			AudioManager.PostEvent("GUI/FanfareScreen/Score_Swoosh", EventAction.PlaySound);
+			AudioManager.PostEvent("GUI/FanfareScreen/Score_Swoosh", ActionType.PlaySound);
 			FactionScoreLeftPosTween.Play(forward: true);
 			FactionScoreRightPosTween.Play(forward: true);
 		}
@@ -1519,9 +1519,9 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		PlayStatWidgetCounter(3, m_PowercoresEarned, playerStatSeconds * totalPercentDurationModifier);
 		if (currentRelicsEarnedInMap > 0 || currentEnergonEarnedInMap > 0 || m_PowercoresEarned > 0)
 		{
-			AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", EventAction.PlaySound);
+			AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", ActionType.PlaySound);
 			yield return new WaitForSeconds(playerStatSeconds);
-			AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", EventAction.StopSound);
+			AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", ActionType.StopSound);
 		}
 		if (gameModeXPToAdd > 0)
 		{
@@ -1824,8 +1824,8 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 	private void OnSkipClick()
 	{
 		StopAllCoroutines();
-		AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", EventAction.StopSound);
-		AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.StopSound);
+		AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", ActionType.StopSound);
+		AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.StopSound);
 		// Only counters 0 to 3 are reset, so the replays below begin from zero instead of adding
 		// to totals already partly animated.
 		statWidgetCounters[0] = 0f;
@@ -1915,8 +1915,8 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			TutorialSequence.instance.FanfareClosed();
 			return;
 		}
-		AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", EventAction.StopSound);
-		AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", EventAction.StopSound);
+		AudioManager.PostEvent("GUI/FanfareScreen/Score_Increase_Loop", ActionType.StopSound);
+		AudioManager.PostEvent("GUI/FanfareScreen/XP_Increase_Loop", ActionType.StopSound);
 		// Stops pending sequences so a continue during the animation cannot trigger a second
 		// continue through Coroutine_StartEndScene.
 		StopAllCoroutines();

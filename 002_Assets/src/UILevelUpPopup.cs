@@ -78,7 +78,7 @@ public class UILevelUpPopup : TUUIBaseScene
 		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreSlot", value2);
 		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreType", value);
 		Ckeb.instance.SetValue("LevelUp.ClearOnClose", closeContinuously);
-		AudioManager.PostEvent("GUI/Commander_LevelUp", EventAction.PlaySound, null);
+		AudioManager.PostEvent("GUI/Commander_LevelUp", ActionType.PlaySound, null);
 		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UILevelUpPopup", TUUILayer.Popup3));
 	}
 

@@ -433,12 +433,12 @@ public class UIMajorAccolades : MonoBehaviour
 			int wholeSeconds = (int)nextGameTimer;
 			if (wholeSeconds != m_NextGameAudioTimer && wholeSeconds != 0)
 			{
-                AudioManager.PostEvent("GUI/Generic/TimerTick", EventAction.PlaySound, null);
+                AudioManager.PostEvent("GUI/Generic/TimerTick", ActionType.PlaySound, null);
 				m_NextGameAudioTimer = wholeSeconds;
 			}
 			else if (wholeSeconds != m_NextGameAudioTimer && wholeSeconds == 0)
 			{
-                AudioManager.PostEvent("GUI/Generic/TimerTickLast", EventAction.PlaySound, null);
+                AudioManager.PostEvent("GUI/Generic/TimerTickLast", ActionType.PlaySound, null);
 				m_NextGameAudioTimer = wholeSeconds;
 			}
 		}

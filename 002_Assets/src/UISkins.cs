@@ -84,7 +84,7 @@ public class UISkins : TUUIBaseScene
     {
         if (a.gameObject == base.gameObject)
         {
-            AudioManager.PostEvent("GUI/Hangar/SidePanel_Open", EventAction.PlaySound, null);
+            AudioManager.PostEvent("GUI/Hangar/SidePanel_Open", ActionType.PlaySound, null);
         }
     }
 
@@ -95,7 +95,7 @@ public class UISkins : TUUIBaseScene
         if (a.gameObject == base.gameObject && base.gameObject.activeSelf)
         {
             selectedItem = null;
-            AudioManager.PostEvent("GUI/Hangar/SidePanel_Close", EventAction.PlaySound, null);
+            AudioManager.PostEvent("GUI/Hangar/SidePanel_Close", ActionType.PlaySound, null);
         }
     }
 

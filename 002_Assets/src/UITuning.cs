@@ -38,7 +38,7 @@ public class UITuning : TUUIBaseScene
     {
         if(a.gameObject == this.gameObject)
         {        
-            AudioManager.PostEvent("GUI/Hangar/SidePanel_Open", EventAction.PlaySound, null);
+            AudioManager.PostEvent("GUI/Hangar/SidePanel_Open", ActionType.PlaySound, null);
         }
     }
 
@@ -46,7 +46,7 @@ public class UITuning : TUUIBaseScene
     {
         if(a.gameObject == this.gameObject)
         {
-            AudioManager.PostEvent("GUI/Hangar/SidePanel_Close", EventAction.PlaySound, null);
+            AudioManager.PostEvent("GUI/Hangar/SidePanel_Close", ActionType.PlaySound, null);
         } 
 	}
 

@@ -44,7 +44,7 @@ public class UITutorialInfoPopup : TUUIBaseScene
     protected override void InternalStart()
     {
         //Playing a generic popup appear sound
-        AudioManager.PostEvent("GUI/Hangar/PopUp_Appear", EventAction.PlaySound, null);
+        AudioManager.PostEvent("GUI/Hangar/PopUp_Appear", ActionType.PlaySound, null);
 
         // With no UI root, the text falls back to the first tutorial, Status.
         if (TUUIRoot.instance == null)
@@ -70,7 +70,7 @@ public class UITutorialInfoPopup : TUUIBaseScene
     public void OnConfirmClicked()
     {
         //Playing a generic popup close sound
-        AudioManager.PostEvent("GUI/Hangar/PopUp_Close", EventAction.PlaySound, null);
+        AudioManager.PostEvent("GUI/Hangar/PopUp_Close", ActionType.PlaySound, null);
 
         // Marks this section's tutorial as viewed, so SetCurrentHangarTutorial won't reopen it.
         HangarManagerClient.SetHangarTutorialViewed((int)m_current_HangarTutorialType);

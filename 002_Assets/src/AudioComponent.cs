@@ -1,7 +1,8 @@
 // Stand-in for the Fabric audio middleware: AudioComponent, the leaf that plays a clip. Each instance gets
 // an engine AudioSource on a child object (the engine's stand-in makes no sound), so the game can read
-// the source's time and clip; the instance's state follows play, pause and stop. Global like the game's
-// own Fabric instance classes: the game's files name it without the Fabric namespace.
+// the source's time and clip; the instance's state follows play, pause and stop. The game's files name it
+// without the Fabric namespace, like the Fabric instance classes they declare themselves
+// (AudioComponentInstance...), so it stands here beside them and leaves the build with them.
 using Fabric;
 using UnityEngine;
 
