@@ -1,3 +1,5 @@
+global using FabricInstance = ComponentInstance;
+global using Cobb = ComponentInstance;
 using Fabric;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 global using Cocb = Fabric.ActionType;
+global using EffectType = Fabric.ObjectType;
 using Fabric.TimelineComponent;
 
 namespace Fabric
