@@ -1,3 +1,5 @@
+global using FabricInstance = ComponentInstance;
+global using Cobb = ComponentInstance;
 using Fabric;
 using UnityEngine;
 
@@ -8,12 +10,12 @@ public class ComponentInstance {
 
   public ComponentInstance[] childInstances = null;
 
-  public Cxd _parentGameObject = null;
-  public Cxd _parentGameObjectForInstanceLimiting = null;
+  public GameObject _parentGameObject = null;
+  public GameObject _parentGameObjectForInstanceLimiting = null;
 
   public Transform _transform = null;
 
-  public Fabric.Cmbb _updateContext = new Fabric.Cmbb();
+  public Fabric.UpdateContext _updateContext = new Fabric.UpdateContext();
 
   public float _triggerTime = 0.0F;
   public float _volumeOffset = 0.0F;
@@ -27,7 +29,7 @@ public class ComponentInstance {
 
   public PlayerMixAudioComponent _playerMixModifiers = null;
 
-  public Clbb _componentStatus = Clbb.Stopped;
+  public ComponentStatus _componentStatus = ComponentStatus.Stopped;
 
   public int _delaySamples = 0;
   public double _playScheduled = 0.0;
