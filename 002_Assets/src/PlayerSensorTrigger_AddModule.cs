@@ -2,7 +2,7 @@ using System;
 using global::UnityEngine;
 using ObjectiveId = talneria.Cfk;
 using GameplayFactionId = Ctm;
-using PrefabSpawner = Cfm;
+using PrefabSpawner = InternalConfigUtils;
 using PlayerStateInfo = Cnp;
 
 /// <summary>
