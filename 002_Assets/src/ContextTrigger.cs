@@ -90,7 +90,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 
 	protected string GetInteractKeyName()
 	{
-		return InputManager.GetKeyName(InputToAction.Czn.InGame, InputToAction.Cco.action, InputToAction.ActionIndex.ContextInteraction, InputToAction.Cdo.ShortName);
+		return InputManager.GetKeyName(InputToAction.Czn.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.ContextInteraction, InputToAction.Cdo.ShortName);
 	}
 
 	public Cxq GetCostText()

@@ -403,12 +403,12 @@ public class HangarLogicHandler
 
 					// Primary Fire Symbols
 					string botPrimaryFireKey = string.Empty;
-					UIDataStore.instance.SetValue<string>(partialClSectionName + ".PrimaryKeySprite", InputManager.GetKeySpriteName(InputToAction.ActionSet.InGame, InputToAction.Action.action, InputToAction.ActionIndex.FireWeapon, out botPrimaryFireKey, InputToAction.KeyTypes.FullName));
+					UIDataStore.instance.SetValue<string>(partialClSectionName + ".PrimaryKeySprite", InputManager.GetKeySpriteName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.FireWeapon, out botPrimaryFireKey, InputToAction.ActionNameFormat.FullName));
 					UIDataStore.instance.SetValue<string>(partialClSectionName + ".PrimaryKeyLabel", botPrimaryFireKey);
 
 					// S-Tech Symbols.
 					string botSTechKey = string.Empty;
-					UIDataStore.instance.SetValue<string>(partialClSectionName + ".STechKeySprite", InputManager.GetKeySpriteName(InputToAction.ActionSet.InGame, InputToAction.Action.action, InputToAction.ActionIndex.FireSpecial, out botSTechKey, InputToAction.KeyTypes.FullName));
+					UIDataStore.instance.SetValue<string>(partialClSectionName + ".STechKeySprite", InputManager.GetKeySpriteName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.FireSpecial, out botSTechKey, InputToAction.ActionNameFormat.FullName));
 					UIDataStore.instance.SetValue<string>(partialClSectionName + ".STechKeyLabel", botSTechKey);
 
 					if (showFireLabel)
@@ -517,7 +517,7 @@ public class HangarLogicHandler
 
 			// Primary Fire Symbols
 			string botPrimaryFireKey2 = string.Empty;
-			UIDataStore.instance.SetValue<string>(clSectionName + ".PrimaryKeySprite", InputManager.GetKeySpriteName(InputToAction.ActionSet.InGame, InputToAction.Action.action, InputToAction.ActionIndex.FireWeapon, out botPrimaryFireKey2, InputToAction.KeyTypes.FullName));
+			UIDataStore.instance.SetValue<string>(clSectionName + ".PrimaryKeySprite", InputManager.GetKeySpriteName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.FireWeapon, out botPrimaryFireKey2, InputToAction.ActionNameFormat.FullName));
 			UIDataStore.instance.SetValue<string>(clSectionName + ".PrimaryKeyLabel", botPrimaryFireKey2);
 
 			// Range needs clamping or icons can crash the hangar menu.

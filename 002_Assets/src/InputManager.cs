@@ -69,16 +69,16 @@ public class InputManager : RegistrySingleton<InputManager>
         // set.
         m_CurrentContextIndex = LoadSchema( schemaFileName );
 
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.LeftAxisUp ] = SetMouseLeft;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.RightAxisDown ] = SetMouseRight;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.UpAxisUp ] = SetMouseUp;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.DownAxisDown ] = SetMouseDown;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MouseLeft ] = SetMouseLeft;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MouseRight ] = SetMouseRight;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MouseUp ] = SetMouseUp;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MouseDown ] = SetMouseDown;
 
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.LeftMouseButton ] = SetLeftMouseButton;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.RightMouseButton ] = SetRightMouseButton;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.MiddleMouseButton ] = SetMiddleMouseButton;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.MouseWheelUp ] = SetMouseWheelUp;
-        m_SetInputDelegates[ (int)InputToAction.MouseActions.MouseWheelDown ] = SetMouseWheelDown;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.LeftMouseButton ] = SetLeftMouseButton;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.RightMouseButton ] = SetRightMouseButton;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MiddleMouseButton ] = SetMiddleMouseButton;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MouseWheelUp ] = SetMouseWheelUp;
+        m_SetInputDelegates[ (int)InputToAction.MouseAction.MouseWheelDown ] = SetMouseWheelDown;
 
 
 		// This starts with no unlockers, which locks the cursor.
@@ -440,7 +440,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
         // Modifiers stay None, so IsActionSet only matches actions whose modifier is None. Actions
         // bound with a Shift or Alt modifier never fire here, and GetModifiers is not called.
-        InputToAction.Modifiers modifiers = InputToAction.Modifiers.None;
+        InputToAction.KeyModifiers modifiers = InputToAction.KeyModifiers.None;
         // A fresh array each frame starts every action as not held, so an action whose keys are
         // all released drops out of m_Held.
         BitArray currentHeld = new BitArray(m_Held.Length);
@@ -474,50 +474,50 @@ public class InputManager : RegistrySingleton<InputManager>
         m_DetectAwayFromKeyboard.Update();
     }
     
-    private bool IsActionSet(InputToAction.ActionDef action, InputToAction.Modifiers modifiers)
+    private bool IsActionSet(InputToAction.ActionDef action, InputToAction.KeyModifiers modifiers)
 	{
-		if(action.m_MouseAction != InputToAction.MouseActions.None)
+		if(action.m_MouseAction != InputToAction.MouseAction.None)
 		{
 			// A mouse binding ignores the modifiers altogether.
 			return m_SetInputDelegates[(int)action.m_MouseAction]();
 		}
 		else if( Input.GetKey( action.key ) )
         {
-            if( action.modifier != InputToAction.Modifiers.None )
+            if( action.modifier != InputToAction.KeyModifiers.None )
             {
                 // Any overlap between the required and the current modifier flags counts, so a
                 // binding that lists several modifiers matches if any one of them is held.
                 return (modifiers & action.modifier) != 0;
             }
 
-            return modifiers == InputToAction.Modifiers.None;
+            return modifiers == InputToAction.KeyModifiers.None;
         }
 
         return false;
 	}
 
-    private InputToAction.Modifiers GetModifiers()
+    private InputToAction.KeyModifiers GetModifiers()
     {
-        InputToAction.Modifiers modifiers = InputToAction.Modifiers.None;
+        InputToAction.KeyModifiers modifiers = InputToAction.KeyModifiers.None;
 
         if( Input.GetKey( KeyCode.RightShift ) )
         {
-            modifiers |= InputToAction.Modifiers.RightShift;
+            modifiers |= InputToAction.KeyModifiers.RightShift;
         }
 
         if( Input.GetKey( KeyCode.LeftShift ) )
         {
-            modifiers |= InputToAction.Modifiers.LeftShift;
+            modifiers |= InputToAction.KeyModifiers.LeftShift;
         }
 
         if( Input.GetKey( KeyCode.RightAlt ) )
         {
-            modifiers |= InputToAction.Modifiers.RightAlt;
+            modifiers |= InputToAction.KeyModifiers.RightAlt;
         }
 
         if( Input.GetKey( KeyCode.LeftAlt ) )
         {
-            modifiers |= InputToAction.Modifiers.LeftAlt;
+            modifiers |= InputToAction.KeyModifiers.LeftAlt;
         }
 
         return modifiers;
@@ -531,7 +531,7 @@ public class InputManager : RegistrySingleton<InputManager>
         {
             if( context.actions[ i ].action == action )
             {
-				if(context.actions[ i ].m_MouseAction != InputToAction.MouseActions.None)
+				if(context.actions[ i ].m_MouseAction != InputToAction.MouseAction.None)
 				{
 					return mouseToKey[(int)context.actions[ i ].m_MouseAction];
 				}
@@ -545,7 +545,7 @@ public class InputManager : RegistrySingleton<InputManager>
         return KeyCode.None;
     }
 
-    private InputToAction.MouseActions MouseAction(InputToAction.ActionIndex action)
+    private InputToAction.MouseAction MouseAction(InputToAction.ActionIndex action)
     {
         InputToAction.Context context = m_Contexts[ (int)m_CurrentContextIndex ];
         
@@ -557,7 +557,7 @@ public class InputManager : RegistrySingleton<InputManager>
             }
         }
 
-        return InputToAction.MouseActions.None;
+        return InputToAction.MouseAction.None;
     }
 
     private InputToAction.Contexts LoadSchema( string schemattext )
@@ -679,12 +679,12 @@ public class InputManager : RegistrySingleton<InputManager>
                                             break;
                                         }
 
-                                        InputToAction.KeyBinding stashedKey = new InputToAction.KeyBinding( context.m_ContextIndex, InputToAction.DirectionalKeys.action, action.action, KeyCode.None, InputToAction.MouseActions.None );
+                                        InputToAction.KeyBinding stashedKey = new InputToAction.KeyBinding( context.m_ContextIndex, InputToAction.DirectionalKeys.action, action.action, KeyCode.None, InputToAction.MouseAction.None );
                                         // A binding the user has stored wins over the schema, and
                                         // then the schema modifier is not applied to it.
                                         if( OptionsManager.GetKeyBinding( ref stashedKey ) )
                                         {
-                                            Logger.InfoFormat( GameLog.CONFIGURATION, "Action {0}.{1} assigned by user to {2}", context.m_ContextIndex, action.action, stashedKey.mouseKey == InputToAction.MouseActions.None ? stashedKey.keyboardKey.ToString() : stashedKey.mouseKey.ToString() );
+                                            Logger.InfoFormat( GameLog.CONFIGURATION, "Action {0}.{1} assigned by user to {2}", context.m_ContextIndex, action.action, stashedKey.mouseKey == InputToAction.MouseAction.None ? stashedKey.keyboardKey.ToString() : stashedKey.mouseKey.ToString() );
 
                                             action.m_MouseAction = stashedKey.mouseKey;
                                             action.key = stashedKey.keyboardKey;
@@ -758,7 +758,7 @@ public class InputManager : RegistrySingleton<InputManager>
 
     private void LoadDirectionalKey( string keyCodeString, InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, ref InputToAction.ActionDef direction )
     {
-        InputToAction.KeyBinding keyBinding = new InputToAction.KeyBinding( context, directionalKey, InputToAction.ActionIndex.None, KeyCode.None, InputToAction.MouseActions.None );
+        InputToAction.KeyBinding keyBinding = new InputToAction.KeyBinding( context, directionalKey, InputToAction.ActionIndex.None, KeyCode.None, InputToAction.MouseAction.None );
         if( OptionsManager.GetKeyBinding( ref keyBinding ) )
         {
             Logger.InfoFormat( GameLog.CONFIGURATION, "Key {0}.{1} assigned by user to {2}"
@@ -781,7 +781,7 @@ public class InputManager : RegistrySingleton<InputManager>
         // mouse.
         if (!EnumUtil.TryParse(keyCodeString, out actionDef.m_MouseAction))
         {
-            actionDef.m_MouseAction = InputToAction.MouseActions.None;
+            actionDef.m_MouseAction = InputToAction.MouseAction.None;
 
             // NOBINDING leaves the action in the context with no key, so it can be shown and
             // rebound.
@@ -799,7 +799,7 @@ public class InputManager : RegistrySingleton<InputManager>
         // A modifier that does not parse falls back to none rather than rejecting the line.
         if( !EnumUtil.TryParse( modifierString, out actionDef.modifier ) )
         {
-            actionDef.modifier = (InputToAction.Modifiers)0;
+            actionDef.modifier = (InputToAction.KeyModifiers)0;
         }
 
         return true;
@@ -844,14 +844,14 @@ public class InputManager : RegistrySingleton<InputManager>
 	}
     public static string GetKeyName(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex, InputToAction.KeyNameType nameType)
     {
-		InputToAction.MouseActions mouseKey = GetMouseAction(context, directionalKey, actionIndex);
+		InputToAction.MouseAction mouseKey = GetMouseAction(context, directionalKey, actionIndex);
         KeyCode key = GetKeyCode(context, directionalKey, actionIndex);
 		
         return GetKeyName(mouseKey, key, nameType);
     }
-	public static string GetKeyName(InputToAction.MouseActions mouseKey, KeyCode key, InputToAction.KeyNameType nameType)
+	public static string GetKeyName(InputToAction.MouseAction mouseKey, KeyCode key, InputToAction.KeyNameType nameType)
     {
-		if(mouseKey != InputToAction.MouseActions.None)
+		if(mouseKey != InputToAction.MouseAction.None)
 		{            
             return instance.keyNamesTable.GetMouseActionName(mouseKey, nameType);
         }
@@ -868,9 +868,9 @@ public class InputManager : RegistrySingleton<InputManager>
     // Returns the sprite name; spriteBackground holds the background to use if the key name doesn't fit on the key sprite
     public static string GetKeySpriteName(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex, out string spriteBackground, InputToAction.KeyNameType nameType = InputToAction.KeyNameType.FullName)
     {
-        InputToAction.MouseActions mouseKey = GetMouseAction(context, directionalKey, actionIndex);
+        InputToAction.MouseAction mouseKey = GetMouseAction(context, directionalKey, actionIndex);
 
-        if( mouseKey != InputToAction.MouseActions.None )
+        if( mouseKey != InputToAction.MouseAction.None )
         {
             spriteBackground = string.Empty;
             return instance.keyNamesTable.mouseActions.Where(i => i.mouseActionCode == mouseKey).FirstOrDefault().name;
@@ -945,12 +945,12 @@ public class InputManager : RegistrySingleton<InputManager>
         instance._LockContext( context, obj );
     }
 
-    public static InputToAction.MouseActions GetMouseAction(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex )
+    public static InputToAction.MouseAction GetMouseAction(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex )
 	{
         InputToAction.Context inputToActionContext = instance.GetContext( context );
         if( inputToActionContext == null )
         {
-            return InputToAction.MouseActions.None;
+            return InputToAction.MouseAction.None;
         }
 
         switch(directionalKey)
@@ -982,7 +982,7 @@ public class InputManager : RegistrySingleton<InputManager>
 			}	
 		}
 		
-		return InputToAction.MouseActions.None;
+		return InputToAction.MouseAction.None;
 	}	
 
     public static KeyCode GetKeyCode(InputToAction.Contexts context, InputToAction.DirectionalKeys directionalKey, InputToAction.ActionIndex actionIndex )
@@ -1025,9 +1025,9 @@ public class InputManager : RegistrySingleton<InputManager>
 		return KeyCode.None;
 	}
 	
-	public static InputToAction.KeyBinding[] GetActionsFromMouseAction(InputToAction.Contexts context, InputToAction.MouseActions key)
+	public static InputToAction.KeyBinding[] GetActionsFromMouseAction(InputToAction.Contexts context, InputToAction.MouseAction key)
 	{
-		if(key == InputToAction.MouseActions.None)
+		if(key == InputToAction.MouseAction.None)
 		{
 			Logger.ErrorFormat( UILog.OPTIONS, "GetActionsFromMouseAction - a mouse key of None was supplied" );
 			return null;
@@ -1097,19 +1097,19 @@ public class InputManager : RegistrySingleton<InputManager>
 		// mouse version.
 		if(inputToActionContext.leftKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.leftKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.leftKey, InputToAction.ActionIndex.None, key, InputToAction.MouseAction.None) );
 		}
 		else if(inputToActionContext.rightKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.rightKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.rightKey, InputToAction.ActionIndex.None, key, InputToAction.MouseAction.None) );
 		}
 		else if(inputToActionContext.upKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.upKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.upKey, InputToAction.ActionIndex.None, key, InputToAction.MouseAction.None) );
 		}
 		else if(inputToActionContext.downKey.key == key)
 		{
-			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.downKey, InputToAction.ActionIndex.None, key, InputToAction.MouseActions.None) );
+			outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.downKey, InputToAction.ActionIndex.None, key, InputToAction.MouseAction.None) );
 		}
 		else
 		{
@@ -1117,7 +1117,7 @@ public class InputManager : RegistrySingleton<InputManager>
 			{
 				if(inputToActionContext.actions[ i ].key == key)
 				{
-					outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.action, inputToActionContext.actions[ i ].action, key, InputToAction.MouseActions.None) );
+					outList.Add( new InputToAction.KeyBinding(context, InputToAction.DirectionalKeys.action, inputToActionContext.actions[ i ].action, key, InputToAction.MouseAction.None) );
 				}
 			}
 		}
@@ -1264,12 +1264,12 @@ public class InputManager : RegistrySingleton<InputManager>
 		return instance.Key( action );
 	}	
 
-	public static InputToAction.MouseActions MouseAction(InputToAction.ActionIndex action, InputToAction.Contexts context)
+	public static InputToAction.MouseAction MouseAction(InputToAction.ActionIndex action, InputToAction.Contexts context)
 	{
 		if ( action == InputToAction.ActionIndex.None ||
 				 instance.m_CurrentContextIndex != context )
 		{
-			return InputToAction.MouseActions.None;
+			return InputToAction.MouseAction.None;
 		}
 		
 		return instance.MouseAction( action );

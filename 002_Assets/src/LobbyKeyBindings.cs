@@ -42,7 +42,7 @@ public class KeyBindingCommand
 	/// fallback for key names.
 	/// </summary>
 	public InputToAction.InputContext contextIndex; 
-	public InputToAction.KeyBindingIndex keyIndex;
+	public InputToAction.BindingKeySlot keyIndex;
 	public InputToAction.ActionIndex actionIndex; // used for getting key names when the KeyBindingIndex isn't enough
 	public TextID commandText;
 }

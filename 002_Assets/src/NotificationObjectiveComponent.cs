@@ -17,7 +17,7 @@ public class NotificationObjectiveComponent : MonoBehaviour {
 		Tertiary
 	}
 	
-	public InputToAction.KeyIndex[] keyIndexes;
+	public InputToAction.BindingKeySlot[] keyIndexes;
 	public InputToAction.ActionIndex[] actionIndexes;
 	
 	private string notificationText;

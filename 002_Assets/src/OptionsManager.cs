@@ -511,7 +511,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
             // Key encoding: mouse keys are stored as mouseKey + 1, keyboard keys as KeyCode + 16.
             // Example: mouse button 0 gives 1; KeyCode 97 gives 113. GetKeyBinding decodes with
             // the same offsets.
-            newKeyBinding.key = (short)((keyBinding.mouseKey != InputToAction.Cao.None) ? ((int)(keyBinding.mouseKey + 1)) : ((int)keyBinding.keyboardKey + 16));
+            newKeyBinding.key = (short)((keyBinding.mouseKey != InputToAction.MouseAction.None) ? ((int)(keyBinding.mouseKey + 1)) : ((int)keyBinding.keyboardKey + 16));
             // Context and command together identify a binding; at most one entry per pair is kept,
             // so an existing one only gets its key replaced.
             int num = Array.FindIndex<SavedKeyBinding>(networkUserClientState.Account.m_Options.keyBindings, (SavedKeyBinding item) => item.contextIndex == newKeyBinding.contextIndex && item.command == newKeyBinding.command);
@@ -548,7 +548,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
                 {
                     // Keys below 16 decode as mouse with no keyboard key; 16 and above decode as
                     // keyboard with the mouse key set to -1.
-                    keyBinding.mouseKey = (InputToAction.Cao)((key < 16) ? (key - 1) : -1);
+                    keyBinding.mouseKey = (InputToAction.MouseAction)((key < 16) ? (key - 1) : -1);
                     keyBinding.keyboardKey = ((key >= 16) ? ((KeyCode)(key - 16)) : KeyCode.None);
                     return true;
                 }

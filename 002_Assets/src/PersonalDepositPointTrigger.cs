@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using global::UnityEngine;
 using TextArguments = Cxq;
 using InputContext = InputToAction.Czn;
-using InputActionKind = InputToAction.Cco;
+using InputActionKind = InputToAction.BindingKeySlot;
 using KeyNameFormat = InputToAction.Cdo;
 
 /// <summary>

@@ -178,7 +178,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		yield return new WaitForSeconds(elementShowTime);
 		DeactivateAll();
 
-		string notification = System.String.Format(TextManager.Text(TextID.TutorialPromptLoadoutMenu), InputManager.GetKeyName(InputToAction.InputMode.InGame, InputToAction.BindingType.action, InputToAction.ActionIndex.EquipmentToolTips, InputToAction.KeyNameFormat.ShortName));
+		string notification = System.String.Format(TextManager.Text(TextID.TutorialPromptLoadoutMenu), InputManager.GetKeyName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.EquipmentToolTips, InputToAction.ActionNameFormat.ShortName));
 		SNotifications.SecondaryNotification(notification, true, 10, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 	}
 
@@ -1044,7 +1044,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		// A form change while the key is held counts as a fresh press, so the tooltips are rebuilt
 		// for the new form.
 		bool resetTimer = m_IsInVehicle != isInVehicle;
-		if (InputManager.IsActionHeld(InputToAction.ActionIndex.EquipmentToolTips, InputToAction.InputMode.InGame))
+		if (InputManager.IsActionHeld(InputToAction.ActionIndex.EquipmentToolTips, InputToAction.InputContext.InGame))
 		{
 			if (m_VHeld == false || resetTimer)
 			{

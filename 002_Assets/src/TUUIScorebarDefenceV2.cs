@@ -126,11 +126,11 @@ public class TUUIScorebarDefenceV2HUDElement_Label : TUUIScorebarDefenceV2HUDEle
         // The localised text is used first, then the trigger's hardcoded text; when both are blank
         // the label keeps its old text.
         string text = talneria.TextManager.Text(this.hudElementTrigger.textID);
-        if (talneria.Cgh.IsNullOrWhiteSpace(text))
+        if (Cgh.IsNullOrWhiteSpace(text))
         {
             text = this.hudElementTrigger.hardcodedText;
         }
-        if (!talneria.Cgh.IsNullOrWhiteSpace(text))
+        if (!Cgh.IsNullOrWhiteSpace(text))
         {
             UILabel label = this.GetComponent<UILabel>();
             if (label)

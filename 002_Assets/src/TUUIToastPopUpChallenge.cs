@@ -27,15 +27,15 @@ public class TUUIToastPopUpChallenge : TUUIToastPopUpBase
     private void Update()
     {
         // Key presses are ignored while chat has input focus, so typing Y or N does not answer.
-        if (InputManager.CurrentContext() == InputToAction.TCC.Chat)
+        if (InputManager.CurrentContext() == InputToAction.InputContext.Chat)
         {
             return;
         }
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.InputContext.InGame))
         {
             this.OnYesClicked();
         }
-        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.TCC.InGame))
+        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.InputContext.InGame))
         {
             this.OnNoClicked();
         }

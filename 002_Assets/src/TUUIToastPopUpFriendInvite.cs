@@ -22,15 +22,15 @@ public class TUUIToastPopUpFriendInvite : TUUIToastPopUpBase
     private void Update()
     {
         // Chat context blocks key answers so typed letters are not read as replies.
-        if (InputManager.CurrentContext() == InputToAction.TCC.Chat)
+        if (InputManager.CurrentContext() == InputToAction.InputContext.Chat)
         {
             return;
         }
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.InputContext.InGame))
         {
             OnYesClicked();
         }
-        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.TCC.InGame))
+        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.InputContext.InGame))
         {
             OnNoClicked();
         }

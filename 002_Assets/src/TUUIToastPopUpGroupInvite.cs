@@ -28,16 +28,16 @@ public class TUUIToastPopUpGroupInvite : TUUIToastPopUpBase
 
     private void Update()
     {
-        if (InputManager.CurrentContext() == InputToAction.TCC.Chat)
+        if (InputManager.CurrentContext() == InputToAction.InputContext.Chat)
         {
             return;
         }
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.InputContext.InGame))
         {
             OnYesClicked();
         }
         else 
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.InputContext.InGame))
         {
             OnNoClicked();
         }

@@ -86,15 +86,15 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
         {
             return;
         }
-        if (InputManager.CurrentContext() == InputToAction.TCC.Chat)
+        if (InputManager.CurrentContext() == InputToAction.InputContext.Chat)
         {
             return;
         }
-        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.TCC.InGame))
+        if (InputManager.IsActionPressed(InputToAction.ActionIndex.YKey, InputToAction.InputContext.InGame))
         {
             this.OnYesClicked();
         }
-        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.TCC.InGame))
+        else if (InputManager.IsActionPressed(InputToAction.ActionIndex.NKey, InputToAction.InputContext.InGame))
         {
             this.OnNoClicked();
         }

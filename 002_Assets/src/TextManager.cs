@@ -69,7 +69,7 @@ public class LocalizedString
         ls.localizedText = first.GetLocalizedText() + separator + second.GetLocalizedText();
         return ls;
     }
-    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex actionIndex, InputToAction.KeyIndex keyIndex)
+    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex actionIndex, InputToAction.BindingKeySlot keyIndex)
     {
         // Only looks up a key name when the text has placeholders to fill.
         int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
@@ -84,7 +84,7 @@ public class LocalizedString
             return LocalizedString.New(textid, new object[0]).GetLocalizedText();
         }
     }
-    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex[] actionIndices, InputToAction.KeyIndex[] keyIndices)
+    public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex[] actionIndices, InputToAction.BindingKeySlot[] keyIndices)
     {
         int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
         if (count > 0 && actionIndices != null && keyIndices != null)

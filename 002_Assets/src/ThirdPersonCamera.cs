@@ -223,7 +223,7 @@ public class ThirdPersonCamera : MonoBehaviour
         {
             float amountPressed = 0;
 
-            amountPressed = m_MouseZoomSpeed * Time.deltaTime * InputManager.GetZoom(InputToAction.InputMode.InGame);
+            amountPressed = m_MouseZoomSpeed * Time.deltaTime * InputManager.GetZoom(InputToAction.InputContext.InGame);
 
             // Zoom is negative distance behind the target: 0 is closest and m_MaxZoom (-15) is
             // farthest, so the clamp takes the lower bound first.

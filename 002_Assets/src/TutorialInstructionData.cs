@@ -121,7 +121,7 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 	public TextID textId;
 	public TextID autobotTextId;
 	public TextID decepticonTextId;
-	public InputToAction.CCO[] keyIndexes;
+	public InputToAction.BindingKeySlot[] keyIndexes;
 	public InputToAction.ActionIndex[] actionIndexes;
 	public string debugText;
 	public PopupType popupType;
@@ -180,8 +180,8 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 			var keyNames = new string[numFormatParams];
 			for (int i = 0; i < actionIndexes.Length; i++)
 			{
-				keyNames[i] = InputManager.GetKeyName(InputToAction.CONTEXT.InGame, keyIndexes[i],
-													  actionIndexes[i], InputToAction.NameSource.ShortName);
+				keyNames[i] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndexes[i],
+													  actionIndexes[i], InputToAction.ActionNameFormat.ShortName);
 			}
 			
 			return LocalizedText.New(GetTextID(ClientFunctions.GetFactionClient()), keyNames).GetLocalizedText();

@@ -8,6 +8,6 @@ public class TutorialLockControlsComponent : TutorialActionComponent
 	/// </summary>
 	public override void DoActions(GameObject a, params object[] data)
 	{
-		InputManager.PushContext(InputToAction.CONTEXT.NoInputWithPause);
+		InputManager.PushContext(InputToAction.InputContext.NoInputWithPause);
 	}
 }

@@ -15,19 +15,19 @@ public class TutorialRestrictControlsComponent : TutorialActionComponent
 		// Disables everything with the option of movement
 		if (m_resetPreviousRestrictions)
 		{
-			InputManager.DisableAllAndEnableSpecificActions(InputToAction.CONTEXT.InGame, m_permittedActions, m_allowMovement);
+			InputManager.DisableAllAndEnableSpecificActions(InputToAction.InputContext.InGame, m_permittedActions, m_allowMovement);
 		}
 		// Simply makes sure that these actions are enabled. May be considered a bug, but it is the designers intention
 		else
 		{
 			foreach (InputToAction.ActionIndex actionIndex in m_permittedActions)
 			{
-				InputManager.SetActionEnabledState(InputToAction.CONTEXT.InGame, actionIndex, true);
+				InputManager.SetActionEnabledState(InputToAction.InputContext.InGame, actionIndex, true);
 			}
 		}
 
 		// Update internal states with new method.
-		InputManager.SetContext(InputToAction.CONTEXT.InGame);
+		InputManager.SetContext(InputToAction.InputContext.InGame);
 		SetComplete(a);
 	}
 }

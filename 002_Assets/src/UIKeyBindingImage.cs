@@ -9,9 +9,9 @@ public class UIKeyBindingImage : MonoBehaviour
 	public UILabel m_label;
 	public bool CapitalizeKeyName;
 	[SerializeField]
-	private InputToAction.InputContextIndex contextIndex = InputToAction.InputContextIndex.InGame;
+	private InputToAction.InputContext contextIndex = InputToAction.InputContext.InGame;
 	[SerializeField]
-	private InputToAction.KeyIndex keyIndex;
+	private InputToAction.BindingKeySlot keyIndex;
 	[SerializeField]
 	private InputToAction.KeyNameType keyNameType = InputToAction.KeyNameType.Acronym;
 	[SerializeField]

@@ -117,8 +117,8 @@ public class UIKeyBindings : MonoBehaviour
         // Entry names use the group name while action names use the context, for example
         // "Group.Fire" versus "Vehicle.Fire"; ReloadKeyBindings and FindFunctionName map one to
         // the other through the ActionName property.
-        string entryName = group.groupName + "." + ((command.keyIndex == InputToAction.KeyIndex.action) ? command.actionIndex.ToString() : command.keyIndex.ToString());
-        string keyName = InputManager.GetKeyName(command.contextIndex, command.keyIndex, command.actionIndex, InputToAction.KeyNameFormat.FullName);
+        string entryName = group.groupName + "." + ((command.keyIndex == InputToAction.BindingKeySlot.action) ? command.actionIndex.ToString() : command.keyIndex.ToString());
+        string keyName = InputManager.GetKeyName(command.contextIndex, command.keyIndex, command.actionIndex, InputToAction.ActionNameFormat.FullName);
 
         GameObject newBinding = Utility.AddChild(KeyBindingPanel, KeyBindingEntryPrefab);
         newBinding.name = entryName;
@@ -183,7 +183,7 @@ public class UIKeyBindings : MonoBehaviour
             string action = GetProperty<string>(entry.name, "ActionName");
             if (!string.IsNullOrWhiteSpace(action))
             {
-                SetProperty(action, "Key", InputManager.GetKeyName(GetKeyChangeFromActionName(action), true, InputToAction.KeyNameFormat.FullName));
+                SetProperty(action, "Key", InputManager.GetKeyName(GetKeyChangeFromActionName(action), true, InputToAction.ActionNameFormat.FullName));
                 SetProperty(action, "Selected", false);
                 SetProperty(action, "Empty", false);
             }
@@ -196,9 +196,9 @@ public class UIKeyBindings : MonoBehaviour
         return GetActionName(keyChange.contextIndex, keyChange.keyIndex, keyChange.actionIndex);
     }
 
-    private string GetActionName(InputToAction.ContextIndex context, InputToAction.KeyIndex key, InputToAction.ActionIndex action)
+    private string GetActionName(InputToAction.InputContext context, InputToAction.BindingKeySlot key, InputToAction.ActionIndex action)
     {
-        return context.ToString() + "." + ((key == InputToAction.KeyIndex.action) ? action.ToString() : key.ToString());
+        return context.ToString() + "." + ((key == InputToAction.BindingKeySlot.action) ? action.ToString() : key.ToString());
     }
 
     /// <summary>
@@ -215,12 +215,12 @@ public class UIKeyBindings : MonoBehaviour
             return new InputToAction.KeyChange();
         }
         InputToAction.KeyChange keyChange = new InputToAction.KeyChange();
-        keyChange.contextIndex = (InputToAction.ContextIndex)Enum.Parse(typeof(InputToAction.ContextIndex), actionParams[0]);
-        keyChange.keyIndex = InputToAction.KeyIndex.action;
+        keyChange.contextIndex = (InputToAction.InputContext)Enum.Parse(typeof(InputToAction.InputContext), actionParams[0]);
+        keyChange.keyIndex = InputToAction.BindingKeySlot.action;
         keyChange.actionIndex = InputToAction.ActionIndex.None;
-        if (Enum.IsDefined(typeof(InputToAction.KeyIndex), actionParams[1]))
+        if (Enum.IsDefined(typeof(InputToAction.BindingKeySlot), actionParams[1]))
         {
-            keyChange.keyIndex = (InputToAction.KeyIndex)Enum.Parse(typeof(InputToAction.KeyIndex), actionParams[1]);
+            keyChange.keyIndex = (InputToAction.BindingKeySlot)Enum.Parse(typeof(InputToAction.BindingKeySlot), actionParams[1]);
         }
         else
         {
@@ -361,7 +361,7 @@ public class UIKeyBindings : MonoBehaviour
         // Filter Key Bindings that doesn't get to be validated (e.g. Escape key)
         foreach (ActionCommand hiddenCommand in keyBindingTable.hiddenCommands)
         {
-            keyChangesList.RemoveAll(x => x.contextIndex == hiddenCommand.contextIndex && x.keyIndex == InputToAction.KeyIndex.action && x.actionIndex == hiddenCommand.actionIndex);
+            keyChangesList.RemoveAll(x => x.contextIndex == hiddenCommand.contextIndex && x.keyIndex == InputToAction.BindingKeySlot.action && x.actionIndex == hiddenCommand.actionIndex);
         }
 
         // Remove Duplicates within keyChangesList that are already in changedKeys
@@ -385,7 +385,7 @@ public class UIKeyBindings : MonoBehaviour
         }
 
         // Special Workaround to filter grouped connected actions shown as empty on the table, but triggering availability of grouped actions
-        if (selectedKeyChange.keyIndex == InputToAction.KeyIndex.action)
+        if (selectedKeyChange.keyIndex == InputToAction.BindingKeySlot.action)
         {
             // Bot and vehicle groups may share keys with each other; a key from the other group is
             // not treated as a conflict.
@@ -473,7 +473,7 @@ public class UIKeyBindings : MonoBehaviour
         changedKeys.RemoveAll(x => x.HasSameCommand(keyChange));
         changedKeys.Add(keyChange);
         string actionName = GetActionName(keyChange);
-        string newKeyName = InputManager.GetKeyName(keyChange, false, InputToAction.KeyNameFormat.FullName);
+        string newKeyName = InputManager.GetKeyName(keyChange, false, InputToAction.ActionNameFormat.FullName);
         SetProperty(actionName, "Key", newKeyName);
         SetProperty(actionName, "Empty", false);
         SetProperty(selectedAction, "Selected", false);
@@ -544,7 +544,7 @@ public class UIKeyBindings : MonoBehaviour
             InputManager.SaveUserDefinedKey(keyChange);
 
             // Apply modifications to the grouped action commands
-            if (keyChange.keyIndex == InputToAction.KeyIndex.action)
+            if (keyChange.keyIndex == InputToAction.BindingKeySlot.action)
             {
                 // Connected actions take the same key as their bound action; only the first group
                 // that matches is used.
@@ -554,7 +554,7 @@ public class UIKeyBindings : MonoBehaviour
                     {
                         foreach (ActionCommand connectedActionCommand in connectedCommandsGroup.connectedActions)
                         {
-                            InputToAction.KeyChange connectedKeyChange = new InputToAction.KeyChange(connectedActionCommand.contextIndex, InputToAction.KeyIndex.action, connectedActionCommand.actionIndex, keyChange.keyboardKey, keyChange.mouseKey);
+                            InputToAction.KeyChange connectedKeyChange = new InputToAction.KeyChange(connectedActionCommand.contextIndex, InputToAction.BindingKeySlot.action, connectedActionCommand.actionIndex, keyChange.keyboardKey, keyChange.mouseKey);
                             InputManager.SaveUserDefinedKey(connectedKeyChange);
                         }
                         break; // inner foreach

@@ -24,7 +24,7 @@ public class UIKnowledgeBasePopup : TUUIBaseScene
     private class KnowledgeBaseSubEntry
     {
         public TextID titleTextID;
-        public InputToAction.Cco[] keyIndexes;
+        public InputToAction.BindingKeySlot[] keyIndexes;
         public InputToAction.ActionIndex[] actionIndexes;
         [HideInInspector] public UIToggle toggle;
         public TextID bodyTextID;

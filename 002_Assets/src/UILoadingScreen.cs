@@ -23,7 +23,7 @@ public class UILoadingScreen : MonoBehaviour
 		InputToAction.ActionIndex.BuffPanel,
 		InputToAction.ActionIndex.LockOn
 	};
-	public static InputToAction.KeyIndex[] keyIndexes = new InputToAction.KeyIndex[3];
+	public static InputToAction.BindingKeySlot[] keyIndexes = new InputToAction.BindingKeySlot[3];
 	public static string m_botPrefabName = null;
 	public static GameObject m_botPrefab = null;
 	public static BotRig m_BotRig = BotRig.RigA;

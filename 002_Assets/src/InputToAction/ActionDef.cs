@@ -6,13 +6,13 @@ namespace InputToAction
 	[Serializable]
 	public class ActionDef
 	{
-		public Cao m_MouseAction;
+		public MouseAction m_MouseAction;
 
 		public KeyCode key;
 
 		public ActionIndex action;
 
-		public Cbo modifier;
+		public KeyModifiers modifier;
 
 		/// <summary>
 		/// The Context toggles never change this for entries bound to Escape.

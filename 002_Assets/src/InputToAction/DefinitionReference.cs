@@ -10,19 +10,19 @@ namespace InputToAction
 	{
 		public Czn contextIndex;
 
-		public Cco keyIndex;
+		public BindingKeySlot keyIndex;
 
 		public UnityEngine.KeyCode keyboardKey;
 
 		public ActionIndex actionIndex = ActionIndex.None;
 
-		public Cao mouseKey = Cao.None;
+		public MouseAction mouseKey = MouseAction.None;
 
 		public DefinitionReference()
 		{
 		}
 
-		public DefinitionReference(Czn context, Cco key = Cco.action, ActionIndex action = ActionIndex.None, UnityEngine.KeyCode keyboard = UnityEngine.KeyCode.None, Cao mouse = Cao.None)
+		public DefinitionReference(Czn context, BindingKeySlot key = BindingKeySlot.action, ActionIndex action = ActionIndex.None, UnityEngine.KeyCode keyboard = UnityEngine.KeyCode.None, MouseAction mouse = MouseAction.None)
 		{
 			contextIndex = context;
 			keyIndex = key;

@@ -101,6 +101,7 @@ namespace InputToAction
 	[EnumMaskFlag(EnumMaskFlagMode.ShowHexAndToggle)]
 	public enum KeyModifiers : byte
 	{
+		None = 0,
 		LeftShift = 1,
 		RightShift = 2,
 		LeftAlt = 4,
