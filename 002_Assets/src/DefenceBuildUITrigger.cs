@@ -344,6 +344,6 @@ public class DefenceBuildUITrigger: ContextTrigger
             Gizmos.DrawCube(Vector3.zero, new Vector3(20f, 1f, 20f));
         }
         
-        Utility.DrawArrow(transform.position, transform.position+ transform.forward*3f, Color.blue, 16f, 1f, 0.5f);
+        DebugDraw.DrawArrow(transform.position, transform.position+ transform.forward*3f, Color.blue, 16f, 1f, 0.5f);
     }
 }

@@ -1242,12 +1242,12 @@ public class GroundVehicle : MonoBehaviour
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get NetPlayerClient script");
 		}
-		m_SimpleBotStatInterface = ComponentUtils.GetComponentInParents<SimpleBotStatInterface>(this);
+		m_SimpleBotStatInterface = Cff.GetComponentInParents<SimpleBotStatInterface>(this);
 		if (m_SimpleBotStatInterface == null)
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get SimpleBotStatInterface");
 		}
-		m_CombatEffect = ComponentUtils.GetComponentInParents<CombatEffect>(this);
+		m_CombatEffect = Cff.GetComponentInParents<CombatEffect>(this);
 		if (m_CombatEffect == null)
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get CombatEffect");

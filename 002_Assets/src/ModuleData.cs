@@ -157,8 +157,8 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
         m_ChanceToApply.Init(1f, 1f);
         m_SpecialHealthDamage.Init(100f, 200f);
         m_SpecialShieldDamage.Init(100f, 200f);
-        Utility.Unused(m_HealthRating);
-        Utility.Unused(m_ShieldRating);
+        Cvf.Unused(m_HealthRating);
+        Cvf.Unused(m_ShieldRating);
     }
 
     public int GetItemUID()

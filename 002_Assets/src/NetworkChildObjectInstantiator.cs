@@ -27,7 +27,7 @@ public class NetworkChildObjectInstantiator : uLink.MonoBehaviour {
 			
 			// The prefabs are passed by name, so each prefab's name must match a prefab the
 			// network instantiation can find.
-			GameUtils.InstantiateNetworkChildObject(owner, parent.transform, proxyPrefab.transform.name, ownerPrefab.transform.name, creatorPrefab.transform.name);
+			NetworkObjectUtil.InstantiateNetworkChildObject(owner, parent.transform, proxyPrefab.transform.name, ownerPrefab.transform.name, creatorPrefab.transform.name);
 		}
 	}
 	public NetworkChildObjectInstantiator.NetworkObject[] networkObjects;

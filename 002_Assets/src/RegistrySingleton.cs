@@ -17,7 +17,7 @@ public abstract class RegistrySingleton<T> : uLink.MonoBehaviour where T : Regis
 
 	public static void InstantiateSingleton()
 	{
-		Util.Unused<T>(instance);
+		Cvf.Unused<T>(instance);
 	}
 
 	public static T instance

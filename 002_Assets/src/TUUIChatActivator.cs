@@ -95,7 +95,7 @@ public class TUUIChatActivator : MonoBehaviour
 	/// </summary>
 	public void OnSubmit()
 	{
-		string rawText = StringHelper.StripSymbols(this.input.value);
+		string rawText = NGUIText.StripSymbols(this.input.value);
 		if (!string.IsNullOrEmpty(rawText))
 		{
 			if (!this.windowChat.SendChat(rawText))
@@ -115,7 +115,7 @@ public class TUUIChatActivator : MonoBehaviour
 	/// </summary>
 	public void OnSubmitKeepFocus()
 	{
-		string rawText = StringHelper.StripSymbols(this.input.value);
+		string rawText = NGUIText.StripSymbols(this.input.value);
 		if (!string.IsNullOrEmpty(rawText))
 		{
 			this.windowChat.SendChat(rawText);

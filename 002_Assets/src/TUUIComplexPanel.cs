@@ -71,7 +71,7 @@ public class TUUIComplexPanel : MonoBehaviour
             int leftOffset = 0;
             if (leftPanel)
             {
-                Bounds leftBounds = Cqk.CalculateAbsoluteWidgetBounds(leftPanel.transform);
+                Bounds leftBounds = NGUIMath.CalculateAbsoluteWidgetBounds(leftPanel.transform);
                 Vector3 leftMin = c.cachedCamera.WorldToScreenPoint(leftBounds.min);
                 Vector3 leftMax = c.cachedCamera.WorldToScreenPoint(leftBounds.max);
                 leftOffset = Mathf.FloorToInt(leftMax.x - leftMin.x);
@@ -80,7 +80,7 @@ public class TUUIComplexPanel : MonoBehaviour
             int rightOffset = 0;
             if (rightPanel)
             {
-                Bounds rightBounds = Cqk.CalculateAbsoluteWidgetBounds(rightPanel.transform);
+                Bounds rightBounds = NGUIMath.CalculateAbsoluteWidgetBounds(rightPanel.transform);
                 Vector3 rightMin = c.cachedCamera.WorldToScreenPoint(rightBounds.min);
                 Vector3 rightMax = c.cachedCamera.WorldToScreenPoint(rightBounds.max);
                 rightOffset = Mathf.FloorToInt(rightMax.x - rightMin.x);

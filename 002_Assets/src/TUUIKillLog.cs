@@ -215,7 +215,7 @@ public class TUUIKillLog : MonoBehaviour
             }
 
             // Instantiate new kill log entry at the top
-            GameObject killLogInstance = GameObjectUtils.AddChild(gameObject, killLogInstancePrefab);
+            GameObject killLogInstance = NGUITools.AddChild(gameObject, killLogInstancePrefab);
 
             TUUIKillLogInstance killLogInstanceComponent = killLogInstance.GetComponent<TUUIKillLogInstance>();
             killLogInstanceComponent.SetDealer(killItemData.dealer);

@@ -52,7 +52,7 @@ public class TUUISelectorHUDManager : MonoBehaviour
             }
         }
 
-        GameObject selectorHUDPanel = GuiTools.AddChild(gameObject, selectorHUDPrefab);
+        GameObject selectorHUDPanel = NGUITools.AddChild(gameObject, selectorHUDPrefab);
 
         TUUISelectorHUD selectorHUDComponent = selectorHUDPanel.GetComponent<TUUISelectorHUD>();
         selectorHUDComponent.owningObject = message.owningObject;

@@ -96,7 +96,7 @@ public class TUUIToastPopUp : MonoBehaviour
             return null;
         }
         GameObject p = GetPrefabFromType(popUpEvent.toastType);
-        GameObject gameObject = CommonInstantiate.AddChild(base.gameObject, p);
+        GameObject gameObject = NGUITools.AddChild(base.gameObject, p);
         gameObject.transform.localPosition = Vector3.zero;
         gameObject.transform.localRotation = Quaternion.identity;
         gameObject.transform.localScale = Vector3.one;

@@ -1,6 +1,4 @@
 using System.Linq;
-using Common;
-using Common.Logging;
 using UnityEngine;
 
 /// <summary>

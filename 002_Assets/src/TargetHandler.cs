@@ -200,8 +200,8 @@ public class TargetHandler : MonoBehaviour {
     if (Calc2DTargetRect(transform.position + m_TargetCentre, ref m_ScreenRect)) {
       m_TargetRect = new Rect(m_ScreenRect);
       // Hit testing uses the unadjusted m_ScreenRect; only the copy is aspect corrected.
-      Utility.AdjustRectangleForAspectRatio(ref m_TargetRect, false); // target rect only used for display purposes
-      bool hits = Utility.RectangleIntersectsRectangle(sightsRect, m_ScreenRect);
+      MathExtensions.AdjustRectangleForAspectRatio(ref m_TargetRect, false); // target rect only used for display purposes
+      bool hits = MathExtensions.RectangleIntersectsRectangle(sightsRect, m_ScreenRect);
       return hits;
     }
 

@@ -288,7 +288,7 @@ public class Timeline : MonoBehaviour
             {
                 m_AudioGO = owner;
             }
-            string audioStringTagsReplaced = GameObjectUtil.GetEventNameWithTagsReplaced(a_cd.audioEventName, m_AudioGO);
+            string audioStringTagsReplaced = AudioEventTags.GetEventNameWithTagsReplaced(a_cd.audioEventName, m_AudioGO);
 
             GameObject gameObjectForAudio = owner;
 

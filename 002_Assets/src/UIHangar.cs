@@ -243,7 +243,7 @@ public class UIHangar : TUUIBaseScene
 		{
 			GameObject UIRoot = TUUIRoot.instance.gameObject;
 			
-			GameObject UIHud = Game.Utility.Utility.FindChildGameObjectByName(UIRoot, "UIHud", true);
+			GameObject UIHud = Cpf.FindChildGameObjectByName(UIRoot, "UIHud", true);
 					
 			// The camera is restored before the HUD is shown again, and only if this instance
 			// disabled it.
@@ -496,7 +496,7 @@ public class UIHangar : TUUIBaseScene
             if (!loggingOut)
             {
                 AudioManager.PlayMusic(lastTrack);
-                string mixer = Game.Utility.GameMode.GetAudioMixerPresetForCurrentGameMode();
+                string mixer = GameModeAudio.GetAudioMixerPresetForCurrentGameMode();
 
                 if (string.IsNullOrEmpty(mixer))
                     mixer = "Mixer_Ingame";
@@ -521,7 +521,7 @@ public class UIHangar : TUUIBaseScene
 		NetworkUserClient localUser = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
 
 		// We only want to be able to do this if we've seen it before (completed tutorial)
-		if (Game.Utility.TutorialSequence.GetTutorialState(localUser) == TutorialSequence.TutorialState.Complete)
+		if (TutorialSequence.GetTutorialState(localUser) == TutorialSequence.TutorialState.Complete)
 		{
 			TUUIDatastoreManager.instance.SetValue("Hangar.ShopRelicsTab", true);
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game.Progression;
-using Game.Utility;
 
 //--------------------------------------------------------------
 // Class: UIInGameMapScreen

@@ -104,7 +104,7 @@ public class UIKeyBindings : MonoBehaviour
 
     private void AddKeyBindingGroup(KeyBindingGroup group)
     {
-        GameObject newSep = Utility.AddChild(KeyBindingPanel, KeyBindingGroupPrefab);
+        GameObject newSep = NGUITools.AddChild(KeyBindingPanel, KeyBindingGroupPrefab);
         newSep.name = group.groupName;
         newSep.transform.localPosition = new Vector2(0, m_keyBindingCurrentY);
         m_keyBindingCurrentY -= groupHeight;
@@ -120,7 +120,7 @@ public class UIKeyBindings : MonoBehaviour
         string entryName = group.groupName + "." + ((command.keyIndex == InputToAction.BindingKeySlot.action) ? command.actionIndex.ToString() : command.keyIndex.ToString());
         string keyName = InputManager.GetKeyName(command.contextIndex, command.keyIndex, command.actionIndex, InputToAction.ActionNameFormat.FullName);
 
-        GameObject newBinding = Utility.AddChild(KeyBindingPanel, KeyBindingEntryPrefab);
+        GameObject newBinding = NGUITools.AddChild(KeyBindingPanel, KeyBindingEntryPrefab);
         newBinding.name = entryName;
         newBinding.transform.localPosition = new Vector2(0, m_keyBindingCurrentY);
         m_keyBindingCurrentY -= entryHeight;

@@ -169,7 +169,7 @@ public class UITutorialPointer : MonoBehaviour
     /// </summary>
     private Vector3 GetTargetPos(Config a, GameObject b)
     {
-        Bounds calcWidgetBounds = UtilsNGUI.CalculateAbsoluteWidgetBounds(b.transform);
+        Bounds calcWidgetBounds = NGUIMath.CalculateAbsoluteWidgetBounds(b.transform);
         Vector3 targetPos = calcWidgetBounds.center;
         targetPos.x += a.relativeHorizontalOffset * calcWidgetBounds.extents.x;
         targetPos.y += a.relativeVerticalOffset * calcWidgetBounds.extents.y;
