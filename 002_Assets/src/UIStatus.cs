@@ -6,7 +6,7 @@ using RepairPack = HangarItemData;
 public class UIStatus : TUUIBaseScene
 {
 	private static int m_selectedpowercoreslot = 0;
-	private WelreLia.Time m_time = new WelreLia.Time();
+	private ClockTime m_time = new ClockTime();
 	private static bool m_bCanDeploy = false;
 	private static float m_DeployTimer = 0.0F;
 	private Probe.Job m_currentRepairJob;
@@ -573,7 +573,7 @@ public class UIStatus : TUUIBaseScene
 
 
         SetProperty("Repairing", totalRepairTime > 0);
-        WelreLia.Time RepairTime = new WelreLia.Time();
+        ClockTime RepairTime = new ClockTime();
         
 	        for (int i = 0; i < 6 ; i++)
 	        {

@@ -1,0 +1,10 @@
+using System;
+
+namespace ExtendedQualitySettings
+{
+    /// <summary>The post processors a quality context turns on.</summary>
+    [Serializable]
+    public class Cso
+    {
+    }
+}
