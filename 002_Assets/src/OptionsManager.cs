@@ -63,7 +63,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
     {
         return new SavedKeyBinding
         {
-            contextIndex = (InputToAction.Czn)a.Read<byte>(new object[0]),
+            contextIndex = (InputToAction.InputContext)a.Read<byte>(new object[0]),
             command = a.Read<byte>(new object[0]),
             key = a.Read<short>(new object[0])
         };
@@ -497,7 +497,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
     /// Updates or appends a binding in the account options but does not send to the server; call
     /// UpdateKeyBindings to push changes.
     /// </summary>
-    public static void SetKeyBinding(InputToAction.Ceo keyBinding)
+    public static void SetKeyBinding(InputToAction.DefinitionReference keyBinding)
     {
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
@@ -529,12 +529,12 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         }
     }
 
-    public static bool GetKeyBinding(ref InputToAction.Ceo keyBinding)
+    public static bool GetKeyBinding(ref InputToAction.DefinitionReference keyBinding)
     {
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            InputToAction.Czn contextIndex = keyBinding.contextIndex;
+            InputToAction.InputContext contextIndex = keyBinding.contextIndex;
             // Must use the same command encoding as SetKeyBinding, or lookups will miss the stored
             // entries.
             byte command = (byte)(((int)keyBinding.keyIndex == 0) ? ((int)keyBinding.actionIndex + 5) : ((int)keyBinding.keyIndex - 1));

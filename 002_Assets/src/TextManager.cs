@@ -75,7 +75,7 @@ public class LocalizedString
         int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
         if (count > 0 && actionIndex != InputToAction.ActionIndex.None)
         {
-            string keyName = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndex, actionIndex, InputToAction.KeyNameType.ShortName);
+            string keyName = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndex, actionIndex, InputToAction.ActionNameFormat.ShortName);
             return LocalizedString.New(textid, keyName).GetLocalizedText();
         }
         else
@@ -100,7 +100,7 @@ public class LocalizedString
             // warning.
             for (int n = 0; n < actionIndices.Length && n < keyIndices.Length && n < count; ++n)
             {
-                keyNames[n] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndices[n], actionIndices[n], InputToAction.KeyNameType.ShortName);
+                keyNames[n] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndices[n], actionIndices[n], InputToAction.ActionNameFormat.ShortName);
             }
             // A string[] goes in as the whole params array, so each key name fills one placeholder
             // in order.

@@ -13,7 +13,7 @@ public class UIKeyBindingImage : MonoBehaviour
 	[SerializeField]
 	private InputToAction.BindingKeySlot keyIndex;
 	[SerializeField]
-	private InputToAction.KeyNameType keyNameType = InputToAction.KeyNameType.Acronym;
+	private InputToAction.ActionNameFormat keyNameType = InputToAction.ActionNameFormat.Acronym;
 	[SerializeField]
 	private InputToAction.ActionIndex actionIndex;
 	[SerializeField]
