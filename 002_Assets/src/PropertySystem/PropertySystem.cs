@@ -7,7 +7,6 @@ namespace PropertySystem
 	using Object = System.Object;
 	using Cxt = IPropertyHolder;
 	using Cglb = PropertyChangedHandler;
-	using Ceu = PropertySerializer;
 
 	public class Cyt : Exception
 	{
