@@ -1,3 +1,6 @@
+global using GameModeLoadInfo = GameModeImpl;
+global using GroundBridgeNode = GameModeImpl;
+global using GameMode = GameModeImpl;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -134,7 +137,7 @@ public class GameModeImpl : ScriptableObject, IGameMode
     /// <summary>
     /// Built from the per-faction limits, not from playerLimit.
     /// </summary>
-    public PlayerSettings.Limits playerLimits { get { return PlayerSettings.Limits.GetNew(autobotLimit, decepticonLimit); } }
+    public FactionCounts playerLimits { get { return FactionCounts.GetNew(autobotLimit, decepticonLimit); } }
 
 
     public bool hasTimeLimit

@@ -1,6 +1,4 @@
 using UnityEngine;
-using HarmonyResources;
-using LobbySystemShared;
 
 public class PhysicsObject : MonoBehaviour {
 	private Material material;

@@ -1,3 +1,5 @@
+global using DisplayNameValidator = PlayerDisplayName;
+global using Cxc = PlayerDisplayName;
 using System;
 using System.Text;
 using Logging;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Game.Progression.LevellingData;
-using JsonFx.Json;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Assets.Scripts.Game.Events.Systems;
 
 public class UIGarage : MonoBehaviour

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Progression;
-using Jboy.Localization;
-using Jboy.Messaging;
 using Logging;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;

@@ -1,0 +1,5 @@
+global using Chn = DamageOverrideChain;
+/// <summary>The damage override carried with a set of module effects (usually none).</summary>
+public class DamageOverrideChain
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>Difficulty of an energon quest.</summary>
+public enum EnergonQuestDifficulty
+{
+    Easy,
+    Medium,
+    Hard,
+}

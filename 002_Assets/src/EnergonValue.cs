@@ -1,0 +1,6 @@
+/// <summary>Kinds of energon a store holds.</summary>
+public enum EnergonValue
+{
+    Blue,
+    Red,
+}

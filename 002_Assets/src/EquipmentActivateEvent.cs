@@ -1,0 +1,5 @@
+/// <summary>Raised when an equipment slot is activated.</summary>
+public class EquipmentActivateEvent : Cueb
+{
+    public int equipmentSlot;
+}

@@ -1,0 +1,5 @@
+/// <summary>A capture point became the active one.</summary>
+public class GameAlertKOTHLocationActive : Cueb
+{
+    public KOTHCapturePointComponent capturePoint;
+}

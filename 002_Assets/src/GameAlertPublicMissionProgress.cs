@@ -1,0 +1,5 @@
+/// <summary>Progress (0..1) of the running public mission.</summary>
+public class GameAlertPublicMissionProgress : Cueb
+{
+    public float progress;
+}

@@ -1,0 +1,4 @@
+/// <summary>The raid's boss objective started.</summary>
+public class GameAlertStartBossObjective : Cueb
+{
+}

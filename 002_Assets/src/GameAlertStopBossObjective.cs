@@ -1,0 +1,4 @@
+/// <summary>The raid's boss objective ended.</summary>
+public class GameAlertStopBossObjective : Cueb
+{
+}

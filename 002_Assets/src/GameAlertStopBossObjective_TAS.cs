@@ -1,0 +1,4 @@
+/// <summary>The boss objective of the TAS mode ended.</summary>
+public class GameAlertStopBossObjective_TAS : Cueb
+{
+}

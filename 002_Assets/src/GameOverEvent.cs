@@ -1,0 +1,4 @@
+/// <summary>The match is over.</summary>
+public class GameOverEvent : Cueb
+{
+}

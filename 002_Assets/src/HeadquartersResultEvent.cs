@@ -1,0 +1,5 @@
+/// <summary>Shows or hides the headquarters timer.</summary>
+public class HeadquartersResultEvent : Cueb
+{
+    public bool active;
+}

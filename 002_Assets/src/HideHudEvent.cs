@@ -1,0 +1,4 @@
+/// <summary>Hides the HUD.</summary>
+public class HideHudEvent : Cueb
+{
+}

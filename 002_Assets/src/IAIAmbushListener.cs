@@ -1,0 +1,4 @@
+/// <summary>Told when an AI ambush starts.</summary>
+public interface IAIAmbushListener
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>Something that carries a colour tint.</summary>
+public interface IColourable
+{
+}

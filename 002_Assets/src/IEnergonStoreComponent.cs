@@ -1,0 +1,5 @@
+/// <summary>A component that stores energon of a kind.</summary>
+public interface IEnergonStoreComponent
+{
+    EnergonValue GetEnergonType();
+}

@@ -1,0 +1,4 @@
+/// <summary>Listens for events carrying a TEventParameter.</summary>
+public interface IEventListener<TEventParameter>
+{
+}

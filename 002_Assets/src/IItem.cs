@@ -1,0 +1,4 @@
+/// <summary>Something that can drop as loot.</summary>
+public interface IItem
+{
+}

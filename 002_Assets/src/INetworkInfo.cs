@@ -1,0 +1,4 @@
+/// <summary>A component that carries network information.</summary>
+public interface INetworkInfo
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>Something the HUD tracks.</summary>
+public interface ITrackedEntity
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>The player joined a matchmaking queue.</summary>
+public class InitJoinQueue : Cueb
+{
+}

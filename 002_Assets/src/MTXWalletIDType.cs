@@ -1,0 +1,6 @@
+/// <summary>Which wallet a balance belongs to.</summary>
+public enum MTXWalletIDType
+{
+    ACCOUNT,
+    CHARACTER,
+}

@@ -1,0 +1,5 @@
+/// <summary>A mining probe was deployed.</summary>
+public class MiningProbeDeployedEvent : Cueb
+{
+    public MiningProbe probe;
+}

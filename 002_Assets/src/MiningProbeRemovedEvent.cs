@@ -1,0 +1,5 @@
+/// <summary>A mining probe went away.</summary>
+public class MiningProbeRemovedEvent : Cueb
+{
+    public MiningProbe probe;
+}

@@ -1,0 +1,4 @@
+/// <summary>The category view of module data.</summary>
+public interface ModuleDataCategory
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>A music transition in progress.</summary>
+public class MusicTransition
+{
+}

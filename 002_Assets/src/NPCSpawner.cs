@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>Spawns NPCs for the tutorial triggers.</summary>
+public class NPCSpawner : MonoBehaviour
+{
+}

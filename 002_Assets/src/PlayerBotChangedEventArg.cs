@@ -1,0 +1,4 @@
+/// <summary>The local player's bot changed.</summary>
+public class PlayerBotChangedEventArg : Cueb
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>Flags of a player's progress state.</summary>
+[System.Flags]
+public enum PlayerProgressFlag
+{
+    None = 0,
+}

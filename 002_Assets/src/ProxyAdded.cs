@@ -1,0 +1,4 @@
+/// <summary>A player proxy was added.</summary>
+public class ProxyAdded : Cueb
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>The local player has respawned.</summary>
+public class RespawnCompleteEvent : Cueb
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>The local player's bot spawned.</summary>
+public class SelfSpawned : Cueb
+{
+}

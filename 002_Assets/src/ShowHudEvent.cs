@@ -1,0 +1,4 @@
+/// <summary>Shows the HUD again.</summary>
+public class ShowHudEvent : Cueb
+{
+}

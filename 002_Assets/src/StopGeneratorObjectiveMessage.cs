@@ -1,0 +1,4 @@
+/// <summary>The PvE generator objective ended.</summary>
+public class StopGeneratorObjectiveMessage : Cueb
+{
+}

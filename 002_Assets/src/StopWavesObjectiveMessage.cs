@@ -1,0 +1,4 @@
+/// <summary>The PvE waves objective ended.</summary>
+public class StopWavesObjectiveMessage : Cueb
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>An interaction over time stopped.</summary>
+public class TCMDInteractStop : Cueb
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>The player went away from the keyboard.</summary>
+public class TFAwayFromKeyboard : Cueb
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>Base of the TUUIEvent_* screen events sent on the event bus.</summary>
+public class TUUIEvent : Cueb
+{
+}

@@ -1,0 +1,5 @@
+/// <summary>Kinds of tooltip the tooltip scene shows.</summary>
+public enum TUUITooltipType
+{
+    Default,
+}

@@ -1,0 +1,4 @@
+/// <summary>The friends list's table of sections (friends, invitations).</summary>
+public class UIFriendsListTable : UITable
+{
+}

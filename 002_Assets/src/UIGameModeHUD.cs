@@ -1,0 +1,8 @@
+/// <summary>The game-mode HUD.</summary>
+public static class UIGameModeHUD
+{
+    public enum GameplayScoreBarType
+    {
+        None,
+    }
+}

@@ -1,0 +1,5 @@
+/// <summary>Errors of the chat (XMPP) connection.</summary>
+public enum XmppError
+{
+    None,
+}
