@@ -1,3 +1,5 @@
+global using ActionHelper = ActionExtensions;
+global using Crh = ActionExtensions;
 using System;
 using UnityEngine;
 public static class ActionExtensions

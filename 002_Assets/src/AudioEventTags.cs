@@ -1,3 +1,4 @@
+global using Cvl = AudioEventTags;
 using System;
 using System.Linq;
 using Logging;

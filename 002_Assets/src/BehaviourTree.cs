@@ -1,3 +1,7 @@
+global using CheckNode = Ckv;
+global using Composite = Cmv;
+global using ContainerOrDecorator = Cov;
+global using RepeatDecorator = Cjv;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

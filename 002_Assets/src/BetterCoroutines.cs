@@ -1,3 +1,5 @@
+global using Cgd = BetterCoroutines;
+global using CoroutineUtils = BetterCoroutines;
 using System;
 using System.Collections;
 

@@ -1,3 +1,6 @@
+global using Cfm = InternalConfigUtils;
+global using InstantiateUtils = InternalConfigUtils;
+global using ScriptableObjectUtility = InternalConfigUtils;
 using System;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using ComponentUtil = Cff;
 public static class Cff
 {
     /// <summary>

@@ -1,3 +1,4 @@
+global using Hsp = Cg;
 global using PlayerInventory = Cg;
 global using InventoryManager = Cg;
 global using InventoryHelper = Cg;

@@ -1,3 +1,4 @@
+global using Chp = CloakState;
 global using CloakedVehicleUpdate = PlayerStateForProxyVehicle;
 global using CloakedRobotUpdate = PlayerStateForProxyBot;
 using UnityEngine;

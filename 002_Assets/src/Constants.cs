@@ -1,3 +1,4 @@
+global using HangarSettings = Constants;
 /// <summary>
 /// Constants related to the item database
 /// </summary>

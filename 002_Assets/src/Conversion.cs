@@ -1,3 +1,4 @@
+global using Cdr = Conversion;
 using System;
 using UnityEngine;
 

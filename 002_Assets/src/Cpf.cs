@@ -1,3 +1,15 @@
+global using CodeUtility = Cpf;
+global using ComponentExtensions = Cpf;
+global using ComponentUtils = Cpf;
+global using GameObjectHelper = Cpf;
+global using GameObjectUtil = Cpf;
+global using GameObjectUtils = Cpf;
+global using LayerUtility = Cpf;
+global using ProjectUtilities = Cpf;
+global using RenderStateUtility = Cpf;
+global using TransformFinder = Cpf;
+global using TransformUtils = Cpf;
+global using UnityUtils = Cpf;
 using System.Collections.Generic;
 
 public static class Cpf

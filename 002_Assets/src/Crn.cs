@@ -1,3 +1,4 @@
+global using QueryParams = Crn;
 using System;
 using System.Collections.Generic;
 using System.Linq;

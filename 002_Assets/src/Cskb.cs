@@ -1,3 +1,4 @@
+global using WorldManager = Cskb;
 public static class Cskb
 {
 	private static void _ShowVideoPopup(string a, string b, bool c)

@@ -1,3 +1,4 @@
+global using CodeUtils = Cvf;
 public static class Cvf
 {
     public static void Unused<T>(this T value)

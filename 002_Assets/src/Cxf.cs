@@ -1,3 +1,5 @@
+global using CommonHelpers = Cxf;
+global using ListUtils = Cxf;
 global using CollectionUtil = Cxf;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+global using TimeUtil = DateTimeExtensions;
 using System;
 
 

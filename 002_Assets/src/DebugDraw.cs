@@ -1,3 +1,6 @@
+global using Debugging = DebugDraw;
+global using GizmoHelper = DebugDraw;
+global using WorldUtility = DebugDraw;
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;

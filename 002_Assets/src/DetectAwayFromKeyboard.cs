@@ -1,3 +1,4 @@
+global using Cc = DetectAwayFromKeyboard;
 using System;
 using System.Linq;
 using UnityEngine;

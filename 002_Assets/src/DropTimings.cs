@@ -1,3 +1,5 @@
+global using Cdm = DropTimings;
+global using SurrenderSettings = DropTimings;
 using UnityEngine;
 
 public static class DropTimings

@@ -1,3 +1,4 @@
+global using EnumUtil = EnumExtensions;
 using System;
 using System.ComponentModel;
 using System.Reflection;

@@ -1,3 +1,4 @@
+global using Cls = FactionWarStageUtility;
 using System;
 
 public class FactionWarStageUtility

@@ -1,3 +1,4 @@
+global using Cim = GameConfiguration;
 using UnityEngine;
 using Logging;
 

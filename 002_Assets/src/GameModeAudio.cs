@@ -1,3 +1,4 @@
+global using Ca = GameModeAudio;
 public class GameModeAudio {
   /// <summary>
   /// Each getter falls back to the type's default, or null, when no game mode is set.

@@ -1,3 +1,5 @@
+global using ConsumableRelatedUtil = HangarLogicHandler;
+global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;
 using UnityEngine;
 using System;

@@ -1,3 +1,4 @@
+global using RulesetDefs = MatchmakingSettings;
 global using QuickMatchSelection = MatchmakingSettings;
 global using Ckc = MatchmakingSettings;
 global using GameModeSelection = MatchmakingSettings;

@@ -1,3 +1,4 @@
+global using UtilsMatchRules = MatchmakingTypeExtensions;
 global using Cuc = MatchmakingTypeExtensions;
 using uLink;
 

@@ -1,3 +1,10 @@
+global using ExtensionsZone = MathExtensions;
+global using FIN = MathExtensions;
+global using MathUtil = MathExtensions;
+global using MathUtility = MathExtensions;
+global using MathfExt = MathExtensions;
+global using Mathx = MathExtensions;
+global using ScreenHelper = MathExtensions;
 global using Czg = MathExtensions;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+global using CreateCombinedMesh = MeshCombiner;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using Cph = NetworkHelper;
 using Logging;
 using UnityEngine;
 using uLink;

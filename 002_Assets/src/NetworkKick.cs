@@ -1,3 +1,4 @@
+global using Cet = NetworkKick;
 global using AfkDetection = NetworkKick;
 global using KickUtility = NetworkKick;
 global using Kick = NetworkKick;

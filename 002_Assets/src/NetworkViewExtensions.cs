@@ -1,3 +1,4 @@
+global using Cw = NetworkViewExtensions;
 using uLink;
 
 public static class NetworkViewExtensions

@@ -1,3 +1,10 @@
+global using Ccw = LeafTask;
+global using Cdw = BlockNode;
+global using Cgw = ConditionCheckTask;
+global using Chw = InstantTask;
+global using Cqv = Decorator;
+global using Cwv = SingleDecorator;
+global using Cxv = Task;
 using UnityEngine;
 using System;
 using Status = Civ;

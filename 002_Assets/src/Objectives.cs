@@ -1,3 +1,4 @@
+global using CTFCoreWrapper = Objectives;
 global using ObjectiveManager = Objectives;
 global using CcpLocal = Objectives;
 global using Ccp = Objectives;

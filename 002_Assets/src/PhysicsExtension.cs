@@ -1,3 +1,7 @@
+global using PhysicsConstants = PhysicsExtension;
+global using PhysicsUtils = PhysicsExtension;
+global using RaycastUtils = PhysicsExtension;
+global using SafeRaycasts = PhysicsExtension;
 global using Cxw = PhysicsExtension;
 using UnityEngine;
 using System;

@@ -1,3 +1,5 @@
+global using Ctw = Public;
+global using EnumUtils = Public;
 using UnityEngine;
 using System;
 

@@ -1,3 +1,5 @@
+global using Chars = StringExtensions;
+global using StringHelper = StringExtensions;
 global using Cgh = StringExtensions;
 global using StringUtil = StringExtensions;
 global using FormatHelper = StringExtensions;

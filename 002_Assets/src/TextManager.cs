@@ -1,3 +1,5 @@
+global using GameUtility = TextLookup;
+global using Lang = TextLookup;
 global using LocalizedTextID = LocalizedString;
 global using LocalizedText = LocalizedString;
 global using Cyq = TextLookup;

@@ -1,3 +1,4 @@
+global using Cih = TransformExtensions;
 using UnityEngine;
 public static class TransformExtensions
 {

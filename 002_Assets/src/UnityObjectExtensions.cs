@@ -1,3 +1,6 @@
+global using Ckh = UnityObjectExtensions;
+global using PrefabLink = UnityObjectExtensions;
+global using PrefabLinkUtils = UnityObjectExtensions;
 using UnityEngine;
 public static class UnityObjectExtensions
 {

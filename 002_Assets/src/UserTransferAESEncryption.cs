@@ -1,3 +1,4 @@
+global using Encryption = UserTransferAESEncryption;
 using System;
 using UnityEngine;
 using System.Security.Cryptography;

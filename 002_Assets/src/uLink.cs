@@ -1,3 +1,6 @@
+global using MessageType = Ccs;
+global using RigType = Cem;
+global using StagingTarget = Cis;
 global using Global = Cln;
 global using GameModeState = Cmo;
 global using GameModeManagerState = Cmo;

@@ -1,3 +1,4 @@
+global using Cvdb = CoreUtils.EnumerationUtils;
 using UnityEngine;
 using System;
 using System.Globalization;

@@ -1,3 +1,4 @@
+global using BuildPlatform = WelreLia.ClientConnectionPlatform;
 using System;
 
 namespace WelreLia

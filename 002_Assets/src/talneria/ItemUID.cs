@@ -1,3 +1,4 @@
+global using ItemUID = talneria.ItemUID;
 using System;
 
 namespace talneria
