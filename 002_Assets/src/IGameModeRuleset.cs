@@ -1,0 +1,5 @@
+global using RuleSet = IGameModeRuleset;
+// SKELETON
+public interface IGameModeRuleset
+{
+}
