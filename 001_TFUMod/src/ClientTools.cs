@@ -10,7 +10,7 @@ namespace TFUMod
     // Client-side host object: it creates the other client components, runs
     // the once-a-second match checks and handles the F6 (hangar menu), F8
     // (close the waiting screen, open spawn barriers) and F9 (diagnostics) keys.
-    public class ClientTools : MonoBehaviour
+    public class ClientTools : UnityEngine.MonoBehaviour
     {
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const InputToAction.InputContext PlayContext = (InputToAction.InputContext)1;

@@ -798,7 +798,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
     /// Returns the category if the component and all its children are of the same category; otherwise, returns UserVolumeCategoryImpl.Mixed.
     /// Registers all root components with a category.
     /// </summary>
-    private static UserVolumeCategoryImpl CategoriseComponents(MonoBehaviour monoBehaviour, FabricComponent[] children, UserVolumeCategoryImpl inheritedDefaultCategory)
+    private static UserVolumeCategoryImpl CategoriseComponents(UnityEngine.MonoBehaviour monoBehaviour, FabricComponent[] children, UserVolumeCategoryImpl inheritedDefaultCategory)
     {
         UserVolumeCategoryMarker marker = monoBehaviour.GetComponent<UserVolumeCategoryMarker>();
         if (marker != null)

@@ -1,5 +1,6 @@
 global using LoginSuccessData = Cdb;
 global using LoginResponseData = Cdb;
+global using LoginResponse = Cdb;
 /// <summary>
 /// This is the result of a successful login. The mock returns Faction.UNKNOWN as forcedFaction,
 /// with admin set.

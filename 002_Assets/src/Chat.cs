@@ -15,7 +15,7 @@ using TextType = Ccs;
 /// to the server by RPC.
 /// </summary>
 [RequireComponent(typeof(uLinkNetworkView))]
-public class Chat : RegistrySingleton<Chat>
+public partial class Chat : RegistrySingleton<Chat>
 {
 	public const int MaxMessageLength = 500;
 	private const float windowMarginX = 10;

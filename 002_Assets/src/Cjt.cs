@@ -13,6 +13,11 @@ public sealed class Cjt : Attribute
         SequenceId = sequenceId;
     }
 
+    /// <summary>Takes a plain 0 as a sequence id rather than as an option.</summary>
+    public Cjt(int sequenceId) : this((ushort)sequenceId)
+    {
+    }
+
     public Cjt(ECjtOption option)
     {
         Option = option;

@@ -132,9 +132,9 @@ public class ClientApplication : uLink.MonoBehaviour
       }
   }
 
-  public void EmailLogin(string email, string password, string nuid, LoginFaction forcedFaction, Action<LoginSuccessData> onSuccessAction, Action<LobbyLoginErrorType> onFailAction)
+  public void EmailLogin(string serverIp, string email, string password, LoginMode loginMode, Action<LoginSuccessData> onSuccessAction, Action<LobbyLoginErrorType> onFailAction)
   {
-    ConnectToLobby(new LoginDetails(email, password, nuid, forcedFaction), onSuccessAction, onFailAction);
+    ConnectToLobby(new LoginDetails(serverIp, email, password, loginMode), onSuccessAction, onFailAction);
   }
 
   public void ConnectToLobby(LoginDetails loginDetails, Action<LoginSuccessData> onSuccessAction, Action<LobbyLoginErrorType> onFailAction)

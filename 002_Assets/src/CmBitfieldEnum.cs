@@ -1,7 +1,7 @@
 using System;
 
-/// <summary>A bit-field enum field and how the inspector shows it.</summary>
-[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+/// <summary>A bit-field enum, or a field of one, and how the inspector shows it.</summary>
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Enum, Inherited = true, AllowMultiple = false)]
 public sealed class CmBitfieldEnum : Attribute
 {
     public enum Display

@@ -6,14 +6,14 @@ using System;
 
 /// <summary>
 /// This is a flags attribute for enums that also carries a policy for future flags, with
-/// DenyFutureFlags as the default.
+/// HideAndKeepOff (future flags stay off) as the default.
 /// </summary>
 [AttributeUsage(AttributeTargets.Enum)]
 public sealed class Cmf: FlagsAttribute
 {
     public readonly Cnf futureFlagPolicy;
 
-    public Cmf(Cnf policy = Cnf.DenyFutureFlags)
+    public Cmf(Cnf policy = Cnf.HideAndKeepOff)
     {
         this.futureFlagPolicy = policy;
     } // constructor

@@ -4,6 +4,7 @@ using UnityEngine;
 using Logger = Logging.Logger;
 using RegistryDataAccessing = WelreLia.Json.RegistryDataAccessing;
 using UidUtils = WelreLia.UidUtils;
+using Animation = UnityEngine.Animation;
 
 /// <summary>
 /// This component handles the different damage stages for structures

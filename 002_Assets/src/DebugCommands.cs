@@ -15,7 +15,7 @@ using RPCMode = uLink.RPCMode;
 /// Holds the debug console commands. A command that starts with "s " goes to the server; any other
 /// command runs locally.
 /// </summary>
-public class DebugCommands : MonoBehaviour
+public class DebugCommands : UnityEngine.MonoBehaviour
 {
     public const string ServerPrefix = "s ";
     private static DebugCommands instance;

@@ -4,6 +4,7 @@ using UnityEngine;
 using WelreLia;
 using uLink;
 using Logging;
+using GUIContent = LocalizedString;
 
 /*
  * 

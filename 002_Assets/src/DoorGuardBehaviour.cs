@@ -14,7 +14,7 @@ public class DoorGuardBehaviour : MonoBehaviour {
 
     public AnimationClip DefaultIdle;
 
-    private Animation animComp;
+    private UnityEngine.Animation animComp;
 
     void Start(){
         // Caches the legacy Animation component; PlayDefaultIdle fails if DefaultIdle is unset.

@@ -1,7 +1,7 @@
 global using Cqi = EnumExtensions;
 using UnityEngine;
 
-public static class EnumExtensions
+public static partial class EnumExtensions
 {
 	private const float easyMultiplier = 1f;
 	private const float mediumMultiplier = 1.5f;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 
 
-public static class EnumExtensions {
+public static partial class EnumExtensions {
     public static bool TryParse<T>(string value, out T enumValue, bool ignoreCase = true)
       where T : struct {
         // Get Type Information

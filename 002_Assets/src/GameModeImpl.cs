@@ -1,6 +1,5 @@
 global using GameModeLoadInfo = GameModeImpl;
 global using GroundBridgeNode = GameModeImpl;
-global using GameMode = GameModeImpl;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -6,7 +6,7 @@ using uLink;
 /// Drives one character each frame through a CharacterController, a Rigidbody or its Transform. The
 /// Net variants also send the resulting velocity to the network client.
 /// </summary>
-public class Locomotion : MonoBehaviour
+public class Locomotion : UnityEngine.MonoBehaviour
 {
 	#region Controller types
 	enum ControllerType

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Logging;
 using BitMask = Cmf;
+using GUIContent = LocalizedString;
 
 /* 
  * Handles what happens when you enter a capture point, such as

@@ -12,7 +12,7 @@ public class LogicSendObjectiveToClient : uLink.MonoBehaviour
 	[System.Serializable]
 	public class Objective
 	{
-		[Objective]
+		[global::Objective]
 		public int objective;
 	}
 

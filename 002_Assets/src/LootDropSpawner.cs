@@ -36,10 +36,10 @@ public class LootDropSpawner : uLink.MonoBehaviour
         NetPlayerClient.OnNetPlayerClientDestroyed -= this.OnPlayerDestroyed;
     }
 
-    void GameModeManagerStateChanged(GameModeManager.GameModeManagerState state)
+    void GameModeManagerStateChanged(GameModeManagerState state)
     {
         // Dispense the loot to the local player
-        if (state == GameModeManager.GameModeManagerState.GameOver)
+        if (state == GameModeManagerState.GameOver)
         {
             GameObject localPlayer = PlayerControlClient.localPlayer;
             if (localPlayer != null)

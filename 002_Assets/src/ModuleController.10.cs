@@ -8,7 +8,7 @@ using NetworkView = uLink.NetworkView;
 using Logger = Logging.Logger;
 using RPC = UnityEngine.RPC;
 
-public partial class ModuleController : MonoBehaviour
+public partial class ModuleController : UnityEngine.MonoBehaviour
 {
     //////////////////////////////////////////////////////////////////////////////////////////////////
     // update

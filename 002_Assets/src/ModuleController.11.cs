@@ -6,17 +6,6 @@ using Logging;
 
 public partial class ModuleController : MonoBehaviour
 {
-	private List<ModuleEffectState> m_Effects;
-	
-	private UnityEngine.Object m_EffectRemoveListLock;
-	
-	public float AimY { get; set; }
-	
-	private bool m_IsArea;
-	private Faction m_AreaFaction;
-	private GameObject m_AreaSource;
-	private List<GameObject> m_AreaTargetList;
-	
 	/// <summary>
 	/// Returns true when a new effect state should be added, false when an existing matching entry
 	/// (same guid, group, internal and special index) absorbed it.
@@ -220,12 +209,6 @@ public partial class ModuleController : MonoBehaviour
 		}
 	}
 	
-	public GameObject m_Target;
-	public ModuleController m_TargetModuleController;
-
-	public uLink.NetworkViewID m_BackupTargetViewID;
-	public bool m_WaitingForBackupTargetRestore;
-	
 	public void
 	SetTarget(uLink.NetworkViewID target)
 	{
@@ -334,7 +317,6 @@ public partial class ModuleController : MonoBehaviour
         return m_Effects.Count;
     }
 	
-	private List<GameObject> m_AssociatedAreas;
 	public int AssociatedAreasCount()
 	{
 		return m_AssociatedAreas.Count;

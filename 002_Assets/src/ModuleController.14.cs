@@ -18,14 +18,6 @@ public partial class ModuleController : MonoBehaviour
         public int maxTotal;
     }
 
-    public enum DebugLevel
-    {
-        Off = 0,
-        Basic = 1,
-        Medium = 2,
-        Detailed = 3,
-    }
-
     [Serializable]
     private struct AnimationEventVFX
     {
@@ -71,6 +63,7 @@ public partial class ModuleController : MonoBehaviour
         Bot = 0,
         WeaponLeft = 1,
         WeaponRight = 2,
+        AttackerCenter = Bot,
     }
 
     private struct SpawnedEntity

@@ -2,7 +2,7 @@ using Logging;
 using uLink;
 using UnityEngine;
 
-public partial class ModuleController : MonoBehaviour
+public partial class ModuleController : UnityEngine.MonoBehaviour
 {
 	/// <summary>
 	/// Removes the material, shader or tint override an effect added. Each override is keyed by the

@@ -3,21 +3,6 @@ using System.Collections.Generic;
 
 public partial class ModuleController : MonoBehaviour
 {
-	private struct WeaponVFXData
-	{
-		public ModuleEffect.VFXCategory.WeaponVFXModification m_Data;
-		public GameObject m_Prefab;
-		public int m_ModuleGuid;
-		public ModuleEffect.VFXCategory m_VFXCategoryData;
-	}
-
-	private struct TracerVFXData
-	{
-		public ModuleEffectState m_EffectState;
-		public float m_NextFireTime;
-		public bool m_Visible;
-	}
-
 	public enum DebugLevel
 	{
 		None,		// absolutely no debug

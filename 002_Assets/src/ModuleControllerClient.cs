@@ -10,7 +10,7 @@ using WelreLia;
 ModuleController
 Purpose: Used to play vfx and audio for modules.
 *******************************************************************************/
-public partial class ModuleController : MonoBehaviour
+public partial class ModuleController : UnityEngine.MonoBehaviour
 {
     /// <summary>
     /// Runs once per update, scanning from the end so that entries can be removed. It resolves at

@@ -2,6 +2,7 @@ using Logging;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using static TUUINotification;
 
 public class MultipleContextTrigger : uLink.MonoBehaviour
 {

@@ -6,6 +6,7 @@ using UnityEngine;
 using WelreLia;
 using Logging;
 using Helper = MathExtensions;
+using Animation = UnityEngine.Animation;
 
 public class NPCClient : uLink.MonoBehaviour
 {

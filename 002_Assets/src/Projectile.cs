@@ -6,7 +6,7 @@ using Logging;
 using Network = uLink.Network;
 using NetworkView = uLink.NetworkView;
 
-public class Projectile : MonoBehaviour
+public class Projectile : UnityEngine.MonoBehaviour
 {
     // Movement Variables
     public float m_Life = 5.0f;					// Projectile lifetime.

@@ -10,7 +10,7 @@ using Filter = Cds;
 /// guarantees that component exists.
 /// </summary>
 [RequireComponent(typeof(TUUIPopupWindowsController))]
-public class TUUIChatActivator : MonoBehaviour
+public class TUUIChatActivator : UnityEngine.MonoBehaviour
 {
 	private void Start()
 	{

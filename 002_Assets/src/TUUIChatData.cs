@@ -1,6 +1,6 @@
 global using ChatUIData = TUUIChatData;
 using System.Collections.Generic;
-using Chat;
+using static Chat;
 using Filter = Cds;
 
 /// <summary>

@@ -8,7 +8,7 @@ using Assets.Scripts.Game.Events.Systems;
 /// Leader-only radial menu: Q toggles it, 1 to 8 pick IconNames entries, 9 sends "Remove", 0 closes
 /// without sending.
 /// </summary>
-public class TUUIGroupLeaderTargetMarkingHUD : MonoBehaviour
+public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
 {
     /// <summary>
     /// Indexes 0 to 7 are read by keys 1 to 8, so the array needs at least eight entries.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Chat;
 using TFUMod;
 
 /// <summary>

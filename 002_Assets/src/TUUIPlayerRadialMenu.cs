@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Chat;
 
 /// <summary>
 /// Builds and opens the radial menu for a targeted player and carries out the chosen action against

@@ -24,7 +24,7 @@ public class TUUIPrivateChat : MonoBehaviour
     public GameObject	helpTextPrivate;
     public GameObject	privateFrame;
 
-    protected Chat.ChatUIData	chatUIData;
+    protected ChatUIData	chatUIData;
     private bool				firstRun = true;
     
     private void Start()
@@ -106,7 +106,7 @@ public class TUUIPrivateChat : MonoBehaviour
     /// </summary>
     public void UpdateTab(string tabName, bool echoed)
     {
-        if (chatUIData.currentTab == Chat.TabMask.tabPrivate && chatUIData.selectedPrivateTab != null && chatUIData.selectedPrivateTab.name == tabName && !chatComponent.timeoutHidden)
+        if (chatUIData.currentTab == ChatFilter.tabPrivate && chatUIData.selectedPrivateTab != null && chatUIData.selectedPrivateTab.name == tabName && !chatComponent.timeoutHidden)
         {
             chatUIData.selectedPrivateTab.keepIfUserOffline = true;
             
@@ -168,7 +168,7 @@ public class TUUIPrivateChat : MonoBehaviour
 			helpTextPrivate.SetActive(false);
 			chatUIData.helpTextClearedPrivate = true;
 			
-			if( chatUIData.currentTab == Chat.TabMask.tabPrivate )
+			if( chatUIData.currentTab == ChatFilter.tabPrivate )
 			{
 				chatComponent.HidePrivateList( false );
 			}
@@ -179,7 +179,7 @@ public class TUUIPrivateChat : MonoBehaviour
         {
             chatUIData.selectedPrivateTab = tab;
 
-            if (chatUIData.currentTab == Chat.TabMask.tabPrivate)
+            if (chatUIData.currentTab == ChatFilter.tabPrivate)
             {
                 RefreshTab(false);
                 chatComponent.RenderList(true);
@@ -211,7 +211,7 @@ public class TUUIPrivateChat : MonoBehaviour
             if (chatUIData.privateChatTabs.Count <= 0)
             {
                 chatUIData.selectedPrivateTab	= null;
-                chatComponent.changeTab(Chat.TabMask.tabGlobal, false, false);
+                chatComponent.changeTab(ChatFilter.tabGlobal, false, false);
             }
             else
             {

@@ -3,7 +3,7 @@ using uLink;
 
 using System.Collections.Generic;
 
-public class TUUIProxyHUDInstance : MonoBehaviour
+public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 {
     private GameObject localPlayer;
 	

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Tells the HUD to track this bot's spine bone against the given terrain once, on start.
 /// </summary>
-public class TUUIRegisterBotWithHUD : MonoBehaviour
+public class TUUIRegisterBotWithHUD : UnityEngine.MonoBehaviour
 {
     public Terrain terrain;
 

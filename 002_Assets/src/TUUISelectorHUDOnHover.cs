@@ -7,7 +7,7 @@ using UnityEngine;
 /// One radial menu button: shows its name, cost and afford text on hover and performs its action on
 /// press.
 /// </summary>
-public class TUUISelectorHUDOnHover : MonoBehaviour
+public class TUUISelectorHUDOnHover : UnityEngine.MonoBehaviour
 {
     public GameObject textPanelObject;
     public GameObject buildLabelObject;

@@ -4,6 +4,7 @@ using Fabric;
 using Logging;
 using WelreLia;
 using UnityEngine;
+using Range = WelreLia.Range;
 
 /// <summary>
 /// Plays a sequence of commands.  Currently supports spawning prefabs and destroying prefabs spawned in by this timeline.
@@ -294,7 +295,7 @@ public class Timeline : MonoBehaviour
 
             if (a_cd.audioOneshot)
             {
-                AudioManager.InitializationParameters audioInitParms = null;
+                Cscb audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -305,7 +306,7 @@ public class Timeline : MonoBehaviour
 
             if (a_cd.audioStart)
             {
-                AudioManager.InitializationParameters audioInitParms = null;
+                Cscb audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -340,7 +341,7 @@ public class Timeline : MonoBehaviour
             }
             if (a_cd.audioStartOnce && !previouslyPlayedAudio.Contains(a_cd.audioEventName))
             {
-                AudioManager.InitializationParameters audioInitParms = null;
+                Cscb audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -489,7 +490,7 @@ public class Timeline : MonoBehaviour
     }
 
     private static TimelineAudioInstance PlaySound(string label, string rawEventName, string eventNameWithTagsReplaced, GameObject gameObjectForAudio,
-        AudioManager.InitializationParameters initParams)
+        Cscb initParams)
     {
         AudioManager.PostEvent(eventNameWithTagsReplaced, EventAction.PlaySound, null, gameObjectForAudio, initParams);
 

@@ -631,7 +631,7 @@ public class UIProfile : TUUIBaseScene
 		{
 			return TextManager.Text(TextID.ScoreboardMedal).ToUpper();
 		}
-		if (uidSectionType == typeof(ChampagneMoment))
+		if (uidSectionType == typeof(WelreLia.ChampagneMoment))
 		{
 			return TextManager.Text(TextID.ScoreboardDistinction).ToUpper();
 		}

@@ -6,6 +6,7 @@ global using GameModeDescriptor = Cln;
 global using GameModeContext = Cln;
 global using PlayStyle = Cwn;
 global using IGameMode = Cln;
+global using GameMode = Cln;
 global using ScorebarPrefabType = Cxn;
 global using FanfareMode = Ckn;
 global using IGameModeRuleset = Cun;

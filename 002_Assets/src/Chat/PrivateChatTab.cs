@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Chat
+public partial class Chat
 {
     /// <summary>
     /// Shared state for one private conversation; prefab points at its current widget.
