@@ -254,3 +254,6 @@ global using WatchObjectChanged = Assets.Scripts.Game.Events.HUD.NPC.Czeb;
 // Toast popups: the payload base and the relic reward toast.
 // Chat: the friend and ignore requests from the chat's menus, the prompt events, and the system
 // line's audience.
+
+// The engine stand-in's Object, under the name Chat uses.
+global using UnityObjectUtility = UnityEngine.Object;

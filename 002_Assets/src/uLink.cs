@@ -1,3 +1,6 @@
+global using MessageType = Ccs;
+global using RigType = Cem;
+global using StagingTarget = Cis;
 global using Global = Cln;
 global using GameModeState = Cmo;
 global using GameModeManagerState = Cmo;
@@ -6,6 +9,7 @@ global using GameModeDescriptor = Cln;
 global using GameModeContext = Cln;
 global using PlayStyle = Cwn;
 global using IGameMode = Cln;
+global using GameMode = Cln;
 global using ScorebarPrefabType = Cxn;
 global using FanfareMode = Ckn;
 global using IGameModeRuleset = Cun;
