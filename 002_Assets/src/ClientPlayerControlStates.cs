@@ -1,3 +1,6 @@
+global using Chp = CloakState;
+global using CloakedVehicleUpdate = PlayerStateForProxyVehicle;
+global using CloakedRobotUpdate = PlayerStateForProxyBot;
 using UnityEngine;
 using PropertySystem;
 using Property = PropertySystem.SyncPropertyAttribute;

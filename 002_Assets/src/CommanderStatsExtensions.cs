@@ -1,3 +1,5 @@
+global using CommanderStatsUtils = CommanderStatsExtensions;
+global using Cmq = CommanderStatsExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

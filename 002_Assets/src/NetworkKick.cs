@@ -1,3 +1,7 @@
+global using Cet = NetworkKick;
+global using AfkDetection = NetworkKick;
+global using KickUtility = NetworkKick;
+global using Kick = NetworkKick;
 public class NetworkKick
 {
     /// <summary>

@@ -1,3 +1,8 @@
+global using Chars = StringExtensions;
+global using StringHelper = StringExtensions;
+global using Cgh = StringExtensions;
+global using StringUtil = StringExtensions;
+global using FormatHelper = StringExtensions;
 using System.Globalization;
 using System.IO;
 using System.Linq;

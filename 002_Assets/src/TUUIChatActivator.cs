@@ -10,7 +10,7 @@ using Filter = Cds;
 /// guarantees that component exists.
 /// </summary>
 [RequireComponent(typeof(TUUIPopupWindowsController))]
-public class TUUIChatActivator : MonoBehaviour
+public class TUUIChatActivator : UnityEngine.MonoBehaviour
 {
 	private void Start()
 	{
@@ -94,7 +94,7 @@ public class TUUIChatActivator : MonoBehaviour
 	/// </summary>
 	public void OnSubmit()
 	{
-		string rawText = StringHelper.StripSymbols(this.input.value);
+		string rawText = NGUIText.StripSymbols(this.input.value);
 		if (!string.IsNullOrEmpty(rawText))
 		{
 			if (!this.windowChat.SendChat(rawText))
@@ -114,7 +114,7 @@ public class TUUIChatActivator : MonoBehaviour
 	/// </summary>
 	public void OnSubmitKeepFocus()
 	{
-		string rawText = StringHelper.StripSymbols(this.input.value);
+		string rawText = NGUIText.StripSymbols(this.input.value);
 		if (!string.IsNullOrEmpty(rawText))
 		{
 			this.windowChat.SendChat(rawText);

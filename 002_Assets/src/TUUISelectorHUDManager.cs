@@ -1,3 +1,5 @@
+global using TUUISelectorSelection = DefenceSelection;
+global using Chkb = DefenceSelection;
 using uLobby;
 
 using UnityEngine;
@@ -52,7 +54,7 @@ public class TUUISelectorHUDManager : MonoBehaviour
             }
         }
 
-        GameObject selectorHUDPanel = GuiTools.AddChild(gameObject, selectorHUDPrefab);
+        GameObject selectorHUDPanel = NGUITools.AddChild(gameObject, selectorHUDPrefab);
 
         TUUISelectorHUD selectorHUDComponent = selectorHUDPanel.GetComponent<TUUISelectorHUD>();
         selectorHUDComponent.owningObject = message.owningObject;

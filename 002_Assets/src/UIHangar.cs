@@ -65,7 +65,7 @@ public class UIHangar : TUUIBaseScene
 		TUUIEventDispatcher.instance.AddEventListener<MTXWalletUpdateEvent>(this, OnMTXWalletUpdate);
 		// Listeners registered here are removed in InternalOnDestroy; keep both lists in step.
 		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);        
-		TUUIEventDispatcher.instance.AddEventListener<NetworkUserClientState.TUUIEvent_PostProcessLogout>(this, OnLoggingOut);
+		TUUIEventDispatcher.instance.AddEventListener<Assets.Scripts.Game.Events.Systems.Cckb>(this, OnLoggingOut);
 
         Faction faction = Frontend.GetFactionClient();
         if (faction == Faction.AUTOBOT)
@@ -98,7 +98,7 @@ public class UIHangar : TUUIBaseScene
     {
 		TUUIEventDispatcher.instance.RemoveEventListener<MTXWalletUpdateEvent>(OnMTXWalletUpdate);
 		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
-		TUUIEventDispatcher.instance.RemoveEventListener<NetworkUserClientState.TUUIEvent_PostProcessLogout>(OnLoggingOut);
+		TUUIEventDispatcher.instance.RemoveEventListener<Assets.Scripts.Game.Events.Systems.Cckb>(OnLoggingOut);
 		// Cached bot visuals are released when the hangar goes away.
 		BotVisAutoLoader.FlushCachedBots();
     }
@@ -241,7 +241,7 @@ public class UIHangar : TUUIBaseScene
 		{
 			GameObject UIRoot = TUUIRoot.instance.gameObject;
 			
-			GameObject UIHud = Game.Utility.Utility.FindChildGameObjectByName(UIRoot, "UIHud", true);
+			GameObject UIHud = Cpf.FindChildGameObjectByName(UIRoot, "UIHud", true);
 					
 			// The camera is restored before the HUD is shown again, and only if this instance
 			// disabled it.
@@ -325,7 +325,7 @@ public class UIHangar : TUUIBaseScene
 	
 	//--------------------------------------------------------------------------
 	// Desc: Whether or not we've entered the process of logging out
-	void OnLoggingOut(NetworkUserClientState.TUUIEvent_PostProcessLogout ev)
+	void OnLoggingOut(Assets.Scripts.Game.Events.Systems.Cckb ev)
 	{
 		// This flag is reset in OnEnable and read in OnDisable, so the previous music and mixer
 		// are not restored during logout.
@@ -338,9 +338,9 @@ public class UIHangar : TUUIBaseScene
     void OnEnable()
     {
 		//--- Audio
-        AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = "Mixer_Hangar" });
-        AudioManager.PostEvent("DSP/BitCrusher/DeathDeactivate", Fabric.EventAction.PlaySound, this.gameObject);
-        AudioManager.PostEvent("DSP/FilterLowpass/Health75Up", Fabric.EventAction.PlaySound, this.gameObject);
+        AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = "Mixer_Hangar" });
+        AudioManager.PostEvent("DSP/BitCrusher/DeathDeactivate", Fabric.ActionType.PlaySound, this.gameObject);
+        AudioManager.PostEvent("DSP/FilterLowpass/Health75Up", Fabric.ActionType.PlaySound, this.gameObject);
 
 		lastTrack = AudioManager.SuspendMusic();
 		AudioManager.PlayMusic("Music_Hangar");
@@ -494,11 +494,11 @@ public class UIHangar : TUUIBaseScene
             if (!loggingOut)
             {
                 AudioManager.PlayMusic(lastTrack);
-                string mixer = Game.Utility.GameMode.GetAudioMixerPresetForCurrentGameMode();
+                string mixer = GameModeAudio.GetAudioMixerPresetForCurrentGameMode();
 
                 if (string.IsNullOrEmpty(mixer))
                     mixer = "Mixer_Ingame";
-                AudioManager.PostEvent("DynamicMixer", Fabric.EventAction.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = mixer });
+                AudioManager.PostEvent("DynamicMixer", Fabric.ActionType.SwitchPreset, new Fabric.SwitchPresetData { _targetPreset = mixer });
             }
         }
 
@@ -519,7 +519,7 @@ public class UIHangar : TUUIBaseScene
 		NetworkUserClient localUser = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
 
 		// We only want to be able to do this if we've seen it before (completed tutorial)
-		if (Game.Utility.TutorialSequence.GetTutorialState(localUser) == TutorialSequence.TutorialState.Complete)
+		if (TutorialSequence.GetTutorialState(localUser) == TutorialSequence.TutorialState.Complete)
 		{
 			TUUIDatastoreManager.instance.SetValue("Hangar.ShopRelicsTab", true);
 

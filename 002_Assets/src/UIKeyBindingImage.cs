@@ -9,7 +9,7 @@ public class UIKeyBindingImage : MonoBehaviour
 	public UILabel m_label;
 	public bool CapitalizeKeyName;
 	[SerializeField]
-	private InputToAction.InputContextIndex contextIndex = InputToAction.InputContextIndex.InGame;
+	private InputToAction.InputContext contextIndex = InputToAction.InputContext.InGame;
 	[SerializeField]
 	private InputToAction.BindingKeySlot keyIndex;
 	[SerializeField]

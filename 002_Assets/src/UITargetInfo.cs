@@ -1,4 +1,8 @@
-// SKELETON
+global using UiTargetInfo = UITargetInfo;
+using UnityEngine;
+
+/// <summary>What the local player targets, for the HUD.</summary>
 public class UITargetInfo
 {
+    public GameObject m_Object;
 }
