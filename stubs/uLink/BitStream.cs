@@ -31,18 +31,16 @@ namespace uLink
             this.isTypeSafe = isTypeSafe;
         }
 
-        public bool isTypeSafe { get; private set; }
+        internal bool isTypeSafe { get; private set; }
 
-        public bool isWriting { get; internal set; }
-
-        public bool isReading { get { return !isWriting; } }
+        public bool isWriting { get; private set; }
 
         public int bytesRemaining { get { return length - readPosition; } }
 
         public bool isEOF { get { return readPosition >= length; } }
 
         /// <summary>The bytes written so far.</summary>
-        public byte[] GetDataByteArray()
+        internal byte[] GetDataByteArray()
         {
             byte[] result = new byte[length];
             Buffer.BlockCopy(buffer, 0, result, 0, length);

@@ -8,9 +8,9 @@ namespace uLink
 {
     public struct NetworkInstantiateArgs
     {
-        public readonly UnityEngine.Vector3 position;
-        public readonly UnityEngine.Quaternion rotation;
-        public readonly NetworkPlayer owner;
+        internal readonly UnityEngine.Vector3 position;
+        internal readonly UnityEngine.Quaternion rotation;
+        internal readonly NetworkPlayer owner;
         private readonly object[] initialData;
 
         internal NetworkInstantiateArgs(UnityEngine.Vector3 position, UnityEngine.Quaternion rotation, NetworkPlayer owner, object[] initialData)

@@ -75,8 +75,6 @@ namespace uLink
             this.owner = owner;
         }
 
-        public bool isMine { get { return owner == Network.player; } }
-
         public bool Equals(NetworkViewID other) { return id == other.id; }
         public override bool Equals(object obj) { return obj is NetworkViewID && Equals((NetworkViewID)obj); }
         public override int GetHashCode() { return id; }
@@ -99,7 +97,7 @@ namespace uLink
             this.networkView = networkView;
         }
 
-        public NetworkPlayer sender { get; private set; }
+        internal NetworkPlayer sender { get; private set; }
 
         /// <summary>Network.time when the message was sent.</summary>
         public double timestamp { get; private set; }

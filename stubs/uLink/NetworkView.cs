@@ -11,9 +11,6 @@ namespace uLink
         /// <summary>The view id given in the scene (0: none); the view answers to it until another is set.</summary>
         public int _manualViewID;
 
-        /// <summary>The component whose state this view would synchronise.</summary>
-        public UnityEngine.Component observed;
-
         private NetworkViewID assignedViewID;
         private bool hasAssignedViewID;
         private BitStream _initialData = new BitStream(new byte[0], false);
