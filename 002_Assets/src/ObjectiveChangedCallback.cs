@@ -1,2 +1,0 @@
-/// <summary>Called when an objective's value changes.</summary>
-public delegate void ObjectiveChangedCallback(int objectiveId, int value);
