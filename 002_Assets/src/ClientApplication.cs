@@ -70,6 +70,22 @@ public class ClientApplication : uLink.MonoBehaviour
 
   public string DeviceUniqueIdentifier { get; private set; }
 
+  /// <summary>
+  /// The client scene's object: it becomes the instance, takes the lobby service on its own object,
+  /// handles its errors and shows its status on the development overlay.
+  /// </summary>
+  private void Awake()
+  {
+    _clientApplication = this;
+    lobbyService = GetComponent<LobbyService>();
+    onError = HandleError;
+    developmentOverlay = gameObject.AddComponent<DevelopmentOverlay>();
+    ClientBuildData = ClientLoader.Instance != null ? ClientLoader.Instance.ClientBuildData : null;
+    DeviceUniqueIdentifier = SystemInfo.deviceUniqueIdentifier;
+    clientSystemInfo = new ClientSystemInfo(DeviceUniqueIdentifier, ClientLoader.Instance != null && ClientLoader.Instance.clientParameters != null ? ClientLoader.Instance.clientParameters.webBrowser : null);
+    OnClientApplicationStateChanged += OnClientApplicationStateChanged_Internal;
+  }
+
   private void Start()
   {
     Logger.InfoConcat(GameEngineLog.CLIENT, new object[]
@@ -82,6 +98,7 @@ public class ClientApplication : uLink.MonoBehaviour
       Logout();
       return string.Empty;
     });
+    ShowLoginScreen();
   }
 
   public void Logout()
