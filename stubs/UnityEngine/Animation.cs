@@ -24,6 +24,7 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
+        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
     }
 
