@@ -7,7 +7,7 @@ using UnityEngine;
 /// One radial menu button: shows its name, cost and afford text on hover and performs its action on
 /// press.
 /// </summary>
-public class TUUISelectorHUDOnHover : MonoBehaviour
+public class TUUISelectorHUDOnHover : UnityEngine.MonoBehaviour
 {
     public GameObject textPanelObject;
     public GameObject buildLabelObject;
@@ -199,7 +199,7 @@ public class TUUISelectorHUDOnHover : MonoBehaviour
                 costLabelComponent.text = cost.ToString();
 
                 textPanelTween.Play(true);
-                AudioManager.PostEvent("GUI/Build_Interface_Mouseover", Fabric.AudioAction.PlaySound, gameObject);
+                AudioManager.PostEvent("GUI/Build_Interface_Mouseover", Fabric.ActionType.PlaySound, gameObject);
             }
         }
     }
@@ -223,7 +223,7 @@ public class TUUISelectorHUDOnHover : MonoBehaviour
             NetworkUserClient net = RegistrySingleton <NetworkUserSingleton>.instance.OwnerNetworkUser;
             if (cost > HangarManagerClient.GetTotalRawEnergon(net))
             {
-                AudioManager.PostEvent("GUI/Build_Interface_Click_Negative", Fabric.AudioAction.PlaySound, gameObject);
+                AudioManager.PostEvent("GUI/Build_Interface_Click_Negative", Fabric.ActionType.PlaySound, gameObject);
                 return;
             }
         }
@@ -263,6 +263,6 @@ public class TUUISelectorHUDOnHover : MonoBehaviour
             break;
         }
 
-        AudioManager.PostEvent("GUI/Build_Interface_Click_Positive", Fabric.AudioAction.PlaySound, gameObject);
+        AudioManager.PostEvent("GUI/Build_Interface_Click_Positive", Fabric.ActionType.PlaySound, gameObject);
     }
 }

@@ -121,7 +121,7 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 	public TextID textId;
 	public TextID autobotTextId;
 	public TextID decepticonTextId;
-	public InputToAction.CCO[] keyIndexes;
+	public InputToAction.BindingKeySlot[] keyIndexes;
 	public InputToAction.ActionIndex[] actionIndexes;
 	public string debugText;
 	public PopupType popupType;
@@ -181,7 +181,7 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 			for (int i = 0; i < actionIndexes.Length; i++)
 			{
 				keyNames[i] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndexes[i],
-													  actionIndexes[i], InputToAction.NameSource.ShortName);
+													  actionIndexes[i], InputToAction.ActionNameFormat.ShortName);
 			}
 			
 			return LocalizedText.New(GetTextID(ClientFunctions.GetFactionClient()), keyNames).GetLocalizedText();
