@@ -73,6 +73,24 @@ namespace UnityEngine
                 m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
         }
 
+        public Vector3 MultiplyPoint(Vector3 v)
+        {
+            float x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
+            float y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
+            float z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
+            float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
+            if (w == 0f) w = 1f;
+            return new Vector3(x / w, y / w, z / w);
+        }
+
+        public Vector3 MultiplyVector(Vector3 v)
+        {
+            return new Vector3(
+                m00 * v.x + m01 * v.y + m02 * v.z,
+                m10 * v.x + m11 * v.y + m12 * v.z,
+                m20 * v.x + m21 * v.y + m22 * v.z);
+        }
+
         public static Matrix4x4 Scale(Vector3 v)
         {
             var m = new Matrix4x4();

@@ -294,6 +294,9 @@ namespace UnityEngine
 
         /// <summary>One index list (the triangles) per mesh here.</summary>
         public int subMeshCount { get { return 1; } }
+
+        /// <summary>The triangles of sub-mesh 0 (the only one); none for another index.</summary>
+        public int[] GetTriangles(int submesh) { return submesh == 0 ? (int[])triangles.Clone() : new int[0]; }
         public Bounds bounds { get; set; }
 
         public void Clear()
