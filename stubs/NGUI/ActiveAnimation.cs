@@ -1,8 +1,7 @@
 // Stand-in for the NGUI toolkit: ActiveAnimation, which plays a legacy Animation and reports when it
 // is done. The engine stand-in runs no animation clips, so an animation is done on the next frame:
-// onFinished and the legacy eventReceiver/callWhenFinished message fire (with ActiveAnimation.current
-// set) and the object is switched off if the disable condition says so.
-using System.Collections.Generic;
+// the eventReceiver/callWhenFinished message is sent (with ActiveAnimation.current set) and the
+// object is switched off if the disable condition says so.
 using AnimationOrTween;
 using UnityEngine;
 
@@ -11,7 +10,6 @@ public class ActiveAnimation : MonoBehaviour
     /// <summary>The animation whose onFinished is running.</summary>
     public static ActiveAnimation current;
 
-    public List<EventDelegate> onFinished = new List<EventDelegate>();
     public GameObject eventReceiver;
     public string callWhenFinished;
 
@@ -38,7 +36,6 @@ public class ActiveAnimation : MonoBehaviour
         if (aa == null) aa = anim.gameObject.AddComponent<ActiveAnimation>();
         aa.mAnim = anim;
         aa.mDisableDirection = (Direction)(int)disableCondition;
-        aa.onFinished.Clear();
         aa.eventReceiver = null;
         aa.callWhenFinished = null;
         aa.Play(clipName, playDirection);
@@ -69,7 +66,6 @@ public class ActiveAnimation : MonoBehaviour
         current = this;
         try
         {
-            EventDelegate.Execute(onFinished);
             if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
                 eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
         }

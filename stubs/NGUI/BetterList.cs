@@ -15,10 +15,10 @@ public class BetterList<T> : IEnumerable<T>
         set { mItems[i] = value; }
     }
 
-    public void Add(T item) { mItems.Add(item); }
-    public bool Remove(T item) { return mItems.Remove(item); }
-    public bool Contains(T item) { return mItems.Contains(item); }
-    public void Clear() { mItems.Clear(); }
+    internal void Add(T item) { mItems.Add(item); }
+    internal bool Remove(T item) { return mItems.Remove(item); }
+    internal bool Contains(T item) { return mItems.Contains(item); }
+    internal void Clear() { mItems.Clear(); }
     public T[] ToArray() { return mItems.ToArray(); }
 
     public IEnumerator<T> GetEnumerator() { return mItems.GetEnumerator(); }

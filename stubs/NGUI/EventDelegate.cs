@@ -15,27 +15,13 @@ public class EventDelegate
     private Callback mCachedCallback;
 
     /// <summary>Removed from its list after it has been executed once.</summary>
-    public bool oneShot;
-
-    public EventDelegate() { }
+    internal bool oneShot;
 
     public EventDelegate(Callback call) { Set(call); }
 
     public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-    public MonoBehaviour target
-    {
-        get { return mTarget; }
-        set { mTarget = value; mCachedCallback = null; }
-    }
-
-    public string methodName
-    {
-        get { return mMethodName; }
-        set { mMethodName = value; mCachedCallback = null; }
-    }
-
-    public bool isValid
+    internal bool isValid
     {
         get
         {
@@ -44,34 +30,21 @@ public class EventDelegate
         }
     }
 
-    public bool isEnabled
-    {
-        get
-        {
-            if (mCachedCallback != null)
-            {
-                MonoBehaviour mb = mCachedCallback.Target as MonoBehaviour;
-                return (object)mb == null || mb.enabled;
-            }
-            return isValid && mTarget.enabled;
-        }
-    }
-
-    public void Set(Callback call)
+    private void Set(Callback call)
     {
         mCachedCallback = call;
         mTarget = call != null ? call.Target as MonoBehaviour : null;
         mMethodName = call != null ? call.Method.Name : null;
     }
 
-    public void Set(MonoBehaviour target, string methodName)
+    private void Set(MonoBehaviour target, string methodName)
     {
         mTarget = target;
         mMethodName = methodName;
         mCachedCallback = null;
     }
 
-    public bool Execute()
+    internal bool Execute()
     {
         if (mCachedCallback != null)
         {
@@ -100,13 +73,6 @@ public class EventDelegate
         return null;
     }
 
-    public void Clear()
-    {
-        mTarget = null;
-        mMethodName = null;
-        mCachedCallback = null;
-    }
-
     private bool Matches(Callback call)
     {
         if (call == null) return false;
@@ -131,13 +97,8 @@ public class EventDelegate
 
     public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
 
-    public override string ToString()
-    {
-        if (mTarget != null) return mTarget.GetType() + "/" + mMethodName;
-        return mMethodName ?? "[delegate]";
-    }
-
-    /// <summary>Runs every delegate of the list (a copy, so handlers may change it); one-shot ones are removed.</summary>
+    /// <summary>Runs every delegate of the list (a copy, so handlers may change it); one-shot ones are removed.
+    /// A handler that throws is logged and the next one still runs.</summary>
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
@@ -147,7 +108,15 @@ public class EventDelegate
             EventDelegate del = copy[i];
             if (del == null) continue;
             if (del.oneShot) list.Remove(del);
-            del.Execute();
+            try
+            {
+                del.Execute();
+            }
+            catch (Exception ex)
+            {
+                TargetInvocationException tie = ex as TargetInvocationException;
+                Debug.LogException(tie != null && tie.InnerException != null ? tie.InnerException : ex);
+            }
         }
     }
 
@@ -160,22 +129,6 @@ public class EventDelegate
             if (del != null && del.isValid) return true;
         }
         return false;
-    }
-
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return null;
-        EventDelegate del = new EventDelegate(callback);
-        list.Clear();
-        list.Add(del);
-        return del;
-    }
-
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        list.Add(del);
     }
 
     public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }

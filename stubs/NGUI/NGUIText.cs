@@ -7,21 +7,16 @@ using UnityEngine;
 
 public static class NGUIText
 {
-    public static int fontSize = 16;
-    public static float spacingX = 0f;
-    public static float spacingY = 0f;
-    public static int rectWidth = 1000000;
-    public static int rectHeight = 1000000;
-    public static int maxLines = 0;
-    public static bool encoding = true;
+    internal static int fontSize = 16;
+    internal static int rectWidth = 1000000;
+    internal static int maxLines = 0;
 
-    public static float glyphWidth { get { return fontSize * 0.5f + spacingX; } }
-    public static float lineHeight { get { return fontSize + spacingY; } }
+    internal static float glyphWidth { get { return fontSize * 0.5f; } }
 
     /// <summary>The text without colour and style tags ([FFA200], [-], [b], [/b], [url=...]).</summary>
-    public static string StripSymbols(string text)
+    internal static string StripSymbols(string text)
     {
-        if (string.IsNullOrEmpty(text) || !encoding) return text ?? string.Empty;
+        if (string.IsNullOrEmpty(text)) return text ?? string.Empty;
         StringBuilder sb = new StringBuilder(text.Length);
         for (int i = 0; i < text.Length; )
         {
@@ -57,7 +52,7 @@ public static class NGUIText
     private static float LineWidth(string line)
     {
         int n = StripSymbols(line).Length;
-        return n == 0 ? 0f : n * glyphWidth - spacingX;
+        return n * glyphWidth;
     }
 
     /// <summary>Width of the widest line and height of all lines, with the current settings.</summary>
@@ -67,13 +62,13 @@ public static class NGUIText
         string[] lines = text.Split('\n');
         float w = 0f;
         foreach (string line in lines) w = Mathf.Max(w, LineWidth(line));
-        float h = lines.Length * fontSize + (lines.Length - 1) * spacingY;
+        float h = lines.Length * fontSize;
         return new Vector2(w, h);
     }
 
     /// <summary>Breaks the text into lines no wider than rectWidth (at spaces where it can) and no more
     /// than maxLines of them (when set). Returns false if text had to be dropped.</summary>
-    public static bool WrapText(string text, out string finalText)
+    internal static bool WrapText(string text, out string finalText)
     {
         if (string.IsNullOrEmpty(text))
         {
@@ -93,7 +88,7 @@ public static class NGUIText
                     // A single word wider than the line is broken between characters.
                     while (LineWidth(current) > rectWidth && StripSymbols(current).Length > 1)
                     {
-                        int cut = Mathf.Max(1, Mathf.FloorToInt((rectWidth + spacingX) / glyphWidth));
+                        int cut = Mathf.Max(1, Mathf.FloorToInt(rectWidth / glyphWidth));
                         lines.Add(current.Substring(0, Mathf.Min(cut, current.Length)));
                         current = current.Substring(Mathf.Min(cut, current.Length));
                     }

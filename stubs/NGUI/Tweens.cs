@@ -58,7 +58,7 @@ public class TweenColor : UITweener
     public Color to = Color.white;
 
     private bool mCached;
-    protected UIWidget mWidget;
+    private UIWidget mWidget;
     protected Material mMat;
     protected Light mLight;
 
@@ -131,7 +131,7 @@ public class TweenPosition : UITweener
 
     protected Transform mTrans;
 
-    public Transform cachedTransform
+    private Transform cachedTransform
     {
         get
         {
@@ -140,7 +140,7 @@ public class TweenPosition : UITweener
         }
     }
 
-    public Vector3 value
+    private Vector3 value
     {
         get { return worldSpace ? cachedTransform.position : cachedTransform.localPosition; }
         set
@@ -176,7 +176,7 @@ public class TweenRotation : UITweener
 
     private Transform mTrans;
 
-    public Transform cachedTransform
+    private Transform cachedTransform
     {
         get
         {
@@ -185,7 +185,7 @@ public class TweenRotation : UITweener
         }
     }
 
-    public Quaternion value
+    private Quaternion value
     {
         get { return cachedTransform.localRotation; }
         set { cachedTransform.localRotation = value; }
@@ -199,18 +199,6 @@ public class TweenRotation : UITweener
             Mathf.Lerp(from.z, to.z, factor)));
     }
 
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.value.eulerAngles;
-        comp.to = rot.eulerAngles;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
-    }
 }
 
 public class TweenScale : UITweener
@@ -220,7 +208,7 @@ public class TweenScale : UITweener
 
     private Transform mTrans;
 
-    public Transform cachedTransform
+    private Transform cachedTransform
     {
         get
         {
@@ -229,7 +217,7 @@ public class TweenScale : UITweener
         }
     }
 
-    public Vector3 value
+    private Vector3 value
     {
         get { return cachedTransform.localScale; }
         set { cachedTransform.localScale = value; }
@@ -294,7 +282,7 @@ public class TweenWidth : UITweener
 
     private UIWidget mWidget;
 
-    public UIWidget cachedWidget
+    private UIWidget cachedWidget
     {
         get
         {
@@ -303,7 +291,7 @@ public class TweenWidth : UITweener
         }
     }
 
-    public int value
+    private int value
     {
         get { return cachedWidget != null ? cachedWidget.width : 0; }
         set { if (cachedWidget != null) cachedWidget.width = value; }

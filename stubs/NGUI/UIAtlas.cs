@@ -22,7 +22,7 @@ public class UIAtlas : MonoBehaviour
     [SerializeField] private Material material;
     [SerializeField] private List<UISpriteData> mSprites = new List<UISpriteData>();
 
-    public Material spriteMaterial
+    internal Material spriteMaterial
     {
         get { return material; }
     }

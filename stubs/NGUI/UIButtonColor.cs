@@ -11,15 +11,8 @@ public class UIButtonColor : MonoBehaviour
     public Color disabledColor = Color.grey;
     public float duration = 0.2f;
 
-    protected Color mColor = Color.white;
-    protected bool mStarted;
-
-    /// <summary>The target's colour when nothing acts on it.</summary>
-    public Color defaultColor
-    {
-        get { Init(); return mColor; }
-        set { Init(); mColor = value; }
-    }
+    private Color mColor = Color.white;
+    private bool mStarted;
 
     public virtual bool isEnabled
     {
@@ -27,7 +20,10 @@ public class UIButtonColor : MonoBehaviour
         set { enabled = value; }
     }
 
-    protected void Init()
+    /// <summary>The target's colour when nothing acts on it.</summary>
+    private protected Color defaultColor { get { Init(); return mColor; } }
+
+    private protected void Init()
     {
         if (mStarted) return;
         mStarted = true;
@@ -75,7 +71,7 @@ public class UIButton : UIButtonColor
             else enabled = value;
             Init();
             UIWidget w = tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
-            if (w != null) w.color = value ? mColor : disabledColor;
+            if (w != null) w.color = value ? defaultColor : disabledColor;
         }
     }
 

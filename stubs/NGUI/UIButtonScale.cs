@@ -10,7 +10,7 @@ public class UIButtonScale : MonoBehaviour
     public float duration = 0.2f;
 
     protected Vector3 mScale;
-    protected bool mStarted;
+    private bool mStarted;
     protected bool mHighlighted;
 
     private void Start()

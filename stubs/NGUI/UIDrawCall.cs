@@ -15,7 +15,7 @@ public class UIDrawCall : MonoBehaviour
     public static BetterList<UIDrawCall> activeList = new BetterList<UIDrawCall>();
 
     public UIPanel panel;
-    public int renderQueue;
+    private int renderQueue;
 
     public int finalRenderQueue { get { return renderQueue; } }
 }

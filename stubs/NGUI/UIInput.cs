@@ -36,8 +36,8 @@ public class UIInput : MonoBehaviour
 
     [SerializeField] protected string mValue;
 
-    protected string mDefaultText = string.Empty;
-    protected Color mDefaultColor = Color.white;
+    private string mDefaultText = string.Empty;
+    private Color mDefaultColor = Color.white;
     protected bool mDoInit = true;
     protected int mSelectionStart = 0;
     protected int mSelectionEnd = 0;
@@ -129,7 +129,7 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    protected virtual void OnDeselectEvent()
+    private void OnDeselectEvent()
     {
         if (mDoInit) Init();
         if (selection == this) selection = null;
@@ -192,7 +192,7 @@ public class UIInput : MonoBehaviour
     }
 
     /// <summary>Replaces the selection with the text (validated, within the character limit).</summary>
-    protected virtual void Insert(string text)
+    private void Insert(string text)
     {
         string left = GetLeftText();
         string right = GetRightText();

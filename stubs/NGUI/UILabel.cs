@@ -110,10 +110,7 @@ public class UILabel : UIWidget
     public void UpdateNGUIText()
     {
         NGUIText.fontSize = mFontSize;
-        NGUIText.spacingX = 0f;
-        NGUIText.spacingY = 0f;
         NGUIText.rectWidth = (mOverflow == Overflow.ResizeFreely) ? 1000000 : mWidth;
-        NGUIText.rectHeight = (mOverflow == Overflow.ResizeFreely || mOverflow == Overflow.ResizeHeight) ? 1000000 : mHeight;
         NGUIText.maxLines = mMaxLineCount;
     }
 

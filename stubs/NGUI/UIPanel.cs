@@ -49,14 +49,14 @@ public class UIPanel : UIRect
     }
 
     /// <summary>How far the content has been scrolled, which moves the clipping region with it.</summary>
-    public Vector2 clipOffset
+    internal Vector2 clipOffset
     {
         get { return mClipOffset; }
         set { mClipOffset = value; }
     }
 
     /// <summary>The visible region in the panel's space: the clipping rectangle, or the whole screen (in UI pixels).</summary>
-    public Vector4 finalClipRegion
+    internal Vector4 finalClipRegion
     {
         get
         {
@@ -79,7 +79,7 @@ public class UIPanel : UIRect
         return new Vector2(h * aspect, h);
     }
 
-    public override Vector3[] GetSides(Transform relativeTo)
+    internal override Vector3[] GetSides(Transform relativeTo)
     {
         Vector4 r = finalClipRegion;
         float x0 = r.x - 0.5f * r.z;

@@ -12,7 +12,7 @@ public class UIProgressBar : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public UIWidget foregroundWidget;
 
-    [SerializeField] protected float mValue = 1f;
+    [SerializeField] private float mValue = 1f;
 
     public float value
     {
@@ -42,12 +42,4 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UISlider
 {
-    [SerializeField] protected float mSize = 1f;
-
-    /// <summary>How much of the content the visible part is (0..1).</summary>
-    public float barSize
-    {
-        get { return mSize; }
-        set { mSize = Mathf.Clamp01(value); }
-    }
 }

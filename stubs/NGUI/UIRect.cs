@@ -18,33 +18,14 @@ public abstract class UIRect : MonoBehaviour
         public float relative;
         public int absolute;
 
-        public AnchorPoint() { }
-        public AnchorPoint(float relative) { this.relative = relative; }
-
-        public void Set(float relative, float absolute)
-        {
-            this.relative = relative;
-            this.absolute = Mathf.FloorToInt(absolute + 0.5f);
-        }
-
-        public void Set(Transform target, float relative, float absolute)
-        {
-            this.target = target;
-            Set(relative, absolute);
-        }
+        internal AnchorPoint() { }
+        internal AnchorPoint(float relative) { this.relative = relative; }
 
         /// <summary>Keeps the side at localPos (in parent's space) by working out the pixel offset from the target.</summary>
         public void SetHorizontal(Transform parent, float localPos)
         {
             if (target == null) return;
             float targetPos = TargetSide(parent, true);
-            absolute = Mathf.FloorToInt(localPos - targetPos + 0.5f);
-        }
-
-        public void SetVertical(Transform parent, float localPos)
-        {
-            if (target == null) return;
-            float targetPos = TargetSide(parent, false);
             absolute = Mathf.FloorToInt(localPos - targetPos + 0.5f);
         }
 
@@ -96,7 +77,7 @@ public abstract class UIRect : MonoBehaviour
     }
 
     /// <summary>The middle of the left, top, right and bottom sides, in relativeTo's space (world when null).</summary>
-    public virtual Vector3[] GetSides(Transform relativeTo)
+    internal virtual Vector3[] GetSides(Transform relativeTo)
     {
         Vector3 p = cachedTransform.position;
         Vector3[] sides = new Vector3[] { p, p, p, p };
@@ -117,16 +98,14 @@ public abstract class UIRect : MonoBehaviour
         mAnchorsStarted = false;
     }
 
-    protected virtual void OnAnchor() { }
+    private protected virtual void OnAnchor() { }
 
     protected virtual void OnUpdate() { }
 
-    protected virtual void OnEnable()
+    private void OnEnable()
     {
         mAnchorsStarted = false;
     }
-
-    protected virtual void OnDisable() { }
 
     public void Update()
     {

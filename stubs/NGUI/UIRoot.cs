@@ -12,7 +12,7 @@ public class UIRoot : MonoBehaviour
         FixedSizeOnMobiles,
     }
 
-    public static List<UIRoot> list = new List<UIRoot>();
+    private static List<UIRoot> list = new List<UIRoot>();
 
     public Scaling scalingStyle = Scaling.PixelPerfect;
     public int manualHeight = 720;

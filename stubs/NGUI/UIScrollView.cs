@@ -14,7 +14,7 @@ public class UIScrollView : MonoBehaviour
     }
 
     public Movement movement = Movement.Horizontal;
-    public float scrollWheelFactor = 0.25f;
+    private const float scrollWheelFactor = 0.25f;
     public UIProgressBar horizontalScrollBar;
     public UIProgressBar verticalScrollBar;
 
@@ -58,7 +58,7 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>Moves the content by the given amount (panel space).</summary>
-    public void MoveRelative(Vector3 relative)
+    private void MoveRelative(Vector3 relative)
     {
         transform.localPosition = transform.localPosition + relative;
         Vector2 co = panel.clipOffset;
@@ -105,20 +105,8 @@ public class UIScrollView : MonoBehaviour
     {
         if (panel == null) return;
         Vector2 amount = GetDragAmount();
-        Vector4 clip = panel.finalClipRegion;
-        Bounds b = bounds;
-        if (horizontalScrollBar != null)
-        {
-            horizontalScrollBar.value = Mathf.Clamp01(amount.x);
-            UIScrollBar sb = horizontalScrollBar as UIScrollBar;
-            if (sb != null) sb.barSize = b.size.x > 0f ? Mathf.Clamp01(clip.z / b.size.x) : 1f;
-        }
-        if (verticalScrollBar != null)
-        {
-            verticalScrollBar.value = Mathf.Clamp01(amount.y);
-            UIScrollBar sb = verticalScrollBar as UIScrollBar;
-            if (sb != null) sb.barSize = b.size.y > 0f ? Mathf.Clamp01(clip.w / b.size.y) : 1f;
-        }
+        if (horizontalScrollBar != null) horizontalScrollBar.value = Mathf.Clamp01(amount.x);
+        if (verticalScrollBar != null) verticalScrollBar.value = Mathf.Clamp01(amount.y);
     }
 
     /// <summary>Moves the view to where its scroll bars say, after the content changed.</summary>
@@ -132,7 +120,7 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>Keeps the view over the content.</summary>
-    public void RestrictWithinBounds()
+    private void RestrictWithinBounds()
     {
         Vector2 amount = GetDragAmount();
         SetDragAmount(Mathf.Clamp01(amount.x), Mathf.Clamp01(amount.y), true);
@@ -150,7 +138,7 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>Moves the content with a drag (in panel pixels).</summary>
-    public void Drag(Vector2 delta)
+    internal void Drag(Vector2 delta)
     {
         if (!enabled || panel == null) return;
         MoveRelative(new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f));
@@ -186,9 +174,8 @@ public class UIDragScrollView : MonoBehaviour
 
 public class SpringPanel : MonoBehaviour
 {
-    public Vector3 target = Vector3.zero;
-    public float strength = 10f;
-    public EventDelegate.Callback onFinished;
+    private Vector3 target = Vector3.zero;
+    private float strength = 10f;
 
     private UIPanel mPanel;
 
@@ -199,7 +186,6 @@ public class SpringPanel : MonoBehaviour
         if (sp == null) sp = go.AddComponent<SpringPanel>();
         sp.target = pos;
         sp.strength = strength;
-        sp.onFinished = null;
         sp.enabled = true;
         return sp;
     }
@@ -222,10 +208,6 @@ public class SpringPanel : MonoBehaviour
             co.y -= moved.y;
             mPanel.clipOffset = co;
         }
-        if (done)
-        {
-            enabled = false;
-            if (onFinished != null) onFinished();
-        }
+        if (done) enabled = false;
     }
 }

@@ -54,7 +54,7 @@ public abstract class UITweener : MonoBehaviour
     private float mOverride = -1f;
 
     /// <summary>Factor change per second, negative when playing in reverse.</summary>
-    public float amountPerDelta
+    private float amountPerDelta
     {
         get
         {
@@ -234,7 +234,7 @@ public abstract class UITweener : MonoBehaviour
     }
 
     /// <summary>Plays the other way from where the tween is.</summary>
-    public void Toggle()
+    internal void Toggle()
     {
         mAmountPerDelta = mFactor > 0f ? -amountPerDelta : Mathf.Abs(amountPerDelta);
         enabled = true;

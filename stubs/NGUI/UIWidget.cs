@@ -17,11 +17,11 @@ public class UIWidget : UIRect
         BottomRight,
     }
 
-    [SerializeField] protected Color mColor = Color.white;
-    [SerializeField] protected Pivot mPivot = Pivot.Center;
-    [SerializeField] protected int mWidth = 100;
-    [SerializeField] protected int mHeight = 100;
-    [SerializeField] protected int mDepth = 0;
+    [SerializeField] private Color mColor = Color.white;
+    [SerializeField] private Pivot mPivot = Pivot.Center;
+    [SerializeField] private protected int mWidth = 100;
+    [SerializeField] private protected int mHeight = 100;
+    [SerializeField] private int mDepth = 0;
 
     /// <summary>Set when the widget's look changed; cleared after the widget's update.</summary>
     protected bool mChanged = true;
@@ -82,8 +82,8 @@ public class UIWidget : UIRect
         }
     }
 
-    public virtual int minWidth { get { return 2; } }
-    public virtual int minHeight { get { return 2; } }
+    private const int minWidth = 2;
+    private const int minHeight = 2;
 
     public int width
     {
@@ -117,7 +117,7 @@ public class UIWidget : UIRect
     public virtual Material material { get; set; }
 
     /// <summary>The panel that would draw this widget: the nearest one among the parents.</summary>
-    public UIPanel panel
+    internal UIPanel panel
     {
         get
         {
@@ -161,7 +161,7 @@ public class UIWidget : UIRect
         }
     }
 
-    public override Vector3[] GetSides(Transform relativeTo)
+    internal override Vector3[] GetSides(Transform relativeTo)
     {
         Vector3[] c = worldCorners;
         Vector3[] sides = new Vector3[]
@@ -198,7 +198,7 @@ public class UIWidget : UIRect
     }
 
     /// <summary>Places the widget's sides where its anchors put them, in the parent's space.</summary>
-    protected override void OnAnchor()
+    private protected override void OnAnchor()
     {
         Transform t = cachedTransform;
         Transform parent = t.parent;
