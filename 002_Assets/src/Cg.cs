@@ -1,3 +1,7 @@
+global using Hsp = Cg;
+global using PlayerInventory = Cg;
+global using InventoryManager = Cg;
+global using InventoryHelper = Cg;
 #pragma warning disable 414,649
 using System;
 using System.Collections.Generic;

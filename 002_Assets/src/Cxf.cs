@@ -1,3 +1,6 @@
+global using CommonHelpers = Cxf;
+global using ListUtils = Cxf;
+global using CollectionUtil = Cxf;
 using System;
 using System.Collections.Generic;
 using System.Linq;

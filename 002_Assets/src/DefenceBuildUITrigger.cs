@@ -4,6 +4,7 @@ using UnityEngine;
 using WelreLia;
 using uLink;
 using Logging;
+using GUIContent = LocalizedString;
 
 /*
  * 
@@ -344,6 +345,6 @@ public class DefenceBuildUITrigger: ContextTrigger
             Gizmos.DrawCube(Vector3.zero, new Vector3(20f, 1f, 20f));
         }
         
-        Utility.DrawArrow(transform.position, transform.position+ transform.forward*3f, Color.blue, 16f, 1f, 0.5f);
+        DebugDraw.DrawArrow(transform.position, transform.position+ transform.forward*3f, Color.blue, 16f, 1f, 0.5f);
     }
 }

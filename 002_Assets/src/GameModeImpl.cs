@@ -1,3 +1,5 @@
+global using GameModeLoadInfo = GameModeImpl;
+global using GroundBridgeNode = GameModeImpl;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -74,7 +74,7 @@ public class HealthComponent : uLink.MonoBehaviour
 
     public bool recharging;
 
-    public ModuleEffect.HealthData lastDeath;
+    public Cum lastDeath;
 
     private bool m_IsLocalClient;
 
@@ -204,7 +204,7 @@ public class HealthComponent : uLink.MonoBehaviour
         if (this.m_KillMeNow)
         {
             this.m_KillMeNow = false;
-            ModuleEffect.HealthData healthData = new ModuleEffect.HealthData(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
+            Cum healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
             base.BroadcastMessage("OnDeath", healthData, SendMessageOptions.DontRequireReceiver);
         }
         this.m_timeSinceAttackMessage += Time.deltaTime;
@@ -391,11 +391,11 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             if (healthDamage != 0f && this.m_IsLocalClient)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Impact", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Impact", Fabric.ActionType.PlaySound, base.gameObject);
             }
             if (shieldDamage != 0f && this.m_IsLocalClient)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Impact", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Impact", Fabric.ActionType.PlaySound, base.gameObject);
             }
         }
         // Tells the local player's control who attacked when the victim belongs to this connection
@@ -421,7 +421,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         if (!string.IsNullOrEmpty(this.m_onAttackedSoundEffect))
         {
-            AudioManager.PostEvent(this.m_onAttackedSoundEffect, Fabric.Action.PlaySound, base.gameObject);
+            AudioManager.PostEvent(this.m_onAttackedSoundEffect, Fabric.ActionType.PlaySound, base.gameObject);
         }
     }
 
@@ -475,10 +475,10 @@ public class HealthComponent : uLink.MonoBehaviour
         this.m_IsAlive = false;
         uLink.NetworkView networkView = uLink.NetworkView.Find(killerId);
         GameObject gameObject = (networkView) ? networkView.gameObject : null;
-        ModuleEffect.HealthData healthData;
+        Cum healthData;
         if (gameObject == null)
         {
-            healthData = new ModuleEffect.HealthData(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
+            healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
             this.lastDeath = healthData;
             return;
         }
@@ -512,11 +512,11 @@ public class HealthComponent : uLink.MonoBehaviour
         HealthComponent component = gameObject.GetComponent<HealthComponent>();
         if (component)
         {
-            healthData = new ModuleEffect.HealthData(component.Health, component.Shields, component.MaxHealth, component.MaxShields, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, actionId, false, true, false, false, false, false, false, false, false, false, false);
+            healthData = new Cum(component.Health, component.Shields, component.MaxHealth, component.MaxShields, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, actionId, false, true, false, false, false, false, false, false, false, false, false);
         }
         else
         {
-            healthData = new ModuleEffect.HealthData(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, 0, false, true, false, false, false, false, false, false, false, false, false);
+            healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, 0, false, true, false, false, false, false, false, false, false, false, false);
         }
         this.lastDeath = healthData;
         base.BroadcastMessage("OnDeath", healthData, SendMessageOptions.DontRequireReceiver);
@@ -527,7 +527,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         if (!string.IsNullOrEmpty(this.m_onDeathSoundEffect))
         {
-            AudioManager.PostEvent(this.m_onDeathSoundEffect, Fabric.Action.PlaySound, base.gameObject);
+            AudioManager.PostEvent(this.m_onDeathSoundEffect, Fabric.ActionType.PlaySound, base.gameObject);
         }
     }
 
@@ -696,7 +696,7 @@ public class HealthComponent : uLink.MonoBehaviour
                     {
                         if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
                         {
-                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.Action.StopSound, base.gameObject);
+                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.ActionType.StopSound, base.gameObject);
                         }
                         this.m_CurrentHealthFXIndex = -1;
                         if (this.m_CurrentHealthVE != null)
@@ -714,7 +714,7 @@ public class HealthComponent : uLink.MonoBehaviour
                         }
                         if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
                         {
-                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, base.gameObject, default(Fabric.EventCategory));
+                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, base.gameObject, default(Fabric.Cscb));
                         }
                         // DSP audio and parameter events affect the listener's mix, so they are
                         // posted only for the locally owned unit.
@@ -722,13 +722,13 @@ public class HealthComponent : uLink.MonoBehaviour
                         {
                             if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPAudio.IsNullOrWhiteSpace())
                             {
-                                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPAudio, Fabric.Action.PlaySound, base.gameObject);
+                                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPAudio, Fabric.ActionType.PlaySound, base.gameObject);
                             }
                             if (this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent != null && this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent.Length > 0)
                             {
                                 for (int j = 0; j < this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent.Length; j++)
                                 {
-                                    AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_EventName, Fabric.Action.SetDSPParameter, this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_DSPParameterData, base.gameObject, default(Fabric.EventCategory), false);
+                                    AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_EventName, Fabric.ActionType.SetDSPParameter, this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_DSPParameterData, base.gameObject, default(Fabric.Cscb), false);
                                 }
                             }
                         }
@@ -778,12 +778,12 @@ public class HealthComponent : uLink.MonoBehaviour
                 VisualEffect.Play(this.m_ShieldDepletedVFX, base.gameObject, null, 0u, 1f, null);
                 if (!this.m_ShieldDepletedAudio.IsNullOrWhiteSpace())
                 {
-                    AudioManager.PostEvent(this.m_ShieldDepletedAudio, base.gameObject, default(Fabric.EventCategory));
+                    AudioManager.PostEvent(this.m_ShieldDepletedAudio, base.gameObject, default(Fabric.Cscb));
                 }
             }
             if (this.m_IsLocalClient)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Depleted", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Depleted", Fabric.ActionType.PlaySound, base.gameObject);
             }
         }
         this.m_Shields = newShields;
@@ -815,11 +815,11 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             if (this.m_Shields < this.m_MaxShields)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Recharge", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerShield_Recharge", Fabric.ActionType.PlaySound, base.gameObject);
             }
             if (this.m_Health < this.m_MaxHealth)
             {
-                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Recharge", Fabric.Action.PlaySound, base.gameObject);
+                AudioManager.PostEvent("GUI/CombatHud/PlayerHealth_Recharge", Fabric.ActionType.PlaySound, base.gameObject);
             }
         }
     }
@@ -832,7 +832,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
             {
-                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.Action.StopSound, base.gameObject);
+                AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, Fabric.ActionType.StopSound, base.gameObject);
             }
             this.m_CurrentHealthFXIndex = -1;
             if (this.m_CurrentHealthVE != null)
@@ -866,7 +866,7 @@ public class HealthComponent : uLink.MonoBehaviour
             // m_isDisabled.
             if (this.m_isDisabled != flag)
             {
-                ModuleEffect.HealthData healthData = new ModuleEffect.HealthData(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, null, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
+                Cum healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, null, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
                 string message = (!flag) ? "OnEnabled" : "OnDisabled";
                 base.SendMessage(message, healthData, SendMessageOptions.DontRequireReceiver);
             }

@@ -1,3 +1,7 @@
+global using RulesetDefs = MatchmakingSettings;
+global using QuickMatchSelection = MatchmakingSettings;
+global using Ckc = MatchmakingSettings;
+global using GameModeSelection = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;

@@ -1,3 +1,5 @@
+global using UtilsMatchRules = MatchmakingTypeExtensions;
+global using Cuc = MatchmakingTypeExtensions;
 using uLink;
 
 public static class MatchmakingTypeExtensions {

@@ -1,4 +1,7 @@
-// SKELETON
-public class TUEventGroupInviteToastPopUp
+global using CBEventToast = TUEventGroupInviteToastPopUp;
+/// <summary>Toast asking the player to accept a group invitation.</summary>
+public class TUEventGroupInviteToastPopUp : Assets.Scripts.Game.Events.Systems.Cfhb
 {
+    public GroupingUserClient groupingUser;
+    public string inviter;
 }

@@ -9,13 +9,11 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16, ARGBInt = 17, RGInt = 18, RInt = 19 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Shader : Object
     {
         private static readonly Dictionary<string, Shader> s_Found = new Dictionary<string, Shader>();
-        private static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         private static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
         private static readonly HashSet<string> s_Keywords = new HashSet<string>();
 
@@ -30,16 +28,6 @@ namespace UnityEngine
                 Shader s;
                 if (!s_Found.TryGetValue(name, out s) || s == null) s_Found[name] = s = new Shader(name);
                 return s;
-            }
-        }
-
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id)) s_Ids[name] = id = s_Ids.Count + 1;
-                return id;
             }
         }
 
@@ -109,8 +97,6 @@ namespace UnityEngine
             return v is Vector4 w ? w : new Vector4(0f, 0f, 0f, 0f);
         }
         public Texture GetTexture(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) ? v as Texture : null; }
-        public Vector2 GetTextureOffset(string propertyName) { object v; return m_Props.TryGetValue(propertyName + "@offset", out v) ? (Vector2)v : new Vector2(0f, 0f); }
-        public Vector2 GetTextureScale(string propertyName) { object v; return m_Props.TryGetValue(propertyName + "@scale", out v) ? (Vector2)v : new Vector2(1f, 1f); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -125,9 +111,7 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -150,13 +134,6 @@ namespace UnityEngine
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return;
             m_Pixels[y * width + x] = color;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Min(Math.Max(x, 0), width - 1);
-            y = Math.Min(Math.Max(y, 0), height - 1);
-            return m_Pixels[y * width + x];
         }
 
         /// <summary>Row by row from the bottom row up.</summary>
@@ -270,10 +247,10 @@ namespace UnityEngine
         public bool isCubemap { get; set; }
         public static RenderTexture active { get; set; }
 
+        // Made on first use; nothing renders into a texture here, so only GetTemporary's textures are made.
         private bool m_Created;
-        public bool Create() { m_Created = true; return true; }
+        internal void Create() { m_Created = true; }
         public bool IsCreated() { return m_Created; }
-        public void Release() { m_Created = false; }
         public void DiscardContents() { }
 
         /// <summary>Hands out a released texture of the same shape when there is one, else a new one.</summary>
@@ -309,15 +286,19 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public int[] triangles { get; set; } = new int[0];
         public int vertexCount { get { return vertices.Length; } }
+
+        /// <summary>One index list (the triangles) per mesh here.</summary>
+        public int subMeshCount { get { return 1; } }
         public Bounds bounds { get; set; }
 
         public void Clear()
         {
-            vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0];
+            vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; uv2 = new Vector2[0];
             colors = new Color[0]; colors32 = new Color32[0]; triangles = new int[0]; bounds = new Bounds();
         }
 
@@ -345,7 +326,7 @@ namespace UnityEngine
             {
                 if (m_Mesh != null && !m_Owned)
                 {
-                    var m = new Mesh { name = m_Mesh.name + " Instance", vertices = m_Mesh.vertices, normals = m_Mesh.normals, tangents = m_Mesh.tangents, uv = m_Mesh.uv, colors = m_Mesh.colors, colors32 = m_Mesh.colors32, triangles = m_Mesh.triangles, bounds = m_Mesh.bounds };
+                    var m = new Mesh { name = m_Mesh.name + " Instance", vertices = m_Mesh.vertices, normals = m_Mesh.normals, tangents = m_Mesh.tangents, uv = m_Mesh.uv, uv2 = m_Mesh.uv2, colors = m_Mesh.colors, colors32 = m_Mesh.colors32, triangles = m_Mesh.triangles, bounds = m_Mesh.bounds };
                     m_Mesh = m;
                     m_Owned = true;
                 }
@@ -425,14 +406,15 @@ namespace UnityEngine
             m_Positions[index] = position;
         }
 
-        public Color startColor { get; private set; }
-        public Color endColor { get; private set; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+        private Color m_StartColor, m_EndColor;
+        public void SetColors(Color start, Color end) { m_StartColor = start; m_EndColor = end; }
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; }
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
     }
 
     public enum LightType { Spot = 0, Directional = 1, Point = 2 }
@@ -440,9 +422,16 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
+        /// <summary>The working lights of that type whose object is on that layer.</summary>
+        public static Light[] GetLights(LightType type, int layer)
+        {
+            var r = new List<Light>();
+            foreach (Light l in FindObjectsOfType<Light>())
+                if (l.type == type && l.gameObject.layer == layer && l.isActiveAndEnabled) r.Add(l);
+            return r.ToArray();
+        }
+
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
         public LightType type { get; set; } = LightType.Point;
         public LightShadows shadows { get; set; }
     }
@@ -451,7 +440,9 @@ namespace UnityEngine
     {
         public Material material { get; set; }
         public float orthographicSize { get; set; } = 10f;
-        public bool orthographic { get; set; }
+
+        /// <summary>The older name of orthographicSize.</summary>
+        public float orthoGraphicSize { get { return orthographicSize; } set { orthographicSize = value; } }
     }
 
     public class LensFlare : Behaviour
@@ -475,7 +466,6 @@ namespace UnityEngine
     {
         private LOD[] m_Lods = new LOD[0];
         public bool enabled { get; set; } = true;
-        public int lodCount { get { return m_Lods.Length; } }
         public void SetLODS(LOD[] lods) { m_Lods = lods == null ? new LOD[0] : (LOD[])lods.Clone(); }
         public void RecalculateBounds() { }
     }
@@ -503,5 +493,53 @@ namespace UnityEngine
         public static void End() { }
         public static void Color(Color c) { }
         public static void Vertex3(float x, float y, float z) { }
+    }
+
+    public partial class WWW
+    {
+        private Texture2D m_Texture;
+
+        /// <summary>
+        /// The download as a texture of the image's size (read from a PNG or JPEG header; the pixels are not
+        /// decoded, as nothing draws them), or the engine's 8x8 stand-in when the bytes are no such image.
+        /// </summary>
+        public Texture2D texture
+        {
+            get
+            {
+                if (m_Texture != null || !isDone) return m_Texture;
+                int w, h;
+                if (!ImageSize(bytes, out w, out h)) { w = 8; h = 8; }
+                m_Texture = new Texture2D(w, h, TextureFormat.ARGB32, false);
+                return m_Texture;
+            }
+        }
+
+        private static bool ImageSize(byte[] b, out int w, out int h)
+        {
+            w = h = 0;
+            if (b.Length >= 24 && b[0] == 137 && b[1] == 80 && b[2] == 78 && b[3] == 71)
+            {
+                w = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
+                h = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
+                return w > 0 && h > 0;
+            }
+            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return false;
+            int i = 2;
+            while (i + 9 < b.Length)
+            {
+                if (b[i] != 0xFF) { i++; continue; }
+                byte m = b[i + 1];
+                int len = (b[i + 2] << 8) | b[i + 3];
+                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                {
+                    h = (b[i + 5] << 8) | b[i + 6];
+                    w = (b[i + 7] << 8) | b[i + 8];
+                    return w > 0 && h > 0;
+                }
+                i += 2 + len;
+            }
+            return false;
+        }
     }
 }

@@ -1,3 +1,6 @@
+global using Czn = InputToAction.InputContext;
+global using Cco = InputToAction.BindingKeySlot;
+global using Cao = InputToAction.MouseAction;
 using System;
 
 namespace InputToAction
@@ -101,6 +104,7 @@ namespace InputToAction
 	[EnumMaskFlag(EnumMaskFlagMode.ShowHexAndToggle)]
 	public enum KeyModifiers : byte
 	{
+		None = 0,
 		LeftShift = 1,
 		RightShift = 2,
 		LeftAlt = 4,
