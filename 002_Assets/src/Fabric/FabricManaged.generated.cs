@@ -2,7 +2,6 @@ global using EffectType = Fabric.ObjectType;
 global using MixerParameter = Fabric.ActionType;
 global using PlayOptions = Fabric.ActionType;
 global using Cocb = Fabric.ActionType;
-global using EffectType = Fabric.ObjectType;
 using Fabric.TimelineComponent;
 
 namespace Fabric
