@@ -1,4 +1,3 @@
-global using EffectType = Fabric.ObjectType;
 global using MixerParameter = Fabric.ActionType;
 global using PlayOptions = Fabric.ActionType;
 global using Cocb = Fabric.ActionType;
