@@ -1,3 +1,4 @@
+global using EffectType = Fabric.ObjectType;
 global using MixerParameter = Fabric.ActionType;
 global using PlayOptions = Fabric.ActionType;
 global using Cocb = Fabric.ActionType;
