@@ -137,13 +137,13 @@ namespace TFUMod
             spotsCache = list;
 
             // Your own side's spawn points come first.
-            Faction mine = Faction.Humanity;
+            Faction mine = Faction.AUTOBOT;
             try
             {
                 var p = ClientLoader.Instance != null ? ClientLoader.Instance.clientParameters : null;
-                // Only Heaven or Humanity is taken from the player's choice; anything else leaves
-                // Humanity first.
-                if (p != null && (p.selectedFaction == Faction.Heaven || p.selectedFaction == Faction.Humanity)) mine = p.selectedFaction;
+                // Only Decepticon or Autobot is taken from the player's choice; anything else leaves
+                // Autobot first.
+                if (p != null && (p.selectedFaction == Faction.DECEPTICON || p.selectedFaction == Faction.AUTOBOT)) mine = p.selectedFaction;
             }
             catch { }
 

@@ -295,7 +295,7 @@ namespace TFUMod
                 transform.rotation = Quaternion.Euler(0f, spin * 3f, 0f);
                 return;
             }
-            PlayerControlClient me = null;
+            GameObject me = null;
             try { me = PlayerControlClient.localPlayer; }
             catch { }
             float near = Config.GetFloat("EnergonPickupRange", 7f);

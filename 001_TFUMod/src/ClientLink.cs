@@ -651,16 +651,16 @@ namespace TFUMod
                     // An effect without its own tick and duration inherits the enclosing ones.
                     float eTick = (eDur > 0 && e.m_TickRate > 0) ? e.m_TickRate : tick;
                     float eDurAvail = eDur > 0 ? eDur : duration;
-                    if (e.m_Affector == ModuleEffect.Affector.AREA && e.m_AreaCategoryData != null)
+                    if (e.m_Affector == ModuleEffect.Affector.Area && e.m_AreaCategoryData != null)
                         hi.Radius = Mathf.Max(hi.Radius, e.m_AreaCategoryData.m_Radius);
-                    if (e.m_EffectName == ModuleEffect.EffectName.EXECUTE_OUTCOME_ON_MODULE_RECEIVER
+                    if (e.m_EffectName == ModuleEffect.EffectName.Module_Add
                         && e.m_ModuleCategoryData != null)
                         CollectHeal(ModuleManager.GetModule(e.m_ModuleCategoryData.m_ModuleGuid), hi, depth + 1, seen, eTick, eDurAvail);
-                    else if (e.m_EffectName == ModuleEffect.EffectName.ADD_SPAWN_TO_STRUCTURE
+                    else if (e.m_EffectName == ModuleEffect.EffectName.EntitySpawn_SpawnEntity
                         && e.m_EntitySpawnCategoryData != null)
                         continue;  // spawned entities are collected from their own module
-                    else if (e.m_EffectName == ModuleEffect.EffectName.CHANGE_HEALTH_AMOUNT
-                        || e.m_EffectName == ModuleEffect.EffectName.CHANGE_SHIELD_AMOUNT)
+                    else if (e.m_EffectName == ModuleEffect.EffectName.Output_Heal
+                        || e.m_EffectName == ModuleEffect.EffectName.Output_ShieldHeal)
                     {
                         if (e.m_OutputCategoryData == null) continue;
                         float hh = e.m_OutputCategoryData.m_HealthAmount[0];
@@ -668,7 +668,7 @@ namespace TFUMod
                         float pp = e.m_OutputCategoryData.m_HealthPercentage[0];
                         // A shield effect that carries its amount in the health field has it moved
                         // to shield.
-                        if (e.m_EffectName == ModuleEffect.EffectName.CHANGE_SHIELD_AMOUNT && ss <= 0) { ss = hh; hh = 0; }
+                        if (e.m_EffectName == ModuleEffect.EffectName.Output_ShieldHeal && ss <= 0) { ss = hh; hh = 0; }
                         // An effect counts as a heal over time only when both a tick and a
                         // duration are known. The interval keeps the shortest tick and the
                         // duration the longest.
@@ -737,7 +737,7 @@ namespace TFUMod
                         .Append(" trig=").Append(e.m_Trigger).Append(" aff=").Append(e.m_Affector)
                         .Append(" dur=").Append(e.m_Duration != null ? e.m_Duration[0] : 0)
                         .Append(" tick=").Append(e.m_TickRate);
-                    if (e.m_AreaCategoryData != null && e.m_Affector == ModuleEffect.Affector.AREA)
+                    if (e.m_AreaCategoryData != null && e.m_Affector == ModuleEffect.Affector.Area)
                         sb.Append(" radius=").Append(e.m_AreaCategoryData.m_Radius)
                           .Append(" targets=").Append(e.m_AreaCategoryData.m_TargetSelection);
                     if (e.m_OutputCategoryData != null)
@@ -746,11 +746,11 @@ namespace TFUMod
                         if (o.m_HealthAmount[0] != 0 || o.m_ShieldAmount[0] != 0 || o.m_HealthPercentage[0] != 0)
                             sb.Append(" health=").Append(o.m_HealthAmount[0]).Append(" shield=").Append(o.m_ShieldAmount[0]).Append(" pct=").Append(o.m_HealthPercentage[0]);
                     }
-                    if (e.m_EffectName == ModuleEffect.EffectName.EXECUTE_OUTCOME_ON_MODULE_RECEIVER)
+                    if (e.m_EffectName == ModuleEffect.EffectName.Module_Add)
                     {
                         if (e.m_ModuleCategoryData != null) Dump(ModuleManager.GetModule(e.m_ModuleCategoryData.m_ModuleGuid), sb, depth + 1, seen);
                     }
-                    else if (e.m_EffectName == ModuleEffect.EffectName.SPAWN_PROJECTILE_ON_RECEIVER || e.m_EffectName == ModuleEffect.EffectName.ADD_SPAWN_TO_STRUCTURE)
+                    else if (e.m_EffectName == ModuleEffect.EffectName.EntitySpawn_Projectile || e.m_EffectName == ModuleEffect.EffectName.EntitySpawn_SpawnEntity)
                     {
                         if (e.m_EntitySpawnCategoryData != null)
                         {
@@ -806,13 +806,13 @@ namespace TFUMod
                 {
                     ModuleEffect e = g.m_Effects[ei];
                     if (e == null) continue;
-                    if (e.m_EffectName == ModuleEffect.EffectName.EXECUTE_OUTCOME_ON_MODULE_RECEIVER)
+                    if (e.m_EffectName == ModuleEffect.EffectName.Module_Add)
                     {
                         // The outcome's effects live on another module; walk into it.
                         if (e.m_ModuleCategoryData != null)
                             Walk(ModuleManager.GetModule(e.m_ModuleCategoryData.m_ModuleGuid), slot, depth + 1, seen, sb, entities);
                     }
-                    else if (e.m_EffectName == ModuleEffect.EffectName.PROCESS_MOVEMENT && e.m_MovementCategoryData != null)
+                    else if (e.m_EffectName == ModuleEffect.EffectName.Movement_Teleport && e.m_MovementCategoryData != null)
                     {
                         ModuleEffect.MovementCategory mv = e.m_MovementCategoryData;
                         CultureInfo inv = CultureInfo.InvariantCulture;
@@ -832,10 +832,10 @@ namespace TFUMod
                           .Append(':').Append((e.m_AreaCategoryData != null ? e.m_AreaCategoryData.m_Radius : 0).ToString(inv))
                           .Append(':').Append((e.m_ProximityData != null ? e.m_ProximityData.m_Radius : 0).ToString(inv));
                     }
-                    else if (e.m_EffectName == ModuleEffect.EffectName.SPAWN_PROJECTILE_ON_RECEIVER
-                        || e.m_EffectName == ModuleEffect.EffectName.ADD_SPAWN_TO_STRUCTURE)
+                    else if (e.m_EffectName == ModuleEffect.EffectName.EntitySpawn_Projectile
+                        || e.m_EffectName == ModuleEffect.EffectName.EntitySpawn_SpawnEntity)
                     {
-                        bool mine = e.m_EffectName == ModuleEffect.EffectName.ADD_SPAWN_TO_STRUCTURE;
+                        bool mine = e.m_EffectName == ModuleEffect.EffectName.EntitySpawn_SpawnEntity;
                         if (e.m_EntitySpawnCategoryData != null)
                         {
                             ModuleEffect.EntitySpawnCategory s = e.m_EntitySpawnCategoryData;
@@ -943,12 +943,12 @@ namespace TFUMod
                     ModuleEffect.OutputCategory oc = e.m_OutputCategoryData;
                     try
                     {
-                        if (e.m_EffectName == ModuleEffect.EffectName.CHANGE_HEALTH_AMOUNT)
+                        if (e.m_EffectName == ModuleEffect.EffectName.Output_Heal)
                         {
                             if (oc.m_HealthAmount != null) health += oc.m_HealthAmount[0];
                             if (oc.m_ShieldAmount != null) shield += oc.m_ShieldAmount[0];
                         }
-                        else if (e.m_EffectName == ModuleEffect.EffectName.CHANGE_SHIELD_AMOUNT)
+                        else if (e.m_EffectName == ModuleEffect.EffectName.Output_ShieldHeal)
                         {
                             if (oc.m_ShieldAmount != null) shield += oc.m_ShieldAmount[0];
                             if (oc.m_HealthAmount != null) shield += oc.m_HealthAmount[0];
@@ -998,8 +998,8 @@ namespace TFUMod
                             if (g == null || g.m_Effects == null) continue;
                             foreach (ModuleEffect e in g.m_Effects)
                                 if (e != null && e.m_OutputCategoryData != null
-                                    && (e.m_EffectName == ModuleEffect.EffectName.DAMAGE_HEALTH_AMOUNT
-                                        || e.m_EffectName == ModuleEffect.EffectName.DAMAGE_SHIELD_AMOUNT))
+                                    && (e.m_EffectName == ModuleEffect.EffectName.Output_Damage
+                                        || e.m_EffectName == ModuleEffect.EffectName.Output_ShieldLoss))
                                 {
                                     hp2 += e.m_OutputCategoryData.m_HealthAmount[0];
                                     sh2 += e.m_OutputCategoryData.m_ShieldAmount[0];

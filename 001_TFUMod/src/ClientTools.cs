@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Reflection;
 using System.Text;
-using uLink;
 using UnityEngine;
 
 namespace TFUMod

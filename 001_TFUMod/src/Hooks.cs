@@ -206,7 +206,7 @@ namespace TFUMod
             {
                 // Allows up to 30 handshake retries.
                 uLink.Network.config.handshakeRetriesMaxCount = 30;
-                bool enc = Config.GetBool("Encryption", false);
+                bool enc = Config.GetBool("NetworkEncryption", false);
                 // Encryption is off unless the config turns it on.
                 if (enc)
                 {
@@ -268,8 +268,8 @@ namespace TFUMod
                 LoginWatcher.Begin();
                 if (ClientLoader.Instance != null && ClientLoader.Instance.clientParameters != null)
                 {
-                    // The faction is reset to None before the game's own screen opens.
-                    ClientLoader.Instance.clientParameters.selectedFaction = Faction.None;
+                    // The faction is reset to UNKNOWN before the game's own screen opens.
+                    ClientLoader.Instance.clientParameters.selectedFaction = Faction.UNKNOWN;
                 }
                 // False lets the game show its own login screen.
                 return false;

@@ -314,7 +314,7 @@ namespace TFUMod
                 AnimationController c = ctlrs.GetValue(i) as AnimationController;
                 GameObject rig = rigs != null && i < rigs.Length ? rigs.GetValue(i) as GameObject : null;
                 if (c == null || rig == null || !rig.activeSelf) continue;
-                if (!c.GetAnimPlayingOnLayer(0, ref st) || Array.IndexOf(TransformAnims, st) < 0) continue;
+                if (!c.GetAnimPlayingOnLayer(0, out st) || Array.IndexOf(TransformAnims, st) < 0) continue;
                 UnityEngine.Animation a = fAnimation.GetValue(c) as UnityEngine.Animation;
                 string cn = c.GetClipName(st);
                 AnimationState s = (a != null && cn != null) ? a[cn] : null;
@@ -410,7 +410,7 @@ namespace TFUMod
                         {
                             AnimationController c = ctlrs.GetValue(i) as AnimationController;
                             GameObject rig = rigs != null && i < rigs.Length ? rigs.GetValue(i) as GameObject : null;
-                            if (rig == null || !rig.activeSelf || c == null || !c.GetAnimPlayingOnLayer(0, ref st)) continue;
+                            if (rig == null || !rig.activeSelf || c == null || !c.GetAnimPlayingOnLayer(0, out st)) continue;
                             UnityEngine.Animation a = fAnimation != null ? fAnimation.GetValue(c) as UnityEngine.Animation : null;
                             string cn = c.GetClipName(st);
                             AnimationState s = (a != null && cn != null) ? a[cn] : null;
@@ -449,7 +449,7 @@ namespace TFUMod
                     GameObject rig = rigs != null && i < rigs.Length ? rigs.GetValue(i) as GameObject : null;
                     sb.Append(" | rig " + i + (rig == null ? " (none)" : (rig.activeSelf ? " active" : " inactive")));
                     if (c == null) { sb.Append(", no controller"); continue; }
-                    if (!c.GetAnimPlayingOnLayer(0, ref st)) { sb.Append(", layer 0: nothing"); continue; }
+                    if (!c.GetAnimPlayingOnLayer(0, out st)) { sb.Append(", layer 0: nothing"); continue; }
                     sb.Append(", layer 0: " + st + " finished=" + c.IsAnimFinishedOnLayer(0));
                     UnityEngine.Animation a = fAnimation != null ? fAnimation.GetValue(c) as UnityEngine.Animation : null;
                     string cn = c.GetClipName(st);

@@ -203,7 +203,7 @@ namespace TFUMod
                     }
                 }
                 Type input = typeof(PlayerControl).Assembly.GetType("InputManager");
-                MethodInfo reload = input != null ? input.GetMethod("ReloadKeys", Inst) : null;
+                MethodInfo reload = input != null ? input.GetMethod("ReloadKeys", Stat) : null;
                 if (reload != null)
                     foreach (UnityEngine.Object im in UnityEngine.Object.FindObjectsOfType(input))
                         reload.Invoke(im, null);

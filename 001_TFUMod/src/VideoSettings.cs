@@ -90,7 +90,7 @@ namespace TFUMod
         }
 
         /// <summary>Keeps a windowed size that fits the screen, so the title bar stays where it can be dragged.</summary>
-        private static bool Clamp(ref int w, ref int h)
+        internal static bool Clamp(ref int w, ref int h)
         {
             Resolution desk = Screen.currentResolution;
             // A desktop reported below 640x480 is not trusted for the limit.

@@ -5,6 +5,8 @@
 //   <folder>/tfu/client_settings, <folder>/tfu/client/files.txt (+ the files it lists), <folder>/tfu/manifest,
 //   <folder>/<version>/<name>.unity3d   served as they are (the tfu files answer empty where missing)
 //   <folder>/crashes/             crash reports posted to /tfu/crash or put to /crashes/
+//   <folder>/tfu_network_key.xml  the RSA key pair of the encrypted game connection (NetworkEncryption), made at
+//                                 the first ask and kept private; /tfu/network_key.xml serves its public half
 // Password reset codes are written to the server's output instead of e-mailed.
 using System;
 using System.Collections.Generic;
@@ -80,6 +82,8 @@ public sealed class ContentServer : IDisposable
                 reply = Encoding.UTF8.GetBytes(Account(path.Substring("/tfu/account/".Length), Form(context.Request.ContentType, body)));
             else if (path == "/tfu/crash" || path.StartsWith("/crashes"))
                 reply = Encoding.UTF8.GetBytes(StoreCrash(body, context.Request.ContentType));
+            else if (path == "/tfu/network_key.xml")
+                reply = Encoding.UTF8.GetBytes(NetworkPublicKey());
             else if (path.StartsWith("/update/") || path.Contains("/update/"))
             {
                 status = 204;   // no update
@@ -103,7 +107,7 @@ public sealed class ContentServer : IDisposable
         string relative = Uri.UnescapeDataString(path).TrimStart('/');
         string full = Path.GetFullPath(Path.Combine(Folder, relative));
         status = 200;
-        if (full.StartsWith(Folder + Path.DirectorySeparatorChar) && System.IO.File.Exists(full))
+        if (full.StartsWith(Folder + Path.DirectorySeparatorChar) && System.IO.File.Exists(full) && full != NetworkKeyFile)
             return System.IO.File.ReadAllBytes(full);
         if (relative.StartsWith("tfu/"))
             return new byte[0];   // the folder holds nothing for it: an empty answer
@@ -118,6 +122,23 @@ public sealed class ContentServer : IDisposable
         string name = DateTime.UtcNow.ToString("yyyyMMdd_HHmmss_fff") + (contentType != null && contentType.Contains("json") ? ".json" : ".bin");
         System.IO.File.WriteAllBytes(Path.Combine(folder, name), body);
         return "result=ok\n";
+    }
+
+    // ---- the game connection's key ----
+
+    string NetworkKeyFile { get { return Path.Combine(Folder, "tfu_network_key.xml"); } }
+
+    string NetworkPublicKey()
+    {
+        lock (gate)
+        {
+            using (RSA rsa = RSA.Create(1024))
+            {
+                if (System.IO.File.Exists(NetworkKeyFile)) rsa.FromXmlString(System.IO.File.ReadAllText(NetworkKeyFile));
+                else System.IO.File.WriteAllText(NetworkKeyFile, rsa.ToXmlString(true));
+                return rsa.ToXmlString(false);
+            }
+        }
     }
 
     // ---- accounts ----
