@@ -4,6 +4,7 @@ using UnityEngine;
 using Logger = Logging.Logger;
 using RegistryDataAccessing = WelreLia.Json.RegistryDataAccessing;
 using UidUtils = WelreLia.UidUtils;
+using Animation = UnityEngine.Animation;
 
 /// <summary>
 /// This component handles the different damage stages for structures
@@ -361,7 +362,7 @@ public class DamageStagesVFXComponent : MonoBehaviour
         // add transition sound if appropriate
         if (!StringUtils.IsNullOrWhiteSpace(m_trasitionSoundEffects))
         {
-            AudioManager.PostEvent(m_trasitionSoundEffects, Fabric.EventAction.PlaySound, gameObject);
+            AudioManager.PostEvent(m_trasitionSoundEffects, Fabric.ActionType.PlaySound, gameObject);
         }
 
         DisableAll();

@@ -1,8 +1,8 @@
 using Logging;
 using System.Collections;
 using System.Collections.Generic;
-using TUUINotification;
 using UnityEngine;
+using static TUUINotification;
 
 public class MultipleContextTrigger : uLink.MonoBehaviour
 {

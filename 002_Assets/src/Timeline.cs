@@ -4,6 +4,7 @@ using Fabric;
 using Logging;
 using WelreLia;
 using UnityEngine;
+using Range = WelreLia.Range;
 
 /// <summary>
 /// Plays a sequence of commands.  Currently supports spawning prefabs and destroying prefabs spawned in by this timeline.
@@ -288,13 +289,13 @@ public class Timeline : MonoBehaviour
             {
                 m_AudioGO = owner;
             }
-            string audioStringTagsReplaced = GameObjectUtil.GetEventNameWithTagsReplaced(a_cd.audioEventName, m_AudioGO);
+            string audioStringTagsReplaced = AudioEventTags.GetEventNameWithTagsReplaced(a_cd.audioEventName, m_AudioGO);
 
             GameObject gameObjectForAudio = owner;
 
             if (a_cd.audioOneshot)
             {
-                AudioManager.InitializationParameters audioInitParms = null;
+                Cscb audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -305,7 +306,7 @@ public class Timeline : MonoBehaviour
 
             if (a_cd.audioStart)
             {
-                AudioManager.InitializationParameters audioInitParms = null;
+                Cscb audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -325,7 +326,7 @@ public class Timeline : MonoBehaviour
                     TimelineAudioInstance instance = currentlyPlayingAudio[i];
                     if (instance.rawEventName == a_cd.audioEventName)
                     {
-                        AudioManager.PostEvent(audioStringTagsReplaced, EventAction.StopSound, instance.gameObject);
+                        AudioManager.PostEvent(audioStringTagsReplaced, ActionType.StopSound, instance.gameObject);
 
                         Logger.DebugConcat(GameLog.TIMELINE,
                             "AudioManager.PostEvent audioStop",
@@ -340,7 +341,7 @@ public class Timeline : MonoBehaviour
             }
             if (a_cd.audioStartOnce && !previouslyPlayedAudio.Contains(a_cd.audioEventName))
             {
-                AudioManager.InitializationParameters audioInitParms = null;
+                Cscb audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -489,9 +490,9 @@ public class Timeline : MonoBehaviour
     }
 
     private static TimelineAudioInstance PlaySound(string label, string rawEventName, string eventNameWithTagsReplaced, GameObject gameObjectForAudio,
-        AudioManager.InitializationParameters initParams)
+        Cscb initParams)
     {
-        AudioManager.PostEvent(eventNameWithTagsReplaced, EventAction.PlaySound, null, gameObjectForAudio, initParams);
+        AudioManager.PostEvent(eventNameWithTagsReplaced, ActionType.PlaySound, null, gameObjectForAudio, initParams);
 
         Logger.DebugConcat(GameLog.TIMELINE,
             "AudioManager.PostEvent ", label,
@@ -875,7 +876,7 @@ public class Timeline : MonoBehaviour
     {
         foreach (var instance in currentlyPlayingAudio)
         {
-            AudioManager.PostEvent(instance.eventNameWithTagsReplaced, EventAction.StopSound,
+            AudioManager.PostEvent(instance.eventNameWithTagsReplaced, ActionType.StopSound,
                 instance.gameObject);
         }
 
