@@ -115,6 +115,17 @@ namespace UnityEngine
             foreach (Transform c in t.m_Children) AddSubtree(c, list);
         }
 
+        /// <summary>A class of that (full) name in any loaded assembly, the game's included.</summary>
+        internal static Type FindType(string name)
+        {
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(name);
+                if (type != null) return type;
+            }
+            return null;
+        }
+
         internal static List<Object> FindObjects(Type type, bool includeInactive)
         {
             var found = new List<Object>();

@@ -60,6 +60,12 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType) => EngineHost.AddComponent(this, componentType);
+        /// <summary>The engine's component named by its class name (the engine's own, or the game's).</summary>
+        public Component AddComponent(string className)
+        {
+            Type type = Type.GetType("UnityEngine." + className) ?? EngineHost.FindType(className);
+            return type == null ? null : AddComponent(type);
+        }
 
         public Component GetComponent(Type type)
         {

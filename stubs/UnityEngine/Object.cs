@@ -62,7 +62,14 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => EngineHost.FindObjects(type, false).ToArray();
+        // The array is of the type asked for, so `as Projector[]` and the like work as in the engine.
+        public static Object[] FindObjectsOfType(Type type) => OfType(type, EngineHost.FindObjects(type, false));
+        internal static Object[] OfType(Type type, System.Collections.Generic.List<Object> found)
+        {
+            Object[] array = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(array);
+            return array;
+        }
         public static T[] FindObjectsOfType<T>() where T : Object
             => EngineHost.FindObjects(typeof(T), false).ConvertAll(o => (T)o).ToArray();
 

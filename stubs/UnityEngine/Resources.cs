@@ -17,7 +17,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest();
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_Done = true, m_Progress = 1f };
         public static void UnloadAsset(Object assetToUnload) { }
-        public static Object[] FindObjectsOfTypeAll(Type type) => EngineHost.FindObjects(type, true).ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) => Object.OfType(type, EngineHost.FindObjects(type, true));
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
             => EngineHost.FindObjects(typeof(T), true).ConvertAll(o => (T)o).ToArray();
     }
