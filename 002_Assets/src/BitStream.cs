@@ -1,4 +1,3 @@
-global using BitBuffer = BitStream;
 using System;
 using UnityEngine;
 
@@ -6,16 +5,16 @@ using UnityEngine;
 /// Packs values least significant bit first into a byte buffer, with separate read and write
 /// cursors counted in bits.
 /// </summary>
-public class BitStream {
+public class BitBuffer {
 	public const int DEFAULT_POSITION_BITCOUNT = 19;
 
 	private byte[] buffer;
-	public BitStream(int bitCount) {
+	public BitBuffer(int bitCount) {
 		buffer = new byte[(bitCount + 7) / 8];
 		readPosition = writePosition = 0;
 	}
 
-	public BitStream(byte[] data) {
+	public BitBuffer(byte[] data) {
 		buffer = new byte[data.Length];
 		CopyFrom(data);
 	}
