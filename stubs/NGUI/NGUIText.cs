@@ -55,8 +55,9 @@ public static class NGUIText
         return n * glyphWidth;
     }
 
-    /// <summary>Width of the widest line and height of all lines, with the current settings.</summary>
-    public static Vector2 CalculatePrintedSize(string text)
+    /// <summary>Width of the widest line and height of all lines, with the current settings (the files call it
+    /// both ways: NGUIText.CalculatePrintedSize(text) and text.CalculatePrintedSize()).</summary>
+    public static Vector2 CalculatePrintedSize(this string text)
     {
         if (string.IsNullOrEmpty(text)) return Vector2.zero;
         string[] lines = text.Split('\n');

@@ -7,23 +7,17 @@ public static class NGUITools
     /// <summary>A new empty child of parent, on the parent's layer.</summary>
     public static GameObject AddChild(this GameObject parent)
     {
-        GameObject go = new GameObject();
-        if (parent != null)
-        {
-            Transform t = go.transform;
-            t.parent = parent.transform;
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
-        return go;
+        return Attach(new GameObject(), parent);
     }
 
     /// <summary>A copy of prefab as a child of parent, placed at the parent's origin on the parent's layer.</summary>
     public static GameObject AddChild(this GameObject parent, GameObject prefab)
     {
-        GameObject go = Object.Instantiate(prefab) as GameObject;
+        return Attach(Object.Instantiate(prefab) as GameObject, parent);
+    }
+
+    private static GameObject Attach(GameObject go, GameObject parent)
+    {
         if (go != null && parent != null)
         {
             Transform t = go.transform;

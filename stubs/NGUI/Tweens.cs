@@ -43,11 +43,7 @@ public class TweenAlpha : UITweener
         TweenAlpha comp = Begin<TweenAlpha>(go, duration);
         comp.from = comp.value;
         comp.to = alpha;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -114,11 +110,7 @@ public class TweenColor : UITweener
         TweenColor comp = Begin<TweenColor>(go, duration);
         comp.from = comp.value;
         comp.to = color;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -160,11 +152,7 @@ public class TweenPosition : UITweener
         TweenPosition comp = Begin<TweenPosition>(go, duration);
         comp.from = comp.value;
         comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -174,21 +162,10 @@ public class TweenRotation : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    private Transform mTrans;
-
-    private Transform cachedTransform
-    {
-        get
-        {
-            if (mTrans == null) mTrans = transform;
-            return mTrans;
-        }
-    }
-
     private Quaternion value
     {
-        get { return cachedTransform.localRotation; }
-        set { cachedTransform.localRotation = value; }
+        get { return transform.localRotation; }
+        set { transform.localRotation = value; }
     }
 
     protected override void OnUpdate(float factor, bool isFinished)
@@ -206,21 +183,10 @@ public class TweenScale : UITweener
     public Vector3 from = Vector3.one;
     public Vector3 to = Vector3.one;
 
-    private Transform mTrans;
-
-    private Transform cachedTransform
-    {
-        get
-        {
-            if (mTrans == null) mTrans = transform;
-            return mTrans;
-        }
-    }
-
     private Vector3 value
     {
-        get { return cachedTransform.localScale; }
-        set { cachedTransform.localScale = value; }
+        get { return transform.localScale; }
+        set { transform.localScale = value; }
     }
 
     protected override void OnUpdate(float factor, bool isFinished)
@@ -233,11 +199,7 @@ public class TweenScale : UITweener
         TweenScale comp = Begin<TweenScale>(go, duration);
         comp.from = comp.value;
         comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }

@@ -256,6 +256,14 @@ public abstract class UITweener : MonoBehaviour
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
+    /// <summary>For the Begin methods: a tween of no duration is at its end at once.</summary>
+    private protected void SnapIfInstant()
+    {
+        if (duration > 0f) return;
+        Sample(1f, true);
+        enabled = false;
+    }
+
     /// <summary>The T on go (of tween group 0 when there are several), added if missing, set to play once
     /// forward from the start over duration, with no completion callbacks.</summary>
     public static T Begin<T>(GameObject go, float duration) where T : UITweener
