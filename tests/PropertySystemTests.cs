@@ -1,0 +1,30 @@
+using PropertySystem;
+using Xunit;
+
+public class PropertySystemTests
+{
+    // The server writes the account's owner-synced properties (what NetworkUserClientState.SyncAccount
+    // receives); read into a fresh account they give the same values, and a property that is only
+    // saved (saveSequenceNumber) is not sent.
+    [Fact]
+    public void AnAccountSentToItsOwnerIsReadBackWithTheSameValues()
+    {
+        var sent = new AccountData();
+        sent.saveSequenceNumber = 5;
+        sent.m_Options.musicVolumeMute = true;
+        sent.m_Options.m_CameraSensitivity = 200;
+        sent.m_Options.m_UnhideChatWindowState = 7;
+        sent.founderLevel = Clt.GOLD;
+        var stream = new uLink.BitStream(false);
+        PropertySerializer.Serialize(sent, stream, null, null, true);
+
+        var received = new AccountData();
+        PropertySerializer.Deserialize(new uLink.BitStream(stream.GetDataByteArray(), false), received);
+
+        Assert.True(received.m_Options.musicVolumeMute);
+        Assert.Equal(200, received.m_Options.m_CameraSensitivity);
+        Assert.Equal(7, received.m_Options.m_UnhideChatWindowState);
+        Assert.Equal(Clt.GOLD, received.founderLevel);
+        Assert.Equal(0, received.saveSequenceNumber);
+    }
+}
