@@ -5,7 +5,7 @@ using UnityEngine;
 
 internal class SyncTestData : PropertyContainerComponent
 {
-  [PropertySystem.Property(PropertyScope.syncOthers)]
+  [PropertySystem.SyncProperty(PropertyScope.syncOthers)]
     public int i;
 
   bool isServer;
