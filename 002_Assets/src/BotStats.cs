@@ -1,3 +1,4 @@
+global using Clq = BotStatsExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

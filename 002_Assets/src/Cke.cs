@@ -138,10 +138,10 @@ public static class Cke
     {
         if (alwaysCopy) {
             if (array == null) {
-                array = Cpi<T>.Array;
+                array = EmptyArray<T>.Array;
             }
             if (items == null) {
-                items = Cpi<T>.Array;
+                items = EmptyArray<T>.Array;
             }
         } else {
             if (items == null || items.Length == 0) {
@@ -173,10 +173,10 @@ public static class Cke
     {
         if (alwaysCopy) {
             if (array == null) {
-                array = Cpi<T>.Array;
+                array = EmptyArray<T>.Array;
             }
             if (items == null) {
-                items = Cpi<T>.Array;
+                items = EmptyArray<T>.Array;
             }
         } else {
             if (items == null || items.Length == 0) {

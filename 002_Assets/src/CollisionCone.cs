@@ -1,3 +1,4 @@
+global using Cyg = CollisionCone;
 using System;
 using UnityEngine;
 /// <summary>

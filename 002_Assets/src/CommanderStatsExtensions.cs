@@ -74,7 +74,7 @@ public static class CommanderStatsExtensions
 			}
 			return list.ToArray();
 		}
-		return Cpi<KeyValuePair<MapStats, GameModeStats>>.Array;
+		return EmptyArray<KeyValuePair<MapStats, GameModeStats>>.Array;
 	}
 	public static ResultStats Results(this CommanderStats stats, WelreLia.MapId mapId)
 	{

@@ -1,3 +1,7 @@
+global using Central = Creb;
+global using GoalManager = Creb;
+global using Evt = Creb;
+global using TUMessageDispatch = Creb;
 global using TUEvent = Creb;
 global using Events = Creb;
 global using GameAlertManager = Creb;

@@ -26,7 +26,7 @@ public static class MapStatsExtensions
 			}
 			return list.ToArray();
 		}
-		return Cpi<KeyValuePair<MapStats, GameModeStats>>.Array;
+		return EmptyArray<KeyValuePair<MapStats, GameModeStats>>.Array;
 	}
 	public static void Aggregate(this MapStats stats, ref GameModeStats[] gameModes)
 	{

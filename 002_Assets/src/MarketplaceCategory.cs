@@ -1,3 +1,4 @@
+global using Cts = MarketplaceCategory;
 using uLink;
 
 /// <summary>

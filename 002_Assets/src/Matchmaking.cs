@@ -1,3 +1,4 @@
+global using Crc = Matchmaking;
 using Logging;
 
 using uLink;

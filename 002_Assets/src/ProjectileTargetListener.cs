@@ -1,3 +1,4 @@
+global using Cgn = ProjectileTargetListenerData;
 global using HomingInfo = ProjectileTargetListenerData;
 global using RPCHomingInfo = ProjectileTargetData;
 global using Cfn = ProjectileTargetData;

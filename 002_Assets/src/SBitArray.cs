@@ -22,13 +22,13 @@ public sealed class SBitArray : IEnumerable, ICollection, ICloneable
 	/// <summary>
 	/// Zero length is kept as an empty array with no metadata byte.
 	/// </summary>
-	private SBitArray() { d = Cpi<byte>.Array; }
+	private SBitArray() { d = EmptyArray<byte>.Array; }
 
 	public SBitArray(BitArray bits)
 	{
 		int len = bits.Length;
 		if(len == 0)
-			d = Cpi<byte>.Array;
+			d = EmptyArray<byte>.Array;
 		else
 		{
 			d = new byte[(len+BITS_OVERHEAD+7)>>3];
@@ -62,7 +62,7 @@ public sealed class SBitArray : IEnumerable, ICollection, ICloneable
 	public SBitArray(int length)
 	{
 		if(length == 0)
-			d = Cpi<byte>.Array;
+			d = EmptyArray<byte>.Array;
 		else
 		{
 			d = new byte[(length+BITS_OVERHEAD+7)>>3];
@@ -272,7 +272,7 @@ public sealed class SBitArray : IEnumerable, ICollection, ICloneable
 			if(value <= 0)
 			{
 				if(value == 0)
-					d = Cpi<byte>.Array;
+					d = EmptyArray<byte>.Array;
 				else
 					throw new ArgumentException("Negative length " + value);
 			}

@@ -227,7 +227,7 @@ public class SharedBundle : ScriptableObject
 				{
 					SharedBundle otherBundle = BundleLoader.GetSharedBundle_DoesntUpdateUsers(dep.bundle);
 					if (otherBundle != this && !dependencyBundlesSet.ContainsKey(dep.bundle))
-						dependencyBundlesSet.Add(dep.bundle,Cpi<int>.Array);
+						dependencyBundlesSet.Add(dep.bundle,EmptyArray<int>.Array);
 					// Recurses into the other bundle's entry. A dependency cycle across entries
 					// would recurse without end, because the cache is filled only after the
 					// recursion returns.
