@@ -1,3 +1,4 @@
+global using LoadOutManager = Ch;
 global using LoadoutManager = Ch;
 #pragma warning disable 414,649
 using System.Linq;

@@ -1,3 +1,4 @@
+global using PrefabAssetStreamerInsertions = PrefabAssetInserter;
 using UnityEngine;
 using System.Linq;
 using Logging;

@@ -1,3 +1,4 @@
+global using Timeslicer = TimeSlicer;
 using System;
 using System.Diagnostics;
 

@@ -1,3 +1,4 @@
+global using ComponentState = Chbb;
 global using MessageType = Ccs;
 global using RigType = Cem;
 global using StagingTarget = Cis;
