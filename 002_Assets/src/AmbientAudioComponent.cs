@@ -37,7 +37,7 @@ public class AmbientAudioComponent : MonoBehaviour
 		FactionComponent component = base.GetComponent<FactionComponent>();
 		if (component)
 		{
-			Faction faction = component.faction;
+			Faction faction = (Faction)component.faction;
 			if (faction != Faction.AUTOBOT)
 			{
 				if (faction != Faction.DECEPTICON)

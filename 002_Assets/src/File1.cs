@@ -41,9 +41,9 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private CharacterController m_CharacterController;
     
     private UnityEngine.Vector3 m_vAimDirection = UnityEngine.Vector3.zero;
-    private List<Synced.PlayerMove> ownerMoves = new List<Synced.PlayerMove>();
+    private List<PlayerMove> ownerMoves = new List<PlayerMove>();
     
-    private Synced.PlayerState        m_PlayerState;
+    private PlayerState        m_PlayerState;
     
     private WeaponControlClient       m_WeaponControl;        //The client interface for the weapon control object
     
@@ -69,7 +69,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private void Awake()
     {
         m_CharacterController = GetComponent<UnityEngine.CharacterController>();
-        m_PlayerState = new Synced.PlayerState(0);
+        m_PlayerState = new PlayerState(0);
         m_PlayerState.SetForm(true);
     }
 
@@ -167,7 +167,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         if (m_PlayerControl == null) { return; }
 
         //Update the owner's move list
-        Synced.PlayerMove playerMove;
+        PlayerMove playerMove;
         playerMove.timeStamp = uLink.Network.time;
         playerMove.deltaTime = UnityEngine.Time.deltaTime;
         playerMove.velocity = m_Velocity;
@@ -379,7 +379,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private void ValidatePosition(uLink.NetworkMessageInfo info)
     {
         //Remove all entries from the list that were updated before the given time stamp
-        Synced.PlayerMove playerMove;
+        PlayerMove playerMove;
         playerMove.timeStamp = info.timestamp; 
         playerMove.deltaTime = 0.0f;
         playerMove.velocity = UnityEngine.Vector3.zero;
@@ -392,7 +392,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         {
             playerMove.robotForm = true;
         }
-        // BinarySearch relies on the default comparer of Synced.PlayerMove, and ownerMoves must
+        // BinarySearch relies on the default comparer of PlayerMove, and ownerMoves must
         // stay sorted by timestamp. That holds because SendUpdateToServer only appends moves
         // stamped with the current network time.
         int indexToStop = ownerMoves.BinarySearch(playerMove);
@@ -458,7 +458,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
             // through the CharacterController so they collide; vehicle-form moves are added
             // directly. A move whose form does not match the controller's current enabled state is
             // skipped.
-            foreach (Synced.PlayerMove move in ownerMoves)
+            foreach (PlayerMove move in ownerMoves)
             {
                 if (m_CharacterController.enabled && move.robotForm)
                 {
@@ -942,7 +942,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    void ProxyBotUpdate(Synced.PlayerControlState state, Synced.CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
+    void ProxyBotUpdate(PlayerStateForProxyBot state, CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
         NetworkState netState;
 
@@ -957,7 +957,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         netState.m_LeftArmIKBoneRotations = new IKBoneRotations(state.m_LeftArmIKBoneRotations);
         netState.m_RightArmIKBoneRotations = new IKBoneRotations(state.m_RightArmIKBoneRotations);
         netState.m_AnimationControlState = new AnimationControlState(state.m_AnimationControlState);
-        netState.m_CloakState = new Synced.CloakState(cloakState.m_State);
+        netState.m_CloakState = new CloakState(cloakState.m_State);
         netState.m_TargetViewID = target;
 
         states.Add(netState);
@@ -974,7 +974,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    void ProxyVehicleUpdate(Synced.GroundVehiclePlayerControlState state, Synced.CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
+    void ProxyVehicleUpdate(PlayerStateForProxyVehicle state, CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
         NetworkState netState;
         
@@ -991,7 +991,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         netState.m_RightArmIKBoneRotations = m_NullIKBoneRotation;
         netState.m_AnimationControlState = m_NullAnimationControlState;
         netState.ModuleAimY = state.m_ModuleAimY;
-        netState.m_CloakState = new Synced.CloakState(cloakState.m_State);
+        netState.m_CloakState = new CloakState(cloakState.m_State);
         netState.m_TargetViewID = target;
         
         states.Add(netState);
@@ -1006,7 +1006,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    void InvisibleUpdate(Synced.CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
+    void InvisibleUpdate(CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
         NetworkState state;
         
@@ -1023,7 +1023,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         state.AimXAdjust = states[0].AimXAdjust;
         state.AimYAdjust = states[0].AimYAdjust;
         state.ModuleAimY = states[0].ModuleAimY;
-        state.m_CloakState = new Synced.CloakState(cloakState.m_State);
+        state.m_CloakState = new CloakState(cloakState.m_State);
         state.m_TargetViewID = target;
         
         states.Add(state);
@@ -1064,13 +1064,13 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
 	[UnityEngine.RPC]
-	void CloakedRobotUpdate(Synced.PlayerControlState state)
+	void CloakedRobotUpdate(PlayerStateForProxyBot state)
 	{
 		SendMessage("OnCloakedRobotUpdate", state);
 	}
 
 	[UnityEngine.RPC]
-	void CloakedVehicleUpdate(Synced.GroundVehiclePlayerControlState state)
+	void CloakedVehicleUpdate(PlayerStateForProxyVehicle state)
 	{
 		SendMessage("OnCloakedVehicleUpdate", state);
 	}

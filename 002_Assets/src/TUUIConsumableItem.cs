@@ -50,7 +50,7 @@ public class TUUIConsumableItem : MonoBehaviour {
         float fillLevel;
         bool refilling;
         int  numAvailable;
-        ConsumableData consumableData;
+        AbilityCategory consumableData;
         int keyNumber;
 
         ClientUtils.GetConsumableState(out purchased, out fillTime, out fillLevel,

@@ -69,7 +69,7 @@ public partial class TUUILocatorHUDInstance
         }
 
         this.storedFaction = faction;
-        if (faction == Faction.AUTOBOT)
+        if (faction == GameplayFaction.AUTOBOT)
         {
             this.iconSprite.spriteName = this.locatorHUDComponent.autobotSprite;
             this.iconSprite.color = this.locatorHUDComponent.autobotColor;
@@ -85,7 +85,7 @@ public partial class TUUILocatorHUDInstance
                 }
             }
         }
-        else if (faction == Faction.DECEPTICON)
+        else if (faction == GameplayFaction.DECEPTICON)
         {
             this.iconSprite.spriteName = this.locatorHUDComponent.decepticonSprite;
             this.iconSprite.color = this.locatorHUDComponent.decepticonColor;

@@ -61,5 +61,5 @@ public partial class TUUILocatorHUDInstance : MonoBehaviour
     /// Starts as NO_FACTION so the first LateUpdate with any other faction applies sprites and
     /// colours.
     /// </summary>
-    private Faction storedFaction = Faction.NO_FACTION;
+    private GameplayFaction storedFaction = GameplayFaction.NO_FACTION;
 }

@@ -84,7 +84,7 @@ public class TagPlateTrigger : ContextTrigger
 			targetBox.SetActive(false);
 		}		
 		if (factionComponent != null){		
-			if (factionComponent.faction == Faction.AUTOBOT){				
+			if (factionComponent.faction == GameplayFaction.AUTOBOT){				
 				// A missing VFX object for the plate's faction skips the power-down, so
 				// isPoweredDown stays false.
 				if (autobotVFX == null){
@@ -95,7 +95,7 @@ public class TagPlateTrigger : ContextTrigger
 					autobotVFXCtrl.DoContinue(false);
 				}
 				StartCoroutine("PowerDownAnim", autobotMesh);				
-			}else if (factionComponent.faction == Faction.DECEPTICON){
+			}else if (factionComponent.faction == GameplayFaction.DECEPTICON){
 				if (decepticonVFX == null){
 					return;
 				}				

@@ -5,6 +5,7 @@ using Logging;
 using WelreLia;
 using UnityEngine;
 using Range = WelreLia.Range;
+using Animation = UnityEngine.Animation;
 
 /// <summary>
 /// Plays a sequence of commands.  Currently supports spawning prefabs and destroying prefabs spawned in by this timeline.

@@ -9,7 +9,7 @@ public class Timer : MonoBehaviour
     /// <summary>
     /// Creates its own GameObject, which Update destroys right after the callback runs.
     /// </summary>
-    public static Timer NewTimer(int seconds, Action p)
+    public static Timer NewTimer(float seconds, Action p)
     {
         var obj = new GameObject("Timer");
         var timer = obj.AddComponent<Timer>();

@@ -185,7 +185,7 @@ public class UILaboratory : TUUIBaseScene
 			string fullUidName = WelreLia.UidUtils.GetFullUidName(property);
 			if (!string.IsNullOrEmpty(fullUidName))
 			{
-				Cys[] skus = cvs.Skus;
+				ReadOnlyCollection<Cys> skus = cvs.Skus;
 				foreach (Cys cys in skus)
 				{
 					if (cys != null && cys.Items.Length == 1 && cys.Items[0].ItemExternalId == fullUidName)
@@ -424,7 +424,7 @@ public class UILaboratory : TUUIBaseScene
 				if (pointOfSale != null)
 				{
 					string fullUidName = WelreLia.UidUtils.GetFullUidName(property2);
-					Cys[] skus = pointOfSale.Skus;
+					ReadOnlyCollection<Cys> skus = pointOfSale.Skus;
 					foreach (Cys cys in skus)
 					{
 						if (cys != null && cys.Items.Length > 0 && cys.Items[0].ItemExternalId == fullUidName)
@@ -579,7 +579,7 @@ public class UILaboratory : TUUIBaseScene
 				if (cvs != null)
 				{
 					string fullUidName = WelreLia.UidUtils.GetFullUidName(readOnlyCollection[j].itemid);
-					Cys[] skus = cvs.Skus;
+					ReadOnlyCollection<Cys> skus = cvs.Skus;
 					foreach (Cys cys in skus)
 					{
 						if (cys != null && cys.Items.Length > 0 && cys.Items[0].ItemExternalId == fullUidName)

@@ -7,7 +7,7 @@ using RepairJob = HCurrentRepairJobInfo;
 
 public class UIRepairBay : TUUIBaseScene
 {
-	private RepairJob m_currentRepairJob = null;
+	private RepairJob m_currentRepairJob;
 	
 	private int m_totalRepairTime = 0;
 	

@@ -164,7 +164,7 @@ public class UIShopBundles : TUUIBaseScene
                         bool initialSlice = false;
                         // The index is the bot's position in the available-bot list, or -1 when no
                         // bot matched.
-                        botScript.Initialise(availableBots.ToList().IndexOf(botToRespawn), initialSlice);
+                        botScript.Initialise(availableBots.ToList().IndexOf(botToRespawn), initialSlice, true);
                     }
 
                     AssignBotToCamera(spawnedBot.transform, botCamera);
