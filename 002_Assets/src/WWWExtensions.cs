@@ -42,6 +42,7 @@ public static class WWWExtensions
         return null;
     }
     public static bool HasStatusCode(this WWW request, out int? statusCode) { statusCode = request.GetStatusCode(); return statusCode.HasValue; }
+    public static bool HasContentType(this WWW request, out string contentType) { contentType = request.GetContentType(); return contentType != null; }
     public static string GetContentType(this WWW request)
     {
         if ((object)request == null || (object)request.responseHeaders == null || request.responseHeaders.Count == 0)
