@@ -42,9 +42,10 @@ namespace TFUMod
         }
 
         /// <summary>
-        /// The client's own email login (what ClientApplication.EmailLogin does) to the game server
-        /// of Hooks.GameServerAddress. The side goes in the client's parameters, where the client
-        /// takes it after the login instead of showing its faction screen.
+        /// The client's own email login (ClientApplication.EmailLogin, as the game's login screen
+        /// calls it) to the game server of Hooks.GameServerAddress. The side goes in the client's
+        /// parameters, where the client takes it after the login instead of showing its faction
+        /// screen.
         /// </summary>
         public static void LogIn(ClientApplication app, string email, string password, Faction side,
             Action<Cdb> onSuccess, Action<Cac> onFailure)
@@ -55,7 +56,7 @@ namespace TFUMod
             }
             // A fresh login's answer; a refusal by the account service sets it again.
             AccountClient.LastMessage = "";
-            app.ConnectToLobby(new Ccb(Hooks.GameServerAddress(), email, password, Cfc.HARD), onSuccess, onFailure);
+            app.EmailLogin(Hooks.GameServerAddress(), email, password, LoginMode.HARD, onSuccess, onFailure);
         }
     }
 }

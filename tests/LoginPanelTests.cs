@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using TFUMod;
+using UnityEngine;
+using Xunit;
+
+public class LoginPanelTests
+{
+    // The mod's login window (OriginalLoginScreen = false) logs in through the client's own login:
+    // the account check asks the content server, which refuses a wrong password with its message
+    // and lets a registered account in, and the client goes on to the game server with the side
+    // picked in the window.
+    [Fact]
+    public void LoginPanelLogsInARegisteredAccountAndShowsTheRefusalOfAWrongPassword()
+    {
+        string game = Path.Combine(Path.GetTempPath(), "tfu-login-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(game);
+        using (ContentServer server = new ContentServer(FreePort(), Path.Combine(game, "content")))
+        {
+            server.Start();
+            EngineHost.Boot(game);
+            File.WriteAllText(Path.Combine(game, "tfu_mod.ini"),
+                "AccountServer = 127.0.0.1:" + server.Port + "\nServerAddress = 127.0.0.1:" + FreePort()
+                + "\nOriginalLoginScreen = false\nFaction = DECEPTICON\n");
+            Config.Load();
+            File.WriteAllText(Path.Combine(server.Folder, "accounts.txt"),
+                "pilot@example.com\t" + AccountClient.Hash("pilot@example.com", "right password") + "\tPilot\t\n");
+            PlayerPrefs.SetString("loginEmail", "pilot@example.com");
+
+            GameObject client = new GameObject("ClientApplication");
+            client.AddComponent<MockLobbyService>();
+            ClientApplication app = client.AddComponent<ClientApplication>();
+            app.ShowLoginScreen();
+            LoginPanel panel = (LoginPanel)UnityEngine.Object.FindObjectOfType(typeof(LoginPanel));
+            Assert.NotNull(panel);
+
+            LogIn(panel, "wrong password");
+            Assert.True(panel.enabled);
+            Assert.Equal("Wrong email address or password.", Field(panel, "message"));
+
+            LogIn(panel, "right password");
+            Assert.False(panel.enabled);
+            Assert.Contains("Account login OK: 'Pilot'", File.ReadAllText(Path.Combine(game, "tfu_client.log")));
+            Assert.Equal(ClientApplication.ClientState.CHANGE_SERVER, app.CurrentState);
+        }
+    }
+
+    // Types the password into the window (the e-mail box is filled from the last login) and
+    // presses Enter, then runs frames until the answer is in.
+    private static void LogIn(LoginPanel panel, string password)
+    {
+        typeof(LoginPanel).GetField("password", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, password);
+        Event.current = new Event { type = EventType.KeyDown, keyCode = KeyCode.Return };
+        EngineHost.Frame();
+        Event.current = null;
+        Assert.True(EngineHost.RunUntil(() => !(bool)Field(panel, "busy"), 20));
+    }
+
+    private static object Field(object o, string name)
+    {
+        return typeof(AccountWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+    }
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+}
