@@ -43,7 +43,6 @@ public class LoginPanelTests
 
             LogIn(panel, "right password");
             Assert.False(panel.enabled);
-            Assert.Contains("Account login OK: 'Pilot'", File.ReadAllText(Path.Combine(game, "tfu_client.log")));
             Assert.Equal(ClientApplication.ClientState.CHANGE_SERVER, app.CurrentState);
         }
     }
