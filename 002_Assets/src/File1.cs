@@ -43,7 +43,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private UnityEngine.Vector3 m_vAimDirection = UnityEngine.Vector3.zero;
     private List<Synced.PlayerMove> ownerMoves = new List<Synced.PlayerMove>();
     
-    private Synced.PlayerState        m_PlayerState;
+    private PlayerState        m_PlayerState;
     
     private WeaponControlClient       m_WeaponControl;        //The client interface for the weapon control object
     
@@ -69,7 +69,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private void Awake()
     {
         m_CharacterController = GetComponent<UnityEngine.CharacterController>();
-        m_PlayerState = new Synced.PlayerState(0);
+        m_PlayerState = new PlayerState(0);
         m_PlayerState.SetForm(true);
     }
 
@@ -942,7 +942,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    void ProxyBotUpdate(Synced.PlayerControlState state, Synced.CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
+    void ProxyBotUpdate(PlayerStateForProxyBot state, CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
         NetworkState netState;
 
@@ -957,7 +957,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         netState.m_LeftArmIKBoneRotations = new IKBoneRotations(state.m_LeftArmIKBoneRotations);
         netState.m_RightArmIKBoneRotations = new IKBoneRotations(state.m_RightArmIKBoneRotations);
         netState.m_AnimationControlState = new AnimationControlState(state.m_AnimationControlState);
-        netState.m_CloakState = new Synced.CloakState(cloakState.m_State);
+        netState.m_CloakState = new CloakState(cloakState.m_State);
         netState.m_TargetViewID = target;
 
         states.Add(netState);
@@ -974,7 +974,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    void ProxyVehicleUpdate(Synced.GroundVehiclePlayerControlState state, Synced.CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
+    void ProxyVehicleUpdate(PlayerStateForProxyVehicle state, CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
         NetworkState netState;
         
@@ -991,7 +991,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         netState.m_RightArmIKBoneRotations = m_NullIKBoneRotation;
         netState.m_AnimationControlState = m_NullAnimationControlState;
         netState.ModuleAimY = state.m_ModuleAimY;
-        netState.m_CloakState = new Synced.CloakState(cloakState.m_State);
+        netState.m_CloakState = new CloakState(cloakState.m_State);
         netState.m_TargetViewID = target;
         
         states.Add(netState);
@@ -1006,7 +1006,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    void InvisibleUpdate(Synced.CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
+    void InvisibleUpdate(CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
         NetworkState state;
         
@@ -1023,7 +1023,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         state.AimXAdjust = states[0].AimXAdjust;
         state.AimYAdjust = states[0].AimYAdjust;
         state.ModuleAimY = states[0].ModuleAimY;
-        state.m_CloakState = new Synced.CloakState(cloakState.m_State);
+        state.m_CloakState = new CloakState(cloakState.m_State);
         state.m_TargetViewID = target;
         
         states.Add(state);
@@ -1064,13 +1064,13 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     }
 
 	[UnityEngine.RPC]
-	void CloakedRobotUpdate(Synced.PlayerControlState state)
+	void CloakedRobotUpdate(PlayerStateForProxyBot state)
 	{
 		SendMessage("OnCloakedRobotUpdate", state);
 	}
 
 	[UnityEngine.RPC]
-	void CloakedVehicleUpdate(Synced.GroundVehiclePlayerControlState state)
+	void CloakedVehicleUpdate(PlayerStateForProxyVehicle state)
 	{
 		SendMessage("OnCloakedVehicleUpdate", state);
 	}

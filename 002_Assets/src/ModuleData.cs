@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Language = Cor;
 
 [Serializable]
 public class ModuleSpecialsValues
