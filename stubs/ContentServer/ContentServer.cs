@@ -107,7 +107,9 @@ public sealed class ContentServer : IDisposable
         string relative = Uri.UnescapeDataString(path).TrimStart('/');
         string full = Path.GetFullPath(Path.Combine(Folder, relative));
         status = 200;
-        if (full.StartsWith(Folder + Path.DirectorySeparatorChar) && System.IO.File.Exists(full) && full != NetworkKeyFile)
+        // the server's own files (accounts, key pair, crash reports) are never served
+        bool own = full == AccountsFile || full == NetworkKeyFile || full.StartsWith(Path.Combine(Folder, "crashes"));
+        if (full.StartsWith(Folder + Path.DirectorySeparatorChar) && System.IO.File.Exists(full) && !own)
             return System.IO.File.ReadAllBytes(full);
         if (relative.StartsWith("tfu/"))
             return new byte[0];   // the folder holds nothing for it: an empty answer
