@@ -1,3 +1,4 @@
+global using EventManager = Creb;
 global using Central = Creb;
 global using GoalManager = Creb;
 global using Evt = Creb;

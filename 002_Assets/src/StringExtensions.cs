@@ -1,3 +1,4 @@
+global using StringUtils = StringExtensions;
 global using Chars = StringExtensions;
 global using StringHelper = StringExtensions;
 global using Cgh = StringExtensions;

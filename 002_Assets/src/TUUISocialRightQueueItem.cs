@@ -542,7 +542,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         }
         // TimeSpan(0, 0, secs) normalises seconds into hours, minutes and seconds, e.g. 125
         // becomes 0:02:05.
-        string tStr = StringUtils.GetStringFormat(new TimeSpan(0, 0, secs));
+        string tStr = MatchmakingPanel.GetStringFormat(new TimeSpan(0, 0, secs));
         return TextManager.Text(TextID.MatchmakingAverageQueueTimeLabel) + " " + tStr;
     }
 
