@@ -115,6 +115,9 @@ namespace UnityEngine
             foreach (Transform c in t.m_Children) AddSubtree(c, list);
         }
 
+        /// <summary>The build's resources, by path, for Resources.Load (the host hands them in; there are none by default).</summary>
+        public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+
         /// <summary>A class of that (full) name in any loaded assembly, the game's included.</summary>
         internal static Type FindType(string name)
         {

@@ -1,14 +1,24 @@
-// Stand-in for the engine (UnityEngine): Resources. There are no assets in this build: loads find nothing;
-// FindObjectsOfTypeAll searches the live scene, inactive objects included.
+// Stand-in for the engine (UnityEngine): Resources. There are no assets in this build: loads find only what the
+// host put in EngineHost.Assets (path -> object, as the build's Resources folder would hold it; a prefab asked for
+// by a component type gives that component); FindObjectsOfTypeAll searches the live scene, inactive objects included.
 using System;
 
 namespace UnityEngine
 {
     public sealed class Resources
     {
-        public static Object Load(string path) => null;
-        public static Object Load(string path, Type systemTypeInstance) => null;
-        public static T Load<T>(string path) where T : Object => null;
+        public static Object Load(string path) => Find(path, typeof(Object));
+        public static Object Load(string path, Type systemTypeInstance) => Find(path, systemTypeInstance);
+        public static T Load<T>(string path) where T : Object => (T)Find(path, typeof(T));
+
+        static Object Find(string path, Type type)
+        {
+            Object asset;
+            if (!EngineHost.Assets.TryGetValue(path, out asset) || asset == null) return null;
+            if (type.IsInstanceOfType(asset)) return asset;
+            GameObject prefab = asset as GameObject;
+            return prefab != null && typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : null;
+        }
         public static Object[] LoadAll(string path) => new Object[0];
         public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
