@@ -8,7 +8,7 @@ using Game.Progression.Session;
 using Logging;
 using UnityEngine;
 using GameItem = Cko;
-using SessionInfo = CommanderProgressionSessionInfo;
+using SessionInfo = Game.Progression.Session.ProgressionSessionInfo;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {
