@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Logging;
-using RegistryDataAccessing = WelreLia.Json.RegistryDataAccessing;
+using RegistryDataAccessing = Objectives;
 using UidUtils = WelreLia.UidUtils;
 using uLink;
 using Logger = Logging.Logger;

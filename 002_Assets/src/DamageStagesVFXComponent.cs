@@ -2,7 +2,7 @@ using Logging;
 using WelreLia;
 using UnityEngine;
 using Logger = Logging.Logger;
-using RegistryDataAccessing = WelreLia.Json.RegistryDataAccessing;
+using RegistryDataAccessing = Objectives;
 using UidUtils = WelreLia.UidUtils;
 using Animation = UnityEngine.Animation;
 

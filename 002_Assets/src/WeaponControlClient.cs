@@ -1,4 +1,3 @@
-using TFUModAPI;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-global using CommanderProgressionSessionInfo = Game.Progression.Session.ProgressionSessionInfo;
 namespace Game.Progression.Session
 {
     using Game.Progression;
