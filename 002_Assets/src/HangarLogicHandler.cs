@@ -1,3 +1,4 @@
+global using GarageHelper = HangarLogicHandler;
 global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;

@@ -172,7 +172,7 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
         this.voteSystem.OnUserRemoved -= UserRemoved;
         // Unsubscribes through the owner network user's component, which may be absent, so it is
         // checked first.
-        NetworkUserClient ownerNetworkUser = RegistrySingleton<uLocate.Registry.NetworkUserSingleton>.instance.OwnerNetworkUser;
+        NetworkUserClient ownerNetworkUser = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         SurrenderManagerClient component = ownerNetworkUser.GetComponent<SurrenderManagerClient>();
         if (component)
         {

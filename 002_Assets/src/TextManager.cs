@@ -1,3 +1,4 @@
+global using KeyBindings = LocalizedString;
 global using GameUtility = TextLookup;
 global using Lang = TextLookup;
 global using LocalizedTextID = LocalizedString;

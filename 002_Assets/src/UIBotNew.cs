@@ -728,7 +728,7 @@ public class UIBotNew : MonoBehaviour
 	private void PlaySpeech (string reason)
 	{
 		// Speech is skipped until the tutorial is complete.
-		if (!ProfileManager.IsTutorialComplete())
+		if (!BotRadio.IsTutorialComplete())
 		{
 			Logging.Logger.Info(GameLog.AUDIO, "Dropping bot speech " + reason + " as tutorial is in progress" );
 			return;
