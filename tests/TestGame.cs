@@ -1,11 +1,18 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 
-/// <summary>One game folder a test run, booted once through the start's own boot scene.</summary>
+/// <summary>
+/// One game folder a test run, booted once through the start's own boot scene, with the content server's and
+/// the game server's stand-ins running in-process on free ports of this machine; config.xml points at them.
+/// </summary>
 public static class TestGame
 {
     static string folder;
+    public static ContentServer Content;
+    public static GameServer.Server Game;
 
     public static string Folder
     {
@@ -14,8 +21,18 @@ public static class TestGame
             if (folder == null)
             {
                 folder = Path.Combine(Path.GetTempPath(), "tfu-tests-" + Guid.NewGuid().ToString("N"));
+                Content = new ContentServer(FreePort(), Path.Combine(folder, "content-server"));
+                Content.Start();
+                Game = new GameServer.Server(FreePort(), GameServer.Server.DefaultGameMode);
+                Game.Start();
+                Directory.CreateDirectory(Path.Combine(folder, Program.ExecutableName + "_Data"));
+                File.WriteAllText(Path.Combine(folder, Program.ExecutableName + "_Data", "config.xml"),
+                    "<ClientConfig><LobbyHost>127.0.0.1:" + Game.Port + "</LobbyHost>" +
+                    "<GameCdnAddress>http://127.0.0.1:" + Content.Port + "/</GameCdnAddress>" +
+                    "<CrashDumpAddress>http://127.0.0.1:" + Content.Port + "/crashes/</CrashDumpAddress></ClientConfig>");
                 Program.Boot(folder);
                 EngineHost.RunUntil(() => false, 0.5);
+                Setting("ServerAddress", "127.0.0.1:" + Game.Port);
             }
             return folder;
         }
@@ -25,5 +42,21 @@ public static class TestGame
     {
         string path = Path.Combine(Folder, name);
         return File.Exists(path) ? File.ReadAllText(path) : null;
+    }
+
+    /// <summary>Sets a mod setting as a player would, in tfu_mod.ini (a later line wins), and reloads the settings.</summary>
+    public static void Setting(string key, string value)
+    {
+        File.AppendAllText(Path.Combine(Folder, "tfu_mod.ini"), Environment.NewLine + key + " = " + value + Environment.NewLine);
+        TFUMod.Config.Load();
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 }
