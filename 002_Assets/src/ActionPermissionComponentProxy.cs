@@ -8,12 +8,12 @@ using WelreLia;
 /// </summary>
 public class ActionPermissionComponentProxy : uLink.MonoBehaviour
 {
-    private ActionPermissionComponent actionPermissions;
+    private Ciu actionPermissions;
 
     private void Start()
     {
         var character = this.GetComponent<NetworkUserProxyState>().Character;
-        this.actionPermissions = new ActionPermissionComponent(character.actionPermissionList);
+        this.actionPermissions = new Ciu(character.actionPermissionList);
     }
 
     public bool CheckActionAllowed<T>() where T : struct, IConvertible

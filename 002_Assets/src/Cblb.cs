@@ -1,3 +1,4 @@
+global using TUUITooltipType = Cblb;
 /// <summary>Which kind of tooltip a tooltip source opens.</summary>
 public enum Cblb
 {

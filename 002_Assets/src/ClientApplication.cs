@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class ClientApplication : uLink.MonoBehaviour
 {
-  public static event ClientApplicationStateChanged OnClientApplicationStateChanged;
+  public static ClientApplicationStateChanged OnClientApplicationStateChanged;
 
   public event Action<GameMode> OnLoadingNewGameMode;
 
@@ -356,9 +356,7 @@ public class ClientApplication : uLink.MonoBehaviour
     if(keptAroundBundle)
       keptAroundBundle.UnloadLazy();
 
-    op = BundleLoader.UnloadUnusedAsync();
-    while(!op.isDone)
-      yield return null;
+    yield return BundleLoader.UnloadUnusedAsync();
 
     var sceneRequest = currentSceneBundle.LoadSceneAsync(newGameMode.map.sceneName, false);
     while(!sceneRequest.IsDone)

@@ -25,7 +25,7 @@ public class CombatTooltipsData : uLink.MonoBehaviour
 			SetUserClientState();
 		}
 
-		int id = userClientState.Character.currentBotId;
+		int id = (int)userClientState.Character.currentBotId;
 		CombatTooltipCallouts[] callouts = userClientState.Character.CombatTooltipCalloutsData;
 
 		// Find the entry for the client if it's present.

@@ -1,4 +1,3 @@
-global using GameModeLoadInfo = GameModeImpl;
 global using GroundBridgeNode = GameModeImpl;
 using System;
 using System.Collections.Generic;

@@ -85,7 +85,7 @@ public class GroundBridgeTrigger : ContextTrigger
 				BotData myBotData = pPlayerControlClient.GetBotData();
 				string botBuildName = myBotData.NumericName;
 
-                TUUIConnectorClient.QuickMatchEvent request = new TUUIConnectorClient.QuickMatchEvent();
+                Assets.Scripts.Game.Events.Systems.Cdgb request = new Assets.Scripts.Game.Events.Systems.Cdgb();
 				request.BotBuildName = botBuildName;
 				request.VehicleMode = false;
 				request.GameModeRulesets = rulesets;

@@ -1,10 +1,13 @@
 global using TerrainType = GroundDefinition.TerrainType;
-/// <summary>What a vehicle drives on, for its sounds.</summary>
+global using Type_SoundInfo = GroundDefinition.TerrainType;
+global using TerrainSurfaceType = GroundDefinition.TerrainType;
+global using SurfaceType = GroundDefinition.TerrainType;
+/// <summary>The kind of surface under a vehicle or impact, for its sounds, friction and decals.</summary>
 public static class GroundDefinition
 {
     public enum TerrainType
     {
-        Default,
+        NoSurface,
         Dirt,
         Grass,
         Metal,

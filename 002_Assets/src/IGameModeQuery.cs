@@ -3,5 +3,5 @@ using System.Collections.Generic;
 /// <summary>Picks game modes out of a list.</summary>
 public interface IGameModeQuery
 {
-    IEnumerable<GameMode> Query(IEnumerable<GameMode> gameModes);
+    List<GameMode> Query(IEnumerable<GameMode> gameModes);
 }

@@ -972,27 +972,27 @@ public static class IGameUI {
 	/// <summary>
 	/// Each missing link in the chain is logged and yields the None bar type.
 	/// </summary>
-	public static UIGameModeHUD.GameplayScoreBarType GetGameModeHUDPrefab()
+	public static Cxn GetGameModeHUDPrefab()
 	{
         GameModeManagerClient gameModeManager = GameModeManagerClient.Get();
         if (!gameModeManager)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + Cxn.None);
+            return Cxn.None;
         }
 
         GameMode gameMode = gameModeManager.GameMode;
         if (gameMode == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + Cxn.None);
+            return Cxn.None;
         }
 
         GameModeRuleset gamemodeRuelset = gameMode.gameModeTemplateRuleset;
         if (gamemodeRuelset == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + Cxn.None);
+            return Cxn.None;
         }
 	
         return gamemodeRuelset.scorebarPrefabType;
@@ -1705,12 +1705,12 @@ public static class IGameUI {
 			netview.RPC("DeployGuestBotRequest",uLink.RPCMode.Server);
 
 			// If this is hidden when the PlayerWaitingState is in operation, this stops it from running properly.
-			GameObject camera = Camera.main.gameObject;
+			GameObject mainCamera = Camera.main.gameObject;
 			// The waiting-for-players camera component is re-enabled on both hangar paths. The
 			// camera is expected to carry it.
-			if (camera != null)
+			if (mainCamera != null)
 			{
-				WaitForPlayersCameraComponent tpCameraWFP = camera.GetComponent<WaitForPlayersCameraComponent>();
+				WaitForPlayersCameraComponent tpCameraWFP = mainCamera.GetComponent<WaitForPlayersCameraComponent>();
 				tpCameraWFP.enabled = true;
 			}
 			return;

@@ -22,7 +22,7 @@ public class TUUIBuffTargetManager : MonoBehaviour
     private GameObject localPlayer;
 
     private UIModuleInfo targetModuleInfo;
-    private TargetInfo targetInfo;
+    private UITargetInfo targetInfo;
 
     private string category = "TargetBuffs.Panel_TargetBuff";
     /// <summary>

@@ -50,7 +50,7 @@ public class TUUIStreamMovie : MonoBehaviour
 
         string urlString;
 
-        // Without a ClientLoader instance the address comes from a freshly built ClientConfig.
+        // Without a ClientLoader instance the address comes from freshly built (default) ClientParameters.
         if (ClientLoader.Instance != null)
         {
             urlString = ClientLoader.Instance.GetWebCdnAddress();
@@ -58,7 +58,7 @@ public class TUUIStreamMovie : MonoBehaviour
         else
         {
 
-            urlString = new ClientConfig().webCdnAddress;
+            urlString = new ClientParameters().webCdnAddress;
         }
 
         urlString += webCdnMoviePath;

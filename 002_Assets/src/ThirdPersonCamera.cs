@@ -298,7 +298,7 @@ public class ThirdPersonCamera : MonoBehaviour
 
         // Masks out players, NPCs, target boxes, passable layers, boundaries and barriers so those
         // never push the camera in; -5 also clears bit 2.
-        const int _CollisionMask =
+        int _CollisionMask =
             -5 & ~(Layers.AutobotPlayersBit | Layers.DecepticonPlayersBit | Layers.NpcsBit | Layers.TargetBoxesBit | 
              Layers.AutobotPassableBit | Layers.DecepticonPassableBit | Layers.PlayerBoundaryBit | Layers.AutobotBarrierBit | Layers.DecepticonBarrierBit );
 

@@ -156,7 +156,7 @@ public class UIAwardsScreen : TUUIBaseScene
                     continue;
                 }
 
-                GameItemDatabase.ItemInformation item = GameItemDatabase.GetItem((int)value);
+                IGameItem item = GameItemDatabase.GetItem((int)value);
                 GameItemDatabase.ItemData itemData = GameItemDatabase.GetItemData(item);
                 AwardData awardData = GameItemDatabase.GetItem<AwardData>((int)value);
                 // Values without a database entry or item data are dropped silently, so row

@@ -172,7 +172,7 @@ public class UIBoosterPopup : TUUIBaseScene
             {
                 foreach (var value in Enum.GetValues(usedType))
                 {
-                    GameItemDatabase.ItemInformation item = null;
+                    IGameItem item = null;
                     BoosterData booster = GameItemDatabase.GetItem((int)value) as BoosterData;
                     if(booster != null)
                     {

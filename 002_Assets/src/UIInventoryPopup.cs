@@ -270,7 +270,7 @@ public class UIInventoryPopup : TUUIBaseScene
 			levelManager = networkUser.GetComponent<ProgressionManagerClient>();
 			if(levelManager != null)
 			{
-				LevellingData.LevelInfo levelData = null;
+				Cyp levelData = null;
 				levelManager.GetLevellingDataCommander(out levelData);
 				if(levelData != null)
 				{

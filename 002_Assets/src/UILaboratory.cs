@@ -541,8 +541,8 @@ public class UILaboratory : TUUIBaseScene
 			{
 				cvs = mtx.GetPointOfSale("laboratory");
 			}
-			IList<Ck> craftingJobsInProgress = HangarManagerClient.GetCraftingJobsInProgress(netUser);
-			ReadOnlyCollection<Ck> readOnlyCollection = new ReadOnlyCollection<Ck>(craftingJobsInProgress);
+			IList<HCraftingJobInfo> craftingJobsInProgress = HangarManagerClient.GetCraftingJobsInProgress(netUser);
+			ReadOnlyCollection<HCraftingJobInfo> readOnlyCollection = new ReadOnlyCollection<HCraftingJobInfo>(craftingJobsInProgress);
 			int num = (readOnlyCollection != null) ? readOnlyCollection.Count : 0;
 			if (num < 1)
 			{

@@ -358,20 +358,20 @@ public class UIMajorAccolades : MonoBehaviour
 		// mode. The end-of-game-timer event is dispatched last of all.
 		TUUIRoot.TUUIEvent_HideScene hideMajorAccoladesScene = new TUUIRoot.TUUIEvent_HideScene(
 			this.gameObject.name, false);
-		TUUIRoot.TUUIRoot.instance.DispatchEvent (hideMajorAccoladesScene, true);
+		TUUIRoot.instance.DispatchEvent (hideMajorAccoladesScene, true);
 
 		TUUIRoot.TUUIEvent_CloseScene closeMajorAccoladesScene = new TUUIRoot.TUUIEvent_CloseScene(
 			this.gameObject, false);
-		TUUIRoot.TUUIRoot.instance.DispatchEvent (closeMajorAccoladesScene, true);
+		TUUIRoot.instance.DispatchEvent (closeMajorAccoladesScene, true);
 
 		TUUIRoot.TUUIEvent_OpenScene openResultsScene = new TUUIRoot.TUUIEvent_OpenScene(
 			"UIResultScreen", TUUILayer.Popup0, false);
-		TUUIRoot.TUUIRoot.instance.DispatchEvent (openResultsScene, true);
+		TUUIRoot.instance.DispatchEvent (openResultsScene, true);
 		UIResultScreen.SetResultScreenMode (UIResultScreen.ResultScreenMode.ResultsMode);
 
         // To unpause the game. Needed because the continue button doesnt send notify the input system
         TUUIRoot.TUUIEvent_OnEndOfGameTimerEnded eventEndGameTimer = new TUUIRoot.TUUIEvent_OnEndOfGameTimerEnded();
-        TUUIRoot.TUUIRoot.instance.DispatchEvent(eventEndGameTimer, true);
+        TUUIRoot.instance.DispatchEvent(eventEndGameTimer, true);
 
         InputManager.LockCursor (this);
 	}
@@ -380,7 +380,7 @@ public class UIMajorAccolades : MonoBehaviour
     {
         TUUIEvent_ScoreBoardPlayerAddFriend scoreboardEvent = new TUUIEvent_ScoreBoardPlayerAddFriend();
         scoreboardEvent.playerName = gameObject.name;
-        TUUIRoot.TUUIRoot.instance.DispatchEvent(scoreboardEvent, true);
+        TUUIRoot.instance.DispatchEvent(scoreboardEvent, true);
     }
 
 	private void UpdateNextMatchTimer () {
@@ -567,7 +567,7 @@ public class UIMapSelection : TUUIBaseScene
 				switchGameMode.GameModeName = mapName;
 				switchGameMode.UseMatchmaking = false;
 
-				TUUIRoot.TUUIRoot.instance.DispatchEvent (switchGameMode, true);
+				TUUIRoot.instance.DispatchEvent (switchGameMode, true);
 			}
 			else
 			{
@@ -576,7 +576,7 @@ public class UIMapSelection : TUUIBaseScene
 				deployBotEvent.BotBuildName = botBuildName;
 				deployBotEvent.VehicleMode = false;
 
-				TUUIRoot.TUUIRoot.instance.DispatchEvent (deployBotEvent, true);
+				TUUIRoot.instance.DispatchEvent (deployBotEvent, true);
 
 				GameModeAssetInfo gameMode = GameModeManager.Get().GameMode;
 				if (gameMode != null && gameMode.GameModeId == GameModeId.Hangar)
@@ -586,7 +586,7 @@ public class UIMapSelection : TUUIBaseScene
             }
 
             TUUIRoot.TUUIEvent_CloseScene cScene = new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false);
-            TUUIRoot.TUUIRoot.instance.DispatchEvent(cScene, true);
+            TUUIRoot.instance.DispatchEvent(cScene, true);
         }
     }
 
@@ -651,12 +651,12 @@ public class UIMessageBox : TUUIBaseScene
         // These flags are only ever set to true here, so whoever reads them decides when to reset
         // them.
         UIInterfaceManager.Get().SetValue<bool>("MessageBox.ConfirmClicked", true);
-        TUUIRoot.TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gObj.name, false), true);
+        TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gObj.name, false), true);
     }
 
     public void OnCancelClicked(GameObject gObj)
     {
         UIInterfaceManager.Get().SetValue<bool>("MessageBox.CancelClicked", true);
-        TUUIRoot.TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gObj.name, false), true);
+        TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gObj.name, false), true);
     }
 }

@@ -9,7 +9,7 @@ public class UIStatus : TUUIBaseScene
 	private ClockTime m_time = new ClockTime();
 	private static bool m_bCanDeploy = false;
 	private static float m_DeployTimer = 0.0F;
-	private Probe.Job m_currentRepairJob;
+	private HCurrentRepairJobInfo m_currentRepairJob;
 	private int m_nBotIndex = -1;
 	private List<RepairPack> mItems = new List<RepairPack>(); 
 	
@@ -534,7 +534,7 @@ public class UIStatus : TUUIBaseScene
 		}
 	
         // Sort out the Repair bay overview
-        List<Probe.RepairInfo> RepairInfo = HangarManagerClient.GetBotRepairInfo(netUser, m_nBotIndex);
+        List<HBotRepairInfo> RepairInfo = HangarManagerClient.GetBotRepairInfo(netUser, m_nBotIndex);
 
         // The deploy timer is static, so it counts across every instance and is capped at 0.5
         // seconds. Once that much time has passed since Awake or ResetDeployStatus, CanDeploy

@@ -36,7 +36,7 @@ public class UIVideoPopup : TUUIBaseScene
 
         // Away-from-keyboard detection is paused while the video plays and resumed when it stops,
         // when the popup closes, or on StopVideo.
-        InputManager.DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
+        DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
         detector.SetStopDetecting(true);
 	}
 
@@ -68,7 +68,7 @@ public class UIVideoPopup : TUUIBaseScene
         // away-from-keyboard detection.
         if (evt.gameObject == this.gameObject)
         {
-            InputManager.DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
+            DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
             detector.SetStopDetecting(false);
         }
     }
@@ -125,7 +125,7 @@ public class UIVideoPopup : TUUIBaseScene
 		movieTexture.alpha = 0;
 		movieTexture.collider.enabled = false;
 
-        InputManager.DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
+        DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
         detector.SetStopDetecting(false);
 	}
 	
@@ -165,7 +165,7 @@ public class UIVideoPopup : TUUIBaseScene
 		m_movieStreamer.onProgressChanged -= MovieProgressChanged;
 		m_movieStreamer.StopVideo(false);
 
-        InputManager.DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
+        DetectAwayFromKeyboard detector = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
         detector.SetStopDetecting(false);
 	}
 

@@ -297,7 +297,7 @@ public class WeaponControl : MonoBehaviour
 					GameObject wpFab = m_PlayerInterface.GetWeaponPrefabData().m_WeaponPrefabs[i][j];
 					if( wpFab != null )
 					{
-						WeaponAttachmentInfo.AttachJointInfo ajInfo = WeaponAttachmentInfo.GetAttachJointInfo(wpData.m_WeaponAttachInfo[j].m_AttachJoint);
+						AttachJointInfo ajInfo = WeaponAttachmentInfo.GetAttachJointInfo(wpData.m_WeaponAttachInfo[j].m_AttachJoint);
 						// Joint lookup is skipped when the name is blank. A missing joint is only
 						// logged, and HandleWeaponChange then skips instantiating that side.
 						if( !ajInfo.m_Joint.IsNullOrWhiteSpace() )

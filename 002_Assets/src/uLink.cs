@@ -11,8 +11,11 @@ global using GameModeContext = Cln;
 global using PlayStyle = Cwn;
 global using IGameMode = Cln;
 global using GameMode = Cln;
+global using GameModeLoadInfo = Cln;
 global using ScorebarPrefabType = Cxn;
 global using FanfareMode = Ckn;
+global using GameModeType = Ckn;
+global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
 global using EBotRigType = Cem;
 global using RuleSet = Cun;
@@ -552,6 +555,7 @@ public enum Ckn
 	Default,
 	PvE,
 	Tutorial,
+	PvP = Default,
 }
 
 public interface Cko
