@@ -1,4 +1,3 @@
-global using Cqi = EnumExtensions;
 using UnityEngine;
 
 public static partial class EnumExtensions

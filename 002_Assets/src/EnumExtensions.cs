@@ -1,3 +1,4 @@
+global using Cqi = EnumExtensions;
 global using EnumUtil = EnumExtensions;
 using System;
 using System.ComponentModel;

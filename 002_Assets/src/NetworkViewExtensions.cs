@@ -21,4 +21,10 @@ public static class NetworkViewExtensions
         networkView.RPC(RPCName, RPCMode, args);
         return;
     }
+
+    // The client's VRPC to the server, at version 0 (what the other callers send).
+    public static void VRPC(this NetworkView networkView, string RPCName, params object[] args)
+    {
+        VRPC(networkView, RPCName, 0, RPCMode.Server, args);
+    }
 }

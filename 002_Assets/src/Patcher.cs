@@ -448,6 +448,15 @@ public partial class Patcher : MonoBehaviour
         }
     }
 
+    // The downloaded patch data, beside the patcher; each download replaces it.
+    private static string PatchPath
+    {
+        get
+        {
+            return Path.Combine(TempCachePath, "update.patch");
+        }
+    }
+
     private static string TempCachePath
     {
         get {

@@ -1,3 +1,4 @@
+global using PlayerProgressFlag = ProgressStateFlags;
 /// <summary>What a player's progress state turns on.</summary>
 [System.Flags]
 public enum ProgressStateFlags

@@ -132,12 +132,12 @@ public class TUUIToastPopUpPublicMission : TUUIToastPopUpBase
                 this.scores[i].text = inScores[i];
                 this.times[i].text = inTimes[i];
 				this.names[i].width = (int)maxNameWidth;
-                Color color = (inFactions[i] == Faction.Autobot) ? this.resultColorAutobot : this.resultColorDecepticon;
+                Color color = (inFactions[i] == Faction.AUTOBOT) ? this.resultColorAutobot : this.resultColorDecepticon;
                 // The local player's row gets the highlight colour; its score colour tween runs
                 // from the faction colour to the highlight.
                 if (i == inPlayerIdx)
                 {
-                    Color color2 = (inFactions[i] == Faction.Autobot) ? this.playerResultColorAutobot : this.playerResultColorDecepticon;
+                    Color color2 = (inFactions[i] == Faction.AUTOBOT) ? this.playerResultColorAutobot : this.playerResultColorDecepticon;
                     UITweener[] components = this.scores[i].GetComponents<UITweener>();
                     foreach (UITweener tweener in components)
                     {
