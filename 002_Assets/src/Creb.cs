@@ -1,3 +1,4 @@
+global using EventManager = Creb;
 global using TUEvent = Creb;
 global using Events = Creb;
 global using GameAlertManager = Creb;

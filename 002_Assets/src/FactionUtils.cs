@@ -1,4 +1,5 @@
 global using Cbm = FactionUtils;
+global using Faction_Helpers = FactionUtils;
 using Logging;
 
 /// <summary>

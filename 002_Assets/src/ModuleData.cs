@@ -264,7 +264,7 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
                             // This module instantiates a module as a child, so that when the child is instantiated, it has this module as its
                             // (possibly only) parent. We do this because TWUnits and TWDecepticons store data against parents of modules rather
                             // than possibly identical children.
-                            ObjectExtensions.InstantiateAsChild(this, ref reference);
+                            InternalConfigUtils.InstantiateAsChild(this, ref reference);
                         }
                     }
                     else if (alreadyInstantiatedAsParent.Contains(refUid))
@@ -382,7 +382,7 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
                     if (m_ModuleEffects[i].m_Effects[j].m_EffectName == ModuleEffect.EffectName.Output_Damage
                         || m_ModuleEffects[i].m_Effects[j].m_EffectName == ModuleEffect.EffectName.Output_Heal)
                     {
-                        if (m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Null
+                        if (m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Invalid
                             && m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Current
                             && m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Tagged)
                         {

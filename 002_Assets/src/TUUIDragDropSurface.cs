@@ -10,7 +10,7 @@ public class TUUIDragDropSurface : MonoBehaviour
         EventManager.instance.DispatchEvent(new TUUIEvent_Drop(gameObject, go), true);
     }
 
-    public class TUUIEvent_Drop : EventManager.CEvent
+    public class TUUIEvent_Drop : Cueb
     {
         public GameObject dropObject;
         public GameObject dropSurface;

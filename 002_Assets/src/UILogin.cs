@@ -98,7 +98,7 @@ public class UILogin : MonoBehaviour
 			{
 				m_SigningIn = false;
 				DisplayErrorMessage(HandleLoginFailureErrorCode(result));
-				EventManager eventManager = EventManager.Instance;
+				Fabric.EventManager eventManager = Fabric.EventManager.Instance;
 				if (eventManager != null)
 				{
 					eventManager.PostEvent("GUI_Hangar_Error");
@@ -186,7 +186,7 @@ public class UILogin : MonoBehaviour
 		{
 			m_SigningIn = false;
 			DisplayErrorMessage("Server connection error");
-			EventManager eventManager = EventManager.Instance;
+			Fabric.EventManager eventManager = Fabric.EventManager.Instance;
 			if (eventManager != null)
 			{
 				eventManager.PostEvent("GUI_Hangar_Error");

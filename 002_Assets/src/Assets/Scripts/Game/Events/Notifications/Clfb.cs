@@ -1,3 +1,4 @@
+global using UIShowLoadingWheelEvent = Assets.Scripts.Game.Events.Notifications.Clfb;
 global using TUUIEvent_LoadingWheel = Assets.Scripts.Game.Events.Notifications.Clfb;
 global using LoadingSceneStateEvent = Assets.Scripts.Game.Events.Notifications.Clfb;
 using Assets.Scripts.Game.Events.HUD.NPC;

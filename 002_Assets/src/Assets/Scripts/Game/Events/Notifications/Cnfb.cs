@@ -1,3 +1,5 @@
+global using UISecondaryNotificationEvent = Assets.Scripts.Game.Events.Notifications.Cnfb;
+global using SecondaryNotificationMessage = Assets.Scripts.Game.Events.Notifications.Cnfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

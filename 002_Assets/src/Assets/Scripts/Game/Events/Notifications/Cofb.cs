@@ -1,3 +1,5 @@
+global using UITertiaryNotificationEvent = Assets.Scripts.Game.Events.Notifications.Cofb;
+global using TUEventGuiMessageNotification = Assets.Scripts.Game.Events.Notifications.Cofb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

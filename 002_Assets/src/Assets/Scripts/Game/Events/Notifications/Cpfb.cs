@@ -1,3 +1,4 @@
+global using UIOnDeathEvent = Assets.Scripts.Game.Events.Notifications.Cpfb;
 global using KillReceivedEvent = Assets.Scripts.Game.Events.Notifications.Cpfb;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using UIGenericKillLogEvent = Assets.Scripts.Game.Events.Notifications.Cqfb;
 global using GenericLogReceivedEvent = Assets.Scripts.Game.Events.Notifications.Cqfb;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using UICriticalNotificationEvent = Assets.Scripts.Game.Events.Notifications.Crfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UIAFKNotificationEvent = Assets.Scripts.Game.Events.Notifications.Ctfb;
 global using AwayNotification = Assets.Scripts.Game.Events.Notifications.Ctfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {

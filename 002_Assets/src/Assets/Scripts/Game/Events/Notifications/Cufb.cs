@@ -1,3 +1,5 @@
+global using UIAFKReturnToKeyboardEvent = Assets.Scripts.Game.Events.Notifications.Cufb;
+global using ReturnNotification = Assets.Scripts.Game.Events.Notifications.Cufb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

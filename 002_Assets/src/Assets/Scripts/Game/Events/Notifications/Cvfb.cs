@@ -1,3 +1,5 @@
+global using UIAFKHangarConfirmationEvent = Assets.Scripts.Game.Events.Notifications.Cvfb;
+global using HangarConfirmation = Assets.Scripts.Game.Events.Notifications.Cvfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

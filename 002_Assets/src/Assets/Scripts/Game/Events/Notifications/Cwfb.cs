@@ -1,3 +1,5 @@
+global using UIAFKServerShutdownWarningEvent = Assets.Scripts.Game.Events.Notifications.Cwfb;
+global using ServerShutdownWarning = Assets.Scripts.Game.Events.Notifications.Cwfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

@@ -1,3 +1,5 @@
+global using UIAFKKickingClientToHangarEvent = Assets.Scripts.Game.Events.Notifications.Cxfb;
+global using KickingClient = Assets.Scripts.Game.Events.Notifications.Cxfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

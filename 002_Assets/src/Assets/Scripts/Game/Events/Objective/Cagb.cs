@@ -1,3 +1,4 @@
+global using UIKOTHCapturePointInactiveEvent = Assets.Scripts.Game.Events.Objective.Cagb;
 namespace Assets.Scripts.Game.Events.Objective
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UISetTargetNoHideEvent = Assets.Scripts.Game.Events.Systems.Cbkb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

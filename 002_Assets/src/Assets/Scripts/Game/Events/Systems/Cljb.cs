@@ -1,3 +1,4 @@
+global using UIEquipmentActivationEvent = Assets.Scripts.Game.Events.Systems.Cljb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UIWaitForPlayerOppopsingSideJoinedEvent = Assets.Scripts.Game.Events.Systems.Cojb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

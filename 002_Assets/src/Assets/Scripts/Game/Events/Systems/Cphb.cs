@@ -1,3 +1,4 @@
+global using UIMatchmakingProgressCloseEvent = Assets.Scripts.Game.Events.Systems.Cphb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UIHUDElementAddEvent = Assets.Scripts.Game.Events.Systems.Cpjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

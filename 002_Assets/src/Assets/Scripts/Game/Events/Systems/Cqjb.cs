@@ -1,3 +1,4 @@
+global using UIHUDElementUpdateEvent = Assets.Scripts.Game.Events.Systems.Cqjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UIRefreshPlayerCombatPanelEvent = Assets.Scripts.Game.Events.Systems.Crgb;
 global using NetworkUserClientStateRespawnComplete = Assets.Scripts.Game.Events.Systems.Crgb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using UIFadeEvent = Assets.Scripts.Game.Events.Systems.Crjb;
 global using TUUIEvent_Fade = Assets.Scripts.Game.Events.Systems.Crjb;
 namespace Assets.Scripts.Game.Events.Systems
 {

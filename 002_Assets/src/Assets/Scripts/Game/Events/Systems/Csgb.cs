@@ -1,3 +1,4 @@
+global using UISetTimerActiveEvent = Assets.Scripts.Game.Events.Systems.Csgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

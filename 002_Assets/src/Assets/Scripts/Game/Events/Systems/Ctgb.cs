@@ -1,3 +1,4 @@
+global using UIPublicMissionActiveEvent = Assets.Scripts.Game.Events.Systems.Ctgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UIZoomEvent = Assets.Scripts.Game.Events.Systems.Ctjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using UIProxyInstantiatedEvent = Assets.Scripts.Game.Events.Systems.Cujb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems

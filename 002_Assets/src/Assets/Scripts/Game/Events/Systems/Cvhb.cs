@@ -1,3 +1,4 @@
+global using UIMatchmakingSetHeaderTextEvent = Assets.Scripts.Game.Events.Systems.Cvhb;
 global using InitHeaderText = Assets.Scripts.Game.Events.Systems.Cvhb;
 namespace Assets.Scripts.Game.Events.Systems
 {

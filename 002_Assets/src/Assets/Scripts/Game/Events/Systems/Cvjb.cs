@@ -1,3 +1,4 @@
+global using UIProxySpawnedEvent = Assets.Scripts.Game.Events.Systems.Cvjb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems

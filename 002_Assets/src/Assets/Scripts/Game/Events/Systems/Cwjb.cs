@@ -1,3 +1,4 @@
+global using UIProxyLeaveEvent = Assets.Scripts.Game.Events.Systems.Cwjb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems

@@ -1,3 +1,4 @@
+global using UISetSelectedHudObjectEvent = Assets.Scripts.Game.Events.HUD.NPC.Cefb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.HUD.NPC
