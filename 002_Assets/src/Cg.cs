@@ -2,6 +2,7 @@ global using Hsp = Cg;
 global using PlayerInventory = Cg;
 global using InventoryManager = Cg;
 global using InventoryHelper = Cg;
+global using ClientItemInventory = Cg;
 #pragma warning disable 414,649
 using System;
 using System.Collections.Generic;

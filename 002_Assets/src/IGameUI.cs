@@ -774,7 +774,7 @@ public static class IGameUI {
         if (user)
         {
             currentBotNo = CalcCurrentBotUID();
-            LoadOut currentLoadout = GameItemDatabase.GetLoadOut(currentBotNo);
+            LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
 
             // hasConsumable becomes true if the loadout lists any consumables at all, even if none
             // of them is of type Consumable.
@@ -832,7 +832,7 @@ public static class IGameUI {
 
         WelreLia.Bot currentBotNo = WelreLia.Bot.A000;
         currentBotNo = CalcCurrentBotUID();
-        LoadOut currentLoadout = GameItemDatabase.GetLoadOut(currentBotNo);
+        LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
 
         // Unlike GetConsumableState, this does not check consumables for null before reading its
         // length.
@@ -863,7 +863,7 @@ public static class IGameUI {
         if (user)
         {
             WelreLia.Bot currentBotNo = CalcCurrentBotUID();
-            LoadOut currentLoadout = GameItemDatabase.GetLoadOut(currentBotNo);
+            LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
 
             if (currentLoadout != null && currentLoadout.consumables != null && currentLoadout.consumables.Length > 0)
             {
@@ -1705,12 +1705,12 @@ public static class IGameUI {
 			netview.RPC("DeployGuestBotRequest",uLink.RPCMode.Server);
 
 			// If this is hidden when the PlayerWaitingState is in operation, this stops it from running properly.
-			GameObject camera = Camera.main.gameObject;
+			GameObject mainCamera = Camera.main.gameObject;
 			// The waiting-for-players camera component is re-enabled on both hangar paths. The
 			// camera is expected to carry it.
-			if (camera != null)
+			if (mainCamera != null)
 			{
-				WaitForPlayersCameraComponent tpCameraWFP = camera.GetComponent<WaitForPlayersCameraComponent>();
+				WaitForPlayersCameraComponent tpCameraWFP = mainCamera.GetComponent<WaitForPlayersCameraComponent>();
 				tpCameraWFP.enabled = true;
 			}
 			return;
