@@ -1,6 +1,9 @@
 using Fabric;
 using System;
 using UnityEngine;
+using TUUUINotificationManager = IGameUI;
+using TextCatalogue = TextLookup;
+using TUEventHealthFX = Assets.Scripts.Game.Events.Systems.Cjjb;
 
 public class HealthComponent : uLink.MonoBehaviour
 {
@@ -371,7 +374,7 @@ public class HealthComponent : uLink.MonoBehaviour
                 // Falls back to the GameObject's string form when no MOBA name is available, and
                 // this becomes part of the text lookup key.
                 text = (text != null) ? text : base.gameObject.ToString();
-                string text2 = (faction != Faction.Player) ? "Decepticon" : "Autobot";
+                string text2 = (faction != Faction.AUTOBOT) ? "Decepticon" : "Autobot";
                 // The key is built from prefix, faction word, name and "UnderAttack". The AB and
                 // DC suffixes select the two faction variants of the text.
                 string text3 = this.m_textIDPrefix.ToString() + text2 + text + "UnderAttack";

@@ -1,4 +1,6 @@
 using UnityEngine;
+using EvtLocatorHUDAdd = LocatorHUDAddedEvent;
+using EvtLocatorHUDRemove = LocatorHUDRemovedEvent;
 
 [AddComponentMenu("Locator HUD/Locator HUD")]
 public class LocatorHUDComponent : MonoBehaviour

@@ -8,6 +8,7 @@ using Logging;
 using uLink;
 
 using UnityEngine;
+using Czs = MTXWalletBalance;
 
 /// <summary>
 /// Client-side access to wallets, points of sale and purchases.

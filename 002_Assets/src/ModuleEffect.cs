@@ -189,6 +189,8 @@ public class ModuleEffect
         Current,
         Tagged,
         Invalid,
+        None,
+        Null = None,
     }
 
     public enum AttackType

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ProxyHUDInitialise = Assets.Scripts.Game.Events.HUD.NPC.Czeb;
 
 /// <summary>
 /// Owns the link between an entity and its TUUI proxy HUD instance. It raises the initialise event

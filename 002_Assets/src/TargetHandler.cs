@@ -6,6 +6,7 @@ using UnityEngine;
 using Cone = CollisionCone;
 using Sphere = CollisionSphere;
 using EnumFlagsDisplay = Cnf;
+using Debug = UnityEngine.Debug;
 
 [Serializable]
 public class TargetRangeInfo {
