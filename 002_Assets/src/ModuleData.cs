@@ -264,7 +264,7 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
                             // This module instantiates a module as a child, so that when the child is instantiated, it has this module as its
                             // (possibly only) parent. We do this because TWUnits and TWDecepticons store data against parents of modules rather
                             // than possibly identical children.
-                            Cfm.InstantiateAsChild(this, ref reference);
+                            ObjectExtensions.InstantiateAsChild(this, ref reference);
                         }
                     }
                     else if (alreadyInstantiatedAsParent.Contains(refUid))

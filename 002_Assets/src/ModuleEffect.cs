@@ -189,8 +189,6 @@ public class ModuleEffect
         Current,
         Tagged,
         Invalid,
-        None,
-        Null = None,
     }
 
     public enum AttackType
