@@ -6,7 +6,6 @@ using UnityEngine;
 using Cone = CollisionCone;
 using Sphere = CollisionSphere;
 using EnumFlagsDisplay = Cnf;
-using Debug = UnityEngine.Debug;
 
 [Serializable]
 public class TargetRangeInfo {
