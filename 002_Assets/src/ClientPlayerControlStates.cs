@@ -163,6 +163,38 @@ public class PlayerControlState
 	[Cqt][Property(Flags.syncOthers)] public Vector3[] m_TracerDirections;
 	[Cqt][Property(Flags.syncOthers)] public ushort m_MuzzleFrame;
 	[Cqt][Property(Flags.syncOthers)] public uint	m_PlayerState;
+
+	// The bits of m_StateFlags as WeaponControlClient.UpdatePlayerControlState sets them (left weapon 0, right weapon 1).
+	public const int ACTIVATE_BEAM_LEFT_MASK = 0x0001;
+	public const int ACTIVATE_BEAM_RIGHT_MASK = 0x0002;
+	public const int STATE_LEFT_OVERHEAT_CHARGE_FLAG = 0x0004;
+	public const int STATE_RIGHT_OVERHEAT_CHARGE_FLAG = 0x0008;
+	public const int STATE_LEFT_COOLING_FLAG = 0x0010;
+	public const int STATE_RIGHT_COOLING_FLAG = 0x0020;
+	public const int MUZZLE_FRAME_WEAPON_FIRING_FRAME_LEFT_OFFSET = 6;
+	public const int MUZZLE_FRAME_WEAPON_FIRING_FRAME_RIGHT_OFFSET = 7;
+	public const int MELEE_ATTACK_FRAME_LEFT_OFFSET = 8;
+	public const int MELEE_ATTACK_FRAME_RIGHT_OFFSET = 9;
+	public const int OVERHEAT_FIRING_FLAG = 0x0400;
+	public const int STATE_SPECIAL_ATTACK_FLAG = 0x0800;
+	public const int BODY_VFX_WEAPON_LEFT_OFFSET = 12;
+	public const int BODY_VFX_WEAPON_RIGHT_OFFSET = 13;
+	public const int STATE_LEFT_WEAPON_FULLY_CHARGED_FLAG = 0x4000;
+	public const int STATE_RIGHT_WEAPON_FULLY_CHARGED_FLAG = 0x8000;
+
+	// Bits the character sets beside the weapon's (the codec sends 19 bits of m_StateFlags).
+	public enum StateFlags
+	{
+		IsStunnedOrKnockedDown = 1 << 16,
+	}
+
+	// m_TracerFrame and m_MuzzleFrame: the left weapon's 8-bit frame count in the low byte, the right one's in the high byte.
+	public const int TRACER_FRAME_LEFT_MASK = 0xFF;
+	public const int TRACER_FRAME_RIGHT_OFFSET = 8;
+	public const int TRACER_FRAME_RIGHT_MASK = 0xFF;
+	public const int MUZZLE_FRAME_LEFT_MASK = 0xFF;
+	public const int MUZZLE_FRAME_RIGHT_OFFSET = 8;
+	public const int MUZZLE_FRAME_RIGHT_MASK = 0xFF;
 }
 
 [System.Serializable]

@@ -50,7 +50,7 @@ public class DecalManager : RegistrySingleton<DecalManager>
 		}
 	}
 	
-	public static Decal AddDecal (GameObject decalPrefab, RaycastHit hit, float? decalRotation)
+	public static Decal AddDecal (GameObject decalPrefab, RaycastHit hit, float? decalRotation = null)
 	{
 		GameObject decalObj = PrefabPoolManager.Instantiate(decalPrefab, hit.point, Quaternion.identity);
 		Decal decalScript = decalObj.GetComponent<Decal>();

@@ -161,7 +161,7 @@ public static class MathExtensions
         float num = Mathf.Clamp((target - current) * rate, minStep, maxStep);
         return current + num;
     }
-    public static float RemapValueInRange(float value, float inMin, float inMax, float outMin = 0f, float outMax = 1f)
+    public static float RemapValueInRange(this float value, float inMin, float inMax, float outMin = 0f, float outMax = 1f)
     {
         float num = inMax - inMin;
         // A zero or inverted input range returns 0, not outMin.

@@ -1,10 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
+using LimbIK = IKLimbSolver;
 
 public class WeaponControl : MonoBehaviour
 {
 	const float IDLE_ANIM_SYNC_CATCHUP_SPEED = 0.1f;
+	protected const int WEAPONINDEX_NONE = -1;			// m_CurrentWeaponIndex with no weapon out
+	protected const int WEAPONINDEX_VEHICLEWEAPON = 3;	// the vehicle weapon's slot
 
 	//component references
 	protected GroundVehicleInterface	m_GroundVehicleInterface;
@@ -54,7 +57,7 @@ public class WeaponControl : MonoBehaviour
 	
 	protected Vector3		m_DefaultTargetPosition = Vector3.zero;
 	protected Vector3		m_HeadLookPosition = Vector3.zero;
-	protected Blender		m_HeadLookBlend = new Blender( canBlendIn : false, canBlendOut : false );
+	protected Blender		m_HeadLookBlend = new Blender( false, false );
 	
 	//wep vfx
 	protected VisualEffect		[]	m_VfxBeam				= new VisualEffect		[2];
@@ -297,7 +300,7 @@ public class WeaponControl : MonoBehaviour
 					GameObject wpFab = m_PlayerInterface.GetWeaponPrefabData().m_WeaponPrefabs[i][j];
 					if( wpFab != null )
 					{
-						WeaponAttachmentInfo.AttachJointInfo ajInfo = WeaponAttachmentInfo.GetAttachJointInfo(wpData.m_WeaponAttachInfo[j].m_AttachJoint);
+						AttachJointInfo ajInfo = WeaponAttachmentInfo.GetAttachJointInfo(wpData.m_WeaponAttachInfo[j].m_AttachJoint);
 						// Joint lookup is skipped when the name is blank. A missing joint is only
 						// logged, and HandleWeaponChange then skips instantiating that side.
 						if( !ajInfo.m_Joint.IsNullOrWhiteSpace() )
@@ -544,7 +547,7 @@ public class WeaponControl : MonoBehaviour
 	
 			// Shoulder mounted weapons attach to the hips, and not to the hands	 
 			if( wpNewData.m_IKType != WeaponData.IKType.ShoulderMounted
-			 && wpNewData.m_IKType != WeaponData.IKType.None
+			 && wpNewData.m_IKType != WeaponData.IKType.Ignore
 			  )
 			{
 				if( wpNewData.LeftHandAttachesToWeapon() )

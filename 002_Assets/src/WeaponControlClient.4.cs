@@ -160,7 +160,7 @@ public partial class WeaponControlClient : WeaponControl
 								bool flag4 = this.IsSniperRifle() && !this.m_SniperScopeReady;
 								// A new attack is only started while the stage is None. This keeps
 								// one request from being issued twice.
-								if (this.CanAttack && !flag4 && !flag3 && this.m_AttackActioned == WeaponControlClient.AttackStage.None)
+								if (this.CanAttack && !flag4 && !flag3 && this.m_AttackActioned == WeaponControlClient.AttackStage.Attack_None)
 								{
 									if (this.m_PlayerControl.IsHoldingFire() && !this.m_IsSpawning)
 									{

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Logging;
 using uLink;
+using FactionManager = PhysicsExtension;
 
 public partial class WeaponControlClient : WeaponControl
 {
@@ -56,14 +57,14 @@ public partial class WeaponControlClient : WeaponControl
             HandleAiming();
             // Weapon indices below Melee are ranged slots. Remote aiming is switched on only while
             // hard-locking.
-            if (m_NetClient != null && m_CurrentWeaponIndex < (int)WeaponData.WeaponType.Melee && IsHardLocking())
+            if (m_NetClient != null && m_CurrentWeaponIndex < (int)WeaponType.Melee && IsHardLocking())
             {
                 m_NetClient.SetRobotControlAiming(true);
             }
         }
         else
         {
-            if (m_NetClient != null && m_CurrentWeaponIndex < (int)WeaponData.WeaponType.Melee)
+            if (m_NetClient != null && m_CurrentWeaponIndex < (int)WeaponType.Melee)
             {
                 m_NetClient.SetRobotControlAiming(false);
             }
@@ -339,7 +340,7 @@ public partial class WeaponControlClient : WeaponControl
 
         // handling of aiming
         // update the projectile aim
-        if (m_CurrentWeaponIndex < (int)WeaponData.WeaponType.Melee && m_CurrentWeaponIndex != -1)
+        if (m_CurrentWeaponIndex < (int)WeaponType.Melee && m_CurrentWeaponIndex != -1)
         {
             // The yaw sent to the modules is taken before the close-target adjustment, so it stays
             // on the real aim point.
@@ -359,7 +360,7 @@ public partial class WeaponControlClient : WeaponControl
     public Vector3 GetWeaponEndPos()
     {
         if (m_CurrentWeaponData != null && 
-            m_CurrentWeaponIndex < (int)WeaponData.WeaponType.Melee && 
+            m_CurrentWeaponIndex < (int)WeaponType.Melee && 
             m_CurrentWeaponIndex != -1)
         {
             switch (m_CurrentWeaponData.m_IKType)
@@ -384,7 +385,7 @@ public partial class WeaponControlClient : WeaponControl
     public Vector3 AdjustCloseTargetPosition(Vector3 _Pos)
     {
         if (m_CurrentWeaponData != null && 
-            m_CurrentWeaponIndex < (int)WeaponData.WeaponType.Melee && 
+            m_CurrentWeaponIndex < (int)WeaponType.Melee && 
             m_CurrentWeaponIndex != -1)
         {
             switch (m_CurrentWeaponData.m_IKType)

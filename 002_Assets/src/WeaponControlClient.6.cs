@@ -95,7 +95,7 @@ public partial class WeaponControlClient  : WeaponControl {
         // This needs Attack_Requested. Moving to Attack_PendingFire below stops HandleInput from
         // issuing a new request, because that requires Attack_None.
         if(CanAttack && !m_WaitingForRestoreWeaponState && m_AttackActioned == WeaponControlClient.AttackStage.Attack_Requested) {
-            if(m_DualWeapons && m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == WeaponData.DualWeaponFireMode.Alternate) {
+            if(m_DualWeapons && m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == ModuleData.DualWeaponFireMode.Alternating) {
                 // This toggles between 0 and 1, so alternate mode fires one gun per request, e.g.
                 // 0 -> 1 -> 0. Bit 8 goes on that single shot, but only on weapon 0 when all guns
                 // fire together.
@@ -112,7 +112,7 @@ public partial class WeaponControlClient  : WeaponControl {
         // The special path adds bit 2 to the same flags and is not gated by CanAttack. It moves
         // straight to Attack_Fired instead of pending.
         if(m_AttackSpecial == WeaponControlClient.AttackStage.Attack_Requested) {
-            if(m_DualWeapons && m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == WeaponData.DualWeaponFireMode.Alternate) {
+            if(m_DualWeapons && m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == ModuleData.DualWeaponFireMode.Alternating) {
                 m_LastDualWeaponFired = (m_LastDualWeaponFired + 1) & 1;
                 AddPendingProjectile(m_LastDualWeaponFired, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | 2 | 4 | 8, m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
             } else {
@@ -199,7 +199,7 @@ public partial class WeaponControlClient  : WeaponControl {
             // Charge weapons never fire from this path. The Charge fire type is excluded here.
             if(m_CurrentWeaponData && (m_CurrentWeaponData.m_FireType != WeaponData.FireType.Charge) && (!blocked && m_CombatEffect)) {
                 bool canFire = true;
-                if(m_CurrentWeaponData.m_FireType == WeaponData.FireType.Standard) {
+                if(m_CurrentWeaponData.m_FireType == WeaponData.FireType.Ammo) {
                     if(AmmoInClip == 0) {
                         canFire = false;
                     } else if((CurrentAmmoState == WeaponControlClient.AmmoState.Reloading) && ((m_LastAttackTime + m_CurrentWeaponData.m_FireRate) > Time.time)) {
@@ -208,7 +208,7 @@ public partial class WeaponControlClient  : WeaponControl {
                 }
                 if(!IsWeaponDisabled(CurrentWeaponType, CurrentWeaponTag) && canFire) {
                     m_WeaponReadyTimer = m_CurrentWeaponData.m_AimHoldTime;
-                    if(m_CurrentWeaponData.m_FireType == WeaponData.FireType.Standard) {
+                    if(m_CurrentWeaponData.m_FireType == WeaponData.FireType.Ammo) {
                         CurrentAmmoState = WeaponControlClient.AmmoState.Firing;
                     }
                     m_AttackActioned = WeaponControlClient.AttackStage.Attack_Requested;
@@ -506,7 +506,7 @@ public partial class WeaponControlClient  : WeaponControl {
         if(!m_Weapons[0].m_Visible || !m_Weapons[1].m_Visible) {
             bool playSpawnAnim = true;
             if(m_CurrentWeaponData != null) {
-                if((m_CurrentWeaponData.m_FireType == WeaponData.FireType.Charge) && (CurrentChargeState != WeaponControlClient.ChargeState.ChargeReady)) {
+                if((m_CurrentWeaponData.m_FireType == WeaponData.FireType.Charge) && (CurrentChargeState != WeaponControlClient.ChargeState.Idle)) {
                     playSpawnAnim = false;
                 }
                 if(playSpawnAnim) {

@@ -332,7 +332,7 @@ public partial class WeaponControlClient : WeaponControl
 			GameObject beamPrefab = BeamPrefab(isSpecial);
 			if (m_DualWeapons)
 			{
-				if (m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == WeaponData.DualWeaponFireType.Alternate)
+				if (m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == ModuleData.DualWeaponFireMode.Alternating)
 				{
 					if (!IsVFXActive(ref m_VfxBeam, 0) && !IsVFXActive(ref m_VfxBeam, 1))
 					{
@@ -399,7 +399,7 @@ public partial class WeaponControlClient : WeaponControl
 			{
 				if (m_DualWeapons)
 				{
-					if (m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == WeaponData.DualWeaponFireType.Alternate)
+					if (m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == ModuleData.DualWeaponFireMode.Alternating)
 					{
 						if (!IsVFXActive(ref m_VfxBeam, 0) && !IsVFXActive(ref m_VfxBeam, 1))
 						{
@@ -739,7 +739,7 @@ public partial class WeaponControlClient : WeaponControl
 
 	public void ForceAttack()
 	{
-		if (CanAttack && !m_WaitingForRestoreWeaponState && m_AttackActioned == WeaponControlClient.AttackStage.Attack_Idle)
+		if (CanAttack && !m_WaitingForRestoreWeaponState && m_AttackActioned == WeaponControlClient.AttackStage.Attack_None)
 		{
 			bool canFire = true;
 			if (IsWeaponDisabled(CurrentWeaponType, CurrentWeaponTag))

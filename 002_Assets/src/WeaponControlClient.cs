@@ -189,7 +189,7 @@ public partial class WeaponControlClient : WeaponControl
 		}
 		// Returns false before touching the weapon when there is no combat effect, so a null
 		// weapon only fails once a combat effect exists.
-		ModuleEffect.WeaponType weaponType = base.GetWeaponTypeFromWeaponData(weapon);
+		ModuleEffect.WeaponType weaponType = this.GetWeaponTypeFromWeaponData(weapon);
 		string tag = weapon.m_Tag;
 		return this.IsWeaponDisabled(weaponType, tag);
 	}

@@ -183,6 +183,8 @@ public class WeaponData : AbstractConfigData, IItemData
 		Bazooka // used to share generation of tables with HeavyTwoHanded as they will need the same config.
 	}
 
+	public enum EquipPosition { LeftArm = 0, RightArm = 1 }	// the index into the two-arm arrays (m_ArmIKInfo, m_WeaponAttachInfo, ...)
+
 	public WeaponAnimsPrefix m_WeaponAnimsPrefix;
 	public IKType m_IKType;
 	public IKInfo[] m_ArmIKInfo;  // used for left and right arms. If IKType is single arm then we use index 1
