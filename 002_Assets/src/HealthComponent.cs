@@ -1,6 +1,9 @@
 using Fabric;
 using System;
 using UnityEngine;
+using TUUUINotificationManager = IGameUI;
+using TextCatalogue = TextLookup;
+using TUEventHealthFX = Assets.Scripts.Game.Events.Systems.Cjjb;
 
 public class HealthComponent : uLink.MonoBehaviour
 {
