@@ -8,6 +8,7 @@ public class AnimationSnapshotHandler : MonoBehaviour
     public const int SNAPSHOT_UPPER_BODY_ONLY = 2;
     public const int SNAPSHOT_FULL_BODY = 3;
     public const float SNAPSHOT_DEFAULT_BLEND_TIME = 0.15f;
+    public enum SnapFlags { Lower = SNAPSHOT_LOWER_BODY_ONLY, Upper = SNAPSHOT_UPPER_BODY_ONLY }
 
     private PlayerControl m_PlayerControl;
     private bool m_IsNPC;

@@ -15,4 +15,8 @@ public enum ELogProgressionSystem
 	SaveData = 32,
 	SyncData = 64,
 	Components = 128,
+	AssetLoading = 256,
+	GameSetupSystem = 512,
+	ProgressionViewer = 1024,
+	XPSystem = 2048,
 }

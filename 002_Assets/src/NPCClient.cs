@@ -944,7 +944,7 @@ public class NPCClient : uLink.MonoBehaviour
         {
             default:
                 break;
-            case (byte)NpcUtils.Action.Attack:
+            case (byte)Cwo.Attack:
                 {
                     // Indices are stored even when invalid, because LaunchProjectile and
                     // DoAttackImpactFX read them later.
@@ -980,7 +980,7 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)NpcUtils.Action.AttackEnd:
+            case (byte)Cwo.AttackEnd:
                 {
                     AnimationData animToPlay = null;
                     // If the stage has no exit animation, the code returns to Move directly. If it
@@ -1003,7 +1003,7 @@ public class NPCClient : uLink.MonoBehaviour
                     this.RemoveAttackEffect();
                 }
                 break;
-            case (byte)NpcUtils.Action.React:
+            case (byte)Cwo.React:
                 {
                     // Buffets never cut off one already running and never interrupt Knockback or
                     // Attack. The hit effect plays regardless.
@@ -1025,7 +1025,7 @@ public class NPCClient : uLink.MonoBehaviour
                 }
                 break;
 
-            case (byte)NpcUtils.Action.Jump:
+            case (byte)Cwo.Jump:
                 {
                     if(this.animationController.HasAnim(this.AnimNames.JumpLaunch))
                     {
@@ -1036,12 +1036,12 @@ public class NPCClient : uLink.MonoBehaviour
                     this.BlendOutPartialAnim();
                 }
                 break;
-            case (byte)NpcUtils.Action.JumpEnd:
+            case (byte)Cwo.JumpEnd:
                 {
                     this.animationController.PlayAnim(this.AnimNames.JumpLanding);
                 }
                 break;
-            case (byte)NpcUtils.Action.Die:
+            case (byte)Cwo.Die:
                 {
                     // The collider is switched off so the corpse no longer blocks movement or
                     // takes hits. OnEnable switches it back on.
@@ -1062,12 +1062,12 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)NpcUtils.Action.Spawn:
+            case (byte)Cwo.Spawn:
                 {
                     this.PlaySpawnAnim();
                 }
                 break;
-            case (byte)NpcUtils.Action.Despawn:
+            case (byte)Cwo.Despawn:
                 {
                     this.RemoveAlertEffect();
 
@@ -1101,30 +1101,30 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)NpcUtils.Action.Alerted:
+            case (byte)Cwo.Alerted:
                 // AlertedQuick shows the alert effect without playing the alert animation or
                 // changing state.
                 this.AddAlertEffect();
                 this.animState = AnimState.Alerted;
                 this.animationController.PlayAnim(this.AnimNames.Alerted);
                 break;
-            case (byte)NpcUtils.Action.AlertedQuick:
+            case (byte)Cwo.AlertedQuick:
                 this.AddAlertEffect();
                 break;
-            case (byte)NpcUtils.Action.AlertedCancel:
+            case (byte)Cwo.AlertedCancel:
                 this.RemoveAlertEffect();
                 break;
-            case (byte)NpcUtils.Action.Evade:
+            case (byte)Cwo.Evade:
                 this.RemoveAlertEffect();
                 break;
-            case (byte)NpcUtils.Action.Idle:
+            case (byte)Cwo.Idle:
                 this.RemoveAlertEffect();
                 break;
-            case (byte)NpcUtils.Action.IdleExtra:
+            case (byte)Cwo.IdleExtra:
                 this.animState = AnimState.IdleExtra;
                 this.animationController.ForcePlayAnim(this.AnimNames.IdleExtra);
                 break;
-            case (byte)NpcUtils.Action.Knockback:
+            case (byte)Cwo.Knockback:
                 {
                     this.animState = AnimState.Knockback;
                     // Each interrupting reaction fades the partial layers over 0.25 s so
@@ -1133,7 +1133,7 @@ public class NPCClient : uLink.MonoBehaviour
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)NpcUtils.Action.KnockbackEnd:
+            case (byte)Cwo.KnockbackEnd:
                 {
                     // An End RPC is ignored if the robot has since entered another state, so a
                     // late message cannot restart the out clip.
@@ -1143,14 +1143,14 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)NpcUtils.Action.KnockedDown:
+            case (byte)Cwo.KnockedDown:
                 {
                     this.animState = AnimState.KnockedDown;
                     this.animationController.ForcePlayAnim(this.AnimNames.KnockedDown01A);
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)NpcUtils.Action.KnockedDownEnd:
+            case (byte)Cwo.KnockedDownEnd:
                 {
                     if (this.animState == AnimState.KnockedDown)
                     {
@@ -1158,14 +1158,14 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)NpcUtils.Action.Stunned:
+            case (byte)Cwo.Stunned:
                 {
                     this.animState = AnimState.Stunned;
                     this.animationController.ForcePlayAnim(this.AnimNames.Stunned01A);
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)NpcUtils.Action.StunnedEnd:
+            case (byte)Cwo.StunnedEnd:
                 {
                     if (this.animState == AnimState.Stunned)
                     {
@@ -1173,14 +1173,14 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)NpcUtils.Action.CriticalDamagedStart:
+            case (byte)Cwo.CriticalDamagedStart:
                 {
                     this.animState = AnimState.CriticalDamaged;
                     this.animationController.ForcePlayAnim(this.AnimNames.FullBodyCriticalDamagedIn);
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)NpcUtils.Action.CriticalDamagedEnd:
+            case (byte)Cwo.CriticalDamagedEnd:
                 {
                     if (this.animState == AnimState.CriticalDamaged)
                     {

@@ -1,3 +1,7 @@
+global using TerrainType = Cwq;
+global using Type_SoundInfo = Cwq;
+global using TerrainSurfaceType = Cwq;
+global using SurfaceType = Cwq;
 global using ComponentState = Chbb;
 global using MessageType = Ccs;
 global using RigType = Cem;

@@ -5,6 +5,8 @@ namespace InputToAction
 	[Serializable]
 	public class Context
 	{
+		public const InputContext None = InputContext.None, InGame = InputContext.InGame, Chat = InputContext.Chat, FreeMouseMode = InputContext.FreeMouseMode, PauseMenu = InputContext.PauseMenu, OverviewMap = InputContext.OverviewMap, Scoreboard = InputContext.Scoreboard, NoInputWithPause = InputContext.NoInputWithPause, NoInputWithoutPause = InputContext.NoInputWithoutPause, TierProgression = InputContext.TierProgression;
+
 		public Czn m_ContextIndex;
 
 		public ActionDef leftKey = new ActionDef();
