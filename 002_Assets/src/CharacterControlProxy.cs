@@ -1024,7 +1024,7 @@ public class CharacterControlProxy: PlayerControl
 			{
 				if( m_DefensiveVFX )
 				{
-					VisualEffect.Play( m_DefensiveVFX, gameObject, null );
+					VisualEffect.Play( m_DefensiveVFX, gameObject, (GameObject)null );
 				}
 			}
 			break;
@@ -1033,7 +1033,7 @@ public class CharacterControlProxy: PlayerControl
 			{
 				if( m_OffensiveVFX )
 				{
-					VisualEffect.Play( m_OffensiveVFX, gameObject, null );
+					VisualEffect.Play( m_OffensiveVFX, gameObject, (GameObject)null );
 				}
 			}
 			break;
@@ -1042,7 +1042,7 @@ public class CharacterControlProxy: PlayerControl
 			{
 				if( m_UtilityVFX )
 				{
-					VisualEffect.Play( m_UtilityVFX, gameObject, null );
+					VisualEffect.Play( m_UtilityVFX, gameObject, (GameObject)null );
 				}
 			}
 			break;

@@ -191,7 +191,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
     ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInvitation), eventChallengeInvite.senderDisplayName));
     // The toast may replace other toasts, but it never overwrites a challenge toast that is
     // already showing.
-    TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ToastRequest
+    TUUIRoot.instance.DispatchEvent(new TUEventInviteToastPopUp
     {
       toastType = TUUIToastPopUp.ToastType.ChallengeInvite,
       challengeComponent = this,
@@ -287,7 +287,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
           break;
       }
       incomingChallengeInvite = null;
-      TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseToastUIRequest());
+      TUUIRoot.instance.DispatchEvent(new InviteResultChallengeResultEvent());
     }
   }
 

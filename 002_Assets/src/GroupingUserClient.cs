@@ -108,11 +108,11 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 		// as leader.
 		if (InGroup) {
 			if (!IsLeader) {
-				this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxGroupLeaderOnly);
+				this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupLeaderOnly);
 				return;
 			} 
 			if (groupInfo.members.Length == 4) {
-				this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxGroupFull);
+				this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupFull);
 				return;
 			}
 		} 
@@ -142,7 +142,7 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 
 	public void LeaveGroup() {
 		if (!InGroup) {
-			this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxGroupNotInGroup);
+			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupNotInGroup);
 			return;
 		}
 		RPC("LeaveGroup");
@@ -150,22 +150,22 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 
 	public void KickGroupMember(string memberDisplayName) {
 		if (!this.InGroup) {
-			this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxGroupNotInGroup);
+			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupNotInGroup);
 			return;
 		}
 		if (!this.IsLeader) {
-			this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxGroupLeaderOnly);
+			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupLeaderOnly);
 			return;
 		}
 		var memberDisplayNameNormalised = DisplayName.ToNormalisedDisplayName(memberDisplayName);
 		// The leader cannot kick themselves; LeaveGroup or DisbandGroup are the routes out.
 		if (memberDisplayNameNormalised == displayName.DisplayNameNormalised) {
-			this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxGroupCannotKickSelf);
+			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupCannotKickSelf);
 			return;
 		}
 		if (this.groupInfo.members.All(memberInfo => DisplayName.ToNormalisedDisplayName(memberInfo.displayName) != memberDisplayNameNormalised)) {
 			// The name is passed twice because the message text takes it in two places.
-			this.systemMessaging.LocalSystemMessage(ChatBox.Tabs.Group, TextID.ChatBoxAllUsernameNotFound, memberDisplayName, memberDisplayName);
+			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxAllUsernameNotFound, memberDisplayName, memberDisplayName);
 			return;
 		}
 		

@@ -2,6 +2,9 @@ using UnityEngine;
 using uLink;
 using System.Collections.Generic;
 using System.Linq;
+using UserInventory = Cg;
+using UserFactions = IGameUI;
+using BotUtils = HangarLogicHandler;
 
 public struct HBotRepairInfo
 {

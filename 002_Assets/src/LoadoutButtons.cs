@@ -4,6 +4,10 @@ using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
 using Profile = Ch;
+using ClientSideDataStore = TUUIDataStore;
+using GameItemInventory = Cg;
+using Garage = IGameUI;
+using Sku = MarketplaceSku;
 
 /// <summary>
 /// Hangar loadout panel: reads the selected bot's installed items and publishes display state as

@@ -1349,7 +1349,7 @@ public class NPCClient : uLink.MonoBehaviour
 
             if (md.m_MuzzleFlashVFXPrefab)
             {
-                VisualEffect.Play(md.m_MuzzleFlashVFXPrefab, sourceObjForProjectile, null);
+                VisualEffect.Play(md.m_MuzzleFlashVFXPrefab, sourceObjForProjectile, (GameObject)null);
             }
         }
     }

@@ -1,5 +1,6 @@
 using Fabric;
 using UnityEngine;
+using AudioEventFlags = Fabric.ActionType;
 
 /// <summary>
 /// Drives the base siren sound and the warning and active objects from raid events. The active

@@ -30,7 +30,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Name", TextManager.Text(mapName));
 
         //do ownership stuff
-        UnityEngine.GameObject localUser = ClientGameManager.ClientHelpers.GetLocalUser();
+        UnityEngine.GameObject localUser = Cf.GetLocalUser();
         // With no local user, gameModes stays null and no change listener is added; Start and
         // Update both guard against that null list.
         if (localUser == null)
@@ -141,11 +141,11 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
 
         showTooltip = false;
 
-        var user = ClientGameManager.ClientHelpers.GetLocalUser();
+        var user = Cf.GetLocalUser();
 
         Tier prestigeTier = user.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 
-        Faction faction = ClientGameManager.ClientHelpers.GetFactionClient(null);
+        Faction faction = Cf.GetFactionClient(null);
 
         //find all unique rulesets in our array
         BattleMapRulesetData[] dataArray = new BattleMapRulesetData[0];

@@ -233,6 +233,12 @@ public class TUUIRoot : UIRoot
 
     #region Methods
 
+    /// <summary>Sends a screen event through the game's event bus.</summary>
+    public void DispatchEvent(Cueb e, bool includeBaseTypes = true)
+    {
+        Messenger.instance.DispatchEvent(e, includeBaseTypes);
+    }
+
     protected override void Awake()
     {
         // The first instance becomes the static root and later ones do not replace it, but each

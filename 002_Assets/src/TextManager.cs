@@ -3,6 +3,7 @@ global using Lang = TextLookup;
 global using LocalizedTextID = LocalizedString;
 global using LocalizedText = LocalizedString;
 global using Cyq = TextLookup;
+global using LocalizationUtils = TextLookup;
 global using Cxq = LocalizedString;
 global using StringID = LocalizedString;
 global using LocalisedString = LocalizedString;

@@ -1,3 +1,6 @@
+global using SysMsgType = Cbt;
+global using ChatTarget = Cbt;
+global using ChatChannel = Cbt;
 global using TerrainType = Cwq;
 global using Type_SoundInfo = Cwq;
 global using TerrainSurfaceType = Cwq;
