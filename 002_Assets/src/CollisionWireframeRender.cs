@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Debug view: marks an object whose colliders are drawn as wireframes. CollisionWireframeManager
-/// adds it to every object with a mesh or box collider and removes it again.
+/// Put on each collider's object by CollisionWireframeManager while collision rendering is on, and
+/// destroyed when it is turned off. It marks the object as drawn; nothing is rendered here.
 /// </summary>
 public class CollisionWireframeRender : MonoBehaviour
 {
