@@ -1,3 +1,4 @@
+using MissionDirectives = FactionUtils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

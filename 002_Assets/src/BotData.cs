@@ -7,7 +7,7 @@ using UnityEngine;
 internal static class InternalConfigUtils
 {
     /// <summary>Make a duplicated copy (if supplied _obj != null) as a child of the supplied MonoBehaviour.</summary>
-    internal static void InstantiateAsChild<_gm>( MonoBehaviour _owner, ref _gm _obj ) where _gm : MonoBehaviour
+    internal static void InstantiateAsChild<_gm>( this MonoBehaviour _owner, ref _gm _obj ) where _gm : MonoBehaviour
     {
         // A null reference is left as null, so optional slots stay empty.
         if ( _obj != null )

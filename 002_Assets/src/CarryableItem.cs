@@ -1,3 +1,4 @@
+using ModuleUtils = InternalConfigUtils;
 using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using AugmentSlotEventAction = HangarLogicHandler;
 using System.Collections.Generic;
 /// <summary>
 /// Pushes the active booster of each category to the blackboard for the hangar screen.

@@ -1,3 +1,4 @@
+using Utils = MathExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -854,8 +855,8 @@ public class CharacterControlProxy: PlayerControl
 		ac.ForcePlayAnim("Generic_Idle", -1.0f);
 
 		// respawn faction visuals
-		GameObject spawnVVFXObject = (FactionProvider.GetFaction(gameObject, true) == TransformerFaction.EFaction.Autobot) ? m_autobotSpawnVFX : m_decepticonSpawnVFX;
-		GameObject spawnVFXObject = (FactionProvider.GetFaction(gameObject, true) == TransformerFaction.EFaction.Autobot) ? m_autobotSpawnTimeline : m_decepticonSpawnTimeline;
+		GameObject spawnVVFXObject = (FactionProvider.GetFaction(gameObject, true) == Faction.AUTOBOT) ? m_autobotSpawnVFX : m_decepticonSpawnVFX;
+		GameObject spawnVFXObject = (FactionProvider.GetFaction(gameObject, true) == Faction.AUTOBOT) ? m_autobotSpawnTimeline : m_decepticonSpawnTimeline;
 		if( spawnVVFXObject )
 		{
 			// keep this world rotated, but only positioned locally

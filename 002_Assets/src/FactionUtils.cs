@@ -1,4 +1,5 @@
 global using Cbm = FactionUtils;
+using Mode = Cln;
 using Logging;
 
 /// <summary>

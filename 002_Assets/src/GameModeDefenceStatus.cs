@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Logger = Logging.Logger;
 
 /// <summary>
 /// Status of one buildable slot in a lane, read through its blueprint.

@@ -1,3 +1,4 @@
+using MatchmakingManager = MatchmakingTypeExtensions;
 using UnityEngine;
 using System;
 using Jboy;

@@ -1,3 +1,4 @@
+using LocalizedInputText = LocalizedString;
 using System;
 using UnityEngine;
 using Language = TextLookup;

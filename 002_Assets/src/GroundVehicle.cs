@@ -515,7 +515,7 @@ public class GroundVehicle : MonoBehaviour
 			m_SteerTime += Time.deltaTime;
 			if (m_SteerTime > 1.5f)
 			{
-				m_PlayerInterface.SetPlayerProgressState(PlayerProgressController.NarrativeEvent.UseMouseSteer);
+				m_PlayerInterface.SetPlayerProgressState(Cen.UseMouseSteer);
 			}
 		}
 	}
@@ -1722,7 +1722,7 @@ public class GroundVehicle : MonoBehaviour
 			m_Throttle = InputManager.Vertical(InputToAction.Context.InGame);
 			if (m_Throttle > 0.1f)
 			{
-				m_PlayerInterface.SetPlayerProgressState(PlayerProgressController.NarrativeEvent.UseVehicleAccelerate);
+				m_PlayerInterface.SetPlayerProgressState(Cen.UseVehicleAccelerate);
 			}
 			bool isVehicleControlMouse = OptionsManager.GetIsVehicleControlMouse();
 			m_Steer = 0f;
@@ -2455,7 +2455,7 @@ public class GroundVehicle : MonoBehaviour
 							m_WeaponQueuedState = WeaponDeployedState.Weapon_Deployed;
 							// The next idle-extra clip is scheduled 3 to 6 seconds ahead.
 							m_LastIdleExtraTime = Time.time + m_IdleExtraDelay + UnityEngine.Random.Range(0f, m_IdleExtraDelay);
-							if ((bool)m_WeaponControl.m_CurrentWeaponData && m_WeaponControl.m_CurrentWeaponData.m_FireType == WeaponUtils.FireTypes.Single && m_FireAfterWeaponIsDeployed)
+							if ((bool)m_WeaponControl.m_CurrentWeaponData && m_WeaponControl.m_CurrentWeaponData.m_FireType == WeaponData.FireType.Single && m_FireAfterWeaponIsDeployed)
 							{
 								m_WeaponControl.ForceFireAfterAnimation();
 							}

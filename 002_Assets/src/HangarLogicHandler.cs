@@ -2,6 +2,7 @@ global using GarageHelper = HangarLogicHandler;
 global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;
+using TutorialStage = TutorialSequence.HangarProgress;
 using UnityEngine;
 using System;
 using System.Linq;

@@ -7,7 +7,6 @@ using Profile = Ch;
 using ClientSideDataStore = TUUIDataStore;
 using GameItemInventory = Cg;
 using Garage = IGameUI;
-using Sku = MarketplaceSku;
 
 /// <summary>
 /// Hangar loadout panel: reads the selected bot's installed items and publishes display state as

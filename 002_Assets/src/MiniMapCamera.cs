@@ -1,3 +1,4 @@
+using CockpitCookerClientPlugin = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 

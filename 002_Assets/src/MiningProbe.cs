@@ -1,3 +1,4 @@
+using EGameplayFaction = Ctm;
 using UnityEngine;
 using uLink;
 using System.Collections;

@@ -1,3 +1,4 @@
+using ModuleUtils = PrefabAssetStreamer;
 using System;
 using System.Linq;
 using System.Collections;

@@ -1,3 +1,4 @@
+using UIFlow = IGameUI;
 using System;
 using System.Collections.Generic;
 using Logging;

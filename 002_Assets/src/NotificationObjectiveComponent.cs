@@ -1,3 +1,4 @@
+using TextDynamicBinder = LocalizedString;
 using UnityEngine;
 using Fabric;
 using Logging;

@@ -1,4 +1,5 @@
 global using CTFCoreWrapper = Objectives;
+global using TasObjective = Objectives;
 global using ObjectiveManager = Objectives;
 global using CcpLocal = Objectives;
 global using Ccp = Objectives;

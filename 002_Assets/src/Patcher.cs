@@ -448,6 +448,14 @@ public partial class Patcher : MonoBehaviour
         }
     }
 
+    private static string PatchPath
+    {
+        get
+        {
+            return Path.Combine(TempCachePath, "update.patch");
+        }
+    }
+
     private static string TempCachePath
     {
         get {

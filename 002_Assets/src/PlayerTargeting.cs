@@ -1,3 +1,4 @@
+using GroupingManager = IGameUI;
 using Logging;
 using System.Collections;
 using System.Collections.Generic;
@@ -728,7 +729,7 @@ public class PlayerTargeting : MonoBehaviour
 
                     if(!m_CanLoseTargetLock)
                     {
-                        m_PlayerInterface.SetPlayerProgressState( PlayerInterface.PlayerProgressState.WeaponLockOn);
+                        m_PlayerInterface.SetPlayerProgressState( Cen.WeaponLockOn);
                     }
 
                     m_PlayerControlClient.SetMeleeTargeting(m_WeaponControl.IsMeleeWeapon());
@@ -756,7 +757,7 @@ public class PlayerTargeting : MonoBehaviour
 
         if (hadTargetLocked)
         {
-            m_PlayerInterface.SetPlayerProgressState( PlayerInterface.PlayerProgressState.WeaponLockOff);
+            m_PlayerInterface.SetPlayerProgressState( Cen.WeaponLockOff);
         }
 
         ClearCurrentTarget();

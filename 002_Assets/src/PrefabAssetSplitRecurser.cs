@@ -1,4 +1,5 @@
 global using Cht = PrefabAssetSplitRecurser;
+using Text = Cxf;
 using System;
 using System.Linq;
 using UnityEngine;

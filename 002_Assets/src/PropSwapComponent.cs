@@ -1,3 +1,4 @@
+using FactionManager = FactionUtils;
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using TerrainSurfaceTexture = TerrainTextureHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

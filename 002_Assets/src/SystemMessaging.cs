@@ -23,7 +23,7 @@ internal class SystemMessaging : ChatLoggableBehaviour
 		this.LocalSystemMessage(type, textID, fromString, args2);
 	}
 
-	public void LocalSystemMessage(Cbt type, TextID textID, string fromString, params object[] args)
+	public void LocalSystemMessage(Cbt type, TextID textID, string fromString = null, params object[] args)
 	{
 		string text = Cxq.New(textID, args).ToString();
 		base.Log("system message {0}: {1}", new object[]

@@ -19,7 +19,11 @@ public class TutorialSequence : uLink.MonoBehaviour
 
 	public enum HangarProgress
 	{
+		NotInitialized,
+		NotStarted,
 		Intro,
+		Web,
+		BuilCompleted,
 		HangarTutorial,
 		Complete,
 	}

@@ -11,7 +11,9 @@ public class WeaponData : AbstractConfigData, IItemData
 	{
 		Ammo = 0,
 		Overheat,
-		Charge
+		Charge,
+		AutoReload,
+		Single
 	}
 
 	public enum SpecialAnimStructure

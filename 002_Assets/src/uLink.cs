@@ -1,3 +1,5 @@
+global using ProgressStateFlags = Cen;
+global using PlayerProgressFlag = Cen;
 global using SysMsgType = Cbt;
 global using ChatTarget = Cbt;
 global using ChatChannel = Cbt;
@@ -234,6 +236,7 @@ public enum Cem
 [Cmf(Cnf.HideAndKeepOff)]
 public enum Cen
 {
+	None = 0,
 	UseRobotMovement = (1 << 0),
 	UseVehicleAccelerate = (1 << 1),
 	UseBoost = (1 << 2),
