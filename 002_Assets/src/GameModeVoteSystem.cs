@@ -1,3 +1,5 @@
+using TUUIVoteToast = Assets.Scripts.Game.Events.Systems.Cfib;
+using TUUIEventHideToast = Assets.Scripts.Game.Events.Systems.Cehb;
 using System;
 using Logging;
 using WelreLia;

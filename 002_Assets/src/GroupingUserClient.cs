@@ -1,3 +1,4 @@
+using SystemToast = Assets.Scripts.Game.Events.Systems.Cehb;
 using System;
 using System.Collections.Generic;
 using System.Linq;

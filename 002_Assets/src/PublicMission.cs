@@ -1,3 +1,5 @@
+using UIEventPublicMissionDisplayMessage = Assets.Scripts.Game.Events.Systems.Cygb;
+using NumberFeedback = Assets.Scripts.Game.Events.Systems.Cahb;
 using System;
 using System.Collections.Generic;
 using System.Collections;

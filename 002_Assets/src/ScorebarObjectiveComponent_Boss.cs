@@ -1,3 +1,5 @@
+using ScorebarBossToggleEvent = Assets.Scripts.Game.Events.Systems.Cqib;
+using ScorebarBossUntoggleEvent = StopBossObjectiveMessage;
 using UnityEngine;
 using uLink;
 

@@ -1,3 +1,5 @@
+using ScorebarEnergonUntoggleEvent = StopMiningObjectiveMessage;
+using ScorebarObjectiveValueUpdatedEvent = UpdateMiningObjectiveMessage;
 using UnityEngine;
 using uLink;
 

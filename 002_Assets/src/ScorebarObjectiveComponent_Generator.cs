@@ -1,3 +1,5 @@
+using ScorebarCoreToggleEvent = Assets.Scripts.Game.Events.Systems.Coib;
+using ScorebarCoreUntoggleEvent = StopGeneratorObjectiveMessage;
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;

@@ -1,3 +1,5 @@
+using ScorebarTASBossToggleEvent = Assets.Scripts.Game.Events.Systems.Cqib;
+using ScorebarTASBossUntoggleEvent = GameAlertStopBossObjective_TAS;
 using UnityEngine;
 using uLink;
 

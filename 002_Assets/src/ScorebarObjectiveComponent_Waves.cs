@@ -1,3 +1,6 @@
+using ScoreBarWaveToggleEvent = Assets.Scripts.Game.Events.Systems.Csib;
+using ScorebarWaveUntoggleEvent = StopWavesObjectiveMessage;
+using ScorebarWaveUpdateEvent = UpdateWavesObjectiveMessage;
 using UnityEngine;
 using uLink;
 

@@ -282,7 +282,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
             // keyed the same way.
             int time = matchmaking.GetAverageWaitTimeForGameMode(mode.name.GetHashCode(), (int)faction);
             TimeSpan span = TimeSpan.FromSeconds(time);
-            averageQueue = span.GetStringFormat();
+            averageQueue = MatchmakingPanel.GetStringFormat(span);
         }
 
         return averageQueue;
