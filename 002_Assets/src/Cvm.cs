@@ -1,3 +1,5 @@
+global using DeathInfo = Cvm;
+global using DeathEvent = Cvm;
 using UnityEngine;
 
 /// <summary>

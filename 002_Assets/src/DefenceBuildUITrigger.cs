@@ -310,7 +310,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 	public override void OnTriggerExit(Collider other) 
 	{
 		// Remote players walking out must not close the local player's menu.
-		if( !PlayerControl.IsLocalPlayer(other.gameObject) ) // only interested in the player
+		if( !ReferenceExtensions.IsLocalPlayer(other.gameObject) ) // only interested in the player
 		{
 			return;
 		}
@@ -322,7 +322,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 
 	public override void OnTriggerEnter(Collider other)
 	{
-		if( !PlayerControl.IsLocalPlayer(other.gameObject) ) // only interested in the player
+		if( !ReferenceExtensions.IsLocalPlayer(other.gameObject) ) // only interested in the player
 		{
 			return;
 		}

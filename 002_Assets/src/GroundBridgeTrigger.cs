@@ -41,7 +41,7 @@ public class GroundBridgeTrigger : ContextTrigger
 	private void OnInteractRequest(GameObject player)
 	{
 		// Only the local player may start matchmaking from this client.
-		if (!PlayerControl.IsLocalPlayer( player ))
+		if (!ReferenceExtensions.IsLocalPlayer( player ))
 		{
 			return;
 		}
@@ -110,7 +110,7 @@ public class GroundBridgeTrigger : ContextTrigger
 
 	private bool StopInteract(GameObject player)
 	{
-		if (!PlayerControl.IsLocalPlayer( player ))
+		if (!ReferenceExtensions.IsLocalPlayer( player ))
 		{
 			return false;
 		}

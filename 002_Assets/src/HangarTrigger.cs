@@ -16,7 +16,7 @@ public class HangarTrigger : uLink.MonoBehaviour
 	{
 		GameObject pPlayerObject = other.gameObject;
 		
-		if( !PlayerControl.IsLocalPlayer( pPlayerObject ) )
+		if( !ReferenceExtensions.IsLocalPlayer( pPlayerObject ) )
 		{
 			return;
 		}
