@@ -1025,7 +1025,7 @@ public class CharacterControlProxy: PlayerControl
 			{
 				if( m_DefensiveVFX )
 				{
-					VisualEffect.Play( m_DefensiveVFX, gameObject, (GameObject)null );
+					VisualEffect.Play( m_DefensiveVFX, gameObject, (string)null );
 				}
 			}
 			break;
@@ -1034,7 +1034,7 @@ public class CharacterControlProxy: PlayerControl
 			{
 				if( m_OffensiveVFX )
 				{
-					VisualEffect.Play( m_OffensiveVFX, gameObject, (GameObject)null );
+					VisualEffect.Play( m_OffensiveVFX, gameObject, (string)null );
 				}
 			}
 			break;
@@ -1043,7 +1043,7 @@ public class CharacterControlProxy: PlayerControl
 			{
 				if( m_UtilityVFX )
 				{
-					VisualEffect.Play( m_UtilityVFX, gameObject, (GameObject)null );
+					VisualEffect.Play( m_UtilityVFX, gameObject, (string)null );
 				}
 			}
 			break;

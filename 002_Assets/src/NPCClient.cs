@@ -1350,7 +1350,7 @@ public class NPCClient : uLink.MonoBehaviour
 
             if (md.m_MuzzleFlashVFXPrefab)
             {
-                VisualEffect.Play(md.m_MuzzleFlashVFXPrefab, sourceObjForProjectile, (GameObject)null);
+                VisualEffect.Play(md.m_MuzzleFlashVFXPrefab, sourceObjForProjectile, (string)null);
             }
         }
     }

@@ -448,6 +448,7 @@ public partial class Patcher : MonoBehaviour
         }
     }
 
+    // The downloaded patch data, beside the patcher; each download replaces it.
     private static string PatchPath
     {
         get
