@@ -23,13 +23,13 @@ public class VehicleAudio : MonoBehaviour
 	public class TerrainAudio
 	{
 		public string name;
-		public TerrainType m_Type;
+		public GroundDefinition.TerrainType m_Type;
 		public FabricAudio m_SkidSound;
 		public FabricAudio m_DriveSound;
 	}
 	
 	/// <summary>
-	/// Indexed by the integer value of TerrainType, so element order must match
+	/// Indexed by the integer value of GroundDefinition.TerrainType, so element order must match
 	/// the enum; a type past the end gets no terrain audio.
 	/// </summary>
 	public TerrainAudio[] m_TerrainAudio;
@@ -112,7 +112,7 @@ public class VehicleAudio : MonoBehaviour
 	
 	private int m_PreviousGear;
 	
-	private TerrainType m_CurrentTerrain;
+	private GroundDefinition.TerrainType m_CurrentTerrain;
 	
 	private float m_LastSurfaceVolumeFactor = 1.0f;
 	private float m_LastSurfacePitch = 1.0f;
@@ -540,7 +540,7 @@ public class VehicleAudio : MonoBehaviour
 		}
 	}
 	
-	public TerrainType CurrentTerrain
+	public GroundDefinition.TerrainType CurrentTerrain
 	{
 		get
 		{
