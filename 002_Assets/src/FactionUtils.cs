@@ -1,5 +1,6 @@
 global using Cbm = FactionUtils;
 global using Faction_Helpers = FactionUtils;
+using Mode = Cln;
 using Logging;
 
 /// <summary>

@@ -4,6 +4,9 @@ using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
 using Profile = Ch;
+using ClientSideDataStore = TUUIDataStore;
+using GameItemInventory = Cg;
+using Garage = IGameUI;
 
 /// <summary>
 /// Hangar loadout panel: reads the selected bot's installed items and publishes display state as

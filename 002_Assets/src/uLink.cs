@@ -1,3 +1,8 @@
+global using ProgressStateFlags = Cen;
+global using PlayerProgressFlag = Cen;
+global using SysMsgType = Cbt;
+global using ChatTarget = Cbt;
+global using ChatChannel = Cbt;
 global using ComponentState = Chbb;
 global using MessageType = Ccs;
 global using RigType = Cem;
@@ -230,6 +235,7 @@ public enum Cem
 [Cmf(Cnf.HideAndKeepOff)]
 public enum Cen
 {
+	None = 0,
 	UseRobotMovement = (1 << 0),
 	UseVehicleAccelerate = (1 << 1),
 	UseBoost = (1 << 2),
