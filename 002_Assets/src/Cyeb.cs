@@ -1,3 +1,4 @@
+global using UUIEvent_TrackBotOnHUD = Cyeb;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Assets.Scripts.Game.Events.Notifications;
 
 /// <summary>
 /// Keeps a priority-sorted list of status alerts, padded with blank entries up to
@@ -37,12 +38,12 @@ public class TUUICriticalNotifications : MonoBehaviour {
     /// and its empty text hides the level.
     /// </summary>
     private CriticalNotificationList ClearNotification = new CriticalNotificationList();
-    private TUUINotification removeNotification = new TUUINotification();
+    private Crfb removeNotification = new Crfb();
     /// <summary>
     /// Reused for every critical-health toggle; the queue copies its fields instead of keeping the
     /// object.
     /// </summary>
-    private TUUINotification notification = new TUUINotification();
+    private Crfb notification = new Crfb();
 
     List<string> notificationStatus = new List<string>();
 
@@ -52,7 +53,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        TUEventManager.instance.AddEventListener<TUUINotification>(this, AddRemoveNotificationFromQueue);
+        TUEventManager.instance.AddEventListener<Crfb>(this, AddRemoveNotificationFromQueue);
         ClearNotification.text = "";
         ClearNotification.priority = 0;
         ClearNotification.duration = -1f;
@@ -69,7 +70,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
 
     void OnDestroy()
     {
-        TUEventManager.instance.RemoveEventListener<TUUINotification>(AddRemoveNotificationFromQueue);
+        TUEventManager.instance.RemoveEventListener<Crfb>(AddRemoveNotificationFromQueue);
     }
 
     /// <summary>
@@ -131,7 +132,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
     /// A single entry point for both adding and removing. Sending the same text again toggles it
     /// off, which is how critical health clears.
     /// </summary>
-    public void AddRemoveNotificationFromQueue(TUUINotification note)
+    public void AddRemoveNotificationFromQueue(Crfb note)
     {
 
         //create critical notification from notification

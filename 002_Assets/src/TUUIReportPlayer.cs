@@ -1,3 +1,4 @@
+using UUIEvent_IgnorePlayer = AddIgnoreEvent;
 using UnityEngine;
 
 ///////////////////////

@@ -1,3 +1,4 @@
+using DonationRewardData = HBonusRewards;
 using UnityEngine;
 
 /// <summary>

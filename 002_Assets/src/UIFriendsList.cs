@@ -6,6 +6,7 @@ using System.Text;
 using UnityEngine;
 using AnimationOrTween;
 using ClientServices = IGameUI;
+using ChannelType = SysMsgType;
 
 /// <summary>
 /// Social panel with three friend sections (invites, online, offline) and one ignore section. Rows
@@ -187,18 +188,18 @@ public class UIFriendsList : MonoBehaviour {
 		EventDispatcher.instance.AddEventListener<AddIgnoreEvent>(this, new EventDispatcher.EventDelegate<AddIgnoreEvent>(this.AddIgnoreTriggered));
 		EventDispatcher.instance.AddEventListener<RemoveIgnoreEvent>(this, new EventDispatcher.EventDelegate<RemoveIgnoreEvent>(this.RemoveIgnoreTriggered));
 		EventDispatcher.instance.AddEventListener<LastFriendInviteEvent>(this, new EventDispatcher.EventDelegate<LastFriendInviteEvent>(this.LastFriendInviteTriggered));
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendPMToolTipName", TextManager.Text(TextID.FriendPMName), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendPMToolTipDescription", TextManager.Text(TextID.FriendPMDesc), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.InviteToGroupToolTipName", TextManager.Text(TextID.GroupInviteName), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.InviteToGroupToolTipDescription", TextManager.Text(TextID.GroupInviteDesc), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendRemoveToolTipName", TextManager.Text(TextID.FriendRemoveName), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendRemoveToolTipDescription", TextManager.Text(TextID.FriendRemoveDesc), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.RemoveIgnoreToolTipName", TextManager.Text(TextID.FriendRemoveIgnoreListName), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.RemoveIgnoreToolTipDescription", TextManager.Text(TextID.FriendRemoveIgnoreListDesc), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendChallengeToolTipName", TextManager.Text(TextID.FriendChallengeName), false);
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendChallengeToolTipDescription", TextManager.Text(TextID.FriendChallengeDesc), false);
-		DataBindingManager.instance.SetValue<string>("SocialRight.FriendButton.Tooltips.Title", TextManager.Text(TextID.UIGameFriendsManagementTooltipTitle), false);
-		DataBindingManager.instance.SetValue<string>("SocialRight.FriendButton.Tooltips.Description", TextManager.Text(TextID.UIGameFriendsManagementTooltipDescription), false);
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendPMToolTipName", TextManager.Text(TextID.FriendPMName));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendPMToolTipDescription", TextManager.Text(TextID.FriendPMDesc));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.InviteToGroupToolTipName", TextManager.Text(TextID.GroupInviteName));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.InviteToGroupToolTipDescription", TextManager.Text(TextID.GroupInviteDesc));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendRemoveToolTipName", TextManager.Text(TextID.FriendRemoveName));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendRemoveToolTipDescription", TextManager.Text(TextID.FriendRemoveDesc));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.RemoveIgnoreToolTipName", TextManager.Text(TextID.FriendRemoveIgnoreListName));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.RemoveIgnoreToolTipDescription", TextManager.Text(TextID.FriendRemoveIgnoreListDesc));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendChallengeToolTipName", TextManager.Text(TextID.FriendChallengeName));
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.FriendChallengeToolTipDescription", TextManager.Text(TextID.FriendChallengeDesc));
+		DataBindingManager.instance.SetValue<string>("SocialRight.FriendButton.Tooltips.Title", TextManager.Text(TextID.UIGameFriendsManagementTooltipTitle));
+		DataBindingManager.instance.SetValue<string>("SocialRight.FriendButton.Tooltips.Description", TextManager.Text(TextID.UIGameFriendsManagementTooltipDescription));
 	}
 
 	private void AddPlayerFriendTriggered(AddFriendEvent a)
@@ -363,7 +364,7 @@ public class UIFriendsList : MonoBehaviour {
 		}
 		// After the first run, later refreshes announce newly online friends.
 		this.initialFriendDataRun = false;
-		DataBindingManager.instance.SetValue<string>("UIFriendsList.ButtonLabelOnline", this.numOnline.ToString(), false);
+		DataBindingManager.instance.SetValue<string>("UIFriendsList.ButtonLabelOnline", this.numOnline.ToString());
 	}
 
     #region Friends Interactions
@@ -443,7 +444,7 @@ public class UIFriendsList : MonoBehaviour {
                         }
                     }
                     this.originalNumOfInvites = invites.Count;
-                    DataBindingManager.instance.SetValue<bool>("UIFriendsList.ShowPendingInvitesIcon", (invites.Count > 0), false);
+                    DataBindingManager.instance.SetValue<bool>("UIFriendsList.ShowPendingInvitesIcon", (invites.Count > 0));
                     section.sectionTitleLabel.text = TextManager.Text(TextID.FriendRequestLabel);
                     section.sectionNumberLabel.text = "(" + section.grid.itemsCount + ")";
                     break;
@@ -498,7 +499,7 @@ public class UIFriendsList : MonoBehaviour {
 
                             // Each data binding key is built from a friend's display name, so two
                             // friends whose names differ only in case would share the same key.
-                            DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".RemoveFriendButtonActive", true, false);
+                            DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".RemoveFriendButtonActive", true);
 
                             GameMode gameMode;
                             // If the game mode has custom presence text for the friend's faction,
@@ -688,12 +689,12 @@ public class UIFriendsList : MonoBehaviour {
                     if (friend.faction == ClientServices.GetFactionClient(null))
                     {
                         this.UpdateOnlineFriendInviteButtonState(friend);
-                        DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".ChallengeButtonActive", false, false);
+                        DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".ChallengeButtonActive", false);
                     }
                     else
                     {
                         this.UpdateOnlineChallengeButtonState(friend);
-                        DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".GroupInviteButtonActive", false, false);
+                        DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".GroupInviteButtonActive", false);
                     }
                     n++;
                 }
@@ -727,10 +728,10 @@ public class UIFriendsList : MonoBehaviour {
             // Group invite is turned off when there is no grouping user, when the friend is
             // already in the player's group, or when the action is not permitted.
             if (ClientServices.GetGroupingUser() == (GroupingUser)null || ClientServices.GetGroupingUser().IsInGroupWith(onlineFriend.displayName.ToNormalisedDisplayName()) || !this._actionPermissionsComponent.CheckActionAllowed<LobbyGroupedToGroupedInvite.Request>()) {
-                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".GroupInviteButtonActive", false, false);
+                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".GroupInviteButtonActive", false);
             }
             else {
-                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".GroupInviteButtonActive", true, false);
+                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".GroupInviteButtonActive", true);
             }
         }
     }
@@ -740,10 +741,10 @@ public class UIFriendsList : MonoBehaviour {
             // Challenge is only allowed for a group leader who has permission to start a
             // challenge.
             if(ClientServices.GetGroupingUser() == (GroupingUser)null || !ClientServices.GetGroupingUser().IsLeader || !this._actionPermissionsComponent.CheckActionAllowed<LobbyMatchmakingStartChallenge.Request>()) {
-                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".ChallengeButtonActive", false, false);
+                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".ChallengeButtonActive", false);
             }
             else {
-                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".ChallengeButtonActive", true, false);
+                DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".ChallengeButtonActive", true);
             }
         }
     }
@@ -913,9 +914,9 @@ public class UIFriendsList : MonoBehaviour {
         // The short result replaces the input box text only when the request came from the input
         // box. Requests from events leave the box alone.
         if (sendInputResponseText) {
-            DataBindingManager.instance.SetValue<string>("UIFriendsList.InputBoxText", input, false);
+            DataBindingManager.instance.SetValue<string>("UIFriendsList.InputBoxText", input);
         }
-        DataBindingManager.instance.SetValue<bool>("UIFriendsList.InputBoxSelected", false, false);
+        DataBindingManager.instance.SetValue<bool>("UIFriendsList.InputBoxSelected", false);
         // The input is locked for 2 seconds and then cleared. This keeps the result text visible
         // and stops it from being resubmitted.
         StartCoroutine(ClearInput(2));
@@ -927,7 +928,7 @@ public class UIFriendsList : MonoBehaviour {
     }
 
     public void RemoveFriendButtonClicked(GameObject friend) {
-        DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.name + ".RemoveFriendButtonActive", false, false);
+        DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.name + ".RemoveFriendButtonActive", false);
         this.RemoveFriend(friend.name);
     }
 
@@ -1052,9 +1053,9 @@ public class UIFriendsList : MonoBehaviour {
 		}
 		if (sendInputResponseText)
 		{
-			DataBindingManager.instance.SetValue<string>("UIFriendsList.InputBoxText", input, false);
+			DataBindingManager.instance.SetValue<string>("UIFriendsList.InputBoxText", input);
 		}
-		DataBindingManager.instance.SetValue<bool>("UIFriendsList.InputBoxSelected", false, false);
+		DataBindingManager.instance.SetValue<bool>("UIFriendsList.InputBoxSelected", false);
 		base.StartCoroutine(this.ClearInput(2f));
 	}
 
@@ -1140,7 +1141,7 @@ public class UIFriendsList : MonoBehaviour {
             yield return null;
         }
         this.clearInput = false;
-        DataBindingManager.instance.SetValue<string>("UIFriendsList.InputBoxText", string.Empty, false);
+        DataBindingManager.instance.SetValue<string>("UIFriendsList.InputBoxText", string.Empty);
 	}
 
 	/// <summary>

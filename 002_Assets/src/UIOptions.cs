@@ -118,9 +118,9 @@ public class UIOptions : TUUIBaseScene
         m_currentQualityLevel = QualitySettings.GetQualityLevel();
         InitAutohideDropDownList();
         InitUnhideDropDownList();
-        SetProperty("IsStandalone", _value: false);
+        SetProperty("IsStandalone", value: false);
         InitScreenResolutions();
-        SetProperty("IsStandalone", _value: true);
+        SetProperty("IsStandalone", value: true);
         m_IsFullScreen = Screen.fullScreen;
         SetProperty("FullScreen", m_IsFullScreen);
     }
@@ -225,8 +225,8 @@ public class UIOptions : TUUIBaseScene
         SetProperty("MouseSensitivity", 0.5f);
         SetProperty("MouseSensitivitySld", Mathf.InverseLerp(0.1f, 1f, 0.5f));
         SetProperty("MouseSensitivityStr", 5f.ToString("0.0"));
-        SetProperty("MouseInverted", _value: false);
-        SetProperty("SteerWithMouse", _value: true);
+        SetProperty("MouseInverted", value: false);
+        SetProperty("SteerWithMouse", value: true);
         ApplyControls();
     }
 
@@ -438,7 +438,7 @@ public class UIOptions : TUUIBaseScene
     public void ResetGraphics()
     {
         AutoDetectGraphicsClicked();
-        SetProperty("FullScreen", _value: true);
+        SetProperty("FullScreen", value: true);
         ApplyFullScreen();
     }
 
@@ -598,10 +598,10 @@ public class UIOptions : TUUIBaseScene
         SetProperty("ChatSFXVolumeStr", 100.ToString());
         // Master is set muted here and then toggled by the next call to end up unmuted. The toggle
         // also recomputes every slider's enabled state.
-        SetProperty("MasterVolumeMute", _value: true);
-        SetProperty("MusicVolumeMute", _value: false);
-        SetProperty("SFXVolumeMute", _value: false);
-        SetProperty("ChatSFXVolumeMute", _value: false);
+        SetProperty("MasterVolumeMute", value: true);
+        SetProperty("MusicVolumeMute", value: false);
+        SetProperty("SFXVolumeMute", value: false);
+        SetProperty("ChatSFXVolumeMute", value: false);
         OnMuteButtonClicked_Master();
         // Entry 1 is Stereo in speakerModeList.
         AudioSpeakerDropDownList.value = AudioSpeakerDropDownList.items[1];
@@ -724,7 +724,7 @@ public class UIOptions : TUUIBaseScene
 
     private void ResetChat()
     {
-        SetProperty("ChatTransparencyWindowClicked", _value: true);
+        SetProperty("ChatTransparencyWindowClicked", value: true);
         // Slot 3 is OFF in the autohide mapping above.
         AutohideChatDropDownList.value = AutohideChatDropDownList.items[3];
         UnhideChatDropDownList.value = UnhideChatDropDownList.items[1];
@@ -757,7 +757,7 @@ public class UIOptions : TUUIBaseScene
 
     private void ResetHud()
     {
-        SetProperty("HudWeaponInfo", _value: true);
+        SetProperty("HudWeaponInfo", value: true);
         ApplyHud();
     }
 

@@ -53,7 +53,7 @@ public class UIPlayerWaiting : MonoBehaviour
 
 	private bool isChallengeMode;
 
-	private LevellingData.Cyp levellingData;
+	private Cyp levellingData;
 
 	private bool m_Initialised;
 

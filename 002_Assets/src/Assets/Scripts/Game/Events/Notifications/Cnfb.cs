@@ -1,3 +1,4 @@
+global using SecondaryNotificationMessage = Assets.Scripts.Game.Events.Notifications.Cnfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using TUEventGuiMessageNotification = Assets.Scripts.Game.Events.Notifications.Cofb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using TUEventToastAchievement = Assets.Scripts.Game.Events.Systems.Cghb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

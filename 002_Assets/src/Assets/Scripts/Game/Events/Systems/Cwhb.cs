@@ -1,3 +1,4 @@
+global using ToastPopUpMatchmakingData = Assets.Scripts.Game.Events.Systems.Cwhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,7 +1,0 @@
-/// <summary>Which kind of tooltip a tooltip source opens.</summary>
-public enum Cblb
-{
-    Default,
-    Groundbridge,
-    GroundbridgeTier,
-}
