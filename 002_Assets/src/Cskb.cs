@@ -1,4 +1,6 @@
 global using WorldManager = Cskb;
+global using UIPopupHelper = Cskb;
+global using UI_MessageBox = Cskb;
 public static class Cskb
 {
 	private static void _ShowVideoPopup(string a, string b, bool c)

@@ -1,6 +1,7 @@
 global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;
+global using StatWidgetTooltips = HangarLogicHandler;
 using UnityEngine;
 using System;
 using System.Linq;

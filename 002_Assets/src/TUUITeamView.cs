@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Logger = Logging.Logger;
+using Localizer = TextLookup;
 
 public class TUUITeamView : TUUIBaseScene
 {

@@ -15,14 +15,14 @@ public class UIAppErrorPage : MonoBehaviour {
 		TextID textID;
 		// Looks up text keys such as "ErrorCode<name>Name"; a code with no entry of its own falls
 		// back to the generic text.
-		if( !TextManager.Lookup( "ErrorCode"+errorCode.ToString()+"Name", out textID ) )
+		if( !TextLookup.Lookup( "ErrorCode"+errorCode.ToString()+"Name", out textID ) )
 		{
 			textID = TextID.ErrorCodeGenericName;
 		}
 		string text = TextManager.Text( textID );
 		UIDataStore.instance.SetValue( "AppError.Error", text );
 
-		if( !TextManager.Lookup( "ErrorCode"+errorCode.ToString()+"Desc", out textID ) )
+		if( !TextLookup.Lookup( "ErrorCode"+errorCode.ToString()+"Desc", out textID ) )
 		{
 			textID = TextID.ErrorCodeGenericDesc;
 		}

@@ -28,7 +28,7 @@ public class UIDetails : TUUIBaseScene
     protected override void InternalStart()
     {
         UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Details);
-        UIPopup_TU_StatInfo.UI_PopupData.SetStatWidgetTooltipData();
+        Cpkb.SetStatWidgetTooltipData();
         TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
     }
 
@@ -119,6 +119,6 @@ public class UIDetails : TUUIBaseScene
         WelreLia.Bot value = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         BotData item = GameItemDatabase.GetItem<BotData>((int)value);
         // GetItem's result is used without a null check, unlike SetBotInfo.
-        UIVideoPopup.ShowVideoPopup(value.ToString(), item.LocalisedNameTextID, false);
+        UIPopupHelper.ShowVideoPopup(value.ToString(), item.LocalisedNameTextID, false);
     }
 }
