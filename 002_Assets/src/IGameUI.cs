@@ -972,27 +972,27 @@ public static class IGameUI {
 	/// <summary>
 	/// Each missing link in the chain is logged and yields the None bar type.
 	/// </summary>
-	public static UIGameModeHUD.GameplayScoreBarType GetGameModeHUDPrefab()
+	public static ScorebarPrefabType GetGameModeHUDPrefab()
 	{
         GameModeManagerClient gameModeManager = GameModeManagerClient.Get();
         if (!gameModeManager)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + ScorebarPrefabType.None);
+            return ScorebarPrefabType.None;
         }
 
         GameMode gameMode = gameModeManager.GameMode;
         if (gameMode == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + ScorebarPrefabType.None);
+            return ScorebarPrefabType.None;
         }
 
         GameModeRuleset gamemodeRuelset = gameMode.gameModeTemplateRuleset;
         if (gamemodeRuelset == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + ScorebarPrefabType.None);
+            return ScorebarPrefabType.None;
         }
 	
         return gamemodeRuelset.scorebarPrefabType;

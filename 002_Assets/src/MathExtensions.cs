@@ -1,4 +1,5 @@
 global using ExtensionsZone = MathExtensions;
+global using VorbisMath = MathExtensions;
 global using FIN = MathExtensions;
 global using MathUtil = MathExtensions;
 global using MathUtility = MathExtensions;

@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Cone = CollisionCone;
 using Sphere = CollisionSphere;
+using Debug = UnityEngine.Debug;
 using EnumFlagsDisplay = Cnf;
 
 [Serializable]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Logger = Logging.Logger;
 
 
 /// <summary>

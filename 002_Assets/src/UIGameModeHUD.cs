@@ -1,8 +1,0 @@
-/// <summary>The game-mode HUD.</summary>
-public static class UIGameModeHUD
-{
-    public enum GameplayScoreBarType
-    {
-        None,
-    }
-}
