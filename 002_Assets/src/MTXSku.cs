@@ -1,4 +1,5 @@
 global using MarketplaceSku = MTXSku;
+global using ItemSku = MTXSku;
 global using Cys = MTXSku;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
 using RepairJob = HCurrentRepairJobInfo;
+using RepairInfo = HBotRepairInfo;
 
 public class UIRepairBay : TUUIBaseScene
 {

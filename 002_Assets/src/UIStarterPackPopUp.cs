@@ -3,6 +3,8 @@ using UnityEngine;
 using WelreLia;
 using GameItem = Cko;
 using PointOfSale = MarketplaceCatalog;
+using SKU = MTXSku;
+using Item = MarketplaceItem;
 
 public class UIStarterPackPopUp : TUUIBaseScene
 {

@@ -1,3 +1,4 @@
+global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
 global using OffenceType = Cft;
 global using ComponentState = Chbb;
