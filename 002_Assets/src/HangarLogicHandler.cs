@@ -3,6 +3,7 @@ global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;
 using TutorialStage = TutorialSequence.HangarProgress;
+global using StatWidgetTooltips = HangarLogicHandler;
 using UnityEngine;
 using System;
 using System.Linq;
