@@ -41,7 +41,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private CharacterController m_CharacterController;
     
     private UnityEngine.Vector3 m_vAimDirection = UnityEngine.Vector3.zero;
-    private List<Synced.PlayerMove> ownerMoves = new List<Synced.PlayerMove>();
+    private List<PlayerMove> ownerMoves = new List<PlayerMove>();
     
     private PlayerState        m_PlayerState;
     
@@ -167,7 +167,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         if (m_PlayerControl == null) { return; }
 
         //Update the owner's move list
-        Synced.PlayerMove playerMove;
+        PlayerMove playerMove;
         playerMove.timeStamp = uLink.Network.time;
         playerMove.deltaTime = UnityEngine.Time.deltaTime;
         playerMove.velocity = m_Velocity;
@@ -379,7 +379,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
     private void ValidatePosition(uLink.NetworkMessageInfo info)
     {
         //Remove all entries from the list that were updated before the given time stamp
-        Synced.PlayerMove playerMove;
+        PlayerMove playerMove;
         playerMove.timeStamp = info.timestamp; 
         playerMove.deltaTime = 0.0f;
         playerMove.velocity = UnityEngine.Vector3.zero;
@@ -392,7 +392,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         {
             playerMove.robotForm = true;
         }
-        // BinarySearch relies on the default comparer of Synced.PlayerMove, and ownerMoves must
+        // BinarySearch relies on the default comparer of PlayerMove, and ownerMoves must
         // stay sorted by timestamp. That holds because SendUpdateToServer only appends moves
         // stamped with the current network time.
         int indexToStop = ownerMoves.BinarySearch(playerMove);
@@ -458,7 +458,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
             // through the CharacterController so they collide; vehicle-form moves are added
             // directly. A move whose form does not match the controller's current enabled state is
             // skipped.
-            foreach (Synced.PlayerMove move in ownerMoves)
+            foreach (PlayerMove move in ownerMoves)
             {
                 if (m_CharacterController.enabled && move.robotForm)
                 {

@@ -972,27 +972,27 @@ public static class IGameUI {
 	/// <summary>
 	/// Each missing link in the chain is logged and yields the None bar type.
 	/// </summary>
-	public static UIGameModeHUD.GameplayScoreBarType GetGameModeHUDPrefab()
+	public static Cxn GetGameModeHUDPrefab()
 	{
         GameModeManagerClient gameModeManager = GameModeManagerClient.Get();
         if (!gameModeManager)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + Cxn.None);
+            return Cxn.None;
         }
 
         GameMode gameMode = gameModeManager.GameMode;
         if (gameMode == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + Cxn.None);
+            return Cxn.None;
         }
 
         GameModeRuleset gamemodeRuelset = gameMode.gameModeTemplateRuleset;
         if (gamemodeRuelset == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + UIGameModeHUD.GameplayScoreBarType.None);
-            return UIGameModeHUD.GameplayScoreBarType.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + Cxn.None);
+            return Cxn.None;
         }
 	
         return gamemodeRuelset.scorebarPrefabType;

@@ -1,3 +1,4 @@
+global using ComponentState = Chbb;
 global using MessageType = Ccs;
 global using RigType = Cem;
 global using StagingTarget = Cis;
@@ -10,8 +11,11 @@ global using GameModeContext = Cln;
 global using PlayStyle = Cwn;
 global using IGameMode = Cln;
 global using GameMode = Cln;
+global using GameModeLoadInfo = Cln;
 global using ScorebarPrefabType = Cxn;
 global using FanfareMode = Ckn;
+global using GameModeType = Ckn;
+global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
 global using EBotRigType = Cem;
 global using RuleSet = Cun;
@@ -551,6 +555,7 @@ public enum Ckn
 	Default,
 	PvE,
 	Tutorial,
+	PvP = Default,
 }
 
 public interface Cko

@@ -43,11 +43,7 @@ public class TweenAlpha : UITweener
         TweenAlpha comp = Begin<TweenAlpha>(go, duration);
         comp.from = comp.value;
         comp.to = alpha;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -58,7 +54,7 @@ public class TweenColor : UITweener
     public Color to = Color.white;
 
     private bool mCached;
-    protected UIWidget mWidget;
+    private UIWidget mWidget;
     protected Material mMat;
     protected Light mLight;
 
@@ -114,11 +110,7 @@ public class TweenColor : UITweener
         TweenColor comp = Begin<TweenColor>(go, duration);
         comp.from = comp.value;
         comp.to = color;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -131,7 +123,7 @@ public class TweenPosition : UITweener
 
     protected Transform mTrans;
 
-    public Transform cachedTransform
+    private Transform cachedTransform
     {
         get
         {
@@ -140,7 +132,7 @@ public class TweenPosition : UITweener
         }
     }
 
-    public Vector3 value
+    private Vector3 value
     {
         get { return worldSpace ? cachedTransform.position : cachedTransform.localPosition; }
         set
@@ -160,11 +152,7 @@ public class TweenPosition : UITweener
         TweenPosition comp = Begin<TweenPosition>(go, duration);
         comp.from = comp.value;
         comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -174,21 +162,10 @@ public class TweenRotation : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    private Transform mTrans;
-
-    public Transform cachedTransform
+    private Quaternion value
     {
-        get
-        {
-            if (mTrans == null) mTrans = transform;
-            return mTrans;
-        }
-    }
-
-    public Quaternion value
-    {
-        get { return cachedTransform.localRotation; }
-        set { cachedTransform.localRotation = value; }
+        get { return transform.localRotation; }
+        set { transform.localRotation = value; }
     }
 
     protected override void OnUpdate(float factor, bool isFinished)
@@ -199,18 +176,6 @@ public class TweenRotation : UITweener
             Mathf.Lerp(from.z, to.z, factor)));
     }
 
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.value.eulerAngles;
-        comp.to = rot.eulerAngles;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
-        return comp;
-    }
 }
 
 public class TweenScale : UITweener
@@ -218,21 +183,10 @@ public class TweenScale : UITweener
     public Vector3 from = Vector3.one;
     public Vector3 to = Vector3.one;
 
-    private Transform mTrans;
-
-    public Transform cachedTransform
+    private Vector3 value
     {
-        get
-        {
-            if (mTrans == null) mTrans = transform;
-            return mTrans;
-        }
-    }
-
-    public Vector3 value
-    {
-        get { return cachedTransform.localScale; }
-        set { cachedTransform.localScale = value; }
+        get { return transform.localScale; }
+        set { transform.localScale = value; }
     }
 
     protected override void OnUpdate(float factor, bool isFinished)
@@ -245,11 +199,7 @@ public class TweenScale : UITweener
         TweenScale comp = Begin<TweenScale>(go, duration);
         comp.from = comp.value;
         comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.SnapIfInstant();
         return comp;
     }
 }
@@ -294,7 +244,7 @@ public class TweenWidth : UITweener
 
     private UIWidget mWidget;
 
-    public UIWidget cachedWidget
+    private UIWidget cachedWidget
     {
         get
         {
@@ -303,7 +253,7 @@ public class TweenWidth : UITweener
         }
     }
 
-    public int value
+    private int value
     {
         get { return cachedWidget != null ? cachedWidget.width : 0; }
         set { if (cachedWidget != null) cachedWidget.width = value; }

@@ -54,7 +54,7 @@ public abstract class UITweener : MonoBehaviour
     private float mOverride = -1f;
 
     /// <summary>Factor change per second, negative when playing in reverse.</summary>
-    public float amountPerDelta
+    private float amountPerDelta
     {
         get
         {
@@ -234,7 +234,7 @@ public abstract class UITweener : MonoBehaviour
     }
 
     /// <summary>Plays the other way from where the tween is.</summary>
-    public void Toggle()
+    internal void Toggle()
     {
         mAmountPerDelta = mFactor > 0f ? -amountPerDelta : Mathf.Abs(amountPerDelta);
         enabled = true;
@@ -255,6 +255,14 @@ public abstract class UITweener : MonoBehaviour
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
+
+    /// <summary>For the Begin methods: a tween of no duration is at its end at once.</summary>
+    private protected void SnapIfInstant()
+    {
+        if (duration > 0f) return;
+        Sample(1f, true);
+        enabled = false;
+    }
 
     /// <summary>The T on go (of tween group 0 when there are several), added if missing, set to play once
     /// forward from the start over duration, with no completion callbacks.</summary>

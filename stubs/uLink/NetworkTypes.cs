@@ -23,6 +23,12 @@ namespace uLink
             get { return Network.status == NetworkStatus.Connected && (id == 0 || id == Network.player.id); }
         }
 
+        /// <summary>The server's address for the server while this peer connects or is connected to it (else null).</summary>
+        public System.Net.IPEndPoint endpoint
+        {
+            get { return id == 0 ? Network.serverEndPoint : null; }
+        }
+
         /// <summary>Round trip time in milliseconds; the stand-in does not measure it.</summary>
         public int averagePing { get { return 0; } }
 
@@ -69,8 +75,6 @@ namespace uLink
             this.owner = owner;
         }
 
-        public bool isMine { get { return owner == Network.player; } }
-
         public bool Equals(NetworkViewID other) { return id == other.id; }
         public override bool Equals(object obj) { return obj is NetworkViewID && Equals((NetworkViewID)obj); }
         public override int GetHashCode() { return id; }
@@ -93,7 +97,7 @@ namespace uLink
             this.networkView = networkView;
         }
 
-        public NetworkPlayer sender { get; private set; }
+        internal NetworkPlayer sender { get; private set; }
 
         /// <summary>Network.time when the message was sent.</summary>
         public double timestamp { get; private set; }
