@@ -1,0 +1,70 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+public class PatcherTests
+{
+    [Fact]
+    public void AnUpdateServerAnswering204LeavesThePatcherScreenUpToDate()
+    {
+        Assert.NotNull(TestGame.Folder);
+        ClientLoader loader = ClientLoader.Instance;
+
+        // The update server: every check answered "no update" (204).
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        string address = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+        port.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add(address + "/");
+        server.Start();
+        string asked = null;
+        Task.Run(() =>
+        {
+            while (server.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = server.GetContext(); } catch (HttpListenerException) { return; }
+                asked = context.Request.Url.AbsolutePath;
+                context.Response.StatusCode = 204;
+                context.Response.Close();
+            }
+        });
+
+        try
+        {
+            // What the player's build and the patcher scene bring: the build data asset, the CDN
+            // address, and the screen's object with its labels, bar, buttons and popup.
+            BuildData build = ScriptableObject.CreateInstance<BuildData>();
+            build.BuildRevision = 1200;
+            typeof(ClientLoader).GetProperty("ClientBuildData").SetValue(loader, build);
+            loader.clientParameters.gameCdnAddress = address;
+            loader.clientParameters.gameCdnUrlSigningPassPhrase = null;
+
+            var screen = new GameObject("PatcherScreen");
+            screen.SetActive(false);
+            screen.AddComponent<Patcher>();
+            UIPatcher ui = screen.AddComponent<UIPatcher>();
+            foreach (FieldInfo field in typeof(UIPatcher).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var part = new GameObject(field.Name);
+                part.transform.parent = screen.transform;
+                field.SetValue(ui, field.FieldType == typeof(GameObject) ? (object)part : part.AddComponent(field.FieldType));
+            }
+            ui.InteractionPopup.SetActive(false);
+            screen.SetActive(true);
+
+            Assert.True(EngineHost.RunUntil(() => ui.PlayButton.isEnabled, 15));
+            Assert.Equal("/update/1200/platform/" + loader.GetPatchingPlatform(), asked);
+            Assert.Equal("Version up to date. Press PLAY to start", ui.StatusDetailsLabel.text);
+            Assert.False(ui.InteractionPopup.activeSelf);
+        }
+        finally
+        {
+            server.Close();
+        }
+    }
+}
