@@ -8,7 +8,7 @@ public class AbstractConfigData : MonoBehaviour
 {
     /// <summary>Has the specified layer of all assets we own been loaded?
     /// See PrefabAssetStreamer.AssetsAreLoaded() for more.</summary>
-    public bool AssetsAreLoaded(int layer)
+    public bool AssetsAreLoaded(int layer = 0)
     {
         // Checks only the assets of this component; child configs are covered by
         // AssetsAreLoadedIncludingChildDatas.

@@ -157,7 +157,7 @@ public static class Cpf
     /// Ancestors, including the object itself, are tried first. Children are searched only if none
     /// is found.
     /// </summary>
-    public static T GetComponentInParentsOrChildren<T>(this UnityEngine.GameObject gameObject, bool includeInactive)
+    public static T GetComponentInParentsOrChildren<T>(this UnityEngine.GameObject gameObject, bool includeInactive = false)
         where T: UnityEngine.Component
     {
         T t = GetComponentInParents<T>(gameObject, true);

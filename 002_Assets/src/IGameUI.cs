@@ -1062,7 +1062,7 @@ public static class IGameUI {
 
 
 	// UI interface functions
-	public static void PrimaryNotification(string text, bool state, int duration, Faction faction = Faction.UNKNOWN, string voiceOverAudioEvent = null, 
+	public static void PrimaryNotification(string text, bool state, int duration = 3, Faction faction = Faction.UNKNOWN, string voiceOverAudioEvent = null, 
 	                                       GameObject killer = null, GameObject target = null, TUUINotification.PriorityLevel priority = TUUINotification.PriorityLevel.Overwrite)
 	{
 	    // Raw-string overloads always log a localization warning. Prefer the TextID or
@@ -1161,7 +1161,7 @@ public static class IGameUI {
 		_SecondaryNotification(TextManager.Text(textID), state, duration, faction, voiceOverAudioEvent, priority);		
 	}
 
-	public static void SecondaryNotification(string text, bool state, int duration, Faction faction = Faction.UNKNOWN, 
+	public static void SecondaryNotification(string text, bool state, int duration = 3, Faction faction = Faction.UNKNOWN, 
 	                                         string voiceOverAudioEvent = null, TUUINotification.PriorityLevel priority = TUUINotification.PriorityLevel.Overwrite)
 	{
 	    Logger.Warning(GameLog.INTERFACES, "Localization: Secondary Notification: '" + text + "'\nnon-text ID, this might not be localized");

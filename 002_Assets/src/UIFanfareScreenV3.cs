@@ -300,7 +300,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			{
 				sessionProgress[j] = networkUserClientState.Character.sessionStats.m_Achievements[i].m_Progress[j];
 			}
-			float[] achievementProgress = CommanderStats.GetAchievementProgress(networkUserClientState.Character.commanderStats, (WelreLia.Achievement)achievementId);
+			float[] achievementProgress = CommanderStatsExtensions.GetAchievementProgress(networkUserClientState.Character.commanderStats, (WelreLia.Achievement)achievementId);
 			if (achievementProgress == null || achievementProgress.Length == 0)
 			{
 				Logger.Error(GameLog.INTERFACES, "commanderProgress is null or length 0 for achievement: " + ((WelreLia.Achievement)achievementId).ToString());
