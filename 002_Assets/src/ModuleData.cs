@@ -382,7 +382,7 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
                     if (m_ModuleEffects[i].m_Effects[j].m_EffectName == ModuleEffect.EffectName.Output_Damage
                         || m_ModuleEffects[i].m_Effects[j].m_EffectName == ModuleEffect.EffectName.Output_Heal)
                     {
-                        if (m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Null
+                        if (m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Invalid
                             && m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Current
                             && m_ModuleEffects[i].m_Effects[j].m_OutputCategoryData.m_WeaponType != ModuleEffect.WeaponType.Tagged)
                         {

@@ -11,7 +11,9 @@ public class WeaponData : AbstractConfigData, IItemData
 	{
 		Ammo = 0,
 		Overheat,
-		Charge
+		Charge,
+		AutoReload,
+		Single
 	}
 
 	public enum SpecialAnimStructure
@@ -182,6 +184,8 @@ public class WeaponData : AbstractConfigData, IItemData
 		ShoulderMounted,
 		Bazooka // used to share generation of tables with HeavyTwoHanded as they will need the same config.
 	}
+
+	public enum EquipPosition { LeftArm = 0, RightArm = 1 }	// the index into the two-arm arrays (m_ArmIKInfo, m_WeaponAttachInfo, ...)
 
 	public WeaponAnimsPrefix m_WeaponAnimsPrefix;
 	public IKType m_IKType;
