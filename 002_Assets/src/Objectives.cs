@@ -4,7 +4,6 @@ global using ObjectiveManager = Objectives;
 global using CcpLocal = Objectives;
 global using Ccp = Objectives;
 global using CampaignObjectiveProvider = Objectives;
-global using TasObjective = Objectives;
 using System;
 using System.Collections.Generic;
 using Logging;
