@@ -14,7 +14,7 @@ using Object=UnityEngine.Object;
 /// </summary>
 public class SharedBundle : ScriptableObject
 {
-	public	HashSet<SharedBundle>		dependenciesSoFar = new HashSet<SharedBundle>(new Cdh<SharedBundle>());
+	public	HashSet<SharedBundle>		dependenciesSoFar = new HashSet<SharedBundle>(new ReferenceComparer<SharedBundle>());
 	public	string						bundleName;
 	private	int							version;
 	private	int							crc;
@@ -599,7 +599,7 @@ public class SharedBundle : ScriptableObject
 		if (bundle == null || permanentError != null)
 			return;
 		HashSet<SharedBundle> oldSharedBundles = dependenciesSoFar;
-		dependenciesSoFar = new HashSet<SharedBundle>(new Cdh<SharedBundle>());
+		dependenciesSoFar = new HashSet<SharedBundle>(new ReferenceComparer<SharedBundle>());
 		foreach (KeyValuePair<int,Object> kvp in GetAssetsCurrentlyLoadedOrLoading())
 		{
 			int i = kvp.Key;

@@ -1,6 +1,8 @@
 using System;
 using TFUMod;
 using UnityEngine;
+using BotCache = HangarLogicHandler;
+using ClientFaction = IGameUI;
 
 public class UILogin : MonoBehaviour
 {

@@ -147,6 +147,8 @@ namespace Fabric
             return Process(e);
         }
 
+        public bool PostEvent(string eventName) => PostEvent(eventName, ActionType.PlaySound);
+
         public bool PostEvent(string eventName, GameObject parentGameObject, Cscb initParams = null)
         {
             return PostEvent(eventName, ActionType.PlaySound, null, parentGameObject, initParams);
