@@ -1,9 +1,9 @@
+global using StatWidgetTooltips = HangarLogicHandler;
 global using GarageHelper = HangarLogicHandler;
 global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;
 using TutorialStage = TutorialSequence.HangarProgress;
-global using StatWidgetTooltips = HangarLogicHandler;
 using UnityEngine;
 using System;
 using System.Linq;
