@@ -1,3 +1,4 @@
+global using NPCTypes = NPCType;
 /// <summary>The old NPC kinds (kept for data that still names them).</summary>
 public enum NPCType
 {

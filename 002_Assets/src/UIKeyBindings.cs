@@ -432,7 +432,7 @@ public class UIKeyBindings : MonoBehaviour
         // the list is emptied.
         string newFunctionName = FindFunctionName(keyChangesList[0]);
         string oldFunctionName = FindFunctionName(selectedKeyChange);
-        string confirmMessage = new TextForListItems(TextID.OptionsKeyAlreadyAssigned, newFunctionName, oldFunctionName).GetLocalizedText();
+        string confirmMessage = LocalizedString.New(TextID.OptionsKeyAlreadyAssigned, newFunctionName, oldFunctionName).GetLocalizedText();
 
         WorldManager.ShowConfirmationBoxTwoButton(
             TextManager.Text(TextID.OptionsConfirmBoxTitle),

@@ -5,6 +5,9 @@ using WelreLia;
 using UnityEngine;
 using GameItem = Cko;
 using LoadoutItem = HangarItemData;
+using ClientInventory = Cg;
+using EquipItemEvent = Assets.Scripts.Game.Events.Systems.Cigb;
+using UnequipConsumableEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
 
 public class UILoadout : TUUIBaseScene
 {
