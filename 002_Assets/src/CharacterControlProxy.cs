@@ -991,7 +991,7 @@ public class CharacterControlProxy: PlayerControl
 	[RPC]
 	protected void SetBaseTintRPC( WelreLia.Tint uid )
 	{
-		if( WelreLia.Tint.NONE == uid )
+		if( (WelreLia.Tint)WelreLia.Uid.Invalid == uid )
 		{
 			//No tint to set
 			return;

@@ -28,9 +28,9 @@ public sealed class ClipBundle : ScriptableObject
     /// </summary>
     public IEnumerator<float> ReconstructIterator()
     {
-        var constructedHeaders = new Vorbis.WwVorbisCodebook[headers.Length];
+        var constructedHeaders = new Ctr[headers.Length];
         for (int i = 0; i < headers.Length; i++) {
-            constructedHeaders[i] = new Vorbis.WwVorbisCodebook(headers[i].data);
+            constructedHeaders[i] = new Ctr(headers[i].data);
             headers[i] = null; // save memory
             yield return 0;
         }
@@ -59,7 +59,7 @@ public sealed class ClipBundle : ScriptableObject
                 clipBundlePos += part.data.Length;
             } else {
                 var header = constructedHeaders[part.header];
-                clipBundlePos = new Vorbis.WwVorbisPacket(header, part.data).ToWav(clipBundleData, clipBundlePos);
+                clipBundlePos = new Csr(header, part.data).ToWav(clipBundleData, clipBundlePos);
             }
             yield return (float) (i + 1) / parts.Length;
         }

@@ -1,6 +1,7 @@
 global using MarketplaceSku = MTXSku;
 global using ItemSku = MTXSku;
 global using Cys = MTXSku;
+global using Sku = MTXSku;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

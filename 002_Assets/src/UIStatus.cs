@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using PointOfSale = MarketplaceCatalog;
 using RepairPack = HangarItemData;
+using Item = IGameItem;
+using FabricCallBackType = Fabric.ActionType;
 
 public class UIStatus : TUUIBaseScene
 {
@@ -158,24 +160,24 @@ public class UIStatus : TUUIBaseScene
 		// The deploy state is static, so each new panel starts the half-second wait again.
 		m_bCanDeploy = false;
 		m_DeployTimer = 0.0f;
-		TUUIRoot.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, TUUIEventHandler_TUUIEvent_OnOpen);
+		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, TUUIEventHandler_TUUIEvent_OnOpen);
 	}
 	
 	protected override void InternalStart()
 	{		
-		UITutorialInfoPopup.SetCurrentHangarTutorial(UITutorialInfoPopup.HangarTutorialPopup.Status);
+		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Status);
 		accelerationValue = 0.0F;
 		OnSliderChange(0.0F);
 		UpdateRepairPacks();
-		TUUIRoot.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
+		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
 	}
 	
 	protected override void InternalOnDestroy()
 	{
 		// Both listeners are removed here. The open listener is added in Awake and the close
 		// listener in InternalStart.
-		TUUIRoot.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
-		TUUIRoot.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
+		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
 	}
 	
 	private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen evt)
@@ -351,7 +353,7 @@ public class UIStatus : TUUIBaseScene
                     {
                         UIPOSConfirmation.gameItemUID = uid;
                         UIPOSConfirmation.gameItemSKU = sku;
-                        Application.GameHUD.OpenUIPOSConfirmation();
+                        IGameUI.OpenUIPOSConfirmation();
                         break;
                     }
                 }
@@ -362,8 +364,8 @@ public class UIStatus : TUUIBaseScene
     public void OnBuyConsumableClicked()
     {
         // get the uid of the currently selected consumable
-        WelreLia.Bot Uid = TUUIRoot.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-        LoadOut CurrentLoadOut    = HangarManagerClient.GetLoadOut((int)Uid);
+        WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        LoadOut CurrentLoadOut    = LoadoutManager.GetLoadOut(Uid);
 
         if (CurrentLoadOut != null)
         {
@@ -394,7 +396,7 @@ public class UIStatus : TUUIBaseScene
                                     {
                                         UIPOSConfirmation.gameItemUID = cd.GetItemUID();
                                         UIPOSConfirmation.gameItemSKU = sku;
-                                        Application.GameHUD.OpenUIPOSConfirmation();
+                                        IGameUI.OpenUIPOSConfirmation();
                                         break;
                                     }
                                 }
@@ -412,8 +414,8 @@ public class UIStatus : TUUIBaseScene
     public void OnBuyProbeClicked()
     {
         // get the uid of the currently selected consumable
-        WelreLia.Bot Uid = TUUIRoot.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-        LoadOut CurrentLoadOut = HangarManagerClient.GetLoadOut((int)Uid);
+        WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        LoadOut CurrentLoadOut = LoadoutManager.GetLoadOut(Uid);
 
         if (CurrentLoadOut != null)
         {
@@ -444,7 +446,7 @@ public class UIStatus : TUUIBaseScene
                                     {
                                         UIPOSConfirmation.gameItemUID = cd.GetItemUID();
                                         UIPOSConfirmation.gameItemSKU = sku;
-                                        Application.GameHUD.OpenUIPOSConfirmation();
+                                        IGameUI.OpenUIPOSConfirmation();
                                         break;
                                     }
                                 }
@@ -465,7 +467,7 @@ public class UIStatus : TUUIBaseScene
     void OnUseRepairPackClicked(GameObject go)
     {
         int uid = GetProperty<int>(go.name + ".UID");
-        WelreLia.Bot Uid = TUUIRoot.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         if (uid >= 0 && Hsp.HasItem(uid))
         {   
             TUUIRepairJobEvent evt = new TUUIRepairJobEvent();
@@ -501,7 +503,7 @@ public class UIStatus : TUUIBaseScene
 			{
 				// When the selected bot changes, the slider state and job are reset for the new
 				// bot. The bay data is then rebuilt further down in this same frame.
-				int newBotIndex = TUUIRoot.instance.GetValue<int>("Garage.SelectedBot.Index");
+				int newBotIndex = DataStoreManager.instance.GetValue<int>("Garage.SelectedBot.Index");
 				if (m_nBotIndex != newBotIndex) 
 				{
 					m_nBotIndex = newBotIndex;
@@ -609,9 +611,9 @@ public class UIStatus : TUUIBaseScene
         // Get the currently selected bot
         
         
-        WelreLia.Bot Uid = TUUIRoot.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         
-        LoadOut CurrentLoadOut    = HangarManagerClient.GetLoadOut((int)Uid);
+        LoadOut CurrentLoadOut    = LoadoutManager.GetLoadOut(Uid);
         
         // Populate each bot power core slot
 
