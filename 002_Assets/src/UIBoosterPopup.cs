@@ -7,6 +7,7 @@ using System.Linq;
 using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;
 using Scoreboard = Cg;
+using UIStore = HangarLogicHandler;
 
 /// <summary>
 /// Booster popup: lists owned boosters for the selected tab filtered by category, and activates the

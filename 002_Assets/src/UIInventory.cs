@@ -8,6 +8,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Reflection;
 using EnumFlagsDisplay = Cmf;
+using POS = MarketplaceCatalog;
+using UIScreenOpener = IGameUI;
 
 public class UIInventory : TUUIBaseScene
 {
@@ -243,7 +245,7 @@ public class UIInventory : TUUIBaseScene
 	{
 		// Revive, refined energon, repair pack and untyped consumables sit in the consumable list
 		// but never appear in this screen.
-		if((consumable.type == ConsumableData.ConsumableType.Null) || (consumable.type == ConsumableData.ConsumableType.RefinedEnergon) || (consumable.type == ConsumableData.ConsumableType.Revive) || (consumable.type == ConsumableData.ConsumableType.Repair_Pack))
+		if((consumable.type == ConsumableData.ConsumableType.None) || (consumable.type == ConsumableData.ConsumableType.RefinedEnergon) || (consumable.type == ConsumableData.ConsumableType.Revive) || (consumable.type == ConsumableData.ConsumableType.Repair_Pack))
 			return true;
 		return false;
     }
@@ -355,7 +357,7 @@ public class UIInventory : TUUIBaseScene
         this.SetProperty("SelectedItem.Description", itemInfo.description);
         this.SetProperty("SelectedItem.HaveAmount", itemInfo.quantity.ToString());
         this.SetProperty("SelectedItem.AbilityCategoryIcon", itemInfo.abilityCategory.ToString());
-        this.SetProperty("SelectedItem.AbilityCategory", LoadoutButtons.GetAbilityCategoryString(itemInfo.abilityCategory));
+        this.SetProperty("SelectedItem.AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(itemInfo.abilityCategory));
         this.SetProperty("SelectedItem.ItemType", itemInfo.GetItemType());
         this.SetProperty("SelectedItem.Purchasable", isPurchasable);
 		
@@ -417,7 +419,7 @@ public class UIInventory : TUUIBaseScene
             this.SetProperty(basePropertyName + i.ToString() + ".ShowAbilityCategory", item.abilityCategory != AbilityCategory.None);
             this.SetProperty(basePropertyName + i.ToString() + ".ShowWeaponIcon", true);
             this.SetProperty(basePropertyName + i.ToString() + ".AbilityCategoryIcon", item.abilityCategory.ToString());
-            this.SetProperty(basePropertyName + i.ToString() + ".AbilityCategory", LoadoutButtons.GetAbilityCategoryString(item.abilityCategory));
+            this.SetProperty(basePropertyName + i.ToString() + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(item.abilityCategory));
             this.SetProperty(basePropertyName + i.ToString() + ".Quantity", item.quantity.ToString());
         }
     }

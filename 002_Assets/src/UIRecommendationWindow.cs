@@ -3,6 +3,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
+using ItemRoot = HangarLogicHandler;
+using InstallConsumable_EventData = Assets.Scripts.Game.Events.Systems.Cigb;
 
 /**
  * This is a convenient serializable definition of the recommendation payload which
@@ -131,7 +133,7 @@ public class UIRecomendationWindow : MonoBehaviour
 				if (targetSku != null)
 				{
 					// Price is floored to a whole amount, e.g. 4.99 becomes 4.
-					items[index].rmtc = Mathf.FloorToInt(targetSku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
+					items[index].rmtc = Mathf.FloorToInt((float)targetSku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
 					// Takes the quantity of the first item in the SKU as the batch size.
 					items[index].batchQuantity = (int)targetSku.Items[0].Quantity;
 				}
@@ -215,7 +217,7 @@ public class UIRecomendationWindow : MonoBehaviour
 				ItemSku targetSku = recommenededSku.GetSkuByItemExternalId(uidFullName);
 				if (targetSku != null)
 				{
-					item.rmtc = Mathf.FloorToInt(targetSku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
+					item.rmtc = Mathf.FloorToInt((float)targetSku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
 					item.batchQuantity = (int)targetSku.Items[0].Quantity;
 				}
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using PointOfSale = MarketplaceCatalog;
 using RepairPack = HangarItemData;
-using Item = IGameItem;
+using Item = Cko;
 using FabricCallBackType = Fabric.ActionType;
 
 public class UIStatus : TUUIBaseScene
