@@ -103,7 +103,7 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
     private void OnYesClicked()
     {
         // Sends 1 for yes; UserRemoved also treats 1 as a yes vote.
-        this.voteSystem.SendVote(WelreLia.Bot._Bot, 1);
+        this.voteSystem.SendVote(WelreLia.Bot.None, 1);
         if (this.activeVoteParent)
         {
             this.activeVoteParent.SetActive(false);
@@ -118,7 +118,7 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
 
     private void OnNoClicked()
     {
-        this.voteSystem.SendVote(WelreLia.Bot._Bot, 0);
+        this.voteSystem.SendVote(WelreLia.Bot.None, 0);
         if (this.activeVoteParent)
         {
             this.activeVoteParent.SetActive(false);

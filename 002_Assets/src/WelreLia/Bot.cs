@@ -9,6 +9,7 @@ namespace WelreLia
   /// </summary>
   public enum Bot : Int32
   {
+    None = 0,
     A001 = 807403521,
     A002 = 807403522,
     A004 = 807403523,

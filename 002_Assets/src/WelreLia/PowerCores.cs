@@ -8,6 +8,7 @@ namespace WelreLia
 	/// </summary>
 	public enum PowerCores : int
 	{
+		None = 0,
 		/// <summary>
 		/// The first block runs four tiers per core (Common, Uncommon, Rare, Legendary). AC1
 		/// through UC5 come before WC7, and DC3 is skipped here.

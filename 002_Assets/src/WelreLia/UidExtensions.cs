@@ -4,7 +4,7 @@ namespace WelreLia
 {
     /// <summary>
     /// UidUtils called on the UID itself (botId.GetFullUidName(), objective.IsUidValid(),
-    /// uid.IsUidInSection&lt;Bot&gt;()).
+    /// uid.IsUidInSection&lt;Bot&gt;(), botStatId.IntToHex()).
     /// </summary>
     public static class UidExtensions
     {
@@ -26,6 +26,16 @@ namespace WelreLia
         public static string GetFullUidName<_e>(this _e uid) where _e : struct, IConvertible
         {
             return UidUtils.GetFullUidName(uid);
+        }
+
+        public static string IntToHex(this int uid)
+        {
+            return CoreUtils.EnumerationUtils.IntToHex(uid);
+        }
+
+        public static string IntToHex<_e>(this _e uid) where _e : struct, IConvertible
+        {
+            return CoreUtils.EnumerationUtils.IntToHex(uid);
         }
     }
 }

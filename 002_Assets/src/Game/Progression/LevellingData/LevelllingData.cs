@@ -174,12 +174,12 @@ namespace Game.Progression.LevellingData
 		}
 
 		/// <summary>
-		/// Returns the first entry for the bot, and EM when none matches; throws when the award
+		/// Returns the first entry for the bot, and None when none matches; throws when the award
 		/// list is null.
 		/// </summary>
 		public WelreLia.PowerCores GetPowerCoreAward(WelreLia.Bot inBotId)
 		{
-			WelreLia.PowerCores  powerCore = WelreLia.PowerCores.EM;
+			WelreLia.PowerCores  powerCore = WelreLia.PowerCores.None;
 			foreach (AwardBotPowerCoreAction _powerCore in BotPowerCoreAwardList)
 			{
 				if (_powerCore.BotId == inBotId)
@@ -202,8 +202,8 @@ namespace Game.Progression.LevellingData
 
 		public AwardBotPowerCoreAction()
 		{
-			m_botId = WelreLia.Bot.BlueBot;
-			m_powerCore = WelreLia.PowerCores.EM;
+			m_botId = WelreLia.Bot.None;
+			m_powerCore = WelreLia.PowerCores.None;
 		}
 
 		public AwardBotPowerCoreAction(WelreLia.Bot inBotId, WelreLia.PowerCores inPowerCore)
