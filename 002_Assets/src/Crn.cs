@@ -1,4 +1,5 @@
 global using QueryParams = Crn;
+global using IGameModeQuery = Crn;
 using System;
 using System.Collections.Generic;
 using System.Linq;

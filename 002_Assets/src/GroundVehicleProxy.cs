@@ -1273,7 +1273,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         }
         else
         {
-            if (m_VehicleData.m_SteerOption != VehicleData.SteerTypes.FrontWheelOnly)
+            if (m_VehicleData.m_SteerOption != VehicleData.SteerTypes.FrontWheel)
             {
                 data.m_SteerWheel = true;
 

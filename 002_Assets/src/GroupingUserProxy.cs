@@ -28,6 +28,6 @@ internal class GroupingUserProxy : GroupingLoggableBehaviour
     private void Start()
     {
         this.groupInfo = this.GetComponent<NetworkUserProxyState>().Character.groupInfo;
-        this.ownerDisplayName = Game.GetDisplayName();
+        this.ownerDisplayName = IGameUI.GetDisplayName();
     }
 }

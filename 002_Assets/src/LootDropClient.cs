@@ -112,7 +112,7 @@ public class LootDropClient : MonoBehaviour
 		if (healthComponent != null && healthComponent.IsAlive)
 		{
 			bool flag = true;
-			if (this.Item.itemType == LootItem.Type.EnergonCube)
+			if (this.Item.itemType == LootItem.ItemType.Energon)
 			{
 				EnergonStoreComponent energonStoreComponent = a.GetComponent<EnergonStoreComponent>();
 				if (energonStoreComponent == null)

@@ -15,11 +15,11 @@ public class NetworkUserProxy : uLink.MonoBehaviour
     {
         // Registered with Game on Awake and removed on OnDestroy, so Game tracks the proxy for its
         // whole lifetime.
-        Game.ProxyInstantiated(this.gameObject);
+        IGameUI.ProxyInstantiated(this.gameObject);
     }
 
     private void OnDestroy()
     {
-        Game.ProxyLeave(this.gameObject);
+        IGameUI.ProxyLeave(this.gameObject);
     }
 }

@@ -8,6 +8,7 @@ namespace WelreLia
   /// </summary>
   public enum BotStatBaseCollectionId : Int32
   {
+    None = 0,
     Default = 806223873,
     A001 = 806223874,
     A002 = 806223875,

@@ -8,6 +8,7 @@ namespace WelreLia
   /// </summary>
   public enum BotStatId : Int32
   {
+    None = 0,
     Physical = 805961729,
     Electrical = 805961730,
     Plasma = 805961731,
