@@ -1107,7 +1107,7 @@ public class Projectile : UnityEngine.MonoBehaviour
             // out and this object's collider ignored. Other projectiles are skipped so shots do
             // not destroy each other. Every remaining hit calls DoDamageAndCleanUp; after the
             // first, the cleanup becomes a check for finished VFX.
-            bool bHit = r.RaycastReturnAllIgnoreFaction(maxDistance, faction, out hit, ignoreCollider);
+            bool bHit = PhysicsExtension.RaycastReturnAllIgnoreFaction(r, maxDistance, faction, out hit, ignoreCollider);
             if (bHit)
             {
                 for (int i = 0; i < hit.Length; i++)
@@ -1216,7 +1216,7 @@ public class Projectile : UnityEngine.MonoBehaviour
 
             Vector3 iPoint = Vector3.zero;
 
-            float fVal = vLineLocalStart.RaySphereIntersection(vLine.normalized, 1f, out iPoint);
+            float fVal = PhysicsExtension.RaySphereIntersection(vLineLocalStart, vLine.normalized, 1f, out iPoint);
             if (fVal >= 0 && fVal < vLine.magnitude)
             {
                 if (m_Debug)
@@ -1403,7 +1403,7 @@ public class Projectile : UnityEngine.MonoBehaviour
             //
             Vector3 iPoint = Vector3.zero;
             // The tracer's target sphere is 0.5 m, half the homing radius.
-            float fVal = vLineLocalStart.RaySphereIntersection(vLine.normalized, 0.5f, out iPoint);
+            float fVal = PhysicsExtension.RaySphereIntersection(vLineLocalStart, vLine.normalized, 0.5f, out iPoint);
             if (fVal >= 0 && fVal < vLine.magnitude)
             {
                 if (m_Debug)

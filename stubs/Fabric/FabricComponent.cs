@@ -313,6 +313,17 @@ namespace Fabric
             UpdateActive();
         }
 
+        /// <summary>Stops one instance with the component's fade-out, or every top-level instance when it is null.</summary>
+        public void Stop(ComponentInstance instance)
+        {
+            if (instance == null)
+            {
+                Stop();
+                return;
+            }
+            StopInternal(instance, false, _fadeOutTime, _fadeOutCurve);
+        }
+
         public void Stop()
         {
             foreach (ComponentInstance instance in currentInstances.ToArray())
