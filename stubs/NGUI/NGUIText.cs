@@ -14,7 +14,7 @@ public static class NGUIText
     internal static float glyphWidth { get { return fontSize * 0.5f; } }
 
     /// <summary>The text without colour and style tags ([FFA200], [-], [b], [/b], [url=...]).</summary>
-    internal static string StripSymbols(string text)
+    public static string StripSymbols(string text)
     {
         if (string.IsNullOrEmpty(text)) return text ?? string.Empty;
         StringBuilder sb = new StringBuilder(text.Length);
