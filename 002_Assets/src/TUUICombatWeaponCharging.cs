@@ -80,7 +80,7 @@ public class TUUICombatWeaponCharging : MonoBehaviour {
     {
         // Non-ballistic or missing weapon: the deadline is set to now, so the label hides on this
         // same frame.
-        if (!activeWeapon || activeWeapon.m_FireType != WeaponData.FireType.Ballistic)
+        if (!activeWeapon || activeWeapon.m_FireType != WeaponData.FireType.Ammo)
         {
             reloadSetInactive = Time.time;
             ReloadingSetInactive();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using HideGroupInvitation = InviteResultGroupResultEvent;
 
 /// <summary>
 /// Party panel for up to four group members; every slot is written through InterfaceManager keys

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalPlayerState = IGameUI;
 
 public class TUUIPlayerCombat : MonoBehaviour
 {

@@ -112,6 +112,11 @@ namespace uLink
             RPC(rpcName, target, args);
         }
 
+        public void UnreliableRPC<T>(string rpcName, NetworkPlayer target, T arg)
+        {
+            RPC(rpcName, target, new object[] { arg });
+        }
+
         /// <summary>Buffered RPCs are kept by the server; the server stand-in keeps none, so there is nothing to remove.</summary>
         public void RemoveRPCs()
         {
