@@ -1167,7 +1167,7 @@ public class AnimationController : MonoBehaviour
     /// Fades the layer's clip to Weight. When Weight is zero the clip is queued to be disabled
     /// after the fade. EndControl frees the layer at once even though the clip is still fading.
     /// </summary>
-    public void BlendAnimOnLayer( int Layer, float Weight, float BlendTime, bool EndControl )
+    public void BlendAnimOnLayer( int Layer, float Weight, float BlendTime = 0.3f, bool EndControl = false )
     {
         if (m_LayerAnims[Layer].m_AnimIndex != NO_ANIM)
         {

@@ -1,4 +1,5 @@
 global using UIModuleInfo = BuffDataCollection;
+global using ModuleInfo = BuffDataCollection;
 using System.Collections.Generic;
 using UnityEngine;
 

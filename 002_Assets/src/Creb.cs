@@ -55,9 +55,9 @@ public class Creb {
         }
     }
 
-    public void AddEventListener<TEvent> (UnityEngine.Object eventReceiver, EventDelegate<TEvent> listener) where TEvent : Cueb {
-        UnityEngine.Object obj = eventReceiver;
-        var del = listener;
+    public void AddEventListener<TEvent> (UnityEngine.Object listener, EventDelegate<TEvent> eventHandler) where TEvent : Cueb {
+        UnityEngine.Object obj = listener;
+        var del = eventHandler;
 
         // The receiver is captured for the lifetime check, so it must be non-null here; a null
         // receiver throws at once.
@@ -124,11 +124,11 @@ public class Creb {
         }
     }
 
-    public void RemoveEventListener<TEvent> (EventDelegate<TEvent> listener) where TEvent : Cueb {
+    public void RemoveEventListener<TEvent> (EventDelegate<TEvent> eventHandler) where TEvent : Cueb {
         InternalEventDelegate lookup;
-        if (delegateLookup.TryGetValue(listener, out lookup)) {
+        if (delegateLookup.TryGetValue(eventHandler, out lookup)) {
             _RemoveEventListener(typeof(TEvent), lookup);
-            delegateLookup.Remove(listener);
+            delegateLookup.Remove(eventHandler);
         }
     }
 

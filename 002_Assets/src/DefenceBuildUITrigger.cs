@@ -184,8 +184,8 @@ public class DefenceBuildUITrigger: ContextTrigger
 		
 		// -------------------------------------------------------------
 		// SET UP THE DATA
-		TUUISelectorHUD.ShowTUUISelectorHUDEvent tuUISelectorHUDEvent = new TUUISelectorHUD.ShowTUUISelectorHUDEvent ();		
-		List<TUUISelectorHUD.SelectorInfo> info = new List<TUUISelectorHUD.SelectorInfo> ();
+		AddSelectorHUDMessage tuUISelectorHUDEvent = new AddSelectorHUDMessage ();		
+		List<DefenceSelection> info = new List<DefenceSelection> ();
 
 		int i = 0;
 		// Menu slots are filled in this order, so at most seven available entries fit; an eighth
@@ -196,7 +196,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 		{	    
 			if (cObject.available)
 			{
-				TUUISelectorHUD.SelectorInfo si = new TUUISelectorHUD.SelectorInfo();
+				DefenceSelection si = new DefenceSelection();
 				si.cost = cObject.cost;
 				si.icon = cObject.icon;
 				si.name = cObject.displayNameID;
@@ -204,7 +204,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 				si.cantAffordTextID = TextID.UIGameConstructionNotEnoughEnergon;
 				si.buildName = cObject.name;
 				si.buildUITrigger = this;
-				si.buttonAction = TUUISelectorHUD.ButtonAction.build;
+				si.buttonAction = ButtonAction.build;
 				// For example, the third available entry goes to position 3 and the fourth to
 				// position 0.
 				si.buttonPosition = (TUUISelectorHUD.ButtonPosition) positions[i];
@@ -240,7 +240,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 	{
 		m_popupState = false;
 	
-		TUUISelectorHUD.HideTUUISelectorHUDEvent tuUIHideSelectorHUDEvent = new TUUISelectorHUD.HideTUUISelectorHUDEvent ();	
+		RemoveSelectorHUDMessage tuUIHideSelectorHUDEvent = new RemoveSelectorHUDMessage ();	
 		tuUIHideSelectorHUDEvent.owningObject = this.gameObject;
 		Creb.instance.DispatchEvent (tuUIHideSelectorHUDEvent, true);
 

@@ -1,4 +1,5 @@
 global using Ca = GameModeAudio;
+using GameModeDefinition = Cln;
 public class GameModeAudio {
   /// <summary>
   /// Each getter falls back to the type's default, or null, when no game mode is set.

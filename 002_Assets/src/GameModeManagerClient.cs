@@ -135,7 +135,7 @@ public class GameModeManagerClient : GameModeManager
 	protected override void CleanUp()
 	{
 		base.CleanUp();
-        PlayerControl.InitialiseValues();
+        Objectives.InitialiseValues();
     }
 
     public int GetScore(Faction faction)

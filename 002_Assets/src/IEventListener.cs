@@ -1,4 +1,4 @@
-/// <summary>Listens for events carrying a TEventParameter.</summary>
-public interface IEventListener<TEventParameter>
+/// <summary>Listens for events carrying a TEventParameter: the tutorial listener's EventFired under the bus' name.</summary>
+public interface IEventListener<TEventParameter> : ITutorialEventListener<TEventParameter>
 {
 }

@@ -1082,7 +1082,7 @@ public static class IGameUI {
         _PrimaryNotification(text.GetLocalizedText(), state, duration, faction, voiceOverAudioEvent, killer, target, priority);       
     }
 
-	public static void PrimaryNotification(TextID textID, bool state, int duration, Faction faction = Faction.UNKNOWN, string voiceOverAudioEvent = null, 
+	public static void PrimaryNotification(TextID textID, bool state, int duration = 3, Faction faction = Faction.UNKNOWN, string voiceOverAudioEvent = null, 
 	                                       GameObject killer = null, GameObject target = null, TUUINotification.PriorityLevel priority = TUUINotification.PriorityLevel.Overwrite)
 	{
 		TextEntry textEntry = TextManager.TextEntry(textID);

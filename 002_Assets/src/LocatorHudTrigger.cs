@@ -69,7 +69,7 @@ public class LocatorHudTrigger : BaseTrigger
 				}
 			}
 		
-			var playerFaction = RegistrySingleton<NetworkUserSingleton>.instance.GetFactionClient(null);
+			var playerFaction = Cf.GetFactionClient(null);
 	
 			if(playerFaction == Faction.UNKNOWN)
 			{

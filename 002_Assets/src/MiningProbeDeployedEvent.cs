@@ -1,5 +1,5 @@
-/// <summary>A mining probe was deployed.</summary>
+/// <summary>A mining probe was deployed; probe is its game object.</summary>
 public class MiningProbeDeployedEvent : Cueb
 {
-    public MiningProbe probe;
+    public UnityEngine.GameObject probe;
 }

@@ -1,5 +1,5 @@
-/// <summary>A mining probe went away.</summary>
+/// <summary>A mining probe went away; probe is its game object.</summary>
 public class MiningProbeRemovedEvent : Cueb
 {
-    public MiningProbe probe;
+    public UnityEngine.GameObject probe;
 }

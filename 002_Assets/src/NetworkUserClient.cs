@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Logging;
 using uLink;
 using UnityEngine;
+using XmppError = Cjs;
 
 /// <summary>
 /// Tells the server when every ready predicate holds, and reports the frame rate every five
@@ -84,7 +85,7 @@ public class NetworkUserClient : uLink.MonoBehaviour {
 		this.networkView.VRPC("SetAuthData", persona, Encryption.Encrypt(authToken));
 		
 		this.StartCoroutine(CoroutineUtils.Delayed(
-			Constants.ActionTimeout(),
+			NetworkHelper.ActionTimeout(),
 			() => {
                 // The reply clears the callback, so the timeout reports an error only when no
                 // reply came first.
@@ -109,7 +110,7 @@ public class NetworkUserClient : uLink.MonoBehaviour {
 		this.networkView.VRPC("CheckEmailValidation");
 		
 		this.StartCoroutine(CoroutineUtils.Delayed(
-			Constants.ActionTimeout(),
+			NetworkHelper.ActionTimeout(),
 			() => {
 			    if (this.emailValidationCallback != null) {
 			        Logger.Warning(GameEngineLog.CLIENT, "CheckEmailValidation: Timed out waiting for server response");

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using TUUIBuffCategory = TextID;
 
 /// <summary>
 /// Builds the detailed buff panel while the buff-panel key is held, with one category block per

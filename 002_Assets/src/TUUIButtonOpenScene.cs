@@ -13,7 +13,7 @@ public class TUUIButtonOpenScene : MonoBehaviour
         OnStart
     }
 
-    public TUUILayer layer = TUUILayer.Normal;
+    public TUUILayer layer = TUUILayer.BASE;
     public Transform parent = null;
     public string sceneName;
     public bool hidden = false;

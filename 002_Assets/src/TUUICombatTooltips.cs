@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using SNotifications = IGameUI;
 
 public class TUUICombatTooltips : MonoBehaviour
 {
@@ -976,7 +977,7 @@ public class TUUICombatTooltips : MonoBehaviour
 
 		// Weapons and passives need Base tier or higher; equipment needs MobileWarrior. In robot
 		// form, equipment also needs the game mode itself to allow MobileWarrior.
-		TransformationTiers tier = networkUserClientState.Character.m_Tier;
+		TransformationTiers tier = (TransformationTiers)networkUserClientState.Character.m_Tier;
 
 		WeaponControlClient weapon = localUser.GetComponentInChildren<WeaponControlClient>();
 		WeaponData currentWeapon = null;
@@ -1013,7 +1014,7 @@ public class TUUICombatTooltips : MonoBehaviour
 				ActivateWeapons(currentWeapon, tier, reset);
 				ActivatePassives(myData, reset);
 			}
-			if (tier >= TransformationTiers.MobileWarrior && GameModeManagerClient.Get().GameMode.Tier >= TransformationTiers.MobileWarrior)
+			if (tier >= TransformationTiers.MobileWarrior && (TransformationTiers)GameModeManagerClient.Get().GameMode.Tier >= TransformationTiers.MobileWarrior)
 			{
 				ActivateEquipment1(myData, reset);
 				ActivateEquipment2(myData, reset);
@@ -1048,7 +1049,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		{
 			if (m_VHeld == false || resetTimer)
 			{
-				PlayerControlClient.localPlayer.GetComponent<PlayerInterface>().SetPlayerProgressState(PlayerInterface.PlayerProgressState.ViewedLoadoutTooltips);
+				PlayerControlClient.localPlayer.GetComponent<PlayerInterface>().SetPlayerProgressState(PlayerProgressFlag.ViewedLoadoutTooltips);
 
 				ActivateAll(true);
 				m_VHeld = true;

@@ -27,8 +27,8 @@ public partial class TUUILocatorHUDManager
         {
             if (locatorComponent.enabled &&
                 PrefabAssetStreamer.AssetsAreLoaded(
-                    entity: locatorComponent,
-                    requestAssetTypes: 0))
+                    locatorComponent,
+                    0))
             {
                 this.AddLocatorHUDInstance(
                     locatorHUDComponent: locatorComponent);

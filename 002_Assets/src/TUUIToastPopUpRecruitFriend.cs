@@ -1,5 +1,6 @@
 using TFUMod;
 using UnityEngine;
+using ToastPopUpCancelEventData = RecruitHidden;
 
 /// <summary>
 /// Recruit pop-up: both buttons dispatch the same cancel event before hiding.
@@ -15,14 +16,14 @@ public class TUUIToastPopupRecruitFriend : TUUIToastPopUpBase
 		Hooks.OpenURL("https://www.game-community.example/community/recruit-a-friend");
 		// Both handlers pass true as the event's default value.
 		bool defaultValue = true;
-		EventManager.instance.DispatchEvent<ToastPopUpCancelEventData>(new ToastPopUpCancelEventData(), defaultValue);
+		EventManager.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
 		Hide();
 	}
 	
 	private void OnCancelClick()
 	{
 		bool defaultValue = true;
-		EventManager.instance.DispatchEvent<ToastPopUpCancelEventData>(new ToastPopUpCancelEventData(), defaultValue);
+		EventManager.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
 		Hide();
 	}
 	

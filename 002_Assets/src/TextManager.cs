@@ -1,3 +1,4 @@
+global using KeybindingsText = LocalizedString;
 global using KeyBindings = LocalizedString;
 global using GameUtility = TextLookup;
 global using Lang = TextLookup;

@@ -86,7 +86,13 @@ namespace UnityEngine
     }
 
     /// <summary>The legacy networking's view component; the game's networking is uLink's.</summary>
-    public sealed class NetworkView : Behaviour { }
+    public sealed class NetworkView : Behaviour
+    {
+        public NetworkViewID viewID { get; set; }
+    }
+
+    /// <summary>The legacy networking's view id.</summary>
+    public struct NetworkViewID { }
 
     /// <summary>A text or binary file among the assets.</summary>
     public class TextAsset : Object

@@ -41,7 +41,7 @@ namespace UnityEngine
         public static bool supportsImageEffects => false;
         public static bool supportsRenderTextures => false;
         public static bool supportsShadows => false;
-        public static bool supportsStencil => false;
+        public static int supportsStencil => 0;
         public static bool supportsVertexPrograms => true;
         public static bool supports3DTextures => false;
         public static bool supportsComputeShaders => false;

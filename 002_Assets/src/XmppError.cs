@@ -1,5 +1,0 @@
-/// <summary>Errors of the chat (XMPP) connection.</summary>
-public enum XmppError
-{
-    None,
-}
