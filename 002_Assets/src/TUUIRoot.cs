@@ -5,6 +5,7 @@ using System.Linq;
 using Logging;
 using UnityEngine;
 using NetworkUser = IGameUI;
+using GameModeMusic = GameModeAudio;
 
 public class TUUIRoot : UIRoot
 {
@@ -182,6 +183,17 @@ public class TUUIRoot : UIRoot
         public TUUILayer[] exceptions;
         public bool bCloseImmediately;
     }
+
+    // The screens' names for bus events declared elsewhere: each is its twin, so the twin's
+    // listeners receive it.
+    public class TUUIEvent_DeployBot : Assets.Scripts.Game.Events.Systems.Cqgb { }
+
+    public class TUUIEvent_SwitchGameMode : Assets.Scripts.Game.Events.Systems.Cbgb { }
+
+    public class TUUIEvent_OpenSelectorSceneBypassingQueue : Assets.Scripts.Game.Events.HUD.NPC.Cdfb { }
+
+    // Sent when the end-of-game timer runs out.
+    public class TUUIEvent_OnEndOfGameTimerEnded : GameEvent { }
 
     #endregion
 
