@@ -29,6 +29,7 @@ using UnityEngine;
 using uLink;
 using WelreLia;
 using Logger = Logging.Logger;
+using MatchmakingTypeHelper = MatchmakingTypeExtensions;
 
 /// <summary>
 /// Don't know if we need this but I'll want a way to reduce back and forths between two files.
@@ -768,7 +769,7 @@ public static class IGameUI {
 		consumableAbilityCategory = AbilityCategory.None;
         consumableDataUID = 0;
 
-        WelreLia.Bot currentBotNo = WelreLia.Bot.A000;
+        WelreLia.Bot currentBotNo = WelreLia.Bot.None;
 
         NetworkUserClient user = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         if (user)
@@ -830,7 +831,7 @@ public static class IGameUI {
     {
         int numAbility = 0;
 
-        WelreLia.Bot currentBotNo = WelreLia.Bot.A000;
+        WelreLia.Bot currentBotNo = WelreLia.Bot.None;
         currentBotNo = CalcCurrentBotUID();
         LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
 
