@@ -2,6 +2,7 @@ global using RulesetDefs = MatchmakingSettings;
 global using QuickMatchSelection = MatchmakingSettings;
 global using Ckc = MatchmakingSettings;
 global using GameModeSelection = MatchmakingSettings;
+global using MatchmakerRequest = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;

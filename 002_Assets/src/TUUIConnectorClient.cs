@@ -182,8 +182,8 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 				}
 			}
 		}
-		// Only layers strictly between HUD and MAX are logged.
-		if (evt.layer > UIRoot.Layer.HUD && evt.layer < UIRoot.Layer.MAX)
+		// Only layers above the HUD layers are logged.
+		if (evt.layer > TUUILayer.HUD3 && evt.layer <= TUUILayer.Loading)
 		{
 			Logging.Logger.Info(UILog.INTERNAL, new object[1]
 			{
@@ -240,15 +240,15 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	public void ChangeMapRequest(Cbgb request)
 	{
 		Logging.Logger.Info(UILog.COMPONENTS, new object[1] { "Recieved ChangeMapRequest() event..." });
-		// bDirect false separates this path from ChangeMapRequestDirect, which differs only in
+		// isDirectQueue false separates this path from ChangeMapRequestDirect, which differs only in
 		// that flag.
-		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, bDirect: false);
+		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, isDirectQueue: false);
 	}
 
 	private void ChangeMapRequestDirect(Ccgb request)
 	{
 		Logging.Logger.Info(UILog.COMPONENTS, new object[1] { "Recieved ChangeMapRequestDirect() event..." });
-		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, bDirect: true);
+		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, isDirectQueue: true);
 	}
 
 	public void QuickMatchRequest(Cdgb request)
@@ -434,8 +434,9 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cxgb e = new Cxgb();
 		e.totalScore = totalScore;
 		e.timeTillEndMission = timeTillEndMission;
-		// Pilots get the pilot text; every other faction gets the commander text.
-		if (Cf.GetFactionClient(null) == WelreLia.Faction.Pilot)
+		// The first text is the first faction's (AUTOBOT, the order the factions take elsewhere);
+		// every other faction gets the second.
+		if (Cf.GetFactionClient(null) == Faction.AUTOBOT)
 		{
 			e.missionDescription = missionDescriptionPilotId;
 		}
