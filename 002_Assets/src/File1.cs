@@ -4,6 +4,9 @@ using uLink;
 using System.Collections.Generic;
 using MessageCenter = IGameUI;
 using NetworkState = Co;
+using ClientProjectUtility = Cpf;
+using UINText = TextEntry;
+using GameModeRewardsClientManager = Creb;
 
 [RequireComponent(typeof(uLinkNetworkView))]
 public class NetPlayerClient : uLink.MonoBehaviour
@@ -141,7 +144,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         // Close the Hangar when we respawn if it's open
         if (TUUIRoot.instance != null && TUUIRoot.instance.IsSceneOpened("UIHangar"))
         {
-            UIHangar.CloseHangar();
+            Cskb.CloseHangar();
         }
 
 		// Make sure my player gets saved when it needs to
@@ -713,7 +716,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
             return;
         }
         
-        GameModeRewardsClientManager.AchievementRewardInfo info = new GameModeRewardsClientManager.AchievementRewardInfo();
+        TUEventToastAchievement info = new TUEventToastAchievement();
         info.achievementID = uid;
         info.toastType = TUUIToastPopUp.ToastType.Achievement;
         info.tier = tier;

@@ -29,6 +29,15 @@ namespace uLink
             get { return id == 0 ? Network.serverEndPoint : null; }
         }
 
+        private static readonly System.Collections.Generic.Dictionary<int, object> s_localData = new System.Collections.Generic.Dictionary<int, object>();
+
+        /// <summary>Any object this peer keeps for the player; it stays local and is never sent.</summary>
+        public object localData
+        {
+            get { object data; return s_localData.TryGetValue(id, out data) ? data : null; }
+            set { s_localData[id] = value; }
+        }
+
         /// <summary>Round trip time in milliseconds; the stand-in does not measure it.</summary>
         public int averagePing { get { return 0; } }
 
