@@ -5,6 +5,15 @@ using GameAccess = Cnf;
 
 public class EquipmentData : AbstractConfigData
 {
+    /// <summary>
+    /// Slots of a bot's equipment list: 0 to 2 are the equipment keys, 3 the vehicle's, 4 the
+    /// transformation action (the slot the combat tooltips show for it).
+    /// </summary>
+    public enum EquipmentIndex
+    {
+        TransformationAction = 4,
+    }
+
     [FlagsField(GameAccess.HideAndKeepOff)]
     public enum AnimationFlags
     {

@@ -7,6 +7,8 @@ using WelreLia;
 using UnityEngine;
 using CapsuleData = CollisionCapsule;
 using MathUtils = MathExtensions;
+using PlayerData = Ch;
+using Player_State = Cen;
 
 public class PlayerControlClient : PlayerControl
 {
@@ -583,7 +585,7 @@ public class PlayerControlClient : PlayerControl
 	void HandleAnimation()
 	{
 		string animName;
-		if (m_AnimationController[RigIndex()].GetAnimPlayingOnLayer((int)AnimationController.LayerIndex.FullBody, out animName))
+		if (m_AnimationController[RigIndex()].GetAnimPlayingOnLayer((int)AnimationData.AnimLayers.FullBody, out animName))
 		{
 			if (m_AnimationHandlers.ContainsKey(animName))
 			{
@@ -594,7 +596,7 @@ public class PlayerControlClient : PlayerControl
 				Logger.Error(GameLog.PLAYER, "(Fullbody - Missing animation handler for " + animName);
 			}
 		}
-		if (m_AnimationController[RigIndex()].GetAnimPlayingOnLayer((int)AnimationController.LayerIndex.Additive, out animName))
+		if (m_AnimationController[RigIndex()].GetAnimPlayingOnLayer((int)AnimationData.AnimLayers.Additive, out animName))
 		{
 			if (m_AnimationHandlers.ContainsKey(animName))
 			{
@@ -609,7 +611,7 @@ public class PlayerControlClient : PlayerControl
 		// physics vehicle, which has none.
 		for (RigIndices loop = RigIndices.Robot; loop != RigIndices.PhysicsVehicle; ++loop)
 		{
-			if (m_PlayerObject[(int)loop].activeInHierarchy && m_AnimationController[(int)loop].GetAnimPlayingOnLayer((int)AnimationController.LayerIndex.TransformationPanels, out animName))
+			if (m_PlayerObject[(int)loop].activeInHierarchy && m_AnimationController[(int)loop].GetAnimPlayingOnLayer((int)AnimationData.AnimLayers.TransformationPanels, out animName))
 			{
 				if (m_AnimationHandlers.ContainsKey(animName))
 				{
@@ -1771,7 +1773,7 @@ public class PlayerControlClient : PlayerControl
 			m_NetClient.DrawWeapon(m_RequestedWeaponIndex, m_RequestedModuleIndex);
 		}
 		m_WeaponControl.ForceRemoveWeapon();
-		m_AnimationController[RigIndex()].StopAnimOnLayer((int)AnimationController.LayerIndex.Weapon);
+		m_AnimationController[RigIndex()].StopAnimOnLayer((int)AnimationData.AnimLayers.UpperBody);
 	}
 
 	public void RequestRemoveWeapon()
@@ -2013,7 +2015,7 @@ public class PlayerControlClient : PlayerControl
 				SetIsStunned(true);
 				if (!IsKnockedDown())
 				{
-					GetRobotAnimationController().SetAnimWeightOnLayer((int)AnimationController.LayerIndex.Weapon, 0.0f);
+					GetRobotAnimationController().SetAnimWeightOnLayer((int)AnimationData.AnimLayers.UpperBody, 0.0f);
 					GetRobotAnimationController().ForcePlayAnim("Stunned01A");
 				}
 			}
@@ -2028,7 +2030,7 @@ public class PlayerControlClient : PlayerControl
 			}
 			if (!IsStunned() && !IsKnockedDown())
 			{
-				GetRobotAnimationController().SetAnimWeightOnLayer((int)AnimationController.LayerIndex.Weapon, 0.0f);
+				GetRobotAnimationController().SetAnimWeightOnLayer((int)AnimationData.AnimLayers.UpperBody, 0.0f);
 				GetRobotAnimationController().ForcePlayAnim("KnockDown01A");
 				SetIsKnockedDown(true);
 			}
@@ -2336,7 +2338,7 @@ public class PlayerControlClient : PlayerControl
 	/// </summary>
 	void HorribleHackToHandleFootstepSounds()
 	{
-		var timeNormalized = m_AnimationController[RigIndex()].GetAnimTimeOnLayer((int)AnimationController.LayerIndex.FullBody, true);
+		var timeNormalized = m_AnimationController[RigIndex()].GetAnimTimeOnLayer((int)AnimationData.AnimLayers.FullBody, true);
 		timeNormalized %= 1.0f;
 		bool onRightFoot = timeNormalized >= 0.3f && timeNormalized < 0.8f;
 		bool onLowerFoley = ((timeNormalized >= 0.1f) && (timeNormalized < 0.2f)) || ((timeNormalized >= 0.6f) && (timeNormalized < 0.7f));
@@ -2400,7 +2402,7 @@ public class PlayerControlClient : PlayerControl
 			return;
 		}
 
-		if (GetRobotAnimationController().GetAnimWeightOnLayer((int)AnimationController.LayerIndex.FullBody) > 0.9f)
+		if (GetRobotAnimationController().GetAnimWeightOnLayer((int)AnimationData.AnimLayers.FullBody) > 0.9f)
 		{
 			GetRobotAnimationController().PlayAnim(GetWeaponSpecificAnimName("FastFall"));
 		}
@@ -2448,7 +2450,7 @@ public class PlayerControlClient : PlayerControl
 			m_JumpBlendTime = -jumpPeakTime / m_PlayerInterface.GetBotData().Gravity;
 			GetRobotAnimationController().PlayAnim(GetWeaponSpecificAnimName("Fall"), m_JumpBlendTime + 0.1f);
 		}
-		else if (m_AnimationController[RigIndex()].IsAnimFinishedOnLayer((int)AnimationController.LayerIndex.FullBody))
+		else if (m_AnimationController[RigIndex()].IsAnimFinishedOnLayer((int)AnimationData.AnimLayers.FullBody))
 		{
 			m_JumpBlendTime = -m_Locomotion.GetCurrentVelocity().y / m_PlayerInterface.GetBotData().Gravity;
 			GetRobotAnimationController().PlayAnim(GetWeaponSpecificAnimName("JumpUpPose"), m_JumpBlendTime + 0.1f);
@@ -2467,7 +2469,7 @@ public class PlayerControlClient : PlayerControl
 			return;
 		}
 
-		if (GetRobotAnimationController().GetAnimTimeOnLayer((int)AnimationController.LayerIndex.FullBody, true) > 0.4f)
+		if (GetRobotAnimationController().GetAnimTimeOnLayer((int)AnimationData.AnimLayers.FullBody, true) > 0.4f)
 		{
 			SetWeaponRequest();
 
@@ -2479,7 +2481,7 @@ public class PlayerControlClient : PlayerControl
 			{
 				GetRobotAnimationController().ForcePlayAnim(GetWeaponSpecificAnimName("RunBackwards"), 0.3f);
 			}
-			else if (m_AnimationController[RigIndex()].IsAnimFinishedOnLayer((int)AnimationController.LayerIndex.FullBody))
+			else if (m_AnimationController[RigIndex()].IsAnimFinishedOnLayer((int)AnimationData.AnimLayers.FullBody))
 			{
 				GetRobotAnimationController().ForcePlayAnim(GetWeaponSpecificAnimName("Idle"));
 			}
@@ -2490,7 +2492,7 @@ public class PlayerControlClient : PlayerControl
 	{
 		SetBlendOutUpperBodyRotation(true);
 
-		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)AnimationController.LayerIndex.FullBody))
+		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)AnimationData.AnimLayers.FullBody))
 		{
 			GetRobotAnimationController().ForcePlayAnim("KnockDown01B");
 		}
@@ -2519,14 +2521,14 @@ public class PlayerControlClient : PlayerControl
 				// the total close to 3 seconds.
 				float time = Mathf.Max(-m_KnockdownTimer, 0.0f);
 				GetRobotAnimationController().SetAnimTime("KnockDown01C", time, false);
-				GetRobotAnimationController().BlendAnimOnLayer((int)AnimationController.LayerIndex.Weapon, 1.0f, GetRobotAnimationController().GetAnimationLength("KnockDown01C") - time, false);
+				GetRobotAnimationController().BlendAnimOnLayer((int)AnimationData.AnimLayers.UpperBody, 1.0f, GetRobotAnimationController().GetAnimationLength("KnockDown01C") - time, false);
 			}
 		}
 	}
 
 	void HandleKnockdownEnd()
 	{
-		if (GetRobotAnimationController().GetAnimTimeOnLayer((int)AnimationController.LayerIndex.FullBody, true) > 0.75f)
+		if (GetRobotAnimationController().GetAnimTimeOnLayer((int)AnimationData.AnimLayers.FullBody, true) > 0.75f)
 		{
 			float blendTime = GetRobotAnimationController().GetAnimationLength("KnockDown01C") * 0.25f;
 			GetRobotAnimationController().ForcePlayAnim(GetWeaponSpecificAnimName("Idle"), blendTime);
@@ -2542,7 +2544,7 @@ public class PlayerControlClient : PlayerControl
 			return;
 		}
 
-		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)AnimationController.LayerIndex.FullBody))
+		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)AnimationData.AnimLayers.FullBody))
 		{
 			GetRobotAnimationController().ForcePlayAnim("Stunned01B");
 		}
@@ -2560,7 +2562,7 @@ public class PlayerControlClient : PlayerControl
 		if (!IsStunned())
 		{
 			GetRobotAnimationController().ForcePlayAnim("Stunned01C");
-			GetRobotAnimationController().BlendAnimOnLayer((int)AnimationController.LayerIndex.Weapon, 1.0f, GetRobotAnimationController().GetAnimationLength("Stunned01C"), false);
+			GetRobotAnimationController().BlendAnimOnLayer((int)AnimationData.AnimLayers.UpperBody, 1.0f, GetRobotAnimationController().GetAnimationLength("Stunned01C"), false);
 		}
 	}
 
@@ -2571,7 +2573,7 @@ public class PlayerControlClient : PlayerControl
 			return;
 		}
 
-		if (GetRobotAnimationController().GetAnimTimeOnLayer((int)AnimationController.LayerIndex.FullBody, true) > 0.5f)
+		if (GetRobotAnimationController().GetAnimTimeOnLayer((int)AnimationData.AnimLayers.FullBody, true) > 0.5f)
 		{
 			GetRobotAnimationController().ForcePlayAnim(GetWeaponSpecificAnimName("Idle"), 0.2f);
 		}
@@ -2663,7 +2665,7 @@ public class PlayerControlClient : PlayerControl
 	/// On success the spot is stored in m_SafeTransformationPosition; on failure the current
 	/// position is stored and false is returned.
 	/// </summary>
-	public bool FindClearTransformPosition(Quaternion rot, bool vehicle, bool setMovementReqOnFly)
+	public bool FindClearTransformPosition(Quaternion rot, bool vehicle = false, bool setMovementReqOnFly = false)
 	{
 		// When setMovementReqOnFly is set, the robot capsules are used for both lists. Otherwise
 		// the current form's capsules give the start centre and the target form's capsules are
@@ -3304,7 +3306,7 @@ public class PlayerControlClient : PlayerControl
 
 		GameModeObjectsManager.AddPlayerToSpawnArea(gameObject);
 
-        RegistrySingleton<ClientEventRecorder>.instance.PushFlag(ClientEventRecorder.ClientEventFlag.Player_Deployed);
+        RegistrySingleton<ClientEventRecorder>.instance.PushFlag(ClientEventFlag.Player_Deployed);
 
 		if (IsRobot() && !isInInnerBase)
 		{
@@ -4264,7 +4266,7 @@ public class PlayerControlClient : PlayerControl
 
 	private void HandleReviveStart()
 	{
-		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)(AnimationController.LayerIndex.FullBody)))
+		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)(AnimationData.AnimLayers.FullBody)))
 		{
 			m_ReviveTimer = Mathf.Max(REVIVE_TIME - (GetRobotAnimationController().GetAnimationLength("ReviveStart") + GetRobotAnimationController().GetAnimationLength("ReviveEnd")), 0);
 			GetRobotAnimationController().ForcePlayAnim("ReviveLoop");
@@ -4282,7 +4284,7 @@ public class PlayerControlClient : PlayerControl
 
 	private void HandleReviveEnd()
 	{
-		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)(AnimationController.LayerIndex.FullBody)))
+		if (GetRobotAnimationController().IsAnimFinishedOnLayer((int)(AnimationData.AnimLayers.FullBody)))
         {
             GetRobotAnimationController().ForcePlayAnim("Generic_Idle");
         }
