@@ -8,7 +8,9 @@ public class AwardData : ScriptableObject, IItemData
     {
         XPCommander,
         XPBot,
-        Relics
+        Relics,
+        // The fanfare screen lists energon rewards; after the others, so their numbers stay.
+        ENERGON
     }
     [talneria.ItemUID]
     public Int32 m_uid;

@@ -8,7 +8,10 @@ using Game.Progression.Session;
 using Logging;
 using UnityEngine;
 using GameItem = Cko;
-using SessionInfo = Game.Progression.Session.ProgressionSessionInfo;
+using SessionInfo = CommanderProgressionSessionInfo;
+using LevelInfo = Game.Progression.Session.ProgressionSessionLevelInfo;
+using NetworkUtils = IGameUI;
+using UIConfirmationBox = Cskb;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {
@@ -511,7 +514,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		if (!localUser)
 		{
 			Logger.Warning(UILog.UI_SCENES, "UIFanfareScreenV3:InternalStart No localUser available, cannot show Fanfare, closing the fanfare screen to be safe");
-			UIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIFanfareScreenV3"));
+			TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIFanfareScreenV3"));
 		}
 		else
 		{
@@ -1920,8 +1923,8 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		// Stops pending sequences so a continue during the animation cannot trigger a second
 		// continue through Coroutine_StartEndScene.
 		StopAllCoroutines();
-		UIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(base.gameObject.name));
-		UIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject));
+		TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(base.gameObject.name));
+		TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject));
 		StatsDataComponent statsDataComponent = playerStatsManager.GetStatsDataComponent();
 		StatsDataComponent.AwardedMedalData[] awardedMedals = new StatsDataComponent.AwardedMedalData[0];
 		Faction factionClient = NetworkUtils.GetFactionClient();
@@ -1938,13 +1941,13 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		// screen opens next; otherwise it goes straight to the results scoreboard.
 		if (GameModeManager.Get().GameModeRuleset.hasRewards && awardedMedals.Length > 0)
 		{
-			UIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIMajorAccolades", TUUILayer.Popup0));
+			TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIMajorAccolades", TUUILayer.Popup0));
 		}
 		else
 		{
-			UIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIResultScreen", TUUILayer.Popup0));
+			TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIResultScreen", TUUILayer.Popup0));
 			UIResultScreen.SetResultScreenMode(UIResultScreen.ResultScreenMode.ResultsMode);
-			UIRoot.instance.DispatchEvent(new OpenScoreboardEvent());
+			TUUIRoot.instance.DispatchEvent(new OpenScoreboardEvent());
 		}
 		GameModeManagerClient gameModeManagerClient = GameModeManagerClient.Get();
 		InputManager.LockCursor(this);
