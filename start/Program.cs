@@ -2,6 +2,7 @@
 // (a GameObject with ClientLoader) and runs frames until the client quits or the frame limit is reached.
 // Usage: dotnet run --project start -- <game folder> [frame limit]
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -36,10 +37,42 @@ public static class Program
             File.Copy(Path.Combine(AppContext.BaseDirectory, "config.xml"), config);
         }
         EngineHost.Boot(gameFolder, ExecutableName);
+        HandInResources();
         ClientLoader loader = new GameObject("ClientLoader").AddComponent<ClientLoader>();
         loader.patcherSceneName = "Patcher";
         loader.clientSceneName = "Client";
         loader.failSceneName = "Fail";
         return loader;
+    }
+
+    /// <summary>
+    /// The build's resources that the client loads by name. The assets are not in the repo, so the player hands in
+    /// their plainest working form: the build data (revision 1, 64-bit) and a game mode table holding the game modes
+    /// the mod's settings name, each on a map whose scene has the game mode's name.
+    /// </summary>
+    public static void HandInResources()
+    {
+        BuildData build = ScriptableObject.CreateInstance<BuildData>();
+        build.BuildRevision = 1;
+        build.BuildArchitecture = EBuildArchitecture.x86_64;
+        EngineHost.Assets["BuildData"] = build;
+
+        GameObject prefab = new GameObject("GameModeTable");
+        prefab.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(prefab);
+        GameModeTable table = prefab.AddComponent<GameModeTable>();
+        table.gameModesItems = new List<GameModeTable.GameModeItem>();
+        foreach (string name in new[] { "Autobot_Interior_InnerBase", "Decepticon_Interior_InnerBase", "Arena_Pullen_PowerPlant_TDM",
+            "EQ_Prototype_03_EnergonQuest_AutobotPlayers", "EQ_Prototype_03_EnergonQuest_DecepticonPlayers" })
+        {
+            GameModeImpl mode = ScriptableObject.CreateInstance<GameModeImpl>();
+            mode.name = name;
+            mode.map = ScriptableObject.CreateInstance<Map>();
+            mode.map.name = mode.map.sceneName = name;
+            table.gameModesItems.Add(new GameModeTable.GameModeItem(mode));
+        }
+        table.entryPointGameMode = table.autobotDefaultGameMode = table.gameModesItems[0].gameMode;
+        table.decepticonDefaultGameMode = table.gameModesItems[1].gameMode;
+        EngineHost.Assets["GameModeTable"] = prefab;
     }
 }
