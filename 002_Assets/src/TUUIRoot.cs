@@ -7,7 +7,7 @@ using UnityEngine;
 using NetworkUser = IGameUI;
 using GameModeMusic = GameModeAudio;
 
-public class TUUIRoot : UIRoot
+public partial class TUUIRoot : UIRoot
 {
     #region Events
 
@@ -189,8 +189,6 @@ public class TUUIRoot : UIRoot
     public class TUUIEvent_DeployBot : Assets.Scripts.Game.Events.Systems.Cqgb { }
 
     public class TUUIEvent_SwitchGameMode : Assets.Scripts.Game.Events.Systems.Cbgb { }
-
-    public class TUUIEvent_OpenSelectorSceneBypassingQueue : Assets.Scripts.Game.Events.HUD.NPC.Cdfb { }
 
     // Sent when the end-of-game timer runs out.
     public class TUUIEvent_OnEndOfGameTimerEnded : GameEvent { }
