@@ -39,12 +39,12 @@ public class AudioPlaceholderIndex
 			// On the first duplicate, the earlier placeholder is logged too, so both are named.
 			if (samePrefabName.Count == 2)
 			{
-				Logger.ErrorConcat(LibraryLog.FABRIC_EXTENSIONS, "Multiple AudioPlaceholders exist with Bundle Name \"", placeholder.BundleName, "\" and Prefab Name \"", placeholder.prefabName, "\". 1: ", samePrefabName[0].GetRootIfPrefab());
+				Logger.ErrorConcat(LibraryLog.FABRIC_EXTENSIONS, "Multiple AudioPlaceholders exist with Bundle Name \"", placeholder.BundleName, "\" and Prefab Name \"", placeholder.prefabName, "\". 1: ", PrefabHelper.GetRootIfPrefab(samePrefabName[0]));
 			}
 			
 			if (samePrefabName.Count >= 2)
 			{
-				Logger.ErrorConcat(LibraryLog.FABRIC_EXTENSIONS, "Multiple AudioPlaceholders exist with Bundle Name \"", placeholder.BundleName, "\" and Prefab Name \"", placeholder.prefabName, "\". ", samePrefabName.Count, ": ", placeholder.GetRootIfPrefab());
+				Logger.ErrorConcat(LibraryLog.FABRIC_EXTENSIONS, "Multiple AudioPlaceholders exist with Bundle Name \"", placeholder.BundleName, "\" and Prefab Name \"", placeholder.prefabName, "\". ", samePrefabName.Count, ": ", PrefabHelper.GetRootIfPrefab(placeholder));
 			}
 		}		
 	}

@@ -1,5 +1,6 @@
 using AugmentSlotEventAction = HangarLogicHandler;
 using System.Collections.Generic;
+using Job = HBoostersJobInfo;
 /// <summary>
 /// Pushes the active booster of each category to the blackboard for the hangar screen.
 /// </summary>

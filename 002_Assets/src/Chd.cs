@@ -2,18 +2,31 @@ using System;
 
 /// <summary>
 /// One pending request of an AsyncRequestQueue: its id and data, when it times out, and the
-/// response once it completes.
+/// response once it completes. The response can be read only after the request completed.
 /// </summary>
 public class Chd<T1, T2>
 {
     public readonly int requestId;
     public readonly DateTime timeoutTime;
-    private readonly Action<T1> timeoutAction;
+    private readonly Action<Chd<T1, T2>> timeoutAction;
+    private T2 responseData;
+    private bool completed;
 
     public T1 RequestData { get; private set; }
-    public T2 ResponseData { get; private set; }
 
-    public Chd(int requestId, T1 requestData, DateTime timeoutTime, Action<T1> timeoutAction)
+    public T2 ResponseData
+    {
+        get
+        {
+            if (!completed)
+            {
+                throw new InvalidOperationException("Request " + requestId + " has not finished");
+            }
+            return responseData;
+        }
+    }
+
+    public Chd(int requestId, T1 requestData, DateTime timeoutTime, Action<Chd<T1, T2>> timeoutAction)
     {
         this.requestId = requestId;
         this.RequestData = requestData;
@@ -23,14 +36,21 @@ public class Chd<T1, T2>
 
     public void Complete(T2 responseData)
     {
-        ResponseData = responseData;
+        this.responseData = responseData;
+        completed = true;
     }
 
+    /// <summary>Calls the timeout action with this request.</summary>
     public void TimeOut()
     {
         if (timeoutAction != null)
         {
-            timeoutAction(RequestData);
+            timeoutAction(this);
         }
+    }
+
+    public override string ToString()
+    {
+        return "request " + requestId;
     }
 }

@@ -3,7 +3,7 @@ public partial class TUUIMiningProbesCooldown
     private void Update()
     {
         int probesLeft;
-        MiningProbeSpawner.GetProbeState(out probesLeft);
+        IGameUI.GetProbeState(out probesLeft);
 
         // A count of zero or less shows the infinite label instead of a number.
         if (probesLeft > 0)

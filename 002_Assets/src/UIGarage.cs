@@ -426,7 +426,7 @@ public class UIGarage : MonoBehaviour
                 TintData tintData = null;
                 if (loadOut != null && loadOut.tint > 0)
                 {
-                    tintData = GameItemDatabase.GetItem(loadOut.tint) as TintData;
+                    tintData = GameItemDatabase.GetItem((int)loadOut.tint) as TintData;
                 }
 
                 if (tintData != null)
@@ -909,7 +909,7 @@ public class UIGarage : MonoBehaviour
         LoadOut loadOut = Ch.GetLoadOut(botUID);
         if (loadOut != null && loadOut.tint > 0)
         {
-            tintData = GameItemDatabase.GetItem(loadOut.tint) as TintData;
+            tintData = GameItemDatabase.GetItem((int)loadOut.tint) as TintData;
         }
 
         UILoadingScreen.SetLoadingScreenBot(botBuildName, botPrefab, botRigType, faction, BotData.GetBotName(botBuildName), tintData);

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using ClientFaction = IGameUI;
+using LocalizationTable = TextLookup;
 
 public class UILoadingScreen : MonoBehaviour
 {

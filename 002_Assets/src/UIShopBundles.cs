@@ -41,7 +41,7 @@ public class UIShopBundles : TUUIBaseScene
         ClientApplication.instance.OnLightboxClose += OnLightboxClose;
 
         var faction = Cf.GetFactionClient(this.netUser);
-        if (faction == Faction.AUTOBOTS)
+        if (faction == Faction.AUTOBOT)
         {
             this.SetProperty("Autobot", true);
         }
