@@ -1,4 +1,5 @@
 using UnityEngine;
+using AudioSourceWrapper = AudioComponentInstance;
 
 using System.Collections;
 

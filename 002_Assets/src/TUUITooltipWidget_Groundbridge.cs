@@ -1,5 +1,7 @@
 using System.Linq;
 using UnityEngine;
+using TUUIEvent_DisplayPrepMessageTrigger = Assets.Scripts.Game.Events.Systems.Cuhb;
+using PersistentMatchmakingData = Cln;
 
 /// <summary>
 /// Tooltip for a battle map location that offers three matchmaking tiers. It writes its state to
@@ -160,7 +162,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             EventManager.instance.DispatchEvent(prep, true);
         }
 
-        NetworkMatchmakingClient.API_ENQUEUE_MatchmakingRequest event_MatchmakingRequest = new NetworkMatchmakingClient.API_ENQUEUE_MatchmakingRequest();
+        Assets.Scripts.Game.Events.Systems.Cbgb event_MatchmakingRequest = new Assets.Scripts.Game.Events.Systems.Cbgb();
         event_MatchmakingRequest.BotBuildName = currentMechId;
         event_MatchmakingRequest.GameModeName = gameModeName;
         event_MatchmakingRequest.UseMatchmaking = true;

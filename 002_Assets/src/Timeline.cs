@@ -6,6 +6,7 @@ using WelreLia;
 using UnityEngine;
 using Range = WelreLia.Range;
 using Animation = UnityEngine.Animation;
+using PlayerUtility = ReferenceExtensions;
 
 /// <summary>
 /// Plays a sequence of commands.  Currently supports spawning prefabs and destroying prefabs spawned in by this timeline.

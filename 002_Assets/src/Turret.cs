@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using WeaponHelper = PhysicsExtension;
 using Fabric;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CatDefStringTableEventArg = LocalizedString;
 
 public class TutorialDestroyNpcsTriggerComponent : TutorialNpcTriggerComponent
 {

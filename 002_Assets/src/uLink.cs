@@ -505,6 +505,7 @@ public enum Cjn
 {
 	FACTION_TURRET,
 	BASE_TURRET,
+	BUILDING_TURRET,
 }
 
 public interface Cjr
