@@ -183,6 +183,11 @@ public class TUUIRoot : UIRoot
         public bool bCloseImmediately;
     }
 
+    /// <summary>The end-of-game timer ran out and the results screen goes on.</summary>
+    public class TUUIEvent_OnEndOfGameTimerEnded : GameEvent
+    {
+    }
+
     #endregion
 
     #region Classes

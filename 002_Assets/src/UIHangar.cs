@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Frontend = IGameUI;
+using BotVisAutoLoader = HangarLogicHandler;
 
 //--------------------------------------------------------------
 // Class: UIHangar

@@ -1,4 +1,6 @@
 using UnityEngine;
+using EVent_EquipConsumable = Assets.Scripts.Game.Events.Systems.Cigb;
+using EVent_UnEquipConsumable = Assets.Scripts.Game.Events.Systems.Cjgb;
 using System;
 using System.Collections.Generic;
 using WelreLia;
@@ -98,7 +100,7 @@ public class UIInventoryPopup : TUUIBaseScene
         this.SetProperty("EmptySlotItem.Icon", "0018");
         this.SetProperty("EmptySlotItem.ShowAbilityCategory", true);
         this.SetProperty("EmptySlotItem.AbilityCategoryIcon", AbilityCategory.Utility.ToString());
-        this.SetProperty("EmptySlotItem.AbilityCategory", LoadoutButtons.GetAbilityCategoryString(AbilityCategory.Utility));
+        this.SetProperty("EmptySlotItem.AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(AbilityCategory.Utility));
         this.SetProperty("EmptySlotItem.ShowWeaponIcon", true);
         // The MK1 probe in the empty slot is unlimited.
         this.SetProperty("EmptySlotItem.Quantity", "∞");
@@ -227,7 +229,7 @@ public class UIInventoryPopup : TUUIBaseScene
 			this.SetProperty(itemPropertyTag + ".TooltipBody", item.description);
 			this.SetProperty(itemPropertyTag + ".ShowAbilityCategory", true);
 			this.SetProperty(itemPropertyTag + ".AbilityCategoryIcon", item.abilityCategory.ToString());
-			this.SetProperty(itemPropertyTag + ".AbilityCategory", LoadoutButtons.GetAbilityCategoryString(item.abilityCategory));
+			this.SetProperty(itemPropertyTag + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(item.abilityCategory));
 			this.SetProperty(itemPropertyTag + ".ShowWeaponIcon", true);
 			this.SetProperty(itemPropertyTag + ".Quantity", item.quantity.ToString());
 

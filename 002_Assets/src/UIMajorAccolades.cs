@@ -5,6 +5,10 @@ using System.Collections;
 using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
+using GameModeAssetInfo = Cln;
+using TUUIEvent_SwitchGameMode = Assets.Scripts.Game.Events.Systems.Cbgb;
+using TUUIEvent_ScoreBoardPlayerAddFriend = AddFriendEvent;
+using TextIDUtils = TextLookup;
 
 public class UIMajorAccolades : MonoBehaviour
 {
@@ -561,7 +565,7 @@ public class UIMapSelection : TUUIBaseScene
 			if (ClientApplication.instance.CurrentGameMode.name != mapName)
 			{
 				// To switch game modes
-				TUUIRoot.TUUIEvent_SwitchGameMode switchGameMode = new TUUIRoot.TUUIEvent_SwitchGameMode();
+				TUUIEvent_SwitchGameMode switchGameMode = new TUUIEvent_SwitchGameMode();
 				switchGameMode.BotBuildName = botBuildName;
 				switchGameMode.VehicleMode = false;
 				switchGameMode.GameModeName = mapName;
@@ -572,7 +576,7 @@ public class UIMapSelection : TUUIBaseScene
 			else
 			{
 				// To reset the level
-				TUUIRoot.TUUIEvent_DeployBot deployBotEvent = new TUUIRoot.TUUIEvent_DeployBot();
+				TUUIEvent_DeployBot deployBotEvent = new TUUIEvent_DeployBot();
 				deployBotEvent.BotBuildName = botBuildName;
 				deployBotEvent.VehicleMode = false;
 

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using LoadoutHelper = Ch;
+using UIPromptBox = Cskb;
+using TUUIEvent_UnEquipPowerCore = Assets.Scripts.Game.Events.Systems.Chgb;
 
 public class UIPowerCorePopup : TUUIBaseScene
 {
@@ -536,7 +539,7 @@ public class UIPowerCorePopup : TUUIBaseScene
 
     int GetRequiredLevel(PowerCoreData powerCore)
     {
-        Dictionary<WelreLia.PowerCoreType, int> levelInfo = Game.Progression.ProgressionConfig.Instance.RetrievePowerCoreQualityUnlocks();
+        Dictionary<WelreLia.PowerCoreType, int> levelInfo = Game.Progression.ProgressionAssetManager.Instance.RetrievePowerCoreQualityUnlocks();
         // Every core type needs an entry in the unlock table. The dictionary indexer throws on a
         // missing key.
         int requiredLevel = levelInfo[powerCore.GetUidType()];

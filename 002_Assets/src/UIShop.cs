@@ -328,7 +328,7 @@ public class UIShop : TUUIBaseScene
     /// </summary>
     private bool IsConsumableExcluded(ConsumableData a)
     {
-        if (a.type == ConsumableData.ConsumableType.OffLimits ||
+        if (a.type == ConsumableData.ConsumableType.None ||
             a.type == ConsumableData.ConsumableType.RefinedEnergon ||
             a.type == ConsumableData.ConsumableType.Revive ||
             a.type == ConsumableData.ConsumableType.Repair_Pack)

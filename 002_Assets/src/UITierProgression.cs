@@ -291,7 +291,7 @@ public class UITierProgression : MonoBehaviour
         string mentorChat = GetMentorChat(state, playerFaction, achievementListTier);
         CFUIElementKeyedDataStore.instance.SetValue("TierProgression.MentorChat", mentorChat);
 
-        if (playerFaction == Faction.Autobot)
+        if (playerFaction == Faction.AUTOBOT)
         {
             CFUIElementKeyedDataStore.instance.SetValue("TierProgression.MentorIcon", "HUD_Comic_Prowl");
         }
@@ -453,7 +453,7 @@ public class UITierProgression : MonoBehaviour
     {
         if ( state == TierProgressionState.postTutorial )
         {
-            if (faction == Faction.Autobot)
+            if (faction == Faction.AUTOBOT)
             {
                 return TextManager.Text(TextID.TierAutobotTutorialTransition);
             }

@@ -23,7 +23,7 @@ public class UIVideoPopup : TUUIBaseScene
 	{
 		movieTexture = m_movieStreamer.gameObject.GetComponent<UITexture>();
 		// Marks the details tutorial as current whenever the popup starts.
-		UITutorialInfoPopup.SetCurrentHangarTutorial(NetworkManagerClient.enumTutorialCode.Details);
+		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Details);
 		StatWidgetTooltips.SetStatWidgetTooltipData();
         TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
 		m_movieStreamer.onStartedPlaying += VideoStartedPlaying;

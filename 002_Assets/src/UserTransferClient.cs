@@ -3,6 +3,7 @@ using System.Linq;
 using WelreLia;
 using UnityEngine;
 using Fabric;
+using UpdateMatchmakingData = QuickMatchRequestSent;
 
 /// <summary>
 /// Client side of user transfers. It sends map change, queue, quickmatch, tutorial and base travel
@@ -102,7 +103,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         Logging.Logger.Info(GameEngineLog.NETWORK_USER, "StartDeploying...");
 
         InputManager.SetContext(InputToAction.Context.None);
-        Game.FadeToBlack();
+        Cf.FadeToBlack(true);
         this.PrepareAudioForLoadingScene(playLoadingAudio);
     }
 
@@ -197,7 +198,7 @@ public class UserTransferClient : uLink.MonoBehaviour
             (arg, player) =>
             {
                 GameModeRulesetId ruleset = DebugCommands.GetArg(arg, 0).ToEnum<GameModeRulesetId>();
-                Faction faction = Game.GetFactionClient();
+                Faction faction = Cf.GetFactionClient();
                 // Faction-specific modes are kept only for the player's own faction. An empty
                 // result makes ChangeMap send nothing.
                 var gm = RegistrySingleton<GameModeProvider>.instance.GetGameModesWithRuleSet(ruleset).Where(m => !m.isFactionSpecific || m.allowedFaction == faction).Select(f => f.name).ToArray();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using VehicleFootprint = TerrainTextureHelper;
 using System.Collections.Generic;
 using WelreLia;
 

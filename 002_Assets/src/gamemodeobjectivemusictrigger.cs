@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using WelreLia;
+using ObjectiveProgress = Objectives;
 
 [Serializable]
 public class GameModeObjectiveMusicTrigger : uLink.MonoBehaviour

@@ -1,3 +1,4 @@
+global using TUUIEvent_DeployBot = Assets.Scripts.Game.Events.Systems.Cqgb;
 global using UILocalUserBotDeployMessage = Assets.Scripts.Game.Events.Systems.Cqgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
