@@ -1,3 +1,4 @@
+using TeXtInCsv = TextEntry;
 using Logging;
 using UnityEngine;
 

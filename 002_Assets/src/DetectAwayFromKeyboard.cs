@@ -156,8 +156,8 @@ public class DetectAwayFromKeyboard
     public void ClientStateChanged(ClientApplication.ClientState state)
     {
         bool lastState = m_GameAvailable;
-        // Relies on the ordering of ClientState: any value at or after Game counts as running.
-        m_GameAvailable = state >= ClientApplication.ClientState.Game;
+        // Relies on the ordering of ClientState: any value at or after IN_GAME counts as running.
+        m_GameAvailable = state >= ClientApplication.ClientState.IN_GAME;
 
         if (!m_GameAvailable)
             m_PlayerSpawned = false;

@@ -66,7 +66,7 @@ public class GroundBridgeTrigger : ContextTrigger
 		
 		// The bridge always queues quick matchmaking across the PvP rulesets, not vehicle mode.
 		GameModeRulesetId[] rulesets = RulesetDefs.PvPRulesets;
-		GameObject pLocalUser = RegistrySingleton<NetworkUserSingleton>.instance.GetLocalUser();
+		GameObject pLocalUser = Cf.GetLocalUser();
 		
 		if(pLocalUser)
 		{

@@ -29,6 +29,6 @@ public class HangarTrigger : uLink.MonoBehaviour
 			return;
 		}
 		
-		RegistrySingleton<TUUIConnectorClient>.instance.OpenHangar();
+		Cf.OpenHangar();
 	}
 }

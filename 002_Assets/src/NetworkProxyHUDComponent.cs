@@ -1,3 +1,4 @@
+using NetworkUtils = NetworkHelper;
 using UnityEngine;
 using uLink;
 using Logging;

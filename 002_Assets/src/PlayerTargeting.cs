@@ -474,7 +474,7 @@ public class PlayerTargeting : MonoBehaviour
         // rather than reference.
         if (m_displayText == null || (message != null && m_displayText.ToString() != message.ToString()))
         {
-            Heads_Up_Display.SecondaryNotification(message, true);
+            Heads_Up_Display.SecondaryNotification(message, true, 0);
             m_displayText = message;
         }
     }

@@ -1,3 +1,4 @@
+using Localizer = LocalizedString;
 using System.Linq;
 using System.Collections.Generic;
 using System;

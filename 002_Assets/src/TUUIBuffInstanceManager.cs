@@ -1,3 +1,5 @@
+using ModuleInfo = BuffDataCollection;
+using GameClient = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using UIModuleInfoProvider = IGameUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

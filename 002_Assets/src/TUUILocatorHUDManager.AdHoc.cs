@@ -14,7 +14,7 @@ public partial class TUUILocatorHUDManager
     {
         if (locatorHUDComponent == null)
         {
-            UILog.HUD.Error("_locatorHUDComponent argument is null", this);
+            Logging.Logger.Error(UILog.HUD, "_locatorHUDComponent argument is null");
             return;
         }
 
@@ -23,7 +23,7 @@ public partial class TUUILocatorHUDManager
 
         if (alreadyExists)
         {
-            UILog.HUD.Info($"A locator HUD already exists for {locatorHUDComponent}" +
+            Logging.Logger.Info(UILog.HUD, $"A locator HUD already exists for {locatorHUDComponent}" +
                            " a new one will not be added");
             return;
         }

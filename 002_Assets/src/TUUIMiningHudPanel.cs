@@ -14,20 +14,20 @@ public partial class TUUIMiningHudPanel : MonoBehaviour
     private void Start()
     {
         ClientMain.instance.AddEventListener<MiningProbeDeployedEvent>(
-            listener: this,
-            eventHandler: this.InstantiateMiningHUD);
+            this,
+            this.InstantiateMiningHUD);
 
         ClientMain.instance.AddEventListener<MiningProbeRemovedEvent>(
-            listener: this,
-            eventHandler: this.RemoveMiningHUD);
+            this,
+            this.RemoveMiningHUD);
     }
 
     private void OnDestroy()
     {
         ClientMain.instance.RemoveEventListener<MiningProbeDeployedEvent>(
-            eventHandler: this.InstantiateMiningHUD);
+            this.InstantiateMiningHUD);
 
         ClientMain.instance.RemoveEventListener<MiningProbeRemovedEvent>(
-            eventHandler: this.RemoveMiningHUD);
+            this.RemoveMiningHUD);
     }
 }

@@ -205,7 +205,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
 
         openSelectorBypass.selections = selections;
         
-        openSelectorBypass.titleText = TextManager.CachedString.New(TextID.UIGamePlayerInteractionSelect, new object [] { m_currentInviteeName }).GetLocalizedText();
+        openSelectorBypass.titleText = LocalizedString.New(TextID.UIGamePlayerInteractionSelect, new object [] { m_currentInviteeName }).GetLocalizedText();
         openSelectorBypass.owningObject = gameObject;
         openSelectorBypass.scale = SelectorHudScale;
         openSelectorBypass.position = SelectorHudPosition;

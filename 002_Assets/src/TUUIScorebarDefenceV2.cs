@@ -124,7 +124,7 @@ public class TUUIScorebarDefenceV2HUDElement_Label : TUUIScorebarDefenceV2HUDEle
     {
         // The localised text is used first, then the trigger's hardcoded text; when both are blank
         // the label keeps its old text.
-        string text = talneria.TextManager.Text(this.hudElementTrigger.textID);
+        string text = TextManager.Text(this.hudElementTrigger.textID);
         if (Cgh.IsNullOrWhiteSpace(text))
         {
             text = this.hudElementTrigger.hardcodedText;

@@ -5,6 +5,9 @@ using System.Linq;
 using UnityEngine;
 using Logger = Logging.Logger;
 using Localizer = TextLookup;
+using HudModuleInfo = BuffDataCollection;
+using GameModeModifications = Cmn;
+using MatchmakingTypeUtils = MatchmakingTypeExtensions;
 
 public class TUUITeamView : TUUIBaseScene
 {

@@ -1,3 +1,5 @@
+using UIManagerEquipment = TUUIDataStore;
+using TextLocalizer = TextLookup;
 using UnityEngine;
 
 /// <summary>

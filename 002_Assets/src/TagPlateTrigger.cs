@@ -41,7 +41,7 @@ public class TagPlateTrigger : ContextTrigger
 
 	public override bool CanInteract(GameObject playerGameObject, out Cxq displayText){
 		// Only the local player may use the plate, since opening the hangar is a local action.
-		if (!PlayerControl.IsLocalPlayer(playerGameObject)){
+		if (!ReferenceExtensions.IsLocalPlayer(playerGameObject)){
 			displayText = null;
 			return false;
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TutorialShowHangarTutorialComponent : TutorialActionComponent
 {
-	public LCTutorialUI.TutorialType m_tutorialType;
+	public HangarTutorialType m_tutorialType;
 	
 	public override void DoActions(GameObject a, params object[] data)
 	{

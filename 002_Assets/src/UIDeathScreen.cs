@@ -120,7 +120,7 @@ public class UIDeathScreen : TUUIBaseScene
                         // or "A" suffix.
                         if (npc_portrait_name == "NPCTurretName")
                         {
-                            if (Get.GetFactionClient() == FactionEnum.Driller)
+                            if (Get.GetFactionClient() == Faction.DECEPTICON)
                             {
                                 //If Driller, Append D
                                 npc_portrait_name += "D";

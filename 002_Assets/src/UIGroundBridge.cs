@@ -1,3 +1,4 @@
+using TextDatabase = TextLookup;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using DetectKeyboardListener = DetectAwayFromKeyboard;
 
 /** 
  * Displays an interactive knowledge base and a movie to play if available

@@ -33,7 +33,7 @@ public class UIQuickMatch : MonoBehaviour
 			return;
 		}
 		UserGameModeFilter userFilter = localPlayer.GetComponent<UserGameModeFilter>();
-		tier = userFilter.GetMatchmakingTierForPlayer();
+		tier = (UserMatchmakingTier)userFilter.GetMatchmakingTierForPlayer();
 		
 		//Disabled by default, only players of the advanced tier and above may use them.
 		if(tier < UserMatchmakingTier.AdvancedPlayer)
@@ -106,7 +106,7 @@ public class UIQuickMatch : MonoBehaviour
 		quickMatchData.UseMatchmaking = true;
 
 		GameModeRuleset modeRuleset = RegistrySingleton<GameModeProvider>.instance.GetRuleSetById(rulesetId[0]);
-		UserMatchmakingTier userTier = netUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
+		UserMatchmakingTier userTier = (UserMatchmakingTier)netUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 		TUUIEvent_QuickMatchSearchingFor matchingInfoEvent = new TUUIEvent_QuickMatchSearchingFor();
 
 		if (modeRuleset != null)
@@ -117,7 +117,7 @@ public class UIQuickMatch : MonoBehaviour
 			matchingInfoEvent.onlyShowOwnFactionProgress = !UtilsMatchRules.IsPvP(modeRuleset.matchmakingType);
 			// Only tiers below IntermediatePlayer are passed on; every other tier is sent as
 			// Invalid.
-			matchingInfoEvent.tier = userTier < UserMatchmakingTier.IntermediatePlayer ? userTier : UserMatchmakingTier.Invalid;
+			matchingInfoEvent.tier = (Cvn)(userTier < UserMatchmakingTier.IntermediatePlayer ? userTier : UserMatchmakingTier.Invalid);
 		}
 		else
 		{
@@ -125,7 +125,7 @@ public class UIQuickMatch : MonoBehaviour
 			matchingInfoEvent.map = string.Empty;
 			matchingInfoEvent.onlyShowOwnFactionProgress = false;
 			matchingInfoEvent.icon = string.Empty;
-			matchingInfoEvent.tier = UserMatchmakingTier.Invalid;
+			matchingInfoEvent.tier = Cvn.Invalid;
 		}
 		// The searching info is dispatched before the request so the waiting screen has its text
 		// when the search starts.

@@ -230,7 +230,7 @@ public class UIRepairBay : TUUIBaseScene
 				{
 					if (sku != null && sku.Items.Length > 0 && sku.Items[0].ItemExternalId == uidFullName)
 					{
-						item.rmtc = Mathf.FloorToInt(sku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
+						item.rmtc = Mathf.FloorToInt((float)sku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
 						break;
 					}
 				}

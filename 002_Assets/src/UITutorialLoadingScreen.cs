@@ -59,7 +59,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 			yield return null;
 		}
 		
-		string movieURL = Cf.GetFactionClient() == Faction.DE ? MOVIE_URL_DC : MOVIE_URL_AB;
+		string movieURL = Cf.GetFactionClient() == Faction.DECEPTICON ? MOVIE_URL_DC : MOVIE_URL_AB;
 		
 		if (m_movie)
 		{

@@ -1,3 +1,4 @@
+using PlayerFactory = ReferenceExtensions;
 using UnityEngine;
 using Fabric;
 

@@ -324,6 +324,18 @@ namespace Fabric
             }
         }
 
+        /// <summary>Stops one instance, or every top-level instance when it is null; stopNow skips the fade-out.</summary>
+        public void Stop(ComponentInstance instance, bool stopNow)
+        {
+            foreach (ComponentInstance each in instance == null ? currentInstances.ToArray() : new[] { instance })
+            {
+                if (instance != null || each.parentInstance == null)
+                {
+                    StopInternal(each, stopNow, _fadeOutTime, _fadeOutCurve);
+                }
+            }
+        }
+
         public void FadeOut(float time, float curve)
         {
             foreach (ComponentInstance instance in currentInstances)

@@ -40,6 +40,11 @@ public class UIPopupList : MonoBehaviour
         }
     }
 
+    public void Close()
+    {
+        mOpen = false;
+    }
+
     private void OnClick()
     {
         if (enabled) mOpen = !mOpen;
