@@ -253,7 +253,7 @@ public class NPCClient : uLink.MonoBehaviour
         while(!ModuleUtils.AssetsAreLoaded(moduleToApply)) { yield return null; }
 
         //apply module upgrades
-        this.moduleController.AddModuleEffects(moduleToApply.m_uid, networkView.viewID, WelreLia.Bot.None);
+        this.moduleController.AddModuleEffects(moduleToApply.m_uid, networkView.viewID, WelreLia.Bot.None, -1, 0, false, 1.0f, Vector3.zero);
     }
 
     void Awake()

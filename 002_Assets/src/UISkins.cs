@@ -5,6 +5,11 @@ using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
 using PointOfSale = MarketplaceCatalog;
+using TUUISkinSelectedEvent = Assets.Scripts.Game.Events.Systems.Cogb;
+using TUUINetworkEvent = Assets.Scripts.Game.Events.Systems.Cigb;
+using TUUINetworkTintEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
+using SKU = MTXSku;
+using ShopPopupUtils = IGameUI;
 
 /// <summary>
 /// Garage side panel listing colour schemes for the selected vehicle, split into a shop grid and an
@@ -437,9 +442,9 @@ public class UISkins : TUUIBaseScene
             else
             {
                 // For the built-in scheme, the current loadout tint UID is sent in a tint event
-                // instead, unless that tint is _error_.
+                // instead, unless there is none (the zero value).
                 global::WelreLia.Tint num = LoadoutManager.Tint(value);
-                if (num != global::WelreLia.Tint._error_)
+                if (num != default(global::WelreLia.Tint))
                 {
                     TUUINetworkTintEvent tUUINetworkTintEvent = new TUUINetworkTintEvent();
                     tUUINetworkTintEvent.botUID = (int)value;

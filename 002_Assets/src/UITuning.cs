@@ -7,6 +7,9 @@ using Game.Progression.SaveData;
 using Game.Progression.LevellingData;
 using System.Linq;
 using WelreLia;
+using HangarInventory = Cg;
+using HangarLoadout = Ch;
+using TextField = TextLookup;
 
 public class UITuning : TUUIBaseScene
 {
@@ -181,7 +184,7 @@ public class UITuning : TUUIBaseScene
             // Update spare points
             if (progressionManagerClient != null)
             {
-                Game.Progression.LevellingData.ProgressedCommander progressedCommander = null;
+                Game.Progression.LevellingData.LevellingCommanderProgressionInfo progressedCommander = null;
                 if (progressionManagerClient.GetLevellingDataCommander(out progressedCommander))
                 {
                     int availableNotUsedStatPoints = progressedCommander.GetAvailableStatPoints();
@@ -200,7 +203,7 @@ public class UITuning : TUUIBaseScene
         bool outOfPoints = false;
         ProgressionManagerClient progressionManagerClient = netUser.GetComponent<ProgressionManagerClient>();
 
-        Game.Progression.LevellingData.ProgressedCommander progressedCommander = null;
+        Game.Progression.LevellingData.LevellingCommanderProgressionInfo progressedCommander = null;
         if (progressionManagerClient.GetLevellingDataCommander(out progressedCommander))
         {
             int availablePoints = progressedCommander.GetAvailableStatPoints();
