@@ -7,6 +7,17 @@ using UnityEngine;
 /// </summary>
 public class ActionPermissionComponent : uLink.MonoBehaviour
 {
+	/// <summary>Why the local player may not interact with another player (a flag each).</summary>
+	[Flags]
+	public enum ActionPermission
+	{
+		BLOCKED_BY_MATCHMAKING = 1
+	}
+	/// <summary>The same action, as another player's proxy reports it.</summary>
+	[Flags]
+	public enum ProxyActionPermission
+	{
+	}
 	private Ciu actionPermissions;
 	private void Start()
 	{

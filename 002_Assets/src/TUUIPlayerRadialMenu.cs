@@ -201,7 +201,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
         
         selections.Add (SetUpReportPlayerSelection(TUUISelectorHUD.ButtonPosition.L_RIGHT));
 
-        TUUIRoot.TUUIEvent_OpenSelectorSceneBypassingQueue openSelectorBypass = new TUUIRoot.TUUIEvent_OpenSelectorSceneBypassingQueue ();
+        AddSelectorHUDMessage openSelectorBypass = new AddSelectorHUDMessage ();
 
         openSelectorBypass.selections = selections;
         

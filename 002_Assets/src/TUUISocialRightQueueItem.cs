@@ -1,5 +1,10 @@
 using Logging;
 using System;
+using TUUIShowToastPopupData = Assets.Scripts.Game.Events.Systems.Cdib;
+using TUUIHideToastPopupData = Assets.Scripts.Game.Events.Systems.Cehb;
+using MatchmakingFSM = TextLookup;
+using TextKey = LocalizedString;
+using GameModeClient = Cln;
 using UnityEngine;
 
 public class TUUISocialRightQueueItem : MonoBehaviour

@@ -6,7 +6,9 @@ using System.Text;
 using UnityEngine;
 using AnimationOrTween;
 using ClientServices = IGameUI;
-using ChannelType = SysMsgType;
+using ChannelType = Cbt;
+using ShowToastEvent = Assets.Scripts.Game.Events.Systems.Caib;
+using GroupingUser = GroupingUserClient;
 
 /// <summary>
 /// Social panel with three friend sections (invites, online, offline) and one ignore section. Rows
@@ -727,7 +729,7 @@ public class UIFriendsList : MonoBehaviour {
         if (friendsListPanel != (UIPanel) null && friendsListPanel.gameObject.activeSelf && !this.friendsListTable.transform.GetChild(1).GetComponent<UIFriendsListSection>().folded) {
             // Group invite is turned off when there is no grouping user, when the friend is
             // already in the player's group, or when the action is not permitted.
-            if (ClientServices.GetGroupingUser() == (GroupingUser)null || ClientServices.GetGroupingUser().IsInGroupWith(onlineFriend.displayName.ToNormalisedDisplayName()) || !this._actionPermissionsComponent.CheckActionAllowed<LobbyGroupedToGroupedInvite.Request>()) {
+            if (ClientServices.GetGroupingUser() == (GroupingUser)null || ClientServices.GetGroupingUser().IsInGroupWith(DisplayNameValidator.ToNormalisedDisplayName(onlineFriend.displayName)) || !this._actionPermissionsComponent.CheckActionAllowed<LobbyGroupedToGroupedInvite.Request>()) {
                 DataBindingManager.instance.SetValue<bool>("UIFriendsList." + onlineFriend.displayName + ".GroupInviteButtonActive", false);
             }
             else {
@@ -866,7 +868,7 @@ public class UIFriendsList : MonoBehaviour {
             this.FriendDataComponent.RejectFriendInvite(invite);
         }
         // Closes any toast still showing this invite. The key uses the normalised display name.
-        EventDispatcher.instance.DispatchEvent(new HideToastEvent(){toastType = TUUIToastPopUp.ToastType.friendInvite, inviter = invite.displayName.ToNormalisedDisplayName()}, true);
+        EventDispatcher.instance.DispatchEvent(new HideToastEvent(){toastType = TUUIToastPopUp.ToastType.friendInvite, inviter = DisplayNameValidator.ToNormalisedDisplayName(invite.displayName)}, true);
     }
 
     void HandleInviteResponse(SendFriendInviteResponse response, string name, bool sendInputResponseText) {

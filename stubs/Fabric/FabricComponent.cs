@@ -325,7 +325,7 @@ namespace Fabric
         }
 
         /// <summary>Stops one instance, or every top-level instance when it is null; stopNow skips the fade-out.</summary>
-        public void Stop(ComponentInstance instance, bool stopNow)
+        public void Stop(ComponentInstance instance, bool stopNow = false)
         {
             foreach (ComponentInstance each in instance == null ? currentInstances.ToArray() : new[] { instance })
             {

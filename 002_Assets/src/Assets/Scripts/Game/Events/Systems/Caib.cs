@@ -1,3 +1,4 @@
+global using TUEventFriendListInviteToastPopUp = Assets.Scripts.Game.Events.Systems.Caib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

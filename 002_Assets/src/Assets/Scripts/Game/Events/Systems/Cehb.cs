@@ -1,3 +1,4 @@
+global using HideToastEvent = Assets.Scripts.Game.Events.Systems.Cehb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
