@@ -1,8 +1,8 @@
+global using StatWidgetTooltips = HangarLogicHandler;
 global using GarageHelper = HangarLogicHandler;
 global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
 global using Cpkb = HangarLogicHandler;
-global using StatWidgetTooltips = HangarLogicHandler;
 using TutorialStage = TutorialSequence.HangarProgress;
 using UnityEngine;
 using System;
