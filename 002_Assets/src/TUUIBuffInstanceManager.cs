@@ -1,4 +1,3 @@
-using ModuleInfo = BuffDataCollection;
 using GameClient = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;

@@ -201,7 +201,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
         
         selections.Add (SetUpReportPlayerSelection(TUUISelectorHUD.ButtonPosition.L_RIGHT));
 
-        AddSelectorHUDMessage openSelectorBypass = new AddSelectorHUDMessage ();
+        TUUIRoot.TUUIEvent_OpenSelectorSceneBypassingQueue openSelectorBypass = new TUUIRoot.TUUIEvent_OpenSelectorSceneBypassingQueue ();
 
         openSelectorBypass.selections = selections;
         

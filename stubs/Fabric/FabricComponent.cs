@@ -335,8 +335,8 @@ namespace Fabric
             }
         }
 
-        /// <summary>Stops one instance, or every top-level instance when it is null; stopNow skips the fade-out.</summary>
-        public void Stop(ComponentInstance instance, bool stopNow = false)
+        /// <summary>As Stop(instance); stopNow skips the fade-out.</summary>
+        public void Stop(ComponentInstance instance, bool stopNow)
         {
             foreach (ComponentInstance each in instance == null ? currentInstances.ToArray() : new[] { instance })
             {
