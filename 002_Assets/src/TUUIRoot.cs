@@ -5,6 +5,7 @@ using System.Linq;
 using Logging;
 using UnityEngine;
 using NetworkUser = IGameUI;
+using GameModeMusic = GameModeAudio;
 
 public class TUUIRoot : UIRoot
 {
@@ -183,10 +184,16 @@ public class TUUIRoot : UIRoot
         public bool bCloseImmediately;
     }
 
-    /// <summary>The end-of-game timer ran out and the results screen goes on.</summary>
-    public class TUUIEvent_OnEndOfGameTimerEnded : GameEvent
-    {
-    }
+    // The screens' names for bus events declared elsewhere: each is its twin, so the twin's
+    // listeners receive it.
+    public class TUUIEvent_DeployBot : Assets.Scripts.Game.Events.Systems.Cqgb { }
+
+    public class TUUIEvent_SwitchGameMode : Assets.Scripts.Game.Events.Systems.Cbgb { }
+
+    public class TUUIEvent_OpenSelectorSceneBypassingQueue : Assets.Scripts.Game.Events.HUD.NPC.Cdfb { }
+
+    // Sent when the end-of-game timer runs out.
+    public class TUUIEvent_OnEndOfGameTimerEnded : GameEvent { }
 
     #endregion
 
