@@ -211,7 +211,7 @@ public partial class ModuleController : MonoBehaviour
                          ++effectsApplied;
                     }
                }
-               else if ( effectState.m_Effect.m_Affector == ModuleEffect.Affector.Self )
+               else if ( effectState.m_Effect.m_Affector == ModuleEffect.Affector.User )
                {
                     ProcessEffectWork( effectState );
                     ++effectsApplied;

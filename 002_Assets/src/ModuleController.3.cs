@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Logging;
 using UnityEngine;
 using uLink;
+using Module = ModuleData;
 
 public partial class ModuleController : UnityEngine.MonoBehaviour
 {
@@ -124,10 +125,10 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
                 bWeaponIndexRestriction = true;
             }
 
-            // None and Current never fail this block. Melee, Ranged and Indirect are compared
+            // All and Current never fail this block. Melee, Ranged and Indirect are compared
             // against a category derived from the held weapon. Tagged is handled in the else
             // branch below.
-            if (effectState.m_Effect.m_VFXCategoryData.m_WeaponRestriction.m_WeaponType != ModuleEffect.WeaponType.None && effectState.m_Effect.m_VFXCategoryData.m_WeaponRestriction.m_WeaponType != ModuleEffect.WeaponType.Current && effectState.m_Effect.m_VFXCategoryData.m_WeaponRestriction.m_WeaponType != ModuleEffect.WeaponType.Tagged)
+            if (effectState.m_Effect.m_VFXCategoryData.m_WeaponRestriction.m_WeaponType != ModuleEffect.WeaponType.All && effectState.m_Effect.m_VFXCategoryData.m_WeaponRestriction.m_WeaponType != ModuleEffect.WeaponType.Current && effectState.m_Effect.m_VFXCategoryData.m_WeaponRestriction.m_WeaponType != ModuleEffect.WeaponType.Tagged)
             {
                 // No current weapon data means the weapon category cannot be derived, so the
                 // restriction counts as failed.
@@ -146,9 +147,8 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
                     return;
                 }
 
-                // Starts as All, which stays in place for weapon types not listed below. An All
-                // restriction is not excluded by the check above, so it matches only when the
-                // weapon falls outside every listed case.
+                // Starts as All, which stays in place for weapon types not listed below; no
+                // restriction that reaches here is All, so such a weapon never matches.
                 ModuleEffect.WeaponType wt = ModuleEffect.WeaponType.All;
                 switch (m_WeaponControl.m_CurrentWeaponData.m_WeaponType)
                 {

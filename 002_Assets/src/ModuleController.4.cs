@@ -18,17 +18,17 @@ public partial class ModuleController : MonoBehaviour {
 			case ModuleEffect.Affector.Source:
 				l_Target = in_EffectState.m_Source;
 				break;
-			// Target is the only effect-state object checked for null here; User and Source are
-			// used as they are.
+			// Target, from this controller's m_Target, is checked for null here; User and Source
+			// are used as they are.
 			case ModuleEffect.Affector.Target:
-				if (in_EffectState.m_Target == null)
+				if (m_Target == null)
 				{
 					Logger.Error( GameLog.MODULES, "OverrideMaterialShaderTint type is: " +  in_Type.ToString() + " and m_Affector is target, but target is null" );
 					return;
 				}
 				else
 				{
-					l_Target = in_EffectState.m_Target;
+					l_Target = m_Target;
 				}
 				break;
 			// Attacker comes from this controller's own m_Attacker field, not from the effect

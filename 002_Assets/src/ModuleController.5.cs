@@ -1,6 +1,7 @@
 using Logging;
 using uLink;
 using UnityEngine;
+using jUObject = Cpf;
 
 public partial class ModuleController : UnityEngine.MonoBehaviour
 {
@@ -260,7 +261,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 							// named child always wins over the offset.
 							if( a.m_Effect.m_AreaCategoryData.m_Offset != Vector3.zero )
 							{
-								if( a.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Local )
+								if( a.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Relative )
 								{
 									Quaternion adjust = a.m_UserModuleController.GetAimAdjust();
 									// A local offset is aim-relative on the horizontal axes but

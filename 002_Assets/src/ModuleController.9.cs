@@ -141,7 +141,7 @@ public partial class ModuleController : MonoBehaviour {
             // is taken from m_Effects.Count, so both reflect the list after removals.
             ProcessRemoveList();
             int hitmarksBefore = 0;
-            if (group.m_Hitmark != Hitmark.none) {
+            if (group.m_Hitmark != ModuleEffectGroup.ModuleHitmark.None) {
                 hitmarksBefore = CountHitmarksPresentInEffects(group.m_Hitmark);
             }
             // The cursor into areaPositions is per group and moves only when an entry is consumed,
@@ -318,7 +318,7 @@ public partial class ModuleController : MonoBehaviour {
                             if (useFallback) {
                                 areaPosition = m_Target.transform.position;
                                 if (state.m_Effect.m_AreaCategoryData.m_Offset != Vector3.zero) {
-                                    if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaOffsetType.LocalSpace) {
+                                    if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Relative) {
                                         Quaternion aim = Quaternion.identity;
                                         // With an aim from the target's controller, forward and
                                         // right come from the aim and up from the target's
@@ -391,7 +391,7 @@ public partial class ModuleController : MonoBehaviour {
                         if (useFallback && state.m_Effect.m_AreaCategoryData.m_Offset != Vector3.zero) {
                             // Both branches add the raw offset, so LocalSpace and world offsets
                             // behave the same for this anchor.
-                            if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaOffsetType.LocalSpace) {
+                            if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Relative) {
                                 areaPosition += state.m_Effect.m_AreaCategoryData.m_Offset;
                             } else {
                                 areaPosition += state.m_Effect.m_AreaCategoryData.m_Offset;
@@ -441,7 +441,7 @@ public partial class ModuleController : MonoBehaviour {
                             areaPositionIndex++;
                         }
                         if (useFallback && state.m_Effect.m_AreaCategoryData.m_Offset != Vector3.zero) {
-                            if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaOffsetType.LocalSpace) {
+                            if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Relative) {
                                 Quaternion aim = GetAimAdjust();
                                 areaPosition += (aim * Vector3.forward) * state.m_Effect.m_AreaCategoryData.m_Offset.z;
                                 areaPosition += gameObject.transform.up * state.m_Effect.m_AreaCategoryData.m_Offset.y;
@@ -492,7 +492,7 @@ public partial class ModuleController : MonoBehaviour {
                         // when the offset is zero.
                         if (useFallback) {
                             if (state.m_Effect.m_AreaCategoryData.m_Offset != Vector3.zero) {
-                                if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaOffsetType.LocalSpace) {
+                                if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Relative) {
                                     Quaternion aim = GetAimAdjust();
                                     areaPosition += (aim * Vector3.forward) * state.m_Effect.m_AreaCategoryData.m_Offset.z;
                                     areaPosition += gameObject.transform.up * state.m_Effect.m_AreaCategoryData.m_Offset.y;
@@ -560,7 +560,7 @@ public partial class ModuleController : MonoBehaviour {
                             areaPositionIndex++;
                         }
                         if (useFallback && state.m_Effect.m_AreaCategoryData.m_Offset != Vector3.zero) {
-                            if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaOffsetType.LocalSpace) {
+                            if (state.m_Effect.m_AreaCategoryData.m_OffsetType == ModuleEffect.AreaCategory.OffsetType.Relative) {
                                 Quaternion aim = Quaternion.identity;
                                 if (state.m_SourceModuleController) {
                                     aim = state.m_SourceModuleController.GetAimAdjust();
@@ -654,7 +654,7 @@ public partial class ModuleController : MonoBehaviour {
             }
             // A hitmark is shown only when this group raised the count of matching hitmarks, and
             // never from an area controller.
-            if (group.m_Hitmark != Hitmark.none && hitmarksBefore < CountHitmarksPresentInEffects(group.m_Hitmark) && !m_IsArea) {
+            if (group.m_Hitmark != ModuleEffectGroup.ModuleHitmark.None && hitmarksBefore < CountHitmarksPresentInEffects(group.m_Hitmark) && !m_IsArea) {
                 NetworkUserClient ownerUser = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
                 ModuleController ownerModuleController = ownerUser.networkView.gameObject.GetComponentInChildren<ModuleController>();
                 if (ownerModuleController) {

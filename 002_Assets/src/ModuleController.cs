@@ -2,6 +2,7 @@ using Logging;
 using UnityEngine;
 using System.Collections.Generic;
 using NetworkView = uLink.NetworkView;
+using MissileProperties = ProjectileTargetListenerData;
 
 public partial class ModuleController : MonoBehaviour
 {

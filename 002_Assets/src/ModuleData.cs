@@ -125,6 +125,12 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
         Simultaneous
     }
 
+    /// <summary>Loading layers of a module's assets: its VFX prefabs come with the client layer.</summary>
+    public static class LoadPhase
+    {
+        public const int NonCritical = AssetGroups.Client;
+    }
+
     [CatalogueRequiredThing]
     public int m_BuffIcon;
     [CatalogueRequiredThing]
