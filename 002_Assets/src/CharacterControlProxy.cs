@@ -364,8 +364,8 @@ public class CharacterControlProxy: PlayerControl
 					// plays.
 					for( int layerIndex = AnimationData.NUM_ANIMATION_LAYERS - 1; layerIndex >= 0; --layerIndex )
 					{
-						// Skip gun over shoulder animation layer
-						if (layerIndex == (int)AnimationData.AnimLayer.GunOverShoulder )
+						// Skip the transformation panels layer (named gun over shoulder before)
+						if (layerIndex == (int)AnimationData.AnimLayers.TransformationPanels )
 						{
 							continue;
 						}
@@ -399,7 +399,7 @@ public class CharacterControlProxy: PlayerControl
 						// Control weights by animation type
 						float weight = -1.0f;
 						// Ignore weight on first animation pose, otherwise it will play the fire animation if the player is looking down
-						if( layerIndex == (int)AnimationData.AnimLayer.UpperBody && animationData != null )
+						if( layerIndex == (int)AnimationData.AnimLayers.UpperBody && animationData != null )
 						{
 							// Felt a blend time is required between variance in the animations (as is done when determining locally what to play)
 							if( animationData.IsAimAnim() || animationData.IsRecoilAnim() )
@@ -432,15 +432,15 @@ public class CharacterControlProxy: PlayerControl
 					m_UpperBodyAnimWeight = Mathf.Min(m_UpperBodyAnimWeight + Time.deltaTime * 2.0f, 1.0f);
 				}
 
-				GetRobotAnimationController().SetAnimWeightOnLayer((int)AnimationData.AnimLayer.UpperBody, m_UpperBodyAnimWeight);
+				GetRobotAnimationController().SetAnimWeightOnLayer((int)AnimationData.AnimLayers.UpperBody, m_UpperBodyAnimWeight);
 			}
 		}
 
 		// The handlers are checked after the received animations are applied, so a proxy fall
 		// chain can start on the same frame.
-		HandleAnimation((int)AnimationData.AnimLayer.LowerBody);
-		HandleAnimation((int)AnimationData.AnimLayer.UpperChest);
-		HandleAnimation((int)AnimationData.AnimLayer.GunOverShoulder);
+		HandleAnimation((int)AnimationData.AnimLayers.FullBody);
+		HandleAnimation((int)AnimationData.AnimLayers.Additive);
+		HandleAnimation((int)AnimationData.AnimLayers.TransformationPanels);
 
 		UpdateRunSpeed();
     }
@@ -687,7 +687,7 @@ public class CharacterControlProxy: PlayerControl
 			m_WeaponControlProxy.ForceRemoveWeapon();
 		}
 
-		m_AnimationController[RigIndex()].StopAnimOnLayer( (int)AnimationData.AnimLayer.UpperBody );
+		m_AnimationController[RigIndex()].StopAnimOnLayer( (int)AnimationData.AnimLayers.UpperBody );
 	}
 
 	private void InitiateTransform()
@@ -1109,7 +1109,7 @@ public class CharacterControlProxy: PlayerControl
 			return;
 
 		// If we're mid-air (fall anim is mostly active), switch to fast-fall.
-		if (GetRobotAnimationController().GetAnimWeightOnLayer((int)AnimationData.AnimLayer.LowerBody) > 0.9f)
+		if (GetRobotAnimationController().GetAnimWeightOnLayer((int)AnimationData.AnimLayers.FullBody) > 0.9f)
 		{
 			GetRobotAnimationController().PlayAnim(GetWeaponSpecificAnimName("FastFall"), -1.0f);
 		}
