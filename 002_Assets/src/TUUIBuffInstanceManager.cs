@@ -1,3 +1,4 @@
+using GameClient = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 
