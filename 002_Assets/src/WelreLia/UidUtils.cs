@@ -10,6 +10,18 @@ namespace WelreLia
 	// This class provides a list of utility methods to work with UIDs and their respective UID sections.
 	public class UidUtils
 	{
+		/// <summary>A target id sent by the server, resolved to the networked object it names (null when none does).</summary>
+		public struct ResolvedFnTu
+		{
+			public readonly UnityEngine.GameObject m_Target;
+
+			public ResolvedFnTu(FnTu id)
+			{
+				uLink.NetworkView view = uLink.NetworkView.Find(new uLink.NetworkViewID(id));
+				m_Target = view != null ? view.gameObject : null;
+			}
+		}
+
 		#region //constants
 		/// <summary>
 		/// UID layout: bits 28-31 are the group, bits 17-27 (11 bits) are the section, and bits
