@@ -10,15 +10,11 @@ namespace WelreLia
 	// This class provides a list of utility methods to work with UIDs and their respective UID sections.
 	public class UidUtils
 	{
-		/// <summary>A target id sent by the server, resolved to the networked object it names (null when none does).</summary>
-		public struct ResolvedFnTu
+		/// <summary>The target a server sends with a projectile (RPC homing info), resolved to its object.</summary>
+		public class ResolvedFnTu : ProjectileTargetListenerData
 		{
-			public readonly UnityEngine.GameObject m_Target;
-
-			public ResolvedFnTu(FnTu id)
+			public ResolvedFnTu(FnTu id) : base(id)
 			{
-				uLink.NetworkView view = uLink.NetworkView.Find(new uLink.NetworkViewID(id));
-				m_Target = view != null ? view.gameObject : null;
 			}
 		}
 
