@@ -1,7 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -22,7 +21,7 @@ public class PatcherTests
         server.Prefixes.Add(address + "/");
         server.Start();
         string asked = null;
-        Task.Run(() =>
+        System.Threading.Tasks.Task.Run(() =>
         {
             while (server.IsListening)
             {

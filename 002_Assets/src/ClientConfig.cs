@@ -12,6 +12,7 @@ public class ClientConfig
     public string CrashDumpAddress;
     public string WebCdnAddress;
     
+    [XmlIgnore]
     public bool ValidFileExists { get; private set; }
 
     public bool HasLobbyHost

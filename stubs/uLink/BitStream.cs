@@ -40,7 +40,7 @@ namespace uLink
         public bool isEOF { get { return readPosition >= length; } }
 
         /// <summary>The bytes written so far.</summary>
-        internal byte[] GetDataByteArray()
+        public byte[] GetDataByteArray()
         {
             byte[] result = new byte[length];
             Buffer.BlockCopy(buffer, 0, result, 0, length);
