@@ -29,6 +29,7 @@ public class AccountTests
             typeof(SignUpPanel).GetField(field[0], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, field[1]);
         typeof(SignUpPanel).GetMethod("Submit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
         EngineHost.RunUntil(() => (bool)typeof(SignUpPanel).GetField("done", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel), 15);
+        typeof(SignUpPanel).GetMethod("Close", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);   // the player's OK
     }
 
     [Fact]

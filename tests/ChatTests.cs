@@ -10,7 +10,9 @@ public class ChatTests
     [Fact]
     public void AMutedCharactersLineIsRefusedWithTheMuteNotice()
     {
-        EngineHost.Reset();
+        Assert.NotNull(TestGame.Folder);
+        // No client is logging in here: drop what earlier logins left waiting for the network user.
+        typeof(NetworkUserSingleton).GetField("OnNetworkUserReady", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, null);
         GameObject user = new GameObject("user");
         NetworkUserClient client = user.AddComponent<NetworkUserClient>();
         NetworkUserClientState state = user.AddComponent<NetworkUserClientState>();
@@ -27,5 +29,8 @@ public class ChatTests
         string[] lines = chat.GetMessages().Select(m => m.text).ToArray();
         Assert.Contains("You are muted for 30 more minutes.", lines);
         Assert.DoesNotContain(lines, l => l.Contains("hello there"));
+        RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser = null;
+        UnityEngine.Object.Destroy(user);
+        UnityEngine.Object.Destroy(window.gameObject);
     }
 }

@@ -67,6 +67,7 @@ public class ClientApplicationTests
         finally
         {
             uLink.Network.Disconnect();
+            uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
             Object.Destroy(app.gameObject);
         }
     }

@@ -16,25 +16,23 @@ public class LoginPanelTests
     [Fact]
     public void LoginPanelLogsInARegisteredAccountAndShowsTheRefusalOfAWrongPassword()
     {
-        string game = Path.Combine(Path.GetTempPath(), "tfu-login-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(game);
-        using (ContentServer server = new ContentServer(FreePort(), Path.Combine(game, "content")))
-        {
-            server.Start();
-            EngineHost.Boot(game);
-            File.WriteAllText(Path.Combine(game, "tfu_mod.ini"),
-                "AccountServer = 127.0.0.1:" + server.Port + "\nServerAddress = 127.0.0.1:" + FreePort()
-                + "\nOriginalLoginScreen = false\nFaction = DECEPTICON\n");
-            Config.Load();
-            File.WriteAllText(Path.Combine(server.Folder, "accounts.txt"),
-                "pilot@example.com\t" + AccountClient.Hash("pilot@example.com", "right password") + "\tPilot\t\n");
-            PlayerPrefs.SetString("loginEmail", "pilot@example.com");
+        Assert.NotNull(TestGame.Folder);
+        TestGame.Setting("AccountServer", "127.0.0.1:" + TestGame.Content.Port);
+        TestGame.Setting("OriginalLoginScreen", "false");
+        TestGame.Setting("Faction", "DECEPTICON");
+        File.AppendAllText(Path.Combine(TestGame.Content.Folder, "accounts.txt"),
+            "pilot@example.com\t" + AccountClient.Hash("pilot@example.com", "right password") + "\tPilot\t\n");
+        PlayerPrefs.SetString("loginEmail", "pilot@example.com");
 
-            GameObject client = new GameObject("ClientApplication");
-            client.AddComponent<MockLobbyService>();
-            ClientApplication app = client.AddComponent<ClientApplication>();
-            app.ShowLoginScreen();
-            LoginPanel panel = (LoginPanel)UnityEngine.Object.FindObjectOfType(typeof(LoginPanel));
+        GameObject client = new GameObject("ClientApplication");
+        client.SetActive(false);
+        client.AddComponent<MockLobbyService>();
+        ClientApplication app = client.AddComponent<ClientApplication>();
+        client.SetActive(true);
+        EngineHost.Frame();
+        LoginPanel panel = (LoginPanel)UnityEngine.Object.FindObjectOfType(typeof(LoginPanel));
+        try
+        {
             Assert.NotNull(panel);
 
             LogIn(panel, "wrong password");
@@ -44,6 +42,13 @@ public class LoginPanelTests
             LogIn(panel, "right password");
             Assert.False(panel.enabled);
             Assert.Equal(ClientApplication.ClientState.CHANGE_SERVER, app.CurrentState);
+        }
+        finally
+        {
+            TestGame.Setting("OriginalLoginScreen", "true");
+            uLink.Network.Disconnect();
+            uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
+            UnityEngine.Object.Destroy(client);
         }
     }
 
@@ -61,14 +66,5 @@ public class LoginPanelTests
     private static object Field(object o, string name)
     {
         return typeof(AccountWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-    }
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 }

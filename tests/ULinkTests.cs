@@ -11,8 +11,7 @@ public class ULinkTests
     {
         string folder = Path.Combine(Path.GetTempPath(), "ulink-tests-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
-        EngineHost.Reset();
-        EngineHost.Boot(folder);
+        Assert.NotNull(TestGame.Folder);
         string ini = Path.Combine(folder, "tfu_mod.ini");
         File.WriteAllText(ini, "[client]\nServerAddress = 127.0.0.1:7001\n[server]\nServerPort = 0\nGameMode = " + gameMode + "\n");
         GameServer.Server server = GameServer.Server.FromIni(ini);
@@ -51,6 +50,7 @@ public class ULinkTests
         }
         finally
         {
+            Object.Destroy(GameObject.Find("net"));
             uLink.Network.Disconnect();
             server.Stop();
         }
@@ -82,6 +82,8 @@ public class ULinkTests
         }
         finally
         {
+            Object.Destroy(GameObject.Find("leader"));
+            Object.Destroy(GameObject.Find("member"));
             uLink.Network.Disconnect();
             server.Stop();
         }
