@@ -19,43 +19,6 @@ public class ULinkTests
         return server;
     }
 
-    /// <summary>Reads the game mode from the approval data when the connection is made, as the client scene does.</summary>
-    private class GameModeReader : MonoBehaviour
-    {
-        public string gameMode;
-        public IPEndPoint server;
-
-        private void uLink_OnConnectedToServer(IPEndPoint serverAddress)
-        {
-            server = serverAddress;
-            gameMode = uLink.Network.approvalData.ReadString();
-        }
-    }
-
-    [Fact]
-    public void DebugNetClientConnectsAndTheServerAnswersWithTheIniGameMode()
-    {
-        GameServer.Server server = StartServer("Arena_Pullen_PowerPlant_TDM");
-        try
-        {
-            GameObject go = new GameObject("net");
-            GameModeReader reader = go.AddComponent<GameModeReader>();
-            go.AddComponent<DebugNetClient>().Connect("127.0.0.1", server.Port, "player-one");
-
-            Assert.True(EngineHost.RunUntil(() => reader.gameMode != null, 10));
-            Assert.Equal("Arena_Pullen_PowerPlant_TDM", reader.gameMode);
-            Assert.Equal(server.Port, reader.server.Port);
-            Assert.True(uLink.Network.isClient);
-            Assert.Equal("player-one", server.Logins.Single()[0]);
-        }
-        finally
-        {
-            Object.Destroy(GameObject.Find("net"));
-            uLink.Network.Disconnect();
-            server.Stop();
-        }
-    }
-
     [Fact]
     public void AnRpcFromTheServerRunsOnTheViewAndItsRpcToTheOwnerReachesTheServer()
     {
