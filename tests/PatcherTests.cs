@@ -35,11 +35,9 @@ public class PatcherTests
 
         try
         {
-            // What the player's build and the patcher scene bring: the build data asset, the CDN
-            // address, and the screen's object with its labels, bar, buttons and popup.
-            BuildData build = ScriptableObject.CreateInstance<BuildData>();
-            build.BuildRevision = 1200;
-            typeof(ClientLoader).GetProperty("ClientBuildData").SetValue(loader, build);
+            // What the patcher scene brings: the screen's object with its labels, bar, buttons and popup;
+            // the CDN address is the update server's.
+            string cdn = loader.clientParameters.gameCdnAddress;
             loader.clientParameters.gameCdnAddress = address;
             loader.clientParameters.gameCdnUrlSigningPassPhrase = null;
 
@@ -57,9 +55,11 @@ public class PatcherTests
             screen.SetActive(true);
 
             Assert.True(EngineHost.RunUntil(() => ui.PlayButton.isEnabled, 15));
-            Assert.Equal("/update/1200/platform/" + loader.GetPatchingPlatform(), asked);
+            Assert.Equal("/update/" + loader.GetBuildRevision() + "/platform/" + loader.GetPatchingPlatform(), asked);
             Assert.Equal("Version up to date. Press PLAY to start", ui.StatusDetailsLabel.text);
             Assert.False(ui.InteractionPopup.activeSelf);
+            loader.clientParameters.gameCdnAddress = cdn;
+            Object.Destroy(screen);
         }
         finally
         {
