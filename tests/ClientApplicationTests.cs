@@ -69,6 +69,7 @@ public class ClientApplicationTests
             uLink.Network.Disconnect();
             uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
             Object.Destroy(app.gameObject);
+            EngineHost.RunUntil(() => false, 0.5);   // the level loads it asked for finish here, not in the next test
         }
     }
 }

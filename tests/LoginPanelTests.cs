@@ -49,6 +49,7 @@ public class LoginPanelTests
             uLink.Network.Disconnect();
             uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
             UnityEngine.Object.Destroy(client);
+            EngineHost.RunUntil(() => false, 0.5);   // the level loads it asked for finish here, not in the next test
         }
     }
 

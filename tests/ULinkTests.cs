@@ -31,7 +31,7 @@ public class ULinkTests
             GameObject member = new GameObject("member");
             member.AddComponent<uLink.NetworkView>()._manualViewID = 11;
             uLink.Network.Connect("127.0.0.1", server.Port, "", "player-one");
-            Assert.True(EngineHost.RunUntil(() => uLink.Network.isClient, 10));
+            Assert.True(EngineHost.RunUntil(() => uLink.Network.isClient && server.Logins.Length > 0, 10));
 
             uLink.NetworkViewID target = new uLink.NetworkViewID(42);
             server.SendRPC(10, "SentGroupingLeaderTargetMark", "skull", new[] { new uLink.NetworkViewID(11) }, target);
