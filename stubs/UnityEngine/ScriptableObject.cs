@@ -8,11 +8,8 @@ namespace UnityEngine
     {
         public static ScriptableObject CreateInstance(string className)
         {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = asm.GetType(className, false);
-                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-            }
+            Type t = EngineHost.FindType(className);
+            if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
             Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
             return null;
         }
