@@ -18,17 +18,6 @@ public class ClientApplicationTests
             })).Result.EnsureSuccessStatusCode();
     }
 
-    static ClientApplication LoadClientScene()
-    {
-        GameObject scene = new GameObject("ClientApplication");
-        scene.SetActive(false);
-        scene.AddComponent<MockLobbyService>();
-        ClientApplication app = scene.AddComponent<ClientApplication>();
-        scene.SetActive(true);
-        EngineHost.RunUntil(() => app.CurrentState == ClientApplication.ClientState.LOGIN_SCREEN, 5);
-        return app;
-    }
-
     static void SignIn(string email, string password)
     {
         GameObject screen = new GameObject("UILogin");
@@ -49,7 +38,8 @@ public class ClientApplicationTests
         Assert.NotNull(TestGame.Folder);
         TestGame.Setting("AccountServer", "127.0.0.1:" + TestGame.Content.Port);
         Register("driver@test.example", "secret-1");
-        ClientApplication app = LoadClientScene();
+        ClientApplication app = TestGame.LoadClientScene();
+        EngineHost.RunUntil(() => app.CurrentState == ClientApplication.ClientState.LOGIN_SCREEN, 5);
         try
         {
             SignIn("driver@test.example", "wrong-one");
@@ -66,10 +56,7 @@ public class ClientApplicationTests
         }
         finally
         {
-            uLink.Network.Disconnect();
-            uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
-            Object.Destroy(app.gameObject);
-            EngineHost.RunUntil(() => false, 0.5);   // the level loads it asked for finish here, not in the next test
+            TestGame.UnloadClientScene(app);
         }
     }
 }

@@ -24,12 +24,7 @@ public class LoginPanelTests
             "pilot@example.com\t" + AccountClient.Hash("pilot@example.com", "right password") + "\tPilot\t\n");
         PlayerPrefs.SetString("loginEmail", "pilot@example.com");
 
-        GameObject client = new GameObject("ClientApplication");
-        client.SetActive(false);
-        client.AddComponent<MockLobbyService>();
-        ClientApplication app = client.AddComponent<ClientApplication>();
-        client.SetActive(true);
-        EngineHost.Frame();
+        ClientApplication app = TestGame.LoadClientScene();
         LoginPanel panel = (LoginPanel)UnityEngine.Object.FindObjectOfType(typeof(LoginPanel));
         try
         {
@@ -46,10 +41,7 @@ public class LoginPanelTests
         finally
         {
             TestGame.Setting("OriginalLoginScreen", "true");
-            uLink.Network.Disconnect();
-            uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
-            UnityEngine.Object.Destroy(client);
-            EngineHost.RunUntil(() => false, 0.5);   // the level loads it asked for finish here, not in the next test
+            TestGame.UnloadClientScene(app);
         }
     }
 

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -13,10 +12,7 @@ public class PatcherTests
         ClientLoader loader = ClientLoader.Instance;
 
         // The update server: every check answered "no update" (204).
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        string address = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
-        port.Stop();
+        string address = "http://127.0.0.1:" + TestGame.FreePort();
         var server = new HttpListener();
         server.Prefixes.Add(address + "/");
         server.Start();

@@ -51,7 +51,28 @@ public static class TestGame
         TFUMod.Config.Load();
     }
 
-    static int FreePort()
+    /// <summary>The client scene's object as the loaded scene holds it: ClientApplication beside the mock lobby.</summary>
+    public static ClientApplication LoadClientScene()
+    {
+        GameObject scene = new GameObject("ClientApplication");
+        scene.SetActive(false);
+        scene.AddComponent<MockLobbyService>();
+        ClientApplication app = scene.AddComponent<ClientApplication>();
+        scene.SetActive(true);
+        EngineHost.Frame();
+        return app;
+    }
+
+    /// <summary>Leaves the client scene: disconnects, and lets the level loads it asked for finish here, not in the next test.</summary>
+    public static void UnloadClientScene(ClientApplication app)
+    {
+        uLink.Network.Disconnect();
+        uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
+        UnityEngine.Object.Destroy(app.gameObject);
+        EngineHost.RunUntil(() => false, 0.5);
+    }
+
+    public static int FreePort()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
