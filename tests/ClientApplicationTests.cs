@@ -53,6 +53,13 @@ public class ClientApplicationTests
             Assert.True(EngineHost.RunUntil(() => app.CurrentGameMode != null && EngineHost.LoadedLevels.Contains("Empty"), 15));
             Assert.Equal("driver@test.example", TestGame.Game.Logins.Last()[0]);
             Assert.Equal(GameServer.Server.DefaultGameMode, app.CurrentGameMode.name);
+            Assert.Same(app, ClientApplication.instance);
+            Assert.Equal(ClientApplication.ClientState.LOADING_GAME_MODE, app.CurrentState);
+
+            // The map's scene as its bundle would load it: the client enters the game through its own OnLevelWasLoaded.
+            Application.LoadLevel(app.CurrentGameMode.map.sceneName);
+            Assert.True(EngineHost.RunUntil(() => app.CurrentState == ClientApplication.ClientState.IN_GAME, 10));
+            Assert.True(uLink.Network.isMessageQueueRunning);
         }
         finally
         {

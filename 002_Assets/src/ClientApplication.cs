@@ -71,12 +71,13 @@ public class ClientApplication : uLink.MonoBehaviour
   public string DeviceUniqueIdentifier { get; private set; }
 
   /// <summary>
-  /// The client scene's object: it becomes the instance, takes the lobby service on its own object,
+  /// The client scene's object, kept across level loads: it becomes the instance, takes the lobby service on its own object,
   /// handles its errors and shows its status on the development overlay.
   /// </summary>
   private void Awake()
   {
     _clientApplication = this;
+    DontDestroyOnLoad(gameObject);
     lobbyService = GetComponent<LobbyService>();
     onError = HandleError;
     developmentOverlay = gameObject.AddComponent<DevelopmentOverlay>();
