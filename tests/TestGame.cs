@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using PropertySystem;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -70,6 +74,153 @@ public static class TestGame
         uLink.Network.isMessageQueueRunning = true;   // the client scene paused it for its map load
         UnityEngine.Object.Destroy(app.gameObject);
         EngineHost.RunUntil(() => false, 0.5);
+    }
+
+    /// <summary>Registers an account on the content server, as the sign-up panel does.</summary>
+    public static void Register(string email, string password, string name)
+    {
+        using (HttpClient http = new HttpClient())
+            http.PostAsync("http://127.0.0.1:" + Content.Port + "/tfu/account/register", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                { "email", email }, { "pass", TFUMod.AccountClient.Hash(email, password) }, { "name", name }
+            })).Result.EnsureSuccessStatusCode();
+    }
+
+    /// <summary>Signs in on the login screen as a player would.</summary>
+    public static void SignIn(string email, string password)
+    {
+        GameObject screen = new GameObject("UILogin");
+        screen.SetActive(false);
+        UILogin login = screen.AddComponent<UILogin>();
+        login.ValidatedAccountObject = new GameObject("ValidatedAccount");
+        login.ServerIpObject = new GameObject("ServerIP");
+        screen.SetActive(true);
+        EngineHost.Frame();
+        TUUIDataStore.instance.SetValue<string>("Login.EmailAddress", email);
+        TUUIDataStore.instance.SetValue<string>("Login.Password", password);
+        login.SignIn();
+    }
+
+    // ---- the signed-in client, built once ----
+
+    /// <summary>The network user's view id, as the server gives it (its RPCs go to this view).</summary>
+    public const int UserViewID = 500;
+    static ClientApplication client;
+    static NetworkUserClient user;
+
+    /// <summary>The server's record of the signed-in character and account: SyncCharacter/SyncAccount send them.</summary>
+    public static CharacterData Character = new CharacterData();
+    public static AccountData Account = new AccountData();
+
+    /// <summary>The signed-in client's application, in game (see User).</summary>
+    public static ClientApplication Client { get { return User != null ? client : null; } }
+
+    /// <summary>
+    /// The signed-in client, built once: "Player" signs in on the login screen, picks the Autobots, enters the game
+    /// mode's map, and the network user arrives as the server instantiates it (a view the local player owns, with
+    /// its components), fed by the server's SyncAccount and SyncCharacter RPCs and readied by NetworkUserServerReady.
+    /// </summary>
+    public static NetworkUserClient User
+    {
+        get
+        {
+            if (user != null) return user;
+            Assert(Folder != null, "game folder");
+            Setting("AccountServer", "127.0.0.1:" + Content.Port);
+            Register("player@test.example", "secret-1", "Player");
+            client = LoadClientScene();
+            Assert(EngineHost.RunUntil(() => client.CurrentState == ClientApplication.ClientState.LOGIN_SCREEN, 5), "login screen");
+            SignIn("player@test.example", "secret-1");
+            Assert(EngineHost.RunUntil(() => client.CurrentState == ClientApplication.ClientState.FACTION_SELECT, 10), "faction select");
+            client.FactionSelect(Faction.AUTOBOT, () => { }, () => { });
+            Assert(EngineHost.RunUntil(() => client.CurrentGameMode != null && EngineHost.LoadedLevels.Contains("Empty"), 15), "game mode");
+            Application.LoadLevel(client.CurrentGameMode.map.sceneName);   // as the map's bundle would
+            Assert(EngineHost.RunUntil(() => client.CurrentState == ClientApplication.ClientState.IN_GAME, 10), "in game");
+
+            GameObject networkUser = new GameObject("NetworkUser");
+            networkUser.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(networkUser);
+            networkUser.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(UserViewID, uLink.Network.player);
+            foreach (string component in UserComponents) networkUser.AddComponent(component);
+            networkUser.SetActive(true);
+            EngineHost.Frame();
+            Character.faction = Faction.AUTOBOT;
+            SyncAccount(a => { });
+            SyncCharacter(c => { });
+            Game.SendRPC(UserViewID, "NetworkUserServerReady");
+            NetworkUserClient made = networkUser.GetComponent<NetworkUserClient>();
+            Assert(EngineHost.RunUntil(() => NetworkUserSingleton.instance.OwnerNetworkUser == made, 10), "network user ready");
+            user = made;
+            return user;
+        }
+    }
+
+    /// <summary>The network user's components, as its prefab holds them.</summary>
+    static readonly string[] UserComponents =
+    {
+        "NetworkUserClient", "NetworkUserClientState", "UserFactionProviderClient", "DisplayNameProviderClient",
+        "GroupingUserClient", "UserGameModeFilter", "UserMatchmakingComponentClient", "UserTransferClient",
+        "PrivateMessaging", "SystemMessaging", "GroupMessaging", "FactionMessaging", "InterFactionMessaging",
+        "ClientChallengeComponent", "ClientFriendListComponent", "ClientIgnoreListComponent", "ActionPermissionComponent",
+        "ProgressionManagerClient", "MTXProviderClient", "TUUIConnectorClient", "CombatTooltipsData",
+    };
+
+    /// <summary>The server changes the signed-in character and sends it (SyncCharacter); returns when the client has it.</summary>
+    public static void SyncCharacter(Action<CharacterData> change)
+    {
+        change(Character);
+        Sync("SyncCharacter", Character, () => NetworkUserClientState().Character);
+    }
+
+    /// <summary>The server changes the signed-in account and sends it (SyncAccount); returns when the client has it.</summary>
+    public static void SyncAccount(Action<AccountData> change)
+    {
+        change(Account);
+        Sync("SyncAccount", Account, () => NetworkUserClientState().Account);
+    }
+
+    static NetworkUserClientState NetworkUserClientState()
+    {
+        return GameObject.Find("NetworkUser").GetComponent<NetworkUserClientState>();
+    }
+
+    static void Sync(string rpc, IPropertyHolder data, Func<IPropertyHolder> received)
+    {
+        byte[] sent = Bytes(data);
+        Game.SendRPC(UserViewID, rpc, sent);
+        Assert(EngineHost.RunUntil(() => Bytes(received()).SequenceEqual(sent), 10), rpc);
+    }
+
+    static byte[] Bytes(IPropertyHolder data)
+    {
+        uLink.BitStream stream = new uLink.BitStream(false);
+        PropertySerializer.Serialize(data, stream, null, null, true);
+        return stream.GetDataByteArray();
+    }
+
+    /// <summary>Waits for the server to get an RPC of that name (and matching the test, if given) and returns the newest.</summary>
+    public static GameServer.ReceivedRpc ReceivedRpc(string name, Func<GameServer.ReceivedRpc, bool> match = null, double seconds = 10)
+    {
+        Func<GameServer.ReceivedRpc> find = () => Game.ReceivedRpcs.LastOrDefault(r => r.name == name && (match == null || match(r)));
+        EngineHost.RunUntil(() => find() != null, seconds);
+        return find();
+    }
+
+    /// <summary>Leaves the signed-in client (tests that sign in on their own call this first).</summary>
+    public static void SignOut()
+    {
+        if (client == null) return;
+        UnityEngine.Object.Destroy(GameObject.Find("NetworkUser"));
+        UnloadClientScene(client);
+        client = null;
+        user = null;
+        Character = new CharacterData();
+        Account = new AccountData();
+    }
+
+    static void Assert(bool holds, string what)
+    {
+        if (!holds) throw new InvalidOperationException("The signed-in client did not reach: " + what);
     }
 
     public static int FreePort()
