@@ -21,6 +21,8 @@ public sealed class ContentServer : IDisposable
 {
     public readonly string Folder;
     public readonly int Port;
+    /// <summary>Every path asked for, in the order the requests came.</summary>
+    public readonly List<string> Asked = new List<string>();
     readonly HttpListener listener = new HttpListener();
     readonly Dictionary<string, string> resetCodes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
     readonly object gate = new object();
@@ -76,6 +78,7 @@ public sealed class ContentServer : IDisposable
             string path = context.Request.Url.AbsolutePath;
             byte[] body = ReadAll(context.Request.InputStream);
             Console.WriteLine("[content server] " + context.Request.HttpMethod + " " + path);
+            lock (Asked) Asked.Add(path);
             int status = 200;
             byte[] reply;
             if (path.StartsWith("/tfu/account/"))
