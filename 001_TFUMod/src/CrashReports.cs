@@ -199,8 +199,7 @@ namespace TFUMod
 			}
 			catch (Exception e) { Log.Error("crash report at quit", e); }
 			// Runs even when saving failed, since the quit itself was clean.
-			try { File.Delete(Path.Combine(Folder, Marker)); }
-			catch {}
+			finally { try { File.Delete(Path.Combine(Folder, Marker)); } catch {} }
 		}
 
 		private static IEnumerator SendAll(List<Report> reports)
