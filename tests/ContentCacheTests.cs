@@ -22,6 +22,7 @@ public class ContentCacheTests
         File.WriteAllBytes(served, Enumerable.Range(0, 64).Select(i => (byte)i).ToArray());
         File.WriteAllText(manifest, name + " id1\n");
         SharedBundle first = null, second = null, gone = null;
+        NewSession();
         try
         {
             first = Load(name, 0);
@@ -50,6 +51,17 @@ public class ContentCacheTests
             File.Delete(manifest);
             if (File.Exists(kept)) File.Delete(kept);
             TestGame.Setting("BundleMaxAttempts", attempts);
+            NewSession();
+        }
+    }
+
+    /// <summary>The download cache reads the manifest once a session: earlier bundle loads of the test run read it before this test's entry.</summary>
+    static void NewSession()
+    {
+        foreach (string field in new[] { "manifestWww", "manifest", "manifestFailed" })
+        {
+            FieldInfo info = typeof(TFUMod.DownloadCache).GetField(field, BindingFlags.Static | BindingFlags.NonPublic);
+            info.SetValue(null, info.FieldType == typeof(bool) ? (object)false : null);
         }
     }
 
