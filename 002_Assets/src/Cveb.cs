@@ -1,3 +1,4 @@
+global using MiningProbeDeployedEvent = Cveb;
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+global using MiningProbeRemovedEvent = Cweb;
 using UnityEngine;
 
 /// <summary>

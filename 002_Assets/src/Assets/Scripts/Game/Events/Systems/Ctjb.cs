@@ -1,3 +1,4 @@
+global using MinimapZoomChangedEvent = Assets.Scripts.Game.Events.Systems.Ctjb;
 global using UIZoomEvent = Assets.Scripts.Game.Events.Systems.Ctjb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,5 +1,0 @@
-/// <summary>The minimap's zoom level changed.</summary>
-public class MinimapZoomChangedEvent : Cueb
-{
-    public int level;
-}
