@@ -1,4 +1,5 @@
 using GUI_MsgTeamBalanceStatus = Assets.Scripts.Game.Events.Systems.Czjb;
+using GUI_MsgEventSomeonesTimersChanged = Assets.Scripts.Game.Events.Systems.Cyjb;
 using GUI_MsgNetworkTeamBalanceStatus = Assets.Scripts.Game.Events.Systems.Cakb;
 using Logging;
 using System;

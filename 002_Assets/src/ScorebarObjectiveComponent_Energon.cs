@@ -1,5 +1,5 @@
 using ScorebarEnergonUntoggleEvent = StopMiningObjectiveMessage;
-using ScorebarObjectiveValueUpdatedEvent = UpdateMiningObjectiveMessage;
+using ScorebarObjectiveValueUpdatedEvent = Assets.Scripts.Game.Events.Systems.Cmib;
 using UnityEngine;
 using uLink;
 

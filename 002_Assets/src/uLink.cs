@@ -1,3 +1,4 @@
+global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using ProgressStateFlags = Cen;
 global using PlayerProgressFlag = Cen;

@@ -1,3 +1,4 @@
+global using GameOverEvent = Assets.Scripts.Game.Events.Notifications.Cyfb;
 global using UIVictoryEvent = Assets.Scripts.Game.Events.Notifications.Cyfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {

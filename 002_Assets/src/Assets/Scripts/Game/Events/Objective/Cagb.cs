@@ -1,3 +1,4 @@
+global using GameAlertClearSpecificWaypoint = Assets.Scripts.Game.Events.Objective.Cagb;
 global using UIKOTHCapturePointInactiveEvent = Assets.Scripts.Game.Events.Objective.Cagb;
 namespace Assets.Scripts.Game.Events.Objective
 {

@@ -1,3 +1,4 @@
+global using GameAlertKOTHLocationActive = Assets.Scripts.Game.Events.Objective.Czfb;
 global using UIKOTHCapturePointActiveEvent = Assets.Scripts.Game.Events.Objective.Czfb;
 namespace Assets.Scripts.Game.Events.Objective
 {

@@ -1,3 +1,4 @@
+global using SummonStartEvent = Assets.Scripts.Game.Events.Systems.Cajb;
 global using TCMDInteractStart = Assets.Scripts.Game.Events.Systems.Cajb;
 namespace Assets.Scripts.Game.Events.Systems
 {

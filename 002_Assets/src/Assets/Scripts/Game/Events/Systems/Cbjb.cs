@@ -1,3 +1,5 @@
+global using TCMDInteractStop = Assets.Scripts.Game.Events.Systems.Cbjb;
+global using SummonCancelEvent = Assets.Scripts.Game.Events.Systems.Cbjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

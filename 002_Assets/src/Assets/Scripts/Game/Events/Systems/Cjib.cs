@@ -1,3 +1,4 @@
+global using MTXWalletUpdateEvent = Assets.Scripts.Game.Events.Systems.Cjib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	public class Cjib : Cueb

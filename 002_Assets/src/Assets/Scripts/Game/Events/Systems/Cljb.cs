@@ -1,3 +1,4 @@
+global using EquipmentActivateEvent = Assets.Scripts.Game.Events.Systems.Cljb;
 global using UIEquipmentActivationEvent = Assets.Scripts.Game.Events.Systems.Cljb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using UpdateMiningObjectiveMessage = Assets.Scripts.Game.Events.Systems.Cmib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+global using ConsumableActivateEvent = Assets.Scripts.Game.Events.Systems.Cmjb;
 global using UIConsumableActivationEvent = Assets.Scripts.Game.Events.Systems.Cmjb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using WeaponActivateEvent = Assets.Scripts.Game.Events.Systems.Cnjb;
 global using UIWeaponActivationEvent = Assets.Scripts.Game.Events.Systems.Cnjb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using SocialRightCloseWindow = Assets.Scripts.Game.Events.Systems.Cphb;
 global using UIMatchmakingProgressCloseEvent = Assets.Scripts.Game.Events.Systems.Cphb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using InitJoinQueue = Assets.Scripts.Game.Events.Systems.Crhb;
 global using UIMatchmakingJoinQueueEvent = Assets.Scripts.Game.Events.Systems.Crhb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using HeadquartersResultEvent = Assets.Scripts.Game.Events.Systems.Csgb;
 global using UISetTimerActiveEvent = Assets.Scripts.Game.Events.Systems.Csgb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using GameAlertSetVisibility = Assets.Scripts.Game.Events.Systems.Ctgb;
 global using UIPublicMissionActiveEvent = Assets.Scripts.Game.Events.Systems.Ctgb;
 namespace Assets.Scripts.Game.Events.Systems
 {

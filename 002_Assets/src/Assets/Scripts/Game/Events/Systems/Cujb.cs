@@ -1,3 +1,5 @@
+global using ProxyAddedEvent = Assets.Scripts.Game.Events.Systems.Cujb;
+global using ProxyAdded = Assets.Scripts.Game.Events.Systems.Cujb;
 global using UIProxyInstantiatedEvent = Assets.Scripts.Game.Events.Systems.Cujb;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using GameAlertPublicMissionProgress = Assets.Scripts.Game.Events.Systems.Cvgb;
 global using UISetPublicMissionProgressEvent = Assets.Scripts.Game.Events.Systems.Cvgb;
 namespace Assets.Scripts.Game.Events.Systems
 {

@@ -1,3 +1,4 @@
+global using ProxySpawnedEvent = Assets.Scripts.Game.Events.Systems.Cvjb;
 global using UIProxySpawnedEvent = Assets.Scripts.Game.Events.Systems.Cvjb;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+global using ProxyLeaveEvent = Assets.Scripts.Game.Events.Systems.Cwjb;
 global using UIProxyLeaveEvent = Assets.Scripts.Game.Events.Systems.Cwjb;
 using UnityEngine;
 

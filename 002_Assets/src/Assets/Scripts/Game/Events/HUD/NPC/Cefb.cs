@@ -1,3 +1,4 @@
+global using RemoveSelectorHUDMessage = Assets.Scripts.Game.Events.HUD.NPC.Cefb;
 global using UISetSelectedHudObjectEvent = Assets.Scripts.Game.Events.HUD.NPC.Cefb;
 using UnityEngine;
 

@@ -1,5 +1,0 @@
-/// <summary>Raised when an equipment slot is activated.</summary>
-public class EquipmentActivateEvent : Cueb
-{
-    public int equipmentSlot;
-}

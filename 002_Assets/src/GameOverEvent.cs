@@ -1,4 +1,0 @@
-/// <summary>The match is over.</summary>
-public class GameOverEvent : Cueb
-{
-}

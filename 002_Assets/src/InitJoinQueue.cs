@@ -1,4 +1,0 @@
-/// <summary>The player joined a matchmaking queue.</summary>
-public class InitJoinQueue : Cueb
-{
-}

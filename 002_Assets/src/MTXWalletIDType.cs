@@ -1,6 +1,0 @@
-/// <summary>Which wallet a balance belongs to.</summary>
-public enum MTXWalletIDType
-{
-    ACCOUNT,
-    CHARACTER,
-}

@@ -1,5 +1,0 @@
-/// <summary>A wallet's balance changed.</summary>
-public class MTXWalletUpdateEvent : Cueb
-{
-    public MTXWalletIDType idType;
-}

@@ -1,4 +1,0 @@
-/// <summary>A player proxy was added.</summary>
-public class ProxyAdded : Cueb
-{
-}

@@ -1,7 +1,0 @@
-using UnityEngine;
-
-/// <summary>A player's network object left.</summary>
-public class ProxyLeaveEvent : Cueb
-{
-    public GameObject proxyObject;
-}

@@ -1,4 +1,0 @@
-/// <summary>Closes the queue window of the social panel.</summary>
-public class SocialRightCloseWindow : Cueb
-{
-}

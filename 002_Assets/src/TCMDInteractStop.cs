@@ -1,4 +1,0 @@
-/// <summary>An interaction over time stopped.</summary>
-public class TCMDInteractStop : Cueb
-{
-}
