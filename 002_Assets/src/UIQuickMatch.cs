@@ -32,7 +32,7 @@ public class UIQuickMatch : MonoBehaviour
 			//Not in in a local game at the moment?
 			return;
 		}
-		UserGameModeFilter userFilter = localPlayer.GetComponent<UserGameModeFilter>();
+		UserGameModeFilter userFilter = Common.GetLocalUser().GetComponent<UserGameModeFilter>();
 		tier = (UserMatchmakingTier)userFilter.GetMatchmakingTierForPlayer();
 		
 		//Disabled by default, only players of the advanced tier and above may use them.
