@@ -17,6 +17,7 @@ public class ChatTests
         NetworkUserClient client = user.AddComponent<NetworkUserClient>();
         NetworkUserClientState state = user.AddComponent<NetworkUserClientState>();
         state.Character.mutedUntil = DateTime.UtcNow.AddMinutes(30);
+        NetworkUserClient previous = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser = client;
 
         Chat chat = RegistrySingleton<Chat>.instance;
@@ -29,8 +30,50 @@ public class ChatTests
         string[] lines = chat.GetMessages().Select(m => m.text).ToArray();
         Assert.Contains("You are muted for 30 more minutes.", lines);
         Assert.DoesNotContain(lines, l => l.Contains("hello there"));
-        RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser = null;
+        RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser = previous;   // the signed-in client's, if any
         UnityEngine.Object.Destroy(user);
         UnityEngine.Object.Destroy(window.gameObject);
+    }
+
+    // Messages the server sends to the signed-in client reach the chat window: a private one gets its line and its
+    // tab, and /r answers its sender; a system one is shown on the system tab.
+    [Fact]
+    public void ServerMessagesShowInTheChatAndReplyGoesToTheSender()
+    {
+        Assert.NotNull(TestGame.User);
+        Chat chat = RegistrySingleton<Chat>.instance;
+        TUUIChatData saved = chat.chatUIData;
+        chat.chatUIData = new TUUIChatData();
+        GameObject root = new GameObject("chat window");
+        root.SetActive(false);
+        TUUIChat window = root.AddComponent<TUUIChat>();
+        TUUIPrivateChat tabs = root.AddComponent<TUUIPrivateChat>();
+        window.chatComponent = chat;
+        window.privateChat = tabs;
+        tabs.chatComponent = window;
+        tabs.tabList = new GameObject("tab list");
+        tabs.privateFrame = new GameObject("private frame");
+        tabs.helpTextPrivate = new GameObject("help text");
+        tabs.unreadCountLabelPrivate = tabs.tabList.AddComponent<UILabel>();
+        tabs.tabPrefab = new GameObject("tab");
+        TUUIPrivateChatComponent tab = tabs.tabPrefab.AddComponent<TUUIPrivateChatComponent>();
+        tab.playerName = tabs.tabPrefab.AddComponent<UILabel>();
+        tab.widthGuide = tabs.tabPrefab.AddComponent<UIWidget>();
+        tab.unreadIcon = tabs.tabPrefab.AddComponent<UISprite>();
+        root.SetActive(true);
+        EngineHost.Frame();
+
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceivePrivateMessage", "Wingman", "Player", "well played");
+        Assert.True(EngineHost.RunUntil(() => chat.chatUIData.privateChatTabs.Any(t => t.name == "Wingman" && t.unreadCount == 1), 5));
+        Assert.Contains(chat.GetMessages(), m => m.filter == Cds.tabPrivate && m.fromString == "Wingman" && m.text == "well played");
+        window.SendChat("/r thanks");
+        Assert.NotNull(TestGame.ReceivedRpc("SendPrivateMessage", r => "Wingman".Equals(r.args[0]) && "thanks".Equals(r.args[1])));
+
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveSystemMessage", Cbt.Group, TextID.ChatBoxGroupNotInGroup, "Wingman", new SystemMessage(new object[] { "Wingman" }));
+        Assert.True(EngineHost.RunUntil(() => chat.GetMessages().Any(m => m.filter == Cds.tabSystem && m.fromString == "Wingman" && m.sysMsgType == Cbt.Group), 5));
+
+        chat.GetMessages().RemoveAll(m => m.fromString == "Wingman" || m.targetString == "Wingman");
+        chat.chatUIData = saved;
+        foreach (GameObject made in new[] { root, tabs.tabList, tabs.privateFrame, tabs.helpTextPrivate, tabs.tabPrefab }) UnityEngine.Object.Destroy(made);
     }
 }

@@ -1,3 +1,4 @@
+global using Cct = SystemMessage;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -59,6 +59,9 @@ public class TUUIChat : MonoBehaviour
 
     private float lastActivity;
 
+    /// <summary>The network user whose messaging components the window listens to.</summary>
+    private NetworkUserClient messagingUser;
+
     private void Awake()
     {
         AddCommand(Cds.tabGroup, "g", "group", "p", "party");
@@ -83,6 +86,67 @@ public class TUUIChat : MonoBehaviour
         }
         lastActivity = Time.time;
         RenderList(true);
+        // The network user may arrive after the window: its messages are listened for from then on.
+        if (NetworkUserSingleton.instance.OwnerNetworkUser)
+        {
+            OnUserInstantiated(NetworkUserSingleton.instance.OwnerNetworkUser);
+        }
+        else
+        {
+            NetworkUserSingleton.OnNetworkUserReady += OnUserInstantiated;
+        }
+    }
+
+    private void OnUserInstantiated(NetworkUserClient user)
+    {
+        NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
+        messagingUser = user;
+        user.GetComponent<PrivateMessaging>().OnMessage += OnPrivateMessage;
+        user.GetComponent<SystemMessaging>().OnMessage += OnSystemMessage;
+        user.GetComponent<GroupMessaging>().OnMessage += OnGroupMessage;
+        user.GetComponent<FactionMessaging>().OnMessage += OnFactionMessage;
+        user.GetComponent<InterFactionMessaging>().OnMessage += OnInterFactionMessage;
+    }
+
+    private void OnDestroy()
+    {
+        NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
+        if (messagingUser)
+        {
+            messagingUser.GetComponent<PrivateMessaging>().OnMessage -= OnPrivateMessage;
+            messagingUser.GetComponent<SystemMessaging>().OnMessage -= OnSystemMessage;
+            messagingUser.GetComponent<GroupMessaging>().OnMessage -= OnGroupMessage;
+            messagingUser.GetComponent<FactionMessaging>().OnMessage -= OnFactionMessage;
+            messagingUser.GetComponent<InterFactionMessaging>().OnMessage -= OnInterFactionMessage;
+        }
+    }
+
+    /// <summary>A private message gets its line and its tab, and /r answers its sender.</summary>
+    private void OnPrivateMessage(string from, string to, string message)
+    {
+        chatComponent.LocalPrivateMessage(from, to, message);
+        privateChat.UpdateTab(from, false);
+        chatComponent.chatUIData.lastPMFrom = from;
+    }
+
+    private void OnSystemMessage(string message, string fromString, SysMsgType type)
+    {
+        chatComponent.LocalSystemMessage(message, fromString, type);
+    }
+
+    private void OnGroupMessage(string from, string message)
+    {
+        chatComponent.LocalChatMessage(from, null, message, Ccs.others, Cds.tabGroup);
+    }
+
+    private void OnFactionMessage(string from, string message)
+    {
+        chatComponent.LocalChatMessage(from, null, message, Ccs.others, Cds.tabGlobal);
+    }
+
+    private void OnInterFactionMessage(string from, Faction faction, string message)
+    {
+        chatComponent.LocalInterFactionMessage(from, null, faction, message, Ccs.others, Cds.tabGlobalInterFaction);
     }
 
     private void Update()
