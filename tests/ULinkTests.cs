@@ -22,6 +22,7 @@ public class ULinkTests
     [Fact]
     public void AnRpcFromTheServerRunsOnTheViewAndItsRpcToTheOwnerReachesTheServer()
     {
+        TestGame.SignOut();   // this test takes uLink's one connection
         GameServer.Server server = StartServer("Autobot_Interior_InnerBase");
         try
         {
