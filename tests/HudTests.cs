@@ -1,0 +1,114 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class HudTests
+{
+    // HUD scorebar: the team deathmatch bar shows the lives the server's ticket RPCs give, against the mode's limit.
+    [Fact]
+    public void ScorebarShowsTheTicketsTheServerGives()
+    {
+        Assert.NotNull(TestGame.User);
+        // The HUD's scorebar, as the client scene holds it: the shared score labels and the TDM panel's prefab.
+        GameObject bar = Hidden("Scorebar");
+        TUUIScorebar scorebar = bar.AddComponent<TUUIScorebar>();
+        scorebar.defaultElementsObject = Child(bar, "Defaults");
+        scorebar.autobotScoreObject = Child(bar, "AutobotScore", typeof(UILabel));
+        scorebar.decepticonScoreObject = Child(bar, "DecepticonScore", typeof(UILabel));
+        scorebar.autobotIconOverlay = Child(bar, "AutobotOverlay", typeof(UISprite));
+        scorebar.decepticonIconOverlay = Child(bar, "DecepticonOverlay", typeof(UISprite));
+        scorebar.autobotIconPanel = Child(bar, "AutobotIcon");
+        scorebar.decepticonIconPanel = Child(bar, "DecepticonIcon");
+        scorebar.leftIconAnchor = scorebar.leftScoreAnchor = Child(bar, "Left");
+        scorebar.rightIconAnchor = scorebar.rightScoreAnchor = Child(bar, "Right");
+        GameObject prefabs = Hidden("Prefabs");
+        scorebar.tdmPrefab = Child(prefabs, "TDM");
+        TUUIScorebarTDM tdm = scorebar.tdmPrefab.AddComponent<TUUIScorebarTDM>();
+        tdm.leftTargetLabel = Child(scorebar.tdmPrefab, "LeftTarget", typeof(UILabel)).GetComponent<UILabel>();
+        tdm.rightTargetLabel = Child(scorebar.tdmPrefab, "RightTarget", typeof(UILabel)).GetComponent<UILabel>();
+        bar.SetActive(true);
+
+        // The map's game mode manager (a scene view), set up with a 20-lives team deathmatch as the client loads it.
+        GameObject map = Hidden("GameModeManager");
+        map.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(701);
+        GameModeManagerClient manager = map.AddComponent<GameModeManagerClient>();
+        map.SetActive(true);
+        GameModeImpl mode = ScriptableObject.CreateInstance<GameModeImpl>();
+        mode._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+        mode._gameModeTemplateRuleset._hasLimitedLives = true;
+        mode._gameModeTemplateRuleset._scorebarPrefabType = Cxn.TDM;
+        mode.lives = 20;
+        manager.Setup(mode);
+        TestGame.Game.SendRPC(701, "SetAutobotLives", 17);
+        TestGame.Game.SendRPC(701, "SetDecepticonLives", 12);
+        UILabel autobots = scorebar.autobotScoreObject.GetComponent<UILabel>();
+        UILabel decepticons = scorebar.decepticonScoreObject.GetComponent<UILabel>();
+        Assert.True(EngineHost.RunUntil(() => autobots.text == "17" && decepticons.text == "12", 10));
+        UILabel[] targets = bar.GetComponentsInChildren<UILabel>().Where(l => l.name.EndsWith("Target")).ToArray();
+        Assert.Equal(new[] { "/20", "/20" }, targets.Select(l => l.text));
+        manager.Shutdown();
+        foreach (Object made in new Object[] { bar, prefabs, map, mode._gameModeTemplateRuleset, mode })
+            Object.Destroy(made);
+        EngineHost.Frame();
+    }
+
+    // HUD kill log (IGameUI.OnDeath): a player's kill gets a row with both names, an NPC killing an NPC none.
+    [Fact]
+    public void KillLogRowsAPlayersKillButNotAnNpcs()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject prefabs = Hidden("Prefabs");
+        // The kill log with its row prefab; another player (named by the server) kills the local player's bot.
+        GameObject log = Hidden("KillLog");
+        TUUIKillLog killLog = log.AddComponent<TUUIKillLog>();
+        GameObject row = Child(prefabs, "Row");
+        TUUIKillLogInstance rowPrefab = row.AddComponent<TUUIKillLogInstance>();
+        rowPrefab.dealerObject = Child(row, "Dealer", typeof(UILabel));
+        rowPrefab.receiverObject = Child(row, "Receiver", typeof(UILabel));
+        rowPrefab.weaponObject = Child(row, "Weapon", typeof(UISprite));
+        rowPrefab.alphaTween = row.AddComponent<TweenAlpha>();
+        rowPrefab.positionTween = row.AddComponent<TweenPosition>();
+        rowPrefab.lifeTime = 30;
+        killLog.killLogInstancePrefab = row;
+        log.SetActive(true);
+        GameObject enemy = Hidden("EnemyUser");
+        enemy.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(702, new uLink.NetworkPlayer(2));
+        enemy.AddComponent<DisplayNameProviderClient>();
+        enemy.SetActive(true);
+        TestGame.Game.SendRPC(702, "ReceiveDisplayName", "Megatron");
+        Assert.True(EngineHost.RunUntil(() => enemy.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain == "Megatron", 10));
+        GameObject killer = Child(enemy, "EnemyBot");
+        GameObject me = Child(TestGame.User.gameObject, "LocalBot");
+        killer.tag = me.tag = "Player";
+        GameObject npc1 = new GameObject("Drone"), npc2 = new GameObject("Turret");
+        npc1.tag = npc2.tag = "NPC";
+
+        IGameUI.OnDeath(npc1, npc2, "");
+        IGameUI.OnDeath(killer, me, "");
+        Assert.True(EngineHost.RunUntil(() => log.GetComponentsInChildren<TUUIKillLogInstance>().Length > 0, 5));
+        EngineHost.RunUntil(() => false, 1);
+        TUUIKillLogInstance shown = Assert.Single(log.GetComponentsInChildren<TUUIKillLogInstance>());
+        Assert.Equal("Megatron", shown.dealerObject.GetComponent<UILabel>().text);
+        Assert.Equal(TestGame.User.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain, shown.receiverObject.GetComponent<UILabel>().text);
+        Assert.Equal("generic death", shown.weaponObject.GetComponent<UISprite>().spriteName);
+
+        foreach (Object made in new Object[] { prefabs, log, enemy, me, npc1, npc2 })
+            Object.Destroy(made);
+        EngineHost.Frame();
+    }
+
+    static GameObject Hidden(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name, System.Type widget = null)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        if (widget != null) go.AddComponent(widget);
+        return go;
+    }
+}
