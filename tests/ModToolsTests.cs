@@ -13,7 +13,7 @@ public class ModToolsTests
     public void OnANewMapTheModReadsItsGarageSpotsOpensItsBarriersAndRescuesAFallingBot()
     {
         Assert.NotNull(TestGame.User);
-        string home = Application.loadedLevelName;
+        string home = Application.loadedLevelName, before = TFUMod.Config.Get("GarageSpots", "");
         TestGame.Setting("GarageSpots", "TFUTestMap:500,0,500;" + home + ":1,2,3");
         Application.LoadLevel("TFUTestMap");   // as the map's bundle would
         Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "TFUTestMap", 5));
@@ -57,7 +57,7 @@ public class ModToolsTests
         {
             TFUMod.ClientLink.AttachedAt = attachedBefore;
             UnityEngine.Object.Destroy(bot);
-            TestGame.Setting("GarageSpots", "");
+            TestGame.Setting("GarageSpots", before);
             Application.LoadLevel(home);
             EngineHost.RunUntil(() => Application.loadedLevelName == home, 5);
         }
@@ -68,6 +68,7 @@ public class ModToolsTests
     public void ADisabledScreenShowsTheNoticeInsteadOfOpening()
     {
         Assert.NotNull(TestGame.User);
+        string before = TFUMod.Config.Get("DisabledScreens", "");
         TestGame.Setting("DisabledScreens", "UILaboratory, uishop");
         // The NGUI screens' root as the client scene holds it.
         GameObject ui = new GameObject("TUUIRoot");
@@ -87,7 +88,7 @@ public class ModToolsTests
         }
         finally
         {
-            TestGame.Setting("DisabledScreens", "");
+            TestGame.Setting("DisabledScreens", before);
             // The root stays for the session in the game; here it goes, with the sign-in listener it left.
             FieldInfo ready = typeof(NetworkUserSingleton).GetField("OnNetworkUserReady", BindingFlags.Static | BindingFlags.NonPublic);
             Delegate listeners = (Delegate)ready.GetValue(null);
