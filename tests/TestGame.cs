@@ -124,7 +124,8 @@ public static class TestGame
     {
         get
         {
-            if (user != null) return user;
+            if (user != null && uLink.Network.isClient && client.CurrentState == ClientApplication.ClientState.IN_GAME) return user;
+            SignOut();   // a test since then left the game (logout, its own connection)
             Assert(Folder != null, "game folder");
             Setting("AccountServer", "127.0.0.1:" + Content.Port);
             Register("player@test.example", "secret-1", "Player");
@@ -136,6 +137,7 @@ public static class TestGame
             Assert(EngineHost.RunUntil(() => client.CurrentGameMode != null && EngineHost.LoadedLevels.Contains("Empty"), 15), "game mode");
             Application.LoadLevel(client.CurrentGameMode.map.sceneName);   // as the map's bundle would
             Assert(EngineHost.RunUntil(() => client.CurrentState == ClientApplication.ClientState.IN_GAME, 10), "in game");
+            client.StopAllCoroutines();   // its wait for the map's bundle, whose part the test played: the bundle is not here
 
             GameObject networkUser = new GameObject("NetworkUser");
             networkUser.SetActive(false);
@@ -209,7 +211,7 @@ public static class TestGame
     /// <summary>Leaves the signed-in client (tests that sign in on their own call this first).</summary>
     public static void SignOut()
     {
-        if (client == null) return;
+        if ((object)client == null) return;
         UnityEngine.Object.Destroy(GameObject.Find("NetworkUser"));
         UnloadClientScene(client);
         client = null;
