@@ -47,8 +47,9 @@ public static class Program
 
     /// <summary>
     /// The build's resources that the client loads by name. The assets are not in the repo, so the player hands in
-    /// their plainest working form: the build data (revision 1, 64-bit) and a game mode table holding the game modes
-    /// the mod's settings name, each on a map whose scene has the game mode's name.
+    /// their plainest working form: the build data (revision 1, 64-bit), a game mode table holding the game modes
+    /// the mod's settings name, each on a map whose scene has the game mode's name, and the input schema with every
+    /// input context and no key bound (the player's own bindings come from the options).
     /// </summary>
     public static void HandInResources()
     {
@@ -74,5 +75,10 @@ public static class Program
         table.entryPointGameMode = table.autobotDefaultGameMode = table.gameModesItems[0].gameMode;
         table.decepticonDefaultGameMode = table.gameModesItems[1].gameMode;
         EngineHost.Assets["GameModeTable"] = prefab;
+
+        string schema = "";
+        for (InputToAction.InputContext context = 0; context < InputToAction.InputContext.NUM_CONTEXTS; context++)
+            schema += "context " + context + "\ncontextEnd\n";
+        EngineHost.Assets["InputSchema"] = new TextAsset(schema);
     }
 }

@@ -99,5 +99,7 @@ namespace UnityEngine
     {
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public byte[] bytes { get; internal set; } = new byte[0];
+        public TextAsset() { }
+        public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text); }
     }
 }
