@@ -24,6 +24,28 @@ public class MapTravelTests
         }
     }
 
+    // Ground bridge (GroundbridgeQuickMatch): the local bot walking in asks the server for a quick match of the
+    // bridge's rulesets (the PvP ones) with that bot.
+    [Fact]
+    public void TheGroundBridgeAsksForAQuickMatchOfItsRulesets()
+    {
+        using (MatchScene match = new MatchScene("Autobot_Interior_InnerBase", MatchmakingType.SOCIAL))
+        {
+            GameObject bot = match.Bot("1042");
+            bot.AddComponent<CapsuleCollider>();
+            bot.SetActive(true);
+            GameObject bridge = match.Made(new GameObject("Groundbridge"));
+            bridge.AddComponent<BoxCollider>().isTrigger = true;
+            bridge.AddComponent<GroundbridgeQuickMatch>();
+            EngineHost.RunUntil(() => Time.time > 1, 5);   // not the second it spawned in
+
+            bridge.SendMessage("OnTriggerEnter", bot.GetComponent<Collider>());
+            GameServer.ReceivedRpc request = match.Sent("QuickMatchRequest", r => r.viewID == TestGame.UserViewID);
+            Assert.Equal("1042", request.args[0]);
+            Assert.Equal(new[] { WelreLia.GameModeRulesetId.TDM, WelreLia.GameModeRulesetId.KOTH }, (WelreLia.GameModeRulesetId[])request.args[2]);
+        }
+    }
+
     static MoveMapTrigger Door(MatchScene match, int viewID, GameModeImpl gameMode)
     {
         GameObject go = match.Networked("MapDoor", viewID);

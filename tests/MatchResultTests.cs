@@ -7,44 +7,258 @@ using Xunit;
 
 public class MatchResultTests
 {
+    // Death screen (UIDeathScreen -> TUUIConnectorClient.DeployBot): after the server's death report for the local
+    // bot, Respawn asks the server to deploy that bot again.
+    [Fact]
+    public void RespawnOnTheDeathScreenAsksToDeployTheDeadBot()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP))
+        {
+            GameObject bot = match.Bot("1042");
+            bot.AddComponent<HealthComponent>().m_regenEffects = new GameObject[0];
+            bot.SetActive(true);
+            GameObject killer = match.Networked("Turret", 701);
+            killer.SetActive(true);
+            TestGame.Game.SendRPC(MatchScene.BotViewID, "OnRemoteDeath", new uLink.NetworkViewID(701, uLink.Network.player), 0, 0);
+            Assert.True(EngineHost.RunUntil(() => bot.GetComponent<HealthComponent>().lastDeath != null, 10));
+
+            UIDeathScreen screen = match.Screen<UIDeathScreen>("UIDeathScreen", TUUILayer.UIDeathScreen, s =>
+            {
+                s.DeathScreenCloseDelay = 30;
+                TUUIDeathScreenEnemyHealthShieldBar bars = NGUITools.AddChild(s.gameObject).AddComponent<TUUIDeathScreenEnemyHealthShieldBar>();
+                bars.healthBar = NGUITools.AddChild(bars.gameObject);
+                bars.healthBar.AddComponent<UISlider>();
+                bars.shieldBar = NGUITools.AddChild(bars.gameObject);
+                bars.shieldBar.AddComponent<UISlider>();
+            });
+            MatchScene.Button(screen, "OnRespawnClick").SendMessage("OnClick");
+
+            GameServer.ReceivedRpc deploy = match.Sent("DeployBotRequest", r => r.viewID == TestGame.UserViewID);
+            Assert.Equal("1042", deploy.args[0]);
+            Assert.Equal(false, deploy.args[1]);
+        }
+    }
+
+    // Surrender vote (GameModeVoteSystem.StartVote -> TUUIToastPopUp -> TUUIToastPopUpSurrenderVote): the other
+    // side's vote shows nothing; the own side's shows its toast (starter, votes needed), and Yes sends VoteMade.
+    [Fact]
+    public void AnOwnTeamSurrenderVoteShowsItsToastAndYesIsSent()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem), typeof(SurrenderManagerClient)))
+        {
+            GameObject prefabs = match.Made(new GameObject("prefabs"));
+            prefabs.SetActive(false);
+            TUUIToastPopUpSurrenderVote prefab = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpSurrenderVote>();
+            foreach (string label in new[] { "labelName", "labelTimer", "labelTimerTitle", "yesVotesLabel", "neededVotesLabel" })
+                typeof(TUUIToastPopUpSurrenderVote).GetField(label).SetValue(prefab, NGUITools.AddChild(prefab.gameObject).AddComponent<UILabel>());
+            foreach (string part in new[] { "activeVoteParent", "finishedVoteParent", "failedVoteParent", "votedYesLabel", "votedNoLabel" })
+                typeof(TUUIToastPopUpSurrenderVote).GetField(part).SetValue(prefab, NGUITools.AddChild(prefab.gameObject));
+            MatchScene.Button(prefab, "OnYesClicked").name = "Yes";
+            TUUIToastPopUp toasts = match.Screen<TUUIToastPopUp>("ToastPopUp", TUUILayer.HUD1, t =>
+            {
+                Type lookup = typeof(TUUIToastPopUp).Assembly.GetType("ToastPrefabLookup");
+                Array lookups = Array.CreateInstance(lookup, 1);
+                lookups.SetValue(Activator.CreateInstance(lookup, true), 0);
+                lookup.GetField("prefab").SetValue(lookups.GetValue(0), prefab.gameObject);
+                lookup.GetField("type").SetValue(lookups.GetValue(0), TUUIToastPopUp.ToastType.SurrenderVote);
+                typeof(TUUIToastPopUp).GetField("toastTypeLookups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, lookups);
+            });
+
+            match.AnnounceUser();
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.Surrender, 30f, Faction.DECEPTICON, "Rival", 4);
+            EngineHost.RunUntil(() => false, 0.5);
+            Assert.Null(toasts.GetComponentInChildren<TUUIToastPopUpSurrenderVote>());
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.Surrender, 30f, Faction.AUTOBOT, "Ally", 4);
+            Assert.True(EngineHost.RunUntil(() => toasts.GetComponentInChildren<TUUIToastPopUpSurrenderVote>() != null, 10));
+            TUUIToastPopUpSurrenderVote toast = toasts.GetComponentInChildren<TUUIToastPopUpSurrenderVote>();
+            Assert.Equal("Ally", toast.labelName.text);
+            Assert.Equal("3", toast.neededVotesLabel.text);
+
+            toast.transform.Find("Yes").gameObject.SendMessage("OnClick");
+            GameServer.ReceivedRpc vote = match.Sent("VoteMade", r => r.viewID == MatchScene.ManagerViewID);
+            Assert.Equal(1, vote.args[1]);
+            Assert.True(toast.finishedVoteParent.activeSelf);
+        }
+    }
+
+    // Hangar tutorial (HangarTutorialManager): each tutorial button clicked moves it a stage on; the click on the
+    // last stage's button completes it, and the server is told (SetTutorialState Complete).
+    [Fact]
+    public void TheHangarTutorialsLastStepTellsTheServerItIsComplete()
+    {
+        HangarTutorialManager tutorial = new GameObject("HangarTutorial").AddComponent<HangarTutorialManager>();
+        GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
+        try
+        {
+            EngineHost.RunUntil(() => TUUIDataStore.instance.GetValue<bool>("HangarTutorial.Stage.1"), 5);
+            for (int stage = 1; stage <= 10; stage++)
+            {
+                Assert.True(TUUIDataStore.instance.GetValue<bool>("HangarTutorial.Stage." + stage));
+                Assert.Null(TestGame.ReceivedRpc("SetTutorialState", r => !before.Contains(r), stage == 10 ? 0.5 : 0));
+                GameObject button = NGUITools.AddChild(tutorial.gameObject);
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<TUUIHangarTutorialButton>().SendMessage("OnClick");
+            }
+            GameServer.ReceivedRpc complete = TestGame.ReceivedRpc("SetTutorialState", r => !before.Contains(r) && r.viewID == TestGame.UserViewID);
+            Assert.Equal(TutorialSequence.TutorialState.Complete, (TutorialSequence.TutorialState)Convert.ToInt32(complete.args[0]));
+            Assert.Equal(false, complete.args[1]);
+            Assert.False(TUUIDataStore.instance.GetValue<bool>("HangarTutorial.IsActive"));
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(tutorial.gameObject);
+            TestGame.SyncCharacter(c => { });   // the server's record again
+        }
+    }
+
+    // Raids (RaidDispatcher, a part of the base's game mode): the server's RaidStarted switches the raid objective of
+    // the attacked base on and sounds the base's siren; RaidEnded switches both off.
+    [Fact]
+    public void RaidStartedAndEndedSwitchTheRaidObjectiveOnAndOff()
+    {
+        RaidDispatcher.MessageTable messages = new RaidDispatcher.MessageTable
+        {
+            raidOnAutobotBase = new RaidDispatcher.MessageTable.Messages(),
+            raidOnDecepticonBase = new RaidDispatcher.MessageTable.Messages(),
+        };
+        using (MatchScene match = new MatchScene("Autobot_Interior_InnerBase", MatchmakingType.SOCIAL, m =>
+        {
+            m._hasRaidDispatcher = true;
+            m._allowedFaction = Faction.AUTOBOT;
+            m._raidDispatcherMessagesToAutobots = m._raidDispatcherMessagesToDecepticons = messages;
+        }))
+        {
+            match.Bot("1042").SetActive(true);
+            GameObject siren = match.Made(new GameObject("Siren"));
+            RaidSirenComponent sirenPart = siren.AddComponent<RaidSirenComponent>();
+            sirenPart.m_raidWarningObjects = new[] { NGUITools.AddChild(siren) };
+            sirenPart.m_raidWarningObjects[0].SetActive(false);
+            sirenPart.m_raidActiveObjects = new GameObject[0];
+            EngineHost.Frame();
+
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "RaidStarted", Faction.DECEPTICON);
+            Assert.True(EngineHost.RunUntil(() => Objectives.GetObjective(813301763) == 1, 10));
+            Assert.True(match.Manager.RaidDispatcher.IsRaidActive());
+            Assert.Equal(0, Objectives.GetObjective(813301764));
+            Assert.True(sirenPart.m_raidWarningObjects[0].activeSelf);
+
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "RaidEnded", Faction.DECEPTICON);
+            Assert.True(EngineHost.RunUntil(() => Objectives.GetObjective(813301763) == 0, 10));
+            Assert.False(match.Manager.RaidDispatcher.IsRaidActive());
+            Assert.False(sirenPart.m_raidWarningObjects[0].activeSelf);
+        }
+    }
 }
 
 /// <summary>
 /// The signed-in client in a match of one of the game mode table's modes, as the map would hold it: the game modes
-/// carry their rulesets, the client's game mode is the match's, the game mode manager (a networked object) is set up
-/// for it, and the screens a test opens are shown as TUUIRoot shows them. Dispose puts everything back.
+/// carry their rulesets, the client's game mode is the match's (a copy the test may shape), the game mode manager (a
+/// networked object with the parts the test names) is set up for it, and the screens a test opens are shown as
+/// TUUIRoot shows them. Dispose puts everything back.
 /// </summary>
 sealed class MatchScene : IDisposable
 {
-    public const int ManagerViewID = 600;
+    public const int ManagerViewID = 600, BotViewID = 700;
     public readonly GameModeImpl Mode;
     public readonly GameModeManagerClient Manager;
     readonly GameModeImpl formerMode;
     readonly List<GameModeImpl> ruled = new List<GameModeImpl>();
     readonly List<KeyValuePair<GameObject, TUUILayer>> screens = new List<KeyValuePair<GameObject, TUUILayer>>();
-    readonly List<GameObject> made = new List<GameObject>();
+    readonly List<UnityEngine.Object> made = new List<UnityEngine.Object>();
     GameServer.ReceivedRpc[] before;
+    bool announced;
 
-    public MatchScene(string gameMode, MatchmakingType matchmaking, Action<GameModeRulesetImpl> rules = null)
+    public MatchScene(string gameMode, MatchmakingType matchmaking, Action<GameModeImpl> shape = null, params Type[] managerParts)
     {
         formerMode = (GameModeImpl)TestGame.Client.CurrentGameMode;   // the signed-in client, in its base
         foreach (GameModeImpl mode in GameModeProvider.instance.GetGameModes().Cast<GameModeImpl>().Where(m => m._gameModeTemplateRuleset == null))
         {
             mode._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
-            mode._gameModeTemplateRuleset._matchmakingType = mode.name == gameMode ? matchmaking : MatchmakingType.SOCIAL;
+            mode._gameModeTemplateRuleset._matchmakingType = MatchmakingType.SOCIAL;
             mode._gameModeTemplateRuleset._ShowPauseMenuExitMapButton = true;
             ruled.Add(mode);
         }
-        Mode = (GameModeImpl)GameModeProvider.instance.GetGameMode(gameMode);
-        if (rules != null) rules(Mode._gameModeTemplateRuleset);
+        Mode = Made(UnityEngine.Object.Instantiate((GameModeImpl)GameModeProvider.instance.GetGameMode(gameMode)));
+        Mode.name = gameMode;
+        Mode._gameModeTemplateRuleset = Made(UnityEngine.Object.Instantiate(Mode._gameModeTemplateRuleset));
+        Mode._gameModeTemplateRuleset._matchmakingType = matchmaking;
+        if (shape != null) shape(Mode);
         typeof(ClientApplication).GetProperty("CurrentGameMode").SetValue(TestGame.Client, Mode);
 
         GameObject manager = Networked("GameModeManager", ManagerViewID);
         Manager = manager.AddComponent<GameModeManagerClient>();
+        foreach (Type part in managerParts) manager.AddComponent(part);
         manager.SetActive(true);
         EngineHost.Frame();
         Manager.Setup(Mode);
         before = TestGame.Game.ReceivedRpcs;
+    }
+
+    public T Made<T>(T thing) where T : UnityEngine.Object
+    {
+        made.Add(thing);
+        return thing;
+    }
+
+    /// <summary>An object as the server instantiates it: a network view the local player owns (inactive until filled).</summary>
+    public GameObject Networked(string name, int viewID)
+    {
+        GameObject go = Made(new GameObject(name));
+        go.SetActive(false);
+        go.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(viewID, uLink.Network.player);
+        return go;
+    }
+
+    /// <summary>
+    /// The local player's bot under the network user, as the server instantiates it: tagged Player, its player
+    /// interface holding the bot's data, and its player control, which is not run (it drives a model, cameras and
+    /// physics) but joined as its Start joins it: to the interface and the camera, made the local player, and
+    /// spawned (the server's spawn sequence done).
+    /// </summary>
+    public GameObject Bot(string numericName)
+    {
+        GameObject bot = Networked("Bot", BotViewID);
+        bot.tag = "Player";
+        bot.transform.parent = TestGame.User.transform;
+        GameObject prefabs = Made(new GameObject("prefabs"));
+        prefabs.SetActive(false);
+        BotData data = NGUITools.AddChild(prefabs).AddComponent<BotData>();
+        data.m_NumericName = numericName;
+        PlayerInterface player = bot.AddComponent<PlayerInterface>();
+        player.SetBotData(data);
+        PlayerControlClient control = bot.AddComponent<PlayerControlClient>();
+        control.enabled = false;
+        typeof(PlayerControl).GetField("m_PlayerInterface", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, player);
+        typeof(PlayerControlClient).GetField("m_ThirdPersonCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, NGUITools.AddChild(prefabs).AddComponent<ThirdPersonCamera>());
+        typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, bot);
+        typeof(PlayerControl).GetField("m_isSpawning", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, false);
+        return bot;
+    }
+
+    /// <summary>A screen as its scene holds it, opened and shown on its layer.</summary>
+    public T Screen<T>(string name, TUUILayer layer, Action<T> widgets = null) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        T screen = go.AddComponent<T>();
+        if (screen is TUUIBaseScene) ((TUUIBaseScene)(object)screen).category = name;
+        if (widgets != null) widgets(screen);
+        go.SetActive(true);
+        screens.Add(new KeyValuePair<GameObject, TUUILayer>(go, layer));
+        EngineHost.Frame();
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(name, layer, true), true);
+        return screen;
+    }
+
+    /// <summary>A child widget of a screen: a button that sends its message to the screen when clicked.</summary>
+    public static GameObject Button(Component screen, string message)
+    {
+        GameObject button = NGUITools.AddChild(screen.gameObject);
+        button.AddComponent<BoxCollider>();
+        UIButtonMessage click = button.AddComponent<UIButtonMessage>();
+        click.target = screen.gameObject;
+        click.functionName = message;
+        return button;
     }
 
     /// <summary>The newest RPC of that name the server got since the scene was built (or the last Forget), else null.</summary>
@@ -58,44 +272,35 @@ sealed class MatchScene : IDisposable
         before = TestGame.Game.ReceivedRpcs;
     }
 
-    /// <summary>An object as the server instantiates it: a network view the local player owns (inactive until filled).</summary>
-    public GameObject Networked(string name, int viewID)
+    /// <summary>
+    /// The scene's HUD (TUUIRoot and others) listens for the network user, and only then does the user singleton
+    /// keep the user's faction; the signed-in client's scene has no such listener. Announces the user with one
+    /// (Dispose announces it again without: faction unknown, as found).
+    /// </summary>
+    public void AnnounceUser()
     {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        go.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(viewID, uLink.Network.player);
-        made.Add(go);
-        return go;
-    }
-
-    /// <summary>A screen as its scene holds it, opened and shown on its layer.</summary>
-    public T Screen<T>(string name, TUUILayer layer, Action<GameObject> widgets = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        T screen = go.AddComponent<T>();
-        if (screen is TUUIBaseScene) ((TUUIBaseScene)(object)screen).category = name;
-        if (widgets != null) widgets(go);
-        go.SetActive(true);
-        screens.Add(new KeyValuePair<GameObject, TUUILayer>(go, layer));
-        EngineHost.Frame();
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(name, layer, true), true);
-        return screen;
+        Action<NetworkUserClient> hud = user => { };
+        NetworkUserSingleton.OnNetworkUserReady += hud;
+        NetworkUserSingleton.instance.OwnerNetworkUser = TestGame.User;
+        NetworkUserSingleton.OnNetworkUserReady -= hud;
+        announced = true;
     }
 
     public void Dispose()
     {
+        if (announced) NetworkUserSingleton.instance.OwnerNetworkUser = TestGame.User;
         foreach (KeyValuePair<GameObject, TUUILayer> screen in screens)
         {
             Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(screen.Key.name, screen.Value, false), true);
             UnityEngine.Object.Destroy(screen.Key);
         }
         Manager.Shutdown();
-        foreach (GameObject go in made) UnityEngine.Object.Destroy(go);
+        foreach (UnityEngine.Object thing in made) UnityEngine.Object.Destroy(thing);
+        typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, null);
         // The managers keep their first instance statically; the next match's manager is the new one.
         typeof(GameModeManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         typeof(GameModeManagerClient).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        typeof(ClientApplication).GetProperty("CurrentGameMode").SetValue(TestGame.Client, formerMode);
+        if (TestGame.Client != null) typeof(ClientApplication).GetProperty("CurrentGameMode").SetValue(TestGame.Client, formerMode);
         foreach (GameModeImpl mode in ruled) mode._gameModeTemplateRuleset = null;
         // A map change starts deploying until the next map arrives; none arrives here.
         typeof(UserTransferClient).GetField("deploying", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TestGame.User.GetComponent<UserTransferClient>(), false);
