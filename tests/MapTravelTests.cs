@@ -3,8 +3,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MapTravelTests
+public class MapTravelTests : IDisposable
 {
+    // Each test signs in anew and signs out after (see MatchScene).
+    public void Dispose()
+    {
+        TestGame.SignOut();
+    }
+
     // Map doors (MoveMapTrigger -> Hooks.MoveMapInteract): a door the player goes through asks the server for its
     // game mode's map; a door with no game mode asks for nothing.
     [Fact]
@@ -12,12 +18,14 @@ public class MapTravelTests
     {
         using (MatchScene match = new MatchScene("Autobot_Interior_InnerBase", MatchmakingType.SOCIAL))
         {
+            GameObject bot = match.Bot("1042");
+            bot.SetActive(true);
             MoveMapTrigger door = Door(match, 601, (GameModeImpl)GameModeProvider.instance.GetGameMode("EQ_Prototype_03_EnergonQuest_AutobotPlayers"));
             MoveMapTrigger closed = Door(match, 602, null);
 
-            closed.Interact(TestGame.User.gameObject);
+            closed.Interact(bot);   // the server confirmed the bot's interaction
             Assert.Null(match.Sent("ChangeMapRequest", null, 1));
-            door.Interact(TestGame.User.gameObject);
+            door.Interact(bot);
             GameServer.ReceivedRpc request = match.Sent("ChangeMapRequest", r => r.viewID == TestGame.UserViewID);
             Assert.Equal(new[] { "EQ_Prototype_03_EnergonQuest_AutobotPlayers" }, (string[])request.args[2]);
             Assert.Equal(false, request.args[3]);
@@ -39,7 +47,7 @@ public class MapTravelTests
             bridge.AddComponent<GroundbridgeQuickMatch>();
             EngineHost.RunUntil(() => Time.time > 1, 5);   // not the second it spawned in
 
-            bridge.SendMessage("OnTriggerEnter", bot.GetComponent<Collider>());
+            bridge.SendMessage("OnTriggerEnter", bot.GetComponent<Collider>());   // the physics engine: the bot walked in
             GameServer.ReceivedRpc request = match.Sent("QuickMatchRequest", r => r.viewID == TestGame.UserViewID);
             Assert.Equal("1042", request.args[0]);
             Assert.Equal(new[] { WelreLia.GameModeRulesetId.TDM, WelreLia.GameModeRulesetId.KOTH }, (WelreLia.GameModeRulesetId[])request.args[2]);

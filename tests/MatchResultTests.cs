@@ -5,8 +5,14 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MatchResultTests
+public class MatchResultTests : IDisposable
 {
+    // Each test signs in anew and signs out after (see MatchScene).
+    public void Dispose()
+    {
+        TestGame.SignOut();
+    }
+
     // Death screen (UIDeathScreen -> TUUIConnectorClient.DeployBot): after the server's death report for the local
     // bot, Respawn asks the server to deploy that bot again.
     [Fact]
@@ -17,7 +23,7 @@ public class MatchResultTests
             GameObject bot = match.Bot("1042");
             bot.AddComponent<HealthComponent>().m_regenEffects = new GameObject[0];
             bot.SetActive(true);
-            GameObject killer = match.Networked("Turret", 701);
+            GameObject killer = match.Networked("Killer", 701);
             killer.SetActive(true);
             TestGame.Game.SendRPC(MatchScene.BotViewID, "OnRemoteDeath", new uLink.NetworkViewID(701, uLink.Network.player), 0, 0);
             Assert.True(EngineHost.RunUntil(() => bot.GetComponent<HealthComponent>().lastDeath != null, 10));
@@ -86,6 +92,8 @@ public class MatchResultTests
     [Fact]
     public void TheHangarTutorialsLastStepTellsTheServerItIsComplete()
     {
+        Assert.NotNull(TestGame.User);
+        TutorialSequence.HangarProgress progress = HangarManagerClient.m_HangarTutorialProgress;
         HangarTutorialManager tutorial = new GameObject("HangarTutorial").AddComponent<HangarTutorialManager>();
         GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
         try
@@ -107,7 +115,7 @@ public class MatchResultTests
         finally
         {
             UnityEngine.Object.Destroy(tutorial.gameObject);
-            TestGame.SyncCharacter(c => { });   // the server's record again
+            HangarManagerClient.m_HangarTutorialProgress = progress;
         }
     }
 
@@ -128,7 +136,7 @@ public class MatchResultTests
             m._raidDispatcherMessagesToAutobots = m._raidDispatcherMessagesToDecepticons = messages;
         }))
         {
-            match.Bot("1042").SetActive(true);
+            match.Bot("1042").SetActive(true);   // the local bot, in its base
             GameObject siren = match.Made(new GameObject("Siren"));
             RaidSirenComponent sirenPart = siren.AddComponent<RaidSirenComponent>();
             sirenPart.m_raidWarningObjects = new[] { NGUITools.AddChild(siren) };
@@ -154,7 +162,10 @@ public class MatchResultTests
 /// The signed-in client in a match of one of the game mode table's modes, as the map would hold it: the game modes
 /// carry their rulesets, the client's game mode is the match's (a copy the test may shape), the game mode manager (a
 /// networked object with the parts the test names) is set up for it, and the screens a test opens are shown as
-/// TUUIRoot shows them. Dispose puts everything back.
+/// TUUIRoot shows them. Dispose puts everything back. The tests that use it sign out after each test: the signed-in
+/// client falls back to the login screen some 25 s after it entered its map (TestGame loads the map's level itself,
+/// but the map's content file is never served, and once the client gives up on it each later sign-in's map load
+/// fails at once), and a client left connected stops later tests from connecting.
 /// </summary>
 sealed class MatchScene : IDisposable
 {

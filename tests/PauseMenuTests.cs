@@ -4,8 +4,14 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class PauseMenuTests
+public class PauseMenuTests : IDisposable
 {
+    // Each test signs in anew and signs out after (see MatchScene).
+    public void Dispose()
+    {
+        TestGame.SignOut();
+    }
+
     // Pause menu (UIOptionsMenu -> Hooks.OptionsExitMap/OptionsLogout): from a match, Exit map tells the server the
     // player quits and asks for the side's base; Logout tells it too and takes the client back to the login screen.
     [Fact]
@@ -25,7 +31,7 @@ public class PauseMenuTests
                 match.Forget();
                 menu.OnLogoutClicked();
                 Assert.NotNull(match.Sent("PlayerQuitFromOptions"));
-                Assert.True(EngineHost.RunUntil(() => TestGame.Client.CurrentState == ClientApplication.ClientState.LOGIN_SCREEN, 10));
+                Assert.True(EngineHost.RunUntil(() => uLink.Network.connections.Length == 0 && TestGame.Client.CurrentState == ClientApplication.ClientState.LOGIN_SCREEN, 10));
             }
         }
         finally
@@ -40,7 +46,7 @@ public class PauseMenuTests
     public void ALongIdleTellsTheServerThePlayerIsAway()
     {
         DetectAwayFromKeyboard afk = InputManager.instance.GetDetectAwayFromKeyboard();
-        KickUserClient kick = TestGame.User.gameObject.AddComponent<KickUserClient>();
+        KickUserClient kick = TestGame.User.gameObject.AddComponent<KickUserClient>();   // the network user's part that reports it
         FieldInfo lastKey = typeof(DetectAwayFromKeyboard).GetField("m_LastKeyInput", BindingFlags.Instance | BindingFlags.NonPublic);
         GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
         try
