@@ -112,8 +112,8 @@ public static class TestGame
     public static CharacterData Character = new CharacterData();
     public static AccountData Account = new AccountData();
 
-    /// <summary>The signed-in client's application, in game (see User).</summary>
-    public static ClientApplication Client { get { return User != null ? client : null; } }
+    /// <summary>The signed-in client's application (see User), as the last test left it.</summary>
+    public static ClientApplication Client { get { return (object)client != null || User != null ? client : null; } }
 
     /// <summary>
     /// The signed-in client, built once: "Player" signs in on the login screen, picks the Autobots, enters the game
