@@ -1,10 +1,11 @@
 // Stand-in for the uLink networking library: BitStream, the buffer that RPC arguments, state sync
 // and approval/initial data are written to and read back from, and BitStreamCodec, the table of
 // custom serializers for the game's own types. Values are stored little-endian, one after another,
-// and read back in the order they were written.
+// and read back in the order they were written; a [Serializable] class with no codec goes field by field.
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Reflection;
 using System.Text;
 
 namespace uLink
@@ -262,6 +263,12 @@ namespace uLink
             if (type == typeof(BitStream)) { WriteBitStream((BitStream)value); return; }
             if (type == typeof(TimeSpan)) { WriteInt64(((TimeSpan)value).Ticks); return; }
             if (type == typeof(Guid)) { Put(((Guid)value).ToByteArray()); return; }
+            if (IsPlainSerializable(type))
+            {
+                WriteBoolean(value != null);
+                if (value != null) { foreach (FieldInfo field in Fields(type)) { WriteObject(field.FieldType, field.GetValue(value), codecOptions); } }
+                return;
+            }
             throw new NotSupportedException("BitStream: no way to write " + type + " (register a BitStreamCodec for it)");
         }
 
@@ -323,6 +330,13 @@ namespace uLink
             if (type == typeof(BitStream)) { return ReadBitStream(); }
             if (type == typeof(TimeSpan)) { return new TimeSpan(ReadInt64()); }
             if (type == typeof(Guid)) { return new Guid(Take(16)); }
+            if (IsPlainSerializable(type))
+            {
+                if (!ReadBoolean()) { return null; }
+                object value = Activator.CreateInstance(type, true);
+                foreach (FieldInfo field in Fields(type)) { field.SetValue(value, ReadObject(field.FieldType, codecOptions)); }
+                return value;
+            }
             throw new NotSupportedException("BitStream: no way to read " + type + " (register a BitStreamCodec for it)");
         }
 
@@ -332,6 +346,20 @@ namespace uLink
         }
 
         private float ReadFloat() { return BitConverter.ToSingle(Take(4), 0); }
+
+        /// <summary>A [Serializable] class with no codec goes field by field, after a flag for null.</summary>
+        private static bool IsPlainSerializable(Type type)
+        {
+            return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        /// <summary>Its public and private instance fields, in declaration order.</summary>
+        private static FieldInfo[] Fields(Type type)
+        {
+            FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Array.Sort(fields, (a, b) => a.MetadataToken.CompareTo(b.MetadataToken));
+            return fields;
+        }
     }
 
     /// <summary>Custom serializers for types BitStream does not know by itself.</summary>
