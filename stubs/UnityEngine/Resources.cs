@@ -1,7 +1,9 @@
 // Stand-in for the engine (UnityEngine): Resources. There are no assets in this build: loads find only what the
 // host put in EngineHost.Assets (path -> object, as the build's Resources folder would hold it; a prefab asked for
-// by a component type gives that component); FindObjectsOfTypeAll searches the live scene, inactive objects included.
+// by a component type gives that component; LoadAll gives those at or under a path); FindObjectsOfTypeAll searches
+// the live scene, inactive objects included.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,9 +21,20 @@ namespace UnityEngine
             GameObject prefab = asset as GameObject;
             return prefab != null && typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : null;
         }
-        public static Object[] LoadAll(string path) => new Object[0];
-        public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        /// <summary>The handed-in assets at that path or under it (a folder) that are of that type.</summary>
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var found = new List<Object>();
+            foreach (string name in EngineHost.Assets.Keys)
+            {
+                if (name != path && !name.StartsWith(path.TrimEnd('/') + "/")) continue;
+                Object asset = Find(name, systemTypeInstance);
+                if (asset != null) found.Add(asset);
+            }
+            return found.ToArray();
+        }
+        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
         public static ResourceRequest LoadAsync(string path) => new ResourceRequest();
         public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest();
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest();
