@@ -82,6 +82,12 @@ namespace UnityEngine
             RunLoads();
         }
 
+        /// <summary>Holds a key down from the next frame on (Input.GetKeyDown is true in that frame only), until ReleaseKey.</summary>
+        public static void PressKey(KeyCode key) => Input.Hold(key, true);
+
+        /// <summary>Lets the key go: Input.GetKeyUp is true in the next frame only.</summary>
+        public static void ReleaseKey(KeyCode key) => Input.Hold(key, false);
+
         /// <summary>Runs frames (with a short sleep) until done() or the timeout; true if done.</summary>
         public static bool RunUntil(Func<bool> done, double seconds)
         {
