@@ -230,7 +230,7 @@ public sealed class ContentServer : IDisposable
             {
                 case "login":
                     if (account.Has("banned")) return Reply("result", "banned", "message", "This account is banned.");
-                    return Reply("result", "ok", "admin", account.Has("admin") ? "1" : "0", "name", account.Name);
+                    return Reply("result", "ok", "admin", account.Has("admin") ? "1" : "0", "name", account.Name, "rename", "1");
                 case "change_password":
                     if (!IsHash(Field(form, "new"))) return Reply("result", "error", "message", "The password was not sent as a hash.");
                     account.Hash = Field(form, "new");
