@@ -1,0 +1,53 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TFUMod;
+using UnityEngine;
+using Xunit;
+
+public class AccountWindowTests
+{
+    const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+    // The account settings window logs in and changes the account's display name on the account server.
+    [Fact]
+    public void AccountSettingsWindowChangesTheDisplayName()
+    {
+        Assert.NotNull(TestGame.Folder);
+        TestGame.Setting("AccountServer", "127.0.0.1:" + TestGame.Content.Port);
+        TestGame.Register("renamer@test.example", "secret-7", "Renamer");
+        AccountSettingsPanel.Show();
+        AccountSettingsPanel window = Object.FindObjectOfType<AccountSettingsPanel>();
+        try
+        {
+            Type(window, "email", "renamer@test.example");
+            Type(window, "pass", "secret-7");
+            Enter();
+            Assert.True(EngineHost.RunUntil(() => (int)typeof(AccountSettingsPanel).GetField("stage", Private).GetValue(window) == 1, 15));
+            typeof(AccountSettingsPanel).GetField("mode", Private).SetValue(window, 1);   // the "Display name" tab
+            Type(window, "newName", "Renamed Pilot");
+            Enter();
+            Assert.True(EngineHost.RunUntil(() => (int)typeof(AccountSettingsPanel).GetField("stage", Private).GetValue(window) == 2, 15),
+                (string)typeof(AccountWindow).GetField("message", Private).GetValue(window));
+            string record = File.ReadAllLines(Path.Combine(TestGame.Content.Folder, "accounts.txt")).Single(l => l.StartsWith("renamer@test.example\t"));
+            Assert.Equal("Renamed Pilot", record.Split('\t')[2]);
+        }
+        finally
+        {
+            Object.Destroy(window.gameObject);
+        }
+    }
+
+    static void Type(AccountSettingsPanel window, string field, string text)
+    {
+        typeof(AccountSettingsPanel).GetField(field, Private).SetValue(window, text);
+    }
+
+    /// <summary>The player presses Enter: one frame with the key event.</summary>
+    static void Enter()
+    {
+        UnityEngine.Event.current = new UnityEngine.Event { type = EventType.KeyDown, keyCode = KeyCode.Return };
+        EngineHost.Frame();
+        UnityEngine.Event.current = null;
+    }
+}

@@ -1,0 +1,32 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ModKeyTests
+{
+    // The spot key (F8) writes the map, the player's position and facing to the mod's log.
+    [Fact]
+    public void SpotKeyLogsThePlayersPositionOnTheMap()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject bot = new GameObject("bot");
+        bot.transform.position = new Vector3(12.5f, 3f, -40f);
+        bot.transform.eulerAngles = new Vector3(0f, 90f, 0f);
+        typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, bot);
+        InputToAction.InputContext context = InputManager.CurrentContext();   // F8 also puts the client in its play context
+        try
+        {
+            EngineHost.PressKey(KeyCode.F8);
+            EngineHost.Frame();
+            EngineHost.ReleaseKey(KeyCode.F8);
+            EngineHost.Frame();
+            Assert.Contains("SPOT " + Application.loadedLevelName + ": position 12.50,3.00,-40.00  facing 90", TestGame.Read("tfu_client.log"));
+        }
+        finally
+        {
+            typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, null);
+            InputManager.SetContext(context);
+            Object.Destroy(bot);
+        }
+    }
+}
