@@ -8,7 +8,7 @@ public class ChallengeTests
     [Fact]
     public void SentChallengeReachesTheServerWithTheInvite()
     {
-        NetworkUserClient user = TestGame.User;
+        NetworkUserClient user = SignedIn.User();
         ClientChallengeComponent challenges = user.GetComponent<ClientChallengeComponent>();
         challenges.displayNameProvider = user.GetComponent<DisplayNameProviderClient>();   // as the prefab links it
         string sender = challenges.displayNameProvider.displayName.DisplayNamePlain;
@@ -19,7 +19,7 @@ public class ChallengeTests
             Assert.NotNull(sent);
             ChallengeInvite invite = Assert.IsType<ChallengeInvite>(sent.args[0]);
             Assert.Equal(sender, invite.senderDisplayName);
-            Assert.Equal("Rival", invite.receiverDisplayName);
+            Assert.Equal("rival", invite.receiverDisplayName);   // the name normalised
             Assert.Equal("Rival", sent.args[1]);
         }
         finally
