@@ -8,7 +8,7 @@ public class ChallengeTests
     [Fact]
     public void SentChallengeReachesTheServerWithTheInvite()
     {
-        NetworkUserClient user = SignedIn.User();
+        NetworkUserClient user = TestGame.User;
         ClientChallengeComponent challenges = user.GetComponent<ClientChallengeComponent>();
         challenges.displayNameProvider = user.GetComponent<DisplayNameProviderClient>();   // as the prefab links it
         string sender = challenges.displayNameProvider.displayName.DisplayNamePlain;

@@ -15,7 +15,7 @@ public class LevelUpTests
     [Fact]
     public void LevelUpPopupShowsTheCommanderLevelAndRelicsFromTheLevellingAsset()
     {
-        Assert.NotNull(SignedIn.User());
+        Assert.NotNull(TestGame.User);
         LevellingAsset asset = ScriptableObject.CreateInstance<LevellingAsset>();
         asset.SetLevellingAssetType(LevellingAssetType.Commander);
         ProgressionLevelInfo[] levels = new ProgressionLevelInfo[5];

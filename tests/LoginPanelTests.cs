@@ -17,6 +17,7 @@ public class LoginPanelTests
     public void LoginPanelLogsInARegisteredAccountAndShowsTheRefusalOfAWrongPassword()
     {
         Assert.NotNull(TestGame.Folder);
+        TestGame.SignOut();   // its client scene takes uLink's one connection
         TestGame.Setting("AccountServer", "127.0.0.1:" + TestGame.Content.Port);
         TestGame.Setting("OriginalLoginScreen", "false");
         TestGame.Setting("Faction", "DECEPTICON");

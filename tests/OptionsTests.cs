@@ -9,7 +9,7 @@ public class OptionsTests
     [Fact]
     public void AppliedMusicVolumeReachesTheServerInTheOptions()
     {
-        Assert.NotNull(SignedIn.User());
+        Assert.NotNull(TestGame.User);
         float before = OptionsManager.GetMusicVolume();
         // The client scene's registry object holds the chat and is a scene view of the network; the options go out on it.
         Assert.NotNull(RegistrySingleton<Chat>.instance);
@@ -77,20 +77,5 @@ public class OptionsTests
     static void Set(object target, string name, object value)
     {
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-}
-
-/// <summary>
-/// TestGame.User, signed in again when a test before left it disconnected (ULinkTests and LoginPanelTests disconnect
-/// without TestGame.SignOut), and the owner network user again (ChatTests leaves none).
-/// </summary>
-internal static class SignedIn
-{
-    internal static NetworkUserClient User()
-    {
-        if (!uLink.Network.isClient) TestGame.SignOut();
-        NetworkUserClient user = TestGame.User;
-        if (NetworkUserSingleton.instance.OwnerNetworkUser != user) NetworkUserSingleton.instance.OwnerNetworkUser = user;
-        return user;
     }
 }
