@@ -11,10 +11,6 @@ public class OptionsTests
     {
         Assert.NotNull(TestGame.User);
         float before = OptionsManager.GetMusicVolume();
-        // The client scene's registry object holds the chat and is a scene view of the network; the options go out on it.
-        Assert.NotNull(RegistrySingleton<Chat>.instance);
-        uLink.NetworkView registry = OptionsManager.instance.gameObject.AddComponent<uLink.NetworkView>();
-        registry.viewID = new uLink.NetworkViewID(1);
         GameObject screen = OptionsScreen(out UIOptions options, out UISlider music);
         try
         {
@@ -27,7 +23,6 @@ public class OptionsTests
         {
             Object.Destroy(screen);
             OptionsManager.SetMusicVolume(before);
-            Object.Destroy(registry);
             EngineHost.Frame();
         }
     }

@@ -58,6 +58,8 @@ public static class TestGame
     /// <summary>The client scene's object as the loaded scene holds it: ClientApplication beside the mock lobby.</summary>
     public static ClientApplication LoadClientScene()
     {
+        GameObject registry = RegistrySingleton<Chat>.instance.gameObject;   // the scene's registry object, a network view of its own
+        if (registry.GetComponent<uLink.NetworkView>() == null) registry.AddComponent<uLink.NetworkView>()._manualViewID = 1;
         GameObject scene = new GameObject("ClientApplication");
         scene.SetActive(false);
         scene.AddComponent<MockLobbyService>();
