@@ -1,0 +1,171 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The social screens of the signed-in client: friends list, group panel, report screen, recruit toast.
+public class SocialTests
+{
+    static int Sent(string rpc)
+    {
+        EngineHost.RunUntil(() => false, 0.3);
+        return TestGame.Game.ReceivedRpcs.Count(r => r.name == rpc);
+    }
+
+    // Friends list (UIFriendsList.OnSubmitInput -> ClientFriendListComponent): the player's own name, in any case,
+    // is refused on the client; another name reaches the server as SendFriendInvite.
+    [Fact]
+    public void AFriendInviteReachesTheServerAndTheOwnNameIsRefused()
+    {
+        Assert.NotNull(TestGame.User);
+        Assert.NotNull(RegistrySingleton<Chat>.instance);   // the client scene's registry holds the chat
+        int maxFriends = TestGame.Character.maxFriendCount;
+        TestGame.SyncCharacter(c => c.maxFriendCount = 5);
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveDisplayName", "Player");
+        GameObject screen = new GameObject("UIFriendsList");
+        screen.SetActive(false);
+        UIFriendsList friends = screen.AddComponent<UIFriendsList>();
+        friends.friendsListTable = new GameObject("FriendsTable").AddComponent<UIFriendsListTable>();
+        friends.friendsListTable.transform.parent = screen.transform;
+        foreach (string name in new[] { "FoldableSection0", "FoldableSection1", "FoldableSection2" })
+            Section(friends.friendsListTable.transform, name);
+        friends.ignoreListTable = new GameObject("IgnoreTable").AddComponent<UITable>();
+        friends.ignoreListTable.transform.parent = screen.transform;
+        Section(friends.ignoreListTable.transform, "FoldableSectionIgnore");
+        friends.friendsListToggleButton = new GameObject("FriendsTab").AddComponent<UIToggle>();
+        friends.ignoreListToggleButton = new GameObject("IgnoreTab").AddComponent<UIToggle>();
+        friends.friendsListToggleButton.transform.parent = friends.ignoreListToggleButton.transform.parent = screen.transform;
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            EngineHost.RunUntil(() => TestGame.User.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain == "Player", 5);
+            int invites = Sent("SendFriendInvite");
+            friends.OnSubmitInput("PLAYER");
+            Assert.Equal(invites, Sent("SendFriendInvite"));
+
+            EngineHost.RunUntil(() => false, 2.5);   // the answer stays in the input box for two seconds
+            friends.OnSubmitInput("Wingman");
+            Assert.NotNull(TestGame.ReceivedRpc("SendFriendInvite", r => (string)r.args[0] == "Wingman"));
+            TestGame.Game.SendRPC(TestGame.UserViewID, "SendFriendInviteResp", Cms.SUCCESS);
+            EngineHost.RunUntil(() => false, 0.3);
+        }
+        finally
+        {
+            Object.Destroy(screen);
+            TestGame.SyncCharacter(c => c.maxFriendCount = maxFriends);
+        }
+    }
+
+    // Group panel (TUUIGroupingKickButton -> TUUIGrouping.OnKickRequest -> GroupingUserClient.KickGroupMember): the
+    // leader's kick of a member reaches the server with the member's name; a member who does not lead kicks no one.
+    [Fact]
+    public void TheLeadersKickReachesTheServerAndAMembersIsRefused()
+    {
+        Assert.NotNull(TestGame.User);
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveDisplayName", "Player");
+        GameObject screen = new GameObject("UIGrouping");
+        screen.AddComponent<TUUIGrouping>();
+        TUUIGroupingKickButton kick = new GameObject("KickButton").AddComponent<TUUIGroupingKickButton>();
+        kick.transform.parent = screen.transform;
+        kick.slot = 3;
+        try
+        {
+            TestGame.SyncCharacter(c => c.groupInfo = Group("Wingman", "Player", "Scout"));
+            EngineHost.RunUntil(() => false, 0.3);
+            int kicks = Sent("KickGroupMember");
+            kick.SendMessage("OnClick");
+            Assert.Equal(kicks, Sent("KickGroupMember"));
+
+            TestGame.SyncCharacter(c => c.groupInfo = Group("Player", "Wingman", "Scout"));
+            kick.SendMessage("OnClick");
+            Assert.NotNull(TestGame.ReceivedRpc("KickGroupMember", r => (string)r.args[0] == "scout"));
+        }
+        finally
+        {
+            Object.Destroy(screen);
+            TestGame.SyncCharacter(c => c.groupInfo = new GroupInfo());
+        }
+    }
+
+    static GroupInfo Group(params string[] members)
+    {
+        return new GroupInfo { members = members.Select(m => new GroupMemberInfo { displayName = m }).ToArray() };
+    }
+
+    // Report screen (TUUIReportPlayer): a reason that asks before ignoring shows the question first and sends
+    // nothing; answering No still sends the report to the server as SendOffenceReport, with that reason's offence.
+    [Fact]
+    public void AReportReachesTheServerAfterTheIgnoreQuestion()
+    {
+        Assert.NotNull(TestGame.User);
+        TUUIDataStore.instance.SetValue<string>("ReportPlayer.Playername", "Wingman");
+        GameObject screen = new GameObject("UIReportPlayer");
+        screen.SetActive(false);
+        TUUIReportPlayer report = screen.AddComponent<TUUIReportPlayer>();
+        report.popupList = screen.AddComponent<TUUIPopupList>();
+        report.mainAssetAlphaTween = screen.AddComponent<TweenAlpha>();
+        report.popupAssetAlphaTween = screen.AddComponent<TweenAlpha>();
+        report.dropDownArrow = new GameObject("Arrow");
+        report.dropDownListLabel = screen.AddComponent<UILabel>();
+        report.SendBackground = screen.AddComponent<UIButton>();
+        report.offenceType[0] = Cft.OFFENSIVE_NAME;
+        report.AddToIgnore[0] = report.ConfirmAddingToIgnoreList[0] = true;
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            int reports = Sent("SendOffenceReport");
+            report.SendMessage("SendClick");
+            Assert.Equal(reports, Sent("SendOffenceReport"));
+            report.SendMessage("PopUpNoClick");
+            GameServer.ReceivedRpc sent = TestGame.ReceivedRpc("SendOffenceReport");
+            Assert.Equal(reports + 1, Sent("SendOffenceReport"));
+            Assert.Equal(new object[] { "Wingman", Cft.OFFENSIVE_NAME, "" }, sent.args);
+        }
+        finally
+        {
+            Object.Destroy(screen);
+            Object.Destroy(report.dropDownArrow);
+        }
+    }
+
+    // Recruit toast (TUUIToastPopupRecruitFriend -> Hooks.OpenURL): the recruit link opens, and is refused once its
+    // site is named in the mod's BlockedLinks setting (any case).
+    [Fact]
+    public void TheRecruitLinkIsRefusedWhenItsSiteIsBlocked()
+    {
+        string ini = Path.Combine(TestGame.Folder, "tfu_mod.ini");
+        string settings = File.ReadAllText(ini);
+        try
+        {
+            TestGame.Setting("BlockedLinks", "blocked.example");
+            new GameObject("RecruitToast").AddComponent<TUUIToastPopupRecruitFriend>().SendMessage("OnRecruitClick");
+            Assert.Contains(EngineHost.OpenedUrls, u => u.Contains("game-community.example"));
+            int opened = EngineHost.OpenedUrls.Count;
+
+            TestGame.Setting("BlockedLinks", "blocked.example, Game-Community.example");
+            new GameObject("RecruitToast").AddComponent<TUUIToastPopupRecruitFriend>().SendMessage("OnRecruitClick");
+            Assert.Equal(opened, EngineHost.OpenedUrls.Count);
+        }
+        finally
+        {
+            File.WriteAllText(ini, settings);
+            TFUMod.Config.Load();
+        }
+    }
+
+    static void Section(Transform table, string name)
+    {
+        UIFriendsListSection section = new GameObject(name).AddComponent<UIFriendsListSection>();
+        section.transform.parent = table;
+        section.sectionTitleLayout = section.gameObject.AddComponent<UITable>();
+        section.sectionTitleLabel = new GameObject("Title").AddComponent<UILabel>();
+        section.sectionNumberLabel = new GameObject("Number").AddComponent<UILabel>();
+        section.grid = new GameObject("Grid").AddComponent<TUUIGrid>();
+        section.sectionBG = new GameObject("Background").AddComponent<UISprite>();
+        section.foldButton = new GameObject("Fold").AddComponent<UIButton>();
+        foreach (Component part in new Component[] { section.sectionTitleLabel, section.sectionNumberLabel, section.grid, section.sectionBG, section.foldButton })
+            part.transform.parent = section.transform;
+    }
+}
