@@ -1,6 +1,6 @@
 global using ClockTimeStamp = Ctkb;
 /// <summary>A span of whole seconds, shown as hours, minutes and seconds ("01:02:03").</summary>
-public class Ctkb
+public struct Ctkb
 {
     public int seconds;
 
