@@ -80,9 +80,131 @@ public class HangarTests
         finally
         {
             UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
             RemoveItems(items);
             TestGame.SyncCharacter(c => c.inventory.consumables = new InventoryItem[0]);
         }
+    }
+
+    // Garage (UIGarage): a founder bot's purchase opens the founders page; deploying the selected bot from the
+    // entry-point base (the signed-in client's map) sends ChangeMapRequest for it and the destination game mode.
+    [Fact]
+    public void TheGarageDeploysTheSelectedBotAndSendsFoundersToTheirPage()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject items = Items(Bot(WelreLia.Bot.A022, false), Bot(WelreLia.Bot.A014, true));
+        TestGame.SyncCharacter(c =>
+        {
+            c.CharacterProgressionInfo = new Game.Progression.SaveData.SaveDataProgression { CommanderProgressionInfo = new Game.Progression.SaveData.SaveDataProgressionInfo { CurrentLevel = 1 } };
+            c.lastKnownLevelUp = 1;
+            c.inventory.tints = c.inventory.bots = new InventoryItem[0];
+        });
+        GameObject screen = new GameObject("UIGarage");
+        screen.SetActive(false);
+        UIGarage garage = screen.AddComponent<UIGarage>();
+        garage.subscreenButtons = new[] { "UIOverview", "UITuning" }.Select(scene => new UIGarage.TUISubscreenButton { sceneName = scene, button = new GameObject(scene + "Tab") }).ToArray();
+        garage.botCamera = new GameObject("BotCamera").AddComponent<Camera>();
+        garage.botCamera.transform.parent = screen.transform;
+        foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
+        // The game modes' rulesets and the map's game mode manager, set up for the map the client is on.
+        GameModeImpl here = (GameModeImpl)TestGame.Client.CurrentGameMode, arena = (GameModeImpl)RegistrySingleton<GameModeProvider>.instance.GetGameMode("Arena_Pullen_PowerPlant_TDM");
+        here._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+        arena._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+        arena._gameModeTemplateRuleset._matchmakingType = MatchmakingType.COMPETITIVE_PvP;
+        GameModeManagerClient manager = new GameObject("GameModeManager").AddComponent<GameModeManagerClient>();
+        try
+        {
+            manager.ClientStateChanged(ClientApplication.ClientState.LOADING_GAME_MODE);
+            screen.SetActive(true);
+            Shown("UIGarage", true);
+            EngineHost.RunUntil(() => false, 0.3);
+            garage.SendMessage("OnBotSelected", Child(screen, "GarageBot1"));
+            int opened = EngineHost.OpenedUrls.Count;
+            garage.SendMessage("OnPurchaseClick");
+            Assert.Equal(opened + 1, EngineHost.OpenedUrls.Count);
+            Assert.Contains("founders-pack", EngineHost.OpenedUrls.Last());
+
+            garage.SendMessage("OnBotSelected", Child(screen, "GarageBot0"));
+            garage.SetDestinationGameMode("Arena_Pullen_PowerPlant_TDM");
+            garage.DeployTheBot();
+            GameServer.ReceivedRpc deploy = TestGame.ReceivedRpc("ChangeMapRequest", r => (string)r.args[0] == "A022");
+            Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, deploy.args);
+        }
+        finally
+        {
+            Shown("UIGarage", false);
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            RemoveItems(items);
+            TestGame.SyncCharacter(c => { c.CharacterProgressionInfo = null; c.lastKnownLevelUp = 0; c.inventory.tints = c.inventory.bots = null; });
+            UnityEngine.Object.Destroy(manager.gameObject);
+            foreach (Type type in new[] { typeof(GameModeManager), typeof(GameModeManagerClient) })
+                type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            here._gameModeTemplateRuleset = arena._gameModeTemplateRuleset = null;
+        }
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+
+    static BotData Bot(WelreLia.Bot uid, bool founder)
+    {
+        GameObject prefab = new GameObject(uid.ToString());
+        prefab.SetActive(false);
+        BotData bot = prefab.AddComponent<BotData>();
+        bot.m_uid = uid;
+        bot.m_NumericName = uid.ToString();
+        bot.m_BotFaction = Faction.AUTOBOT;
+        bot.m_IsFounderBot = founder;
+        bot.m_EquipmentData = new EquipmentData[4];
+        return bot;
+    }
+
+    // Loadout (UILoadout): an item of the open tab dropped on a slot reaches the server as EquipItemRPC, for the bot
+    // selected in the garage and the item the tab lists.
+    [Fact]
+    public void EquippingALoadoutItemReachesTheServer()
+    {
+        Assert.NotNull(TestGame.User);
+        ConsumableData consumable = Consumable(WelreLia.Consumable.AoEDmg_all_offensive_short_bot);
+        GameObject items = Items(consumable);
+        GameObject screen = new GameObject("UILoadout");
+        screen.SetActive(false);
+        UILoadout loadout = screen.AddComponent<UILoadout>();
+        loadout.category = "Loadout";
+        GameObject tab = new GameObject("ConsumablesTab"), item = new GameObject("LoadoutItem0");
+        TUUIDragDropSurface slot = new GameObject("ItemSlot0").AddComponent<TUUIDragDropSurface>();
+        tab.transform.parent = item.transform.parent = slot.transform.parent = screen.transform;
+        object tabCategory = Serialized(typeof(UILoadout), "TabCategory", ("tabButton", tab), ("uidCategory", "Consumable"), ("type", ConsumableData.ConsumableType.Consumable));
+        typeof(UILoadout).GetField("m_tabCategories", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loadout, Array(tabCategory));
+        TUUIDataStore.instance.SetValue("Garage.SelectedBot.UID", WelreLia.Bot.A011);
+        try
+        {
+            screen.SetActive(true);
+            Shown("UILoadout", true);
+            EngineHost.RunUntil(() => false, 0.3);
+            loadout.SendMessage("OnTabClicked", tab);
+            slot.SendMessage("OnDrop", item);
+            GameServer.ReceivedRpc equip = TestGame.ReceivedRpc("EquipItemRPC");
+            Assert.Equal(new object[] { (int)WelreLia.Bot.A011, consumable.m_uid }, equip.args);
+        }
+        finally
+        {
+            Shown("UILoadout", false);
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            RemoveItems(items);
+        }
+    }
+
+    /// <summary>The interface root's word that a screen is shown or hidden (TUUIConnectorClient sends its events then).</summary>
+    static void Shown(string scene, bool visible)
+    {
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(scene, TUUILayer.Menu0, visible), true);
     }
 
     static ConsumableData Consumable(WelreLia.Consumable uid, params RecipeItem[] recipe)
@@ -95,12 +217,12 @@ public class HangarTests
     }
 
     /// <summary>The client scene's item database (ItemDatabaseComponent) holding these items, loaded by path.</summary>
-    static GameObject Items(params ScriptableObject[] items)
+    static GameObject Items(params UnityEngine.Object[] items)
     {
         SharedDatabase.SetValue(null, null);
         GameItemDatabase database = ScriptableObject.CreateInstance<GameItemDatabase>();
         database.saveList = new List<GameItemDatabase.SaveItem>();
-        foreach (ScriptableObject item in items)
+        foreach (UnityEngine.Object item in items)
         {
             int uid = ((Cko)item).GetItemUID();
             EngineHost.Assets["Items/" + uid] = item;
@@ -116,7 +238,10 @@ public class HangarTests
     static void RemoveItems(GameObject holder)
     {
         foreach (GameItemDatabase.SaveItem item in holder.GetComponent<ItemDatabaseComponent>().itemDatabase.saveList)
+        {
+            if (EngineHost.Assets[item.m_itemPath] is Component prefab) UnityEngine.Object.Destroy(prefab.gameObject);
             EngineHost.Assets.Remove(item.m_itemPath);
+        }
         SharedDatabase.SetValue(null, null);
         HangarLogicHandler.FlushCachedBots();
         UnityEngine.Object.Destroy(holder);
