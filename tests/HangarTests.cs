@@ -82,7 +82,7 @@ public class HangarTests
             UnityEngine.Object.Destroy(screen);
             EngineHost.Frame();
             RemoveItems(items);
-            TestGame.SyncCharacter(c => c.inventory.consumables = new InventoryItem[0]);
+            TestGame.SyncCharacter(c => c.inventory.consumables = null);
         }
     }
 
@@ -126,8 +126,10 @@ public class HangarTests
 
             garage.SendMessage("OnBotSelected", Child(screen, "GarageBot0"));
             garage.SetDestinationGameMode("Arena_Pullen_PowerPlant_TDM");
+            int changes = Sent("ChangeMapRequest");
             garage.DeployTheBot();
-            GameServer.ReceivedRpc deploy = TestGame.ReceivedRpc("ChangeMapRequest", r => (string)r.args[0] == "A022");
+            GameServer.ReceivedRpc deploy = TestGame.ReceivedRpc("ChangeMapRequest");
+            Assert.Equal(changes + 1, Sent("ChangeMapRequest"));
             Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, deploy.args);
         }
         finally
@@ -219,6 +221,7 @@ public class HangarTests
     /// <summary>The client scene's item database (ItemDatabaseComponent) holding these items, loaded by path.</summary>
     static GameObject Items(params UnityEngine.Object[] items)
     {
+        sceneDatabase = SharedDatabase.GetValue(null);
         SharedDatabase.SetValue(null, null);
         GameItemDatabase database = ScriptableObject.CreateInstance<GameItemDatabase>();
         database.saveList = new List<GameItemDatabase.SaveItem>();
@@ -242,11 +245,12 @@ public class HangarTests
             if (EngineHost.Assets[item.m_itemPath] is Component prefab) UnityEngine.Object.Destroy(prefab.gameObject);
             EngineHost.Assets.Remove(item.m_itemPath);
         }
-        SharedDatabase.SetValue(null, null);
+        SharedDatabase.SetValue(null, sceneDatabase);
         HangarLogicHandler.FlushCachedBots();
         UnityEngine.Object.Destroy(holder);
     }
 
+    static object sceneDatabase;
     static readonly FieldInfo SharedDatabase = typeof(GameItemDatabase).GetField("s_gameItemDatabase", BindingFlags.Static | BindingFlags.NonPublic);
 
     /// <summary>A screen's serialized private settings object, as the scene holds it.</summary>
