@@ -8,10 +8,10 @@ using Xunit;
 // The hangar's screens of the signed-in client: garage, loadout, laboratory and energon donation.
 public class HangarTests
 {
-    static int Sent(string rpc)
+    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
+    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
     {
-        EngineHost.RunUntil(() => false, 0.3);
-        return TestGame.Game.ReceivedRpcs.Count(r => r.name == rpc);
+        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
     }
 
     // Donation screen (UIDonateEnergon): the sliders' shares of the raw and refined energon the server gives,
@@ -29,11 +29,11 @@ public class HangarTests
         {
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             screen.SendMessage("OnSliderChange_Raw", 0.25f);
             screen.SendMessage("OnSliderChange_Refined", 0.5f);
             screen.SendMessage("OnDonateClicked");
-            GameServer.ReceivedRpc donation = TestGame.ReceivedRpc("DonateEnergonRPC");
-            Assert.Equal(new object[] { 250, 100 }, donation.args);
+            Assert.Equal(new object[] { 250, 100 }, SentSince(before, "DonateEnergonRPC")?.args);
         }
         finally
         {
@@ -67,15 +67,13 @@ public class HangarTests
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
             tab.SendMessage("OnClick");
-            int crafts = Sent("CraftItemRPC");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             laboratory.OnCraftSelectedItemClicked();
-            Assert.Equal(crafts, Sent("CraftItemRPC"));
+            Assert.Null(SentSince(before, "CraftItemRPC", 0.5));
 
             TestGame.SyncCharacter(c => c.inventory.consumables = new[] { new InventoryItem { uid = ingredient, count = 2 } });
             laboratory.OnCraftSelectedItemClicked();
-            GameServer.ReceivedRpc craft = TestGame.ReceivedRpc("CraftItemRPC");
-            Assert.Equal(crafts + 1, Sent("CraftItemRPC"));
-            Assert.Equal(new object[] { craftable.m_uid, 3 }, craft.args);
+            Assert.Equal(new object[] { craftable.m_uid, 3 }, SentSince(before, "CraftItemRPC")?.args);
         }
         finally
         {
@@ -126,11 +124,9 @@ public class HangarTests
 
             garage.SendMessage("OnBotSelected", Child(screen, "GarageBot0"));
             garage.SetDestinationGameMode("Arena_Pullen_PowerPlant_TDM");
-            int changes = Sent("ChangeMapRequest");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             garage.DeployTheBot();
-            GameServer.ReceivedRpc deploy = TestGame.ReceivedRpc("ChangeMapRequest");
-            Assert.Equal(changes + 1, Sent("ChangeMapRequest"));
-            Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, deploy.args);
+            Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, SentSince(before, "ChangeMapRequest")?.args);
         }
         finally
         {
@@ -189,10 +185,10 @@ public class HangarTests
             screen.SetActive(true);
             Shown("UILoadout", true);
             EngineHost.RunUntil(() => false, 0.3);
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             loadout.SendMessage("OnTabClicked", tab);
             slot.SendMessage("OnDrop", item);
-            GameServer.ReceivedRpc equip = TestGame.ReceivedRpc("EquipItemRPC");
-            Assert.Equal(new object[] { (int)WelreLia.Bot.A011, consumable.m_uid }, equip.args);
+            Assert.Equal(new object[] { (int)WelreLia.Bot.A011, consumable.m_uid }, SentSince(before, "EquipItemRPC")?.args);
         }
         finally
         {

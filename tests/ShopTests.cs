@@ -9,10 +9,10 @@ using Xunit;
 // The shop of the signed-in client: MTXProviderClient.PurchaseSku and the purchase confirmation screen.
 public class ShopTests
 {
-    static int Sent(string rpc)
+    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
+    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
     {
-        EngineHost.RunUntil(() => false, 0.3);
-        return TestGame.Game.ReceivedRpcs.Count(r => r.name == rpc);
+        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
     }
 
     // Purchases (MTXProviderClient.PurchaseSku, UIPOSConfirmation): an unknown SKU, a price the SKU does not offer, a
@@ -35,22 +35,22 @@ public class ShopTests
             Assert.True(EngineHost.RunUntil(() => mtx.GetWallet(Crs.ACCOUNT) != null && mtx.GetPointOfSale("catalogue") != null, 5));
             MTXSku sku = mtx.GetPointOfSale("catalogue").GetSku(1), dear = mtx.GetPointOfSale("catalogue").GetSku(3);
             List<Cqs> refused = new List<Cqs>();
-            int purchases = Sent("PurchaseSkuRPC");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", Sku(2, relics300), relics300, null, refused.Add);
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, Offer(13, 300), null, refused.Add);
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", dear, dear.PriceStrategies[0], null, refused.Add);
             Assert.Equal(new[] { Cqs.INVALID_SKU, Cqs.INVALID_PRICE, Cqs.INSUFFICIENT_FUNDS }, refused);
-            Assert.Equal(purchases, Sent("PurchaseSkuRPC"));
+            Assert.Null(SentSince(before, "PurchaseSkuRPC", 0.5));
 
             UIPOSConfirmation.gameItemSKU = sku;
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
             screen.SendMessage("ConfirmPurchase");
-            GameServer.ReceivedRpc purchase = TestGame.ReceivedRpc("PurchaseSkuRPC");
-            Assert.Equal(new object[] { Crs.ACCOUNT, "catalogue", 1L, 11L }, purchase.args);
+            Assert.Equal(new object[] { Crs.ACCOUNT, "catalogue", 1L, 11L }, SentSince(before, "PurchaseSkuRPC")?.args);
+            before = TestGame.Game.ReceivedRpcs;
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, sku.PriceStrategies[0], null, refused.Add);
             Assert.Equal(Cqs.ALREADY_MAKING_PURCHASING, refused.Last());
-            Assert.Equal(purchases + 1, Sent("PurchaseSkuRPC"));
+            Assert.Null(SentSince(before, "PurchaseSkuRPC", 0.5));
             Assert.Equal(500u, mtx.GetWallet(Crs.ACCOUNT).GetBalance(MTXCurrency.RMTC));
 
             TestGame.Game.SendRPC(TestGame.UserViewID, "PurchaseFailure", Cqs.SERVER_ERROR);

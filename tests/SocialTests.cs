@@ -6,10 +6,10 @@ using Xunit;
 // The social screens of the signed-in client: friends list, group panel, report screen, recruit toast.
 public class SocialTests
 {
-    static int Sent(string rpc)
+    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
+    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
     {
-        EngineHost.RunUntil(() => false, 0.3);
-        return TestGame.Game.ReceivedRpcs.Count(r => r.name == rpc);
+        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
     }
 
     // Friends list (UIFriendsList.OnSubmitInput -> ClientFriendListComponent): the player's own name, in any case,
@@ -17,11 +17,12 @@ public class SocialTests
     [Fact]
     public void AFriendInviteReachesTheServerAndTheOwnNameIsRefused()
     {
+        TestGame.SignOut();   // a new network user: its name's normalised form is kept from the first read, so the name comes first
         Assert.NotNull(TestGame.User);
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveDisplayName", "Player");
         Assert.NotNull(RegistrySingleton<Chat>.instance);   // the client scene's registry holds the chat
         int maxFriends = TestGame.Character.maxFriendCount;
         TestGame.SyncCharacter(c => c.maxFriendCount = 5);
-        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveDisplayName", "Player");
         GameObject screen = new GameObject("UIFriendsList");
         screen.SetActive(false);
         UIFriendsList friends = screen.AddComponent<UIFriendsList>();
@@ -39,14 +40,13 @@ public class SocialTests
         {
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
-            EngineHost.RunUntil(() => TestGame.User.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain == "Player", 5);
-            int invites = Sent("SendFriendInvite");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             friends.OnSubmitInput("PLAYER");
-            Assert.Equal(invites, Sent("SendFriendInvite"));
+            Assert.Null(SentSince(before, "SendFriendInvite", 0.5));
 
             EngineHost.RunUntil(() => false, 2.5);   // the answer stays in the input box for two seconds
             friends.OnSubmitInput("Wingman");
-            Assert.NotNull(TestGame.ReceivedRpc("SendFriendInvite", r => (string)r.args[0] == "Wingman"));
+            Assert.Equal(new object[] { "Wingman" }, SentSince(before, "SendFriendInvite")?.args);
             TestGame.Game.SendRPC(TestGame.UserViewID, "SendFriendInviteResp", Cms.SUCCESS);
             EngineHost.RunUntil(() => false, 0.3);
         }
@@ -73,13 +73,13 @@ public class SocialTests
         {
             TestGame.SyncCharacter(c => c.groupInfo = Group("Wingman", "Player", "Scout"));
             EngineHost.RunUntil(() => false, 0.3);
-            int kicks = Sent("KickGroupMember");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             kick.SendMessage("OnClick");
-            Assert.Equal(kicks, Sent("KickGroupMember"));
+            Assert.Null(SentSince(before, "KickGroupMember", 0.5));
 
             TestGame.SyncCharacter(c => c.groupInfo = Group("Player", "Wingman", "Scout"));
             kick.SendMessage("OnClick");
-            Assert.NotNull(TestGame.ReceivedRpc("KickGroupMember", r => (string)r.args[0] == "scout"));
+            Assert.Equal(new object[] { "scout" }, SentSince(before, "KickGroupMember")?.args);
         }
         finally
         {
@@ -115,13 +115,11 @@ public class SocialTests
         {
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
-            int reports = Sent("SendOffenceReport");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             report.SendMessage("SendClick");
-            Assert.Equal(reports, Sent("SendOffenceReport"));
+            Assert.Null(SentSince(before, "SendOffenceReport", 0.5));
             report.SendMessage("PopUpNoClick");
-            GameServer.ReceivedRpc sent = TestGame.ReceivedRpc("SendOffenceReport");
-            Assert.Equal(reports + 1, Sent("SendOffenceReport"));
-            Assert.Equal(new object[] { "Wingman", Cft.OFFENSIVE_NAME, "" }, sent.args);
+            Assert.Equal(new object[] { "Wingman", Cft.OFFENSIVE_NAME, "" }, SentSince(before, "SendOffenceReport")?.args);
         }
         finally
         {
