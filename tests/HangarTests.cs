@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The hangar's screens of the signed-in client: garage, loadout, laboratory and energon donation.
+public class HangarTests
+{
+    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
+    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
+    {
+        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
+    }
+
+    // Donation screen (UIDonateEnergon): the sliders' shares of the raw and refined energon the server gives,
+    // rounded down, reach the server as DonateEnergonRPC.
+    [Fact]
+    public void TheDonationSendsTheSliderSharesOfTheEnergon()
+    {
+        Assert.NotNull(TestGame.User);
+        int raw = TestGame.Character.EnergonMainStore, refined = TestGame.Character.RefinedEnergonStore;
+        TestGame.SyncCharacter(c => { c.EnergonMainStore = 1001; c.RefinedEnergonStore = 200; });
+        GameObject screen = new GameObject("UIDonateEnergon");
+        screen.SetActive(false);
+        screen.AddComponent<UIDonateEnergon>().category = "DonateEnergon";
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
+            screen.SendMessage("OnSliderChange_Raw", 0.25f);
+            screen.SendMessage("OnSliderChange_Refined", 0.5f);
+            screen.SendMessage("OnDonateClicked");
+            Assert.Equal(new object[] { 250, 100 }, SentSince(before, "DonateEnergonRPC")?.args);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(screen);
+            TestGame.SyncCharacter(c => { c.EnergonMainStore = raw; c.RefinedEnergonStore = refined; });
+        }
+    }
+
+    // Laboratory (UILaboratory, HangarManagerClient.AddCraftingJob): crafting the selected item is refused while the
+    // inventory lacks the recipe's items, and reaches the server as CraftItemRPC with the recipe's batch once it has them.
+    [Fact]
+    public void CraftingNeedsTheRecipesItemsAndThenReachesTheServer()
+    {
+        Assert.NotNull(TestGame.User);
+        const int ingredient = (int)WelreLia.Consumable.Test001;
+        ConsumableData craftable = Consumable(WelreLia.Consumable.AoEDisorient_all_utility_short_bot,
+            new RecipeItem { m_uid = ingredient, m_count = 2 }, new RecipeItem { m_uid = 808583173, m_count = 3 });
+        GameObject items = Items(craftable);
+        GameObject screen = new GameObject("UILaboratory");
+        screen.SetActive(false);
+        UILaboratory laboratory = screen.AddComponent<UILaboratory>();
+        laboratory.category = "Laboratory";
+        UIToggle tab = new GameObject("ConsumablesTab").AddComponent<UIToggle>();
+        tab.transform.parent = screen.transform;
+        tab.onChange.Add(new EventDelegate(laboratory, "OnTabClicked"));
+        object tabCategory = Serialized(typeof(UILaboratory), "TabCategory", ("tabButton", tab.gameObject), ("uidCategory", "Consumable"), ("type", ConsumableData.ConsumableType.Consumable));
+        object mtxCategory = Serialized(typeof(UILaboratory), "MTXCategory", ("mtxCategory", "crafting"), ("tabCategories", Array(tabCategory)));
+        typeof(UILaboratory).GetField("m_mtxCategories", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(laboratory, Array(mtxCategory));
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            tab.SendMessage("OnClick");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
+            laboratory.OnCraftSelectedItemClicked();
+            Assert.Null(SentSince(before, "CraftItemRPC", 0.5));
+
+            TestGame.SyncCharacter(c => c.inventory.consumables = new[] { new InventoryItem { uid = ingredient, count = 2 } });
+            laboratory.OnCraftSelectedItemClicked();
+            Assert.Equal(new object[] { craftable.m_uid, 3 }, SentSince(before, "CraftItemRPC")?.args);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            RemoveItems(items);
+            TestGame.SyncCharacter(c => c.inventory.consumables = null);
+        }
+    }
+
+    // Garage (UIGarage): a founder bot's purchase opens the founders page; deploying the selected bot from the
+    // entry-point base (the signed-in client's map) sends ChangeMapRequest for it and the destination game mode.
+    [Fact]
+    public void TheGarageDeploysTheSelectedBotAndSendsFoundersToTheirPage()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject items = Items(Bot(WelreLia.Bot.A022, false), Bot(WelreLia.Bot.A014, true));
+        TestGame.SyncCharacter(c =>
+        {
+            c.CharacterProgressionInfo = new Game.Progression.SaveData.SaveDataProgression { CommanderProgressionInfo = new Game.Progression.SaveData.SaveDataProgressionInfo { CurrentLevel = 1 } };
+            c.lastKnownLevelUp = 1;
+            c.inventory.tints = c.inventory.bots = new InventoryItem[0];
+        });
+        GameObject screen = new GameObject("UIGarage");
+        screen.SetActive(false);
+        UIGarage garage = screen.AddComponent<UIGarage>();
+        garage.subscreenButtons = new[] { "UIOverview", "UITuning" }.Select(scene => new UIGarage.TUISubscreenButton { sceneName = scene, button = new GameObject(scene + "Tab") }).ToArray();
+        garage.botCamera = new GameObject("BotCamera").AddComponent<Camera>();
+        garage.botCamera.transform.parent = screen.transform;
+        foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
+        // The game modes' rulesets and the map's game mode manager, set up for the map the client is on.
+        GameModeImpl here = (GameModeImpl)TestGame.Client.CurrentGameMode, arena = (GameModeImpl)RegistrySingleton<GameModeProvider>.instance.GetGameMode("Arena_Pullen_PowerPlant_TDM");
+        here._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+        arena._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+        arena._gameModeTemplateRuleset._matchmakingType = MatchmakingType.COMPETITIVE_PvP;
+        GameModeManagerClient manager = new GameObject("GameModeManager").AddComponent<GameModeManagerClient>();
+        try
+        {
+            manager.ClientStateChanged(ClientApplication.ClientState.LOADING_GAME_MODE);
+            screen.SetActive(true);
+            Shown("UIGarage", true);
+            EngineHost.RunUntil(() => false, 0.3);
+            garage.SendMessage("OnBotSelected", Child(screen, "GarageBot1"));
+            int opened = EngineHost.OpenedUrls.Count;
+            garage.SendMessage("OnPurchaseClick");
+            Assert.Equal(opened + 1, EngineHost.OpenedUrls.Count);
+            Assert.Contains("founders-pack", EngineHost.OpenedUrls.Last());
+
+            garage.SendMessage("OnBotSelected", Child(screen, "GarageBot0"));
+            garage.SetDestinationGameMode("Arena_Pullen_PowerPlant_TDM");
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
+            garage.DeployTheBot();
+            Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, SentSince(before, "ChangeMapRequest")?.args);
+        }
+        finally
+        {
+            Shown("UIGarage", false);
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            RemoveItems(items);
+            TestGame.SyncCharacter(c => { c.CharacterProgressionInfo = null; c.lastKnownLevelUp = 0; c.inventory.tints = c.inventory.bots = null; });
+            UnityEngine.Object.Destroy(manager.gameObject);
+            foreach (Type type in new[] { typeof(GameModeManager), typeof(GameModeManagerClient) })
+                type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            here._gameModeTemplateRuleset = arena._gameModeTemplateRuleset = null;
+        }
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+
+    static BotData Bot(WelreLia.Bot uid, bool founder)
+    {
+        GameObject prefab = new GameObject(uid.ToString());
+        prefab.SetActive(false);
+        BotData bot = prefab.AddComponent<BotData>();
+        bot.m_uid = uid;
+        bot.m_NumericName = uid.ToString();
+        bot.m_BotFaction = Faction.AUTOBOT;
+        bot.m_IsFounderBot = founder;
+        bot.m_EquipmentData = new EquipmentData[4];
+        return bot;
+    }
+
+    // Loadout (UILoadout): an item of the open tab dropped on a slot reaches the server as EquipItemRPC, for the bot
+    // selected in the garage and the item the tab lists.
+    [Fact]
+    public void EquippingALoadoutItemReachesTheServer()
+    {
+        Assert.NotNull(TestGame.User);
+        ConsumableData consumable = Consumable(WelreLia.Consumable.AoEDmg_all_offensive_short_bot);
+        GameObject items = Items(consumable);
+        GameObject screen = new GameObject("UILoadout");
+        screen.SetActive(false);
+        UILoadout loadout = screen.AddComponent<UILoadout>();
+        loadout.category = "Loadout";
+        GameObject tab = new GameObject("ConsumablesTab"), item = new GameObject("LoadoutItem0");
+        TUUIDragDropSurface slot = new GameObject("ItemSlot0").AddComponent<TUUIDragDropSurface>();
+        tab.transform.parent = item.transform.parent = slot.transform.parent = screen.transform;
+        object tabCategory = Serialized(typeof(UILoadout), "TabCategory", ("tabButton", tab), ("uidCategory", "Consumable"), ("type", ConsumableData.ConsumableType.Consumable));
+        typeof(UILoadout).GetField("m_tabCategories", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loadout, Array(tabCategory));
+        TUUIDataStore.instance.SetValue("Garage.SelectedBot.UID", WelreLia.Bot.A011);
+        try
+        {
+            screen.SetActive(true);
+            Shown("UILoadout", true);
+            EngineHost.RunUntil(() => false, 0.3);
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
+            loadout.SendMessage("OnTabClicked", tab);
+            slot.SendMessage("OnDrop", item);
+            Assert.Equal(new object[] { (int)WelreLia.Bot.A011, consumable.m_uid }, SentSince(before, "EquipItemRPC")?.args);
+        }
+        finally
+        {
+            Shown("UILoadout", false);
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            RemoveItems(items);
+        }
+    }
+
+    /// <summary>The interface root's word that a screen is shown or hidden (TUUIConnectorClient sends its events then).</summary>
+    static void Shown(string scene, bool visible)
+    {
+        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(scene, TUUILayer.Menu0, visible), true);
+    }
+
+    static ConsumableData Consumable(WelreLia.Consumable uid, params RecipeItem[] recipe)
+    {
+        ConsumableData item = ScriptableObject.CreateInstance<ConsumableData>();
+        item.m_uid = (int)uid;
+        item.type = ConsumableData.ConsumableType.Consumable;
+        item.recipe = recipe;
+        return item;
+    }
+
+    /// <summary>The client scene's item database (ItemDatabaseComponent) holding these items, loaded by path.</summary>
+    static GameObject Items(params UnityEngine.Object[] items)
+    {
+        sceneDatabase = SharedDatabase.GetValue(null);
+        SharedDatabase.SetValue(null, null);
+        GameItemDatabase database = ScriptableObject.CreateInstance<GameItemDatabase>();
+        database.saveList = new List<GameItemDatabase.SaveItem>();
+        foreach (UnityEngine.Object item in items)
+        {
+            int uid = ((Cko)item).GetItemUID();
+            EngineHost.Assets["Items/" + uid] = item;
+            database.saveList.Add(new GameItemDatabase.SaveItem("Items/" + uid, uid, null));
+        }
+        GameObject holder = new GameObject("ItemDatabase");
+        holder.SetActive(false);
+        holder.AddComponent<ItemDatabaseComponent>().itemDatabase = database;
+        holder.SetActive(true);
+        return holder;
+    }
+
+    static void RemoveItems(GameObject holder)
+    {
+        foreach (GameItemDatabase.SaveItem item in holder.GetComponent<ItemDatabaseComponent>().itemDatabase.saveList)
+        {
+            if (EngineHost.Assets[item.m_itemPath] is Component prefab) UnityEngine.Object.Destroy(prefab.gameObject);
+            EngineHost.Assets.Remove(item.m_itemPath);
+        }
+        SharedDatabase.SetValue(null, sceneDatabase);
+        HangarLogicHandler.FlushCachedBots();
+        UnityEngine.Object.Destroy(holder);
+    }
+
+    static object sceneDatabase;
+    static readonly FieldInfo SharedDatabase = typeof(GameItemDatabase).GetField("s_gameItemDatabase", BindingFlags.Static | BindingFlags.NonPublic);
+
+    /// <summary>A screen's serialized private settings object, as the scene holds it.</summary>
+    static object Serialized(Type screen, string type, params (string name, object value)[] fields)
+    {
+        object made = Activator.CreateInstance(screen.GetNestedType(type, BindingFlags.NonPublic));
+        foreach ((string name, object value) in fields)
+            made.GetType().GetField(name).SetValue(made, value);
+        return made;
+    }
+
+    static Array Array(object element)
+    {
+        Array array = System.Array.CreateInstance(element.GetType(), 1);
+        array.SetValue(element, 0);
+        return array;
+    }
+}
