@@ -17,9 +17,7 @@ public class SocialTests
     [Fact]
     public void AFriendInviteReachesTheServerAndTheOwnNameIsRefused()
     {
-        TestGame.SignOut();   // a new network user: its name's normalised form is kept from the first read, so the name comes first
         Assert.NotNull(TestGame.User);
-        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveDisplayName", "Player");
         Assert.NotNull(RegistrySingleton<Chat>.instance);   // the client scene's registry holds the chat
         int maxFriends = TestGame.Character.maxFriendCount;
         TestGame.SyncCharacter(c => c.maxFriendCount = 5);
@@ -63,7 +61,6 @@ public class SocialTests
     public void TheLeadersKickReachesTheServerAndAMembersIsRefused()
     {
         Assert.NotNull(TestGame.User);
-        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveDisplayName", "Player");
         GameObject screen = new GameObject("UIGrouping");
         screen.AddComponent<TUUIGrouping>();
         TUUIGroupingKickButton kick = new GameObject("KickButton").AddComponent<TUUIGroupingKickButton>();

@@ -151,6 +151,7 @@ public static class TestGame
             Character.faction = Faction.AUTOBOT;
             SyncAccount(a => { });
             SyncCharacter(c => { });
+            Game.SendRPC(UserViewID, "ReceiveDisplayName", "Player");
             Game.SendRPC(UserViewID, "NetworkUserServerReady");
             NetworkUserClient made = networkUser.GetComponent<NetworkUserClient>();
             Assert(EngineHost.RunUntil(() => NetworkUserSingleton.instance.OwnerNetworkUser == made, 10), "network user ready");
