@@ -22,11 +22,11 @@ public class AccountWindowTests
         {
             Type(window, "email", "renamer@test.example");
             Type(window, "pass", "secret-7");
-            Enter();
+            TestGame.Enter();
             Assert.True(EngineHost.RunUntil(() => (int)typeof(AccountSettingsPanel).GetField("stage", Private).GetValue(window) == 1, 15));
             typeof(AccountSettingsPanel).GetField("mode", Private).SetValue(window, 1);   // the "Display name" tab
             Type(window, "newName", "Renamed Pilot");
-            Enter();
+            TestGame.Enter();
             Assert.True(EngineHost.RunUntil(() => (int)typeof(AccountSettingsPanel).GetField("stage", Private).GetValue(window) == 2, 15),
                 (string)typeof(AccountWindow).GetField("message", Private).GetValue(window));
             string record = File.ReadAllLines(Path.Combine(TestGame.Content.Folder, "accounts.txt")).Single(l => l.StartsWith("renamer@test.example\t"));
@@ -41,13 +41,5 @@ public class AccountWindowTests
     static void Type(AccountSettingsPanel window, string field, string text)
     {
         typeof(AccountSettingsPanel).GetField(field, Private).SetValue(window, text);
-    }
-
-    /// <summary>The player presses Enter: one frame with the key event.</summary>
-    static void Enter()
-    {
-        UnityEngine.Event.current = new UnityEngine.Event { type = EventType.KeyDown, keyCode = KeyCode.Return };
-        EngineHost.Frame();
-        UnityEngine.Event.current = null;
     }
 }

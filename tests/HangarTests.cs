@@ -8,12 +8,6 @@ using Xunit;
 // The hangar's screens of the signed-in client: garage, loadout, laboratory and energon donation.
 public class HangarTests
 {
-    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
-    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
-    {
-        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
-    }
-
     // Donation screen (UIDonateEnergon): the sliders' shares of the raw and refined energon the server gives,
     // rounded down, reach the server as DonateEnergonRPC.
     [Fact]
@@ -33,7 +27,7 @@ public class HangarTests
             screen.SendMessage("OnSliderChange_Raw", 0.25f);
             screen.SendMessage("OnSliderChange_Refined", 0.5f);
             screen.SendMessage("OnDonateClicked");
-            Assert.Equal(new object[] { 250, 100 }, SentSince(before, "DonateEnergonRPC")?.args);
+            Assert.Equal(new object[] { 250, 100 }, TestGame.SentSince(before, "DonateEnergonRPC")?.args);
         }
         finally
         {
@@ -69,11 +63,11 @@ public class HangarTests
             tab.SendMessage("OnClick");
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             laboratory.OnCraftSelectedItemClicked();
-            Assert.Null(SentSince(before, "CraftItemRPC", 0.5));
+            Assert.Null(TestGame.SentSince(before, "CraftItemRPC", 0.5));
 
             TestGame.SyncCharacter(c => c.inventory.consumables = new[] { new InventoryItem { uid = ingredient, count = 2 } });
             laboratory.OnCraftSelectedItemClicked();
-            Assert.Equal(new object[] { craftable.m_uid, 3 }, SentSince(before, "CraftItemRPC")?.args);
+            Assert.Equal(new object[] { craftable.m_uid, 3 }, TestGame.SentSince(before, "CraftItemRPC")?.args);
         }
         finally
         {
@@ -105,10 +99,10 @@ public class HangarTests
         garage.botCamera.transform.parent = screen.transform;
         foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
         // The game modes' rulesets and the map's game mode manager, set up for the map the client is on.
-        GameModeImpl here = (GameModeImpl)TestGame.Client.CurrentGameMode, arena = (GameModeImpl)RegistrySingleton<GameModeProvider>.instance.GetGameMode("Arena_Pullen_PowerPlant_TDM");
-        here._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
-        arena._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
-        arena._gameModeTemplateRuleset._matchmakingType = MatchmakingType.COMPETITIVE_PvP;
+        List<GameModeImpl> ruled = TestGame.GiveRulesets((mode, ruleset) =>
+        {
+            if (mode.name == "Arena_Pullen_PowerPlant_TDM") ruleset._matchmakingType = MatchmakingType.COMPETITIVE_PvP;
+        });
         GameModeManagerClient manager = new GameObject("GameModeManager").AddComponent<GameModeManagerClient>();
         try
         {
@@ -116,17 +110,17 @@ public class HangarTests
             screen.SetActive(true);
             Shown("UIGarage", true);
             EngineHost.RunUntil(() => false, 0.3);
-            garage.SendMessage("OnBotSelected", Child(screen, "GarageBot1"));
+            garage.SendMessage("OnBotSelected", TestGame.Child(screen, "GarageBot1"));
             int opened = EngineHost.OpenedUrls.Count;
             garage.SendMessage("OnPurchaseClick");
             Assert.Equal(opened + 1, EngineHost.OpenedUrls.Count);
             Assert.Contains("founders-pack", EngineHost.OpenedUrls.Last());
 
-            garage.SendMessage("OnBotSelected", Child(screen, "GarageBot0"));
+            garage.SendMessage("OnBotSelected", TestGame.Child(screen, "GarageBot0"));
             garage.SetDestinationGameMode("Arena_Pullen_PowerPlant_TDM");
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             garage.DeployTheBot();
-            Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, SentSince(before, "ChangeMapRequest")?.args);
+            Assert.Equal(new object[] { "A022", false, new[] { "Arena_Pullen_PowerPlant_TDM" }, true }, TestGame.SentSince(before, "ChangeMapRequest")?.args);
         }
         finally
         {
@@ -138,15 +132,8 @@ public class HangarTests
             UnityEngine.Object.Destroy(manager.gameObject);
             foreach (Type type in new[] { typeof(GameModeManager), typeof(GameModeManagerClient) })
                 type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            here._gameModeTemplateRuleset = arena._gameModeTemplateRuleset = null;
+            TestGame.TakeRulesets(ruled);
         }
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
     }
 
     static BotData Bot(WelreLia.Bot uid, bool founder)
@@ -188,7 +175,7 @@ public class HangarTests
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             loadout.SendMessage("OnTabClicked", tab);
             slot.SendMessage("OnDrop", item);
-            Assert.Equal(new object[] { (int)WelreLia.Bot.A011, consumable.m_uid }, SentSince(before, "EquipItemRPC")?.args);
+            Assert.Equal(new object[] { (int)WelreLia.Bot.A011, consumable.m_uid }, TestGame.SentSince(before, "EquipItemRPC")?.args);
         }
         finally
         {

@@ -12,20 +12,20 @@ public class HudTests
         // The HUD's scorebar, as the client scene holds it: the shared score labels and the TDM panel's prefab.
         GameObject bar = Hidden("Scorebar");
         TUUIScorebar scorebar = bar.AddComponent<TUUIScorebar>();
-        scorebar.defaultElementsObject = Child(bar, "Defaults");
-        scorebar.autobotScoreObject = Child(bar, "AutobotScore", typeof(UILabel));
-        scorebar.decepticonScoreObject = Child(bar, "DecepticonScore", typeof(UILabel));
-        scorebar.autobotIconOverlay = Child(bar, "AutobotOverlay", typeof(UISprite));
-        scorebar.decepticonIconOverlay = Child(bar, "DecepticonOverlay", typeof(UISprite));
-        scorebar.autobotIconPanel = Child(bar, "AutobotIcon");
-        scorebar.decepticonIconPanel = Child(bar, "DecepticonIcon");
-        scorebar.leftIconAnchor = scorebar.leftScoreAnchor = Child(bar, "Left");
-        scorebar.rightIconAnchor = scorebar.rightScoreAnchor = Child(bar, "Right");
+        scorebar.defaultElementsObject = TestGame.Child(bar, "Defaults");
+        scorebar.autobotScoreObject = TestGame.Child(bar, "AutobotScore", typeof(UILabel));
+        scorebar.decepticonScoreObject = TestGame.Child(bar, "DecepticonScore", typeof(UILabel));
+        scorebar.autobotIconOverlay = TestGame.Child(bar, "AutobotOverlay", typeof(UISprite));
+        scorebar.decepticonIconOverlay = TestGame.Child(bar, "DecepticonOverlay", typeof(UISprite));
+        scorebar.autobotIconPanel = TestGame.Child(bar, "AutobotIcon");
+        scorebar.decepticonIconPanel = TestGame.Child(bar, "DecepticonIcon");
+        scorebar.leftIconAnchor = scorebar.leftScoreAnchor = TestGame.Child(bar, "Left");
+        scorebar.rightIconAnchor = scorebar.rightScoreAnchor = TestGame.Child(bar, "Right");
         GameObject prefabs = Hidden("Prefabs");
-        scorebar.tdmPrefab = Child(prefabs, "TDM");
+        scorebar.tdmPrefab = TestGame.Child(prefabs, "TDM");
         TUUIScorebarTDM tdm = scorebar.tdmPrefab.AddComponent<TUUIScorebarTDM>();
-        tdm.leftTargetLabel = Child(scorebar.tdmPrefab, "LeftTarget", typeof(UILabel)).GetComponent<UILabel>();
-        tdm.rightTargetLabel = Child(scorebar.tdmPrefab, "RightTarget", typeof(UILabel)).GetComponent<UILabel>();
+        tdm.leftTargetLabel = TestGame.Child(scorebar.tdmPrefab, "LeftTarget", typeof(UILabel)).GetComponent<UILabel>();
+        tdm.rightTargetLabel = TestGame.Child(scorebar.tdmPrefab, "RightTarget", typeof(UILabel)).GetComponent<UILabel>();
         bar.SetActive(true);
 
         // The map's game mode manager (a scene view), set up with a 20-lives team deathmatch as the client loads it.
@@ -61,11 +61,11 @@ public class HudTests
         // The kill log with its row prefab; another player (named by the server) kills the local player's bot.
         GameObject log = Hidden("KillLog");
         TUUIKillLog killLog = log.AddComponent<TUUIKillLog>();
-        GameObject row = Child(prefabs, "Row");
+        GameObject row = TestGame.Child(prefabs, "Row");
         TUUIKillLogInstance rowPrefab = row.AddComponent<TUUIKillLogInstance>();
-        rowPrefab.dealerObject = Child(row, "Dealer", typeof(UILabel));
-        rowPrefab.receiverObject = Child(row, "Receiver", typeof(UILabel));
-        rowPrefab.weaponObject = Child(row, "Weapon", typeof(UISprite));
+        rowPrefab.dealerObject = TestGame.Child(row, "Dealer", typeof(UILabel));
+        rowPrefab.receiverObject = TestGame.Child(row, "Receiver", typeof(UILabel));
+        rowPrefab.weaponObject = TestGame.Child(row, "Weapon", typeof(UISprite));
         rowPrefab.alphaTween = row.AddComponent<TweenAlpha>();
         rowPrefab.positionTween = row.AddComponent<TweenPosition>();
         rowPrefab.lifeTime = 30;
@@ -77,8 +77,8 @@ public class HudTests
         enemy.SetActive(true);
         TestGame.Game.SendRPC(702, "ReceiveDisplayName", "Megatron");
         Assert.True(EngineHost.RunUntil(() => enemy.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain == "Megatron", 10));
-        GameObject killer = Child(enemy, "EnemyBot");
-        GameObject me = Child(TestGame.User.gameObject, "LocalBot");
+        GameObject killer = TestGame.Child(enemy, "EnemyBot");
+        GameObject me = TestGame.Child(TestGame.User.gameObject, "LocalBot");
         killer.tag = me.tag = "Player";
         GameObject npc1 = new GameObject("Drone"), npc2 = new GameObject("Turret");
         npc1.tag = npc2.tag = "NPC";
@@ -101,14 +101,6 @@ public class HudTests
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
-        return go;
-    }
-
-    static GameObject Child(GameObject parent, string name, System.Type widget = null)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        if (widget != null) go.AddComponent(widget);
         return go;
     }
 }

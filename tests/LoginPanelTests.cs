@@ -51,9 +51,7 @@ public class LoginPanelTests
     private static void LogIn(LoginPanel panel, string password)
     {
         typeof(LoginPanel).GetField("password", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, password);
-        Event.current = new Event { type = EventType.KeyDown, keyCode = KeyCode.Return };
-        EngineHost.Frame();
-        Event.current = null;
+        TestGame.Enter();
         Assert.True(EngineHost.RunUntil(() => !(bool)Field(panel, "busy"), 20));
     }
 

@@ -14,11 +14,11 @@ public class MatchLinkTests
         // The bot's data asset: slot 0 holds module 4101, slot 1 is empty.
         GameObject assets = new GameObject("BotAssets");
         assets.SetActive(false);
-        ModuleData module = Child(assets, "Module").AddComponent<ModuleData>();
+        ModuleData module = TestGame.Child(assets, "Module").AddComponent<ModuleData>();
         module.m_uid = 4101;
-        EquipmentData equipment = Child(assets, "Equipment").AddComponent<EquipmentData>();
+        EquipmentData equipment = TestGame.Child(assets, "Equipment").AddComponent<EquipmentData>();
         equipment.module = module;
-        BotData botData = Child(assets, "BotData").AddComponent<BotData>();
+        BotData botData = TestGame.Child(assets, "BotData").AddComponent<BotData>();
         botData.m_EquipmentData = new[] { equipment, null };
         // A match object of the map (a scene view).
         GameObject match = new GameObject("GameModeManager");
@@ -27,15 +27,9 @@ public class MatchLinkTests
 
         // The local player's bot as the server instantiates it; its PlayerControlClient's Start needs the whole rig
         // (camera, vehicle, animation), so the test sets what that Start sets for this job: the local player.
-        GameObject bot = new GameObject("LocalBot");
-        bot.SetActive(false);
-        bot.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(712, uLink.Network.player);
-        bot.AddComponent<PlayerControlClient>().enabled = false;
+        GameObject bot = TestGame.LocalBot("LocalBot", 712, botData);
         Locomotion locomotion = bot.AddComponent<Locomotion>();
-        PlayerInterface player = bot.AddComponent<PlayerInterface>();
         bot.SetActive(true);
-        player.SetBotData(botData);
-        typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, bot);
         try
         {
             Assert.True(EngineHost.RunUntil(() => bot.GetComponent<TFUMod.ClientLink>() != null, 5));
@@ -59,12 +53,5 @@ public class MatchLinkTests
                 Object.Destroy(made);
             EngineHost.Frame();
         }
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -102,12 +101,12 @@ public class MatchResultTests : IDisposable
             for (int stage = 1; stage <= 10; stage++)
             {
                 Assert.True(TUUIDataStore.instance.GetValue<bool>("HangarTutorial.Stage." + stage));
-                Assert.Null(TestGame.ReceivedRpc("SetTutorialState", r => !before.Contains(r), stage == 10 ? 0.5 : 0));
+                Assert.Null(TestGame.SentSince(before, "SetTutorialState", stage == 10 ? 0.5 : 0));
                 GameObject button = NGUITools.AddChild(tutorial.gameObject);
                 button.AddComponent<BoxCollider>();
                 button.AddComponent<TUUIHangarTutorialButton>().SendMessage("OnClick");
             }
-            GameServer.ReceivedRpc complete = TestGame.ReceivedRpc("SetTutorialState", r => !before.Contains(r) && r.viewID == TestGame.UserViewID);
+            GameServer.ReceivedRpc complete = TestGame.SentSince(before, "SetTutorialState", match: r => r.viewID == TestGame.UserViewID);
             Assert.Equal(TutorialSequence.TutorialState.Complete, (TutorialSequence.TutorialState)Convert.ToInt32(complete.args[0]));
             Assert.Equal(false, complete.args[1]);
             Assert.False(TUUIDataStore.instance.GetValue<bool>("HangarTutorial.IsActive"));
@@ -173,7 +172,7 @@ sealed class MatchScene : IDisposable
     public readonly GameModeImpl Mode;
     public readonly GameModeManagerClient Manager;
     readonly GameModeImpl formerMode;
-    readonly List<GameModeImpl> ruled = new List<GameModeImpl>();
+    readonly List<GameModeImpl> ruled;
     readonly List<KeyValuePair<GameObject, TUUILayer>> screens = new List<KeyValuePair<GameObject, TUUILayer>>();
     readonly List<UnityEngine.Object> made = new List<UnityEngine.Object>();
     GameServer.ReceivedRpc[] before;
@@ -182,13 +181,11 @@ sealed class MatchScene : IDisposable
     public MatchScene(string gameMode, MatchmakingType matchmaking, Action<GameModeImpl> shape = null, params Type[] managerParts)
     {
         formerMode = (GameModeImpl)TestGame.Client.CurrentGameMode;   // the signed-in client, in its base
-        foreach (GameModeImpl mode in GameModeProvider.instance.GetGameModes().Cast<GameModeImpl>().Where(m => m._gameModeTemplateRuleset == null))
+        ruled = TestGame.GiveRulesets((mode, ruleset) =>
         {
-            mode._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
-            mode._gameModeTemplateRuleset._matchmakingType = MatchmakingType.SOCIAL;
-            mode._gameModeTemplateRuleset._ShowPauseMenuExitMapButton = true;
-            ruled.Add(mode);
-        }
+            ruleset._matchmakingType = MatchmakingType.SOCIAL;
+            ruleset._ShowPauseMenuExitMapButton = true;
+        });
         Mode = Made(UnityEngine.Object.Instantiate((GameModeImpl)GameModeProvider.instance.GetGameMode(gameMode)));
         Mode.name = gameMode;
         Mode._gameModeTemplateRuleset = Made(UnityEngine.Object.Instantiate(Mode._gameModeTemplateRuleset));
@@ -211,13 +208,10 @@ sealed class MatchScene : IDisposable
         return thing;
     }
 
-    /// <summary>An object as the server instantiates it: a network view the local player owns (inactive until filled).</summary>
+    /// <summary>TestGame.Networked's object, removed with the scene.</summary>
     public GameObject Networked(string name, int viewID)
     {
-        GameObject go = Made(new GameObject(name));
-        go.SetActive(false);
-        go.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(viewID, uLink.Network.player);
-        return go;
+        return Made(TestGame.Networked(name, viewID));
     }
 
     /// <summary>
@@ -228,20 +222,15 @@ sealed class MatchScene : IDisposable
     /// </summary>
     public GameObject Bot(string numericName)
     {
-        GameObject bot = Networked("Bot", BotViewID);
-        bot.tag = "Player";
-        bot.transform.parent = TestGame.User.transform;
         GameObject prefabs = Made(new GameObject("prefabs"));
         prefabs.SetActive(false);
         BotData data = NGUITools.AddChild(prefabs).AddComponent<BotData>();
         data.m_NumericName = numericName;
-        PlayerInterface player = bot.AddComponent<PlayerInterface>();
-        player.SetBotData(data);
-        PlayerControlClient control = bot.AddComponent<PlayerControlClient>();
-        control.enabled = false;
-        typeof(PlayerControl).GetField("m_PlayerInterface", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, player);
+        GameObject bot = Made(TestGame.LocalBot("Bot", BotViewID, data));
+        bot.tag = "Player";
+        bot.transform.parent = TestGame.User.transform;
+        PlayerControlClient control = bot.GetComponent<PlayerControlClient>();
         typeof(PlayerControlClient).GetField("m_ThirdPersonCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, NGUITools.AddChild(prefabs).AddComponent<ThirdPersonCamera>());
-        typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, bot);
         typeof(PlayerControl).GetField("m_isSpawning", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, false);
         return bot;
     }
@@ -275,7 +264,7 @@ sealed class MatchScene : IDisposable
     /// <summary>The newest RPC of that name the server got since the scene was built (or the last Forget), else null.</summary>
     public GameServer.ReceivedRpc Sent(string name, Func<GameServer.ReceivedRpc, bool> match = null, double seconds = 10)
     {
-        return TestGame.ReceivedRpc(name, r => !before.Contains(r) && (match == null || match(r)), seconds);
+        return TestGame.SentSince(before, name, seconds, match);
     }
 
     public void Forget()
@@ -312,7 +301,7 @@ sealed class MatchScene : IDisposable
         typeof(GameModeManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         typeof(GameModeManagerClient).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         if (TestGame.Client != null) typeof(ClientApplication).GetProperty("CurrentGameMode").SetValue(TestGame.Client, formerMode);
-        foreach (GameModeImpl mode in ruled) mode._gameModeTemplateRuleset = null;
+        TestGame.TakeRulesets(ruled);
         // A map change starts deploying until the next map arrives; none arrives here.
         typeof(UserTransferClient).GetField("deploying", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TestGame.User.GetComponent<UserTransferClient>(), false);
         InputManager.SetContext(InputToAction.InputContext.None);

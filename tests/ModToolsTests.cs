@@ -20,13 +20,13 @@ public class ModToolsTests
         // The map's objects: its game mode manager, a spawn area with its exit trigger, force field and an old wall.
         new GameObject("GameModeManager").AddComponent<GameModeManagerClient>();
         GameObject area = new GameObject("SpawnArea");
-        GameObject exit = Child(area, "SpawnAreaExit");
+        GameObject exit = TestGame.Child(area, "SpawnAreaExit");
         exit.AddComponent<BoxCollider>();
         SpawnAreaExitTrigger trigger = exit.AddComponent<SpawnAreaExitTrigger>();
-        BoxCollider field = Child(area, "ForceField").AddComponent<BoxCollider>();
-        BoxCollider wall = Child(area, "SpawnAreaShieldProjector").AddComponent<BoxCollider>();
+        BoxCollider field = TestGame.Child(area, "ForceField").AddComponent<BoxCollider>();
+        BoxCollider wall = TestGame.Child(area, "SpawnAreaShieldProjector").AddComponent<BoxCollider>();
         trigger.m_ForceFields = new[] { field };
-        Child(area, "PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.position = new Vector3(40, 10, 40);
+        TestGame.Child(area, "PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.position = new Vector3(40, 10, 40);
         GameObject bot = null;
         float attachedBefore = TFUMod.ClientLink.AttachedAt;
         try
@@ -34,13 +34,9 @@ public class ModToolsTests
             Assert.True(EngineHost.RunUntil(() => !trigger.enabled && !field.enabled && !wall.enabled, 15));
 
             // The local player's bot (see MatchLinkTests), falling at 10 m/s with nothing under it.
-            bot = new GameObject("LocalBot");
-            bot.SetActive(false);
-            bot.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(721, uLink.Network.player);
-            bot.AddComponent<PlayerControlClient>().enabled = false;
+            bot = TestGame.LocalBot("LocalBot", 721);
             bot.transform.position = new Vector3(0, 100, 0);
             bot.SetActive(true);
-            typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, bot);
             Assert.True(EngineHost.RunUntil(() =>
             {
                 if (bot.transform.position.x != 0) return true;
@@ -73,7 +69,7 @@ public class ModToolsTests
         // The NGUI screens' root as the client scene holds it.
         GameObject ui = new GameObject("TUUIRoot");
         ui.SetActive(false);
-        Child(Child(ui, "Camera"), "RootForAllLayers");
+        TestGame.Child(TestGame.Child(ui, "Camera"), "RootForAllLayers");
         TUUIRoot root = ui.AddComponent<TUUIRoot>();
         ui.SetActive(true);
         try
@@ -98,12 +94,5 @@ public class ModToolsTests
             UnityEngine.Object.Destroy(ui);
             EngineHost.Frame();
         }
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 }

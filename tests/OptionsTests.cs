@@ -62,9 +62,7 @@ public class OptionsTests
 
     static TUUIPopupList List(GameObject screen, params string[] items)
     {
-        GameObject go = new GameObject(items[0]);
-        go.transform.parent = screen.transform;
-        TUUIPopupList list = go.AddComponent<TUUIPopupList>();
+        TUUIPopupList list = TestGame.Child(screen, items[0]).AddComponent<TUUIPopupList>();
         list.items = new List<string>(items);
         return list;
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -52,9 +51,9 @@ public class PauseMenuTests : IDisposable
         try
         {
             lastKey.SetValue(afk, DateTime.UtcNow.AddMinutes(-7));
-            Assert.Null(TestGame.ReceivedRpc("RPCUserIsAwayFromKeyboard", r => !before.Contains(r), 1));
+            Assert.Null(TestGame.SentSince(before, "RPCUserIsAwayFromKeyboard", 1));
             lastKey.SetValue(afk, DateTime.UtcNow.AddMinutes(-9));
-            Assert.NotNull(TestGame.ReceivedRpc("RPCUserIsAwayFromKeyboard", r => !before.Contains(r) && r.viewID == TestGame.UserViewID));
+            Assert.NotNull(TestGame.SentSince(before, "RPCUserIsAwayFromKeyboard", match: r => r.viewID == TestGame.UserViewID));
             Assert.Equal(DetectAwayFromKeyboard.AFKState.PlayerAway, afk.GetState());
         }
         finally

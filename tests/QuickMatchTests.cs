@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using WelreLia;
@@ -14,18 +15,16 @@ public class QuickMatchTests
         Cvn before = TestGame.Character.m_Tier;
         TestGame.SyncCharacter(c => c.m_Tier = Cvn.Three);   // UserMatchmakingTier.AdvancedPlayer
         bool hadInput = InputManager.isInstantiated;
-        OfferGameModes(true);
+        // The handed-in game modes get the ruleset their name tells, and the server offers them all (as the content and
+        // the server's SetAvailableGameModes would).
+        List<GameModeImpl> ruled = TestGame.GiveRulesets((mode, ruleset) => ruleset.rulesetId = mode.name.Contains("EnergonQuest") ? GameModeRulesetId.EnergonQuest : GameModeRulesetId.TDM);
+        GameModeProvider provider = RegistrySingleton<GameModeProvider>.instance;
+        FieldInfo available = typeof(GameModeProvider).GetField("availableGameModes", BindingFlags.Instance | BindingFlags.NonPublic);
+        available.SetValue(provider, provider.GetGameModes());
         // The local robot, never woken: the screen reads only its bot data.
-        GameObject bot = new GameObject("bot");
-        bot.SetActive(false);
-        PlayerInterface robot = bot.AddComponent<PlayerInterface>();
-        BotData botData = bot.AddComponent<BotData>();
+        BotData botData = new GameObject("BotData").AddComponent<BotData>();
         botData.m_NumericName = "B001";
-        typeof(PlayerInterface).GetField("m_BotData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(robot, botData);
-        PlayerControlClient control = bot.AddComponent<PlayerControlClient>();
-        typeof(PlayerControl).GetField("m_PlayerInterface", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, robot);
-        PropertyInfo localPlayer = typeof(PlayerControlClient).GetProperty("localPlayer");
-        localPlayer.SetValue(null, bot);
+        GameObject bot = TestGame.LocalBot("bot", 731, botData);
         try
         {
             UIQuickMatch screen = new GameObject("UIQuickMatch").AddComponent<UIQuickMatch>();
@@ -46,26 +45,13 @@ public class QuickMatchTests
         }
         finally
         {
-            localPlayer.SetValue(null, null);
+            typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, null);
             Object.Destroy(bot);
-            OfferGameModes(false);
+            Object.Destroy(botData.gameObject);
+            available.SetValue(provider, null);
+            TestGame.TakeRulesets(ruled);
             if (!hadInput) { Object.DestroyImmediate(InputManager.instance); InputManager.ResetSingleton(); }   // the screen made it
             TestGame.SyncCharacter(c => c.m_Tier = before);
         }
-    }
-
-    // The handed-in game modes get the ruleset their name tells, and the server offers them all (as the content and
-    // the server's SetAvailableGameModes would); false takes both back.
-    static void OfferGameModes(bool offer)
-    {
-        GameModeProvider provider = RegistrySingleton<GameModeProvider>.instance;
-        foreach (GameModeImpl mode in provider.GetGameModes())
-        {
-            GameModeRulesetImpl ruleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
-            ruleset.rulesetId = mode.name.Contains("EnergonQuest") ? GameModeRulesetId.EnergonQuest : GameModeRulesetId.TDM;
-            mode._gameModeTemplateRuleset = offer ? ruleset : null;
-        }
-        typeof(GameModeProvider).GetField("availableGameModes", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(provider, offer ? provider.GetGameModes() : null);
     }
 }

@@ -9,12 +9,6 @@ using Xunit;
 // The shop of the signed-in client: MTXProviderClient.PurchaseSku and the purchase confirmation screen.
 public class ShopTests
 {
-    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
-    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
-    {
-        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
-    }
-
     // Purchases (MTXProviderClient.PurchaseSku, UIPOSConfirmation): an unknown SKU, a price the SKU does not offer, a
     // price above the wallet and a second purchase while one runs are refused on the client and send nothing; the
     // screen's confirmation sends PurchaseSkuRPC, and the wallet stays as the server gave it until the server answers.
@@ -40,17 +34,17 @@ public class ShopTests
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, Offer(13, 300), null, refused.Add);
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", dear, dear.PriceStrategies[0], null, refused.Add);
             Assert.Equal(new[] { Cqs.INVALID_SKU, Cqs.INVALID_PRICE, Cqs.INSUFFICIENT_FUNDS }, refused);
-            Assert.Null(SentSince(before, "PurchaseSkuRPC", 0.5));
+            Assert.Null(TestGame.SentSince(before, "PurchaseSkuRPC", 0.5));
 
             UIPOSConfirmation.gameItemSKU = sku;
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
             screen.SendMessage("ConfirmPurchase");
-            Assert.Equal(new object[] { Crs.ACCOUNT, "catalogue", 1L, 11L }, SentSince(before, "PurchaseSkuRPC")?.args);
+            Assert.Equal(new object[] { Crs.ACCOUNT, "catalogue", 1L, 11L }, TestGame.SentSince(before, "PurchaseSkuRPC")?.args);
             before = TestGame.Game.ReceivedRpcs;
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, sku.PriceStrategies[0], null, refused.Add);
             Assert.Equal(Cqs.ALREADY_MAKING_PURCHASING, refused.Last());
-            Assert.Null(SentSince(before, "PurchaseSkuRPC", 0.5));
+            Assert.Null(TestGame.SentSince(before, "PurchaseSkuRPC", 0.5));
             Assert.Equal(500u, mtx.GetWallet(Crs.ACCOUNT).GetBalance(MTXCurrency.RMTC));
 
             TestGame.Game.SendRPC(TestGame.UserViewID, "PurchaseFailure", Cqs.SERVER_ERROR);

@@ -6,12 +6,6 @@ using Xunit;
 // The social screens of the signed-in client: friends list, group panel, report screen, recruit toast.
 public class SocialTests
 {
-    /// <summary>The newest RPC of that name the server got since `before` was taken, waiting up to `seconds`.</summary>
-    static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10)
-    {
-        return TestGame.ReceivedRpc(rpc, r => !before.Contains(r), seconds);
-    }
-
     // Friends list (UIFriendsList.OnSubmitInput -> ClientFriendListComponent): the player's own name, in any case,
     // is refused on the client; another name reaches the server as SendFriendInvite.
     [Fact]
@@ -40,11 +34,11 @@ public class SocialTests
             EngineHost.RunUntil(() => false, 0.3);
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             friends.OnSubmitInput("PLAYER");
-            Assert.Null(SentSince(before, "SendFriendInvite", 0.5));
+            Assert.Null(TestGame.SentSince(before, "SendFriendInvite", 0.5));
 
             EngineHost.RunUntil(() => false, 2.5);   // the answer stays in the input box for two seconds
             friends.OnSubmitInput("Wingman");
-            Assert.Equal(new object[] { "Wingman" }, SentSince(before, "SendFriendInvite")?.args);
+            Assert.Equal(new object[] { "Wingman" }, TestGame.SentSince(before, "SendFriendInvite")?.args);
             TestGame.Game.SendRPC(TestGame.UserViewID, "SendFriendInviteResp", Cms.SUCCESS);
             EngineHost.RunUntil(() => false, 0.3);
         }
@@ -72,11 +66,11 @@ public class SocialTests
             EngineHost.RunUntil(() => false, 0.3);
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             kick.SendMessage("OnClick");
-            Assert.Null(SentSince(before, "KickGroupMember", 0.5));
+            Assert.Null(TestGame.SentSince(before, "KickGroupMember", 0.5));
 
             TestGame.SyncCharacter(c => c.groupInfo = Group("Player", "Wingman", "Scout"));
             kick.SendMessage("OnClick");
-            Assert.Equal(new object[] { "scout" }, SentSince(before, "KickGroupMember")?.args);
+            Assert.Equal(new object[] { "scout" }, TestGame.SentSince(before, "KickGroupMember")?.args);
         }
         finally
         {
@@ -114,9 +108,9 @@ public class SocialTests
             EngineHost.RunUntil(() => false, 0.3);
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             report.SendMessage("SendClick");
-            Assert.Null(SentSince(before, "SendOffenceReport", 0.5));
+            Assert.Null(TestGame.SentSince(before, "SendOffenceReport", 0.5));
             report.SendMessage("PopUpNoClick");
-            Assert.Equal(new object[] { "Wingman", Cft.OFFENSIVE_NAME, "" }, SentSince(before, "SendOffenceReport")?.args);
+            Assert.Equal(new object[] { "Wingman", Cft.OFFENSIVE_NAME, "" }, TestGame.SentSince(before, "SendOffenceReport")?.args);
         }
         finally
         {

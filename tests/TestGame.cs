@@ -6,6 +6,7 @@ using PropertySystem;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -141,10 +142,8 @@ public static class TestGame
             Assert(EngineHost.RunUntil(() => client.CurrentState == ClientApplication.ClientState.IN_GAME, 10), "in game");
             client.StopAllCoroutines();   // its wait for the map's bundle, whose part the test played: the bundle is not here
 
-            GameObject networkUser = new GameObject("NetworkUser");
-            networkUser.SetActive(false);
+            GameObject networkUser = Networked("NetworkUser", UserViewID);
             UnityEngine.Object.DontDestroyOnLoad(networkUser);
-            networkUser.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(UserViewID, uLink.Network.player);
             foreach (string component in UserComponents) networkUser.AddComponent(component);
             networkUser.SetActive(true);
             EngineHost.Frame();
@@ -209,6 +208,80 @@ public static class TestGame
         Func<GameServer.ReceivedRpc> find = () => Game.ReceivedRpcs.LastOrDefault(r => r.name == name && (match == null || match(r)));
         EngineHost.RunUntil(() => find() != null, seconds);
         return find();
+    }
+
+    /// <summary>The newest RPC of that name (and matching the test, if given) the server got since `before` was taken, waiting up to `seconds`.</summary>
+    public static GameServer.ReceivedRpc SentSince(GameServer.ReceivedRpc[] before, string rpc, double seconds = 10, Func<GameServer.ReceivedRpc, bool> match = null)
+    {
+        return ReceivedRpc(rpc, r => !before.Contains(r) && (match == null || match(r)), seconds);
+    }
+
+    /// <summary>A named child of an object, as the scene holds it (with that widget, if given).</summary>
+    public static GameObject Child(GameObject parent, string name, Type widget = null)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        if (widget != null) go.AddComponent(widget);
+        return go;
+    }
+
+    /// <summary>The player presses Enter: one frame with the key event.</summary>
+    public static void Enter()
+    {
+        UnityEngine.Event.current = new UnityEngine.Event { type = EventType.KeyDown, keyCode = KeyCode.Return };
+        EngineHost.Frame();
+        UnityEngine.Event.current = null;
+    }
+
+    /// <summary>An object as the server instantiates it: a network view the local player owns (inactive until filled).</summary>
+    public static GameObject Networked(string name, int viewID)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(viewID, uLink.Network.player);
+        return go;
+    }
+
+    /// <summary>
+    /// The local player's bot as the server instantiates it, inactive until the test wakes it: a network view the local
+    /// player owns and its player control, which is not run (its Start needs the whole rig: camera, vehicle, animation)
+    /// but made the local player as that Start makes it; given bot data, its player interface holds a copy of it and
+    /// the control is joined to the interface. The test adds its other parts and destroys it.
+    /// </summary>
+    public static GameObject LocalBot(string name, int viewID, BotData data = null)
+    {
+        GameObject bot = Networked(name, viewID);
+        PlayerControlClient control = bot.AddComponent<PlayerControlClient>();
+        control.enabled = false;
+        if (data != null)
+        {
+            PlayerInterface player = bot.AddComponent<PlayerInterface>();
+            player.SetBotData(data);
+            typeof(PlayerControl).GetField("m_PlayerInterface", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, player);
+        }
+        typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, bot);
+        return bot;
+    }
+
+    /// <summary>
+    /// Gives the start's game modes that have no ruleset one each, as the content would (the test shapes it, given the
+    /// mode), and returns those modes; TakeRulesets takes them back.
+    /// </summary>
+    public static List<GameModeImpl> GiveRulesets(Action<GameModeImpl, GameModeRulesetImpl> shape)
+    {
+        List<GameModeImpl> ruled = GameModeProvider.instance.GetGameModes().Cast<GameModeImpl>().Where(m => m._gameModeTemplateRuleset == null).ToList();
+        foreach (GameModeImpl mode in ruled)
+        {
+            mode._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+            shape(mode, mode._gameModeTemplateRuleset);
+        }
+        return ruled;
+    }
+
+    /// <summary>Takes back the rulesets GiveRulesets gave these modes.</summary>
+    public static void TakeRulesets(List<GameModeImpl> ruled)
+    {
+        foreach (GameModeImpl mode in ruled) mode._gameModeTemplateRuleset = null;
     }
 
     /// <summary>Leaves the signed-in client (tests that sign in on their own call this first).</summary>
