@@ -1,16 +1,9 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MapTravelTests : IDisposable
+public class MapTravelTests
 {
-    // Each test signs in anew and signs out after (see MatchScene).
-    public void Dispose()
-    {
-        TestGame.SignOut();
-    }
-
     // Map doors (MoveMapTrigger -> Hooks.MoveMapInteract): a door the player goes through asks the server for its
     // game mode's map; a door with no game mode asks for nothing.
     [Fact]

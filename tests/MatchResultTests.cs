@@ -4,14 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MatchResultTests : IDisposable
+public class MatchResultTests
 {
-    // Each test signs in anew and signs out after (see MatchScene).
-    public void Dispose()
-    {
-        TestGame.SignOut();
-    }
-
     // Death screen (UIDeathScreen -> TUUIConnectorClient.DeployBot): after the server's death report for the local
     // bot, Respawn asks the server to deploy that bot again.
     [Fact]
@@ -161,10 +155,7 @@ public class MatchResultTests : IDisposable
 /// The signed-in client in a match of one of the game mode table's modes, as the map would hold it: the game modes
 /// carry their rulesets, the client's game mode is the match's (a copy the test may shape), the game mode manager (a
 /// networked object with the parts the test names) is set up for it, and the screens a test opens are shown as
-/// TUUIRoot shows them. Dispose puts everything back. The tests that use it sign out after each test: the signed-in
-/// client falls back to the login screen some 25 s after it entered its map (TestGame loads the map's level itself,
-/// but the map's content file is never served, and once the client gives up on it each later sign-in's map load
-/// fails at once), and a client left connected stops later tests from connecting.
+/// TUUIRoot shows them. Dispose puts everything back.
 /// </summary>
 sealed class MatchScene : IDisposable
 {

@@ -3,14 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class PauseMenuTests : IDisposable
+public class PauseMenuTests
 {
-    // Each test signs in anew and signs out after (see MatchScene).
-    public void Dispose()
-    {
-        TestGame.SignOut();
-    }
-
     // Pause menu (UIOptionsMenu -> Hooks.OptionsExitMap/OptionsLogout): from a match, Exit map tells the server the
     // player quits and asks for the side's base; Logout tells it too and takes the client back to the login screen.
     [Fact]

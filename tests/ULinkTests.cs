@@ -12,7 +12,6 @@ public class ULinkTests
         string folder = Path.Combine(Path.GetTempPath(), "ulink-tests-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Assert.NotNull(TestGame.Folder);
-        TestGame.SignOut();
         string ini = Path.Combine(folder, "tfu_mod.ini");
         File.WriteAllText(ini, "[client]\nServerAddress = 127.0.0.1:7001\n[server]\nServerPort = 0\nGameMode = " + gameMode + "\n");
         GameServer.Server server = GameServer.Server.FromIni(ini);
