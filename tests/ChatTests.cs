@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -36,7 +38,7 @@ public class ChatTests
     }
 
     // Messages the server sends to the signed-in client reach the chat window: a private one gets its line and its
-    // tab, and /r answers its sender; a system one is shown on the system tab.
+    // tab, and /r answers its sender; a system one is shown on the system tab; a group one is drawn by the window.
     [Fact]
     public void ServerMessagesShowInTheChatAndReplyGoesToTheSender()
     {
@@ -60,6 +62,9 @@ public class ChatTests
         tab.playerName = tabs.tabPrefab.AddComponent<UILabel>();
         tab.widthGuide = tabs.tabPrefab.AddComponent<UIWidget>();
         tab.unreadIcon = tabs.tabPrefab.AddComponent<UISprite>();
+        window.messageTable = TestGame.Child(root, "table", typeof(UITable)).GetComponent<UITable>();
+        window.messagePrefab = new GameObject("line");
+        window.messagePrefab.AddComponent<TUUIChatMessage>().label = window.messagePrefab.AddComponent<UILabel>();
         root.SetActive(true);
         EngineHost.Frame();
 
@@ -72,8 +77,24 @@ public class ChatTests
         TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveSystemMessage", Cbt.Group, TextID.ChatBoxGroupNotInGroup, "Wingman", new SystemMessage(new object[] { "Wingman" }));
         Assert.True(EngineHost.RunUntil(() => chat.GetMessages().Any(m => m.filter == Cds.tabSystem && m.fromString == "Wingman" && m.sysMsgType == Cbt.Group), 5));
 
-        chat.GetMessages().RemoveAll(m => m.fromString == "Wingman" || m.targetString == "Wingman");
+        // A group line from another member is drawn by the window, in the leader's format when the leader sent it.
+        FieldInfo texts = typeof(TextManager).GetField("textDB", BindingFlags.Static | BindingFlags.NonPublic);
+        object savedTexts = texts.GetValue(null);
+        texts.SetValue(null, new[] { TextID.ChatBoxGroupLeaderMessage, TextID.ChatBoxGroupMessage }
+            .ToDictionary(id => id, id => new List<TextEntry> { new TextEntry(id, default(TextSectionID), id == TextID.ChatBoxGroupMessage ? "{0}: {1}" : "{0} (leader): {1}", null) }));
+        TestGame.SyncCharacter(c => c.groupInfo = new GroupInfo { members = new[] { "Ironhide", "Player", "Scout" }.Select(n => new GroupMemberInfo { displayName = n }).ToArray() });
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveGroupMessage", "Ironhide", "flank left");
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveGroupMessage", "Scout", "on it");
+        Func<string, string> drawn = from => chat.GetMessages().FirstOrDefault(m => m.fromString == from && m.gameObject != null)?.gameObject.GetComponent<UILabel>().text;
+        bool shown = EngineHost.RunUntil(() => drawn("Scout") != null, 5);
+        texts.SetValue(null, savedTexts);
+        TestGame.SyncCharacter(c => c.groupInfo = new GroupInfo());
+        Assert.True(shown);
+        Assert.Equal("[c8c8c8]Ironhide (leader): flank left", drawn("Ironhide"));
+        Assert.Equal("[c8c8c8]Scout: on it", drawn("Scout"));
+
+        chat.GetMessages().RemoveAll(m => new[] { "Wingman", "Ironhide", "Scout" }.Contains(m.fromString) || m.targetString == "Wingman");
         chat.chatUIData = saved;
-        foreach (GameObject made in new[] { root, tabs.tabList, tabs.privateFrame, tabs.helpTextPrivate, tabs.tabPrefab }) UnityEngine.Object.Destroy(made);
+        foreach (GameObject made in new[] { root, tabs.tabList, tabs.privateFrame, tabs.helpTextPrivate, tabs.tabPrefab, window.messagePrefab }) UnityEngine.Object.Destroy(made);
     }
 }

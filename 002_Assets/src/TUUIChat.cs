@@ -101,6 +101,7 @@ public class TUUIChat : MonoBehaviour
     {
         NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
         messagingUser = user;
+        groupingUser = user.GetComponent<GroupingUserClient>();
         user.GetComponent<PrivateMessaging>().OnMessage += OnPrivateMessage;
         user.GetComponent<SystemMessaging>().OnMessage += OnSystemMessage;
         user.GetComponent<GroupMessaging>().OnMessage += OnGroupMessage;
