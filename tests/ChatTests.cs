@@ -82,7 +82,7 @@ public class ChatTests
         object savedTexts = texts.GetValue(null);
         texts.SetValue(null, new[] { TextID.ChatBoxGroupLeaderMessage, TextID.ChatBoxGroupMessage }
             .ToDictionary(id => id, id => new List<TextEntry> { new TextEntry(id, default(TextSectionID), id == TextID.ChatBoxGroupMessage ? "{0}: {1}" : "{0} (leader): {1}", null) }));
-        TestGame.SyncCharacter(c => c.groupInfo = new GroupInfo { members = new[] { "Ironhide", "Player", "Scout" }.Select(n => new GroupMemberInfo { displayName = n }).ToArray() });
+        TestGame.SyncCharacter(c => c.groupInfo = TestGame.Group("Ironhide", "Player", "Scout"));
         TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveGroupMessage", "Ironhide", "flank left");
         TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveGroupMessage", "Scout", "on it");
         Func<string, string> drawn = from => chat.GetMessages().FirstOrDefault(m => m.fromString == from && m.gameObject != null)?.gameObject.GetComponent<UILabel>().text;

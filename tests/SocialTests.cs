@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -62,13 +61,13 @@ public class SocialTests
         kick.slot = 3;
         try
         {
-            TestGame.SyncCharacter(c => c.groupInfo = Group("Wingman", "Player", "Scout"));
+            TestGame.SyncCharacter(c => c.groupInfo = TestGame.Group("Wingman", "Player", "Scout"));
             EngineHost.RunUntil(() => false, 0.3);
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             kick.SendMessage("OnClick");
             Assert.Null(TestGame.SentSince(before, "KickGroupMember", 0.5));
 
-            TestGame.SyncCharacter(c => c.groupInfo = Group("Player", "Wingman", "Scout"));
+            TestGame.SyncCharacter(c => c.groupInfo = TestGame.Group("Player", "Wingman", "Scout"));
             kick.SendMessage("OnClick");
             Assert.Equal(new object[] { "scout" }, TestGame.SentSince(before, "KickGroupMember")?.args);
         }
@@ -77,11 +76,6 @@ public class SocialTests
             Object.Destroy(screen);
             TestGame.SyncCharacter(c => c.groupInfo = new GroupInfo());
         }
-    }
-
-    static GroupInfo Group(params string[] members)
-    {
-        return new GroupInfo { members = members.Select(m => new GroupMemberInfo { displayName = m }).ToArray() };
     }
 
     // Report screen (TUUIReportPlayer): a reason that asks before ignoring shows the question first and sends

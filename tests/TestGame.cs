@@ -216,6 +216,12 @@ public static class TestGame
         return ReceivedRpc(rpc, r => !before.Contains(r) && (match == null || match(r)), seconds);
     }
 
+    /// <summary>A group of these members, the first one its leader (as the server syncs it in groupInfo).</summary>
+    public static GroupInfo Group(params string[] members)
+    {
+        return new GroupInfo { members = members.Select(m => new GroupMemberInfo { displayName = m }).ToArray() };
+    }
+
     /// <summary>A named child of an object, as the scene holds it (with that widget, if given).</summary>
     public static GameObject Child(GameObject parent, string name, Type widget = null)
     {
