@@ -38,6 +38,29 @@ public class AccountWindowTests
         }
     }
 
+    // Two notices in a row (Show on an open notice): closing it turns the game's UI camera back on.
+    [Fact]
+    public void ClosingANoticeShownTwiceTurnsTheGameUiCameraBackOn()
+    {
+        GameObject camera = new GameObject("UI Camera");   // the game's UI camera, as the client scene holds it
+        UICamera ui = camera.AddComponent<UICamera>();
+        try
+        {
+            NoticePanel.Show("FIRST", "One.");
+            NoticePanel.Show("SECOND", "Two.");
+            Assert.False(ui.enabled);
+            TestGame.Enter();   // OK
+            Assert.False(Object.FindObjectOfType<NoticePanel>().enabled);
+            Assert.True(ui.enabled);
+        }
+        finally
+        {
+            Object.Destroy(Object.FindObjectOfType<NoticePanel>().gameObject);
+            Object.Destroy(camera);
+            EngineHost.Frame();
+        }
+    }
+
     static void Type(AccountSettingsPanel window, string field, string text)
     {
         typeof(AccountSettingsPanel).GetField(field, Private).SetValue(window, text);

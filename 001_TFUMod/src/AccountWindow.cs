@@ -49,8 +49,9 @@ namespace TFUMod
             busy = false;
             message = "";
             enabled = true;
-            // Open is called again on each Show, so pausing clears the old list first; cameras
-            // already off are left out and stay off on close.
+            // Open is called again on each Show, so the cameras this window paused are turned back
+            // on before pausing again; cameras already off are left out and stay off on close.
+            Pause(false);
             Pause(true);
         }
 
