@@ -124,6 +124,34 @@ public class ModStartupTests
         }
     }
 
+    // Auto-update: a new file in a folder the client doesn't have yet is downloaded into that folder and swapped in
+    [Fact]
+    public void ANewFileInANewFolderOfTheUpdateListIsDownloaded()
+    {
+        string game = TestGame.Folder, client = Path.Combine(TestGame.Content.Folder, "tfu", "client");
+        string bat = Path.Combine(game, "tfu_update.bat"), folder = Path.Combine(game, "tfu_added");
+        Directory.CreateDirectory(Path.Combine(client, "tfu_added"));
+        File.WriteAllText(Path.Combine(client, "tfu_added", "new.txt"), "added");
+        File.WriteAllText(Path.Combine(client, "files.txt"), Md5("added") + " tfu_added/new.txt\n");
+        GameObject host = new GameObject("UpdateHost");
+        try
+        {
+            typeof(ClientUpdate).GetField("started", Static).SetValue(null, false);   // a new process
+            ClientUpdate.Begin(host);
+            Assert.True(EngineHost.RunUntil(() => File.Exists(bat), 10));
+            Assert.Equal("added", File.ReadAllText(Path.Combine(folder, "new.txt.tfu_new")));
+            Assert.Contains("move /y \"tfu_added\\new.txt.tfu_new\" \"tfu_added\\new.txt\"", File.ReadAllText(bat));
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(host);
+            EngineHost.Frame();
+            File.Delete(bat);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Directory.Delete(client, true);
+        }
+    }
+
     static string Md5(string text)
     {
         using (MD5 md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLowerInvariant();

@@ -65,7 +65,9 @@ namespace TFUMod
                     message = null;
                     yield break;
                 }
-                File.WriteAllBytes(Path.Combine(root, rel) + ".tfu_new", w.bytes);
+                string dest = Path.Combine(root, rel) + ".tfu_new";
+                Directory.CreateDirectory(Path.GetDirectoryName(dest));
+                File.WriteAllBytes(dest, w.bytes);
             }
             // Swap and restart.
             string appName = Path.GetFileName(Application.dataPath);
