@@ -13,6 +13,7 @@ namespace TFUMod
         static string level = "";
         static float[] checks = new float[0];
         static int next;
+        static float since;
 
         public static void Tick()
         {
@@ -21,9 +22,12 @@ namespace TFUMod
             if (Config.IsServer || Application.isLoadingLevel) return;
             string lv = Application.loadedLevelName ?? "";
             float now = Time.realtimeSinceStartup;
-            // A new map name starts a new schedule of checks 1 s, 10 s and 30 s after it is first
-            // seen. A map not in the list gets none.
-            if (lv != level)
+            // A new map name, or the same map loaded again, starts a new schedule of checks 1 s,
+            // 10 s and 30 s after it is first seen. A map not in the list gets none.
+            float sinceLoad = Time.timeSinceLevelLoad;
+            bool reloaded = sinceLoad < since;
+            since = sinceLoad;
+            if (lv != level || reloaded)
             {
                 level = lv;
                 checks = Applies(lv) ? new[] { now + 1f, now + Settle, now + 30f } : new float[0];
