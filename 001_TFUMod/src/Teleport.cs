@@ -53,6 +53,9 @@ namespace TFUMod
             }
         }
 
+        // The same map loaded again is a new map too: its terrains are new objects.
+        void OnLevelWasLoaded(int index) { level = null; }
+
         static bool KeysAllowed()
         {
             return false;
@@ -72,8 +75,8 @@ namespace TFUMod
 
             Vector3 at = me.transform.position;
             RaycastHit hit;
-            // anything at all below the player means they aren't falling out of the world
-            if (Physics.Raycast(at + Vector3.up * 1f, Vector3.down, out hit, 3000f))
+            // anything below the player but their own model means they aren't falling out of the world
+            if (GroundBelow(at + Vector3.up * 1f, me.transform, out hit))
             {
                 fallingSince = -1f;
                 // standing (less than 3 m above solid ground that isn't their own model) on the map:
@@ -110,6 +113,16 @@ namespace TFUMod
             // 1 m up, so the bot isn't put into the ground it stood on.
             if (haveSafe) MoveTo(me, lastSafe + Vector3.up * 1f, "last spot you stood on (you fell through the world)");
             else if (SpawnPointSpot(out to) || RandomSpot(out to)) MoveTo(me, to, "safe ground (you fell through the world)");
+        }
+
+        // The nearest hit straight down that isn't part of the player's own model.
+        static bool GroundBelow(Vector3 from, Transform me, out RaycastHit hit)
+        {
+            hit = new RaycastHit();
+            bool any = false;
+            foreach (RaycastHit h in Physics.RaycastAll(from, Vector3.down, 3000f))
+                if (!h.collider.transform.IsChildOf(me) && (!any || h.distance < hit.distance)) { hit = h; any = true; }
+            return any;
         }
 
         void FindTerrains()
