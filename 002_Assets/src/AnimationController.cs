@@ -832,8 +832,8 @@ public class AnimationController : MonoBehaviour
 		if(m_MatchFrame)
 		{
 			// Reads the clip now on this layer before it is replaced. If the layer has no clip
-			// yet, its clip name may still be null.
-			AnimClipStartTime = m_Animation[m_LayerAnims[layer].m_ClipName].normalizedTime;
+			// yet, its clip name is still null and the clip starts at 0.
+			AnimClipStartTime = m_LayerAnims[layer].m_ClipName != null ? m_Animation[m_LayerAnims[layer].m_ClipName].normalizedTime : 0.0f;
 		}
 		else
 		{
