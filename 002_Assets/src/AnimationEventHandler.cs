@@ -253,7 +253,7 @@ public class AnimationEventHandler : MonoBehaviour {
       }
 
       // Finds the running instance by its "(Clone)" name, which Unity's Instantiate gives copies.
-      // First throws if no match exists. Stop(true) is used here, and Kill below uses Stop(false).
+      // No match does nothing. Stop(true) is used here, and Kill below uses Stop(false).
       case VfxEventAction.Stop:
         if (!evt.objectReferenceParameter) {
           Logger.Error(GameLog.ANIMATION_EVENTS, "Attempted to stop a VFX Object on " + evt.animationState.name + " but no object was specified.");
@@ -261,16 +261,19 @@ public class AnimationEventHandler : MonoBehaviour {
         }
         if (allActiveVFXEvents.ContainsKey(evt.animationState)) {
           string objName = evt.objectReferenceParameter.name + "(Clone)";
-          ManagedVfx vfxToStop = allActiveVFXEvents[evt.animationState].First(x => x.vfx.gameObject.name == objName);
-          vfxToStop.vfx.Stop(true);
-          allActiveVFXEvents[evt.animationState].Remove(vfxToStop);
+          ManagedVfx vfxToStop = allActiveVFXEvents[evt.animationState].FirstOrDefault(x => x.vfx.gameObject.name == objName);
+          if (vfxToStop.vfx != null) {
+            vfxToStop.vfx.Stop(true);
+            allActiveVFXEvents[evt.animationState].Remove(vfxToStop);
+          }
         }
         break;
-      // Unlike Stop, this indexes the dictionary without a ContainsKey check, so a state with no
-      // tracked effects throws KeyNotFoundException.
+      // Like Stop, a state with no tracked effects does nothing.
       case VfxEventAction.StopAll:
-        allActiveVFXEvents[evt.animationState].ForEach(f => f.vfx.Stop(true));
-        allActiveVFXEvents.Remove(evt.animationState);
+        if (allActiveVFXEvents.ContainsKey(evt.animationState)) {
+          allActiveVFXEvents[evt.animationState].ForEach(f => f.vfx.Stop(true));
+          allActiveVFXEvents.Remove(evt.animationState);
+        }
         break;
       case VfxEventAction.Kill:
         if (!evt.objectReferenceParameter) {
@@ -279,14 +282,18 @@ public class AnimationEventHandler : MonoBehaviour {
         }
         if (allActiveVFXEvents.ContainsKey(evt.animationState)) {
           string objName = evt.objectReferenceParameter.name + "(Clone)";
-          ManagedVfx vfxToStop = allActiveVFXEvents[evt.animationState].First(x => x.vfx.gameObject.name == objName);
-          vfxToStop.vfx.Stop(false);
-          allActiveVFXEvents[evt.animationState].Remove(vfxToStop);
+          ManagedVfx vfxToStop = allActiveVFXEvents[evt.animationState].FirstOrDefault(x => x.vfx.gameObject.name == objName);
+          if (vfxToStop.vfx != null) {
+            vfxToStop.vfx.Stop(false);
+            allActiveVFXEvents[evt.animationState].Remove(vfxToStop);
+          }
         }
         break;
       case VfxEventAction.KillAll:
-        allActiveVFXEvents[evt.animationState].ForEach(g => g.vfx.Stop(false));
-        allActiveVFXEvents.Remove(evt.animationState);
+        if (allActiveVFXEvents.ContainsKey(evt.animationState)) {
+          allActiveVFXEvents[evt.animationState].ForEach(g => g.vfx.Stop(false));
+          allActiveVFXEvents.Remove(evt.animationState);
+        }
         break;
     }
   }
@@ -381,8 +388,8 @@ public class AnimationEventHandler : MonoBehaviour {
 
     RaycastHit hitInfo;
     // The ray starts 1 unit above the point and is cast 3 units down, so it reaches ground from 1
-    // above to 2 below. With layer mask 0 the ray tests no layers.
-    if (Physics.Raycast(t.position + Vector3.up, Vector3.down, out hitInfo, 3.0f, 0)) {
+    // above to 2 below. The ray tests the default raycast layers.
+    if (Physics.Raycast(t.position + Vector3.up, Vector3.down, out hitInfo, 3.0f)) {
       // A null yaw is passed when no bone was named, otherwise the bone's Y rotation is passed, so
       // a named bone's heading orients the decal.
       DecalManager.AddDecal(decalPrefab, hitInfo, t == transform ? (float?)null : t.eulerAngles.y);
