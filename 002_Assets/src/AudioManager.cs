@@ -163,8 +163,8 @@ public class CharacterAudioClient : CharacterAudioBase {
 
         botRadioSpeechRequire = AddAudioRequire("Speech/BotRadio/" + botData.NumericName);
       } else {
-        // This branch runs when botData is falsy, so reading botData.NumericName here can throw.
-        Logger.ErrorConcat(GameLog.PLAYER, "Failed to get bot data for bot ", botData.NumericName, " from ", m_PlayerInterface);
+        // This branch runs when botData is falsy, so its name is not read here.
+        Logger.ErrorConcat(GameLog.PLAYER, "Failed to get bot data for bot ", "(unknown)", " from ", m_PlayerInterface);
       }
     }
   }
@@ -225,7 +225,7 @@ public class CharacterAudioProxy : CharacterAudioBase {
         AddAudioRequire("Speech/BotRadio/" + botData.NumericName);
 
       } else {
-        Logger.ErrorConcat(GameLog.PLAYER, "Failed to get bot data for bot ", botData.NumericName, " from ", m_PlayerInterface);
+        Logger.ErrorConcat(GameLog.PLAYER, "Failed to get bot data for bot ", "(unknown)", " from ", m_PlayerInterface);
       }
     }
   }
