@@ -22,8 +22,8 @@ public class BeatSyncedAudioComponent : Fabric.FabricComponent
 		if (status == PlayStatus.NONE)
 		{
 			status = PlayStatus.QUEUED;
-			queuedFadeInTime = _fadeInTime;
-			queuedFadeInCurve = _fadeInCurve;
+			queuedFadeInTime = fadeInTime;
+			queuedFadeInCurve = fadeInCurve;
 			queuedInstance = instance;
 			// The manager decides by priority whether this cue takes the beat slot; when it
 			// refuses, the play is dropped.
