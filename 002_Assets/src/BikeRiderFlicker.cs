@@ -19,6 +19,7 @@ public class BikeRiderFlicker : MonoBehaviour {
 	private float m_frequencyTimer;
 	
 	private float m_initalFlickerFrequency;
+	private bool m_initalFlickerFrequencySaved;
 	
 	private float m_DelayTimer;
 	private bool m_AllowFlicker;
@@ -27,8 +28,8 @@ public class BikeRiderFlicker : MonoBehaviour {
 	private int m_materialToUse;
 	
 	/// <summary>
-	/// Start runs after the first OnEnable, so that first OnEnable copies a zero frequency; only
-	/// later re-enables restore the configured start frequency.
+	/// Start runs after the first OnEnable, so that first OnEnable saves the configured start
+	/// frequency itself; every enable then restores it.
 	/// </summary>
 	void Start ( )
 	{
@@ -59,6 +60,11 @@ public class BikeRiderFlicker : MonoBehaviour {
 				m_frequencyTimer = 0.0f;
 				m_flickerTimer = 0.0f;
 				m_materialToUse = 0;
+				if (!m_initalFlickerFrequencySaved)
+				{
+					m_initalFlickerFrequency = m_flickerFrequency;
+					m_initalFlickerFrequencySaved = true;
+				}
 				m_flickerFrequency = m_initalFlickerFrequency;
 				m_DelayTimer = m_InitalDelayTimer;
                 ToggleRiderMesh(false);
