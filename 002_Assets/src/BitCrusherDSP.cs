@@ -29,6 +29,7 @@ public class BitCrusherDSP : MonoBehaviour
 	float current_sampleRate;
 	float current_bitCount;
 	float current_wetMix;
+	float current_effectGain;
 	//fast values
 	float resampleSkip;
 
@@ -92,13 +93,14 @@ public class BitCrusherDSP : MonoBehaviour
 		current_sampleRate = sampleRate;
 		current_bitCount = bitCount;
 		current_wetMix = wetMix;
+		current_effectGain = effectGain;
 	}
 
 	//Make sure we check for updates we need to effect in code
 	void Update()
 	{
 		//Only do calulations when sample rate has changed.
-		if (current_sampleRate != sampleRate || current_bitCount != bitCount || current_wetMix != wetMix)
+		if (current_sampleRate != sampleRate || current_bitCount != bitCount || current_wetMix != wetMix || current_effectGain != effectGain)
 		{
 			Recalc();
 		}
