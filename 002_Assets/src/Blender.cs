@@ -15,6 +15,7 @@ public class Blender
 	private float 		m_CurrentTime;
 	private float 		m_FadeTime;
 	private float 		m_Delay; // cache the delay value
+	private float 		m_RequestedDelay; // delay as passed to the last Set, not counted down
 	private bool 		m_IsAngle;
 	/// <summary>
 	/// Interp mode eases toward the destination each frame and has no fixed end time.
@@ -41,6 +42,7 @@ public class Blender
 		{
 			this.m_CurrentVal = this.m_DestVal = v;
 			this.m_FadeTime = this.m_CurrentTime = this.m_Delay = 0.0f;
+			this.m_RequestedDelay = 0.0f;
 		}
 		//===================
 
@@ -52,13 +54,14 @@ public class Blender
 		{
 			// Repeating the same target, time and delay does nothing, so calling this every frame
 			// won't restart the fade.
-			if (v != this.m_DestVal || fadeTime != this.m_FadeTime || delay != this.m_Delay)
+			if (v != this.m_DestVal || fadeTime != this.m_FadeTime || delay != this.m_RequestedDelay)
 				{
 				this.m_OriginalVal = this.m_CurrentVal;
 				this.m_DestVal = v;
 				this.m_FadeTime = fadeTime;
 				this.m_CurrentTime = 0.0f;
 				this.m_Delay = delay;
+				this.m_RequestedDelay = delay;
 				}
 		}
 		//===================
@@ -73,6 +76,7 @@ public class Blender
 				this.m_FadeTime = fadeTime;
 				this.m_CurrentTime = 0.0f;
 				this.m_Delay = delay;
+				this.m_RequestedDelay = delay;
 		}
 		//===================
 		
