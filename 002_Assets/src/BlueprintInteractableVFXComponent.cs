@@ -81,12 +81,14 @@ public class BlueprintInteractableVFXComponent : MonoBehaviour
 
         Faction buildingFaction = FactionProvider.GetFaction(m_blueprint.gameObject, true);
 
-        // A spot owned by another faction hides the Autobot objects only.
+        // A spot owned by another faction hides the objects of both factions.
         if ((buildingFaction != Faction.UNKNOWN)
             && (buildingFaction != playerFaction))
         {
             SetActive(m_autobotActive, false);
             SetActive(m_autobotDective, false);
+            SetActive(m_decepticonActive, false);
+            SetActive(m_decepticonDective, false);
             return;
         }
         else if (playerFaction == Faction.AUTOBOT)
