@@ -292,7 +292,8 @@ public class BotData : AbstractConfigData, IItemData
 
         // Passive instantiation - unfortunatle these can't go in the WeaponData collection with the weapons as each weapon can have a different attach parent and a single value can't achieve that
         InternalConfigUtils.InstantiateAsChild( this, ref m_RobotPassiveData );
-        // m_SharedPassiveData is not instantiated, so it still refers to the original asset.
+        // m_SharedPassiveData is instantiated too, so it no longer refers to the original asset.
+        InternalConfigUtils.InstantiateAsChild( this, ref m_SharedPassiveData );
         InternalConfigUtils.InstantiateAsChild( this, ref m_VehiclePassiveData );
     }
 
