@@ -76,9 +76,8 @@ public static class TerrainExtensions
         {
             float num = terrainData.size.x / 2f;
             float num2 = terrainData.size.z / 2f;
-            // GetHeight takes heightmap sample indices while the values here are world sizes, so
-            // the height matches the centre only when the two scales agree.
-            float height = terrainData.GetHeight((int)num, (int)num2);
+            // The height is sampled at the terrain's centre, in world units, not heightmap samples.
+            float height = terrain.SampleHeight(terrain.transform.position + new Vector3(num, 0f, num2));
             return new Vector3(num, height, num2);
         }
         return Vector3.zero;
