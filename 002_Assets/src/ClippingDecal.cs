@@ -51,9 +51,9 @@ public class ClippingDecal : Decal
   {
     // Pushed slightly along the surface normal to keep the decal from z-fighting with it.
     transform.position = hit.point + hit.normal * this.m_Push;
-    transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
-    // Local up is aligned to the surface normal, then spun about it by rot degrees.
-    transform.Rotate(0, rot, 0);
+    transform.rotation = Quaternion.FromToRotation(Vector3.forward, -hit.normal);
+    // Local forward is aligned against the surface normal, then spun about it by rot degrees.
+    transform.Rotate(0, 0, rot);
     
     this.m_AffectedObject = hit.transform.gameObject;
 	  if(this.m_AffectedObject != null) {
@@ -168,9 +168,9 @@ public class ClippingDecal : Decal
 				continue;
 			}
 
-			Vector3 tangent1 = tangents[v1];
-			Vector3 tangent2 = tangents[v2];
-			Vector3 tangent3 = tangents[v3];
+			Vector4 tangent1 = tangents[v1];
+			Vector4 tangent2 = tangents[v2];
+			Vector4 tangent3 = tangents[v3];
 							
 			Poly poly = new Poly();
 			poly.vCount = 3;			
