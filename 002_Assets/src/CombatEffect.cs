@@ -137,6 +137,7 @@ public class CombatEffect : uLink.MonoBehaviour
 				{
 					return true;
 				}
+				continue;
 			}
 			if (m_DisabledWeapons[i].m_WeaponType == weaponType || m_DisabledWeapons[i].m_WeaponType == ModuleEffect.WeaponType.All)
 			{
