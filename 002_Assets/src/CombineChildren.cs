@@ -202,6 +202,8 @@ public class CombineChildren : MonoBehaviour
     private int FindRendererLod(Renderer renderer)
     {
         // m_LodLists must be assigned before Start, or this loop throws on null.
+        // Empty lists are skipped, matching how requiredLODs is counted.
+        int lod = 0;
         for (int i = 0; i < this.m_LodLists.Count; i++)
         {
             if ((this.m_LodLists[i] != null) && (this.m_LodLists[i].renderers.Count > 0))
@@ -210,9 +212,10 @@ public class CombineChildren : MonoBehaviour
                 {
                     if (this.m_LodLists[i].renderers[j] == renderer)
                     {
-                        return i;
+                        return lod;
                     }
                 }
+                lod++;
             }
         }
         return 0;
