@@ -423,7 +423,7 @@ public class CombinedPostFx : PostEffectsBase
 		else {
 			SetFogVars();
 
-			int pass = (int)ShaderPass.PreFx;
+			int pass = (int)ShaderPass.PreFxNoAO;
 			Graphics.Blit (source, destination, m_postFxMaterial, pass); 
 		}
 
@@ -449,6 +449,9 @@ public class CombinedPostFx : PostEffectsBase
 			// Built only once; changing m_clutTex2D later has no effect while a 3D LUT exists.
 			if (m_clutTex2D != (Texture2D)null) {
 					Convert (m_clutTex2D);
+					if (m_converted3DLut == (Texture)null) {
+						SetIdentityLut();
+					}
 			}  
 			else {
 				SetIdentityLut();
