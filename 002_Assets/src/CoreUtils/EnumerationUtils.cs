@@ -18,7 +18,7 @@ namespace CoreUtils
 			int iRet = -1;
 
 			// TrimStart removes every leading '0' and 'x', so "0x00000000" would become empty and
-			// Parse would throw. Only this exact text is special-cased, so "0x0" still throws.
+			// Parse would throw. Other zero forms such as "0x0" also trim to empty and yield zero.
 			if (hex == "0x00000000")
 			{
 				iRet = 0;	
@@ -26,7 +26,8 @@ namespace CoreUtils
 			else
 			{
 				// Combine NumberStyles from the bitwise flags. Parse 0x
-				iRet = Int32.Parse(hex.TrimStart(new Char[] { '0', 'x' }), (NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite));
+				string trimmed = hex.TrimStart(new Char[] { '0', 'x' });
+				iRet = trimmed.Length == 0 ? 0 : Int32.Parse(trimmed, (NumberStyles.AllowHexSpecifier | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite));
 			}
 	
 			return iRet;
