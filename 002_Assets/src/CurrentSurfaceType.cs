@@ -62,7 +62,7 @@ public class CurrentSurfaceType : MonoBehaviour
         {
             if (stoodOn.GetComponent<Terrain>())
             {
-                newMainTexture = TerrainTextureHelper.GetMainTexture(position);
+                newMainTexture = TerrainTextureHelper.GetMainTexture(position, stoodOn.GetComponent<Terrain>());
             }
             else
             {
@@ -128,9 +128,8 @@ public class CurrentSurfaceType : MonoBehaviour
 
 static class TerrainTextureHelper
 {
-    static float[] GetTextureMix(Vector3 WorldPos)
+    static float[] GetTextureMix(Vector3 WorldPos, Terrain ter)
     {
-        Terrain ter = Terrain.activeTerrain;
         TerrainData terData = ter.terrainData;
 
         Vector3 terPosition = ter.transform.position;
@@ -151,11 +150,11 @@ static class TerrainTextureHelper
         return cellMix;
     }
 
-    public static Texture GetMainTexture(Vector3 position)
+    // Reads the given terrain (the one under the position), not always the active one.
+    public static Texture GetMainTexture(Vector3 position, Terrain ter)
     {
-        Terrain ter = Terrain.activeTerrain;
         TerrainData terData = ter.terrainData;
-        float[] mix = GetTextureMix(position);
+        float[] mix = GetTextureMix(position, ter);
 
         if (mix != null)
         {

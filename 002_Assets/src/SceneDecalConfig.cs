@@ -47,7 +47,7 @@ public class SceneDecalConfig : MonoBehaviour
                 Texture hitTexture;
                 // Terrain has no single texture, so the texture is sampled at the foot position.
                 if (hit.transform.gameObject.GetComponent<Terrain>() != null)
-                    hitTexture = TerrainSurfaceTexture.GetMainTexture(moveTransform.position);
+                    hitTexture = TerrainSurfaceTexture.GetMainTexture(moveTransform.position, hit.transform.GetComponent<Terrain>());
                 else
                     hitTexture = type.GetMainTexture(hit.transform.gameObject);
 

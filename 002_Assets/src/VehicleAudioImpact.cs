@@ -345,7 +345,7 @@ public class VehicleAudioImpact : MonoBehaviour
 				// Terrain has no single material texture, so the texture is sampled at the first
 				// contact point, which OnImpact guarantees exists.
 				Vector3 pointOfCollision = collision.contacts[0].point;
-				maintexture = VehicleFootprint.GetMainTexture(pointOfCollision);
+				maintexture = VehicleFootprint.GetMainTexture(pointOfCollision, collisionGameObject.GetComponent<Terrain>());
 			}
 			else if(null != collisionGameObject.renderer)
 			{
