@@ -63,8 +63,8 @@ public class CustomCurve
 			CustomCurveTriggerVolume triggerVolume 	= new CustomCurveTriggerVolume(owner, m_TriggerName, m_TriggerLeft, m_TriggerRight, m_Color);
 			// Copies the array so the clone's slots can be reassigned independently. The prefabs
 			// themselves are shared references.
-			triggerVolume.m_TriggerPrefabs 			= new GameObject[m_TriggerPrefabs.Length]; 
-			for( int i = 0; i < m_TriggerPrefabs.Length; i++ )
+			triggerVolume.m_TriggerPrefabs 			= (m_TriggerPrefabs == null) ? null : new GameObject[m_TriggerPrefabs.Length]; 
+			for( int i = 0; m_TriggerPrefabs != null && i < m_TriggerPrefabs.Length; i++ )
 			{
 				triggerVolume.m_TriggerPrefabs[i] = m_TriggerPrefabs[i];
 			}
