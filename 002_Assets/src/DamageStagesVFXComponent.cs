@@ -256,6 +256,7 @@ public class DamageStagesVFXComponent : MonoBehaviour
             if (state == 0)
             {
                 ChangeStageTo(IDLE, m_idle);
+                state = IDLE;
             }
             else
             {
@@ -268,7 +269,7 @@ public class DamageStagesVFXComponent : MonoBehaviour
 
                 ChangeStageTo(state, stage, masking, stateChangeMaskingTimelinePrefab);
             }
-            // Called with IDLE when the state is 0, because state is decremented only in the else
+            // Called with IDLE when the state is 0, because state is set to IDLE in the first
             // branch.
             UpdateAnimation(state);
         }
