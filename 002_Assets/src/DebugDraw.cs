@@ -91,7 +91,7 @@ public class DebugDraw
 			// sidepoints is a float, so this is float division with no truncation.
 			float rad = j / sidepoints * Mathf.PI * 2.0f;
 			Vector3 rot = Vector3.Cross(toPosDir,new Vector3(toPosDir.x,0,toPosDir.z).normalized);
-			Quaternion q = Quaternion.AngleAxis(Mathf.Acos(rot.magnitude)*Mathf.Rad2Deg, rot.normalized);
+			Quaternion q = Quaternion.FromToRotation(Vector3.up, toPosDir);
 			Vector3 circlepoint = new Vector3(Mathf.Sin(rad) * arrowlength , 0.0f , Mathf.Cos(rad) * arrowlength);
 			Vector3 v = end + toPos + q * circlepoint;
 
