@@ -92,8 +92,8 @@ public class DebugNetGUI : uLink.MonoBehaviour
         }
         else if (uLink.Network.status == uLink.NetworkStatus.Connecting)
         {
-            // The connecting label and Cancel button only show when no error is recorded, because
-            // the error label takes priority.
+            // The connecting label only shows when no error is recorded, because the error label
+            // takes priority.
             GUILayout.Label("Connecting to " + uLink.NetworkPlayer.server.endpoint);
         }
         else if (uLink.Network.status == uLink.NetworkStatus.Disconnecting)
@@ -103,7 +103,8 @@ public class DebugNetGUI : uLink.MonoBehaviour
         GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 
-        if (uLink.Network.status == uLink.NetworkStatus.Connecting)
+        if (uLink.Network.status == uLink.NetworkStatus.Connecting
+            || this.lastError != uLink.NetworkConnectionError.NoError)
         {
             GUILayout.BeginVertical();
             GUILayout.Space(5f);
