@@ -220,7 +220,7 @@ public class DebugPerfBot : MonoBehaviour
       // changes.
       for(int z = height-1; z >= 0; z--) {   // Texture flipped vs realworld gameObject.
         for(int x = 0; x < width; x++) {
-          float f = (stats[slot,z,x] - this.min) * (this.max/this.min);
+          float f = (stats[slot,z,x] - this.min) / (this.max - this.min);
           Color c = new Color(f, 0.0f, 1.0f - f);
           t.SetPixel(x, z, c);
         }
