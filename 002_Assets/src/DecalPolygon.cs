@@ -66,11 +66,11 @@ public class DecalPolygon
                     // = 0, start = (0,-1,0), end = (0,1,0): direction (0,1,0), distance = -(-1)/1
                     // = 1, so the crossing is (0,0,0).
                     float distance = -(Vector3.Dot(planeNormal, start) + plane.w) / Vector3.Dot(planeNormal, direction);
-                    // Normals and tangents are moved by the same distance along their own
-                    // normalized difference, not by the fraction used for the position.
-                    result.tangents[result.vCount] = polygon.tangents[index] + (polygon.tangents[previous] - polygon.tangents[index]).normalized * distance;
+                    // Normals and tangents are interpolated by the same fraction of the edge
+                    // that is used for the position.
+                    result.tangents[result.vCount] = polygon.tangents[index] + (polygon.tangents[previous] - polygon.tangents[index]) * (distance / (end - start).magnitude);
                     result.vertices[result.vCount] = start + direction * distance;
-                    result.normals[result.vCount] = polygon.normals[index] + (polygon.normals[previous] - polygon.normals[index]).normalized * distance;
+                    result.normals[result.vCount] = Vector3.Lerp(polygon.normals[index], polygon.normals[previous], distance / (end - start).magnitude);
                     result.vCount++;
                 }
             }
@@ -82,9 +82,9 @@ public class DecalPolygon
                     Vector3 end = polygon.vertices[index];
                     Vector3 direction = (end - start).normalized;
                     float distance = -(Vector3.Dot(planeNormal, start) + plane.w) / Vector3.Dot(planeNormal, direction);
-                    result.tangents[result.vCount] = polygon.tangents[previous] + (polygon.tangents[index] - polygon.tangents[previous]).normalized * distance;
+                    result.tangents[result.vCount] = polygon.tangents[previous] + (polygon.tangents[index] - polygon.tangents[previous]) * (distance / (end - start).magnitude);
                     result.vertices[result.vCount] = start + direction * distance;
-                    result.normals[result.vCount] = polygon.normals[previous] + (polygon.normals[index] - polygon.normals[previous]).normalized * distance;
+                    result.normals[result.vCount] = Vector3.Lerp(polygon.normals[previous], polygon.normals[index], distance / (end - start).magnitude);
                     result.vCount++;
                 }
                 result.tangents[result.vCount] = polygon.tangents[index];
