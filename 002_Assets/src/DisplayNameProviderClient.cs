@@ -5,6 +5,7 @@ using UnityEngine;
 public class DisplayNameProviderClient : uLink.MonoBehaviour
 {
 	private Action<Cgc, string[]> displayNameSettingCallback;
+	private int displayNameRequestId;
 	/// <summary>
 	/// Holds a placeholder until the server sends the real name.
 	/// </summary>
@@ -22,15 +23,18 @@ public class DisplayNameProviderClient : uLink.MonoBehaviour
 	public void SetDisplayName(string newName, Action<Cgc, string[]> callback)
 	{
 		displayNameSettingCallback = callback;
+		int requestId = ++displayNameRequestId;
 		base.networkView.RPC("SetDisplayName", uLink.RPCMode.Server, newName);
 		// If no reply comes within the action timeout, the callback gets SERVER_ERROR; a reply
 		// clears the callback first, so only one of the two results is delivered.
 		base.StartCoroutine(Cgd.Delayed(Cph.ActionTimeout(), delegate
 		{
-			if (displayNameSettingCallback != null)
+			if (displayNameSettingCallback != null && requestId == displayNameRequestId)
 			{
 				Logging.Logger.Warning(GameEngineLog.CLIENT, "SetDisplayName: Timed out waiting for server response");
-				displayNameSettingCallback(Cgc.SERVER_ERROR, null);
+				Action<Cgc, string[]> pending = displayNameSettingCallback;
+				displayNameSettingCallback = null;
+				pending(Cgc.SERVER_ERROR, null);
 			}
 		}));
 	}
