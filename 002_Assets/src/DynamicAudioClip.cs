@@ -315,6 +315,7 @@ public class DynamicAudioClip : MonoBehaviour
 		m_VolumeBlendTime_Down = c.m_VolumeBlendTime_Down;
 		m_PitchBlendTime_Down = c.m_PitchBlendTime_Down;
 		m_TriggerBlendThreshold = c.m_TriggerBlendThreshold;
+		m_Debounce = c.m_Debounce;
 		m_VolumeLFO_Enabled = c.m_VolumeLFO_Enabled;
 		m_PitchLFO_Enabled = c.m_PitchLFO_Enabled;
 		m_CurvesAvailable = c.m_CurvesAvailable;
