@@ -120,10 +120,13 @@ namespace Game.Progression.Assets
 		private void PopulateXPValues()
 		{
 			m_xpValues = new Dictionary<int, XPValueInfo>();
-			// A null slot left by SetXPType would throw here, because valueInfo is dereferenced
-			// without a check.
+			// Null slots left by SetXPType are skipped.
 			foreach(XPValueInfo valueInfo in m_xpValueList)
 			{
+				if(valueInfo == null)
+				{
+					continue;
+				}
 				if(UidUtils.IsUidValid(valueInfo.XPValueTypeUid))
 				{
 					// Add throws if the serialized list holds the same type ID twice.
