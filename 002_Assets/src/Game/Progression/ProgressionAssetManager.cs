@@ -286,8 +286,8 @@ namespace Game.Progression
             int num = 0;
             System.Type uidSectionType = UidUtils.GetUidSectionType(uid);
             ProgressionXPType type;
-            // m_xpTypes is filled only by InitXPTypes, which Init does not call, so this null
-            // check is what keeps the lookup from failing.
+            // m_xpTypes is filled only by InitXPTypes, which Init calls; this null check guards
+            // the lookup before that has run.
             if ((this.m_xpTypes != null) && this.m_xpTypes.TryGetValue(uidSectionType, out type))
             {
                 XPAsset asset = null;
@@ -353,7 +353,7 @@ namespace Game.Progression
         }
 
         /// <summary>
-        /// Init never calls this, so m_xpAssetList stays empty unless something else loads it.
+        /// Init calls this to fill m_xpAssetList.
         /// </summary>
         private void LoadXPAssets()
         {
@@ -427,6 +427,8 @@ namespace Game.Progression
             // counts.
             this.LoadLevellingAssets();
             this.UpdateLevellingValues();
+            this.InitXPTypes();
+            this.LoadXPAssets();
         }
 
         /// <summary>
