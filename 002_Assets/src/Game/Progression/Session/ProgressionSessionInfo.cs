@@ -80,8 +80,8 @@ namespace Game.Progression.Session
                 this.StartLevelInfo.CopyDataFrom(syncData.StartLevelInfo);
                 this.NextLevelInfo.CopyDataFrom(syncData.NextLevelInfo);
                 this.SessionLevelGainCount = syncData.SessionLevelGainCount;
-                // SessionLevelGainHistory is appended to and never cleared, so copying into the
-                // same instance twice duplicates its entries.
+                // SessionLevelGainHistory is cleared and rebuilt from the sync data on every copy.
+                this.SessionLevelGainHistory.Clear();
                 if (this.SessionLevelGainCount != 0)
                 {
                     foreach (ProgressionSessionLevelSyncData data in syncData.SessionLevelGainHistory)
