@@ -597,6 +597,12 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 			m_musicTrigger = null;
 		}
 
+		if (m_difficultyComponent != null)
+		{
+			Destroy(m_difficultyComponent);
+			m_difficultyComponent = null;
+		}
+
 		foreach (var audioRequire in m_audioRequireComponents)
 		{
 			Destroy(audioRequire);
