@@ -126,7 +126,8 @@ public class GameModeManagerClient : GameModeManager
 
         if (m_gameMode.gameModeTemplateRuleset.hasFactionDynamicLighting)
         {
-            // The lighting component is added on each Setup where the ruleset asks for it.
+            // The lighting component is added on each Setup where the ruleset asks for it; CleanUp
+            // removes it.
             gameObject.AddComponent<FactionDynamicLighting>();
         }
     }
@@ -136,6 +137,12 @@ public class GameModeManagerClient : GameModeManager
 	{
 		base.CleanUp();
         Objectives.InitialiseValues();
+
+        FactionDynamicLighting lighting = GetComponent<FactionDynamicLighting>();
+        if (lighting != null)
+        {
+            Destroy(lighting);
+        }
     }
 
     public int GetScore(Faction faction)
