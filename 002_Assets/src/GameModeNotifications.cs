@@ -158,7 +158,7 @@ public class GameModeNotifications : uLink.MonoBehaviour
 
     /// <summary>
     /// Plays queued delayed dialogues once enabled. An entry that reaches the loop while a mentor
-    /// panel is busy, or while no panel exists, is still marked played and is never shown.
+    /// panel is busy, or while no panel exists, stays queued and is retried on a later frame.
     /// </summary>
     void Update()
     {
@@ -199,8 +199,9 @@ public class GameModeNotifications : uLink.MonoBehaviour
                         {
                             UITutorialMentorPanels.Instance.AddDialogue(dialogueData, 0, null);
                         }
+                        dialogueData.hasPlayed = true;
                     }
-                    dialogueData.hasPlayed = true;
+                    break;
                 }
             }
 
