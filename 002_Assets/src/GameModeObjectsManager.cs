@@ -32,7 +32,7 @@ public class GameModeObjectsManager : MonoBehaviour
 		//deactivate all children with the GameModeSpecificObjects script until the current game mode is known
 		foreach( GameModeSpecificObjects specificObj in GetComponentsInChildren<GameModeSpecificObjects>())
 		{
-			// Deactivated at every depth, but only direct children are reactivated in Initialise.
+			// Deactivated at every depth, and matching ones at every depth are reactivated in Initialise.
 			specificObj.gameObject.SetActive( false );
 		}
 				
@@ -126,12 +126,11 @@ public class GameModeObjectsManager : MonoBehaviour
 		}
 
 		//get all children with the GameModeSpecificScript attached to them and see if the current game mode uses them, if they do actvate them
-		foreach( Transform transform in gameObject.transform )
+		foreach( GameModeSpecificObjects objForGameMode in GetComponentsInChildren<GameModeSpecificObjects>( true ) )
 		{
-			GameModeSpecificObjects objForGameMode = transform.GetComponent<GameModeSpecificObjects>();
 			//this object has the game mode specific script, so check against the current game mode
 			if( objForGameMode != null && objForGameMode.Contains(type) )
-				transform.gameObject.SetActive( true );
+				objForGameMode.gameObject.SetActive( true );
 		}
 	}
 }
