@@ -54,4 +54,38 @@ public class QuickMatchTests
             TestGame.SyncCharacter(c => c.m_Tier = before);
         }
     }
+
+    // The quick-match screen before the server has offered any game mode, and then with offered modes that have no
+    // ruleset template (as the start hands them in): it opens and offers none of its modes.
+    [Fact]
+    public void QuickMatchOffersNoModeTheServerDoesNotOffer()
+    {
+        Assert.NotNull(TestGame.User);
+        bool hadInput = InputManager.isInstantiated;
+        GameModeProvider provider = RegistrySingleton<GameModeProvider>.instance;
+        FieldInfo available = typeof(GameModeProvider).GetField("availableGameModes", BindingFlags.Instance | BindingFlags.NonPublic);
+        GameObject bot = TestGame.LocalBot("bot", 732);
+        try
+        {
+            foreach (List<Cln> offered in new[] { null, provider.GetGameModes() })
+            {
+                available.SetValue(provider, offered);
+                UIQuickMatch screen = new GameObject("UIQuickMatch").AddComponent<UIQuickMatch>();
+                screen.tdmModeObject = new GameObject("TDM");
+                screen.eqModeObject = new GameObject("EQ");
+                screen.kothModeObject = new GameObject("KOTH");
+                EngineHost.Frame();
+                Assert.False(screen.tdmModeObject.activeSelf || screen.eqModeObject.activeSelf || screen.kothModeObject.activeSelf);
+                foreach (GameObject made in new[] { screen.gameObject, screen.tdmModeObject, screen.eqModeObject, screen.kothModeObject }) Object.Destroy(made);
+                EngineHost.Frame();
+            }
+        }
+        finally
+        {
+            typeof(PlayerControlClient).GetProperty("localPlayer").SetValue(null, null);
+            Object.Destroy(bot);
+            available.SetValue(provider, null);
+            if (!hadInput) { Object.DestroyImmediate(InputManager.instance); InputManager.ResetSingleton(); }   // the screen made it
+        }
+    }
 }

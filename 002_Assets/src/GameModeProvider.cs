@@ -137,8 +137,8 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         // return the first match in that order.
         gameModes = gameModes.OrderBy(a => a.name).ToList();
 
-        // Modes with no ruleset or map are skipped here, but the ruleset and map queries below
-        // read those fields without a null check.
+        // Modes with no ruleset or map are skipped here, and the ruleset and map queries below
+        // skip them as well.
         gameModeRulesetIds = gameModes.Where(a => a.gameModeTemplateRuleset != null).Select(a => a.gameModeTemplateRuleset.rulesetId).Distinct().ToList();
         mapIds = gameModes.Where(a => a.map != null).Select(a => a.map.mapId).Distinct().ToList();
 
@@ -299,7 +299,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         if (CheckProviderNotLoadedAndReportError())
             return null;
         
-        return gameModes.Where(m => m.gameModeTemplateRuleset.rulesetId == uid).ToList();
+        return gameModes.Where(m => m.gameModeTemplateRuleset != null && m.gameModeTemplateRuleset.rulesetId == uid).ToList();
     }
 
     /// <summary>
@@ -322,7 +322,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         if (CheckProviderNotLoadedAndReportError())
             return null;
 
-        return gameModes.Where(m => uids.Contains(m.gameModeTemplateRuleset.rulesetId)).ToList();
+        return gameModes.Where(m => m.gameModeTemplateRuleset != null && uids.Contains(m.gameModeTemplateRuleset.rulesetId)).ToList();
     }
 
     /// <summary>
@@ -337,7 +337,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
 
         // Takes the ruleset from the first mode using that id; all modes sharing an id are taken
         // to share one ruleset.
-        var gameMode = gameModes.Where(m => uid.Equals(m.gameModeTemplateRuleset.rulesetId)).FirstOrDefault();
+        var gameMode = gameModes.Where(m => m.gameModeTemplateRuleset != null && uid.Equals(m.gameModeTemplateRuleset.rulesetId)).FirstOrDefault();
         return gameMode != null ? gameMode.gameModeTemplateRuleset : null;
     }
 
@@ -361,7 +361,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         if (CheckProviderNotLoadedAndReportError())
             return null;
 
-        return gameModes.Where(m => m.map.mapId == uid).ToList();
+        return gameModes.Where(m => m.map != null && m.map.mapId == uid).ToList();
     }
 
     /// <summary>
@@ -384,7 +384,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         if (CheckProviderNotLoadedAndReportError())
             return null;
 
-        return gameModes.Where(m => uids.Contains(m.map.mapId)).ToList();
+        return gameModes.Where(m => m.map != null && uids.Contains(m.map.mapId)).ToList();
     }
 
     /// <summary>
@@ -441,8 +441,14 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         if (CheckProviderNotLoadedAndReportError())
             return false;
 
-        // Unlike the name checks, this does not guard against a null available list.
-        return availableGameModes.Exists(m => m.gameModeTemplateRuleset.rulesetId == uid);
+        // Like the name checks, this guards against a null available list.
+        if (availableGameModes == null)
+        {
+            Logging.Logger.Error(GameLog.GAME_MODE, "Attempting to use GameModeProvider before available game modes list has been validated.");
+            return false;
+        }
+
+        return availableGameModes.Exists(m => m.gameModeTemplateRuleset != null && m.gameModeTemplateRuleset.rulesetId == uid);
     }
 
     /// <summary>
@@ -453,7 +459,13 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         if (CheckProviderNotLoadedAndReportError())
             return false;
 
-        return availableGameModes.Exists(m => m.map.mapId == uid);
+        if (availableGameModes == null)
+        {
+            Logging.Logger.Error(GameLog.GAME_MODE, "Attempting to use GameModeProvider before available game modes list has been validated.");
+            return false;
+        }
+
+        return availableGameModes.Exists(m => m.map != null && m.map.mapId == uid);
     }
 
     /// <summary>
