@@ -58,8 +58,8 @@ public class GameModeRewards : ScriptableObject
     public List<RewardItem> itemList = new List<RewardItem>();
 
     /// <summary>
-    /// The lookup returns the first entry whose level is at or below the commander level, so
-    /// entries are scanned in array order.
+    /// The lookup returns the last entry whose level is at or below the commander level, so
+    /// entries are scanned in reverse array order.
     /// </summary>
     public EnergonRewardMultiplier[] m_RewardMultiplier =
         new EnergonRewardMultiplier[]
@@ -94,7 +94,7 @@ public class GameModeRewards : ScriptableObject
             return 1.0f;
         }
 
-        for(int i = 0; i < m_RewardMultiplier.Length; ++i)
+        for(int i = m_RewardMultiplier.Length - 1; i >= 0; --i)
         {
             if (commanderLevel >= m_RewardMultiplier[i].m_CommanderLevel)
             {
