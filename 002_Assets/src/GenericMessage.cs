@@ -28,9 +28,9 @@ public class GenericMessage : MonoBehaviour {
 			GUILayout.Box(text);
 			GUI.EndGroup();
 
-			// The countdown runs inside OnGUI, which can fire several times a frame, so the
-			// message may expire sooner than duration.
-			duration-=Time.deltaTime;
+			// The countdown runs inside OnGUI, which can fire several times a frame, so it
+			// only advances on the repaint event.
+			if(Event.current.type == EventType.Repaint) duration-=Time.deltaTime;
 			if(duration <= 0f) {
 				expired = true;
 				Destroy(gameObject);
