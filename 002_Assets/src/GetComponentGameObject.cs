@@ -408,7 +408,8 @@ public sealed class SafeGameObject
     {
         // Unwraps the other side, so a wrapper and its raw GameObject compare equal.
         if (o is SafeGameObject) o = (GameObject)(SafeGameObject)o;
-        return ((GameObject)this).Equals(o);
+        GameObject self = (GameObject)this;
+        return !ReferenceEquals(self, null) && self.Equals(o);
     }
 
     public override int GetHashCode()
