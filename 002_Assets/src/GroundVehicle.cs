@@ -354,8 +354,8 @@ public class GroundVehicle : MonoBehaviour
 			}
 			else
 			{
-				timeUsed += Time.time - m_NitroStartTime;
-				m_timeUsedLastFrame = timeUsed;
+				m_timeUsedLastFrame = Time.time - m_NitroStartTime;
+				timeUsed += m_timeUsedLastFrame;
 			}
 		}
 		if (timeUsed >= maxTime)
@@ -443,8 +443,8 @@ public class GroundVehicle : MonoBehaviour
 		{
 			// Turn limits are stored in radians when the data does not give them in degrees. The
 			// conversion happens once here at start.
-			m_VehicleData.m_MaximumTurn *= (float)Math.PI / 180f;
-			m_VehicleData.m_MinimumTurn *= (float)Math.PI / 180f;
+			m_VehicleData.m_MaximumTurn *= 180f / (float)Math.PI;
+			m_VehicleData.m_MinimumTurn *= 180f / (float)Math.PI;
 		}
 		SetupGears();
 		SetupSkidmarks();
@@ -833,11 +833,12 @@ public class GroundVehicle : MonoBehaviour
 		{
 			SpeedModifier existing = m_SpeedModifiers[index];
 			existing.m_Multiplier = modifier;
-			// Extending an unending modifier turns it into a timed one lasting the given duration
-			// from now. A timed modifier has its remaining time lengthened instead of replaced.
+			// Extending an unending modifier with a duration turns it into a timed one lasting that
+			// duration from now; a zero duration keeps it unending. A timed modifier has its
+			// remaining time lengthened instead of replaced.
 			if (existing.m_EndTime == 0f)
 			{
-				existing.m_EndTime = Time.time + duration;
+				existing.m_EndTime = ((duration > 0f) ? (Time.time + duration) : 0f);
 			}
 			else
 			{
