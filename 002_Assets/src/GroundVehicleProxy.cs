@@ -444,8 +444,8 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         // step both limits hold the scaled values.
         if (!m_VehicleData.m_TurnInDegress)
         {
-            m_VehicleData.m_MaximumTurn = m_VehicleData.m_MaximumTurn * Mathf.Deg2Rad;
-            m_VehicleData.m_MinimumTurn = m_VehicleData.m_MinimumTurn * Mathf.Deg2Rad;
+            m_VehicleData.m_MaximumTurn = m_VehicleData.m_MaximumTurn * Mathf.Rad2Deg;
+            m_VehicleData.m_MinimumTurn = m_VehicleData.m_MinimumTurn * Mathf.Rad2Deg;
         }
 
             SetupSkidmarks();
