@@ -53,6 +53,7 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 		// updated group.
 		characterData.AddChangeHandler("groupInfo", (_1, _2, _3, newGroupInfoObj) => {
 			this.Log("groupInfo changed: {0}", newGroupInfoObj);
+			this.groupInfo = (GroupInfo)newGroupInfoObj;
 			this.Refresh();
 		});
 		this.Log("initial groupInfo: {0}", groupInfo);
