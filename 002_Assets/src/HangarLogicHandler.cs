@@ -505,10 +505,10 @@ public class HangarLogicHandler
 			int vehiclePrimaryRange = currentVehicleWeapon.m_TargetingData.m_RangeRating;
 			int vehiclePrimaryShield = currentVehicleWeapon.m_PrimaryModuleData[0].m_ShieldRating;
 			int vehiclePrimarySpark = currentVehicleWeapon.m_PrimaryModuleData[0].m_HealthRating;
-			float vehicleHitChance = currentVehicleWeapon.m_TargetingData.m_BaseCriticalChance;
-			// Never assigned again, so Param6 compares the base chance, a raw fraction that is not
-			// scaled by 100, against 0.
-			float vehicleMaxHitChance = 0;
+			float vehicleHitChance = currentVehicleWeapon.m_TargetingData.m_BaseCriticalChance * 100f;
+			// The chances are stored as fractions and shown as percentages, as for the regular
+			// weapons above.
+			float vehicleMaxHitChance = (currentVehicleWeapon.m_TargetingData.m_MaxSoftCriticalChance + (currentVehicleWeapon.m_AllowHardLock ? currentVehicleWeapon.m_TargetingData.m_HardLockCriticalChanceBonus : 0f)) * 100f;
 			float vehicleOverheat = currentVehicleWeapon.m_OverheatOrChargeTime;
 			float vehicleReload = currentVehicleWeapon.m_ReloadTime;
 			float vehicleCool = currentVehicleWeapon.m_CoolTime;
