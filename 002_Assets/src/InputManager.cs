@@ -450,7 +450,7 @@ public class InputManager : RegistrySingleton<InputManager>
         // context instead.
         for ( int i = 0; i < m_Contexts.Length; i++ )
         {
-            if( m_Contexts[ i ].actions != null )
+            if( m_Contexts[ i ] != null && m_Contexts[ i ].actions != null )
             {
                 for ( int j = 0; j < m_Contexts[ i ].actions.Length; j++ )
                 {
