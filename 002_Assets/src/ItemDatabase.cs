@@ -372,16 +372,20 @@ public class GameItemDatabase : ScriptableObject
     #region Debugging
     public static Dictionary<int, IGameItem> GetItemsByCategory(System.Enum category)
     {
-        // Uses every uid of the section, not the category argument; a uid absent from the
-        // catalogue makes the indexer throw.
-        int[] itemUids = UidUtils.GetUidSectionElements<int>();
+        // Uses every uid of the category's section enum; a uid absent from the catalogue is
+        // skipped.
+        System.Array itemUids = UidUtils.GetUidSectionElements(category.GetType());
         Dictionary<int, IGameItem> itemsList = new Dictionary<int, IGameItem>();
         var data = Get();
         if (data)
         {
             foreach (int uid in itemUids)
             {
-                itemsList.Add(uid, ResourcesLoad(data.items[uid]));
+                string itemPath;
+                if (data.items.TryGetValue(uid, out itemPath))
+                {
+                    itemsList.Add(uid, ResourcesLoad(itemPath));
+                }
             }
         }
         return itemsList;
