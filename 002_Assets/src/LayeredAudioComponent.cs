@@ -419,9 +419,13 @@ public class LayeredAudioComponent : Fabric.FabricComponent
 			}
 			else
 			{
-				// A loop stops on the next sync beat through TriggerLayerChanges, which then plays
-				// the outro.
+				// A loop stops on the next sync beat (or at once when none is pending) through
+				// TriggerLayerChanges, which then plays the outro.
 				_waitToStop = true;
+				if (_nextSyncedTimeMs == -1)
+				{
+					TriggerLayerChanges(instance);
+				}
 			}
 		}
 	}
