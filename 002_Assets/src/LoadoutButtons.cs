@@ -436,15 +436,15 @@ public class LoadoutButtons : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The loop count comes from consumables, but each pass looks up the same probe uid.
+	/// Looks up the selected bot's probe uid once.
 	/// </summary>
 	public void OnBuyProbeClicked()
 	{
 		Bot bot = ClientSideDataStore.instance.GetValue<Bot>("Garage.SelectedBot.UID");
 		LoadOut selectedBotLoadOut = Profile.GetLoadOut(bot);
-		if(selectedBotLoadOut != null && selectedBotLoadOut.consumables != null && selectedBotLoadOut.consumables.Length > 0)
+		if(selectedBotLoadOut != null)
 		{
-			for(int i=0; i<selectedBotLoadOut.consumables.Length; ++i)
+			for(int i=0; i<1; ++i)
 			{
 				ConsumableData data = GameItemDatabase.GetItem((int) selectedBotLoadOut.probe.uid) as ConsumableData;
 				if(data != null && data.type == ConsumableData.ConsumableType.Probe)
