@@ -82,7 +82,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 	
 	public void SetIsJumping(bool isJumping)
 	{
-		m_IsJumping = true;
+		m_IsJumping = isJumping;
 		m_JustLanded = false;
 	}
 	
