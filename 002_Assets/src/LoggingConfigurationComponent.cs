@@ -195,7 +195,15 @@ public class LoggingConfigurationComponent : UnityEngine.MonoBehaviour
                 }
                 else
                 {
-                    Enum enumValue = (Enum)Enum.Parse(enumType, sections[1]);
+                    Enum enumValue;
+                    try
+                    {
+                        enumValue = (Enum)Enum.Parse(enumType, sections[1]);
+                    }
+                    catch (ArgumentException)
+                    {
+                        continue;
+                    }
                     Logger.TrySetLevel(enumType, enumValue, value.Value);
                 }
             }
