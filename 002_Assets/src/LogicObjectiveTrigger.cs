@@ -173,8 +173,8 @@ public class LogicObjectiveTrigger : ContextTrigger
 	[RPC]
 	void StartInteractionEffect(uLink.NetworkViewID id)
 	{
-		// Find would fail before the null check if the id is unknown.
-		GameObject playerCaptureObject = uLink.NetworkView.Find(id).gameObject;
+		uLink.NetworkView playerView = uLink.NetworkView.Find(id);
+		GameObject playerCaptureObject = playerView != null ? playerView.gameObject : null;
 		
 		if (playerCaptureObject == null)
 		{
@@ -200,11 +200,25 @@ public class LogicObjectiveTrigger : ContextTrigger
 	[RPC]
 	void StopInteractionEffect(uLink.NetworkViewID id)
 	{
-		GameObject playerCaptureObject = uLink.NetworkView.Find(id).gameObject;
+		uLink.NetworkView playerView = uLink.NetworkView.Find(id);
+		GameObject playerCaptureObject = playerView != null ? playerView.gameObject : null;
 
 		if (playerCaptureObject == null)
 		{
 			Logging.Logger.Error( GameLog.TRIGGERS, "Player not found", gameObject );
+			// Stop any effects whose player object no longer exists.
+			foreach (GameObject key in new List<GameObject>(interactionVisualEffects.Keys))
+			{
+				if (key == null)
+				{
+					if (interactionVisualEffects[key] != null)
+					{
+						interactionVisualEffects[key].Stop( false, false);
+					}
+					interactionVisualEffects.Remove(key);
+				}
+			}
+			return;
 		}
 
 		if(interactionVisualEffects.ContainsKey(playerCaptureObject) == true)
