@@ -409,13 +409,18 @@ public class MaterialDistanceFader : MonoBehaviour
                 }
 
                 if (!hasProperty)
+                {
                     DestroyImmediate(mat);
+                    materials[i] = originalMaterials[i];
+                }
                 else
                 {
                     materialList.Add(mat);
                     originalMaterialList.Add(originalMaterials[i]);
                 }
             }
+
+            rend.sharedMaterials = materials;
         }
 
         targetMaterials = materialList.ToArray();
