@@ -46,6 +46,7 @@ public class MaterialManager : MonoBehaviour
   {
     public Material m_Original;
     public Material m_Material; 
+    public Shader m_BaseShader;
 
     public MaterialManager.Type m_Type;
 
@@ -165,6 +166,7 @@ public class MaterialManager : MonoBehaviour
       CalculateMaterials();
       CalculateShaders();
       CalculateTints();
+      CalculateGlow();
     }
     else if (shaderUpdated || m_ShaderChange)
     {
@@ -200,10 +202,11 @@ public class MaterialManager : MonoBehaviour
         foreach (Material mat in materials)
         {
           CachedMaterial cachedMaterial = new CachedMaterial();
-          // The copy keeps the as-loaded shader and properties. ResetMaterials and
-          // CalculateShaders(true) restore from it after overrides have changed the live material.
+          // The copy keeps the as-loaded shader and properties. ResetMaterials restores from it
+          // after overrides have changed the live material.
           cachedMaterial.m_Original = new Material(mat);
           cachedMaterial.m_Material = mat;
+          cachedMaterial.m_BaseShader = mat.shader;
           cachedMaterial.m_Type = type;
           cachedMaterial.m_CurrentMaterialPriority = 0;
           cachedMaterial.m_CurrentShaderPriority = 0;
@@ -405,6 +408,7 @@ public class MaterialManager : MonoBehaviour
       CachedMaterial cachedMaterial = m_MaterialCache[i];
       cachedMaterial.m_Material.shader = cachedMaterial.m_Original.shader;
       cachedMaterial.m_Material.CopyPropertiesFromMaterial(cachedMaterial.m_Original);
+      cachedMaterial.m_BaseShader = cachedMaterial.m_Original.shader;
       cachedMaterial.m_CurrentMaterialPriority = 0;
       cachedMaterial.m_CurrentShaderPriority = 0;
       cachedMaterial.m_CurrentTintPriority = 0;
@@ -650,6 +654,7 @@ public class MaterialManager : MonoBehaviour
         }
         // The shader priority is raised too, so a shader override needs at least this priority to
         // replace the shader this material override brought in.
+        cachedMaterial.m_BaseShader = cachedMaterial.m_Material.shader;
         cachedMaterial.m_CurrentMaterialPriority = overrideMaterial.m_Priority;
         cachedMaterial.m_CurrentShaderPriority = overrideMaterial.m_Priority;
         m_MaterialCache[m] = cachedMaterial;
@@ -798,7 +803,7 @@ public class MaterialManager : MonoBehaviour
       for (int m = 0; m < m_MaterialCache.Count; ++m)
       {
         CachedMaterial cachedMaterial = m_MaterialCache[m];
-        cachedMaterial.m_Material.shader = cachedMaterial.m_Original.shader;      
+        cachedMaterial.m_Material.shader = cachedMaterial.m_BaseShader;      
         cachedMaterial.m_CurrentShaderPriority = cachedMaterial.m_CurrentMaterialPriority;
         m_MaterialCache[m] = cachedMaterial;
       }
