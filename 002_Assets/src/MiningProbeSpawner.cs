@@ -68,8 +68,9 @@ public class MiningProbeSpawner : uLink.MonoBehaviour
         }
         else
         {
-            // Find returns a network view; its gameObject is read before the null check below.
-            GameObject probeObject = uLink.NetworkView.Find(id).gameObject;
+            // Find returns a network view, or null when the view no longer exists.
+            uLink.NetworkView probeView = uLink.NetworkView.Find(id);
+            GameObject probeObject = probeView != null ? probeView.gameObject : null;
             if (probeObject == null)
             {
                 currentProbe = null;
