@@ -413,9 +413,9 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 
         if ( result )
         {
-            // The method returns early only when the count has reached exactly 0. Any other value,
-            // including a negative one, falls through to the effect tag pass.
-            if ( a_nToRemove == 0 )
+            // The method returns early once the count has reached 0 or below. Any positive value
+            // falls through to the effect tag pass.
+            if ( a_nToRemove <= 0 )
             {
                 return numDebuffsRemoved;
             }
@@ -861,7 +861,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
                 {
                     // we could be an area that has been attached to us, so that this area's children effects can be initiated (this is the way to have an area effect on an area effect) - you can only 
                     // have one level of this however
-                    if ( ( moduleState.m_Area ) && ( moduleState.m_AreaModuleController != null ) )
+                    if ( ( moduleState.m_Area ) && ( moduleState.m_Area != this.gameObject ) && ( moduleState.m_AreaModuleController != null ) )
                     {
                         moduleState.m_AreaModuleController.HandleDeactivateChainedEffect( a_fromModuleState );
                     }
