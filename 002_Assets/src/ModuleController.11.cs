@@ -614,9 +614,9 @@ public partial class ModuleController : MonoBehaviour
 				foreach (GameObject g in senseList)
 				{
 					Vector3 vPositionA = g.transform.position;
-					// Horizontal distance is measured at this object's height, so only the XZ
+					// Horizontal distance is measured at the area centre's height, so only the XZ
 					// offset counts against the radius.
-					vPositionA.y = gameObject.transform.position.y;
+					vPositionA.y = vPosition.y;
 					
 					float fHeightDiff = g.transform.position.y - vPosition.y;
 					float fHeightDiffMid = fHeightDiff;
