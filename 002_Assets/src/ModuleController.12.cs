@@ -245,10 +245,10 @@ public partial class ModuleController : MonoBehaviour
                                 if (m_Effects[ii].m_Group.m_Tags[jj] == aTag)
                                 {
                                     bTagFound = true;
-                                    // Registration is keyed on the group alone. Once a group is
-                                    // listed, the same group from a second source is not added, so
-                                    // that source's effects are not later skipped as duplicates.
-                                    if (m_GroupsAlreadyCounted.Contains(m_Effects[ii].m_Group) == false)
+                                    // Registration is keyed on group, source and index together,
+                                    // so later effects with the same combination are skipped as
+                                    // duplicates.
+                                    if (GroupAlreadyCounted(m_Effects[ii].m_Group, m_Effects[ii].m_Source, m_Effects[ii].m_InternalIndepenentIndex, ref m_GroupsAlreadyCounted, ref m_GroupsAlreadyCountedSource, ref m_GroupsAlreadyCountedIndependentValue) == false)
                                     {
                                         m_GroupsAlreadyCounted.Add(m_Effects[ii].m_Group);
                                         m_GroupsAlreadyCountedSource.Add(m_Effects[ii].m_Source);
