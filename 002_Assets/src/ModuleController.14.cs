@@ -182,12 +182,23 @@ public partial class ModuleController : MonoBehaviour
             includeSourceIfEquals = a.m_User;
         }
 
-        // Unlike the target and source variants, there is no presence check here, and both the
-        // count and the scaling curve come from the user's controller.
-        a.m_Severity = a.m_UserModuleController.SeverityScaleBy(a, a.m_UserModuleController.CountTagsPresentInEffects(a.m_Effect.m_EffectModifierCategoryData.m_Tags, a.m_Source, a.m_Effect.m_EffectModifierCategoryData.m_IgnoreStackSourceDependent, includeSourceIfEquals));
-        if ( DebugMediumOrHigher() )
+        // Unlike the target and source variants, both the count and the scaling curve come from
+        // the user's controller.
+        if ( a.m_User && a.m_UserModuleController )
         {
-            Logger.Info(GameLog.MODULES, "m_Severity: " + a.m_Severity.ToString() + " Count: " + a.m_UserModuleController.CountTagsPresentInEffects(a.m_Effect.m_EffectModifierCategoryData.m_Tags, a.m_Source, a.m_Effect.m_EffectModifierCategoryData.m_IgnoreStackSourceDependent, includeSourceIfEquals) .ToString());
+            a.m_Severity = a.m_UserModuleController.SeverityScaleBy(a, a.m_UserModuleController.CountTagsPresentInEffects(a.m_Effect.m_EffectModifierCategoryData.m_Tags, a.m_Source, a.m_Effect.m_EffectModifierCategoryData.m_IgnoreStackSourceDependent, includeSourceIfEquals));
+            if ( DebugMediumOrHigher() )
+            {
+                Logger.Info(GameLog.MODULES, "m_Severity: " + a.m_Severity.ToString() + " Count: " + a.m_UserModuleController.CountTagsPresentInEffects(a.m_Effect.m_EffectModifierCategoryData.m_Tags, a.m_Source, a.m_Effect.m_EffectModifierCategoryData.m_IgnoreStackSourceDependent, includeSourceIfEquals) .ToString());
+            }
+        }
+        else
+        {
+            a.m_Severity = a.m_Effect.m_EffectModifierCategoryData.m_MinSeverity;
+            if ( DebugMediumOrHigher() )
+            {
+                Logger.Info(GameLog.MODULES, "m_Severity: " + a.m_Severity.ToString() + " No User");
+            }
         }
     }
 
