@@ -457,7 +457,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 						if( m_AreaSource != null )
 						{
 							if( m_AreaSource.tag != "Player" && m_AreaSource.tag != "NPC" )
-								fromGameObject = m_AreaSource;
+								toGameObject = m_AreaSource;
 						}
 					}
 				} break;	
