@@ -523,6 +523,10 @@ public partial class ModuleController : MonoBehaviour
 				vDir = (vFirePosi - targetingStart.transform.position).normalized;
 			}
 		}
+		else
+		{
+			vDir = (aTargetingPoint - vFirePosi).normalized;
+		}
 
 		Vector3 rayCastStart = vFirePosi;
 		Vector3 rayCastEnd = rayCastStart;
