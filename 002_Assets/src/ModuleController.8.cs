@@ -237,21 +237,14 @@ public partial class ModuleController : MonoBehaviour {
     }
 
     /// <summary>
-    /// With no active terrain the ground height is taken as 0. Example: a terrain at x 0 with
-    /// size.x 1000 and a map width of 512 maps position.x 250 to column 128.
+    /// With no active terrain the ground height is taken as 0; otherwise it is the terrain's
+    /// height map sampled under the position.
     /// </summary>
     float GetTerrainHeightAt(Vector3 position) {
         Terrain thisTerrain = Terrain.activeTerrain;
 
-        // From http://wiki.unity3d.com/index.php?title=TerrainGetHeight
         if (thisTerrain != null) {
-            TerrainData terrainData = thisTerrain.terrainData;
-            Vector3 terrainPos = thisTerrain.transform.position;
-
-            int mapX = (int)(((position.x - terrainPos.x) / terrainData.size.x) * terrainData.alphamapWidth);
-            int mapZ = (int)(((position.z - terrainPos.z) / terrainData.size.z) * terrainData.alphamapHeight);
-
-            return terrainData.GetHeight(mapX, mapZ);
+            return thisTerrain.SampleHeight(position);
         }
         else
             return 0;
