@@ -139,7 +139,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 
             // Radius VFX skip the faction filter. Only non-radius VFX tied to a particular faction
             // are hidden from other factions.
-            if (m_ForDurationVFXList[i].m_RadiusVFX == false)
+            if (m_ForDurationVFXList[i].m_RadiusVFX == false && m_ForDurationVFXList[i].m_EffectState != null)
             {
                 Faction faction = m_ForDurationVFXList[i].m_EffectState.m_Effect.m_VFXCategoryData.m_Faction;
 
@@ -157,7 +157,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
             // A non-empty visibility override tag that is present in the controller's effects from
             // the same source forces the VFX on. This beats both the faction filter and the cloak
             // or sniper hiding.
-            if (m_ClientModuleController != null)
+            if (m_ClientModuleController != null && m_ForDurationVFXList[i].m_EffectState != null)
             {
                 if (!StringHelper.IsNullOrWhiteSpace(m_ForDurationVFXList[i].m_EffectState.m_Effect.m_VFXCategoryData.m_VisiblityOverrideTag))
                 {
