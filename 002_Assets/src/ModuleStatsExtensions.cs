@@ -11,7 +11,7 @@ public static class ModuleStatsExtensions
 		ModuleStats module = ModuleStatsExtensions.GetModule(stats.m_Uid, ref weaponStats.m_ModuleStats, true);
 		if (module != null)
 		{
-			stats.Aggregate(module);
+			module.Aggregate(stats);
 		}
 	}
 	/// <summary>
