@@ -63,6 +63,11 @@ public class MultiUserInteractAnimationComponent : uLink.MonoBehaviour {
 
     [RPC]
     void SetActive(bool active) {
+        if (audioSet == null) {
+            PlayAnim(active ? "Active" : "Idle");
+            return;
+        }
+
         if (active) {
             PlayAnim("Active");
 
