@@ -86,6 +86,11 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 		// playerInside is null.
 		HidePopup();
 		playerInside = null;
+		if (interacting)
+		{
+			interacting = false;
+			base.networkView.RPC("RequestInteractStop", uLink.RPCMode.Server);
+		}
 		InteractBaseStop(playerObject);
 	}
 
@@ -201,7 +206,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 		// and the effect hide timer.
 		m_lastInteractTime = Time.time;
 		Interact(NetPlayerClient.LocalPlayer.gameObject);
-		if (activeDuration > 0f)
+		if (activeDuration > 0f || m_coolDownTime > 0f)
 		{
 			StartCoroutine(StartCooldown());
 		}
@@ -259,6 +264,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 		if (energonStoreInterface == null)
 		{
 			Logger.Warning(GameLog.TRIGGERS, "Trying to interact with an object that doesn't have a 'EnergonStoreComponent' but this object requires energon: " + p);
+			SetDisplayText(null);
 			return false;
 		}
 		if (m_coolDownTime > 0f && m_cooldownStartTime > 0f)
@@ -277,6 +283,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 			return false;
 		}
 		// The subclass hook runs only after all built-in checks pass.
+		SetDisplayText(null);
 		if (!CanInteract(p))
 		{
 			return false;
