@@ -42,6 +42,8 @@ public class NPCSmoothCharacterClient : uLink.MonoBehaviour
 
     void Update()
     {
+        if (states.Count == 0)
+            return;
         Vector3 debugVelocity = Vector3.zero;
         Vector3 oldAngles = transform.localRotation.eulerAngles;
         double interpolationTime = uLink.Network.time - interpolationBackTime;
