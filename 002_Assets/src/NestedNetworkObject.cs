@@ -57,6 +57,7 @@ public class NestedNetworkObject : uLink.MonoBehaviour
 						GameEngineLog.NETWORK_OBJECT,
 						"Error nesting network object " + name + ". Could not find named parent " + parentName
 					);
+					return;
 				}
 				
 				parentTransform = newParentTransform;
