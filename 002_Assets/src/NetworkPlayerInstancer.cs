@@ -442,7 +442,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 				(m_WeaponPrefabBundle.AllFilesCombinedProgress +
 				m_BotBundle.AllFilesCombinedProgress +
 				botData.AssetLoadProgressIncludingChildDatas(1) +
-				characterAudioClient.AllAudioCombinedProgress)
+				(characterAudioClient != null ? characterAudioClient.AllAudioCombinedProgress : 1))
 				* 25
 			);
 			
