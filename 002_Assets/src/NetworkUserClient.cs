@@ -91,15 +91,19 @@ public class NetworkUserClient : uLink.MonoBehaviour {
                 // reply came first.
                 if (this.authDataSettingCallback != null) {
                     Logger.Warning(GameEngineLog.CLIENT, "SetAuthData: Timed out waiting for server response");
-                    this.authDataSettingCallback(AuthDataSettingResult.SERVER_ERROR);
+                    var pending = this.authDataSettingCallback;
+                    this.authDataSettingCallback = null;
+                    pending(AuthDataSettingResult.SERVER_ERROR);
                 }
 			}));
 	}
 
 	[RPC]
 	private void AuthDataSettingReply(AuthDataSettingResult reply) {
-		// A reply with no pending callback, such as one after the timeout fired, would throw here.
-		this.authDataSettingCallback(reply);
+		// A reply with no pending callback, such as one after the timeout fired, is ignored.
+		if (this.authDataSettingCallback != null) {
+			this.authDataSettingCallback(reply);
+		}
 		this.authDataSettingCallback = null;
 	}
 	
@@ -114,14 +118,18 @@ public class NetworkUserClient : uLink.MonoBehaviour {
 			() => {
 			    if (this.emailValidationCallback != null) {
 			        Logger.Warning(GameEngineLog.CLIENT, "CheckEmailValidation: Timed out waiting for server response");
-			        this.emailValidationCallback(EmailValidationCheck.SERVER_ERROR);
+			        var pending = this.emailValidationCallback;
+			        this.emailValidationCallback = null;
+			        pending(EmailValidationCheck.SERVER_ERROR);
 			    }
 			}));
 	}
 	
 	[RPC]
 	private void EmailValidationCheckReply(EmailValidationCheck checkStatus) {
-		this.emailValidationCallback(checkStatus);
+		if (this.emailValidationCallback != null) {
+			this.emailValidationCallback(checkStatus);
+		}
 		this.emailValidationCallback = null;
 	}
 }
