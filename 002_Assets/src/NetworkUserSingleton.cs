@@ -10,13 +10,13 @@ public class NetworkUserSingleton : RegistrySingleton<NetworkUserSingleton> {
 		get { return this.ownerNetworkUser; }
 		set {
 			this.ownerNetworkUser = value;
-			// The faction provider is cached only when a listener is subscribed; otherwise
-			// GetFaction returns UNKNOWN.
+			// The faction provider is cached from the owner network user; listeners are
+			// notified when any are subscribed.
 			if (null != OnNetworkUserReady) {
 				this.factionProvider = this.ownerNetworkUser.GetComponent<UserFactionProviderClient>();
 				OnNetworkUserReady(this.ownerNetworkUser);
 			} else {
-                this.factionProvider = null;
+                this.factionProvider = (null != this.ownerNetworkUser) ? this.ownerNetworkUser.GetComponent<UserFactionProviderClient>() : null;
 			}
 		}
 	}
