@@ -261,8 +261,8 @@ public abstract class LeafTask : ReturningTask
 				Result = newResult;
 			}
 		}
-		// Reading Result throws if this leaf is not running this tick.
-		return Result;
+		// A skipped leaf reports RUNNING, since Result can't be read while ShouldRun is false.
+		return ShouldRun ? Result : Status.RUNNING;
 	}
 }
 
