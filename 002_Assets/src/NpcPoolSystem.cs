@@ -44,6 +44,14 @@ public class NpcPoolSystem : uLink.MonoBehaviour
         DestroyPools();
     }
 
+    void OnDestroy()
+    {
+        foreach (NpcPool npcPool in pools.Values)
+        {
+            npcPool.DestroyHolder();
+        }
+    }
+
     private void GatherAllNpcNeededInfo()
     {
         // If the NPC list is missing, PrefabName keeps its serialized value and CreatePool still
@@ -196,9 +204,16 @@ public class NpcPoolSystem : uLink.MonoBehaviour
             // Unregisters first, so later network instantiations no longer reach this pool.
             NetworkInstantiator.Remove(prefabName);
             pool.Clear();
+        }
+
+        /// <summary>
+        /// Only on destroy: the NPCs handed out still sit under the holder while the system is disabled.
+        /// </summary>
+        public void DestroyHolder()
+        {
             if (poolHolder != null)
             {
-                Destroy(poolHolder);
+                Destroy(poolHolder.gameObject);
                 poolHolder = null;
             }
         }
