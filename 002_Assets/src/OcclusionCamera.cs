@@ -95,8 +95,6 @@ public class OcclusionCamera : MonoBehaviour
             return;
         }
 
-        instanceCount--;
-
         //reset all renderers so they are on
         if (renderedForThisCam != null)
         {
@@ -114,6 +112,17 @@ public class OcclusionCamera : MonoBehaviour
                 }
             }
             renderedForThisCam.Clear();
+        }
+
+        if (instanceCount == 0 && allKnownOccludees != null)
+        {
+            foreach (OcclusionRenderableReference a in allKnownOccludees.Values)
+            {
+                if (a != null)
+                {
+                    a.RendererEnabled = true;
+                }
+            }
         }
     }
 
@@ -262,7 +271,7 @@ public class OcclusionCamera : MonoBehaviour
                         {
                             if ((r.external != null) && (!renderedThisCamNew.ContainsKey(r.external)))
                             {
-                                renderedThisCamNew.Add(r.external, r);
+                                renderedThisCamNew.Add(r.external, allKnownOccludees[r.external]);
                             }
                         }
                     }
