@@ -9,8 +9,13 @@ public class ParabolicTravelComponent : uLink.MonoBehaviour
     /// <summary>
     /// Uses the gravity magnitude because the simulation subtracts it itself.
     /// </summary>
-    private float gravity = Mathf.Abs(Physics.gravity.y);
+    private float gravity;
     private Vector3 destination;
+
+    void Awake()
+    {
+        gravity = Mathf.Abs(Physics.gravity.y);
+    }
 	
 	[RPC] private void InitialiseClient(float elevation, Vector3 position, Vector3 destination, float speedMultiplier)
 	{
@@ -28,7 +33,7 @@ public class ParabolicTravelComponent : uLink.MonoBehaviour
     IEnumerator SimulateProjectile(float elevation, Vector3 destination, float speedMultiplier)
     {
         float travelTime = CalculateTravelTime(elevation, destination);
-        float distance = Vector3.Distance(transform.position, destination);
+        float distance = Vector3.Distance(new Vector3(transform.position.x, destination.y, transform.position.z), destination);
         float velocity = GetVelocity(distance, elevation);
         float velocityY = GetVelocityY(elevation, velocity);
         float velocityZ = GetVelocityZ(elevation, velocity);
@@ -61,7 +66,7 @@ public class ParabolicTravelComponent : uLink.MonoBehaviour
     /// </summary>
     float CalculateTravelTime(float elevation, Vector3 destination)
     {
-        float distance = Vector3.Distance(transform.position, destination);
+        float distance = Vector3.Distance(new Vector3(transform.position.x, destination.y, transform.position.z), destination);
         float velocity = GetVelocity(distance, elevation);
         float velocityZ = GetVelocityZ(elevation, velocity);
         // An elevation of 0 or 90 degrees makes velocityZ or the sine zero, so the division blows
