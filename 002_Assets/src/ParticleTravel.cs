@@ -84,8 +84,8 @@ public class ParticleTravel : VFXTargetBase
                 float index = progress * (colors.Length - 1);
                 float index1 = Mathf.Floor(index);
                 // Clamped to at least 1 so the lerp always has a second colour; with one colour
-                // this reads past the array.
-                float index2 = Mathf.Clamp(Mathf.Ceil(index), 1, (colors.Length-1));
+                // both indices stay at 0.
+                float index2 = Mathf.Clamp(Mathf.Ceil(index), Mathf.Min(1, colors.Length-1), (colors.Length-1));
                 float progress2 = Mathf.InverseLerp(index1, index2, index);
                 myParticles[i].color = Color.Lerp(colors[(int)index1], colors[(int)index2], progress2);
             }
