@@ -101,7 +101,8 @@ public class PersonalDepositPointTrigger : MultipleContextTrigger
     [global::UnityEngine.RPC]
     private void StartDepositEffect(global::uLink.NetworkViewID playerView)
     {
-        global::UnityEngine.GameObject gameObject = global::uLink.NetworkView.Find(playerView).gameObject;
+        global::uLink.NetworkView playerNetworkView = global::uLink.NetworkView.Find(playerView);
+        global::UnityEngine.GameObject gameObject = playerNetworkView != null ? playerNetworkView.gameObject : null;
         if (gameObject == null)
         {
             global::Logging.Logger.Error(global::GameLog.TRIGGERS, new object[] { "Player not found", base.gameObject });
@@ -140,12 +141,13 @@ public class PersonalDepositPointTrigger : MultipleContextTrigger
     [global::UnityEngine.RPC]
     private void StopDepositEffect(global::uLink.NetworkViewID playerView)
     {
-        global::UnityEngine.GameObject gameObject = global::uLink.NetworkView.Find(playerView).gameObject;
+        global::uLink.NetworkView playerNetworkView = global::uLink.NetworkView.Find(playerView);
+        global::UnityEngine.GameObject gameObject = playerNetworkView != null ? playerNetworkView.gameObject : null;
         if (gameObject == null)
         {
             global::Logging.Logger.Error(global::GameLog.TRIGGERS, new object[] { "Player not found", base.gameObject });
         }
-        if (this.beamVisualEffects.ContainsKey(gameObject))
+        if (gameObject != null && this.beamVisualEffects.ContainsKey(gameObject))
         {
             this.beamVisualEffects[gameObject].ContinueAndKill();
             this.beamVisualEffects.Remove(gameObject);
