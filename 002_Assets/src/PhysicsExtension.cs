@@ -74,14 +74,12 @@ public static class PhysicsExtension
 			Vector3 direction = topPosition - bottomPosition;
 			
 			// Check collisions between the spheres
-			RaycastHit hit;
-			
 			// SphereCast does not report colliders the sphere already overlaps at its start, which
-			// is why the bottom end is checked first. Trigger hits here depend on the physics
-			// settings.
-			if (Physics.SphereCast(bottomPosition, radius, direction, out hit, direction.magnitude, layerMask))
+			// is why the bottom end is checked first. Trigger hits are skipped.
+			foreach (RaycastHit hit in Physics.SphereCastAll(bottomPosition, radius, direction, direction.magnitude, layerMask))
 			{
-				return true;
+				if (!hit.collider.isTrigger)
+					return true;
 			}
 		}
 		
@@ -110,7 +108,7 @@ public static class PhysicsExtension
 
 				foreach (RaycastHit hit in hits)
 				{
-					if (colHash.Add(hit.collider))
+					if (!hit.collider.isTrigger && colHash.Add(hit.collider))
 						colList.Add(hit.collider);
 				}
 
