@@ -449,7 +449,7 @@ public class PlayerControl : uLink.MonoBehaviour
         }
 
 
-        if (m_MaterialManager)
+        if (m_MaterialManager && m_PlayerObject[ 1 ] != null)
         {
         	m_MaterialManager.AddMaterialsToCache( m_PlayerObject[ 1 ].transform, MaterialManager.Type.TransformVehicle ); 
         }
@@ -1339,11 +1339,11 @@ public class PlayerControl : uLink.MonoBehaviour
         {
             if ( m_MiniMapLastIndexRayCast == -1 )
             {
-                m_MiniMapLastIndexRayCast = 0;
+                m_MiniMapLastIndexRayCast = m_MiniMapData.Count - 1;
             }
             else if ( m_MiniMapLastIndexRayCast >= m_MiniMapData.Count - 1 )
             {
-                m_MiniMapLastIndexRayCast = 0;
+                m_MiniMapLastIndexRayCast = m_MiniMapData.Count - 1;
             }
 
             Vector3 targetStartPos = transform.position;
@@ -1357,7 +1357,7 @@ public class PlayerControl : uLink.MonoBehaviour
                 targetStartPos += Vector3.up * 2.4f;
             }
             
-            int index = m_MiniMapLastIndexRayCast + 1;
+            int index = ( m_MiniMapLastIndexRayCast + 1 ) % m_MiniMapData.Count;
             bool bRaycastSend = false;
 
             // Round-robin scan that starts just after the last index checked and stops at the
