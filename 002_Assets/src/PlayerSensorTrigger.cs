@@ -15,6 +15,10 @@ public class PlayerSensorTrigger : global::UnityEngine.MonoBehaviour
 {
     private void OnTriggerEnter(global::UnityEngine.Collider other)
     {
+        if (!base.enabled)
+        {
+            return;
+        }
         // Only the ClientOnly path does anything, so with ClientOnly off, entries are ignored.
         if (this.ClientOnly)
         {
