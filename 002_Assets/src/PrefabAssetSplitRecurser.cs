@@ -75,6 +75,10 @@ public static class PrefabAssetSplitRecurser
 				for ( ; serverCompsIndex < serverComponents.Length; serverCompsIndex++)
 				{
 					serverComponent = serverComponents[serverCompsIndex];
+					if (ReferenceEquals(serverComponent, null))
+					{
+						continue;
+					}
 					serverComponentType = serverComponent.GetType();
 
 					// Streamer and tracker components on the recorded side have no stripped
@@ -91,7 +95,7 @@ public static class PrefabAssetSplitRecurser
 				if (serverComponentType != prefabComponentType)
 				{
 					Logger.ErrorConcatWithExplicitContext(prefab.gameObject, GameEngineLog.PREFAB_ASSET_STREAMING, "Mismatch: objComps[", serverCompsIndex, "] is ", serverComponentType != null ? serverComponentType.CSharpName() : "off end", ", prefabComps[", iPrefabComps, "] is ", prefabComponentType.CSharpName(), "!\n",
-						"obj = \"", serverObj.gameObject, "\", objComps = ", Text.ListToStringQuoted(serverComponents.Select(v => v.GetType())), "\n",
+						"obj = \"", serverObj.gameObject, "\", objComps = ", Text.ListToStringQuoted(serverComponents.Select(v => ReferenceEquals(v, null) ? null : v.GetType())), "\n",
 						"prefab = \"", prefab.gameObject, "\", prefabComps = ", Text.ListToStringQuoted(prefabComponents.Select(w => w.GetType())), "\n",
 						"Try using the Prefab Asset Splitter window to regenerate the stripped prefab from the original. ",
 						"If that doesn't help, then make sure PrefabAssetStreamer has a nice early script execution order. ",
