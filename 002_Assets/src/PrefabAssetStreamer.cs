@@ -44,6 +44,10 @@ public sealed class PrefabAssetStreamer : MonoBehaviour
     private int currentlyLoadingPosInSequenceIdArray;
     private static MonoBehaviour prefabAssetStreamerUpdater;
 
+    // Concrete host type for the shared coroutine runner.
+    [AddComponentMenu("")] // Hide from "AddComponent"
+    private sealed class PrefabAssetStreamerUpdaterBehaviour : MonoBehaviour {}
+
     /// <summary>
     /// A missing streamer counts as fully loaded, so objects without streaming always pass. With
     /// the default requiredSequenceId of 0, this is true once the part with id 0 and everything
@@ -161,7 +165,7 @@ public sealed class PrefabAssetStreamer : MonoBehaviour
             GameObject updaterObject = new GameObject("PrefabAssetStreamerUpdater");    
             // A single shared host runs the coroutines of every streamer. Its GameObject is never
             // destroyed by this class, so it outlives the prefab instances.
-            prefabAssetStreamerUpdater = updaterObject.AddComponent<MonoBehaviour>();
+            prefabAssetStreamerUpdater = updaterObject.AddComponent<PrefabAssetStreamerUpdaterBehaviour>();
         }
         prefabAssetStreamerUpdater.StartCoroutine(StreamAssetsInCoroutine());
     }
