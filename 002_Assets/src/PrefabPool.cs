@@ -64,9 +64,8 @@ public class PrefabPool
             Cpf.SetRenderState(gameObject, true);
             gameObject.transform.position = b;
             gameObject.transform.rotation = c;
-            // Scale is reset to one; a reused object does not keep the prefab's own scale, unlike
-            // a fresh instance.
-            gameObject.transform.localScale = Vector3.one;
+            // Scale is reset to the prefab's own scale, matching a fresh instance.
+            gameObject.transform.localScale = a.transform.localScale;
             gameObject.SetActive(true);
         }
         this.m_LastAccessedTime = Time.time;
