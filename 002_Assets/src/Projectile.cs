@@ -863,7 +863,7 @@ public class Projectile : UnityEngine.MonoBehaviour
         {
             if (m_Type == Type.Homing && m_HomingInfo != null && m_HomingInfo.m_Target)
             {
-                if (m_HomingInfo.m_Target != other.gameObject)
+                if (other != null && m_HomingInfo.m_Target != other.gameObject)
                 {
                     return;
                 }
