@@ -29,8 +29,8 @@ public class ProjectileTargetListenerData
         {
             Transform child = null;
 
-            // A null path is not equal to an empty string and would reach Find.
-            if (serialisedData.m_ChildObjectPath != string.Empty)
+            // A null or empty path does not reach Find.
+            if (!string.IsNullOrEmpty(serialisedData.m_ChildObjectPath))
             {
                 child = view.gameObject.transform.Find(serialisedData.m_ChildObjectPath);
             }
