@@ -171,8 +171,7 @@ namespace PropertySystem
 					using (new Ccj(path, fieldInfo.Name))
 					{
 						// Problems for fields with an enabler attribute, or with neither
-						// attribute, are collected but never written, since errors are only
-						// appended in this branch.
+						// attribute, are written after this branch.
 						if (problems.Count > 0)
 						{
 							errors.AppendFormat("\"{0}\"::\"{1}\":\n{2}\n", name, path, string.Join("\n", problems.ToArray()));
@@ -181,6 +180,14 @@ namespace PropertySystem
 						{
 							RecursiveCheckType(fieldInfo.FieldType, propertyAttribute.scope, path, errors, visited);
 						}
+					}
+				}
+				// Constants are never synced, so a constant without an attribute is not a problem.
+				if ((enablerAttribute != null || propertyAttribute == null) && problems.Count > 0 && !fieldInfo.IsLiteral)
+				{
+					using (new Ccj(path, fieldInfo.Name))
+					{
+						errors.AppendFormat("\"{0}\"::\"{1}\":\n{2}\n", name, path, string.Join("\n", problems.ToArray()));
 					}
 				}
 			}
