@@ -27,4 +27,26 @@ public class PropertySystemTests
         Assert.Equal(Clt.GOLD, received.founderLevel);
         Assert.Equal(0, received.saveSequenceNumber);
     }
+
+    // The character's bots sent to their owner: the first bot changed only in values that are saved, not sent, the
+    // second in its boosted level; the owner reads the second bot's level back.
+    [Fact]
+    public void ABotChangedOnlyInSavedValuesDoesNotSpoilTheNextBotSentToTheOwner()
+    {
+        var sent = new CharacterData();
+        sent.CharacterProgressionInfo = new Game.Progression.SaveData.SaveDataProgression();
+        sent.CharacterProgressionInfo.BotProgressionInfo = new[]
+        {
+            new Game.Progression.SaveData.SaveDataProgressionInfo { CollectionStatPointInfo = new[] { new Game.Progression.SaveData.SaveDataCollectionStatPointInfo { AvailableStatPoints = 4 } } },
+            new Game.Progression.SaveData.SaveDataProgressionInfo { BoostedLevel = 7 },
+        };
+        var stream = new uLink.BitStream(false);
+        PropertySerializer.Serialize(sent, stream, null, null, true);
+
+        var received = new CharacterData();
+        PropertySerializer.Deserialize(new uLink.BitStream(stream.GetDataByteArray(), false), received);
+
+        Assert.Equal(2, received.CharacterProgressionInfo.BotProgressionInfo.Length);
+        Assert.Equal(7, received.CharacterProgressionInfo.BotProgressionInfo[1].BoostedLevel);
+    }
 }

@@ -136,10 +136,14 @@ namespace PropertySystem {
                 schema.fieldType.deserializeDiff = DeserializeArray;
             } else {
                 Schema.FieldType localAlreadyProcessed;
-                // A type met again on the current path shares the outer FieldType, so recursive
+                // A type met again on the current path shares the outer member list, so recursive
                 // types end here instead of looping forever.
                 if (alreadyProcessed.TryGetValue(fieldType, out localAlreadyProcessed)) {
-                    schema.fieldType = localAlreadyProcessed;
+                    schema.fieldType.members = localAlreadyProcessed.members;
+                    schema.fieldType.getDiff = GetDiffCompound;
+                    schema.fieldType.getDiffAndUpdate = GetDiffAndUpdateCompound;
+                    schema.fieldType.serializeDiff = SerializeCompound;
+                    schema.fieldType.deserializeDiff = DeserializeCompound;
                     return schema;
                 }
 
@@ -454,12 +458,14 @@ namespace PropertySystem {
             }
             var diffs = (List<Diff>) diff;
             stream.Write(diffs[0].Index); // length
-            // Change count excludes the length entry.
-            stream.Write((short)(diffs.Count - 1));
             var memberSchema = schema.fieldType.members[0];
-            for (int i = 1; i < diffs.Count; ++i) {
-                stream.Write(diffs[i].Index);
-                memberSchema.fieldType.serializeDiff(scope, memberSchema, diffs[i].Obj, stream);
+            // Compound elements with nothing in scope are left out, as they would write no count.
+            var items = diffs.Skip(1).Where(d => !(d.Obj is List<Diff>) || memberSchema.fieldType.type.IsArray || GetScopedDiff(scope, memberSchema, d.Obj).Count != 0).ToList();
+            // Change count excludes the length entry.
+            stream.Write((short)items.Count);
+            foreach (var d in items) {
+                stream.Write(d.Index);
+                memberSchema.fieldType.serializeDiff(scope, memberSchema, d.Obj, stream);
             }
         }
 
