@@ -57,9 +57,9 @@ public class PublicListenedEvent<TListener, TEventParameter, TLoggerCategory> : 
 			this.eventListeners.Count.ToString(),
 			" listeners"
 		});
-		// Listeners that register or unregister during EventFired modify the list while it is
-		// iterated, which makes the enumerator throw.
-		foreach (TListener current in this.eventListeners) {
+		// Listeners may register or unregister during EventFired, so a copy of the list is
+		// iterated.
+		foreach (TListener current in new List<TListener>(this.eventListeners)) {
 			// A per-listener try keeps one failing listener from stopping the rest.
 			try {
 				current.EventFired(parameter);
