@@ -174,7 +174,7 @@ public class RadarMarker : MonoBehaviour
                 this.localPlayer = PlayerControlClient.localPlayer;
                 return;
             }
-            if (Camera.main == null)
+            if (Camera.main == null || this.m_miniMapCamera == null)
             {
                 return;
             }
@@ -238,7 +238,10 @@ public class RadarMarker : MonoBehaviour
                     else
                     {
                         var diffBearing = this.gameObject.transform.position - Camera.main.transform.position;
-                        this.radarMarkerProxyControl.offScreen.transform.rotation = diffBearing.AlignToDir();
+                        if (this.radarMarkerProxyControl.offScreen)
+                        {
+                            this.radarMarkerProxyControl.offScreen.transform.rotation = diffBearing.AlignToDir();
+                        }
                     }
                     // The icon is pushed along the horizontal direction from the local player, at
                     // ring distance. A target 300 units away with orthoSize 87.5 is drawn 87.5
