@@ -268,20 +268,22 @@ public class RadioDSP : MonoBehaviour
 				noiseIdx++;
 			}
 
-			if (clicksPerSecond > 0)
+			if (clicksPerSecond > 0 && chanIdx == Mathf.Min(channels, MAX_CHANNELS) - 1)
 			{
+				int frameCount = dataLength / channels;
 				// Click gap is (noise+1)*Fs/clicksPerSecond with noise in -0.5..0.5, so gaps run
 				// 0.5 to 1.5 times the mean. Example: 48000 Hz at 3 clicks/s gives 8000 to 24000
 				// samples.
-				while (clickIdx < dataLength)
+				while (clickIdx < frameCount)
 				{
-					data[clickIdx] += clickLoudness;
+					for (int c = 0; c <= chanIdx; ++c)
+						data[clickIdx * channels + c] += clickLoudness;
 					clickIdx += (int)((noise[clickRandom++]+1) * current_Fs / clicksPerSecond);
 					if (clickRandom >= noise.Length)
 						clickRandom = 0;
 				}
 				// Carries the remaining gap into the next buffer.
-				clickIdx -= dataLength;
+				clickIdx -= frameCount;
 			}
 
 			chan_noiseIndex[chanIdx] = noiseIdx;
