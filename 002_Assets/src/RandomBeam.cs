@@ -85,10 +85,12 @@ public class RandomBeam : VFXTargetBase
         float DivDivInv = 1.0F / (float)(actualDivisions-1);
         lineRenderer.SetVertexCount(actualDivisions);
 
-        // After the first frame the array is kept, so changing division count later may index past
-        // it.
-        if(!randomized)
+        // After the first frame the array is kept, unless the division count grows past its size.
+        if(!randomized || randVectorArray.Length < actualDivisions)
+        {
             randVectorArray = new Vector3[actualDivisions];
+            randomized = false;
+        }
 
         for(int i = 0; i < actualDivisions; i++) 
         {
