@@ -305,6 +305,7 @@ public class RealLobbyService : LobbyService
     private IEnumerator ConnectToSpecifiedGameServerCoroutine(ConnectionDetails connectionDetails)
     {
         GameServerAddress = connectionDetails.serverOverride;
+        readyToConnectToServer = null;
         Lobby.RPC("RequestHandover", LobbyPeer.lobby, new object[] { sessionKey, GameServerAddress });
 
         // This waits only until the handover response sets the flag. It waits with no limit, and
