@@ -13,6 +13,7 @@ public class ResolutionWatcher : MonoBehaviour
 
     void OnEnable()
     {
+        UICamera.onScreenResize -= OnResize;
         UICamera.onScreenResize += OnResize;
     }
 
