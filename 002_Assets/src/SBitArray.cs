@@ -33,8 +33,10 @@ public sealed class SBitArray : IEnumerable, ICollection, ICloneable
 		{
 			d = new byte[(len+BITS_OVERHEAD+7)>>3];
 			bits.CopyTo(d, 0);
-			// This ORs into the copied bytes. The top three bits are still zero here because the
-			// byte count leaves at least three spare bits.
+			if((len&7) != 0)
+				d[len>>3] &= (byte)((1 << (len&7)) - 1);
+			// This ORs into the copied bytes. The top three bits are still zero here because any
+			// copied bits past len were cleared just above.
 			d[d.Length-1] |= (byte)((((-BITS_OVERHEAD-len)&7)) << METADATA_POS);
 		}
 	}
