@@ -340,7 +340,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
 
     public override int GetHashCode()
     {
-        return obj.GetHashCode();
+        return componentInstanceId.GetHashCode();
     }
 
     public int GetInstanceID()
