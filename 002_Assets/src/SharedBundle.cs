@@ -222,7 +222,13 @@ public class SharedBundle : ScriptableObject
 			Dictionary<int,int[]> dependencyBundlesSet = new Dictionary<int,int[]>();
 			foreach (BundledAssetDeps.Dep dep in deps.DepsForFile(entry))
 				if (dep.bundle == -1)
-					dependencyBundlesSet.Add(-1,new int[] { dep.file });
+				{
+					int[] ownClipBundles;
+					if (dependencyBundlesSet.TryGetValue(-1,out ownClipBundles))
+						dependencyBundlesSet[-1] = Merge(ownClipBundles,new int[] { dep.file });
+					else
+						dependencyBundlesSet.Add(-1,new int[] { dep.file });
+				}
 				else
 				{
 					SharedBundle otherBundle = BundleLoader.GetSharedBundle_DoesntUpdateUsers(dep.bundle);
