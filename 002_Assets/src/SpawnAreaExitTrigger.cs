@@ -105,12 +105,12 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 				SetPlayerAccessState(m_PlayersToProcess[i], false);
 			}
 
-			// This moves the world position into the trigger's rotated frame relative to its
-			// centre. For example, with no rotation, a trigger at (10,0,0), a centre of (0,1,0)
-			// and a player at (12,1,0), the result is (2,0,0).
-			Vector3 player_pos = Quaternion.Inverse(transform.rotation) * (m_PlayersToProcess[i].m_GameObject.transform.position - (transform.position + m_Bounds.center));
-			// The shifted point is tested against m_Bounds, whose own centre is added again by
-			// Contains.
+			// This moves the world position into the trigger's local space, including rotation and
+			// scale. For example, with no rotation or scale, a trigger at (10,0,0) and a player at
+			// (12,1,0), the result is (2,1,0).
+			Vector3 player_pos = transform.InverseTransformPoint(m_PlayersToProcess[i].m_GameObject.transform.position);
+			// The local point is tested against m_Bounds, which holds the collider's centre and size
+			// in the same local space.
 			if (m_Bounds.Contains(player_pos))
 			{
 				GameModeObjectsManager.RemovePlayerFromSpawnArea(m_PlayersToProcess[i].m_GameObject);
