@@ -162,9 +162,9 @@ public class SpecialBarControl : MonoBehaviour {
             }
         }
 
-        // Segment 2 is compared against seg1Max, not seg2Max, so segment 3 opens once segment 2
-        // reaches segment 1's maximum.
-        if (_seg2Current < seg1Max) // if the current value of seg 2 is less than seg 1 max value then seg 3 will be nulled
+        // Segment 3 is forced to zero until segment 2 is full, so segment 3 opens once segment 2
+        // reaches its own maximum.
+        if (_seg2Current < seg2Max) // if the current value of seg 2 is less than seg 2 max value then seg 3 will be nulled
         {
             _seg3Current = 0;
         }
