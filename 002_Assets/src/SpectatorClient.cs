@@ -106,7 +106,7 @@ public class SpectatorClient : UnityEngine.MonoBehaviour {
 
 				if (proxies.Count > 0) {
 					// loop by remiander if target needs to go beyond bound of current targets
-					this.observedProxyID = ((this.observedProxyID + proxies.Count) % proxies.Count);
+					this.observedProxyID = (((this.observedProxyID % proxies.Count) + proxies.Count) % proxies.Count);
 
 					Debug.Log("Switch to player " + this.observedProxyID);
 
