@@ -48,22 +48,9 @@ public class SpeechAudioComponent : Fabric.FabricComponent
 		if ( play == SpeechPlayMode.REMOTE_ONLY && isLocalObject )
 			return;
 
-		// Only one pending instance is held per component, so a newer play call marks the older
-		// pending instance as stopped before replacing it.
-		if ( queuedZComponentInstance != null )
-		{
-			queuedZComponentInstance._componentStatus = Fabric.ComponentStatus.Stopped;
-		}
-
-		// The component's own fade settings are stored here so StartQueued can use them once this
-		// line reaches the head of the queue.
-		queuedFadeInTime = _fadeInTime;
-		queuedFadeInCurve = _fadeInCurve;
-
-		queuedZComponentInstance = zcomponentInstance_;
-
 		if ( queue == SpeechQueueMode.IgnoreQueue )
 		{
+			StoreQueued( zcomponentInstance_ );
 			base.PlayInternal( zcomponentInstance_, _fadeInTime, _fadeInCurve, fromNetworkRpc );
 		}
 		else
@@ -80,6 +67,7 @@ public class SpeechAudioComponent : Fabric.FabricComponent
 			// through to the normal queueing below.
 			if ( queue == SpeechQueueMode.InterruptQueueIfHigherPriority && RegistrySingleton<SpeechManager>.instance.GetPlayingPriority( queueId ) < priority )
 			{
+				StoreQueued( zcomponentInstance_ );
 				RegistrySingleton<SpeechManager>.instance.ForceToTopOfQueue( this, queueId );
 			}
 			else
@@ -88,6 +76,7 @@ public class SpeechAudioComponent : Fabric.FabricComponent
 				// NOT_PLAYING only after it has emptied once, because it starts at LOW.
 				if ( ( expiryTime >= 0 ) || ( RegistrySingleton<SpeechManager>.instance.GetPlayingPriority( queueId ) == SpeechPriority.NOT_PLAYING ) )
 				{
+					StoreQueued( zcomponentInstance_ );
 					RegistrySingleton<SpeechManager>.instance.QueueSpeech( this, queueId );
 				}
 			}
@@ -98,6 +87,23 @@ public class SpeechAudioComponent : Fabric.FabricComponent
 	private float queuedFadeInTime;
 	private float queuedFadeInCurve;
 	private ComponentInstance queuedZComponentInstance;
+
+	private void StoreQueued( ComponentInstance zcomponentInstance_ )
+	{
+		// Only one pending instance is held per component, so a newer play call marks the older
+		// pending instance as stopped before replacing it.
+		if ( queuedZComponentInstance != null )
+		{
+			queuedZComponentInstance._componentStatus = Fabric.ComponentStatus.Stopped;
+		}
+
+		// The component's own fade settings are stored here so StartQueued can use them once this
+		// line reaches the head of the queue.
+		queuedFadeInTime = _fadeInTime;
+		queuedFadeInCurve = _fadeInCurve;
+
+		queuedZComponentInstance = zcomponentInstance_;
+	}
 
 	/// <summary>
 	/// Called by the queue when an entry is inserted. PlayInternal must have stored an instance
