@@ -14,6 +14,7 @@ public class StandaloneParameterFetcher : ClientParameterFetcher
     private IEnumerator GetClientParameters(Action<ClientParameters> successCallback, Action<string> failureCallback)
     {
         GameAccessManagerConnector gameAccessManager = null;
+        bool connectStarted = false;
         try
         {
             ClientConfig config = ClientConfig.Instance;
@@ -39,13 +40,14 @@ public class StandaloneParameterFetcher : ClientParameterFetcher
                         Destroy(gameAccessManager);
                     }
                 }, failureCallback);
+            connectStarted = true;
 
             yield return null;
         }
         finally
         {
             // If there is an exception we always want to destroy it
-            if (gameAccessManager != null)
+            if (gameAccessManager != null && !connectStarted)
             {
                 Destroy(gameAccessManager);
             }
