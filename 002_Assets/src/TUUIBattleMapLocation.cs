@@ -44,8 +44,8 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         // is available, so true here means the location shows as locked.
         bool canUse = true;
 
-        // A reference whose GameMode is null yields a null entry here; this loop skips it, but
-        // Start and Update use the list as it is.
+        // A reference whose GameMode is null yields a null entry here; this loop, FilterLocation
+        // and Update skip it, but Start announces the list as it is.
         gameModes = gameModeReferences.Select(a => a.GameMode).ToList();
 
         foreach (var mode in gameModes)
@@ -108,7 +108,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         bool flag = false;
         foreach (var gm in gameModes)
         {
-            if (gm.gameModeTemplateRuleset == null)
+            if (gm == null || gm.gameModeTemplateRuleset == null)
                 continue;
 
             if (a.ruleset == gm.gameModeTemplateRuleset)
@@ -152,6 +152,9 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         BattleMapRulesetData[] dataArray = new BattleMapRulesetData[0];
         foreach (var gm in gameModes)
         {
+            if (gm == null || gm.gameModeTemplateRuleset == null)
+                continue;
+
             var ruleset = gm.gameModeTemplateRuleset;
 
             bool needToCreateNewEntry = true;
