@@ -24,10 +24,10 @@ public class TUUIBuffDetailInstance : MonoBehaviour {
     public void SetDescription(string aDescription)
     {
         // The description is indented 20 units and placed under the title. The height then becomes
-        // the description height plus 10.
+        // the title height plus the description height plus 10.
         labelDescription.transform.localPosition = new Vector2(20.0f, -height);
         labelDescription.text = aDescription;
-        height = labelDescription.height + 10;
+        height += labelDescription.height + 10;
     }
 
     public void SetIcon(string aIcon, Color aIconColor)
