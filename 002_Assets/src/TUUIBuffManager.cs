@@ -151,8 +151,8 @@ public class TUUIBuffManager : MonoBehaviour
 		m_BuffIconGenericColorMapping.Add(810680344, buffColor);
 		m_BuffIconGenericColorMapping.Add(810680345, debuffColor);
 		m_BuffIconGenericColorMapping.Add(810680346, buffColor);
-		m_BuffIconGenericColorMapping.Add(810680347, debuffColor);
-		m_BuffIconGenericColorMapping.Add(810680348, buffColor);
+		m_BuffIconGenericColorMapping.Add(810680347, buffColor);
+		m_BuffIconGenericColorMapping.Add(810680348, debuffColor);
 		m_BuffIconGenericColorMapping.Add(810680349, debuffColor);
 		m_BuffIconGenericColorMapping.Add(810680350, buffColor);
 		m_BuffIconGenericColorMapping.Add(810680351, debuffColor);
