@@ -88,6 +88,10 @@ public class TUUIBuffTargetManager : MonoBehaviour
         bool check = false;
 
         string[] highlightType = GetHighlightType();
+        if (highlightType == null)
+        {
+            return check;
+        }
         foreach (var type in highlightType)
         {
             foreach (string t in buff.m_Tags)
@@ -168,10 +172,12 @@ public class TUUIBuffTargetManager : MonoBehaviour
     {
         if (targetModuleInfo == null || targetModuleInfo.m_Buffs == null)
         {
-            return;
+            sortedList = new List<Buff>();
         }
-
-        sortedList = SortList(targetModuleInfo.m_Buffs);
+        else
+        {
+            sortedList = SortList(targetModuleInfo.m_Buffs);
+        }
         // Slot numbers start at 1 to match the bound names "Panel_TargetBuff1" to
         // "Panel_TargetBuff3".
         int num = 1;
@@ -223,7 +229,7 @@ public class TUUIBuffTargetManager : MonoBehaviour
         int num = 1;
         if (targetModuleInfo != null)
         {
-            foreach (Buff buff in targetModuleInfo.m_Buffs)
+            foreach (Buff buff in sortedList)
             {
                 if(TUUIBuffManager.m_BuffIconGenericNamesMapping.ContainsKey(buff.m_GenericIconGuid))
 				{ 
