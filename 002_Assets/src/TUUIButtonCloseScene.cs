@@ -26,9 +26,17 @@ public class TUUIButtonCloseScene : MonoBehaviour
 
     protected void OnClick()
     {
-        // A double click also sends OnClick, so both triggers close the scene from this one
-        // handler.
-        if ((!base.enabled) || ((trigger != Trigger.OnClick) && (trigger != Trigger.OnDoubleClick)))
+        // A double click also sends OnClick, so this handler serves only the click trigger.
+        if ((!base.enabled) || (trigger != Trigger.OnClick))
+        {
+            return;
+        }
+        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+    }
+
+    private void OnDoubleClick()
+    {
+        if ((!base.enabled) || (trigger != Trigger.OnDoubleClick))
         {
             return;
         }
