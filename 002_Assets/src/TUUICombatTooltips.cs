@@ -137,7 +137,7 @@ public class TUUICombatTooltips : MonoBehaviour
 
 		// Shows the tooltips for the current spawn straight away, because this user may be ready
 		// after its respawn event has already fired.
-		OnRespawnComplete();
+		StartCoroutine(OnRespawnComplete());
 		EventManager.instance.AddEventListener<NetworkUserClientStateRespawnComplete>(this, OnRespawnComplete);
 	}
 
@@ -677,8 +677,7 @@ public class TUUICombatTooltips : MonoBehaviour
 
 			TextID textID;
 			// The special attack text is shown only from tech tier 1 up, and only when a
-			// localisation entry exists for it. Update passes the Invalid tier, which is below
-			// tech tier 1.
+			// localisation entry exists for it. Update passes the local user's current tier.
 			if (tier >= TransformationTiers.TechTier1 && GameUtility.Lookup(name + "SpecialEffect", out textID))
 			{
 				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName"));
@@ -1038,7 +1037,7 @@ public class TUUICombatTooltips : MonoBehaviour
 			return;
 		}
 
-		SetWeapon(null, TransformationTiers.Invalid);
+		SetWeapon(null, weaponsTooltipOn ? (TransformationTiers)networkUserClientState.Character.m_Tier : TransformationTiers.Invalid);
 
 		// handle button down or held;
 		bool isInVehicle = SNotifications.IsInVehicle();
