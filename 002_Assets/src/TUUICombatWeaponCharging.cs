@@ -237,7 +237,10 @@ public class TUUICombatWeaponCharging : MonoBehaviour {
     {
         // The fill is updated before the fire-type check, so it keeps easing toward the current
         // factor even while the bar is hidden.
-        SetOverheatFill(weaponControl.ChargeOverheatFactor);
+        if (weaponControl)
+        {
+            SetOverheatFill(weaponControl.ChargeOverheatFactor);
+        }
 
         if (!activeWeapon || activeWeapon.m_FireType != WeaponData.FireType.Overheat)
         {
