@@ -26,7 +26,7 @@ public class TUUICutToCameraInterestPoints : MonoBehaviour {
 
     void Awake()
     {
-        MainCameraObj = Camera.main.gameObject;
+        MainCameraObj = Camera.main != null ? Camera.main.gameObject : null;
         m_initialized = MainCameraObj != null;
         if (m_initialized)
         {
@@ -38,13 +38,19 @@ public class TUUICutToCameraInterestPoints : MonoBehaviour {
     {
         // The third-person camera is switched off so it does not override the cut positions, and
         // restored in OnDisable.
-        otherCamera.enabled = false;
+        if (otherCamera != null)
+        {
+            otherCamera.enabled = false;
+        }
         CutCamera();
     }
 
     void OnDisable()
     {
-        otherCamera.enabled = true;
+        if (otherCamera != null)
+        {
+            otherCamera.enabled = true;
+        }
     }
 
 	// Update is called once per frame
