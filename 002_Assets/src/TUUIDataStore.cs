@@ -84,7 +84,7 @@ public class TUUIDataStore
     
     /// <summary>
     /// For "a.b.c", "a" and "b" are categories and "c" is the typed leaf. Without inAdd, a missing
-    /// category leaves the walk at the current table.
+    /// category ends the walk and null is returned.
     /// </summary>
     private TUUIDataStoreField<_T> _GetValueField<_T>(string inPath, bool inAdd = false)
     {
@@ -107,7 +107,7 @@ public class TUUIDataStore
             if (--count > 0)
             {
                 TUUIDataStoreField<Hashtable> newField = _GetOrAddField<Hashtable>(token, inTable, inAdd);
-                if (newField != null) { inTable = newField; }
+                inTable = newField;
             }
             else
             {
@@ -201,9 +201,9 @@ public class TUUIDataStore
             
             if (field.listeners != null)
             {
-                // A listener that adds or removes listeners on this same path during the loop
-                // makes the foreach throw InvalidOperationException.
-                foreach (TUUIDataStoreField<_T>.OnValueChanged<_T> listener in field.listeners)
+                // A copy is iterated, so a listener may add or remove listeners on this same path
+                // during the loop.
+                foreach (TUUIDataStoreField<_T>.OnValueChanged<_T> listener in field.listeners.ToList())
                 {
                     listener(oldValue, inValue);
                 }
@@ -233,7 +233,7 @@ public class TUUIDataStore
                 if (--count > 0)
                 {
                     TUUIDataStoreField<Hashtable> newField = _GetOrAddField<Hashtable>(token, inTable, false);
-                    if (newField != null) { inTable = newField; }
+                    inTable = newField;
                 }
                 else
                 {
@@ -266,7 +266,7 @@ public class TUUIDataStore
                 if (--count > 0)
                 {
                     TUUIDataStoreField<Hashtable> newField = _GetOrAddField<Hashtable>(token, inTable, false);
-                    if (newField != null) { inTable = newField; }
+                    inTable = newField;
                 }
                 else
                 {
@@ -471,7 +471,7 @@ public class TUUIDataStore
 
             if (listeners != null)
             {
-                foreach (OnValueChanged<T> listener in listeners)
+                foreach (OnValueChanged<T> listener in listeners.ToList())
                 {
                     listener(oldValue,value);
                 }
