@@ -25,10 +25,10 @@ public class TUUIEllipsisAnimator : MonoBehaviour
         if((m_LastUpdateTime + 500 / 1000f) <= Time.time)
         {
             //check if label text has changed
-            string newLabelText = Label.text.Replace(".", string.Empty);
+            string newLabelText = Label.text.TrimEnd('.');
             if(m_LabelText != newLabelText)
             {
-                m_LabelText = Label.text;
+                m_LabelText = newLabelText;
                 m_CurrentState = state.NONE;
             }
 
