@@ -83,6 +83,7 @@ public class TUUIGrouping : TUUIBaseScene
         Creb.instance.RemoveEventListener<LeaveRequest>(new Creb.EventDelegate<LeaveRequest>(this.OnLeaveRequest));
         Creb.instance.RemoveEventListener<KickRequest>(new Creb.EventDelegate<KickRequest>(this.OnKickRequest));
         Creb.instance.RemoveEventListener<BotSpawned>(new Creb.EventDelegate<BotSpawned>(this.OnBotSpawned));
+        Creb.instance.RemoveEventListener<DisbandGroupRequest>(new Creb.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
         Creb.instance.RemoveEventListener<ProxyAdded>(new Creb.EventDelegate<ProxyAdded>(this.OnProxyAdded));
 
         TUUIToastPopUp.UIToastPopupAvailble -= this.ToastPopupAvailble;
