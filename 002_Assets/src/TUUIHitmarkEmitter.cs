@@ -302,12 +302,11 @@ public class TUUIHitmarkEmitter : MonoBehaviour
                 }
                 break;
                 default:
-                    // The return ends the loop for all later marks in the list, not just this one.
-                    // Marks past stage 3 must therefore leave hitmarksAdded before this point.
-                    return;
+                    // Marks past stage 3 are skipped; later marks in the list still advance.
+                    continue;
             }
 
-            // Also a return rather than continue, so one mark missing a grouped tween stops
+            // A return rather than continue, so one mark missing a grouped tween stops
             // progression for every mark after it.
             if (alphaTween == null)
             {
