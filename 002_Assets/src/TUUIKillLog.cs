@@ -83,7 +83,7 @@ public class TUUIKillLog : MonoBehaviour
 
         foreach (var validTag in validTags)
         {
-            if (target.tag == validTag)
+            if (target && target.tag == validTag)
             {
                 valid = true;
                 break;
@@ -107,7 +107,7 @@ public class TUUIKillLog : MonoBehaviour
         }
 
         // Kills between two NPCs are never shown.
-        if (killReceivedEvent.dealer.tag == "NPC" && killReceivedEvent.receiver.tag == "NPC")
+        if (killReceivedEvent.dealer && killReceivedEvent.receiver && killReceivedEvent.dealer.tag == "NPC" && killReceivedEvent.receiver.tag == "NPC")
         {
             return;
         }
