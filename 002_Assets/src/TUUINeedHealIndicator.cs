@@ -109,6 +109,7 @@ public class TUUINeedHealIndicator : MonoBehaviour
 						{
 							componentInChildren.isVisible = false;
 							componentInChildren.ReturnLocatorInstance().offScreenColourOveride = prevOffscreenIndicatorColor;
+							OffScreenObjectVisible = false;
 						}
 					}
 				}
