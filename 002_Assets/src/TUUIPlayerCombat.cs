@@ -238,6 +238,7 @@ public class TUUIPlayerCombat : MonoBehaviour
 		UIDataStore.instance.SetValue<Color>(dataStorePathIndexStr + ".KeyColor", color);
 		UIDataStore.instance.SetValue<Color>(dataStorePathIndexStr + ".WeaponActiveColor", color);
 		UIDataStore.instance.SetValue<bool>(dataStorePathIndexStr + ".WeaponActive", false);
+		weaponTimerActive[slotnum] = WeaponIconState.None;
 	}
 
 	private void SetConsumable()
@@ -859,6 +860,7 @@ public class TUUIPlayerCombat : MonoBehaviour
 		}
 		else
 		{
+			energonShieldTimerActive = EnergonShieldState.None;
 			UIDataStore.instance.SetValue<float>(dataStorePathIndexStr + ".OverlayFrame", playerControlClient.GetShieldFactor());
 
 			// Worked example: a shield factor of 1 gives 32 - 75 + 2 = -41 (y = 41), and a factor
