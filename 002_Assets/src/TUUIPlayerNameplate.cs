@@ -220,10 +220,11 @@ public class TUUIPlayerNameplate : MonoBehaviour
 			return;
 		}
 		
-		// Assumes netPlayerProxy is set; this returns before lastFounderLvl is updated, so the
-		// icon is rebuilt once the player spawns.
-		if (!netPlayerProxy.HasPlayerSpawnedIntoMap()) {
+		// While the player is unspawned, lastFounderLvl is reset so the icon is rebuilt once the
+		// player spawns.
+		if (netPlayerProxy && !netPlayerProxy.HasPlayerSpawnedIntoMap()) {
 			founderIcon.gameObject.SetActive(false);
+			lastFounderLvl = Clt.NONE;
 			return;
 		}
 		
