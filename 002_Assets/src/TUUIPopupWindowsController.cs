@@ -88,16 +88,17 @@ public class TUUIPopupWindowsController : MonoBehaviour
 		}
 		if (this.currentLink != null)
 		{
-			// With ignoreButtonDeselect set, the new link's panels fade out and nothing is left
-			// open, yet currentLink is still set to the link at the end.
+			// With ignoreButtonDeselect set, the open link's panels fade out and nothing is left
+			// open.
 			if (ignoreButtonDeselect)
 			{
-				foreach (GameObject linkPanel in link.popupPanels)
+				foreach (GameObject linkPanel in this.currentLink.popupPanels)
 				{
 					this.PlayTween(linkPanel, 1, false);
 				}
 				this.currentLink.buttonActive = false;
 				this.currentLink = null;
+				return;
 			}
 			else
 			{
