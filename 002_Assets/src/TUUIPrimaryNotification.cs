@@ -59,15 +59,15 @@ public class TUUIPrimaryNotification : TUUINotification
             string botRef1 = GetBotRef (temp1);
             // Example: bot id 12 loads "BotData/12Data"; an empty id gives "BotData/Data".
             string resourceName1 = "BotData/" + botRef1 + "Data";
-            // Assumes the asset loads; the localised name is read without a null check.
+            // The asset may be missing; the localised name is then empty.
             BotData bot1 = (BotData)Resources.Load(resourceName1, typeof(BotData));
-            string botName1 = TextManager.Text(bot1._localisedNameTextID);
+            string botName1 = bot1 != null ? TextManager.Text(bot1._localisedNameTextID) : string.Empty;
 
             string name2 = temp2.GetComponentInParents<DisplayNameProviderClient>(true).displayName.DisplayNamePlain;
             string botRef2 = GetBotRef (temp2);
             string resourceName2 = "BotData/" + botRef2 + "Data";
             BotData bot2 = (BotData)Resources.Load(resourceName2, typeof(BotData));
-            string botName2 = TextManager.Text(bot2._localisedNameTextID);
+            string botName2 = bot2 != null ? TextManager.Text(bot2._localisedNameTextID) : string.Empty;
             
             AddNotificationToQueue(notify.text, notify.state, notify.duration, notify.faction, notify.priority,
             notificationType.primary_death, name1, botName1, botRef1, name2, botName2, botRef2);
