@@ -256,6 +256,7 @@ public class TUUIPublicMission : MonoBehaviour
         }
         
         Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.TotalScore", newMissionMessage.totalScore.ToString());
+        m_TotalScore = newMissionMessage.totalScore;
 
         m_ProgressTimerActive = true;
 
@@ -386,14 +387,11 @@ public class TUUIPublicMission : MonoBehaviour
     /// </summary>
     private void AddToScoreLog(uLink.NetworkViewID viewID, int scoreAmount)
     {
-        GameObject obj = uLink.NetworkView.Find(viewID).gameObject;
-        string objName = Cpf.GetComponentInParents<DisplayNameProviderClient>(obj, true).displayName.DisplayNamePlain;
+        uLink.NetworkView view = uLink.NetworkView.Find(viewID);
+        GameObject obj = (view != null) ? view.gameObject : null;
         if (obj)
         {
-            if (ScoreLogItems.Count > ScoreLogItemSize)
-            {
-                ScoreLogItems.RemoveAt(ScoreLogItemSize - 1);
-            }
+            string objName = Cpf.GetComponentInParents<DisplayNameProviderClient>(obj, true).displayName.DisplayNamePlain;
 
             if (ScoreLogItems.Count > 0)
             {
@@ -404,6 +402,11 @@ public class TUUIPublicMission : MonoBehaviour
                     DisplayScoreLog();
                     return;
                 }
+            }
+
+            if (ScoreLogItems.Count >= ScoreLogItemSize)
+            {
+                ScoreLogItems.RemoveAt(0);
             }
 
             // The timeout is fixed at creation, so changing ScoreLogItemDuration later does not
@@ -725,7 +728,7 @@ public class TUUIPublicMission : MonoBehaviour
     /// </summary>
     void UpdateScoreLog()
     {
-        for (int i = 0; i < ScoreLogItems.Count; i++)
+        for (int i = ScoreLogItems.Count - 1; i >= 0; i--)
         {
             if (ScoreLogItems[i].useDuration)
             {
@@ -733,10 +736,11 @@ public class TUUIPublicMission : MonoBehaviour
 
                 if (ScoreLogItems[i].duration < 0.0f)
                 {
-                    ScoreLogItems.Remove(ScoreLogItems[i]);
+                    ScoreLogItems.RemoveAt(i);
 
-                    PlayerScoreLogTweens[i].Play(false);
-                    m_ScoreLogItemActive[i] = false;
+                    PlayerScoreLogTweens[ScoreLogItems.Count].Play(false);
+                    m_ScoreLogItemActive[ScoreLogItems.Count] = false;
+                    DisplayScoreLog();
                 }
             }
         }
