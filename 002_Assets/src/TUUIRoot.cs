@@ -963,7 +963,19 @@ public partial class TUUIRoot : UIRoot
         {
             // bChangeRequests is false here so queued requests for the same layer are not
             // cancelled by this scene's own late close.
-            CloseLayer((int)request.layer, request.bCloseImmediately, false);
+            int closeLayer = (int)request.layer;
+            if (request.parent != null && request.parent.IsAlive == true)
+            {
+                for (int i = mLayers.Count - 1; i >= 0; --i)
+                {
+                    if (mLayers[i].parent != null && mLayers[i].parent.Target == request.parent.Target)
+                    {
+                        closeLayer = i;
+                        break;
+                    }
+                }
+            }
+            CloseLayer(closeLayer, request.bCloseImmediately, false);
         }
 
         // Update the current request to be this new request
