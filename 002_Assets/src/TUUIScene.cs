@@ -137,7 +137,7 @@ public class TUUIScene : MonoBehaviour
 			bShowRequest = false;
 			// An inactive object cannot run coroutines, so it is destroyed at once without the
 			// close animation.
-			if (base.gameObject.activeSelf)
+			if (base.gameObject.activeInHierarchy)
 			{
 				m_bCloseImmediately = a.bCloseImmediately;
 				StartCoroutine("OnClose");
