@@ -35,7 +35,7 @@ public class TUUIScrollToSelectedItem : MonoBehaviour
 		if (!(draggablePanel == null) && !(grid == null) && base.enabled)
 		{
 			Bounds bounds = draggablePanel.bounds;
-			Vector4 baseClipRegion = panel.baseClipRegion;
+			Vector4 baseClipRegion = panel.finalClipRegion;
 			// A zero cell width or empty bounds would make the InverseLerp range meaningless, so
 			// nothing happens.
 			if (grid.cellWidth > 0f && bounds.size.x > 0f && bounds.size.y > 0f)

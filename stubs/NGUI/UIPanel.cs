@@ -56,7 +56,7 @@ public class UIPanel : UIRect
     }
 
     /// <summary>The visible region in the panel's space: the clipping rectangle, or the whole screen (in UI pixels).</summary>
-    internal Vector4 finalClipRegion
+    public Vector4 finalClipRegion
     {
         get
         {
