@@ -83,8 +83,7 @@ public class TUUISelectorHUD : MonoBehaviour
 
         iconSpriteComponent.spriteName = selection.icon;
         iconSpriteComponent.MakePixelPerfect();
-        // Only the last set-up slot's cost is kept, and that one cost is what the afford colours
-        // are checked against.
+        // The slot's cost is stored before its afford colour is checked against it.
         slotCost = selection.cost;
 
         if (currentEnergon >= slotCost)
@@ -180,6 +179,7 @@ public class TUUISelectorHUD : MonoBehaviour
         // Energon can change while the menu is open, so afford colours are refreshed every frame.
         foreach (DefenceSelection selection in selections)
         {
+            slotCost = selection.cost;
             UpdateAffordColours(iconBGObject[(int)selection.buttonPosition], selection.disabled);
         }
     }
