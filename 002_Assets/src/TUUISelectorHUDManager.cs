@@ -82,6 +82,7 @@ public class TUUISelectorHUDManager : MonoBehaviour
 
         InputManager.PopContext(InputToAction.InputContext.FreeMouseMode);
         InputManager.LockCursor(gameObject);
+        activeSelectorHud = false;
     }
 
     private void Update()
