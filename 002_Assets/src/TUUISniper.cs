@@ -139,10 +139,10 @@ public class TUUISniper : MonoBehaviour
         // It's a bit of a dirty hack. I can't be bothered to code in a get on 6 red lights
         // Final reset
         Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed1Active", false);
-        Ckeb.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed1Active", false);
-        Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed1", false);
-        Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed1", false);
+        Ckeb.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed0Active", false);
+        Ckeb.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed0Active", false);
+        Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed0", false);
+        Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed0", false);
 
         // Final setting for completion animation
         Ckeb.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareActiveColour);
