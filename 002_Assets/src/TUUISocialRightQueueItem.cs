@@ -831,6 +831,9 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
         EventDispatcher.instance.RemoveEventListener<StartingMatchTimer>(new EventDispatcher.EventDelegate<StartingMatchTimer>(this.InitStartingMatch));
         EventDispatcher.instance.RemoveEventListener<RecruitHidden>(new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
+        EventDispatcher.instance.RemoveEventListener<InitJoinQueue>(new EventDispatcher.EventDelegate<InitJoinQueue>(this.InitJoinQueue));
+        EventDispatcher.instance.RemoveEventListener<QuickMatchRequestSent>(new EventDispatcher.EventDelegate<QuickMatchRequestSent>(this.QuickMatchRequestSent));
+        EventDispatcher.instance.RemoveEventListener<ClientEvent_PlayerUpdate>(new EventDispatcher.EventDelegate<ClientEvent_PlayerUpdate>(this.OnPlayerUpdate));
         TUUIToastPopUp.UIToastPopupStateChange -= this.ToastPopupStateChange;
         // Invoking an event delegate throws if no handler remains; the one added in Start is never
         // removed here.
