@@ -349,6 +349,8 @@ public class TUUIStreamMovie : MonoBehaviour
             stream.Dispose();
         }
         stream = null;
+        loaded = false;
+        paused = false;
 
     }
 
