@@ -143,8 +143,8 @@ public class TUUITargetDetails : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Badges are resolved once per target display. The flag is cleared only when the panel hides,
-	/// so switching straight from one target to another keeps the first target's badge.
+	/// Badges are resolved once per target display. The flag is cleared when the panel hides or
+	/// when the target changes.
 	/// </summary>
 	private void CheckFounder()
 	{
@@ -239,11 +239,15 @@ public class TUUITargetDetails : MonoBehaviour
 			this.tweenAssets.callWhenFinished = null;
 			this.tweenAssets.Play(true);
 		}
-		// CheckFounder runs before networkUserStateComponent is refreshed below, so on a new
-		// target it reads the component found on the previous frame.
-		this.CheckFounder();
+		// CheckFounder runs after networkUserStateComponent is refreshed, and a new target
+		// clears the flag so its badge is resolved again.
+		if (this.objectCurrentTarget != currentUITargetInfo.m_Object)
+		{
+			this.hasFounderStatusBeenChecked = false;
+		}
 		this.objectCurrentTarget = currentUITargetInfo.m_Object;
 		this.networkUserStateComponent = Cpf.GetComponentInParents<NetworkUserProxyState>(this.objectCurrentTarget, true);
+		this.CheckFounder();
 		NPCDisplayName componentInParents = Cpf.GetComponentInParents<NPCDisplayName>(this.objectCurrentTarget, true);
 		if (componentInParents)
 		{
