@@ -56,8 +56,8 @@ public class TUUIToastPopUpGroupInvite : TUUIToastPopUpBase
 
     private void HideGroupToast(InviteResultGroupResultEvent innerEvent)
     {
-        // An outside result event is answered as a decline before the toast hides.
-        OnNoClicked();
+        // An outside result event only hides the toast.
+        base.Hide();
     }
 
     public override void ContentRefresh(TUEventToastPopUp theEvent)
