@@ -109,7 +109,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             //Don't check player faction here, we don't want to limit lower tier playtesting to one faction. 
             foreach (var bridge in battleMapLocation.GameModes)
             {
-                if (bridge.Tier == selectedTier && bridge.gameModeTemplateRuleset.name == gameMode)
+                if (bridge.Tier == selectedTier && bridge.gameModeTemplateRuleset.name == gameMode && RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(bridge))
                 {
                     gameModeName = bridge.name;
                     tier = bridge.Tier;
@@ -125,7 +125,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
                 // local faction.
                 if (!bridge.isFactionSpecific || bridge.allowedFaction == Faction.UNKNOWN || bridge.allowedFaction == localFaction)
                 {
-                    if (bridge.Tier == MatchmakingTier.Complete && bridge.gameModeTemplateRuleset.name == gameMode)
+                    if (bridge.Tier == MatchmakingTier.Complete && bridge.gameModeTemplateRuleset.name == gameMode && RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(bridge))
                     {
                         gameModeName = bridge.name;
                         tier = bridge.Tier;
