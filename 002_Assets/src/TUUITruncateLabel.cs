@@ -43,8 +43,8 @@ public class TUUITruncateLabel : MonoBehaviour
                 {
                     string modifiedSentence = string.Empty;
                     // Removes as many characters as the ellipsis plus "see more" take; a last line
-                    // shorter than that makes Substring throw.
-                    sentence = sentence.Substring(0, sentence.Length - seeMoreLength);
+                    // shorter than that is emptied.
+                    sentence = sentence.Substring(0, Math.Max(0, sentence.Length - seeMoreLength));
                     string[] words = sentence.Split(new char[]
                     {
                         ' '
