@@ -56,6 +56,7 @@ public abstract class TUUITweenParam<T> : UITweener
 
                 comp.paramComponent = targetComponent;
                 comp.paramName = paramName;
+                ((TUUITweenParam<T>)comp)._propertyInfo = pInfo;
                 // The start value is read from the property now, so its type must match T or the
                 // cast throws.
                 comp.from = (T)pInfo.GetValue(targetComponent, null);
