@@ -49,6 +49,7 @@ public class TUUIWeaponChargeBarManager : MonoBehaviour
 	
 	private void OnDestroy()
 	{
+		NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
 		EventManager.instance.RemoveEventListener<BotSpawnedEventData>(OnBotSpawned);
 	}
 	
