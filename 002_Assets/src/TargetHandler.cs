@@ -12,8 +12,8 @@ public class TargetRangeInfo {
   public float m_Range;
   public Color m_AllyColour = Color.green;
   public Color m_EnemyColour = Color.red;
-  public Color m_InteractColour = new Color(0, 23, 255);
-  public Color m_InteractFailedColour = new Color(0, 217, 248);
+  public Color m_InteractColour = new Color(0, 23 / 255f, 255 / 255f);
+  public Color m_InteractFailedColour = new Color(0, 217 / 255f, 248 / 255f);
   public Color m_GroupingColour = Color.white;
   
   public TargetRangeInfo(float range) {
