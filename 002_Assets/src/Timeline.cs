@@ -243,7 +243,11 @@ public class Timeline : MonoBehaviour
                 {
                     anyJointSpecified = true;
                     if (m_OwnerGO)
-                        joint_go = CodeUtility.FindChildGameObjectByName(m_OwnerGO, a_cd.joints[j]);
+                    {
+                        GameObject found = CodeUtility.FindChildGameObjectByName(m_OwnerGO, a_cd.joints[j]);
+                        if (found != null)
+                            joint_go = found;
+                    }
                 }
             }
         }
@@ -397,6 +401,7 @@ public class Timeline : MonoBehaviour
                         DestroyPartiallyCreatedNode(go);
 
                         Stop();
+                        nextCommand = GetCommands().Count;
 
                         return null;
                     }
@@ -624,14 +629,13 @@ public class Timeline : MonoBehaviour
             return;
         }
 
-        // Picks an index in 0..count-1 and treats it as a range ID. This matches the keys only
-        // when the IDs are 0..n-1.
+        // Picks one of the existing range IDs at random.
         if (rangeID == Range.Random)
         {
             if (m_Ranges.Count > 0)
             {
                 var maxRange = m_Ranges.Count;
-                PlayRange(UnityEngine.Random.Range(0, maxRange));
+                PlayRange(new List<int>(m_Ranges.Keys)[UnityEngine.Random.Range(0, maxRange)]);
             }
             else
             {
