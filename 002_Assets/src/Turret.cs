@@ -332,6 +332,7 @@ public class Turret : uLink.MonoBehaviour
 		if (m_isActive)
 		{
 			m_finishedActivating = true;
+			m_timeLeft = m_timeToBeActive;
 		}
 		
         m_MultiPointRaycast = GetComponent<MultiPointRaycast>();
