@@ -167,7 +167,7 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 	public string GetText()
 	{
 		// If the text contains special format parameters, check the number and fill them in
-		int numFormatParams = StringUtils.CountFormatParameters(TextManager.Text(textId));
+		int numFormatParams = StringUtils.CountFormatParameters(TextManager.Text(GetTextID(ClientFunctions.GetFactionClient())));
 		if ((numFormatParams > 0) && (actionIndexes != null) && (keyIndexes != null))
 		{
 			if (actionIndexes.Length != keyIndexes.Length)
@@ -175,10 +175,11 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 				Debug.LogWarning("Key Index(" + keyIndexes.Length + ") and Action Index(" + actionIndexes.Length + ") are not the same length");
 			}
 
-			// Sized by format parameters but filled by actionIndexes, so more actions than
-			// parameters, or fewer keys than actions, throws IndexOutOfRange.
+			// Sized by format parameters and filled only up to the shortest of parameters,
+			// actions and keys.
 			var keyNames = new string[numFormatParams];
-			for (int i = 0; i < actionIndexes.Length; i++)
+			int count = Math.Min(numFormatParams, Math.Min(actionIndexes.Length, keyIndexes.Length));
+			for (int i = 0; i < count; i++)
 			{
 				keyNames[i] = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndexes[i],
 													  actionIndexes[i], InputToAction.ActionNameFormat.ShortName);
