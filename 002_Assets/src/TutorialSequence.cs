@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Logging;
@@ -566,12 +567,27 @@ public class TutorialSequence : uLink.MonoBehaviour
 		GameObject player = NetPlayerClient.LocalPlayer.gameObject;
 		MemoryStream stream = new MemoryStream(Convert.FromBase64String(base64));
 		BinaryFormatter bin = new BinaryFormatter();
+		bin.Binder = new MessageDataBinder();
 		object data = bin.Deserialize(stream);
 		
 		TutorialSequenceItem item = FindSequenceItem(internalId);
 		Logger.Debug(GameLog.TUTORIAL, string.Format("Got tutorial message : {0} : {1}.{2}", item.name, componentName, methodName));
 		
 		item.ForwardMessageToComponent(componentName, methodName, player, data as object[]);
+	}
+
+	private sealed class MessageDataBinder : SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Type.GetType(typeName + ", " + assemblyName, false);
+			Type element = type;
+			while(element != null && element.IsArray)
+				element = element.GetElementType();
+			if(element == null || !(element.IsPrimitive || element.IsEnum || element == typeof(string) || element == typeof(object)))
+				throw new SerializationException("Type not allowed in tutorial message: " + typeName);
+			return type;
+		}
 	}
 
 	[RPC]
