@@ -22,7 +22,7 @@ public abstract class TutorialUIValueTriggerComponent<T> : TutorialTriggerCompon
     /// </summary>
     public void OnDestroy()
     {
-        UIDataStore.instance.AddListener<T>(valuePath, OnValueChanged);
+        UIDataStore.instance.RemoveListener<T>(valuePath, OnValueChanged);
     }
 
 	abstract internal bool EvalValueSet(T value);
