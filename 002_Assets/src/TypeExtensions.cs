@@ -29,6 +29,10 @@ public static class TypeExtensions
     private static readonly Regex genericArgCountSpecifierRegex = new Regex("`[0-9]*");
     public static FieldInfo GetFieldIncludingInheritedPrivate(this Type type, string name, BindingFlags flags = BindingFlags.Default)
     {
+        if ((flags & (BindingFlags.Instance | BindingFlags.Static)) == 0)
+        {
+            flags |= BindingFlags.Instance | BindingFlags.Static;
+        }
         while (true)
         {
             // DeclaredOnly is added on each level so private fields of base types are found by
