@@ -173,8 +173,11 @@ public class UIAwayFromKeyboard : MonoBehaviour
         if(m_SavedNotification != null && m_SavedNotification.type != Kick.KickType.SERVER_SHUTDOWN)
         {
             m_SavedNotification = null;
-            AwayNotificationObj.SetActive(false);
-            m_Kicking = false;
+            if (m_CurrentNotification == null)
+            {
+                AwayNotificationObj.SetActive(false);
+                m_Kicking = false;
+            }
         }
         
         if(m_CurrentNotification == null && m_SavedNotification != null)
