@@ -480,7 +480,15 @@ public class UIBotNew : MonoBehaviour
 			m_RobotData.GetGameObject().SetActive(true);
 			m_VehicleData.GetGameObject().SetActive(false);
 
-			SetupWeaponAttachInfo();
+			if( m_CachedWeaponAttachInfo == null )
+			{
+				SetupWeaponAttachInfo();
+			}
+			else
+			{
+				SetWeaponVisibility( m_WeaponAlwaysDrawn );
+				PlayWeaponAnim( m_WeaponIdleAnim );
+			}
 
 			if( wounded )
 			{
