@@ -149,6 +149,42 @@ public class MatchResultTests
             Assert.False(sirenPart.m_raidWarningObjects[0].activeSelf);
         }
     }
+
+    // Death screen (UIDeathScreen): killed by another player's bot, its user (named by the server) above it, the
+    // screen names that player.
+    [Fact]
+    public void TheDeathScreenNamesAPlayerKiller()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP))
+        {
+            GameObject bot = match.Bot("1042");
+            bot.AddComponent<HealthComponent>().m_regenEffects = new GameObject[0];
+            bot.SetActive(true);
+            GameObject enemy = match.Made(new GameObject("EnemyUser"));
+            enemy.SetActive(false);
+            enemy.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(702, new uLink.NetworkPlayer(2));
+            enemy.AddComponent<DisplayNameProviderClient>();
+            enemy.SetActive(true);
+            TestGame.Game.SendRPC(702, "ReceiveDisplayName", "Megatron");
+            Assert.True(EngineHost.RunUntil(() => enemy.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain == "Megatron", 10));
+            GameObject killer = match.Networked("EnemyBot", 701);
+            killer.transform.parent = enemy.transform;
+            killer.SetActive(true);
+            TestGame.Game.SendRPC(MatchScene.BotViewID, "OnRemoteDeath", new uLink.NetworkViewID(701, uLink.Network.player), 0, 0);
+            Assert.True(EngineHost.RunUntil(() => bot.GetComponent<HealthComponent>().lastDeath != null, 10));
+
+            match.Screen<UIDeathScreen>("UIDeathScreen", TUUILayer.UIDeathScreen, s =>
+            {
+                s.DeathScreenCloseDelay = 30;
+                TUUIDeathScreenEnemyHealthShieldBar bars = NGUITools.AddChild(s.gameObject).AddComponent<TUUIDeathScreenEnemyHealthShieldBar>();
+                bars.healthBar = NGUITools.AddChild(bars.gameObject);
+                bars.healthBar.AddComponent<UISlider>();
+                bars.shieldBar = NGUITools.AddChild(bars.gameObject);
+                bars.shieldBar.AddComponent<UISlider>();
+            });
+            Assert.Equal("Megatron", TUUIDataStore.instance.GetValue<string>("DeathScreen.KillerName"));
+        }
+    }
 }
 
 /// <summary>

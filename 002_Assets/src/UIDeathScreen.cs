@@ -96,12 +96,15 @@ public class UIDeathScreen : TUUIBaseScene
         if (componentInParents)
         {
             killer_name = componentInParents.displayName.DisplayNamePlain;
-            // This assumes the dealer itself has a NetworkPlayerInstancer whenever a display name
-            // provider is found in its parents.
-            NetworkPlayerInstancer networkPlayerInstancer = dealer.GetComponent<NetworkPlayerInstancer>();
-            string current = networkPlayerInstancer.m_CurrentBotRef;
-            Ckeb.instance.SetValue<string>("DeathScreen.KillerPortrait", current);
-            Ckeb.instance.SetValue<string>("DeathScreen.BotName", BotData.GetBotName(current));
+            // The NetworkPlayerInstancer is looked up on the dealer or its parents, like the
+            // display name provider.
+            NetworkPlayerInstancer networkPlayerInstancer = dealer.GetComponentInParents<NetworkPlayerInstancer>(true);
+            if (networkPlayerInstancer)
+            {
+                string current = networkPlayerInstancer.m_CurrentBotRef;
+                Ckeb.instance.SetValue<string>("DeathScreen.KillerPortrait", current);
+                Ckeb.instance.SetValue<string>("DeathScreen.BotName", BotData.GetBotName(current));
+            }
         }
         else
         {
@@ -179,9 +182,9 @@ public class UIDeathScreen : TUUIBaseScene
             ActivateWeaponOrEquipmentIcon("Weapon");
             Ckeb.instance.SetValue<string>("DeathScreen.WeaponPortrait", kill_info.m_Weapon.m_Icon);
             Ckeb.instance.SetValue<string>("DeathScreen.WeaponName", Lang.Localize("BotCombatData" + kill_info.m_Weapon.name + "WeaponName"));
-            // botDataComponent is null when the killer has no bot data, and ReturnWeaponSlotString
-            // then throws.
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponSlot", ReturnWeaponSlotString(botDataComponent, kill_info.m_Weapon.name));
+            // botDataComponent is null when the killer has no bot data, and the slot is then left
+            // empty.
+            Ckeb.instance.SetValue<string>("DeathScreen.WeaponSlot", botDataComponent ? ReturnWeaponSlotString(botDataComponent, kill_info.m_Weapon.name) : string.Empty);
         }
         else if (kill_info.m_ModuleUid > 0)
         {
