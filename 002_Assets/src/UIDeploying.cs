@@ -16,6 +16,17 @@ public class UIDeploying : MonoBehaviour
 
     public UILabel loadingProgressLabel;
 
+    private bool listenersRemoved;
+
+    private void OnEnable()
+    {
+        if (this.listenersRemoved)
+        {
+            this.listenersRemoved = false;
+            this.Start();
+        }
+    }
+
     private void Start()
     {
         TUUIEventManager instance = TUUIEventManager.instance;
@@ -30,6 +41,7 @@ public class UIDeploying : MonoBehaviour
         instance.RemoveEventListener<TUUIEvent_Fade>(new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
         TUUIEventManager eventManager = TUUIEventManager.instance;
         eventManager.RemoveEventListener<TUUIEvent_LoadingWheel>(new TUUIEventManager.EventDelegate<TUUIEvent_LoadingWheel>(this.OnLoadingWheelEvent));
+        this.listenersRemoved = true;
     }
 
     private void OnFadeEvent(TUUIEvent_Fade fadeEvent)
@@ -47,10 +59,14 @@ public class UIDeploying : MonoBehaviour
                 this.loadingProgressLabel.enabled = false;
             }
             // With a duration of zero or less no coroutine starts, so the overlay is switched on
-            // at whatever alpha the widget already had.
+            // at full alpha at once.
             if (fadeEvent.duration > 0f)
             {
                 base.StartCoroutine(this.FadeToBlack(fadeEvent.duration));
+            }
+            else
+            {
+                GameObjectUtil.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true).alpha = 1f;
             }
         }
         else
