@@ -89,7 +89,8 @@ public class SiphonForObjectTrigger : ContextTrigger
 	[RPC]
 	private void StopSiphonEffect(uLink.NetworkViewID playerViewID){
 		if (beamOrigin){
-			GameObject player = uLink.NetworkView.Find(playerViewID).gameObject;
+			uLink.NetworkView playerView = uLink.NetworkView.Find(playerViewID);
+			GameObject player = playerView != null ? playerView.gameObject : null;
 			KeyValuePair<GameObject, GameObject> beamEntry = beamVFXList.Find((KeyValuePair<GameObject, GameObject> entry) => entry.Key == player);
 			// List.Find returns a default pair (both null) when no beam matches, so a stop without
 			// a matching start destroys nothing.
