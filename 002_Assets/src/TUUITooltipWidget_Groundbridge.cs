@@ -109,6 +109,9 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             //Don't check player faction here, we don't want to limit lower tier playtesting to one faction. 
             foreach (var bridge in battleMapLocation.GameModes)
             {
+                if (bridge == null || bridge.gameModeTemplateRuleset == null)
+                    continue;
+
                 if (bridge.Tier == selectedTier && bridge.gameModeTemplateRuleset.name == gameMode && RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(bridge))
                 {
                     gameModeName = bridge.name;
@@ -121,6 +124,9 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         {
             foreach (var bridge in battleMapLocation.GameModes)
             {
+                if (bridge == null || bridge.gameModeTemplateRuleset == null)
+                    continue;
+
                 // A bridge passes if it is not faction specific, allows UNKNOWN, or allows the
                 // local faction.
                 if (!bridge.isFactionSpecific || bridge.allowedFaction == Faction.UNKNOWN || bridge.allowedFaction == localFaction)
@@ -230,21 +236,21 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             {
                 PersistentMatchmakingData gameMode = null;
 
-                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode.Tier == MatchmakingTier.One);
+                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.One);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))
                 {
                     BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier1Selected", false);
                     BlackboardClient.instance.SetValue<string>(thisObject + ".Tier1Icon", "Grounbridge_Icon_Locked");
                 }
 
-                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode.Tier == MatchmakingTier.Two);
+                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.Two);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))
                 {
                     BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier2Selected", false);
                     BlackboardClient.instance.SetValue<string>(thisObject + ".Tier2Icon", "Grounbridge_Icon_Locked");
                 }
 
-                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode.Tier == MatchmakingTier.Complete);
+                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.Complete);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))
                 {
                     BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier3Selected", false);
