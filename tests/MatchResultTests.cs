@@ -18,18 +18,7 @@ public class MatchResultTests
             bot.SetActive(true);
             GameObject killer = match.Networked("Killer", 701);
             killer.SetActive(true);
-            TestGame.Game.SendRPC(MatchScene.BotViewID, "OnRemoteDeath", new uLink.NetworkViewID(701, uLink.Network.player), 0, 0);
-            Assert.True(EngineHost.RunUntil(() => bot.GetComponent<HealthComponent>().lastDeath != null, 10));
-
-            UIDeathScreen screen = match.Screen<UIDeathScreen>("UIDeathScreen", TUUILayer.UIDeathScreen, s =>
-            {
-                s.DeathScreenCloseDelay = 30;
-                TUUIDeathScreenEnemyHealthShieldBar bars = NGUITools.AddChild(s.gameObject).AddComponent<TUUIDeathScreenEnemyHealthShieldBar>();
-                bars.healthBar = NGUITools.AddChild(bars.gameObject);
-                bars.healthBar.AddComponent<UISlider>();
-                bars.shieldBar = NGUITools.AddChild(bars.gameObject);
-                bars.shieldBar.AddComponent<UISlider>();
-            });
+            UIDeathScreen screen = DeathScreenAfterKill(match, bot);
             MatchScene.Button(screen, "OnRespawnClick").SendMessage("OnClick");
 
             GameServer.ReceivedRpc deploy = match.Sent("DeployBotRequest", r => r.viewID == TestGame.UserViewID);
@@ -170,20 +159,26 @@ public class MatchResultTests
             GameObject killer = match.Networked("EnemyBot", 701);
             killer.transform.parent = enemy.transform;
             killer.SetActive(true);
-            TestGame.Game.SendRPC(MatchScene.BotViewID, "OnRemoteDeath", new uLink.NetworkViewID(701, uLink.Network.player), 0, 0);
-            Assert.True(EngineHost.RunUntil(() => bot.GetComponent<HealthComponent>().lastDeath != null, 10));
-
-            match.Screen<UIDeathScreen>("UIDeathScreen", TUUILayer.UIDeathScreen, s =>
-            {
-                s.DeathScreenCloseDelay = 30;
-                TUUIDeathScreenEnemyHealthShieldBar bars = NGUITools.AddChild(s.gameObject).AddComponent<TUUIDeathScreenEnemyHealthShieldBar>();
-                bars.healthBar = NGUITools.AddChild(bars.gameObject);
-                bars.healthBar.AddComponent<UISlider>();
-                bars.shieldBar = NGUITools.AddChild(bars.gameObject);
-                bars.shieldBar.AddComponent<UISlider>();
-            });
+            DeathScreenAfterKill(match, bot);
             Assert.Equal("Megatron", TUUIDataStore.instance.GetValue<string>("DeathScreen.KillerName"));
         }
+    }
+
+    // The server reports the local bot killed by the bot with view 701, and the death screen opens as the scene holds it.
+    static UIDeathScreen DeathScreenAfterKill(MatchScene match, GameObject bot)
+    {
+        TestGame.Game.SendRPC(MatchScene.BotViewID, "OnRemoteDeath", new uLink.NetworkViewID(701, uLink.Network.player), 0, 0);
+        Assert.True(EngineHost.RunUntil(() => bot.GetComponent<HealthComponent>().lastDeath != null, 10));
+
+        return match.Screen<UIDeathScreen>("UIDeathScreen", TUUILayer.UIDeathScreen, s =>
+        {
+            s.DeathScreenCloseDelay = 30;
+            TUUIDeathScreenEnemyHealthShieldBar bars = NGUITools.AddChild(s.gameObject).AddComponent<TUUIDeathScreenEnemyHealthShieldBar>();
+            bars.healthBar = NGUITools.AddChild(bars.gameObject);
+            bars.healthBar.AddComponent<UISlider>();
+            bars.shieldBar = NGUITools.AddChild(bars.gameObject);
+            bars.shieldBar.AddComponent<UISlider>();
+        });
     }
 }
 
