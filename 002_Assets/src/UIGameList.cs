@@ -115,7 +115,7 @@ public class UIGameList : MonoBehaviour
 		
 		foreach (InstanceInfo instanceInfo in instanceInfoList)
 		{
-			if (instanceInfo.gameModeType.ToUpper().Equals(modeSelectedItem) || modeSelectedItem == "SHOW ALL RULESETS")
+			if (instanceInfo != null && (instanceInfo.gameModeType.ToUpper().Equals(modeSelectedItem) || modeSelectedItem == "SHOW ALL RULESETS"))
 			{
 				if (instanceInfo.map.ToUpper().Equals(mapSelectedItem) || mapSelectedItem == "SHOW ALL MAPS")
 				{
@@ -131,7 +131,7 @@ public class UIGameList : MonoBehaviour
 	
 	void AddListedGame(InstanceInfo instanceInfo)
 	{
-		// Assumes the text has at least three space-separated parts.
+		// The first space-separated part is the date; the rest is the time.
 		string[] splitString = instanceInfo.timeCreated.ToString().Split(' ');
 		// Order must match the order of the row's labels; a row with more than seven labels would
 		// index past this array.
@@ -142,7 +142,7 @@ public class UIGameList : MonoBehaviour
 			instanceInfo.playerCount + "/" + instanceInfo.playerCountMax,
 			instanceInfo.spectatorCount + "/" + instanceInfo.spectatorCountMax,
 			splitString[0],
-			splitString[1] + " " + splitString[2]	
+			string.Join(" ", splitString, 1, splitString.Length - 1)	
 		};
 		
 		Transform child = null;
