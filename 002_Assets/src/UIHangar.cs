@@ -380,9 +380,12 @@ public class UIHangar : TUUIBaseScene
             }
         }
 
-        // This line runs even when TUUIRoot.instance is null, which is the same case the branch
-        // above tests for.
-        TUUIRoot.instance.HangarShown();
+        // The UI root is told the hangar is shown only when it exists, which the branch above
+        // also tests for.
+        if (TUUIRoot.instance != null)
+        {
+            TUUIRoot.instance.HangarShown();
+        }
     }
 
 	//--------------------------------------------------------------------------
