@@ -357,11 +357,15 @@ public class UIInventoryPopup : TUUIBaseScene
 		{
 			m_SelectedItemUID = this.GetProperty<int>(cardClicked.name + ".UID");
 
-			// The empty slot is chosen by object name; once set, the unequip choice stays on until
-			// the popup closes.
+			// The empty slot is chosen by object name; clicking any other card clears the unequip
+			// choice.
 			if (cardClicked.name == "EmptySlotItem") 
 			{
 				m_SelectedUnEquipItem = true;
+			}
+			else
+			{
+				m_SelectedUnEquipItem = false;
 			}
 
 			if (m_SelectedItemUID != 0)
@@ -419,6 +423,8 @@ public class UIInventoryPopup : TUUIBaseScene
                 bool matchingItem = false;
 
                 var consumable = GameItemDatabase.GetItem<ConsumableData>((int)loadout.consumables[i]);
+                if (consumable == null)
+                    continue;
                 if (aIsProbeSlot && consumable.type == ConsumableData.ConsumableType.Probe)
                 {
                     matchingItem = true;
