@@ -287,7 +287,7 @@ public class UIKeyBindings : MonoBehaviour
 
     private void Update()
     {
-        if (WaitingForKey)
+        if (WaitingForKey && !waitingForConfirmation)
         {
             if (Input.anyKeyDown || Input.GetAxis("Mouse ScrollWheel") != 0)
             {
