@@ -150,21 +150,24 @@ public class UILaboratory : TUUIBaseScene
 			{
 				TabCategory tabCategory = mTXCategory.tabCategories.Where((TabCategory e) => (UnityEngine.Object)e.tabButton == (UnityEngine.Object)current.gameObject).FirstOrDefault();
 				UpdateItems(mTXCategory, tabCategory);
-				// Indexes m_PopupItems directly, so a tab with no craftable items throws here.
-				UpdateSelectedItemIndex(0);
+				// Selects the first item only when the tab has craftable items.
+				if (m_PopupItems.Count > 0)
+				{
+					UpdateSelectedItemIndex(0);
+				}
 			}
 		}
 	}
 
 	/// <summary>
-	/// Indexes with selectedItemIndex, which is -1 when the list is empty; guarded only by a
-	/// category being set.
+	/// Indexes with selectedItemIndex, which is -1 when the list is empty; an out-of-range index
+	/// shows an empty item.
 	/// </summary>
 	private void OnInventoryChanged()
 	{
 		if (m_currentMtxCategory != null && m_currentTabCategory != null)
 		{
-			UpdateSelectedItem(m_PopupItems[selectedItemIndex]);
+			UpdateSelectedItem((selectedItemIndex >= 0 && m_PopupItems.Count > selectedItemIndex) ? m_PopupItems[selectedItemIndex] : new Cikb());
 		}
 	}
 
