@@ -27,6 +27,27 @@ public class OptionsTests
         }
     }
 
+    // Auto detect on the graphics tab (also what resetting the tab does) puts the guessed quality level in effect.
+    [Fact]
+    public void AutoDetectAppliesTheGuessedQuality()
+    {
+        Assert.NotNull(TestGame.User);
+        int before = QualitySettings.GetQualityLevel(), guess = AutoQualitySettings.GuessAppropriateQuality();
+        QualitySettings.SetQualityLevel(guess == 0 ? 1 : 0);
+        GameObject screen = OptionsScreen(out UIOptions options, out _);
+        try
+        {
+            options.AutoDetectGraphicsClicked();
+            Assert.Equal(guess, QualitySettings.GetQualityLevel());
+        }
+        finally
+        {
+            Object.Destroy(screen);
+            QualitySettings.SetQualityLevel(before);
+            EngineHost.Frame();
+        }
+    }
+
     /// <summary>The options screen's objects as its prefab holds them: the drop-down lists, the key bindings panel, the music slider.</summary>
     static GameObject OptionsScreen(out UIOptions options, out UISlider music)
     {

@@ -272,6 +272,7 @@ public class UIOptions : TUUIBaseScene
     public void AutoDetectGraphicsClicked()
     {
         int num = AutoQualitySettings.GuessAppropriateQuality();
+        QualitySettings.SetQualityLevel(num);
         m_currentQualityLevel = num;
         qualityDropDownList.value = qualityDropDownList.items[num];
         // Clearing the saved preference leaves later quality selection to the auto guess rather
