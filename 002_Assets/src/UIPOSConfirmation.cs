@@ -166,13 +166,15 @@ public class UIPOSConfirmation : TUUIBaseScene
             m_afkDetectionComponent.SetStopDetecting(false);
         }
 
+        ClientApplication.instance.OnLightboxClose -= new EventHandler(HandleOnLightBoxClose);
+
         m_bDestroyed = true;
     }
 
     private void Awake()
     {
         // When the lightbox closes, for example after buying more currency, InternalStart runs
-        // again to refresh the scene. The handler is never removed in the code shown.
+        // again to refresh the scene. InternalOnDestroy removes the handler.
         ClientApplication.instance.OnLightboxClose += new EventHandler(HandleOnLightBoxClose);
     }
 
