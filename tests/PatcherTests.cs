@@ -53,6 +53,7 @@ public class PatcherTests
             Assert.True(EngineHost.RunUntil(() => ui.PlayButton.isEnabled, 15));
             Assert.Equal("/update/" + loader.GetBuildRevision() + "/platform/" + loader.GetPatchingPlatform(), asked);
             Assert.Equal("Version up to date. Press PLAY to start", ui.StatusDetailsLabel.text);
+            Assert.False(ui.PatchNote.activeSelf);   // no patch, so no patch-notes link to click
             Assert.False(ui.InteractionPopup.activeSelf);
             loader.clientParameters.gameCdnAddress = cdn;
             Object.Destroy(screen);

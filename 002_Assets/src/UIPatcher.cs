@@ -345,13 +345,13 @@ public class UIPatcher : MonoBehaviour
         InteractionPopup.SetActive(true);
     }
 
-    void SetStatusLabels(string details, string patchNotes, bool hidePatchNote)
+    void SetStatusLabels(string details, string patchNotes, bool showPatchNote)
     {
         StatusDetailsLabel.text = details;
         PatchNotesLabel.text = patchNotes;
 
-        if (hidePatchNote) { PatchNote.SetActive(false); }
-        else { PatchNote.SetActive(true); }
+        if (showPatchNote) { PatchNote.SetActive(true); }
+        else { PatchNote.SetActive(false); }
     }
 
     void SetDownloadLabels(float progress, string title, string detail)
