@@ -64,9 +64,9 @@ public class UIPowerCorePopup : TUUIBaseScene
         {
             SetProperty("HasItems", true, false);
 
-            UpdateItems();
             SetMaxAmountsForBot();
             SetEquippedAmounts();
+            UpdateItems();
         }
     }
 
@@ -108,10 +108,10 @@ public class UIPowerCorePopup : TUUIBaseScene
     // Need to update the powercore list and max amounts when changing bot
     void OnBotChanged(WelreLia.Bot prev, WelreLia.Bot bot)
     {
-        // Equipped amounts are not refreshed here, so the counts shown can belong to the bot
-        // selected before.
-        UpdateItems();
+        // Caps and equipped amounts are refreshed first, because UpdateItems reads them.
         SetMaxAmountsForBot();
+        SetEquippedAmounts();
+        UpdateItems();
     }
 
     // User changed category tab, update item list with the new filter.
@@ -361,7 +361,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         WelreLia.Bot tuBot = UIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         WelreLia.PowerCores powercore = UITuning.GetPowerCoreInSlot((int)tuBot, selectedPowerCoreSlot);
         // Unequip takes priority over an item UID that was selected as well. m_SelectedUnEquipItem
-        // is set only once, in OnLoadoutItemClicked, and nothing shown resets it after that.
+        // is set on each click in OnLoadoutItemClicked.
         if (m_SelectedUnEquipItem)
         {
             if (powercore.ToString().Contains("EmptySlot"))
@@ -741,6 +741,10 @@ public class UIPowerCorePopup : TUUIBaseScene
         if (clickedObject.name == "EmptySlotPowercoreItem")
         {
             m_SelectedUnEquipItem = true;
+        }
+        else
+        {
+            m_SelectedUnEquipItem = false;
         }
         if (m_SelectedItemUID != 0)
         {
