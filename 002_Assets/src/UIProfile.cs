@@ -508,7 +508,7 @@ public class UIProfile : TUUIBaseScene
 					if (num6 >= array.Length)
 					{
 						num6--;
-						val2 = array[num6].m_Uid;
+						val2 = (array[num6] != null) ? array[num6].m_Uid : val2;
 						break;
 					}
 					// Null entries are passed over without updating val2, so val2 keeps the
