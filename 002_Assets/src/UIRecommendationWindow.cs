@@ -155,8 +155,12 @@ public class UIRecomendationWindow : MonoBehaviour
 	/// </summary>
 	public void Init(Recommendation[] recommendations)
 	{
-		// A null array fails here, unlike the overload taking display data, which falls back to
-		// the defaults.
+		// A null array falls back to the defaults, like the overload taking display data.
+		if (recommendations == null)
+		{
+			Init((TUUIRecomendationWindowDS[])null);
+			return;
+		}
 		int[] itemUids =  Array.ConvertAll(recommendations, c => c.m_uid);
 		Init(itemUids);
 	}
@@ -173,6 +177,11 @@ public class UIRecomendationWindow : MonoBehaviour
 	/// </summary>
 	public void Init(int[] items)
 	{
+		if (items == null)
+		{
+			Init((TUUIRecomendationWindowDS[])null);
+			return;
+		}
 		// Guard
 		if (items.Length == 0 || items.Length > 3)
 		{
