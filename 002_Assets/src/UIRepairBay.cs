@@ -345,8 +345,8 @@ public class UIRepairBay : TUUIBaseScene
 				}
 			}
 
-			// Index 0 and -1 skip the job refresh, so earlier values stay on screen.
-			if (m_nBotIndex > 0)
+			// Index -1 skips the job refresh, so earlier values stay on screen.
+			if (m_nBotIndex >= 0)
 			{
 				bool botIsInRepairBay = HangarManagerClient.IsBotInRepairbay(m_nBotIndex);
 				
