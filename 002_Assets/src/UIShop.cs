@@ -779,6 +779,9 @@ public class UIShop : TUUIBaseScene
             botOfTheMonthPos = mtx.GetPointOfSale("botofthemonth");
 
 
+            m_featuredItems.Clear();
+            m_topSellingItems.Clear();
+
             //Populate Featured
             for (int i = 0; i < featuredItemsPos.Skus.Count; i++)
             {
@@ -1614,8 +1617,8 @@ public class UIShop : TUUIBaseScene
     }
 
     /// <summary>
-    /// The tagline and class come from the faction's matching bot entry, so the bot of the month
-    /// must be in the player's faction list.
+    /// The tagline and class come from the faction's matching bot entry; without one they are not
+    /// set.
     /// </summary>
     private void SetDataStoreValuesForBotOfMonth()
     {
@@ -1645,8 +1648,11 @@ public class UIShop : TUUIBaseScene
 
         // Recruited hides the buy button and shows the already-recruited one.
         SetProperty<bool>(datastorePrefix + ".Recruited", Cg.HasBot((WelreLia.Bot)m_botOfTheMonth.uid));  //Hides the buy button, replaces it with already recruited button
-        SetProperty<string>(datastorePrefix + ".TagLine", Cyq.Localize("BotStrapline" + playerBotForThisFaction.m_botData.m_NumericName));
-        SetProperty<string>(datastorePrefix + ".Class", Cpkb.GetClassString(playerBotForThisFaction.m_botData.m_BotClassIcon));
+        if (playerBotForThisFaction != null && playerBotForThisFaction.m_botData != null)
+        {
+            SetProperty<string>(datastorePrefix + ".TagLine", Cyq.Localize("BotStrapline" + playerBotForThisFaction.m_botData.m_NumericName));
+            SetProperty<string>(datastorePrefix + ".Class", Cpkb.GetClassString(playerBotForThisFaction.m_botData.m_BotClassIcon));
+        }
     }
 
     private void OnBotPurchaseClicked(GameObject obj)
