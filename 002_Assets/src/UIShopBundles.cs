@@ -189,7 +189,7 @@ public class UIShopBundles : TUUIBaseScene
                 var textureColorA = GetProperty<Color>("TintItem.ColourA");
                 var textureColorB = GetProperty<Color>("TintItem.ColourB");
                 UIBotNew bot = GetRenderedUIBot();
-                print("Spawned bot: " + bot.name);
+                print("Spawned bot: " + spawnedBot.name);
                 if (bot != null)
                 {
                     bot.SetTint(textureColorA, textureColorB);
@@ -251,7 +251,7 @@ public class UIShopBundles : TUUIBaseScene
         {
             BotData data = null;
             var availableBot = Cpkb.GetAvailableBots(myFaction);
-            data = availableBot.Where(a => (int)a.botUID == m_CurrentBotUID).FirstOrDefault().m_botData;
+            data = availableBot.Where(a => (int)a.botUID == m_CurrentBotUID).Select(a => a.m_botData).FirstOrDefault();
             if (data != null)
             {
                 Cpkb.SetupBotWeaponInfo(data);
