@@ -136,6 +136,31 @@ public class HangarTests
         }
     }
 
+    // Status (UIStatus): accelerating the repair reaches the server as RepairBotWithEnergonRPC with the percent the
+    // acceleration slider was moved to (slider 1 is none, slider 0.25 asks for 75).
+    [Fact]
+    public void TheStatusAccelerationSendsTheSliderPercent()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject screen = new GameObject("UIStatus");
+        screen.SetActive(false);
+        screen.AddComponent<UIStatus>().category = "Status";
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
+            screen.SendMessage("OnSliderChange", 0.25f);
+            screen.SendMessage("OnAccelerateClicked");
+            Assert.Equal(75, TestGame.SentSince(before, "RepairBotWithEnergonRPC")?.args[1]);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+        }
+    }
+
     static BotData Bot(WelreLia.Bot uid, bool founder)
     {
         GameObject prefab = new GameObject(uid.ToString());

@@ -121,7 +121,7 @@ public class UIStatus : TUUIBaseScene
 	}
 	private void OnSliderChange(float value)
 	{
-		accelerationValue = 0.0f;
+		accelerationValue = value;
 		// The job is fetched here before UpdateCost and UpdateTime, because in the running game
 		// both of them read m_currentRepairJob instead of their argument.
 		m_currentRepairJob = HangarManagerClient.GetCurrentRepairJobInfo(netUser, m_nBotIndex, Mathf.FloorToInt((1.0F - accelerationValue) * 100.0F));
@@ -374,6 +374,8 @@ public class UIStatus : TUUIBaseScene
                 for (int i = 0; i < CurrentLoadOut.consumables.Length; ++i)
                 {
                     ConsumableData cd = GameItemDatabase.GetItem((int)CurrentLoadOut.consumables[i]) as ConsumableData;
+                    if (cd == null || cd.type != ConsumableData.ConsumableType.Consumable)
+                        continue;
 
                     if (cd != null)
                     {
@@ -419,9 +421,9 @@ public class UIStatus : TUUIBaseScene
 
         if (CurrentLoadOut != null)
         {
-            if (CurrentLoadOut.consumables != null)
+            if (CurrentLoadOut.probe != null)
             {
-                for (int i = 0; i < CurrentLoadOut.consumables.Length; ++i)
+                for (int i = 0; i < 1; ++i)
                 {
                     ConsumableData cd = GameItemDatabase.GetItem(CurrentLoadOut.probe.uid) as ConsumableData;
 
