@@ -229,6 +229,15 @@ public class UITierProgression : MonoBehaviour
                 return;
             }
 
+            for (int i = progressionEntries.transform.childCount - 1; i >= 0; i--)
+            {
+                GameObject oldEntry = progressionEntries.transform.GetChild(i).gameObject;
+                if (oldEntry.name.StartsWith("AddedAchievement"))
+                {
+                    Destroy(oldEntry);
+                }
+            }
+
             int index = 0;
             foreach(var achievementProgress in achievementList)
             {
