@@ -107,8 +107,8 @@ public class UITutorialInfoPopup : TUUIBaseScene
     {
         DataStore.instance.SetValue<string>("MessageBox.Title", TextManager.Text(m_TutorialTitleText));
         DataStore.instance.SetValue<string>("MessageBox.Text", TextManager.Text(m_TutorialTextIDs[index]));
-        // The Next button is always disabled here, even for sections with two messages.
-        DataStore.instance.SetValue<bool>("MessageBox.NextButtonEnabled", false);
+        // The Next button is enabled only while more messages follow in this section.
+        DataStore.instance.SetValue<bool>("MessageBox.NextButtonEnabled", index + 1 < m_TutorialTextIDs.Length);
     }
     #endregion
 }
