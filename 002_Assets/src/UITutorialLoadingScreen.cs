@@ -356,6 +356,13 @@ public class UITutorialLoadingScreen : MonoBehaviour
 	
 	public void StartVideo()
 	{
+		// Without a movie there is nothing to play, so close straight away
+		if (!m_movie)
+		{
+			CloseUI();
+			return;
+		}
+		
 		m_mainCamera = Camera.main;
 		// The camera is kept so CloseUI can re-enable it. Camera.main must exist at this point.
 		m_mainCamera.enabled = false;
