@@ -269,6 +269,9 @@ public class UITutorialMentorPanels : MonoBehaviour
 		playing = false;
 		dialogueData.Clear();
 		StopAllCoroutines();
+		// Unblock speech.
+		if (TutorialSequence.instance)
+			TutorialSequence.instance.ClearSpeechBlock(this);
 		m_left.HideSpeechPanel();
 	}
 }
