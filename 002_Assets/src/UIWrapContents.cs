@@ -45,7 +45,7 @@ public class UIWrapContents : MonoBehaviour {
 				// each side gives width 380.
 				widget.SetDimensions((int)(bounds.extents.x*height + rightPadding + leftPadding), (int)(bounds.extents.y*height + topPadding + bottomPadding));
 				if(widget.pivot == UIWidget.Pivot.BottomLeft) {
-					transform.position = new Vector3(bounds.min.x - leftPadding/height*2, bounds.min.y + topPadding/height*2, transform.localPosition.z);
+					transform.position = new Vector3(bounds.min.x - leftPadding/height*2, bounds.min.y - bottomPadding/height*2, transform.localPosition.z);
 				} else if(widget.pivot == UIWidget.Pivot.TopLeft) {
 					transform.position = new Vector3(bounds.min.x - leftPadding/height*2, bounds.max.y + topPadding/height*2, transform.localPosition.z);
 				} else if(widget.pivot == UIWidget.Pivot.Center) {
