@@ -79,6 +79,12 @@ public class VFX_AnimationSequence : MonoBehaviour
 
 	void OnEnable()
 	{
+		if (m_DespawnAnimName == m_SpawnAnim.name)
+		{
+			m_Animation[m_SpawnAnim.name].speed = 1;
+			m_Animation[m_SpawnAnim.name].wrapMode = m_SpawnAnim.wrapMode;
+			m_DespawnAnimName = m_DespawnAnim != null ? m_DespawnAnim.name : null;
+		}
 		m_Animation.Stop();
 		m_Animation.Play(m_SpawnAnim.name);
 
