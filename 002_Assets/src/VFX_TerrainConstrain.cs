@@ -33,7 +33,7 @@ public class VFX_TerrainConstrain : MonoBehaviour {
     void TranslationConstraint() {
         float terrainY = 0;
         // Needs an active terrain. The height returned is relative to the terrain's own position.
-        terrainY = Terrain.activeTerrain.SampleHeight(transform.position);
+        terrainY = Terrain.activeTerrain.SampleHeight(transform.position) + Terrain.activeTerrain.transform.position.y;
 		Vector3 worldPosition = new Vector3(transform.position.x, terrainY, transform.position.z);
 		transform.position = worldPosition;
     }
