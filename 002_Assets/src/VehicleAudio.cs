@@ -113,6 +113,8 @@ public class VehicleAudio : MonoBehaviour
 	
 	private int m_PreviousGear;
 	
+	private bool m_IdleEngineStopPosted = false;
+	
 	private GroundDefinition.TerrainType m_CurrentTerrain;
 	
 	private float m_LastSurfaceVolumeFactor = 1.0f;
@@ -209,12 +211,18 @@ public class VehicleAudio : MonoBehaviour
 		// updates.
 		if(HangarManager.IsHangarOpen() || m_RigidBody == null )
 		{
-			EngineStop();
+			if(!m_IdleEngineStopPosted)
+			{
+				EngineStop();
+				m_IdleEngineStopPosted = true;
+			}
 			StopSurfaceSource();
 			StopSkidSource();
 
 			return;
 		}
+
+		m_IdleEngineStopPosted = false;
 
 		// Assigning to itself never fires the setter's change logic; this only reads the current
 		// value back into the field.
@@ -682,6 +690,7 @@ public class VehicleAudio : MonoBehaviour
 	protected void OnDisable()
 	{
 		StopAll();
+		m_IdleEngineStopPosted = false;
 	}
 	
 	protected void StopAll()
