@@ -155,9 +155,8 @@ public class VisualEffectInstancer : MonoBehaviour
                 RaycastHit[] array = Physics.RaycastAll(gameObject.transform.position + (Vector3.up * m_DropToCollisionData.m_collisionDropHeightOffset), Vector3.down, m_DropToCollisionData.m_collisionDropDistance, layerDropMask);
                 if (array.Length < 1)
                 {
-                    // This returns from the whole method, so later list entries are skipped and
-                    // m_VFXenabled stays false. Update will then try again.
-                    return;
+                    // No surface below this entry, so it spawns nothing and the next entry is handled.
+                    continue;
                 }
                 for (int i = 0; i < array.Length; i++)
                 {
