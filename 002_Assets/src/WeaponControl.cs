@@ -1722,6 +1722,16 @@ public class WeaponControl : MonoBehaviour
 			return;
 		}
 
+		m_VfxBodyAdditional[who].RemoveAll( v => !VisualEffect.IsActive( v ) );
+		if( m_VfxBodyAdditional[who].Count > 0 )
+		{
+			for( int j = 0; j < m_VfxBodyAdditional[who].Count; ++j )
+			{
+				m_VfxBodyAdditional[who][j].SetAimDirection( m_ModuleController.AimY );
+			}
+			return;
+		}
+
 		for( int i = 0; i < vfxList.Length; ++i ) 
 		{
 			VisualEffect vfx = null;
