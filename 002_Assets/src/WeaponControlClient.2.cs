@@ -234,7 +234,7 @@ public partial class WeaponControlClient : WeaponControl
 
         m_AnimationHandlers.Add("RangedBackMounted_Aim", HandleAim);
         m_AnimationHandlers.Add("RangedBackMounted_Fire", HandleFire);
-        m_AnimationHandlers.Add("RangedBackMounted_FireLoop", HandleFire);
+        m_AnimationHandlers.Add("RangedBackMounted_FireLoop", HandleFireLoop);
         m_AnimationHandlers.Add("RangedBackMounted_FireSpecial", HandleSpecialAttack);
         m_AnimationHandlers.Add("RangedBackMounted_FireSpecial2", HandleSpecialAttack);
         m_AnimationHandlers.Add("RangedBackMounted_Reload", HandleReload);
