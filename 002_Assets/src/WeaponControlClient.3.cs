@@ -138,7 +138,7 @@ public partial class WeaponControlClient : WeaponControl
                     case ChargeState.Idle:
                         // Goes through the CanAttack property rather than the field, unlike the
                         // other branches.
-                        CanAttack = false;
+                        CanAttack = true;
                         m_CurrentOverheatChargeFactor = 0f;
                         m_StartingOverheatChargeFactor = 0f;
                         break;
