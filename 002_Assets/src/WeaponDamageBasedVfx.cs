@@ -86,6 +86,12 @@ public class BuffetAnimData
 			totalWeight += weight.Weight;
 		}
 		
+		// No anims or no positive weight means nothing can be picked.
+		if (totalWeight <= 0)
+		{
+			return false;
+		}
+		
 		// rand is in 1..totalWeight inclusive. With weights 1, 3 the first anim wins for rand 1
 		// (25%) and the second for 2 to 4 (75%).
 		int rand = Random.Range(1, totalWeight + 1);
@@ -99,7 +105,7 @@ public class BuffetAnimData
 			{ break; } 
 		}
 		
-		// An empty WeightAnims array leaves rightIndex at 0, so this indexes past the end.
+		// rightIndex is the index of the chosen anim.
 		playedAnim = data.WeightAnims[rightIndex].BuffetAnim;
 		animator.PlayAnimation(playedAnim);
 		return true;
