@@ -244,7 +244,7 @@ public partial class ModuleController : MonoBehaviour {
         Terrain thisTerrain = Terrain.activeTerrain;
 
         if (thisTerrain != null) {
-            return thisTerrain.SampleHeight(position);
+            return thisTerrain.SampleHeight(position) + thisTerrain.transform.position.y;
         }
         else
             return 0;
