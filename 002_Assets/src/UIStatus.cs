@@ -374,10 +374,7 @@ public class UIStatus : TUUIBaseScene
                 for (int i = 0; i < CurrentLoadOut.consumables.Length; ++i)
                 {
                     ConsumableData cd = GameItemDatabase.GetItem((int)CurrentLoadOut.consumables[i]) as ConsumableData;
-                    if (cd == null || cd.type != ConsumableData.ConsumableType.Consumable)
-                        continue;
-
-                    if (cd != null)
+                    if (cd != null && cd.type == ConsumableData.ConsumableType.Consumable)
                     {
                         PointOfSale pos = null;
 
@@ -423,41 +420,38 @@ public class UIStatus : TUUIBaseScene
         {
             if (CurrentLoadOut.probe != null)
             {
-                for (int i = 0; i < 1; ++i)
+                ConsumableData cd = GameItemDatabase.GetItem(CurrentLoadOut.probe.uid) as ConsumableData;
+
+                if (cd != null)
                 {
-                    ConsumableData cd = GameItemDatabase.GetItem(CurrentLoadOut.probe.uid) as ConsumableData;
+                    PointOfSale pos = null;
 
-                    if (cd != null)
+                    if (mtx != null)
                     {
-                        PointOfSale pos = null;
+                        pos = mtx.GetPointOfSale("Inventory");
+                    }
 
-                        if (mtx != null)
+                    if (pos != null)
+                    {
+                        var itemUidFullName = WelreLia.UidUtils.GetFullUidName(cd.GetItemUID());
+
+                        if (!string.IsNullOrEmpty(itemUidFullName))
                         {
-                            pos = mtx.GetPointOfSale("Inventory");
-                        }
-
-                        if (pos != null)
-                        {
-                            var itemUidFullName = WelreLia.UidUtils.GetFullUidName(cd.GetItemUID());
-
-                            if (!string.IsNullOrEmpty(itemUidFullName))
+                            foreach (var sku in pos.Skus)
                             {
-                                foreach (var sku in pos.Skus)
+                                if (sku != null && sku.Items.Length == 1 && sku.Items[0].ItemExternalId == itemUidFullName)
                                 {
-                                    if (sku != null && sku.Items.Length == 1 && sku.Items[0].ItemExternalId == itemUidFullName)
-                                    {
-                                        UIPOSConfirmation.gameItemUID = cd.GetItemUID();
-                                        UIPOSConfirmation.gameItemSKU = sku;
-                                        IGameUI.OpenUIPOSConfirmation();
-                                        break;
-                                    }
+                                    UIPOSConfirmation.gameItemUID = cd.GetItemUID();
+                                    UIPOSConfirmation.gameItemSKU = sku;
+                                    IGameUI.OpenUIPOSConfirmation();
+                                    break;
                                 }
                             }
                         }
-
                     }
 
                 }
+
             }
         }
     }
