@@ -156,12 +156,7 @@ public class UIRecomendationWindow : MonoBehaviour
 	public void Init(Recommendation[] recommendations)
 	{
 		// A null array falls back to the defaults, like the overload taking display data.
-		if (recommendations == null)
-		{
-			Init((TUUIRecomendationWindowDS[])null);
-			return;
-		}
-		int[] itemUids =  Array.ConvertAll(recommendations, c => c.m_uid);
+		int[] itemUids =  recommendations == null ? null : Array.ConvertAll(recommendations, c => c.m_uid);
 		Init(itemUids);
 	}
 	
