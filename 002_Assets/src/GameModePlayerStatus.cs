@@ -11,7 +11,7 @@ using NetworkView = uLink.NetworkView;
 using RPCMode = uLink.RPCMode;
 
 /// <summary>
-/// LOC081 changes to handle free-flow joining scenarios
+/// Handles free-flow joining scenarios:
 /// track and poll player library readiness
 /// </summary>
 public class GameModePlayerStatus : uLink.MonoBehaviour
@@ -1091,7 +1091,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
 
 
     /// <summary>
-    /// the team has a number of seconds to recover between matches in LOC081
+    /// the team has a number of seconds to recover between matches
     /// until they can't create extra large or extra small (e.g. 3v3, 4v4) matches or launch a new match immediately
     /// </summary>
     /// <returns></returns>

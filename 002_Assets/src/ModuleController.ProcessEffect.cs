@@ -141,7 +141,7 @@ public partial class ModuleController : MonoBehaviour
                                          }
                                          if ( m_AreaTargetList.Contains(m_AreaSource) )
                                          {
-                                              m_AreaTargetList.Remove(m_AreaSource); // case 69  
+                                              m_AreaTargetList.Remove(m_AreaSource);
                                          }
                                     }
                                     else
@@ -159,7 +159,7 @@ public partial class ModuleController : MonoBehaviour
                               int maxTargets = Mathf.FloorToInt(effectState.m_Effect.m_AreaCategoryData.m_MaxTargets[effectState.m_SpecialIndex]);
                               int numTargets = m_AreaTargetList.Count;
                               if ( maxTargets > 0 && numTargets > maxTargets )
-                              {// case 1524. 0 means unlimited targets allowed
+                              {// 0 means unlimited targets allowed
                                    numTargets = maxTargets;
                               }
 

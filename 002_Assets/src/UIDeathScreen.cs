@@ -137,7 +137,7 @@ public class UIDeathScreen : TUUIBaseScene
                     }
                     else
                     {
-                        //WYR-42338: Changing default icon for environmental deaths.
+                        //Default icon for environmental deaths.
                         npc_portrait_name = "HUD_Icon_KillingBlow";
                     }
                 }

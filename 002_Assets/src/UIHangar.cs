@@ -274,7 +274,7 @@ public class UIHangar : TUUIBaseScene
 	{
 		ProgressionManagerClient progressionManager = null;
 
-        // if it's not null!  (see BZ2197)
+        // if it's not null!
         if (netUser != null)
         {
             progressionManager = netUser.GetComponent<ProgressionManagerClient>();            
