@@ -10,7 +10,7 @@ public class AstarGraphByGuid : System.Object {
 	/// <summary>
 	/// Parsed again on every call; a malformed string throws FormatException.
 	/// </summary>
-	private Ccbb ToGuid() {return Ccbb.Parse(guidString);} // could cache Guid, but OnBeforeSerialize is inconvenient and OnAfterDeserialize will run too often
+	private Pathfinding.Util.Guid ToGuid() {return Pathfinding.Util.Guid.Parse(guidString);} // could cache Guid, but OnBeforeSerialize is inconvenient and OnAfterDeserialize will run too often
 	public bool ToGraphIndex(out Int32 i, String reason, UnityEngine.Object context) {return ToGraphIndexImpl(out i, true, reason, context);}
 	public bool ToGraphIndexOptional(out Int32 i, UnityEngine.Object context) {return ToGraphIndexImpl(out i, false, null, context);}
 	private bool ToGraphIndexImpl(out Int32 i, Boolean required, String reason, UnityEngine.Object context) {
@@ -23,7 +23,7 @@ public class AstarGraphByGuid : System.Object {
 			if(required) Logger.Error(LibraryLog.ASTAR_EXTENSIONS, context, reason + " not set.");
 			return false;
 		}
-		Ccbb guid;
+		Pathfinding.Util.Guid guid;
 		try {
 			guid = ToGuid();
 		} catch (FormatException e) {
@@ -35,7 +35,7 @@ public class AstarGraphByGuid : System.Object {
 			return false;
 		}
 		for(int k = 0; k < AstarPath.active.graphs.Length; k++) {
-			Cdz graph = AstarPath.active.graphs[k];
+			NavGraph graph = AstarPath.active.graphs[k];
 			// Null slots in the graph array are skipped; the first graph with an equal id is used.
 			if(graph == null || graph.guid != guid) continue;
 			i = k;

@@ -21,7 +21,7 @@ public class AstarGraphByName : System.Object {
 			return false;
 		}
 		for(int k = 0; k < AstarPath.active.graphs.Length; k++) {
-			Cdz graph = AstarPath.active.graphs[k];
+			NavGraph graph = AstarPath.active.graphs[k];
 			if(graph == null || graph.name != graphName) continue;
 			// The first match is remembered and searching continues, so a name shared by two
 			// graphs is an error rather than a silent pick.

@@ -9,10 +9,10 @@ public enum OffMeshHandling
 	All = 2,
 }
 /// <summary>
-/// tris holds integers and verts holds Clx entries.
+/// tris holds integers and verts holds Int3 entries.
 /// </summary>
 public struct NavMeshData
 {
-	public Pathfinding.Clx[] verts;
+	public Pathfinding.Int3[] verts;
 	public int[] tris;
 }

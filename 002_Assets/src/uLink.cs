@@ -98,7 +98,7 @@ public enum Cbt
 	Clan,
 }
 
-public enum Cbz
+public enum PathState
 {
 	Created,
 	PathQueue,
@@ -152,7 +152,7 @@ public interface Ccx<TAttribute> where TAttribute : System.Attribute
 	TAttribute[] CoalesceAttributes(AttributedFieldCache<TAttribute>.Field[] fields);
 }
 
-public enum Ccz
+public enum PathCompleteState
 {
 	NotCalculated,
 	Error,
@@ -160,10 +160,10 @@ public enum Ccz
 	Partial,
 }
 
-public interface Cdab
+public interface IFunnelGraph
 {
-	void BuildFunnelCorridor(System.Collections.Generic.List<Pathfinding.Crx> path, int startIndex, int endIndex, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right, Cnlb portalCheck);
-	void AddPortal(Pathfinding.Crx fromNode, Pathfinding.Crx toNode, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right);
+	void BuildFunnelCorridor(System.Collections.Generic.List<Pathfinding.GraphNode> path, int startIndex, int endIndex, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right, Cnlb portalCheck);
+	void AddPortal(Pathfinding.GraphNode fromNode, Pathfinding.GraphNode toNode, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right);
 }
 
 public enum Cdcb
@@ -396,7 +396,7 @@ public enum Chl
 	Add,
 }
 
-public delegate void Chlb(Pathfinding.Csx path);
+public delegate void OnPathDelegate(Pathfinding.Path path);
 
 public static class Chm
 {
@@ -454,7 +454,7 @@ public enum Cil
 	Advanced,
 }
 
-public delegate UnityEngine.Vector3[] Cilb(Pathfinding.Csx path, UnityEngine.Vector3 position);
+public delegate UnityEngine.Vector3[] GetNextTargetDelegate(Pathfinding.Path path, UnityEngine.Vector3 position);
 
 public enum Cis
 {
@@ -500,7 +500,7 @@ public enum Cjl
 	BackgroundAndForeground = 2,
 }
 
-public delegate void Cjlb(Pathfinding.Crx node);
+public delegate void GraphNodeDelegate(Pathfinding.GraphNode node);
 
 public enum Cjn
 {
@@ -560,7 +560,7 @@ public enum Ckl
 	Low,
 }
 
-public delegate void Cklb(Pathfinding.Cdz item);
+public delegate void OnGraphDelegate(Pathfinding.NavGraph item);
 
 public enum Ckn
 {
@@ -615,7 +615,7 @@ public enum Cll
 	VeryHigh = 4,
 }
 
-public delegate void Cllb(AstarPath astarPath);
+public delegate void OnScanDelegate(AstarPath astarPath);
 
 public enum Clm
 {
@@ -1211,7 +1211,7 @@ public static class Cwu
 }
 
 
-public enum Cwy
+public enum Heuristic
 {
 	Manhattan,
 	DiagonalManhattan,
@@ -1274,7 +1274,7 @@ public enum Cxy
 	Tags,
 }
 
-public struct Cxz
+public struct VoxelContour
 {
 	/// <summary>
 	/// nverts gives how many entries of verts are in use; the array may be longer, so loops should

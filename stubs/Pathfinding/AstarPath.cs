@@ -9,7 +9,7 @@ public class AstarPath : MonoBehaviour
     /// <summary>The AstarPath of the loaded scene (the last one awoken).</summary>
     public static AstarPath active;
 
-    public Pathfinding.Cdz[] graphs = new Pathfinding.Cdz[0];
+    public Pathfinding.NavGraph[] graphs = new Pathfinding.NavGraph[0];
 
     private void Awake()
     {
@@ -28,37 +28,40 @@ public class AstarPath : MonoBehaviour
 namespace Pathfinding
 {
     /// <summary>A graph: its name and guid.</summary>
-    public class Cdz
+    public class NavGraph
     {
         public string name;
-        public Ccbb guid;
+        public Util.Guid guid;
     }
+}
 
+namespace Pathfinding.Util
+{
     /// <summary>A graph's guid, parsed from its text form.</summary>
-    public struct Ccbb : IEquatable<Ccbb>
+    public struct Guid : IEquatable<Guid>
     {
-        private readonly Guid value;
+        private readonly System.Guid value;
 
-        public Ccbb(Guid value)
+        public Guid(System.Guid value)
         {
             this.value = value;
         }
 
         /// <summary>Throws FormatException for text that is not a guid.</summary>
-        public static Ccbb Parse(string text)
+        public static Guid Parse(string text)
         {
-            return new Ccbb(Guid.Parse(text));
+            return new Guid(System.Guid.Parse(text));
         }
 
-        public bool Equals(Ccbb other) { return value == other.value; }
+        public bool Equals(Guid other) { return value == other.value; }
 
-        public override bool Equals(object obj) { return obj is Ccbb && Equals((Ccbb)obj); }
+        public override bool Equals(object obj) { return obj is Guid && Equals((Guid)obj); }
 
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public static bool operator ==(Ccbb a, Ccbb b) { return a.value == b.value; }
+        public static bool operator ==(Guid a, Guid b) { return a.value == b.value; }
 
-        public static bool operator !=(Ccbb a, Ccbb b) { return a.value != b.value; }
+        public static bool operator !=(Guid a, Guid b) { return a.value != b.value; }
 
         public override string ToString() { return value.ToString(); }
     }

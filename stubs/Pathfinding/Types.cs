@@ -18,15 +18,6 @@ namespace Pathfinding
 
     public struct Int3 { }
 
-    /// <summary>A navmesh vertex (MovementMath's verts).</summary>
-    public struct Clx { }
-
-    /// <summary>A node of a funnel corridor.</summary>
-    public class Crx { }
-
-    /// <summary>A path handed to the path callbacks.</summary>
-    public class Csx { }
-
     /// <summary>A graph given to a portal check.</summary>
     public class Cmz { }
 
