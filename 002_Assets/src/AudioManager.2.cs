@@ -148,10 +148,10 @@ public class AudioManager : RegistrySingleton<AudioManager>
                 case "on":
                     // Music on and off works only through the mixer preset, so the track state and
                     // any suspended tracks are left unchanged.
-                    AudioManager.PostEvent("DynamicMixer", Cocb.RemovePreset, "Mixer_NoMusic");
+                    AudioManager.PostEvent("DynamicMixer", ActionType.RemovePreset, "Mixer_NoMusic");
                     return "Turning music on...";
                 case "off":
-                    AudioManager.PostEvent("DynamicMixer", Cocb.AddPreset, "Mixer_NoMusic");
+                    AudioManager.PostEvent("DynamicMixer", ActionType.AddPreset, "Mixer_NoMusic");
                     return "Turning music off...";
                 default:
                     throw new ArgumentException();
@@ -189,25 +189,25 @@ public class AudioManager : RegistrySingleton<AudioManager>
     }
 
     // Standard play sound API, accepts an event name, a parent GameObject and optional initialisation parameters.
-    public static bool PostEvent(string eventName, GameObject gameObject = null, Cscb initParams = null)
+    public static bool PostEvent(string eventName, GameObject gameObject = null, InitialiseParameters initParams = null)
     {
         return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, gameObject), gameObject, initParams);
     }
 
     // Standard play sound API, accepts an event name, an event action and a parent GameObject.
-    public static bool PostEvent(string eventName, Cocb callback, GameObject gameObject = null)
+    public static bool PostEvent(string eventName, ActionType callback, GameObject gameObject = null)
     {
         return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, gameObject), callback, gameObject);
     }
 
     // Standard play sound API, accepts an event name, an event action and a parameter object.
-    public static bool PostEvent(string eventName, Cocb callback, object param)
+    public static bool PostEvent(string eventName, ActionType callback, object param)
     {
         return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, null), callback, param);
     }
 
     // Standard play sound API, accepts an event name, an event action, a parameter object, a parent GameObject, optional initialisation parameters and a bool if the sound should be Defered.
-    public static bool PostEvent(string eventName, Cocb callback, object param, GameObject gameObject, Cscb initParams = null, bool defer = false)
+    public static bool PostEvent(string eventName, ActionType callback, object param, GameObject gameObject, InitialiseParameters initParams = null, bool defer = false)
     {
         return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, gameObject), callback, param, gameObject, initParams, defer);
     }
@@ -276,7 +276,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
     }
 
     // tries to play any one of possibleEventNames, or nothing if none exist
-    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, GameObject gameObject = null, Cscb initParams = null)
+    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, GameObject gameObject = null, InitialiseParameters initParams = null)
     {
         // FirstExisting returns an empty string when no candidate exists, and that empty name is
         // then passed on to PostEvent.
@@ -286,7 +286,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
     }
 
     // tries to play any one of possibleEventNames, or nothing if none exist
-    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, Cocb callback, GameObject gameObject = null)
+    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, ActionType callback, GameObject gameObject = null)
     {
         return CheckLoaded() && eventManager.PostEvent(
             FirstExisting(owner, gameObject, eventNameStart, possibleEventNames, errorMsgSuffix),
@@ -294,7 +294,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
     }
 
     // tries to play any one of possibleEventNames, or nothing if none exist
-    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, Cocb callback, object param)
+    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, ActionType callback, object param)
     {
         return CheckLoaded() && eventManager.PostEvent(
             FirstExisting(owner, null, eventNameStart, possibleEventNames, errorMsgSuffix),
@@ -302,7 +302,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
     }
 
     // tries to play any one of possibleEventNames, or nothing if none exist
-    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, Cocb callback, object param, GameObject gameObject, Cscb initParams = null, bool defer = false)
+    public static bool PostEvent(UnityEngine.Object owner, string eventNameStart, string[] possibleEventNames, string errorMsgSuffix, ActionType callback, object param, GameObject gameObject, InitialiseParameters initParams = null, bool defer = false)
     {
         return CheckLoaded() && eventManager.PostEvent(
             FirstExisting(owner, gameObject, eventNameStart, possibleEventNames, errorMsgSuffix),
@@ -335,25 +335,25 @@ public class AudioManager : RegistrySingleton<AudioManager>
     }
 
     // tries to play event "eventName", otherwise plays any one of possibleReplacements if exist, otherwise plays nothing, eventName is added between eventNameStart and eventMameEnd
-    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, GameObject gameObject = null, Cscb initParams = null)
+    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, GameObject gameObject = null, InitialiseParameters initParams = null)
     {
         return CheckLoaded() && eventManager.PostEvent(FirstExisting(owner, gameObject, eventName, eventNameStart, possibleReplacements, eventNameEnd), gameObject, initParams);
     }
 
     // tries to play event "eventName", otherwise plays any one of possibleReplacements if exist, otherwise plays nothing, eventName is added between eventNameStart and eventMameEnd
-    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, Cocb callback, GameObject gameObject = null)
+    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, ActionType callback, GameObject gameObject = null)
     {
         return CheckLoaded() && eventManager.PostEvent(FirstExisting(owner, gameObject, eventName, eventNameStart, possibleReplacements, eventNameEnd), callback, gameObject);
     }
 
     // tries to play event "eventName", otherwise plays any one of possibleReplacements if exist, otherwise plays nothing, eventName is added between eventNameStart and eventMameEnd
-    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, Cocb callback, object param)
+    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, ActionType callback, object param)
     {
         return CheckLoaded() && eventManager.PostEvent(FirstExisting(owner, null, eventName, eventNameStart, possibleReplacements, eventNameEnd), callback, param);
     }
 
     // tries to play event "eventName", otherwise plays any one of possibleReplacements if exist, otherwise plays nothing, eventName is added between eventNameStart and eventMameEnd
-    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, Cocb callback, object param, GameObject gameObject, Cscb initParams = null, bool defer = false)
+    public static bool PostEvent(UnityEngine.Object owner, string eventName, string eventNameStart, string[] possibleReplacements, string eventNameEnd, ActionType callback, object param, GameObject gameObject, InitialiseParameters initParams = null, bool defer = false)
     {
         return CheckLoaded() && eventManager.PostEvent(FirstExisting(owner, gameObject, eventName, eventNameStart, possibleReplacements, eventNameEnd), callback, param, gameObject, initParams, defer);
     }
@@ -866,13 +866,13 @@ public class AudioManager : RegistrySingleton<AudioManager>
         return Fabric.EventManager.Instance.IsEventActive(eventName, gameObject);
     }
 
-    public static Cscb InitParams_ImportantToPlayer
+    public static InitialiseParameters InitParams_ImportantToPlayer
     {
         get
         {
             // A new object is built on every read, so callers can change it without affecting one
             // another.
-            Cscb initParams = new Cscb();
+            InitialiseParameters initParams = new InitialiseParameters();
             initParams._importantToPlayer.Value = true;
             return initParams;
         }

@@ -25,7 +25,7 @@ public class ComponentInstance {
 
   public bool bypassVolumeMetering = false;
 
-  public Cscb _initialiseParameters = null;
+  public InitialiseParameters _initialiseParameters = null;
 
   public PlayerMixAudioComponent _playerMixModifiers = null;
 

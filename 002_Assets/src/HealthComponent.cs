@@ -717,7 +717,7 @@ public class HealthComponent : uLink.MonoBehaviour
                         }
                         if (!this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio.IsNullOrWhiteSpace())
                         {
-                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, base.gameObject, default(Fabric.Cscb));
+                            AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_Audio, base.gameObject, default(Fabric.InitialiseParameters));
                         }
                         // DSP audio and parameter events affect the listener's mix, so they are
                         // posted only for the locally owned unit.
@@ -731,7 +731,7 @@ public class HealthComponent : uLink.MonoBehaviour
                             {
                                 for (int j = 0; j < this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent.Length; j++)
                                 {
-                                    AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_EventName, Fabric.ActionType.SetDSPParameter, this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_DSPParameterData, base.gameObject, default(Fabric.Cscb), false);
+                                    AudioManager.PostEvent(this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_EventName, Fabric.ActionType.SetDSPParameter, this.m_HealthFX[this.m_CurrentHealthFXIndex].m_DSPEvent[j].m_DSPParameterData, base.gameObject, default(Fabric.InitialiseParameters), false);
                                 }
                             }
                         }
@@ -781,7 +781,7 @@ public class HealthComponent : uLink.MonoBehaviour
                 VisualEffect.Play(this.m_ShieldDepletedVFX, base.gameObject, null, 0u, 1f, null);
                 if (!this.m_ShieldDepletedAudio.IsNullOrWhiteSpace())
                 {
-                    AudioManager.PostEvent(this.m_ShieldDepletedAudio, base.gameObject, default(Fabric.Cscb));
+                    AudioManager.PostEvent(this.m_ShieldDepletedAudio, base.gameObject, default(Fabric.InitialiseParameters));
                 }
             }
             if (this.m_IsLocalClient)

@@ -64,13 +64,13 @@ public class InCombatComponent : uLink.MonoBehaviour
 						switch (num)
 						{
 						case 0:
-							AudioManager.PostEvent("Music/Combat/In_Combat_var1", Cocb.PlaySound, null);
+							AudioManager.PostEvent("Music/Combat/In_Combat_var1", ActionType.PlaySound, null);
 							break;
 						case 1:
-							AudioManager.PostEvent("Music/Combat/In_Combat_var2", Cocb.PlaySound, null);
+							AudioManager.PostEvent("Music/Combat/In_Combat_var2", ActionType.PlaySound, null);
 							break;
 						case 2:
-							AudioManager.PostEvent("Music/Combat/In_Combat_var3", Cocb.PlaySound, null);
+							AudioManager.PostEvent("Music/Combat/In_Combat_var3", ActionType.PlaySound, null);
 							break;
 						}
 					}
@@ -78,9 +78,9 @@ public class InCombatComponent : uLink.MonoBehaviour
 					{
 						// All three out-of-combat cues are posted, since any of the three
 						// in-combat variants may be playing.
-						AudioManager.PostEvent("Music/Combat/Out_of_combat_var1", Cocb.PlaySound, null);
-						AudioManager.PostEvent("Music/Combat/Out_of_combat_var2", Cocb.PlaySound, null);
-						AudioManager.PostEvent("Music/Combat/Out_of_combat_var3", Cocb.PlaySound, null);
+						AudioManager.PostEvent("Music/Combat/Out_of_combat_var1", ActionType.PlaySound, null);
+						AudioManager.PostEvent("Music/Combat/Out_of_combat_var2", ActionType.PlaySound, null);
+						AudioManager.PostEvent("Music/Combat/Out_of_combat_var3", ActionType.PlaySound, null);
 					}
 				}
 				if (this.m_InCombat)

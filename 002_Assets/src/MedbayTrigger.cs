@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using AudioEventField = Cul;
 using StringChecks = StringExtensions;
-using AudioEventArgs = Fabric.Cscb;
+using AudioEventArgs = Fabric.InitialiseParameters;
 using AudioEventAction = Fabric.ActionType;
 using TextArguments = LocalizedString;
 

@@ -37,7 +37,7 @@ public class MeteorComponent : uLink.MonoBehaviour
                 inAirObject = (GameObject)( Object.Instantiate( inAirPrefab, transform.position, transform.rotation ) );
                 inAirObject.transform.parent = transform;
             }
-            AudioManager.PostEvent( launchAudio, Cocb.PlaySound, gameObject );
+            AudioManager.PostEvent( launchAudio, ActionType.PlaySound, gameObject );
         }
 
     }
@@ -48,7 +48,7 @@ public class MeteorComponent : uLink.MonoBehaviour
             VisualEffect.Play( impactEffectPrefab, gameObject );
         }
         // Stops the looping launch sound before the impact sound plays.
-        AudioManager.PostEvent( launchAudio, Cocb.StopSound, gameObject );
+        AudioManager.PostEvent( launchAudio, ActionType.StopSound, gameObject );
         AudioManager.PostEvent( impactAudio, gameObject, null );
     }
 

@@ -465,14 +465,14 @@ public class TUUIPublicMission : MonoBehaviour
                 case TUUIPublicMission.PublicMissionState.INCOMMING:
                     MissionIncomingPosTween.Play(false);
 
-                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", ActionType.PlaySound, null);
 
                     oldObj = MissionIncommingObj;
                     break;
                 case TUUIPublicMission.PublicMissionState.IN_PROGRESS:
                     MissionProgressPosTween.Play(false);
 
-                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", ActionType.PlaySound, null);
                     oldObj = MissionProgressObj;
 
                     Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.ScoreLogActive", false);
@@ -482,7 +482,7 @@ public class TUUIPublicMission : MonoBehaviour
                     break;
                 case TUUIPublicMission.PublicMissionState.COMPLETE:
                     MissionCompletePosTween.Play(false);
-                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", ActionType.PlaySound, null);
                     oldObj = MissionCompleteObj;
                     break;
             }
@@ -499,7 +499,7 @@ public class TUUIPublicMission : MonoBehaviour
                     MissionIncomingPosTween.Play(true);
                     MissionIncommingObj.SetActive(true);
 
-                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Appear", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Appear", ActionType.PlaySound, null);
 
                     break;
                 case PublicMissionState.IN_PROGRESS:
@@ -512,7 +512,7 @@ public class TUUIPublicMission : MonoBehaviour
                     MissionProgressPosTween.Play(true);
                     MissionProgressObj.SetActive(true);
 
-                    AudioManager.PostEvent("GUI/PublicMissions/Start", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/Start", ActionType.PlaySound, null);
 
                     Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.ScoreLogActive", true);
                     break;
@@ -520,7 +520,7 @@ public class TUUIPublicMission : MonoBehaviour
                     MissionCompletePosTween.Play(true);
                     MissionCompleteObj.SetActive(true);
 
-                    AudioManager.PostEvent("GUI/PublicMissions/Complete", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/Complete", ActionType.PlaySound, null);
 
                     break;
             }
@@ -655,12 +655,12 @@ public class TUUIPublicMission : MonoBehaviour
             {
                 if ((int)m_IncommingTimer != m_IncomingCounter && (int)m_IncommingTimer != 0)
                 {
-                    AudioManager.PostEvent("GUI/PublicMissions/TimerTick", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/TimerTick", ActionType.PlaySound, null);
                     m_IncomingCounter = (int)m_IncommingTimer;
                 }
                 else if ((int)m_IncommingTimer != m_IncomingCounter && (int)m_IncommingTimer == 0)
                 {
-                    AudioManager.PostEvent("GUI/PublicMissions/TimerTickLast", Cocb.PlaySound, null);
+                    AudioManager.PostEvent("GUI/PublicMissions/TimerTickLast", ActionType.PlaySound, null);
                     m_IncomingCounter = (int)m_IncommingTimer;
                 }
                 

@@ -301,7 +301,7 @@ public class Timeline : MonoBehaviour
 
             if (a_cd.audioOneshot)
             {
-                Cscb audioInitParms = null;
+                InitialiseParameters audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -312,7 +312,7 @@ public class Timeline : MonoBehaviour
 
             if (a_cd.audioStart)
             {
-                Cscb audioInitParms = null;
+                InitialiseParameters audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -347,7 +347,7 @@ public class Timeline : MonoBehaviour
             }
             if (a_cd.audioStartOnce && !previouslyPlayedAudio.Contains(a_cd.audioEventName))
             {
-                Cscb audioInitParms = null;
+                InitialiseParameters audioInitParms = null;
                 if (source != null && PlayerUtility.IsLocalPlayer(source))
                 {
                     audioInitParms = AudioManager.InitParams_ImportantToPlayer;
@@ -497,7 +497,7 @@ public class Timeline : MonoBehaviour
     }
 
     private static TimelineAudioInstance PlaySound(string label, string rawEventName, string eventNameWithTagsReplaced, GameObject gameObjectForAudio,
-        Cscb initParams)
+        InitialiseParameters initParams)
     {
         AudioManager.PostEvent(eventNameWithTagsReplaced, ActionType.PlaySound, null, gameObjectForAudio, initParams);
 

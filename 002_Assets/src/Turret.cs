@@ -191,7 +191,7 @@ public class Turret : uLink.MonoBehaviour
         if (!firingSoundEffectStarted && !m_firingSoundEffect.IsNullOrWhiteSpace())
         {
             firingSoundEffectStarted = true;
-            AudioManager.PostEvent(m_firingSoundEffect, Cocb.PlaySound, this.gameObject);
+            AudioManager.PostEvent(m_firingSoundEffect, ActionType.PlaySound, this.gameObject);
         }
 
         BroadcastMessage("PlayAnimation", SendMessageOptions.DontRequireReceiver);
@@ -283,14 +283,14 @@ public class Turret : uLink.MonoBehaviour
 				{
                     if (!m_activatingSoundEffect.IsNullOrWhiteSpace())
                     {
-                        AudioManager.PostEvent(m_activatingSoundEffect, Cocb.PlaySound, this.gameObject);
+                        AudioManager.PostEvent(m_activatingSoundEffect, ActionType.PlaySound, this.gameObject);
                     }
                 }
                 else
                 {
                     if (!m_deactivatingSoundEffect.IsNullOrWhiteSpace())
                     {
-                        AudioManager.PostEvent(m_deactivatingSoundEffect, Cocb.PlaySound, this.gameObject);
+                        AudioManager.PostEvent(m_deactivatingSoundEffect, ActionType.PlaySound, this.gameObject);
                     }
                 }
             }
@@ -305,7 +305,7 @@ public class Turret : uLink.MonoBehaviour
             return;
         }
         firingSoundEffectStarted = true;
-        AudioManager.PostEvent(m_firingSoundEffect, Cocb.PlaySound, this.gameObject);
+        AudioManager.PostEvent(m_firingSoundEffect, ActionType.PlaySound, this.gameObject);
     }
 
     void StopFiringSoundEffect()
@@ -315,7 +315,7 @@ public class Turret : uLink.MonoBehaviour
             return;
         }
         firingSoundEffectStarted = false;
-        AudioManager.PostEvent(m_firingSoundEffect, Cocb.StopSound, this.gameObject);
+        AudioManager.PostEvent(m_firingSoundEffect, ActionType.StopSound, this.gameObject);
     }
 
     void _OnDestroy()

@@ -15,11 +15,11 @@ namespace Fabric
         public object _parameter;
         public GameObject parentGameObject;
         public bool requireParentGameObjectMatch;
-        public Cscb _initialiseParameters;
+        public InitialiseParameters _initialiseParameters;
     }
 
     /// <summary>Options a play is started with.</summary>
-    public class Cscb
+    public class InitialiseParameters
     {
         public class Parameter<T>
         {
@@ -149,7 +149,7 @@ namespace Fabric
 
         public bool PostEvent(string eventName) => PostEvent(eventName, ActionType.PlaySound);
 
-        public bool PostEvent(string eventName, GameObject parentGameObject, Cscb initParams = null)
+        public bool PostEvent(string eventName, GameObject parentGameObject, InitialiseParameters initParams = null)
         {
             return PostEvent(eventName, ActionType.PlaySound, null, parentGameObject, initParams);
         }
@@ -164,7 +164,7 @@ namespace Fabric
             return PostEvent(eventName, action, parameter, null);
         }
 
-        public bool PostEvent(string eventName, ActionType action, object parameter, GameObject parentGameObject, Cscb initParams = null, bool defer = false)
+        public bool PostEvent(string eventName, ActionType action, object parameter, GameObject parentGameObject, InitialiseParameters initParams = null, bool defer = false)
         {
             return PostEvent(new Event
             {

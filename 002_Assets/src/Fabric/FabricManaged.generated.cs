@@ -1,7 +1,6 @@
 global using EffectType = Fabric.ObjectType;
 global using MixerParameter = Fabric.ActionType;
 global using PlayOptions = Fabric.ActionType;
-global using Cocb = Fabric.ActionType;
 using Fabric.TimelineComponent;
 
 namespace Fabric
