@@ -661,7 +661,7 @@ public sealed class SafeGameObject
     /// <returns>The component.</returns>
     public T AddMissingComponent<T>() where T : Component
     {
-        return Csk.AddMissingComponent<T>(obj);
+        return NGUITools.AddMissingComponent<T>(obj);
     }
 
     public static explicit operator SafeGameObject(GameObject go)

@@ -1,8 +1,6 @@
 // Global aliases whose target is a stand-in in stubs/: names the files use for a class declared under another
 // name. An alias whose target is declared in the game's files sits at the top of the file that declares it.
 // NGUI's helpers under the names some files call them (their members are NGUITools', NGUIMath's and NGUIText's).
-global using Csk = NGUITools;
-global using Cqk = NGUIMath;
 global using UtilsNGUI = NGUIMath;
 global using UIUtil = NGUIText;
 global using GuiTools = NGUITools;

@@ -51,7 +51,7 @@ public class TUUIDirectionalHitmarks : MonoBehaviour
                     hitMarkObj = smallHitmarkInstancePrefab;
 	            }
 
-                instanceTotest = Csk.AddChild(this.gameObject, hitMarkObj);
+                instanceTotest = NGUITools.AddChild(this.gameObject, hitMarkObj);
 
                 TUUIDirectionalHitmarkInstance hitInstance = instanceTotest.GetComponentInChildren<TUUIDirectionalHitmarkInstance>();
 

@@ -39,7 +39,7 @@ public class TUUIDragAndDropWidget : DragDropItem
             localPosition.z = 0f;
             mTrans.localPosition = localPosition;
             mTrans.localScale = dragPrefab.transform.localScale;
-            Csk.MarkParentAsChanged(dragPrefab);
+            NGUITools.MarkParentAsChanged(dragPrefab);
             // The first drag event only creates the copy; following events move it.
             return;
         }

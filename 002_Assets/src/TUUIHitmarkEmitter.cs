@@ -338,7 +338,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
 
     TUUIHitmark InstantiateHitmarkFromPrefab(GameObject prefab)
     {
-        GameObject hitmarkObj = Csk.AddChild(gameObject, prefab);
+        GameObject hitmarkObj = NGUITools.AddChild(gameObject, prefab);
         TUUIHitmark hitmark = hitmarkObj.GetComponent<TUUIHitmark>();
         hitmarksAdded.Add(hitmark);
         hitmark.hitmarkEmitter = this;
@@ -419,7 +419,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
             return;
         }
 
-        GameObject hitmarkObj = Csk.AddChild(gameObject, hitmarkCriticalPrefab);
+        GameObject hitmarkObj = NGUITools.AddChild(gameObject, hitmarkCriticalPrefab);
         TUUIHitmarkCritical hitmark = hitmarkObj.GetComponent<TUUIHitmarkCritical>();
 
         // Crits land at x 75..174 and y 80..99 in local units, at least 200 from the previous crit
@@ -723,7 +723,7 @@ public class TUUIHitmarkEmitter : MonoBehaviour
     void Start()
     {
         // negativeStatusComponent only exists after Start. CustomReceived and Update depend on it.
-        hitmark = Csk.AddChild(gameObject, hitmarkStatusPrefab);
+        hitmark = NGUITools.AddChild(gameObject, hitmarkStatusPrefab);
         negativeStatusComponent = hitmark.GetComponent<TUUIHitmarkNegativeStatus>();
 
         // Either controller may be missing. UpdateHitmarkHeight tests each one before use.

@@ -27,7 +27,7 @@ public class TUUILaboratoryQueueItem : MonoBehaviour
         // Waits one frame so the row is already parented under its panel before anchors are taken;
         // anchoring earlier could pick the wrong panel or none.
         yield return new WaitForEndOfFrame();
-        UIPanel panel = Csk.FindInParents<UIPanel>(base.gameObject);
+        UIPanel panel = NGUITools.FindInParents<UIPanel>(base.gameObject);
         UIWidget widget = GetComponent<UIWidget>();
         // Anchors are computed only on enable, so the ResetAnchors/UpdateAnchors calls below are
         // what apply the new targets right away.

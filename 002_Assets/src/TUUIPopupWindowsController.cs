@@ -55,7 +55,7 @@ public class TUUIPopupWindowsController : MonoBehaviour
 			{
 				// Each panel is activated and then faded out, so every panel starts hidden but its
 				// tweens are ready to play.
-				Csk.SetActive(current, true);
+				NGUITools.SetActive(current, true);
 				this.PlayTween(current, 1, false);
 			}
 			// Resets both button graphics to their first frame in the unselected state.
@@ -226,7 +226,7 @@ public class TUUIPopupWindowsController : MonoBehaviour
 	{
 		if (this.buttonsToPanels[idx] != null)
 		{
-			Csk.SetActive(this.buttonsToPanels[idx].popupToggleButton, active);
+			NGUITools.SetActive(this.buttonsToPanels[idx].popupToggleButton, active);
 			this.buttonsToPanels[idx].popupToggleButton.GetComponent<TUUIButtonScale>().selected = active;
 			if (reset)
 			{
@@ -245,7 +245,7 @@ public class TUUIPopupWindowsController : MonoBehaviour
 
 	public void OpenCloseButtonAndPanel(GameObject button, bool active)
 	{
-		Csk.SetActive(button, active);
+		NGUITools.SetActive(button, active);
 		button.GetComponent<TUUIButtonScale>().selected = active;
 		this.OnButtonClicked(button);
 	}

@@ -294,7 +294,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 			robotYPos = ownHitMarkYPos;
 			vehicleYPos = vehicleOwnHitmarkYPos;
 		}
-		instantiatedHitmarks = Csk.AddChild(longDistanceIgnoreCloakContainer, hitmarksPrefab);
+		instantiatedHitmarks = NGUITools.AddChild(longDistanceIgnoreCloakContainer, hitmarksPrefab);
 		instantiatedHitmarksComponent = instantiatedHitmarks.GetComponent<TUUIHitmarkEmitter>();
 		instantiatedHitmarksComponent.RobotHitmarkYPos = robotYPos;
 		instantiatedHitmarksComponent.VehicleHitmarkYPos = vehicleYPos;
@@ -318,17 +318,17 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 				{
 					if (playerControl && !playerControl.IsInInnerBase())
 					{
-						instantiatedHealthShieldBar = Csk.AddChild(distanceElementsContainer, healthShieldBarPrefab);
+						instantiatedHealthShieldBar = NGUITools.AddChild(distanceElementsContainer, healthShieldBarPrefab);
 					}
 				}
 				else
 				{
-					instantiatedHealthShieldBar = Csk.AddChild(losElementsContainer, healthShieldBarPrefab);
+					instantiatedHealthShieldBar = NGUITools.AddChild(losElementsContainer, healthShieldBarPrefab);
 				}
 			}
 			else
 			{
-				instantiatedHealthShieldBar = Csk.AddChild(targetElementsContainer, healthShieldBarPrefab);
+				instantiatedHealthShieldBar = NGUITools.AddChild(targetElementsContainer, healthShieldBarPrefab);
 			}
 			if (instantiatedHealthShieldBar)
 			{
@@ -343,7 +343,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 
 	private void InstantiateHealthBar()
 	{
-		instantiatedHealthBar = Csk.AddChild(targetElementsContainer, healthBarPrefab);
+		instantiatedHealthBar = NGUITools.AddChild(targetElementsContainer, healthBarPrefab);
 		instantiatedHealthBarComponent = instantiatedHealthBar.GetComponent<TUUIEnemyHealthBar>();
 		instantiatedHealthBarComponent.gameObject.transform.localPosition = new Vector3(0f, healthShieldBarYPos, 40f);
 		instantiatedHealthBarComponent.targetHealthComponent = proxyHUDComponent.healthComponent;
@@ -365,12 +365,12 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		if (proxyFaction != Cf.GetFactionClient(null))
 		{
 			distanceElementsContainer.SetActive(true);
-			instantiatedNameplate = Csk.AddChild(losElementsContainer, nameplatePrefab);
+			instantiatedNameplate = NGUITools.AddChild(losElementsContainer, nameplatePrefab);
 		}
 		else
 		{
 			longDistanceElementsContainer.SetActive(true);
-			instantiatedNameplate = Csk.AddChild(longDistanceElementsContainer, nameplatePrefab);
+			instantiatedNameplate = NGUITools.AddChild(longDistanceElementsContainer, nameplatePrefab);
 		}
 		instantiatedNameplateComponent = instantiatedNameplate.GetComponent<TUUIPlayerNameplate>();
 		instantiatedNameplateComponent.gameObject.transform.localPosition = new Vector2(0f, namePlateYPos);
@@ -389,7 +389,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 			proxyHUDComponent.GetComponents();
 		}
 		distanceElementsContainer.SetActive(true);
-		instantiatedNameplate = Csk.AddChild(distanceElementsContainer, nameplatePrefab);
+		instantiatedNameplate = NGUITools.AddChild(distanceElementsContainer, nameplatePrefab);
 		instantiatedNameplateComponent = instantiatedNameplate.GetComponent<TUUIPlayerNameplate>();
 		instantiatedNameplateComponent.gameObject.transform.localPosition = new Vector2(0f, namePlateYPos);
 		NPCDisplayName npcDisplayNameProvider = proxyHUDComponent.npcDisplayNameProvider;
@@ -426,12 +426,12 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 			if (advancedNameplateOverideDistance > 0f)
 			{
 				dynamicElementsContainer.SetActive(true);
-				instantiatedAdvancedNPCNameplate = Csk.AddChild(dynamicElementsContainer, advancedNPCNameplatePrefab);
+				instantiatedAdvancedNPCNameplate = NGUITools.AddChild(dynamicElementsContainer, advancedNPCNameplatePrefab);
 			}
 			else
 			{
 				distanceElementsContainer.SetActive(true);
-				instantiatedAdvancedNPCNameplate = Csk.AddChild(distanceElementsContainer, advancedNPCNameplatePrefab);
+				instantiatedAdvancedNPCNameplate = NGUITools.AddChild(distanceElementsContainer, advancedNPCNameplatePrefab);
 			}
 			instantiatedAdvancedNPCNameplateComponent = instantiatedAdvancedNPCNameplate.GetComponent<TUUIAdvancedNPCNameplate>();
 			instantiatedAdvancedNPCNameplateComponent.gameObject.transform.localPosition = new Vector2(0f, 0f);
@@ -456,7 +456,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		instantiatedNeedHealIndicator = Csk.AddChild(longDistanceElementsContainer, needHealIndicatorPrefab);
+		instantiatedNeedHealIndicator = NGUITools.AddChild(longDistanceElementsContainer, needHealIndicatorPrefab);
 		instantiatedNeedHealIndicatorComponent = instantiatedNeedHealIndicator.GetComponent<TUUINeedHealIndicator>();
 		instantiatedNeedHealIndicatorComponent.gameObject.transform.localPosition = new Vector2(0f, needHealYPos);
 		instantiatedNeedHealIndicatorComponent.proxyHUDInstance = this;
@@ -469,7 +469,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		instantiatedTargetThreatLevel = Csk.AddChild(losElementsContainer, targetThreatPrefab);
+		instantiatedTargetThreatLevel = NGUITools.AddChild(losElementsContainer, targetThreatPrefab);
 		instantiatedTargetThreatLevel.gameObject.transform.localPosition = new Vector3(0f, healthShieldBarYPos, 40f);
 		instantiatedTargetThreatLevelComponent = instantiatedTargetThreatLevel.GetComponent<TUUITargetThreatLevel>();
 		instantiatedTargetThreatLevelComponent.playerControlClient = proxyHUDComponent.GetComponent<PlayerControlProxy>();
@@ -478,7 +478,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 
 	private void InstantiateExpNotification()
 	{
-		instantiatedExpNotification = Csk.AddChild(longDistanceElementsContainer, ExpNotificationPrefab);
+		instantiatedExpNotification = NGUITools.AddChild(longDistanceElementsContainer, ExpNotificationPrefab);
 		instantiatedExpNotification.gameObject.transform.localPosition = new Vector2(expNotificationXPos, expNotificationYPos);
 		InstantiatedExpNotificationComponent = instantiatedExpNotification.GetComponent<TUUIExpNotifiction>();
 	}
@@ -490,7 +490,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		instantiatedDeathMarker = Csk.AddChild(longDistanceElementsContainer, deathMarkerPrefab);
+		instantiatedDeathMarker = NGUITools.AddChild(longDistanceElementsContainer, deathMarkerPrefab);
 		instantiatedDeathMarker.gameObject.transform.localPosition = new Vector2(deathMarkerXPos, deathMarkerYPos);
 		InstantiatedDeathMarkerComponent = instantiatedDeathMarker.GetComponent<TUUIDeathMarker>();
 		InstantiatedDeathMarkerComponent.proxyHUDInstance = this;
@@ -503,7 +503,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		instantiatedGroupLeaderTargetMarking = Csk.AddChild(losElementsContainer, groupLeaderTargetMarkingPrefab);
+		instantiatedGroupLeaderTargetMarking = NGUITools.AddChild(losElementsContainer, groupLeaderTargetMarkingPrefab);
 		instantiatedGroupLeaderTargetMarking.gameObject.transform.localPosition = new Vector2(groupLeaderTargetMarkerXPos, groupLeaderTargerMarkerYpos);
 		InstantiatedGroupLeaderTargetMarkingComponent = instantiatedGroupLeaderTargetMarking.GetComponent<TUUIGroupLeaderTargetMarking>();
 		InstantiatedGroupLeaderTargetMarkingComponent.proxyHUDInstance = this;
@@ -511,7 +511,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 
 	private void InstantiateLootCollectedNotification()
 	{
-		instantiatedLootCollectedNotification = Csk.AddChild(longDistanceElementsContainer, lootCollectedNotificationPrefab);
+		instantiatedLootCollectedNotification = NGUITools.AddChild(longDistanceElementsContainer, lootCollectedNotificationPrefab);
 		// Loot notifications reuse the group leader marker's position fields.
 		instantiatedLootCollectedNotification.gameObject.transform.localPosition = new Vector2(groupLeaderTargetMarkerXPos, groupLeaderTargerMarkerYpos);
 		instantiatedLootCollectedNotificationComponent = instantiatedLootCollectedNotification.GetComponent<TUUILootCollectNotification>();
@@ -519,7 +519,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 
 	private void InstantiateBuildNotification()
 	{
-		instantiatedBuildNotification = Csk.AddChild(losElementsContainer, buildNotificationPrefab);
+		instantiatedBuildNotification = NGUITools.AddChild(losElementsContainer, buildNotificationPrefab);
 		instantiatedBuildNotification.gameObject.transform.localPosition = new Vector2(0f, buildNotificationYPos);
 		instantiatedBuildNotificationComponent = instantiatedBuildNotification.GetComponent<UILabel>();
 		instantiatedBuildNotificationComponent.fontSize = 40;

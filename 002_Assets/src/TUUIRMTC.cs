@@ -26,7 +26,7 @@ public class TUUIRMTC : MonoBehaviour
 		if (value > 0)
 		{
 			GameObject markObject;
-			markObject = Csk.AddChild(marksPanelObject, addRMTCMarkPrefab);
+			markObject = NGUITools.AddChild(marksPanelObject, addRMTCMarkPrefab);
 			UILabel markLabel =  markObject.GetComponent<UILabel>();
 			TweenPosition tweenPos =  markObject.GetComponent<TweenPosition>();
 			
@@ -36,7 +36,7 @@ public class TUUIRMTC : MonoBehaviour
 		else if (value < 0)
 		{
 			GameObject markObject;
-			markObject = Csk.AddChild(marksPanelObject, removeRMTCMarkPrefab);
+			markObject = NGUITools.AddChild(marksPanelObject, removeRMTCMarkPrefab);
 			UILabel markLabel =  markObject.GetComponent<UILabel>();
 			TweenPosition tweenPos =  markObject.GetComponent<TweenPosition>();
 			

@@ -97,7 +97,7 @@ public class TUUIScene : MonoBehaviour
 				}
 			}
 			base.gameObject.SetActive(false);
-			UIRoot uIRoot = Csk.FindInParents<UIRoot>(base.gameObject);
+			UIRoot uIRoot = NGUITools.FindInParents<UIRoot>(base.gameObject);
 			// The UIRoot is found before reparenting, because after the move FindInParents would
 			// search the loader hierarchy.
 			base.transform.parent = TUUIRoot.instance.loaderRoot.transform;

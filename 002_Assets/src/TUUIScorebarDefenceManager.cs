@@ -56,11 +56,11 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
         // lanes or fewer fall back to the single-lane prefab.
         if (3 == numLanes)
         {
-            Csk.AddChild(this.gameObject, this.tripleLanePrefab);
+            NGUITools.AddChild(this.gameObject, this.tripleLanePrefab);
         } 
         else 
         {
-            Csk.AddChild(this.gameObject, this.singleLanePrefab);
+            NGUITools.AddChild(this.gameObject, this.singleLanePrefab);
         }
     }
 

@@ -508,7 +508,7 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
 
         if (pfb)
         {
-            GameObject elementGameObject = Csk.AddChild(this.gameObject, pfb);
+            GameObject elementGameObject = NGUITools.AddChild(this.gameObject, pfb);
 
             if (elementGameObject)
             {

@@ -8,7 +8,7 @@ public class TUUIScroller : MonoBehaviour
 	{
 		if (draggablePanel == null)
 		{
-			draggablePanel = Csk.FindInParents<UIScrollView>(base.gameObject);
+			draggablePanel = NGUITools.FindInParents<UIScrollView>(base.gameObject);
 		}
 	}
 	/// <summary>
@@ -16,7 +16,7 @@ public class TUUIScroller : MonoBehaviour
 	/// </summary>
 	private void OnPress(bool isPressed)
 	{
-		if (!isPressed && base.enabled && Csk.GetActive(base.gameObject) && draggablePanel != null)
+		if (!isPressed && base.enabled && NGUITools.GetActive(base.gameObject) && draggablePanel != null)
 		{
 			draggablePanel.Scroll(factor);
 		}

@@ -39,14 +39,14 @@ public class TUUIStretchCollider : MonoBehaviour
     {
         if (uiCamera == null)
 		{
-            uiCamera = Csk.FindCameraForLayer(gameObject.layer);
+            uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 		}
-        mRoot = Csk.FindInParents<UIRoot>(gameObject);
+        mRoot = NGUITools.FindInParents<UIRoot>(gameObject);
     }
 
     void Update()
     {
-        if (mRoot == null) mRoot = Csk.FindInParents<UIRoot>(gameObject);
+        if (mRoot == null) mRoot = NGUITools.FindInParents<UIRoot>(gameObject);
         // Sizes are held while an animation plays so they do not fight its keyframes.
         if (mAnim != null && mAnim.isPlaying) return;
         

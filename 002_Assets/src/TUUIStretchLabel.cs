@@ -40,14 +40,14 @@ public class TUUIStretchLabel : MonoBehaviour
     {
         if (uiCamera == null)
 		{
-            uiCamera = Csk.FindCameraForLayer(gameObject.layer);
+            uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 		}
-        mRoot = Csk.FindInParents<UIRoot>(gameObject);
+        mRoot = NGUITools.FindInParents<UIRoot>(gameObject);
     }
 	
     void Update()
     {
-        if (mRoot == null) mRoot = Csk.FindInParents<UIRoot>(gameObject);
+        if (mRoot == null) mRoot = NGUITools.FindInParents<UIRoot>(gameObject);
         // Label sizing is held while an animation plays so keyframed values are not overwritten.
         if (mAnim != null && mAnim.isPlaying) return;
         

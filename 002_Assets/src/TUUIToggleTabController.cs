@@ -84,7 +84,7 @@ public class TUUIToggleTabController : MonoBehaviour
         {
             foreach (GameObject element in tab.elementsToToggle)
             {
-                Csk.SetActive(element, true);
+                NGUITools.SetActive(element, true);
             }
         }
 
@@ -115,7 +115,7 @@ public class TUUIToggleTabController : MonoBehaviour
         {
             foreach (GameObject element in tab.elementsToToggle)
             {
-                Csk.SetActive(element, false);
+                NGUITools.SetActive(element, false);
             }
         }
 
