@@ -172,7 +172,7 @@ public enum Cdcb
 	Loop,
 }
 
-public enum Cdl
+public enum AAMode
 {
 	FXAA2,
 	FXAA3Console,
@@ -490,7 +490,7 @@ public enum Cjbb
 	StreamingAssetsPath,
 }
 
-public enum Cjl
+public enum Dof34QualitySetting
 {
 	/// <summary>
 	/// Plain values 1 and 2, not bit flags, unlike the layer flags above; BackgroundAndForeground
@@ -549,7 +549,7 @@ public struct Ck
 	public float percentcomplete;
 }
 
-public enum Ckl
+public enum DofResolution
 {
 	/// <summary>
 	/// Numbering starts at 2, so Medium is 3 and Low is 4; a zero or default value of this enum
@@ -604,11 +604,11 @@ public struct Cl
 	public int time;
 }
 
-public enum Cll
+public enum DofBlurriness
 {
 	/// <summary>
 	/// Values 1, 2 and 4 are powers of two, but only one level is meant to be set at a time;
-	/// default(Cll) is 0 and matches no member.
+	/// default(DofBlurriness) is 0 and matches no member.
 	/// </summary>
 	Low = 1,
 	High = 2,
@@ -774,7 +774,7 @@ public enum Cmc
 	DECEPTICON_REQUIRED = 0,
 }
 
-public enum Cml
+public enum BokehDestination
 {
 	Background = (1 << 0),
 	Foreground = (1 << 1),
@@ -868,7 +868,7 @@ public enum Cnf
 	HideAndKeepOn,
 }
 
-public enum Cnl
+public enum EdgeDetectMode
 {
 	TriangleDepthNormals,
 	RobertsCrossDepthNormals,
