@@ -32,7 +32,7 @@ public class DownloadFailureUi : MonoBehaviour
 	private void Awake()
 	{
 		text = DownLoadErrorMessage;
-		if (Cab.IsUnityProxySet())
+		if (ProxyEnvironment.IsUnityProxySet())
 		{
 			text += "\nWARNING: You have a http(s)_proxy environment variable set, this may affect your ability to play.";
 		}
@@ -65,7 +65,7 @@ public class DownloadFailureUi : MonoBehaviour
 			// Localized text replaces the English default once, after the language bundle is
 			// ready.
 			text = TextManager.Text(TextID.BundleDownloadFailureMessage);
-			if (Cab.IsUnityProxySet())
+			if (ProxyEnvironment.IsUnityProxySet())
 			{
 				text += "\nWARNING: You have a http(s)_proxy environment variable set, this may affect your ability to play.";
 			}

@@ -33,7 +33,7 @@ public class SimpleFailureMessage : MonoBehaviour
 			labelStyle.fontStyle = FontStyle.Bold;
 			labelStyle.fontSize = 24;
 
-			content = Cab.IsUnityProxySet() ? new GUIContent(CurrentMessage + "\n\n" + ProxyMessage) : new GUIContent(CurrentMessage);
+			content = ProxyEnvironment.IsUnityProxySet() ? new GUIContent(CurrentMessage + "\n\n" + ProxyMessage) : new GUIContent(CurrentMessage);
 		}
 
 		// The height is measured against the fixed width every frame, so the wrapped text stays

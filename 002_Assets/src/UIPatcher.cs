@@ -116,7 +116,7 @@ public class UIPatcher : MonoBehaviour
 
         // The proxy check runs before the patcher is called. Retrying with ignoreProxy true is the
         // only way past the warning.
-        if (!ignoreProxy && Cab.IsUnityProxySet())
+        if (!ignoreProxy && ProxyEnvironment.IsUnityProxySet())
         {
             // Which buttons the warning shows depends on whether the game was started with
             // -removeproxy.
@@ -443,7 +443,7 @@ public class UIPatcher : MonoBehaviour
                 {
                     if (m_HasRemovedProxyArg)
                     {
-                        Cab.ClearUnityProxy();
+                        ProxyEnvironment.ClearUnityProxy();
                         QuitApplication();
                     }
                     else { CheckForPatch(true); }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using TFUMod;
 using UnityEngine;
 
-public static class Cab
+public static class ProxyEnvironment
 {
     static bool? _proxySetCache = null;
     /// <summary>
