@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Objective;
 using talneria;
 using WelreLia;
 using UnityEngine;
@@ -54,7 +55,7 @@ public class TUUIScorebarKOTH : MonoBehaviour
 	/// <summary>
 	/// Unbinds the slot of the point's site, so that slot shows the neutral colour from then on.
 	/// </summary>
-	private void SetCapturePointInactive(GameAlertClearSpecificWaypoint gameAlert)
+	private void SetCapturePointInactive(UIKOTHCapturePointInactiveEvent gameAlert)
 	{
 		KOTHCapturePointComponent capturePoint = gameAlert.capturePoint;
 
@@ -82,7 +83,7 @@ public class TUUIScorebarKOTH : MonoBehaviour
 		capturePointComponent_C = capturePoint_C.GetComponent<TUUIScorebarKOTHCapturePoint>();
 
 		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertKOTHLocationActive>(SetCapturePointActive));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertClearSpecificWaypoint>(SetCapturePointInactive));
+		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<UIKOTHCapturePointInactiveEvent>(SetCapturePointInactive));
 
 		// The local player's side is always on the left: an Autobot sees the Autobot target on the
 		// left, and any other faction sees the Decepticon target there.
