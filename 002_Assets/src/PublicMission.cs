@@ -1,5 +1,4 @@
 using UIEventPublicMissionDisplayMessage = Assets.Scripts.Game.Events.Systems.Cygb;
-using NumberFeedback = Assets.Scripts.Game.Events.Systems.Cahb;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -412,7 +411,7 @@ public class PublicMission : uLink.MonoBehaviour
     [RPC]
     private void UpdateScore(uLink.NetworkViewID viewID, int amount)
     {
-        NumberFeedback feedback = new NumberFeedback();
+        PublicMissionScoreMessage feedback = new PublicMissionScoreMessage();
         feedback.amount = amount;
         feedback.viewID = viewID;
         Creb.instance.DispatchEvent(feedback, true);

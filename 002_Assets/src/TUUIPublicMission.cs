@@ -153,7 +153,7 @@ public class TUUIPublicMission : MonoBehaviour
         Creb.instance.AddEventListener<Cwgb>(this, InitIncommingState);
         Creb.instance.AddEventListener<Cxgb>(this, InitNewMission);
         Creb.instance.AddEventListener<Czgb>(this, InitCompleteMission);
-        Creb.instance.AddEventListener<Cahb>(this, UpdateMissionScore);
+        Creb.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
         Creb.instance.AddEventListener<Cbhb>(this, InProgressRelicReward);
         Creb.instance.AddEventListener<Cygb>(this, InitNewMissionText);
         TUUIToastPopUp.UIToastPopupStateChange += ToastPopupStateChange;
@@ -342,7 +342,7 @@ public class TUUIPublicMission : MonoBehaviour
     /// <summary>
     /// Out-of-state updates are logged but still counted.
     /// </summary>
-    void UpdateMissionScore(Cahb scoreMessage)
+    void UpdateMissionScore(PublicMissionScoreMessage scoreMessage)
     {
         if (m_CurrentState != PublicMissionState.IN_PROGRESS)
         {
@@ -613,7 +613,7 @@ public class TUUIPublicMission : MonoBehaviour
         Creb.instance.RemoveEventListener<Cwgb>(InitIncommingState);
         Creb.instance.RemoveEventListener<Cxgb>(InitNewMission);
         Creb.instance.RemoveEventListener<Czgb>(InitCompleteMission);
-        Creb.instance.RemoveEventListener<Cahb>(UpdateMissionScore);
+        Creb.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
         Creb.instance.RemoveEventListener<Cbhb>(InProgressRelicReward);
         Creb.instance.RemoveEventListener<Cygb>(InitNewMissionText);
     }

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Amount paired with a uLink network view id.
 	/// </summary>
-	public class Cahb : Cueb
+	public class PublicMissionScoreMessage : Cueb
 	{
 		public uLink.NetworkViewID viewID;
 
