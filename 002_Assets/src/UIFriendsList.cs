@@ -6,8 +6,8 @@ using System.Text;
 using UnityEngine;
 using AnimationOrTween;
 using ClientServices = IGameUI;
+using Assets.Scripts.Game.Events.Systems;
 using ChannelType = Cbt;
-using ShowToastEvent = Assets.Scripts.Game.Events.Systems.Caib;
 using GroupingUser = GroupingUserClient;
 
 /// <summary>
@@ -412,7 +412,7 @@ public class UIFriendsList : MonoBehaviour {
                         // The toast refers to the newest invite and passes this panel so it can
                         // answer back through ToastInviteResponse or LastFriendInvite.
                         EventDispatcher.instance.DispatchEvent(new ChatPromptEvent(){type = TUUIChat.promptTypes.friend}, true);
-                        ShowToastEvent request = new ShowToastEvent();
+                        TUEventFriendListInviteToastPopUp request = new TUEventFriendListInviteToastPopUp();
                         request.toastType = TUUIToastPopUp.ToastType.friendInvite;
                         request.inviter = invites[invites.Count - 1].displayName;
                         request.friendsList = this;

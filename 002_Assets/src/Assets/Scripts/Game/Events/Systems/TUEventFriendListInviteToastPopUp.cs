@@ -1,10 +1,9 @@
-global using TUEventFriendListInviteToastPopUp = Assets.Scripts.Game.Events.Systems.Caib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Invite toast with a friends list; listeners on the parent invite type also receive it.
 	/// </summary>
-	public class Caib : Cyhb
+	public class TUEventFriendListInviteToastPopUp : Cyhb
 	{
 		public UIFriendsList friendsList;
 	}
