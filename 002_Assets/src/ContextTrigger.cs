@@ -151,7 +151,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 					{
 						interacting = true;
 						base.networkView.RPC(this, "RequestInteractStart", uLink.RPCMode.Server);
-						Cajb startEvent = new Cajb();
+						InteractStartEvent startEvent = new InteractStartEvent();
 						startEvent.contextTriggerComponent = this;
 						Creb.instance.DispatchEvent(startEvent, true);
 					}

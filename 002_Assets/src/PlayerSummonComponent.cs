@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
 using uLink;
 
@@ -65,7 +66,7 @@ public class PlayerSummonComponent : uLink.MonoBehaviour
                 summonActive = true;
                 networkView.RPC("StartSummonTimer", uLink.RPCMode.Server);
 
-                SummonStartEvent recallActivate = new SummonStartEvent();
+                InteractStartEvent recallActivate = new InteractStartEvent();
                 recallActivate.duration = summonDuration;
 
                 EventManager.instance.DispatchEvent(recallActivate);

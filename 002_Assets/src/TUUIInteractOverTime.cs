@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
 
 /// <summary>
@@ -17,13 +18,13 @@ public class TUUIInteractOverTime : MonoBehaviour
 
     void Start()
     {
-        Creb.instance.AddEventListener<TCMDInteractStart>(this, StartProgress);
+        Creb.instance.AddEventListener<InteractStartEvent>(this, StartProgress);
         Creb.instance.AddEventListener<TCMDInteractStop>(this, StopProgress);
     }
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<TCMDInteractStart>(StartProgress);
+        Creb.instance.RemoveEventListener<InteractStartEvent>(StartProgress);
         Creb.instance.RemoveEventListener<TCMDInteractStop>(StopProgress);
     }
 
@@ -46,7 +47,7 @@ public class TUUIInteractOverTime : MonoBehaviour
         sliderComponent.value = 1.0f - alphaValue;
     }
 
-    void StartProgress(TCMDInteractStart cmd)
+    void StartProgress(InteractStartEvent cmd)
     {
         progressActive = true;
         if(cmd.contextTriggerComponent != null)
