@@ -1,6 +1,6 @@
+using Assets.Scripts.Game.Events.Systems;
 using GUI_MsgTeamBalanceStatus = Assets.Scripts.Game.Events.Systems.Czjb;
 using GUI_MsgEventSomeonesTimersChanged = Assets.Scripts.Game.Events.Systems.Cyjb;
-using GUI_MsgNetworkTeamBalanceStatus = Assets.Scripts.Game.Events.Systems.Cakb;
 using Logging;
 using System;
 using System.Collections.Generic;
@@ -674,7 +674,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
                         NetworkView networkView = NetworkView.Find(playerStatus.ViewID());
                         if (networkView != null)
                         {
-                            GUI_MsgNetworkTeamBalanceStatus networkTeamBalanceStatusEvent = new GUI_MsgNetworkTeamBalanceStatus();
+                            NetworkTeamBalanceStatusMessage networkTeamBalanceStatusEvent = new NetworkTeamBalanceStatusMessage();
 
                             networkTeamBalanceStatusEvent.m_ProxyObject = networkView.gameObject;
                             networkTeamBalanceStatusEvent.m_HasBuff = false;
@@ -698,7 +698,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
                         NetworkView networkView = NetworkView.Find(playerStatus.ViewID());
                         if (networkView != null)
                         {
-                            GUI_MsgNetworkTeamBalanceStatus networkTeamBalanceStatusEvent = new GUI_MsgNetworkTeamBalanceStatus();
+                            NetworkTeamBalanceStatusMessage networkTeamBalanceStatusEvent = new NetworkTeamBalanceStatusMessage();
 
                             networkTeamBalanceStatusEvent.m_ProxyObject = networkView.gameObject;
                             networkTeamBalanceStatusEvent.m_HasBuff = true;
