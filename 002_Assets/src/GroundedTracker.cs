@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Tracks whether a character controller counts as grounded, with a short grace period.
 /// </summary>
-public class Cam
+public class GroundedTracker
 {
     public bool IsGrounded { get; private set; }
 
