@@ -20,7 +20,7 @@ namespace PropertySystem
 	/// Holds per-field handlers indexed by the schema's changeHandlerId plus one handler for any
 	/// change on the container.
 	/// </summary>
-	internal class Cau
+	internal class PropertyChangeHandlerRegistry
 	{
 		private Cglb[] changeHandlers;
 		private Cglb overallChangeHandlers;
@@ -130,7 +130,7 @@ namespace PropertySystem
 	public abstract class Cbu : Cxt
 	{
 		private readonly bmb.Cwt state = new bmb.Cwt();
-		private readonly Cau changeHandlers = new Cau();
+		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
 
 		object Cxt.CreateState()
 		{
@@ -179,7 +179,7 @@ namespace PropertySystem
 	{
 		private const string statesName = "PropertyContainersStates";
 		private readonly bmb.Cwt state = new bmb.Cwt();
-		private readonly Cau changeHandlers = new Cau();
+		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
 
 		object Cxt.CreateState()
 		{
