@@ -1,11 +1,11 @@
 using TFUMod;
 using UnityEngine;
 
-public class Cbb
+public class ClientErrorHandler
 {
 	private string baseClientErrorUrl;
 
-	public Cbb(string baseUrl)
+	public ClientErrorHandler(string baseUrl)
 	{
 		baseClientErrorUrl = baseUrl;
 	}
