@@ -68,19 +68,19 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		{
 			{
 				"UIGarage",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<Cfgb>(StartOrResumeTutorialRequest), this.CreateEventStruct<Ckgb>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<Cfgb>(StartOrResumeTutorialRequest), this.CreateEventStruct<Ckgb>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
 			},
 			{
 				"UIOptionsMenu",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot) }
 			},
 			{
 				"UIOptions",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot) }
 			},
 			{
 				"UIWaitingForPlayers",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			},
 			{
 				"UIMapSelection",
@@ -88,19 +88,19 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIGroundBridge",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			},
 			{
 				"UIResultScreen",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			},
 			{
 				"UIFanfareScreenV3",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			},
 			{
 				"UIGroupManagement",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cbgb>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			},
 			{
 				"UILoadout",
@@ -148,7 +148,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIPlayerWaiting",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cxjb>(LockInRequest), this.CreateEventStruct<Cbgb>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<Cxjb>(LockInRequest), this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			}
 		};
 		// Scene visibility drives all other registration, so this listener must be added before
@@ -237,7 +237,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		base.GetComponent<UserTransferClient>().StartDeploying(request.RespawnNow);
 	}
 
-	public void ChangeMapRequest(Cbgb request)
+	public void ChangeMapRequest(ChangeMapRequest request)
 	{
 		Logging.Logger.Info(UILog.COMPONENTS, new object[1] { "Recieved ChangeMapRequest() event..." });
 		// isDirectQueue false separates this path from ChangeMapRequestDirect, which differs only in

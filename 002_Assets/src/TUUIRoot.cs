@@ -188,7 +188,7 @@ public partial class TUUIRoot : UIRoot
     // listeners receive it.
     public class TUUIEvent_DeployBot : Assets.Scripts.Game.Events.Systems.Cqgb { }
 
-    public class TUUIEvent_SwitchGameMode : Assets.Scripts.Game.Events.Systems.Cbgb { }
+    public class TUUIEvent_SwitchGameMode : Assets.Scripts.Game.Events.Systems.ChangeMapRequest { }
 
     // Sent when the end-of-game timer runs out.
     public class TUUIEvent_OnEndOfGameTimerEnded : GameEvent { }

@@ -168,7 +168,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             EventManager.instance.DispatchEvent(prep, true);
         }
 
-        Assets.Scripts.Game.Events.Systems.Cbgb event_MatchmakingRequest = new Assets.Scripts.Game.Events.Systems.Cbgb();
+        Assets.Scripts.Game.Events.Systems.ChangeMapRequest event_MatchmakingRequest = new Assets.Scripts.Game.Events.Systems.ChangeMapRequest();
         event_MatchmakingRequest.BotBuildName = currentMechId;
         event_MatchmakingRequest.GameModeName = gameModeName;
         event_MatchmakingRequest.UseMatchmaking = true;

@@ -952,7 +952,7 @@ public class UIGarage : MonoBehaviour
             else
             {
                 // Inform everyone who needs to know that we want to load a map.
-                Cbgb tCBDeployBot = new Cbgb();
+                ChangeMapRequest tCBDeployBot = new ChangeMapRequest();
                 tCBDeployBot.BotBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
                 tCBDeployBot.VehicleMode = vehicleMode;
                 tCBDeployBot.GameModeName = _sGameModeName;

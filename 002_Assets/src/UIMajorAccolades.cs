@@ -5,8 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 using GameModeAssetInfo = Cln;
-using TUUIEvent_SwitchGameMode = Assets.Scripts.Game.Events.Systems.Cbgb;
 using TUUIEvent_ScoreBoardPlayerAddFriend = AddFriendEvent;
 using TextIDUtils = TextLookup;
 
@@ -565,7 +565,7 @@ public class UIMapSelection : TUUIBaseScene
 			if (ClientApplication.instance.CurrentGameMode.name != mapName)
 			{
 				// To switch game modes
-				TUUIEvent_SwitchGameMode switchGameMode = new TUUIEvent_SwitchGameMode();
+				ChangeMapRequest switchGameMode = new ChangeMapRequest();
 				switchGameMode.BotBuildName = botBuildName;
 				switchGameMode.VehicleMode = false;
 				switchGameMode.GameModeName = mapName;

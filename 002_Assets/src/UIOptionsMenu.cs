@@ -258,7 +258,7 @@ public class UIOptionsMenu : TUUIBaseScene
         if (ClientApplication.instance != null &&
             ClientApplication.instance.CurrentGameMode.name != mapName)
         {
-            Cbgb requestGameInstance = new Cbgb();
+            ChangeMapRequest requestGameInstance = new ChangeMapRequest();
             NetworkUserClientState NetUser = Cf.GetLocalUser().GetComponent<NetworkUserClientState>();
             requestGameInstance.BotBuildName = NetUser.Character.currentBotId.ToString();
             // Always requests robot mode, not vehicle mode, with the local character's current bot

@@ -777,7 +777,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		{
 			Faction factionClient = Cf.GetFactionClient();
 			string name = RegistrySingleton<GameModeProvider>.instance.GetFactionDefaultGameMode(factionClient).name;
-			Cbgb changeGameModeEvent = new Cbgb();
+			ChangeMapRequest changeGameModeEvent = new ChangeMapRequest();
 			NetworkUserClientState component = localUser.GetComponent<NetworkUserClientState>();
 			changeGameModeEvent.BotBuildName = component.Character.currentBotId.ToString();
 			changeGameModeEvent.VehicleMode = false;

@@ -1,6 +1,6 @@
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class Cbgb : Cueb
+	public class ChangeMapRequest : Cueb
 	{
 		public string BotBuildName;
 
