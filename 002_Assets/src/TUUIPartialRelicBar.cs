@@ -56,7 +56,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 			{
 				if (m_PublicMissionComponent.ReturnCurrentState() == TUUIPublicMission.PublicMissionState.IN_PROGRESS)
 				{
-					Cbhb rewardEvent = new Cbhb();
+					PublicMissionRelicRewardMessage rewardEvent = new PublicMissionRelicRewardMessage();
 					rewardEvent.duration = m_PublicMissionComponent.RelicRewardDuration;
 					rewardEvent.heading = data.toastHeading;
 					rewardEvent.relicReward = fullRelicsToReward;
@@ -133,7 +133,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 		sliderAnimator.ResetToBeginning();
 		if (m_PublicMissionComponent.ReturnCurrentState() == TUUIPublicMission.PublicMissionState.IN_PROGRESS)
 		{
-			Cbhb rewardEvent = new Cbhb();
+			PublicMissionRelicRewardMessage rewardEvent = new PublicMissionRelicRewardMessage();
 			rewardEvent.duration = m_PublicMissionComponent.RelicRewardDuration;
 			rewardEvent.heading = toastHeading;
 			rewardEvent.relicReward = 1;

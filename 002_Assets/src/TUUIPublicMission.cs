@@ -154,7 +154,7 @@ public class TUUIPublicMission : MonoBehaviour
         Creb.instance.AddEventListener<Cxgb>(this, InitNewMission);
         Creb.instance.AddEventListener<Czgb>(this, InitCompleteMission);
         Creb.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
-        Creb.instance.AddEventListener<Cbhb>(this, InProgressRelicReward);
+        Creb.instance.AddEventListener<PublicMissionRelicRewardMessage>(this, InProgressRelicReward);
         Creb.instance.AddEventListener<Cygb>(this, InitNewMissionText);
         TUUIToastPopUp.UIToastPopupStateChange += ToastPopupStateChange;
         PlayerControlClient.OnPlayerSpawnedHandler += OnPlayerSpawned;
@@ -357,7 +357,7 @@ public class TUUIPublicMission : MonoBehaviour
     /// Each reward restarts the window at the message's duration rather than extending it, and adds
     /// to the shown total.
     /// </summary>
-    void InProgressRelicReward(Cbhb relicRewardMessage)
+    void InProgressRelicReward(PublicMissionRelicRewardMessage relicRewardMessage)
     {
         m_RelicRewardActive = true;
         m_RelicTimer = relicRewardMessage.duration;
@@ -614,7 +614,7 @@ public class TUUIPublicMission : MonoBehaviour
         Creb.instance.RemoveEventListener<Cxgb>(InitNewMission);
         Creb.instance.RemoveEventListener<Czgb>(InitCompleteMission);
         Creb.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
-        Creb.instance.RemoveEventListener<Cbhb>(InProgressRelicReward);
+        Creb.instance.RemoveEventListener<PublicMissionRelicRewardMessage>(InProgressRelicReward);
         Creb.instance.RemoveEventListener<Cygb>(InitNewMissionText);
     }
     #endregion
