@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using Logging;
 using System;
 using UnityEngine;
@@ -191,7 +192,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
     ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInvitation), eventChallengeInvite.senderDisplayName));
     // The toast may replace other toasts, but it never overwrites a challenge toast that is
     // already showing.
-    TUUIRoot.instance.DispatchEvent(new TUEventInviteToastPopUp
+    TUUIRoot.instance.DispatchEvent(new TUEventChallengeInviteToastPopUp
     {
       toastType = TUUIToastPopUp.ToastType.ChallengeInvite,
       challengeComponent = this,

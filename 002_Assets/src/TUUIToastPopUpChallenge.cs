@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
 
 /// <summary>
@@ -5,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class TUUIToastPopUpChallenge : TUUIToastPopUpBase
 {
-    private TUEventInviteToastPopUp challengeEventData;
+    private TUEventChallengeInviteToastPopUp challengeEventData;
     public UILabel labelTitle;
     public UILabel labelExplanation;
     public UILabel labelPlayerName;
@@ -16,7 +17,7 @@ public class TUUIToastPopUpChallenge : TUUIToastPopUpBase
 
     public override void OnInit(TUEventToastPopUp theEvent)
     {
-        this.challengeEventData = (TUEventInviteToastPopUp)theEvent;
+        this.challengeEventData = (TUEventChallengeInviteToastPopUp)theEvent;
         // A challenge result event closes the toast without sending any answer.
         TUEvent.instance.AddEventListener<InviteResultChallengeResultEvent>(this, this.ChallengeCancelled);
         this.labelTitle.text = TextManager.Text(TextID.UIGameChallengeToastPopupTitle);

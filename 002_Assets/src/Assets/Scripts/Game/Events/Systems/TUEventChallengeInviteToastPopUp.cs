@@ -1,10 +1,9 @@
-global using TUEventInviteToastPopUp = Assets.Scripts.Game.Events.Systems.Cbib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Toast carrying a challenge component and invite.
 	/// </summary>
-	public class Cbib : Cfhb
+	public class TUEventChallengeInviteToastPopUp : Cfhb
 	{
 		public ClientChallengeComponent challengeComponent;
 
