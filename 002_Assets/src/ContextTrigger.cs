@@ -159,7 +159,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 					{
 						interacting = false;
 						base.networkView.RPC(this, "RequestInteractStop", uLink.RPCMode.Server);
-						Cbjb stopEvent = new Cbjb();
+						InteractStopEvent stopEvent = new InteractStopEvent();
 						Creb.instance.DispatchEvent(stopEvent, true);
 					}
 				}
@@ -290,7 +290,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 		}
 		// Clears interacting even on an unexpected denial, so held-input state always resets.
 		interacting = false;
-		Cbjb stopEvent = new Cbjb();
+		InteractStopEvent stopEvent = new InteractStopEvent();
 		Creb.instance.DispatchEvent(stopEvent, true);
 	}
 

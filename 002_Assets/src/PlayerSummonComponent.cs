@@ -99,7 +99,7 @@ public class PlayerSummonComponent : uLink.MonoBehaviour
 	[RPC] private void CancelSummonTimer()
 	{
 		summonActive = false;
-		SummonCancelEvent recallCancel = new SummonCancelEvent();
+		InteractStopEvent recallCancel = new InteractStopEvent();
 		EventManager.instance.DispatchEvent(recallCancel);
 
 	}

@@ -19,13 +19,13 @@ public class TUUIInteractOverTime : MonoBehaviour
     void Start()
     {
         Creb.instance.AddEventListener<InteractStartEvent>(this, StartProgress);
-        Creb.instance.AddEventListener<TCMDInteractStop>(this, StopProgress);
+        Creb.instance.AddEventListener<InteractStopEvent>(this, StopProgress);
     }
 
     void OnDestroy()
     {
         Creb.instance.RemoveEventListener<InteractStartEvent>(StartProgress);
-        Creb.instance.RemoveEventListener<TCMDInteractStop>(StopProgress);
+        Creb.instance.RemoveEventListener<InteractStopEvent>(StopProgress);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public class TUUIInteractOverTime : MonoBehaviour
         tweenComponent.Play(true);
     }
 
-    void StopProgress(TCMDInteractStop cmd)
+    void StopProgress(InteractStopEvent cmd)
     {
         StopProgress();
     }
