@@ -159,30 +159,30 @@ namespace talneria
 	{
 		public TextFieldAttribute()
 		{
-			ForceLineStyle = Cbk.Default;
+			ForceLineStyle = TextFieldLineStyle.Default;
 			NumericType = null;
 		}
 
 		public TextFieldAttribute(Type numericType)
 		{
 			// A numeric type forces single-line input.
-			ForceLineStyle = Cbk.SingleLine;
+			ForceLineStyle = TextFieldLineStyle.SingleLine;
 			NumericType = numericType;
 		}
 
-		public TextFieldAttribute(Cbk lineStyle)
+		public TextFieldAttribute(TextFieldLineStyle lineStyle)
 		{
 			ForceLineStyle = lineStyle;
 			NumericType = null;
 		}
 
-		public TextFieldAttribute(Cbk lineStyle, Type numericType)
+		public TextFieldAttribute(TextFieldLineStyle lineStyle, Type numericType)
 		{
 			ForceLineStyle = lineStyle;
 			NumericType = numericType;
 		}
 
-		public Cbk ForceLineStyle { get; private set; }
+		public TextFieldLineStyle ForceLineStyle { get; private set; }
 
 		public Type NumericType { get; private set; }
 	}

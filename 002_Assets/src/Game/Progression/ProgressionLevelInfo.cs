@@ -21,7 +21,7 @@ namespace Game.Progression
 		/// <summary>
 		/// The level value for this levelling information.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(Cbk.SingleLine)]
+		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.SingleLine)]
 		private int m_level;
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace Game.Progression
 		/// <summary>
 		/// Captures the last known total.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(Cbk.Disabled)]
+		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.Disabled)]
 		private int m_totalXP;
 		
 		/// <summary>

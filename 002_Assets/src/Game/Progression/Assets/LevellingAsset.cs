@@ -17,7 +17,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// The levelling data type.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(Cbk.SingleLine)]
+		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.SingleLine)]
 		private LevellingAssetType m_levellingAssetType;
 
 		/// <summary>

@@ -1,5 +1,5 @@
 /// <summary>Line style of a text field in the inspector (talneria.TextFieldAttribute).</summary>
-public enum Cbk
+public enum TextFieldLineStyle
 {
     Default,
     SingleLine,
