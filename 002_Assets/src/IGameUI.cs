@@ -24,6 +24,7 @@ global using ClientGameState = IGameUI;
 global using ClientFunctions = IGameUI;
 global using ClientFacade = IGameUI;
 global using Cf = IGameUI;
+using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Objective;
 using System.Collections.Generic;
 using UnityEngine;

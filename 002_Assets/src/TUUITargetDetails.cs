@@ -75,7 +75,7 @@ public class TUUITargetDetails : MonoBehaviour
 		this.panelAssetWidget = this.panelAssets.GetComponent<UIWidget>();
 		// No matching RemoveEventListener appears in OnDisable; only the game-mode callback is
 		// unsubscribed there.
-		Creb.instance.AddEventListener<Cbkb>(this, new Creb.EventDelegate<Cbkb>(this.SetTargetNoHideEnabled));
+		Creb.instance.AddEventListener<UISetTargetNoHideEvent>(this, new Creb.EventDelegate<UISetTargetNoHideEvent>(this.SetTargetNoHideEnabled));
 		GameModeManager.OnInitialisedCallback += new Action(this.UpdateAssetPosition);
 	}
 
@@ -84,7 +84,7 @@ public class TUUITargetDetails : MonoBehaviour
 		GameModeManager.OnInitialisedCallback -= new Action(this.UpdateAssetPosition);
 	}
 
-	private void SetTargetNoHideEnabled(Cbkb gameEvent)
+	private void SetTargetNoHideEnabled(UISetTargetNoHideEvent gameEvent)
 	{
 		this.noHideEnabled = gameEvent.noHideEnabled;
 	}

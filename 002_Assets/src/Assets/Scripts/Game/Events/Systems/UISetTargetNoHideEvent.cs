@@ -1,10 +1,9 @@
-global using UISetTargetNoHideEvent = Assets.Scripts.Game.Events.Systems.Cbkb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// System event carrying a no-hide flag.
 	/// </summary>
-	public class Cbkb : Cueb
+	public class UISetTargetNoHideEvent : Cueb
 	{
 		public bool noHideEnabled;
 	}
