@@ -61,7 +61,6 @@ global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
 global using CoreItemData = Cko;
 global using ChatFilter = Cds;
-global using ChallengeCancelledReason = Cbs;
 global using ButtonAction = Cgkb;
 global using BotRig = Cem;
 global using BitMaskDisplay = Cnf;
@@ -74,7 +73,7 @@ public enum Cbn
 	Lane03,
 }
 
-public enum Cbs
+public enum ChallengeCancelledReason
 {
 	TIME_OUT,
 	SERVICE_UNAVAILABLE,
