@@ -74,8 +74,8 @@ public class ChatTests
         window.SendChat("/r thanks");
         Assert.NotNull(TestGame.ReceivedRpc("SendPrivateMessage", r => "Wingman".Equals(r.args[0]) && "thanks".Equals(r.args[1])));
 
-        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveSystemMessage", Cbt.Group, TextID.ChatBoxGroupNotInGroup, "Wingman", new SystemMessage(new object[] { "Wingman" }));
-        Assert.True(EngineHost.RunUntil(() => chat.GetMessages().Any(m => m.filter == Cds.tabSystem && m.fromString == "Wingman" && m.sysMsgType == Cbt.Group), 5));
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveSystemMessage", SystemMessageType.Group, TextID.ChatBoxGroupNotInGroup, "Wingman", new SystemMessage(new object[] { "Wingman" }));
+        Assert.True(EngineHost.RunUntil(() => chat.GetMessages().Any(m => m.filter == Cds.tabSystem && m.fromString == "Wingman" && m.sysMsgType == SystemMessageType.Group), 5));
 
         // A group line from another member is drawn by the window, in the leader's format when the leader sent it.
         FieldInfo texts = typeof(TextManager).GetField("textDB", BindingFlags.Static | BindingFlags.NonPublic);

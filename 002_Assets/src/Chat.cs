@@ -168,11 +168,11 @@ public partial class Chat : RegistrySingleton<Chat>
 
 		// Only the first two help lines show on the global tab; the others set suppressGlobalTab
 		// so they appear only in their own channel.
-		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxWelcomeMessage) + "\n", TextType.server, ChatFilter.tabGlobal, ChatModifier.Global, SysMsgType.All, false));
-		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxCommandHelpList), TextType.server, ChatFilter.tabGlobal, ChatModifier.Global, SysMsgType.All, false));
-		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxGroupHelpList), TextType.server, ChatFilter.tabGroup, ChatModifier.Global, SysMsgType.All, true));
-		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxNotificationsHelpList), TextType.server, ChatFilter.tabSystem, ChatModifier.Global, SysMsgType.All, true));
-		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxInformationHelpList), TextType.server, ChatFilter.tabInfo, ChatModifier.Global, SysMsgType.All, true));
+		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxWelcomeMessage) + "\n", TextType.server, ChatFilter.tabGlobal, ChatModifier.Global, SystemMessageType.All, false));
+		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxCommandHelpList), TextType.server, ChatFilter.tabGlobal, ChatModifier.Global, SystemMessageType.All, false));
+		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxGroupHelpList), TextType.server, ChatFilter.tabGroup, ChatModifier.Global, SystemMessageType.All, true));
+		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxNotificationsHelpList), TextType.server, ChatFilter.tabSystem, ChatModifier.Global, SystemMessageType.All, true));
+		AddChat(new ChatMessage(null, null, Faction.UNKNOWN, TextManager.Text(TextID.ChatBoxInformationHelpList), TextType.server, ChatFilter.tabInfo, ChatModifier.Global, SystemMessageType.All, true));
 	}
 
 	public void ClearChat(ChatFilter channel)
@@ -236,7 +236,7 @@ public partial class Chat : RegistrySingleton<Chat>
 			style = TextType.owner;
 		}
 
-		AddChat(new ChatMessage(user, null, Faction.UNKNOWN, message, style, ChatFilter.tabGlobal, mods, SysMsgType.All, false));
+		AddChat(new ChatMessage(user, null, Faction.UNKNOWN, message, style, ChatFilter.tabGlobal, mods, SystemMessageType.All, false));
 	}
 
 	public void ExternalSendChat(string message)
@@ -264,7 +264,7 @@ public partial class Chat : RegistrySingleton<Chat>
 		networkView.RPC("SendChat", uLink.NetworkPlayer.server, inputPrefix, message, mods);
 	}
 
-	public void LocalSystemMessage(string message, string target = null, SysMsgType insert = default(SysMsgType))
+	public void LocalSystemMessage(string message, string target = null, SystemMessageType insert = default(SystemMessageType))
 	{
 		Logger.DebugFormat(GameEngineLog.CHAT, "LocalSystemMessage: {0}", message);
 
@@ -276,7 +276,7 @@ public partial class Chat : RegistrySingleton<Chat>
 		Logger.DebugFormat(GameEngineLog.CHAT, "LocalPrivateMessage from {0} to {1}: {2}", senderName, targetName, message);
 
 		// Owner styling compares display names exactly, including case.
-		AddChat(new ChatMessage(senderName, targetName, Faction.UNKNOWN, message, senderName == DisplayName() ? TextType.owner : TextType.others, ChatFilter.tabPrivate, ChatModifier.Global, SysMsgType.All, false));
+		AddChat(new ChatMessage(senderName, targetName, Faction.UNKNOWN, message, senderName == DisplayName() ? TextType.owner : TextType.others, ChatFilter.tabPrivate, ChatModifier.Global, SystemMessageType.All, false));
 	}
 
 	public void LocalChatMessage(string senderName, string targetName, string message, TextType type, ChatFilter filter)
@@ -284,28 +284,28 @@ public partial class Chat : RegistrySingleton<Chat>
 		Logger.DebugFormat(GameEngineLog.CHAT, "LocalChatMessage: {0}: {1}", senderName, message);
 
 		// The type argument is ignored; the style is taken from the sender name.
-		AddChat(new ChatMessage(senderName, targetName, Faction.UNKNOWN, message, senderName == DisplayName() ? TextType.owner : TextType.others, filter, ChatModifier.Global, SysMsgType.All, false));
+		AddChat(new ChatMessage(senderName, targetName, Faction.UNKNOWN, message, senderName == DisplayName() ? TextType.owner : TextType.others, filter, ChatModifier.Global, SystemMessageType.All, false));
 	}
 
 	public void LocalInterFactionMessage(string senderName, string targetName, Faction sendersFaction, string message, TextType type, ChatFilter filter)
 	{
 		Logger.DebugFormat(GameEngineLog.CHAT, "InterFactionChatMessage: {0} {1}: {2}", sendersFaction, senderName, message);
 
-		AddChat(new ChatMessage(senderName, targetName, sendersFaction, message, senderName == DisplayName() ? TextType.owner : TextType.others, filter, ChatModifier.Global, SysMsgType.All, false));
+		AddChat(new ChatMessage(senderName, targetName, sendersFaction, message, senderName == DisplayName() ? TextType.owner : TextType.others, filter, ChatModifier.Global, SystemMessageType.All, false));
 	}
 
 	public void LocalMessage(string senderName, string targetName, string message, TextType type, ChatFilter filter)
 	{
 		Logger.DebugFormat(GameEngineLog.CHAT, "LocalMessage: {0}", message);
 
-		AddChat(new ChatMessage(senderName, targetName, Faction.UNKNOWN, message, type, filter, ChatModifier.Global, SysMsgType.All, false));
+		AddChat(new ChatMessage(senderName, targetName, Faction.UNKNOWN, message, type, filter, ChatModifier.Global, SystemMessageType.All, false));
 	}
 
 	public void LocalMentorMessage(string title, Faction faction, string message)
 	{
 		Logger.DebugFormat(GameEngineLog.CHAT, "LocalMentorMessage: {0}: {1}", title, message);
 
-		AddChat(new ChatMessage(title, null, faction, message, TextType.server, ChatFilter.tabInfo, ChatModifier.Global, SysMsgType.All, true));
+		AddChat(new ChatMessage(title, null, faction, message, TextType.server, ChatFilter.tabInfo, ChatModifier.Global, SystemMessageType.All, true));
 	}
 
 	/// <summary>
@@ -346,12 +346,12 @@ public class ChatMessage
 	public TextType 		type { get; private set; }
 	public ChatFilter 		filter { get; private set; } // channel
 	public ChatModifier 	mods { get; private set; }
-	public SysMsgType 		sysMsgType { get; private set; }
+	public SystemMessageType 		sysMsgType { get; private set; }
 	public bool				suppressGlobalTab;
 
 	public string 			color;
 
-	public ChatMessage( string _senderName, string _targetName, Faction _faction, string _message, TextType _type, ChatFilter _channel, ChatModifier _mods, SysMsgType _sysMsgType, bool _suppressGlobalTab )
+	public ChatMessage( string _senderName, string _targetName, Faction _faction, string _message, TextType _type, ChatFilter _channel, ChatModifier _mods, SystemMessageType _sysMsgType, bool _suppressGlobalTab )
 	{
 		fromString = _senderName;
 		targetString = _targetName;

@@ -17,7 +17,7 @@ internal class GroupMessaging : ChatLoggableBehaviour
 		// run first, or the component references are null.
 		if (!this.groupingUser.InGroup)
 		{
-			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupNotInGroup, string.Empty, new object[0]);
+			this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupNotInGroup, string.Empty, new object[0]);
 			return;
 		}
 		base.Log("group message: {0}", new object[]

@@ -110,11 +110,11 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 		// as leader.
 		if (InGroup) {
 			if (!IsLeader) {
-				this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupLeaderOnly);
+				this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupLeaderOnly);
 				return;
 			} 
 			if (groupInfo.members.Length == 4) {
-				this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupFull);
+				this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupFull);
 				return;
 			}
 		} 
@@ -144,7 +144,7 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 
 	public void LeaveGroup() {
 		if (!InGroup) {
-			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupNotInGroup);
+			this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupNotInGroup);
 			return;
 		}
 		RPC("LeaveGroup");
@@ -152,22 +152,22 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 
 	public void KickGroupMember(string memberDisplayName) {
 		if (!this.InGroup) {
-			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupNotInGroup);
+			this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupNotInGroup);
 			return;
 		}
 		if (!this.IsLeader) {
-			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupLeaderOnly);
+			this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupLeaderOnly);
 			return;
 		}
 		var memberDisplayNameNormalised = DisplayName.ToNormalisedDisplayName(memberDisplayName);
 		// The leader cannot kick themselves; LeaveGroup or DisbandGroup are the routes out.
 		if (memberDisplayNameNormalised == displayName.DisplayNameNormalised) {
-			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxGroupCannotKickSelf);
+			this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxGroupCannotKickSelf);
 			return;
 		}
 		if (this.groupInfo.members.All(memberInfo => DisplayName.ToNormalisedDisplayName(memberInfo.displayName) != memberDisplayNameNormalised)) {
 			// The name is passed twice because the message text takes it in two places.
-			this.systemMessaging.LocalSystemMessage(Cbt.Group, TextID.ChatBoxAllUsernameNotFound, memberDisplayName, memberDisplayName);
+			this.systemMessaging.LocalSystemMessage(SystemMessageType.Group, TextID.ChatBoxAllUsernameNotFound, memberDisplayName, memberDisplayName);
 			return;
 		}
 		

@@ -61,7 +61,7 @@ public class KickUserClient : uLink.MonoBehaviour {
     }
     [RPC]
     void RPCKickUserFinalMessage(KickUtility.KickType reason) {
-        ClientUtils.GetChat().LocalSystemMessage(strUserKickedChat, null, Cbt.All);
+        ClientUtils.GetChat().LocalSystemMessage(strUserKickedChat, null, SystemMessageType.All);
         // The chat line is posted before the client is sent back to the hangar.
         ClientUtils.AFKKickingClientToHangar();
     }

@@ -8,14 +8,14 @@ using UnityEngine;
 /// </summary>
 internal class SystemMessaging : ChatLoggableBehaviour
 {
-	public delegate void MessageHandler(string message, string fromString, Cbt type);
-	public delegate void MessageHandlerRaw(Cbt type, TextID textID, string fromString, params object[] args);
+	public delegate void MessageHandler(string message, string fromString, SystemMessageType type);
+	public delegate void MessageHandlerRaw(SystemMessageType type, TextID textID, string fromString, params object[] args);
 
 	public event SystemMessaging.MessageHandler OnMessage;
 	public event SystemMessaging.MessageHandlerRaw OnMessageRaw;
 
 	[RPC]
-	private void ReceiveSystemMessage(Cbt type, TextID textID, string fromString, Cct args)
+	private void ReceiveSystemMessage(SystemMessageType type, TextID textID, string fromString, Cct args)
 	{
 		// The server arguments are flattened to an object array so local and remote messages share
 		// one path.
@@ -23,7 +23,7 @@ internal class SystemMessaging : ChatLoggableBehaviour
 		this.LocalSystemMessage(type, textID, fromString, args2);
 	}
 
-	public void LocalSystemMessage(Cbt type, TextID textID, string fromString = null, params object[] args)
+	public void LocalSystemMessage(SystemMessageType type, TextID textID, string fromString = null, params object[] args)
 	{
 		string text = Cxq.New(textID, args).ToString();
 		base.Log("system message {0}: {1}", new object[]

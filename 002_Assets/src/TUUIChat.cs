@@ -130,7 +130,7 @@ public class TUUIChat : MonoBehaviour
         chatComponent.chatUIData.lastPMFrom = from;
     }
 
-    private void OnSystemMessage(string message, string fromString, SysMsgType type)
+    private void OnSystemMessage(string message, string fromString, SystemMessageType type)
     {
         chatComponent.LocalSystemMessage(message, fromString, type);
     }

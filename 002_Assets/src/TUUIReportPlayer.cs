@@ -277,7 +277,7 @@ public class TUUIReportPlayer : MonoBehaviour
 
         //Send a UI to chatbox confirming
         string message = string.Format(TextManager.Text(TextID.ChatBoxReportSent), m_playername);
-        ClientFunctions.GetChat().LocalSystemMessage(message, m_playername, ChatTarget.All);
+        ClientFunctions.GetChat().LocalSystemMessage(message, m_playername, SystemMessageType.All);
 
         //Close the UI
         mainAssetAlphaTween.Play(false);

@@ -97,7 +97,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 		// Reporting yourself only posts a local chat message.
 		if (this.Playername.text == Cf.GetDisplayName())
 		{
-			Cf.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxCannotReportSelf), null, ChatChannel.All);
+			Cf.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxCannotReportSelf), null, SystemMessageType.All);
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
 		}

@@ -7,7 +7,6 @@ using UnityEngine;
 using AnimationOrTween;
 using ClientServices = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
-using ChannelType = Cbt;
 using GroupingUser = GroupingUserClient;
 
 /// <summary>
@@ -335,7 +334,7 @@ public class UIFriendsList : MonoBehaviour {
 				{
 					if (current.isOnline)
 					{
-						ClientServices.GetChat().LocalSystemMessage("[47ff00]" + string.Format(TextManager.Text(TextID.ChatBoxFriendOnline), current.displayName), current.displayName, ChannelType.All);
+						ClientServices.GetChat().LocalSystemMessage("[47ff00]" + string.Format(TextManager.Text(TextID.ChatBoxFriendOnline), current.displayName), current.displayName, SystemMessageType.All);
 						if (ClientServices.GetChat().chatUIData.optionMessageSounds)
 						{
 							AudioManager.PostEvent("GUI/Notification/FriendOnline", null);
@@ -408,7 +407,7 @@ public class UIFriendsList : MonoBehaviour {
                         }
                         ClientServices.GetChat().LocalSystemMessage(
                             string.Format(TextManager.Text(TextID.ChatBoxFriendInvitation), invites[invites.Count - 1].displayName),
-                            invites[invites.Count - 1].displayName, ChannelType.All);
+                            invites[invites.Count - 1].displayName, SystemMessageType.All);
                         // The toast refers to the newest invite and passes this panel so it can
                         // answer back through ToastInviteResponse or LastFriendInvite.
                         EventDispatcher.instance.DispatchEvent(new ChatPromptEvent(){type = TUUIChat.promptTypes.friend}, true);
@@ -462,7 +461,7 @@ public class UIFriendsList : MonoBehaviour {
                         }
                         ClientServices.GetChat().LocalSystemMessage(
                             string.Format(TextManager.Text(TextID.ChatBoxFriendHandshake), friends[friends.Count - 1].displayName),
-                            friends[friends.Count - 1].displayName, ChannelType.All);
+                            friends[friends.Count - 1].displayName, SystemMessageType.All);
                     }
                     this.originalNumOfFriends = friends.Count;
 
@@ -858,13 +857,13 @@ public class UIFriendsList : MonoBehaviour {
         if(accepted) {
             ClientServices.GetChat().LocalSystemMessage(
                 string.Format(TextManager.Text(TextID.ChatBoxFriendYouAccepted), invite.displayName),
-                invite.displayName, ChannelType.All);
+                invite.displayName, SystemMessageType.All);
             this.FriendDataComponent.AcceptFriendInvite(invite);
         }
         else {
             ClientServices.GetChat().LocalSystemMessage(
                 string.Format(TextManager.Text(TextID.ChatBoxFriendInvitationDeclined), invite.displayName),
-                invite.displayName, ChannelType.All);
+                invite.displayName, SystemMessageType.All);
             this.FriendDataComponent.RejectFriendInvite(invite);
         }
         // Closes any toast still showing this invite. The key uses the normalised display name.
@@ -877,39 +876,39 @@ public class UIFriendsList : MonoBehaviour {
         string input = response.ToString().Replace("_", " ");
         switch (response) {
             case SendFriendInviteResponse.SUCCESS:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendUserAdd), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendUserAdd), name), name, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendUserAddShort);
                 break;
             case SendFriendInviteResponse.NAME_INVALID:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), name, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxAllUsernameNotFoundShort);
                 break;
             case SendFriendInviteResponse.ALREADY_A_FRIEND:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendDuplicateRequest), name),name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendDuplicateRequest), name),name, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendDuplicateRequestShort);
                 break;
             case SendFriendInviteResponse.ON_IGNORE_LIST:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotInviteIgnored), (string) null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotInviteIgnored), (string) null, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendCannotInviteIgnoredShort);
                 break;
             case SendFriendInviteResponse.INVITE_CURRENTLY_IN_PROGRESS:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerInvitationInProgress), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerInvitationInProgress), name), name, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendPlayerInvitationInProgressShort);
                 break;
             case SendFriendInviteResponse.IS_SELF:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendSelfAdd), (string) null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendSelfAdd), (string) null, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendSelfAddShort);
                 break;
             case SendFriendInviteResponse.HAS_MATCHING_INVITE:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerInvitationInProgress), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerInvitationInProgress), name), name, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendPlayerInvitationInProgressShort);
                 break;
             case SendFriendInviteResponse.NOT_ENOUGH_SPACE:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendLimitReached), this.maxFriends.ToString()), (string) null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendLimitReached), this.maxFriends.ToString()), (string) null, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxFriendLimitReachedShort);
                 break;
             case SendFriendInviteResponse.SERVICE_UNAVAILABLE:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotConnect), (string) null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotConnect), (string) null, SystemMessageType.All);
                 input = TextManager.Text(TextID.ChatBoxSystemServerUnavailable);
                 break;
         }
@@ -971,10 +970,10 @@ public class UIFriendsList : MonoBehaviour {
         switch(remove)
         {
             case RemoveFriendResponse.SUCCESS:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerRemoved), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerRemoved), name), name, SystemMessageType.All);
                 break;
             case RemoveFriendResponse.NOT_A_FRIEND:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendNotInList), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendNotInList), name), name, SystemMessageType.All);
                 break;
         }
     }
@@ -1003,10 +1002,10 @@ public class UIFriendsList : MonoBehaviour {
         switch(remove)
         {
             case RemoveIgnoreResponse.SUCCESS:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreUserRemoved), name), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreUserRemoved), name), name, SystemMessageType.All);
 				break;
 			case RemoveIgnoreResponse.NOT_AN_IGNORE:
-				ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxNotOnIgnoreList), name), name, ChannelType.All);
+				ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxNotOnIgnoreList), name), name, SystemMessageType.All);
 				break;
         }
     }
@@ -1017,39 +1016,39 @@ public class UIFriendsList : MonoBehaviour {
 		switch (response)
 		{
 		case SendIgnoreResponse.SUCCESS:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreUser), name), name, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreUser), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreUserShort);
 			break;
 		case SendIgnoreResponse.NAME_INVALID:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), name, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxAllUsernameNotFoundShort);
 			break;
 		case SendIgnoreResponse.ALREADY_AN_IGNORE:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerAlreadyIgnored), name), name, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerAlreadyIgnored), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxFriendPlayerAlreadyIgnoredShort);
 			break;
 		case SendIgnoreResponse.IGNORE_CURRENTLY_IN_PROGRESS:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerIgnoreInProgress), name), name, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerIgnoreInProgress), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxFriendPlayerIgnoreInProgressShort);
 			break;
 		case SendIgnoreResponse.IS_SELF:
-			ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxIgnoreSelfAdd), null, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxIgnoreSelfAdd), null, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreSelfAddShort);
 			break;
 		case SendIgnoreResponse.IS_FRIEND:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreFriend), name), name, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreFriend), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreFriendShort);
 			break;
 		case SendIgnoreResponse.IS_IN_GROUP:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreGroup), name), name, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreGroup), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreGroupShort);
 			break;
 		case SendIgnoreResponse.NOT_ENOUGH_SPACE:
-			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendIgnoreLimitReached), this.maxIgnores.ToString()), null, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendIgnoreLimitReached), this.maxIgnores.ToString()), null, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxFriendIgnoreLimitReachedShort);
 			break;
 		case SendIgnoreResponse.SERVICE_UNAVAILABLE:
-			ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotConnect), null, ChannelType.All);
+			ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotConnect), null, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxSystemServerUnavailable);
 			break;
 		}
@@ -1084,51 +1083,51 @@ public class UIFriendsList : MonoBehaviour {
         switch (response)
         {
             case SendChallengeInviteResponse.SUCCESS:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeUserInvite), name), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeUserInvite), name), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.SENDER_CHALLENGE_IN_PROGRESS:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeYouInProgress), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeYouInProgress), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.RECEIVER_CHALLENGE_IN_PROGRESS:
                 // An empty argument array is passed, so this text is expected to have no
                 // placeholders.
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInProgress), (object[]) new object[0]), name, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInProgress), (object[]) new object[0]), name, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.NAME_INVALID:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.IS_SELF:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeSelfAdd), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeSelfAdd), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.SENDER_NOT_IN_SOCIAL_INSTANCE:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeInviteYouInMatch), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeInviteYouInMatch), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.RECEIVER_NOT_IN_SOCIAL_INSTANCE:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeInvitePlayerInMatch), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeInvitePlayerInMatch), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.SENDER_NOT_GROUP_LEADER:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouSendYouNotLeader), name), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouSendYouNotLeader), name), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.RECEIVER_NOT_GROUP_LEADER:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouSendReceiverNotLeader), name), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouSendReceiverNotLeader), name), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.SENDER_IN_MATCHMAKING:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeInviteBlockedMatchmaking), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeInviteBlockedMatchmaking), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.RECEIVER_IN_MATCHMAKING:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteDeclinedMatchmaking), name), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteDeclinedMatchmaking), name), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.RECEIVER_SAME_FACTION:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeSameFaction), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxChallengeSameFaction), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.RECEIVER_OFFLINE:
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeReceiverOffline), name), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeReceiverOffline), name), null, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.SERVICE_UNAVAILABLE:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxSystemServerUnavailable), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxSystemServerUnavailable), null, SystemMessageType.All);
                 break;
             default:
-                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxSystemServerUnavailable), null, ChannelType.All);
+                ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxSystemServerUnavailable), null, SystemMessageType.All);
                 break;
          }
     }

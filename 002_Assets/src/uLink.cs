@@ -2,9 +2,6 @@ global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using ProgressStateFlags = Cen;
 global using PlayerProgressFlag = Cen;
-global using SysMsgType = Cbt;
-global using ChatTarget = Cbt;
-global using ChatChannel = Cbt;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
 global using OffenceType = Cft;
@@ -86,7 +83,7 @@ public enum ChallengeCancelledReason
 	RECEIVER_LEFT_GROUP,
 }
 
-public enum Cbt
+public enum SystemMessageType
 {
 	All,
 	Global,
