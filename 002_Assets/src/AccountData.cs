@@ -5,7 +5,7 @@ using UnityEngine;
 
 [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses", Justification="This class is instantiated via reflection by the PropertyManager.")] 
 [Serializable]
-public class AccountData : Cbu
+public class AccountData : PropertyHolder
 {
     /// <summary>
     /// This is saved but not synced.

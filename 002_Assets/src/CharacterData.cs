@@ -13,7 +13,7 @@ using Logging;
 
 [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses", Justification="This class is instantiated via reflection by the PropertyManager.")] 
 [Serializable]
-public class CharacterData : Cbu
+public class CharacterData : PropertyHolder
 {
 	/// <summary>
 	/// This is saved only; clients never receive it.

@@ -22,7 +22,7 @@ public class TUUIPropertyLinker : MonoBehaviour
 			yield return null;
 		}
 		while (networkUserClientState == null);
-		PropertySystem.Cbu container;
+		PropertySystem.PropertyHolder container;
 		
 		if (this.m_ContainerType == TUUIPropertyLinker.EPropertyContainer.Account)
 		{
@@ -98,7 +98,7 @@ public class TUUIPropertyLinker : MonoBehaviour
 
 	private PropertySystem.PropertyChangeListener m_PropertyChangeHandlerHandle;
 
-	private PropertySystem.Cbu m_Container;
+	private PropertySystem.PropertyHolder m_Container;
 
 	public enum EPropertyContainer
 	{

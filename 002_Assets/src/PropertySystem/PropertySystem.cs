@@ -127,7 +127,7 @@ namespace PropertySystem
 		}
 	}
 
-	public abstract class Cbu : Cxt
+	public abstract class PropertyHolder : Cxt
 	{
 		private readonly bmb.Cwt state = new bmb.Cwt();
 		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
