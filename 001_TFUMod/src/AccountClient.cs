@@ -198,7 +198,7 @@ public static class AccountClient {
     }
 
     // The login handshake: the login service, the typed login (email, password), and the continuations.
-    public static IEnumerator Login(MockLobbyService lobby, Ccb details,
+    public static IEnumerator Login(MockLobbyService lobby, LoginDetails details,
                                     Action<Cdb> onSuccess, Action<Cac> onFailure) {
         // what goes on the wire is the hash; a saved password is stored as the hash already,
         // the "remembered" marker means "use the stored hash".
@@ -210,7 +210,7 @@ public static class AccountClient {
                 hash = RememberedHash;
         }
         try {
-            FieldInfo pf = typeof(Ccb).GetField("password", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            FieldInfo pf = typeof(LoginDetails).GetField("password", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (pf != null) pf.SetValue(details, hash);
         } catch (Exception e) { Log.Error("login password", e); }
         try {

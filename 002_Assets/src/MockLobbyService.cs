@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class MockLobbyService : LobbyService
 {
-	private Ccb lastLoginDetails;
+	private LoginDetails lastLoginDetails;
 	private Faction lastFaction;
 
 	private void Awake()
@@ -33,7 +33,7 @@ public class MockLobbyService : LobbyService
 		onResult(VersionCheckResponse.Ok, null);
 	}
 
-	public override void Login(Ccb login, Cxh faction, Action<Cdb> onLoginSuccess, Action<Cac> onLoginFail)
+	public override void Login(LoginDetails login, Cxh faction, Action<Cdb> onLoginSuccess, Action<Cac> onLoginFail)
 	{
 		// A hook that returns true takes over the login, and lastLoginDetails is left unchanged.
 		if (Hooks.LobbyLogin(this, login, faction, onLoginSuccess, onLoginFail)) { return; }

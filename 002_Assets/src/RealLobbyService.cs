@@ -171,7 +171,7 @@ public class RealLobbyService : LobbyService
         checkVersionCallback = null;
     }
 
-    public override void Login(EmailLoginData loginData, Cxh device, Action<LoginResponseData> successCallback, Action<Cac> failureCallback)
+    public override void Login(LoginDetails loginData, Cxh device, Action<LoginResponseData> successCallback, Action<Cac> failureCallback)
     {
         loginSuccessCallback = successCallback;
         loginFailCallback = failureCallback;

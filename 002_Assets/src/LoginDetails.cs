@@ -1,8 +1,6 @@
-global using LoginDetails = Ccb;
-global using EmailLoginData = Ccb;
 using System.Net;
 
-public class Ccb
+public class LoginDetails
 {
 	public readonly IPEndPoint serverOverrideAddress;
 	public readonly string email;
@@ -15,7 +13,7 @@ public class Ccb
 	/// This constructor is for email and password logins. The address is parsed with the default
 	/// game port as a fallback. The SSO fields stay at their defaults.
 	/// </summary>
-	public Ccb(string serverAddress, string userEmail, string userPassword, Cfc type)
+	public LoginDetails(string serverAddress, string userEmail, string userPassword, Cfc type)
 	{
 		serverOverrideAddress = Cyi.Parse(serverAddress, Cwc.DEFAULT_GAME_PORT_RANGE_START);
 		email = userEmail;
@@ -26,7 +24,7 @@ public class Ccb
 	/// <summary>
 	/// This constructor is for single sign-on. The server override, email and password stay null.
 	/// </summary>
-	public Ccb(string key, long token)
+	public LoginDetails(string key, long token)
 	{
 		ssoKey = key;
 		ssoSingleUserToken = token;
