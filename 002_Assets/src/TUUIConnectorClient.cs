@@ -84,7 +84,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIMapSelection",
-				new List<TUIEventStruct> { this.CreateEventStruct<Ccgb>(ChangeMapRequestDirect), this.CreateEventStruct<Cqgb>(DeployBot) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequestDirect>(ChangeMapRequestDirect), this.CreateEventStruct<Cqgb>(DeployBot) }
 			},
 			{
 				"UIGroundBridge",
@@ -245,7 +245,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, isDirectQueue: false);
 	}
 
-	private void ChangeMapRequestDirect(Ccgb request)
+	private void ChangeMapRequestDirect(ChangeMapRequestDirect request)
 	{
 		Logging.Logger.Info(UILog.COMPONENTS, new object[1] { "Recieved ChangeMapRequestDirect() event..." });
 		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, isDirectQueue: true);

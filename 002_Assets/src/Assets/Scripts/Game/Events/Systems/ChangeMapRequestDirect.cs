@@ -1,6 +1,6 @@
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class Ccgb : Cueb
+	public class ChangeMapRequestDirect : Cueb
 	{
 		public string BotBuildName;
 
