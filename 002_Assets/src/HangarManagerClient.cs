@@ -2,6 +2,7 @@ using UnityEngine;
 using uLink;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Game.Events.Systems;
 using RelicRewardToast = Assets.Scripts.Game.Events.Systems.Cxhb;
 using UserInventory = Cg;
 using UserFactions = IGameUI;

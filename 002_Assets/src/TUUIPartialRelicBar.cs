@@ -33,14 +33,14 @@ public class TUUIPartialRelicBar : MonoBehaviour
 
 	private void Start()
 	{
-		Creb.instance.AddEventListener<Cchb>(this, new Creb.EventDelegate<Cchb>(SetRelicReward));
+		Creb.instance.AddEventListener<PartialRelicRewardToast>(this, new Creb.EventDelegate<PartialRelicRewardToast>(SetRelicReward));
 		Creb.instance.AddEventListener<Cdhb>(this, new Creb.EventDelegate<Cdhb>(HideRelicReward));
 		sliderAnimator = ((Component)slider).GetComponent<TUUITweenFloatParam>();
 		((Behaviour)sliderAnimator).enabled = false;
 		relicIconAnimator = ((Component)relicIcon).GetComponent<UITweener>();
 	}
 
-	private void SetRelicReward(Cchb data)
+	private void SetRelicReward(PartialRelicRewardToast data)
 	{
 		enabler.SetActive(true);
 		endPartialRelicValue = data.endPartialRelics;

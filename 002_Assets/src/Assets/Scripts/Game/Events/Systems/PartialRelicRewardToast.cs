@@ -1,10 +1,9 @@
-global using PartialRelicRewardToast = Assets.Scripts.Game.Events.Systems.Cchb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Toast with heading, relic values and a public mission flag.
 	/// </summary>
-	public class Cchb : Cueb
+	public class PartialRelicRewardToast : Cueb
 	{
 		public TextID toastHeading;
 
