@@ -66,7 +66,7 @@ public class UIHangar : TUUIBaseScene
 		TUUIEventDispatcher.instance.AddEventListener<MTXWalletUpdateEvent>(this, OnMTXWalletUpdate);
 		// Listeners registered here are removed in InternalOnDestroy; keep both lists in step.
 		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);        
-		TUUIEventDispatcher.instance.AddEventListener<Assets.Scripts.Game.Events.Systems.Cckb>(this, OnLoggingOut);
+		TUUIEventDispatcher.instance.AddEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(this, OnLoggingOut);
 
         Faction faction = Frontend.GetFactionClient();
         if (faction == Faction.AUTOBOT)
@@ -99,7 +99,7 @@ public class UIHangar : TUUIBaseScene
     {
 		TUUIEventDispatcher.instance.RemoveEventListener<MTXWalletUpdateEvent>(OnMTXWalletUpdate);
 		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
-		TUUIEventDispatcher.instance.RemoveEventListener<Assets.Scripts.Game.Events.Systems.Cckb>(OnLoggingOut);
+		TUUIEventDispatcher.instance.RemoveEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(OnLoggingOut);
 		// Cached bot visuals are released when the hangar goes away.
 		BotVisAutoLoader.FlushCachedBots();
     }
@@ -326,7 +326,7 @@ public class UIHangar : TUUIBaseScene
 	
 	//--------------------------------------------------------------------------
 	// Desc: Whether or not we've entered the process of logging out
-	void OnLoggingOut(Assets.Scripts.Game.Events.Systems.Cckb ev)
+	void OnLoggingOut(Assets.Scripts.Game.Events.Systems.LogoutEvent ev)
 	{
 		// This flag is reset in OnEnable and read in OnDisable, so the previous music and mixer
 		// are not restored during logout.

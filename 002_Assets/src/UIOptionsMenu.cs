@@ -169,7 +169,7 @@ public class UIOptionsMenu : TUUIBaseScene
                     }
                 }
 
-                Cckb onLogoutEvent = new Cckb();
+                LogoutEvent onLogoutEvent = new LogoutEvent();
                 Creb.instance.DispatchEvent(onLogoutEvent, true);
 
                 ClientApplication.instance.Logout();
