@@ -120,7 +120,7 @@ public enum Cccb
 /// Receives both stages so handlers can react to the specific transition instead of only to the new
 /// stage.
 /// </summary>
-public delegate void Cclb(FactionWarStage previousStage, FactionWarStage newStage);
+public delegate void FactionWarStageChangedCallback(FactionWarStage previousStage, FactionWarStage newStage);
 
 public enum Ccn
 {
