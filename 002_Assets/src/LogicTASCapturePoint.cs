@@ -7,7 +7,7 @@ using Logging;
 /// </summary>
 public class LogicTASCapturePoint : KOTHCapturePointComponent
 {
-    public Ccn m_capturepoints;
+    public CapturePointId m_capturepoints;
 
     public GameObject DropPodTimeline;
     private GameObject DropPod;

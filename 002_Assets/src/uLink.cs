@@ -122,7 +122,7 @@ public enum Cccb
 /// </summary>
 public delegate void FactionWarStageChangedCallback(FactionWarStage previousStage, FactionWarStage newStage);
 
-public enum Ccn
+public enum CapturePointId
 {
 	CapturePointA,
 	CapturePointB,
