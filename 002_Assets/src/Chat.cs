@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using PropertySystem;
-using TextType = Ccs;
 
 /// <summary>
 /// Client chat window. It holds all channels in one list, capped at maxEntries, and sends messages

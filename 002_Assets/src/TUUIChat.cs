@@ -137,17 +137,17 @@ public class TUUIChat : MonoBehaviour
 
     private void OnGroupMessage(string from, string message)
     {
-        chatComponent.LocalChatMessage(from, null, message, Ccs.others, Cds.tabGroup);
+        chatComponent.LocalChatMessage(from, null, message, TextType.others, Cds.tabGroup);
     }
 
     private void OnFactionMessage(string from, string message)
     {
-        chatComponent.LocalChatMessage(from, null, message, Ccs.others, Cds.tabGlobal);
+        chatComponent.LocalChatMessage(from, null, message, TextType.others, Cds.tabGlobal);
     }
 
     private void OnInterFactionMessage(string from, Faction faction, string message)
     {
-        chatComponent.LocalInterFactionMessage(from, null, faction, message, Ccs.others, Cds.tabGlobalInterFaction);
+        chatComponent.LocalInterFactionMessage(from, null, faction, message, TextType.others, Cds.tabGlobalInterFaction);
     }
 
     private void Update()
@@ -376,7 +376,7 @@ public class TUUIChat : MonoBehaviour
                 }
                 continue;
             }
-            message.color = message.type == Ccs.owner ? ownerColor : message.type == Ccs.server ? serverColor : othersColor;
+            message.color = message.type == TextType.owner ? ownerColor : message.type == TextType.server ? serverColor : othersColor;
             if (message.gameObject == null && messageTable != null && messagePrefab != null)
             {
                 message.gameObject = NGUITools.AddChild(messageTable.gameObject, messagePrefab);

@@ -18,11 +18,11 @@ public class TUUIChatMessage : MonoBehaviour
 		this.message = m;
 		if (this.message.filter == Filter.tabPrivate)
 		{
-			if (this.message.type == MessageType.server)
+			if (this.message.type == TextType.server)
 			{
 				this.label.text = "[" + this.message.color + "]" + this.message.text;
 			}
-			else if (this.message.type == MessageType.owner)
+			else if (this.message.type == TextType.owner)
 			{
 				this.label.text = string.Concat(new string[]
 				{
@@ -39,11 +39,11 @@ public class TUUIChatMessage : MonoBehaviour
 		}
 		else if (this.message.filter == Filter.tabGroup)
 		{
-			if (this.message.type == MessageType.server)
+			if (this.message.type == TextType.server)
 			{
 				this.label.text = "[" + this.message.color + "]" + this.message.text;
 			}
-			else if (this.message.type == MessageType.owner)
+			else if (this.message.type == TextType.owner)
 			{
 				this.label.text = string.Concat(new string[]
 				{
@@ -76,7 +76,7 @@ public class TUUIChatMessage : MonoBehaviour
 		}
 		else if (this.message.filter == Filter.tabGlobalInterFaction)
 		{
-			if (this.message.type == MessageType.owner)
+			if (this.message.type == TextType.owner)
 			{
 				this.label.text = string.Concat(new string[]
 				{

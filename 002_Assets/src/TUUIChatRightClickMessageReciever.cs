@@ -10,7 +10,7 @@ public class TUUIChatRightClickMessageReciever : MonoBehaviour
 	public void OnChatRightClick()
 	{
 		// No menu for your own lines, for info lines, or when the sender name is blank.
-		if (this.message.message.type == MessageType.owner || this.message.message.filter == Filter.tabInfo || this.playerName.IsNullOrWhiteSpace())
+		if (this.message.message.type == TextType.owner || this.message.message.filter == Filter.tabInfo || this.playerName.IsNullOrWhiteSpace())
 		{
 			return;
 		}

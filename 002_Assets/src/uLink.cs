@@ -6,7 +6,6 @@ global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
 global using OffenceType = Cft;
 global using ComponentState = Chbb;
-global using MessageType = Ccs;
 global using RigType = Cem;
 global using StagingTarget = Cis;
 global using Global = Cln;
@@ -129,7 +128,7 @@ public enum CapturePointId
 	CapturePointC,
 }
 
-public enum Ccs
+public enum TextType
 {
 	none,
 	owner,
