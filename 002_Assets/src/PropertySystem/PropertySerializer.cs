@@ -12,7 +12,6 @@ using PropertyAttribute = PropertySystem.SyncPropertyAttribute;
 namespace PropertySystem {
     using PropertyContainer = IPropertyHolder;
     using PropertyValidator = Cdu;
-    using DataAttributeBuildException = Ccu;
     using CustomAttributeExtensions = global::MatchmakingInfoExtensions;
 
     /// <summary>

@@ -236,9 +236,9 @@ namespace PropertySystem
 		}
 	}
 
-	public class Ccu : ApplicationException
+	public class DataAttributeBuildException : ApplicationException
 	{
-		public Ccu(string message)
+		public DataAttributeBuildException(string message)
 			: base(message)
 		{
 		}
