@@ -18,11 +18,11 @@ public class AttributedFieldCache<TAttribute> where TAttribute : Attribute
 
 	private readonly bool allowArrayTypes;
 
-	private readonly Ccx<TAttribute> selector;
+	private readonly IAttributedFieldSelector<TAttribute> selector;
 
 	private readonly Dictionary<Type, AttributedFieldCache<TAttribute>.Field[]> cachedFieldsByType = new Dictionary<Type, AttributedFieldCache<TAttribute>.Field[]>();
 
-	public AttributedFieldCache(bool includeFieldsWithoutAttribute, bool allowNonSerialisedFields, Type requiredType, bool allowArrayTypes, Ccx<TAttribute> selector)
+	public AttributedFieldCache(bool includeFieldsWithoutAttribute, bool allowNonSerialisedFields, Type requiredType, bool allowArrayTypes, IAttributedFieldSelector<TAttribute> selector)
 	{
 		this.includeFieldsWithoutAttribute = includeFieldsWithoutAttribute;
 		this.allowNonSerialisedFields = allowNonSerialisedFields;

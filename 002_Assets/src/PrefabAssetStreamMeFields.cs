@@ -12,13 +12,13 @@ internal static class PrefabAssetStreamMeFields
     /// <summary>
     /// Accepts only fields whose element type is a class; arrays are judged by their element type.
     /// </summary>
-    private class Selector : Ccx<Cjt>
+    private class Selector : IAttributedFieldSelector<Cjt>
     {
         public Selector()
         {
         }
 
-        bool Ccx<Cjt>.CheckField(FieldInfo field, bool isArray, Type nonArrayType, Cjt[] attributes)
+        bool IAttributedFieldSelector<Cjt>.CheckField(FieldInfo field, bool isArray, Type nonArrayType, Cjt[] attributes)
         {
             if (!nonArrayType.IsClass)
             {
@@ -29,7 +29,7 @@ internal static class PrefabAssetStreamMeFields
         }
 
         // All nested fields must share the same sequence id, otherwise no attributes apply.
-        Cjt[] Ccx<Cjt>.CoalesceAttributes(AttributedFieldCache<Cjt>.Field[] nestedFields)
+        Cjt[] IAttributedFieldSelector<Cjt>.CoalesceAttributes(AttributedFieldCache<Cjt>.Field[] nestedFields)
         {
             // This assumes at least one nested field. The first field's attributes are kept only
             // if every other field has attributes with the same SequenceId in element 0.

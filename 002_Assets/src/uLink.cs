@@ -141,7 +141,7 @@ public enum TextType
 	count,
 }
 
-public interface Ccx<TAttribute> where TAttribute : System.Attribute
+public interface IAttributedFieldSelector<TAttribute> where TAttribute : System.Attribute
 {
 	bool CheckField(System.Reflection.FieldInfo field, bool isInherited, System.Type declaringType, TAttribute[] attributes);
 	TAttribute[] CoalesceAttributes(AttributedFieldCache<TAttribute>.Field[] fields);
