@@ -199,7 +199,7 @@ public static class AccountClient {
 
     // The login handshake: the login service, the typed login (email, password), and the continuations.
     public static IEnumerator Login(MockLobbyService lobby, LoginDetails details,
-                                    Action<Cdb> onSuccess, Action<Cac> onFailure) {
+                                    Action<LoginSuccessData> onSuccess, Action<Cac> onFailure) {
         // what goes on the wire is the hash; a saved password is stored as the hash already,
         // the "remembered" marker means "use the stored hash".
         string email = (details.email ?? "").Trim();
@@ -255,7 +255,7 @@ public static class AccountClient {
             }
         }
         LastMessage = "";                        // a fresh login's answer
-        if (onSuccess != null) onSuccess(new Cdb((Faction)(-1), admin, 0));    // no faction yet, the admin flag and a version of 0
+        if (onSuccess != null) onSuccess(new LoginSuccessData((Faction)(-1), admin, 0));    // no faction yet, the admin flag and a version of 0
     }
 
     // the message last given for a refused login - shown on the login screen

@@ -16,7 +16,7 @@ namespace TFUMod
             Faction side = Side();
             Log.Info("Auto login as '" + user + "' (" + side + ") - server " + Hooks.GameServerAddress());
             LogIn(app, user, Config.Get("Password", ""), side,
-                delegate(Cdb result) { Log.Info("Auto login accepted"); },
+                delegate(LoginSuccessData result) { Log.Info("Auto login accepted"); },
                 delegate(Cac result)
                 {
                     Log.Info("Auto login refused (" + result + ") - showing the login window");
@@ -48,7 +48,7 @@ namespace TFUMod
         /// screen.
         /// </summary>
         public static void LogIn(ClientApplication app, string email, string password, Faction side,
-            Action<Cdb> onSuccess, Action<Cac> onFailure)
+            Action<LoginSuccessData> onSuccess, Action<Cac> onFailure)
         {
             if (ClientLoader.Instance != null && ClientLoader.Instance.clientParameters != null)
             {

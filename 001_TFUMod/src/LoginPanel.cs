@@ -122,7 +122,7 @@ namespace TFUMod
             AutoLogin.LogIn(app, email, password, side, LoggedIn, Refused);
         }
 
-        private void LoggedIn(Cdb result)
+        private void LoggedIn(LoginSuccessData result)
         {
             busy = false;
             password = "";

@@ -33,12 +33,12 @@ public class MockLobbyService : LobbyService
 		onResult(VersionCheckResponse.Ok, null);
 	}
 
-	public override void Login(LoginDetails login, Cxh faction, Action<Cdb> onLoginSuccess, Action<Cac> onLoginFail)
+	public override void Login(LoginDetails login, Cxh faction, Action<LoginSuccessData> onLoginSuccess, Action<Cac> onLoginFail)
 	{
 		// A hook that returns true takes over the login, and lastLoginDetails is left unchanged.
 		if (Hooks.LobbyLogin(this, login, faction, onLoginSuccess, onLoginFail)) { return; }
 		lastLoginDetails = login;
-		if(onLoginSuccess != null) { onLoginSuccess.Invoke(new Cdb(Faction.UNKNOWN, true, 0)); }
+		if(onLoginSuccess != null) { onLoginSuccess.Invoke(new LoginSuccessData(Faction.UNKNOWN, true, 0)); }
 	}
 
 	public override void FactionSelect(Faction faction, Action onFactionSuccess, Action<Cbc> onFactionFail)

@@ -25,7 +25,7 @@ public class RealLobbyService : LobbyService
     private bool awaitingCheckVersionResponse;
     private Action<VersionCheckResponse, UrlData?> checkVersionCallback;
     private bool awaitingLoginResponse;
-    private Action<LoginResponseData> loginSuccessCallback;
+    private Action<LoginSuccessData> loginSuccessCallback;
     private Action<Cac> loginFailCallback;
     private bool awaitingFactionSelectResponse = false;
     private Action factionSelectSuccessCallback;
@@ -171,7 +171,7 @@ public class RealLobbyService : LobbyService
         checkVersionCallback = null;
     }
 
-    public override void Login(LoginDetails loginData, Cxh device, Action<LoginResponseData> successCallback, Action<Cac> failureCallback)
+    public override void Login(LoginDetails loginData, Cxh device, Action<LoginSuccessData> successCallback, Action<Cac> failureCallback)
     {
         loginSuccessCallback = successCallback;
         loginFailCallback = failureCallback;
@@ -216,7 +216,7 @@ public class RealLobbyService : LobbyService
             // The session key kept here is sent later with faction select, the handover request
             // and the game server connect.
             this.sessionKey = sessionKey;
-            loginSuccessCallback(new LoginResponseData(faction, inBattle, inBattleWithID));
+            loginSuccessCallback(new LoginSuccessData(faction, inBattle, inBattleWithID));
             FinishLoginRequest();
         }
     }

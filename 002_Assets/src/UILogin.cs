@@ -87,7 +87,7 @@ public class UILogin : MonoBehaviour
 		PlayerPrefs.SetString("loginEmail", email);
 		PlayerPrefs.SetString("serverIP", serverIp);
 		ClientApplication.instance.EmailLogin(serverIp, email, password ?? string.Empty, LoginMode.HARD,
-			(LoginResponse response) =>
+			(LoginSuccessData response) =>
 			{
 				DisplayMessage(TextManager.Text(TextID.UILoginConnectingToServer));
 				TUUIDataStore.instance.SetValue<bool>("Login.LoggedIn", true);
