@@ -1,4 +1,4 @@
-public static class Cdf
+public static class BitArrayExtensions
 {
     /// <summary>
     /// Any(v) is true when not every bit is !v. An empty BitArray therefore gives false.
@@ -45,4 +45,4 @@ public static class Cdf
         }
         return num;
     } // method CountSet
-} // class Cdf
+} // class BitArrayExtensions
