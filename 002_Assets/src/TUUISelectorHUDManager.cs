@@ -1,5 +1,6 @@
 global using TUUISelectorSelection = DefenceSelection;
 global using Chkb = DefenceSelection;
+using Assets.Scripts.Game.Events.HUD.NPC;
 using uLobby;
 
 using UnityEngine;

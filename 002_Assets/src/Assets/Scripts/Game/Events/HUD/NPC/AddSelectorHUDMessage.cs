@@ -1,4 +1,3 @@
-global using AddSelectorHUDMessage = Assets.Scripts.Game.Events.HUD.NPC.Cdfb;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,7 +6,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event carrying a title, owner, selection list, position and scale.
 	/// </summary>
-	public class Cdfb : Cueb
+	public class AddSelectorHUDMessage : Cueb
 	{
 		public string titleText;
 
