@@ -85,7 +85,7 @@ public class GroundBridgeTrigger : ContextTrigger
 				BotData myBotData = pPlayerControlClient.GetBotData();
 				string botBuildName = myBotData.NumericName;
 
-                Assets.Scripts.Game.Events.Systems.Cdgb request = new Assets.Scripts.Game.Events.Systems.Cdgb();
+                Assets.Scripts.Game.Events.Systems.QuickMatchData request = new Assets.Scripts.Game.Events.Systems.QuickMatchData();
 				request.BotBuildName = botBuildName;
 				request.VehicleMode = false;
 				request.GameModeRulesets = rulesets;

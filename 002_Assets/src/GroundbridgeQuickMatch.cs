@@ -54,7 +54,7 @@ public class GroundbridgeQuickMatch : MonoBehaviour
 			{
 				BotData botData = componentInChildren2.GetBotData();
 				string numericName = botData.NumericName;
-				Cdgb large = new Cdgb();
+				QuickMatchData large = new QuickMatchData();
 				large.BotBuildName = numericName;
 				large.VehicleMode = false;
 				large.GameModeRulesets = pvPRulesets;

@@ -251,7 +251,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		base.GetComponent<UserTransferClient>().ChangeMap(request.BotBuildName, request.VehicleMode, request.GameModeNames, request.UseMatchmaking, isDirectQueue: true);
 	}
 
-	public void QuickMatchRequest(Cdgb request)
+	public void QuickMatchRequest(QuickMatchData request)
 	{
 		Logging.Logger.Info(UILog.COMPONENTS, new object[1] { "Recieved QuickMatchRequest() event..." });
 		base.GetComponent<UserTransferClient>().Quickmatch(request.BotBuildName, request.VehicleMode, request.GameModeRulesets, request.selectionSet);

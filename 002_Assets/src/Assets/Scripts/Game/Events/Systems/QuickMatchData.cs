@@ -1,10 +1,9 @@
-global using QuickMatchData = Assets.Scripts.Game.Events.Systems.Cdgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Carries a list of ruleset ids and a selection set instead of mode names.
 	/// </summary>
-	public class Cdgb : Cueb
+	public class QuickMatchData : Cueb
 	{
 		public WelreLia.GameModeRulesetId[] GameModeRulesets;
 
