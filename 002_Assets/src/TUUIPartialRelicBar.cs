@@ -34,7 +34,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 	private void Start()
 	{
 		Creb.instance.AddEventListener<PartialRelicRewardToast>(this, new Creb.EventDelegate<PartialRelicRewardToast>(SetRelicReward));
-		Creb.instance.AddEventListener<Cdhb>(this, new Creb.EventDelegate<Cdhb>(HideRelicReward));
+		Creb.instance.AddEventListener<HidePartialRelicRewardEvent>(this, new Creb.EventDelegate<HidePartialRelicRewardEvent>(HideRelicReward));
 		sliderAnimator = ((Component)slider).GetComponent<TUUITweenFloatParam>();
 		((Behaviour)sliderAnimator).enabled = false;
 		relicIconAnimator = ((Component)relicIcon).GetComponent<UITweener>();
@@ -90,7 +90,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 		}
 	}
 
-	private void HideRelicReward(Cdhb data)
+	private void HideRelicReward(HidePartialRelicRewardEvent data)
 	{
 		enabler.SetActive(false);
 	}
