@@ -1,7 +1,6 @@
 using Logging;
 using System;
 using Assets.Scripts.Game.Events.Systems;
-using TUUIShowToastPopupData = Assets.Scripts.Game.Events.Systems.Cdib;
 using TUUIHideToastPopupData = Assets.Scripts.Game.Events.Systems.Cehb;
 using MatchmakingFSM = TextLookup;
 using TextKey = LocalizedString;
