@@ -6,10 +6,10 @@ public class TUUIGroupPanelActivator : MonoBehaviour {
 	public TUUIPopupWindowsController WinController;
 
 	void Start () {
-        Creb.instance.AddEventListener<Cdjb>(this, HideShowPanel);
+        Creb.instance.AddEventListener<HideShowGroupPanelEvent>(this, HideShowPanel);
 	}
 
-    void HideShowPanel(Cdjb Event)
+    void HideShowPanel(HideShowGroupPanelEvent Event)
     {
         if (WinController)
         {
@@ -21,6 +21,6 @@ public class TUUIGroupPanelActivator : MonoBehaviour {
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<Cdjb>(HideShowPanel);
+        Creb.instance.RemoveEventListener<HideShowGroupPanelEvent>(HideShowPanel);
     }
 }
