@@ -164,7 +164,7 @@ public partial class ModuleController : MonoBehaviour
 	}
 
 	[RPC]
-	public void AddModuleEffectsRPC(ModuleEffectsMessage message)
+	public void AddModuleEffectsRPC(AddModuleEffectData message)
 	{
 		// Audio is started before the effects are added. Its matching stop is in PostRemoveEffect.
 		PlayAudio(message.m_ModuleUid);

@@ -18,6 +18,6 @@ public class PlayerControlStateSerializer:MonoBehaviour
 		uLink.BitStreamCodec.Add<PlayerStateForProxyBot>	(Ckp.DeserializePlayerStateForProxyBot, Ckp.SerializePlayerStateForProxyBot);
 		uLink.BitStreamCodec.Add<PlayerStateForProxyVehicle>(Ckp.DeserializePlayerStateForProxyVehicle, Ckp.SerializePlayerStateForProxyVehicle);
 		// Each pair maps deserialize then serialize; swapping the order breaks the codec.
-		uLink.BitStreamCodec.Add<Cdn>						(Ckp.DeserializeAddModuleEffectData, Ckp.SerializeAddModuleEffectData);
+		uLink.BitStreamCodec.Add<AddModuleEffectData>						(Ckp.DeserializeAddModuleEffectData, Ckp.SerializeAddModuleEffectData);
     }
 }

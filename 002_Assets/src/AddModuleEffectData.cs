@@ -1,5 +1,3 @@
-global using ModuleEffectsMessage = Cdn;
-global using AddModuleEffectData = Cdn;
 using System.Collections.Generic;
 using Fabric;
 using UnityEngine;
@@ -7,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Damage source data; the impact position is used only when m_UseImpactPosition is set.
 /// </summary>
-public class Cdn     // DamageSource
+public class AddModuleEffectData     // DamageSource
 {
 	public int m_WeaponIndex;
 	
