@@ -52,7 +52,7 @@ public class OcclusionGenerator : MonoBehaviour
 			GameObject.Destroy (this.gameObject);
 	}
 
-	public void AddJob(Cdp job)
+	public void AddJob(OcclusionJob job)
 	{
 	}
 

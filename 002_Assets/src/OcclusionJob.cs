@@ -1,4 +1,4 @@
 /// <summary>A piece of occlusion data generation work handed to OcclusionGenerator.AddJob.</summary>
-public class Cdp
+public class OcclusionJob
 {
 }
