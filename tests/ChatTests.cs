@@ -70,12 +70,12 @@ public class ChatTests
 
         TestGame.Game.SendRPC(TestGame.UserViewID, "ReceivePrivateMessage", "Wingman", "Player", "well played");
         Assert.True(EngineHost.RunUntil(() => chat.chatUIData.privateChatTabs.Any(t => t.name == "Wingman" && t.unreadCount == 1), 5));
-        Assert.Contains(chat.GetMessages(), m => m.filter == Cds.tabPrivate && m.fromString == "Wingman" && m.text == "well played");
+        Assert.Contains(chat.GetMessages(), m => m.filter == ChatFilter.tabPrivate && m.fromString == "Wingman" && m.text == "well played");
         window.SendChat("/r thanks");
         Assert.NotNull(TestGame.ReceivedRpc("SendPrivateMessage", r => "Wingman".Equals(r.args[0]) && "thanks".Equals(r.args[1])));
 
         TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveSystemMessage", SystemMessageType.Group, TextID.ChatBoxGroupNotInGroup, "Wingman", new SystemMessage(new object[] { "Wingman" }));
-        Assert.True(EngineHost.RunUntil(() => chat.GetMessages().Any(m => m.filter == Cds.tabSystem && m.fromString == "Wingman" && m.sysMsgType == SystemMessageType.Group), 5));
+        Assert.True(EngineHost.RunUntil(() => chat.GetMessages().Any(m => m.filter == ChatFilter.tabSystem && m.fromString == "Wingman" && m.sysMsgType == SystemMessageType.Group), 5));
 
         // A group line from another member is drawn by the window, in the leader's format when the leader sent it.
         FieldInfo texts = typeof(TextManager).GetField("textDB", BindingFlags.Static | BindingFlags.NonPublic);

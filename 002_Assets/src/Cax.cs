@@ -6,11 +6,11 @@
 public class Cax
 {
     public TextID id;
-    public Cds filter;
+    public ChatFilter filter;
     public string command;
     public string parameters;
 
-    public Cax(TextID id, Cds filter, string command, string parameters)
+    public Cax(TextID id, ChatFilter filter, string command, string parameters)
     {
         this.id = id;
         this.filter = filter;

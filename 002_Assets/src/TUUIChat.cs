@@ -64,14 +64,14 @@ public class TUUIChat : MonoBehaviour
 
     private void Awake()
     {
-        AddCommand(Cds.tabGroup, "g", "group", "p", "party");
-        AddCommand(Cds.tabPrivate, "w", "whisper", "pm", "tell");
-        AddCommand(Cds.tabGlobal, "s", "say", "f", "faction");
+        AddCommand(ChatFilter.tabGroup, "g", "group", "p", "party");
+        AddCommand(ChatFilter.tabPrivate, "w", "whisper", "pm", "tell");
+        AddCommand(ChatFilter.tabGlobal, "s", "say", "f", "faction");
     }
 
-    private void AddCommand(Cds filter, params string[] words)
+    private void AddCommand(ChatFilter filter, params string[] words)
     {
-        var list = new List<Cax> { new Cax(TextID.ChatBoxCommandHelpList, filter, words[0], filter == Cds.tabPrivate ? "name text" : "text") };
+        var list = new List<Cax> { new Cax(TextID.ChatBoxCommandHelpList, filter, words[0], filter == ChatFilter.tabPrivate ? "name text" : "text") };
         foreach (string word in words)
         {
             chatCommandDictionary[word] = list;
@@ -137,17 +137,17 @@ public class TUUIChat : MonoBehaviour
 
     private void OnGroupMessage(string from, string message)
     {
-        chatComponent.LocalChatMessage(from, null, message, TextType.others, Cds.tabGroup);
+        chatComponent.LocalChatMessage(from, null, message, TextType.others, ChatFilter.tabGroup);
     }
 
     private void OnFactionMessage(string from, string message)
     {
-        chatComponent.LocalChatMessage(from, null, message, TextType.others, Cds.tabGlobal);
+        chatComponent.LocalChatMessage(from, null, message, TextType.others, ChatFilter.tabGlobal);
     }
 
     private void OnInterFactionMessage(string from, Faction faction, string message)
     {
-        chatComponent.LocalInterFactionMessage(from, null, faction, message, TextType.others, Cds.tabGlobalInterFaction);
+        chatComponent.LocalInterFactionMessage(from, null, faction, message, TextType.others, ChatFilter.tabGlobalInterFaction);
     }
 
     private void Update()
@@ -181,13 +181,13 @@ public class TUUIChat : MonoBehaviour
         }
     }
 
-    public Cds getCurrentTab()
+    public ChatFilter getCurrentTab()
     {
-        return chatComponent != null ? chatComponent.chatUIData.currentTab : Cds.tabGlobal;
+        return chatComponent != null ? chatComponent.chatUIData.currentTab : ChatFilter.tabGlobal;
     }
 
     /// <summary>Shows another tab; its lines are shown again and its unread count cleared.</summary>
-    public void changeTab(Cds tab, bool keepHidden, bool keepUnread)
+    public void changeTab(ChatFilter tab, bool keepHidden, bool keepUnread)
     {
         if (chatComponent == null)
         {
@@ -200,17 +200,17 @@ public class TUUIChat : MonoBehaviour
         {
             switch (tab)
             {
-                case Cds.tabGlobal: data.unreadCountGlobal = 0; break;
-                case Cds.tabGroup: data.unreadCountGroup = 0; break;
-                case Cds.tabSystem: data.unreadCountSystem = 0; break;
-                case Cds.tabInfo: data.unreadCountInfo = 0; break;
+                case ChatFilter.tabGlobal: data.unreadCountGlobal = 0; break;
+                case ChatFilter.tabGroup: data.unreadCountGroup = 0; break;
+                case ChatFilter.tabSystem: data.unreadCountSystem = 0; break;
+                case ChatFilter.tabInfo: data.unreadCountInfo = 0; break;
             }
         }
         if (!keepHidden)
         {
             SetHidden(false);
         }
-        HidePrivateList(tab != Cds.tabPrivate);
+        HidePrivateList(tab != ChatFilter.tabPrivate);
         RenderList(true);
     }
 
@@ -235,7 +235,7 @@ public class TUUIChat : MonoBehaviour
             privateChat.NewTab(playerName, true);
             privateChat.SwitchTabByName(playerName);
         }
-        changeTab(Cds.tabPrivate, false, false);
+        changeTab(ChatFilter.tabPrivate, false, false);
     }
 
     /// <summary>
@@ -251,8 +251,8 @@ public class TUUIChat : MonoBehaviour
         }
         lastActivity = Time.time;
         TUUIChatData data = chatComponent.chatUIData;
-        Cds channel = data.currentTab;
-        string target = channel == Cds.tabPrivate ? CurrentPrivateTarget() : null;
+        ChatFilter channel = data.currentTab;
+        string target = channel == ChatFilter.tabPrivate ? CurrentPrivateTarget() : null;
 
         if (text.StartsWith("/"))
         {
@@ -261,7 +261,7 @@ public class TUUIChat : MonoBehaviour
             string rest = space < 0 ? string.Empty : text.Substring(space + 1).Trim();
             if (word == "r" || word == "reply")
             {
-                channel = Cds.tabPrivate;
+                channel = ChatFilter.tabPrivate;
                 target = data.lastPMFrom;
                 text = rest;
             }
@@ -269,7 +269,7 @@ public class TUUIChat : MonoBehaviour
             {
                 channel = commands[0].filter;
                 text = rest;
-                if (channel == Cds.tabPrivate)
+                if (channel == ChatFilter.tabPrivate)
                 {
                     int nameEnd = rest.IndexOf(' ');
                     target = nameEnd < 0 ? rest : rest.Substring(0, nameEnd);
@@ -284,7 +284,7 @@ public class TUUIChat : MonoBehaviour
             data.lastSlashFilter = channel;
         }
 
-        if (channel == Cds.tabPrivate)
+        if (channel == ChatFilter.tabPrivate)
         {
             if (string.IsNullOrEmpty(target))
             {
@@ -309,10 +309,10 @@ public class TUUIChat : MonoBehaviour
 
         switch (channel)
         {
-            case Cds.tabGroup:
+            case ChatFilter.tabGroup:
                 chatComponent.ExternalSendChat("/g " + text);
                 break;
-            case Cds.tabPrivate:
+            case ChatFilter.tabPrivate:
                 PrivateMessaging messaging = OwnerComponent<PrivateMessaging>();
                 if (messaging != null)
                 {
@@ -321,8 +321,8 @@ public class TUUIChat : MonoBehaviour
                 data.lastSlashTarget = target;
                 chatComponent.LocalPrivateMessage(chatComponent.DisplayName(), target, text);
                 break;
-            case Cds.none:
-            case Cds.tabGlobalInterFaction:
+            case ChatFilter.none:
+            case ChatFilter.tabGlobalInterFaction:
                 InterFactionMessaging interFaction = OwnerComponent<InterFactionMessaging>();
                 if (interFaction != null)
                 {
@@ -358,12 +358,12 @@ public class TUUIChat : MonoBehaviour
         {
             return;
         }
-        Cds tab = chatComponent.chatUIData.currentTab;
-        string privateName = tab == Cds.tabPrivate ? CurrentPrivateTarget() : null;
+        ChatFilter tab = chatComponent.chatUIData.currentTab;
+        string privateName = tab == ChatFilter.tabPrivate ? CurrentPrivateTarget() : null;
         foreach (ChatMessage message in chatComponent.GetMessages())
         {
-            bool shown = tab == Cds.tabGlobal ? !message.suppressGlobalTab : message.filter == tab;
-            if (shown && tab == Cds.tabPrivate)
+            bool shown = tab == ChatFilter.tabGlobal ? !message.suppressGlobalTab : message.filter == tab;
+            if (shown && tab == ChatFilter.tabPrivate)
             {
                 shown = message.fromString == privateName || message.targetString == privateName;
             }

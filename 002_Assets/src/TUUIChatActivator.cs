@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using Logging;
 using UnityEngine;
 using uLink;
-using Filter = Cds;
 
 /// <summary>
 /// Start falls back to GetComponent when popupController is not assigned, and the attribute
@@ -33,9 +32,9 @@ public class TUUIChatActivator : UnityEngine.MonoBehaviour
 			UICamera.selectedObject = null;
 			// Global, system and info all resolve to the global tab before typing, so text typed
 			// from those tabs is sent as global chat.
-			if (this.windowChat.getCurrentTab() == Filter.tabGlobal || this.windowChat.getCurrentTab() == Filter.tabSystem || this.windowChat.getCurrentTab() == Filter.tabInfo)
+			if (this.windowChat.getCurrentTab() == ChatFilter.tabGlobal || this.windowChat.getCurrentTab() == ChatFilter.tabSystem || this.windowChat.getCurrentTab() == ChatFilter.tabInfo)
 			{
-				this.windowChat.changeTab(Filter.tabGlobal, false, false);
+				this.windowChat.changeTab(ChatFilter.tabGlobal, false, false);
 			}
 			string initialText = null;
 			// FreeMouseMode is pushed here, and UnSelectInputBoxRoutine pops it later unless the

@@ -1,7 +1,6 @@
 global using ChatUIData = TUUIChatData;
 using System.Collections.Generic;
 using static Chat;
-using Filter = Cds;
 
 /// <summary>
 /// Holds chat state and options that outlive the window: tabs, private conversations, unread counts
@@ -9,9 +8,9 @@ using Filter = Cds;
 /// </summary>
 public class TUUIChatData
 {
-	public Filter currentTab = Filter.tabGlobal;
+	public ChatFilter currentTab = ChatFilter.tabGlobal;
 
-	public Filter savedTab;
+	public ChatFilter savedTab;
 
 	public PrivateChatTab selectedPrivateTab;
 
@@ -39,7 +38,7 @@ public class TUUIChatData
 
 	public bool updateSinceWelcomeInfo;
 
-	public Filter lastSlashFilter;
+	public ChatFilter lastSlashFilter;
 
 	public TUUIChat.promptTypes lastPromptType;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Filter = Cds;
 
 /// <summary>
 /// Builds the colored NGUI label for one chat line from its channel, sender type and sender name.
@@ -16,7 +15,7 @@ public class TUUIChatMessage : MonoBehaviour
 	public void LinkPrefab(ChatMessage m, TUUIChat cMan)
 	{
 		this.message = m;
-		if (this.message.filter == Filter.tabPrivate)
+		if (this.message.filter == ChatFilter.tabPrivate)
 		{
 			if (this.message.type == TextType.server)
 			{
@@ -37,7 +36,7 @@ public class TUUIChatMessage : MonoBehaviour
 				this.label.text = "[" + this.message.color + "]" + string.Format(TextManager.Text(TextID.ChatBoxFriendMessage), this.message.fromString, this.message.text);
 			}
 		}
-		else if (this.message.filter == Filter.tabGroup)
+		else if (this.message.filter == ChatFilter.tabGroup)
 		{
 			if (this.message.type == TextType.server)
 			{
@@ -74,7 +73,7 @@ public class TUUIChatMessage : MonoBehaviour
 				});
 			}
 		}
-		else if (this.message.filter == Filter.tabGlobalInterFaction)
+		else if (this.message.filter == ChatFilter.tabGlobalInterFaction)
 		{
 			if (this.message.type == TextType.owner)
 			{
@@ -97,7 +96,7 @@ public class TUUIChatMessage : MonoBehaviour
 				});
 			}
 		}
-		else if (this.message.filter == Filter.tabGlobalRadio)
+		else if (this.message.filter == ChatFilter.tabGlobalRadio)
 		{
 			this.label.text = string.Concat(new string[]
 			{
@@ -107,11 +106,11 @@ public class TUUIChatMessage : MonoBehaviour
 				string.Format(TextManager.Text(TextID.ChatBoxVoicePrefix), this.message.fromString, this.message.text)
 			});
 		}
-		else if (this.message.filter == Filter.tabSystem)
+		else if (this.message.filter == ChatFilter.tabSystem)
 		{
 			this.label.text = "[" + this.message.color + "]" + this.message.text;
 		}
-		else if (this.message.filter == Filter.tabInfo && this.message.faction != Faction.UNKNOWN && this.message.fromString != null)
+		else if (this.message.filter == ChatFilter.tabInfo && this.message.faction != Faction.UNKNOWN && this.message.fromString != null)
 		{
 			this.label.text = string.Concat(new string[]
 			{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Filter = Cds;
 
 /// <summary>
 /// On right-click of a chat line, fills the DataStore with menu labels for that sender and asks for
@@ -10,7 +9,7 @@ public class TUUIChatRightClickMessageReciever : MonoBehaviour
 	public void OnChatRightClick()
 	{
 		// No menu for your own lines, for info lines, or when the sender name is blank.
-		if (this.message.message.type == TextType.owner || this.message.message.filter == Filter.tabInfo || this.playerName.IsNullOrWhiteSpace())
+		if (this.message.message.type == TextType.owner || this.message.message.filter == ChatFilter.tabInfo || this.playerName.IsNullOrWhiteSpace())
 		{
 			return;
 		}

@@ -56,7 +56,6 @@ global using EnumMaskFlagMode = Cnf;
 global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
 global using CoreItemData = Cko;
-global using ChatFilter = Cds;
 global using ButtonAction = Cgkb;
 global using BotRig = Cem;
 global using BitMaskDisplay = Cnf;
@@ -180,7 +179,7 @@ public enum AAMode
 
 public delegate void Cdlb(bool state, bool flag);
 
-public enum Cds
+public enum ChatFilter
 {
 	none,
 	tabGlobal,
