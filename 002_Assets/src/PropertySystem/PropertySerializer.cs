@@ -11,7 +11,6 @@ using PropertyAttribute = PropertySystem.SyncPropertyAttribute;
 
 namespace PropertySystem {
     using PropertyContainer = IPropertyHolder;
-    using PropertyValidator = Cdu;
     using CustomAttributeExtensions = global::MatchmakingInfoExtensions;
 
     /// <summary>

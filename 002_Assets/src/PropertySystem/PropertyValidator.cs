@@ -12,7 +12,7 @@ namespace PropertySystem
 	using Ccj = PathHolder;
 	using Cnc = global::MatchmakingInfoExtensions;
 
-	public static class Cdu
+	public static class PropertyValidator
 	{
 		private const BindingFlags bindingFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -72,7 +72,7 @@ namespace PropertySystem
 			{
 				using (new Ccj(path, "@"))
 				{
-					if (!Cdu.IsAtomic(type.GetElementType()) && !visited.Contains(type.GetElementType()))
+					if (!PropertyValidator.IsAtomic(type.GetElementType()) && !visited.Contains(type.GetElementType()))
 					{
 						RecursiveCheckType(type.GetElementType(), scope, path, errors, visited);
 					}
