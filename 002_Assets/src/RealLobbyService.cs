@@ -115,7 +115,7 @@ public class RealLobbyService : LobbyService
         Lobby.RPC("CheckVersion", LobbyPeer.lobby, new object[]
         {
             version,
-            Cec.GAME_DEFAULT
+            ClientType.GAME_DEFAULT
         });
         // If no response comes before the timeout, the caller gets ErrorTimedOut with no URL data.
         base.StartCoroutine(Cgd.Delayed(uLobbyActionTimeout(), delegate

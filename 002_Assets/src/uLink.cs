@@ -197,7 +197,7 @@ public enum Ce
 	DefenseHUD,
 }
 
-public enum Cec
+public enum ClientType
 {
 	GAME_DEFAULT,
 	COMPANION_ANDROID,
