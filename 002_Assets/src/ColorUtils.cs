@@ -1,4 +1,4 @@
-public static class Cef
+public static class ColorUtils
 {
     /// <summary>
     /// This maps 0–255 channel bytes to the 0–1 float range. Example: 128 becomes about 0.502.
@@ -13,4 +13,4 @@ public static class Cef
     {
         return new UnityEngine.Color(colour.r / 255f, colour.g / 255f, colour.b / 255f, colour.a / 255f);
     } // method Color01
-} // class Cef
+} // class ColorUtils
