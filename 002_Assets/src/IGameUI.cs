@@ -26,6 +26,7 @@ global using ClientFacade = IGameUI;
 global using Cf = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Objective;
+using Assets.Scripts.Game.Events.HUD.NPC;
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;
@@ -1954,7 +1955,7 @@ public static class IGameUI {
 
 	public static void CloseSelectorHUD()
 	{
-		UISetSelectedHudObjectEvent evt = new UISetSelectedHudObjectEvent ();
+		RemoveSelectorHUDMessage evt = new RemoveSelectorHUDMessage ();
 		// A null owning object clears the current HUD selection.
 		evt.owningObject = null;
 		EventManager.instance.DispatchEvent(evt);

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.HUD.NPC;
 using uLink;
 using uLobby;
 

@@ -1,5 +1,3 @@
-global using RemoveSelectorHUDMessage = Assets.Scripts.Game.Events.HUD.NPC.Cefb;
-global using UISetSelectedHudObjectEvent = Assets.Scripts.Game.Events.HUD.NPC.Cefb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.HUD.NPC
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event carrying only the owning game object.
 	/// </summary>
-	public class Cefb : Cueb
+	public class RemoveSelectorHUDMessage : Cueb
 	{
 		public GameObject owningObject;
 	}
