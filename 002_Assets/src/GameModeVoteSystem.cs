@@ -1,5 +1,5 @@
+using Assets.Scripts.Game.Events.Systems;
 using TUUIVoteToast = Assets.Scripts.Game.Events.Systems.Cfib;
-using TUUIEventHideToast = Assets.Scripts.Game.Events.Systems.Cehb;
 using System;
 using Logging;
 using WelreLia;
@@ -176,7 +176,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
     {
         // The answer goes to the server first, and the vote pop-up is hidden afterwards.
         base.networkView.RPC("VoteMade", uLink.RPCMode.Server, id, value);
-        TUUIEventHideToast voteToast = new TUUIEventHideToast();
+        HideToastEvent voteToast = new HideToastEvent();
         voteToast.overrideAny = true;
         // Only the Vote pop-up type is hidden, not SurrenderVote.
         voteToast.toastType = TUUIToastPopUp.ToastType.Vote;

@@ -1,4 +1,4 @@
-using SystemToast = Assets.Scripts.Game.Events.Systems.Cehb;
+using Assets.Scripts.Game.Events.Systems;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,7 +137,7 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 		if (groupInfo.invitations.Length > 0) {
 			var inviter = DisplayName.ToNormalisedDisplayName(groupInfo.invitations.Last());
 			RPC("GroupInvitationResponse", inviter, evt.accepted);
-			EventBroker.instance.DispatchEvent(new SystemToast { overrideAny = true,  toastType=TUUIToastPopUp.ToastType.GroupInvite, inviter = inviter}, true);
+			EventBroker.instance.DispatchEvent(new HideToastEvent { overrideAny = true,  toastType=TUUIToastPopUp.ToastType.GroupInvite, inviter = inviter}, true);
 			EventBroker.instance.DispatchEvent(new ClearSystemToast(), true);
 		}
 	}

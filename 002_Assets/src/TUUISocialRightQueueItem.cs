@@ -1,7 +1,6 @@
 using Logging;
 using System;
 using Assets.Scripts.Game.Events.Systems;
-using TUUIHideToastPopupData = Assets.Scripts.Game.Events.Systems.Cehb;
 using MatchmakingFSM = TextLookup;
 using TextKey = LocalizedString;
 using GameModeClient = Cln;
@@ -283,7 +282,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         }
         // Any other toast type hides the recruit toast, so the two never show together.
         if (type != TUUIToastPopUp.ToastType.RecruitFriend) {
-            EventDispatcher.instance.DispatchEvent(new TUUIHideToastPopupData { toastType = TUUIToastPopUp.ToastType.RecruitFriend }, true);
+            EventDispatcher.instance.DispatchEvent(new HideToastEvent { toastType = TUUIToastPopUp.ToastType.RecruitFriend }, true);
         }
     }
 
@@ -725,7 +724,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             this.SetAssetsActive(TUUISocialRightQueueItem.QueueItemAssets.join_queue);
             RegistrySingleton<SocialRightSaveState>.instance.openTab = SocialRightSaveState.OpenTab.None;
         }
-        EventDispatcher.instance.DispatchEvent(new TUUIHideToastPopupData { toastType = TUUIToastPopUp.ToastType.RecruitFriend }, true);
+        EventDispatcher.instance.DispatchEvent(new HideToastEvent { toastType = TUUIToastPopUp.ToastType.RecruitFriend }, true);
         m_RecruitHidden = true;
     }
 

@@ -1,4 +1,3 @@
-global using HideToastEvent = Assets.Scripts.Game.Events.Systems.Cehb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -6,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast request with a type, a stored prefab, an override flag and an inviter.
 	/// </summary>
-	public class Cehb : Cueb
+	public class HideToastEvent : Cueb
 	{
 		public TUUIToastPopUp.ToastType toastType;
 
