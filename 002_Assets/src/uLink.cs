@@ -211,7 +211,7 @@ public enum Cecb
 	OnMusicSync,
 }
 
-public enum Cel
+public enum LensFlareStyle
 {
 	Ghosting,
 	Anamorphic,
