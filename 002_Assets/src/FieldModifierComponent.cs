@@ -38,7 +38,7 @@ public class FieldModifierComponent : MonoBehaviour
 		// instead.
 		if (this.mode == FieldModifierComponent.Mode.SetFieldFromObjective && UidUtils.IsUidValid<int>(this.controlObjective))
 		{
-			Ccp.RegisterListener(this.controlObjective, new Celb(this.OnObjectiveSet), Csz.All);
+			Ccp.RegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet), Csz.All);
 		}
 	}
 
@@ -48,7 +48,7 @@ public class FieldModifierComponent : MonoBehaviour
 		{
 			// Deregistration passes a new delegate for the same method, so removal relies on
 			// delegate equality rather than on reference identity.
-			Ccp.DeRegisterListener(this.controlObjective, new Celb(this.OnObjectiveSet));
+			Ccp.DeRegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet));
 		}
 	}
 

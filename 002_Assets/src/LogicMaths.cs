@@ -57,9 +57,9 @@ public class LogicMaths : MonoBehaviour
         // on both server and client.
         if( !ShouldRun() )
             return;
-        if( WelreLia.UidUtils.IsUidValid(inputA) ) Ccp.RegisterListener( inputA,new Celb( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(inputB) ) Ccp.RegisterListener( inputB,new Celb( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(clock) ) Ccp.RegisterListener( clock,new Celb( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputA) ) Ccp.RegisterListener( inputA,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputB) ) Ccp.RegisterListener( inputB,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(clock) ) Ccp.RegisterListener( clock,new ObjectiveChangedCallback( OnObjectiveSet ) );
     }
 
     private void OnDisable()
@@ -67,9 +67,9 @@ public class LogicMaths : MonoBehaviour
         // Must mirror OnEnable exactly, or a listener registered there would be left behind.
         if( !ShouldRun() )
             return;
-        if( WelreLia.UidUtils.IsUidValid(inputA) ) Ccp.DeRegisterListener( inputA,new Celb( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(inputB) ) Ccp.DeRegisterListener( inputB,new Celb( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(clock) ) Ccp.DeRegisterListener( clock,new Celb( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputA) ) Ccp.DeRegisterListener( inputA,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputB) ) Ccp.DeRegisterListener( inputB,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(clock) ) Ccp.DeRegisterListener( clock,new ObjectiveChangedCallback( OnObjectiveSet ) );
     }
 
     private void OnObjectiveSet( int a,int b )

@@ -34,7 +34,6 @@ global using SendFriendInviteResponse = Cms;
 global using QuestDifficulty = Cpm;
 global using ProxyNetState = Co;
 global using PlayerMenuSelections = Cgkb;
-global using ObjectiveChangedCallback = Celb;
 global using MatchmakingTier = Cvn;
 global using MatchmakingProgressField = Cmc;
 global using MatchmakingMapTier = Cvn;
@@ -222,7 +221,7 @@ public enum LensFlareStyle
 /// Gets both the old and the new value so a handler can compute the change, for example 5 to 8
 /// gives a change of 3.
 /// </summary>
-public delegate void Celb(int oldValue, int newValue);
+public delegate void ObjectiveChangedCallback(int oldValue, int newValue);
 
 public enum Cem
 {
