@@ -77,7 +77,7 @@ public class BotData : AbstractConfigData, IItemData
     public bool m_IsGuestBot;
     public bool m_IsFounderBot;
     public string m_FounderBotIcon;
-    public EBotRigType m_BotRig;
+    public BotRigType m_BotRig;
     public string m_BotDifficultyIcon;
     public string m_BotClassIcon;
 

@@ -286,7 +286,7 @@ public class PlayerControlClient : PlayerControl
     [System.Serializable]
     public class UpperBodyRotationValues
     {
-        public UpperBodyRotationValues(BotRig Rig)
+        public UpperBodyRotationValues(BotRigType Rig)
         {
             m_Rig = Rig.ToString();
             int NumWeaponPrefixes = Enum.GetNames(typeof(WeaponData.WeaponAnimsPrefix)).Length;
@@ -330,9 +330,9 @@ public class PlayerControlClient : PlayerControl
 
     public UpperBodyRotationValues[] m_UpperBodyRotationValues = new UpperBodyRotationValues[]
     {
-        new UpperBodyRotationValues(BotRig.RigA),
-        new UpperBodyRotationValues(BotRig.RigB),
-        new UpperBodyRotationValues(BotRig.RigC),
+        new UpperBodyRotationValues(BotRigType.RigA),
+        new UpperBodyRotationValues(BotRigType.RigB),
+        new UpperBodyRotationValues(BotRigType.RigC),
     };
 
 	/// <summary>

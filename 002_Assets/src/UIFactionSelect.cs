@@ -64,7 +64,7 @@ public class UIFactionSelect : MonoBehaviour
         // startup.
         this.factionSelected = false;
         UILoadingScreen.SetSelectedFaction(Faction.UNKNOWN);
-        UILoadingScreen.SetLoadingScreenBot("NONE", null, RigType.RigA, Faction.UNKNOWN, "NONE", null);
+        UILoadingScreen.SetLoadingScreenBot("NONE", null, BotRigType.RigA, Faction.UNKNOWN, "NONE", null);
         // Every GameObject in the scene is told the screen now has content. DontRequireReceiver
         // keeps objects without a handler from logging errors.
         GameObject[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];

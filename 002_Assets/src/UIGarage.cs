@@ -902,7 +902,7 @@ public class UIGarage : MonoBehaviour
 
         GameObject botPrefab = GetBotPrefab(botUID);
         string botBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
-        Cem botRigType = GetBotRigType(botUID);
+        BotRigType botRigType = GetBotRigType(botUID);
         var faction = Cf.GetFactionClient();
 
         TintData tintData = null;
@@ -1960,9 +1960,9 @@ public class UIGarage : MonoBehaviour
         return false;
     }
 
-    public Cem GetBotRigType(WelreLia.Bot uid)
+    public BotRigType GetBotRigType(WelreLia.Bot uid)
     {
-        Cem botRigType = Cem.RigA;
+        BotRigType botRigType = BotRigType.RigA;
         Faction factionClient = Cf.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN && cachedOrderedBotList != null)
         {

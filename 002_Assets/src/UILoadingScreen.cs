@@ -28,7 +28,7 @@ public class UILoadingScreen : MonoBehaviour
 	public static InputToAction.BindingKeySlot[] keyIndexes = new InputToAction.BindingKeySlot[3];
 	public static string m_botPrefabName = null;
 	public static GameObject m_botPrefab = null;
-	public static BotRig m_BotRig = BotRig.RigA;
+	public static BotRigType m_BotRig = BotRigType.RigA;
 	public static bool m_bAnimatedLoadingScreen = false;
 	private static bool m_bLoadingScreenShown = false;
 	private static int TipIndex = 0;
@@ -181,7 +181,7 @@ public class UILoadingScreen : MonoBehaviour
 	/// This stores static state that the next OnEnable reads, so it must be called before the
 	/// loading screen is shown.
 	/// </summary>
-	public static void SetLoadingScreenBot(string _botPrefabName, GameObject _botPrefab, BotRig _botRig, Faction _faction, string _botName, TintData tint)
+	public static void SetLoadingScreenBot(string _botPrefabName, GameObject _botPrefab, BotRigType _botRig, Faction _faction, string _botName, TintData tint)
 	{
 		m_botPrefab = _botPrefab;
 		m_BotRig = _botRig;
@@ -225,11 +225,11 @@ public class UILoadingScreen : MonoBehaviour
 			bot.ForcePlayAnim("Generic_LoadingScreenIdle", 0f);
 			// RigA's positioner is the default for any rig other than RigB or RigC.
 			GameObject positioner = m_BotPositionerA;
-			if (m_BotRig == BotRig.RigB)
+			if (m_BotRig == BotRigType.RigB)
 			{
 				positioner = m_BotPositionerB;
 			}
-			if (m_BotRig == BotRig.RigC)
+			if (m_BotRig == BotRigType.RigC)
 			{
 				positioner = m_BotPositionerC;
 			}

@@ -6,7 +6,6 @@ global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
 global using OffenceType = Cft;
 global using ComponentState = Chbb;
-global using RigType = Cem;
 global using StagingTarget = Cis;
 global using Global = Cln;
 global using GameModeState = Cmo;
@@ -23,7 +22,6 @@ global using FanfareMode = Ckn;
 global using GameModeType = Ckn;
 global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
-global using EBotRigType = Cem;
 global using RuleSet = Cun;
 global using MarketplaceError = Cqs;
 global using RemoveIgnoreResponse = Cps;
@@ -56,7 +54,6 @@ global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
 global using CoreItemData = Cko;
 global using ButtonAction = Cgkb;
-global using BotRig = Cem;
 global using BitMaskDisplay = Cnf;
 global using AppErrorCode = Cjs;
 global using AbilityCategory = Clm;
@@ -223,7 +220,7 @@ public enum LensFlareStyle
 /// </summary>
 public delegate void ObjectiveChangedCallback(int oldValue, int newValue);
 
-public enum Cem
+public enum BotRigType
 {
 	RigA,
 	RigB,
