@@ -515,7 +515,7 @@ public class GroundVehicle : MonoBehaviour
 			m_SteerTime += Time.deltaTime;
 			if (m_SteerTime > 1.5f)
 			{
-				m_PlayerInterface.SetPlayerProgressState(Cen.UseMouseSteer);
+				m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.UseMouseSteer);
 			}
 		}
 	}
@@ -1723,7 +1723,7 @@ public class GroundVehicle : MonoBehaviour
 			m_Throttle = InputManager.Vertical(InputToAction.Context.InGame);
 			if (m_Throttle > 0.1f)
 			{
-				m_PlayerInterface.SetPlayerProgressState(Cen.UseVehicleAccelerate);
+				m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.UseVehicleAccelerate);
 			}
 			bool isVehicleControlMouse = OptionsManager.GetIsVehicleControlMouse();
 			m_Steer = 0f;

@@ -8,7 +8,6 @@ using UnityEngine;
 using CapsuleData = CollisionCapsule;
 using MathUtils = MathExtensions;
 using PlayerData = Ch;
-using Player_State = Cen;
 
 public class PlayerControlClient : PlayerControl
 {
@@ -858,7 +857,7 @@ public class PlayerControlClient : PlayerControl
 				{
 					SetPerformTransformationAction(true);
 					SetPressedTransform(true);
-					m_PlayerInterface.SetPlayerProgressState(Player_State.AttemptTransform);
+					m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.AttemptTransform);
 				}
 				else
 				{
@@ -866,7 +865,7 @@ public class PlayerControlClient : PlayerControl
 					{
 						SetPerformTransformationAction(false);
 						SetPressedTransform(true);
-						m_PlayerInterface.SetPlayerProgressState(Player_State.AttemptTransform);
+						m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.AttemptTransform);
 					}
 				}
 			}
@@ -3994,7 +3993,7 @@ public class PlayerControlClient : PlayerControl
 		case PlayerStuckAction.ForceTransform:
 			SetPerformTransformationAction(false);
 			SetPressedTransform(true);
-			m_PlayerInterface.SetPlayerProgressState(Player_State.AttemptTransform);
+			m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.AttemptTransform);
 			break;
 		default:
 			GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameStuckTransform), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);

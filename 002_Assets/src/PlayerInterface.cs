@@ -243,7 +243,7 @@ public class PlayerInterface : MonoBehaviour
     /// All progress-state calls are ignored while no component is set. The test call returns false
     /// in that case.
     /// </summary>
-    public void SetPlayerProgressState(PlayerProgressFlag state)
+    public void SetPlayerProgressState(ProgressStateFlags state)
     {
         if ((bool)m_PlayerProgressState)
         {
@@ -251,7 +251,7 @@ public class PlayerInterface : MonoBehaviour
         }
     }
 
-    public void ClearPlayerProgressState(PlayerProgressFlag state)
+    public void ClearPlayerProgressState(ProgressStateFlags state)
     {
         if ((bool)m_PlayerProgressState)
         {
@@ -259,7 +259,7 @@ public class PlayerInterface : MonoBehaviour
         }
     }
 
-    public bool TestPlayerProgressState(PlayerProgressFlag state)
+    public bool TestPlayerProgressState(ProgressStateFlags state)
     {
         if ((bool)m_PlayerProgressState)
         {

@@ -192,7 +192,7 @@ public class PlayerRotationControl : MonoBehaviour
 		m_DesiredRotationAngleX = m_DesiredRotation.x;
 		if ((bool)m_PlayerInterface && AccumulatedRotation > 40f)
 		{
-			m_PlayerInterface.SetPlayerProgressState(Cen.UseMouseLook);
+			m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.UseMouseLook);
 		}
 	}
 

@@ -729,7 +729,7 @@ public class PlayerTargeting : MonoBehaviour
 
                     if(!m_CanLoseTargetLock)
                     {
-                        m_PlayerInterface.SetPlayerProgressState( Cen.WeaponLockOn);
+                        m_PlayerInterface.SetPlayerProgressState( ProgressStateFlags.WeaponLockOn);
                     }
 
                     m_PlayerControlClient.SetMeleeTargeting(m_WeaponControl.IsMeleeWeapon());
@@ -757,7 +757,7 @@ public class PlayerTargeting : MonoBehaviour
 
         if (hadTargetLocked)
         {
-            m_PlayerInterface.SetPlayerProgressState( Cen.WeaponLockOff);
+            m_PlayerInterface.SetPlayerProgressState( ProgressStateFlags.WeaponLockOff);
         }
 
         ClearCurrentTarget();

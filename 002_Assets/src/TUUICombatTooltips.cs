@@ -1048,7 +1048,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		{
 			if (m_VHeld == false || resetTimer)
 			{
-				PlayerControlClient.localPlayer.GetComponent<PlayerInterface>().SetPlayerProgressState(PlayerProgressFlag.ViewedLoadoutTooltips);
+				PlayerControlClient.localPlayer.GetComponent<PlayerInterface>().SetPlayerProgressState(ProgressStateFlags.ViewedLoadoutTooltips);
 
 				ActivateAll(true);
 				m_VHeld = true;

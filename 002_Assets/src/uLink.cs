@@ -1,7 +1,5 @@
 global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
-global using ProgressStateFlags = Cen;
-global using PlayerProgressFlag = Cen;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
 global using OffenceType = Cft;
@@ -228,7 +226,7 @@ public enum BotRigType
 }
 
 [Cmf(Cnf.HideAndKeepOff)]
-public enum Cen
+public enum ProgressStateFlags
 {
 	None = 0,
 	UseRobotMovement = (1 << 0),
