@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A movement sample whose equality, ordering and hash use only timeStamp, so samples sort by time.
 /// </summary>
-internal struct Cep : System.IComparable<Cep> {
+internal struct MovementSample : System.IComparable<MovementSample> {
 
 	public double timeStamp;
 	
@@ -12,7 +12,7 @@ internal struct Cep : System.IComparable<Cep> {
 
 	public bool robotForm;
 
-	public Cep (double timeStampIn, float deltaTimeIn, Vector3 velocityIn, bool robotFormIn) {
+	public MovementSample (double timeStampIn, float deltaTimeIn, Vector3 velocityIn, bool robotFormIn) {
 		timeStamp = timeStampIn;
 		deltaTime = deltaTimeIn;
 		velocity = velocityIn;
@@ -20,17 +20,17 @@ internal struct Cep : System.IComparable<Cep> {
 	}
 
 	public override bool Equals (object o) {
-		if (o == null || !(o is Cep))
+		if (o == null || !(o is MovementSample))
 			return false;
 		
 		// Two samples with the same timestamp count as equal even if velocity or form differ.
-		return this == (Cep)o;
+		return this == (MovementSample)o;
 	}
 	public override int GetHashCode() {
 		return timeStamp.GetHashCode();
 	}
 
-	public int CompareTo (Cep cep) {
+	public int CompareTo (MovementSample cep) {
 		if (this > cep)
 			return 1;
 		if (this < cep)
@@ -38,22 +38,22 @@ internal struct Cep : System.IComparable<Cep> {
 		return 0;
 	}
 	
-	public static bool operator == (Cep c1, Cep c2) 
+	public static bool operator == (MovementSample c1, MovementSample c2) 
 	{ return c1.timeStamp == c2.timeStamp; }
 	
-	public static bool operator != (Cep c1, Cep c2) 
+	public static bool operator != (MovementSample c1, MovementSample c2) 
 	{ return c1.timeStamp != c2.timeStamp; }
 	
 	//Comparison booleans
-	public static bool operator >= (Cep c1, Cep c2) 
+	public static bool operator >= (MovementSample c1, MovementSample c2) 
 	{ return c1.timeStamp >= c2.timeStamp; }
 	
-	public static bool operator <= (Cep c1, Cep c2) 
+	public static bool operator <= (MovementSample c1, MovementSample c2) 
 	{ return c1.timeStamp <= c2.timeStamp; }
 	
-	public static bool operator > (Cep c1, Cep c2) 
+	public static bool operator > (MovementSample c1, MovementSample c2) 
 	{ return c1.timeStamp > c2.timeStamp; }
 	
-	public static bool operator < (Cep c1, Cep c2) 
+	public static bool operator < (MovementSample c1, MovementSample c2) 
 	{ return c1.timeStamp < c2.timeStamp; }
 }
