@@ -13,7 +13,7 @@ public class AccountTests
     {
         MockLobbyService lobby = new GameObject("lobby").AddComponent<MockLobbyService>();
         string result = null;
-        lobby.StartCoroutine(AccountClient.Login(lobby, new LoginDetails("127.0.0.1", email, password, Cfc.HARD),
+        lobby.StartCoroutine(AccountClient.Login(lobby, new LoginDetails("127.0.0.1", email, password, LoginMode.HARD),
             success => result = "ok" + (success.admin ? " admin" : ""),
             failure => result = failure + ": " + AccountClient.LastMessage));
         EngineHost.RunUntil(() => result != null, 15);

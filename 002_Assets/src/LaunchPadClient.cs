@@ -13,7 +13,7 @@ public class LaunchPadClient : MonoBehaviour
 		launchPad.gameMode = gameMode;
 
 		var svc = newGameObject.AddComponent<MockLobbyService>();
-		var imdLink = new LoginDetails("127.0.0.1", "TestUser", string.Empty, Cfc.HARD);
+		var imdLink = new LoginDetails("127.0.0.1", "TestUser", string.Empty, LoginMode.HARD);
 		svc.Login(imdLink, null, null, null);
 		svc.ConnectToGameServer();
 		svc.FactionSelect(fact, null, null);

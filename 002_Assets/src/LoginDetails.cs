@@ -5,7 +5,7 @@ public class LoginDetails
 	public readonly IPEndPoint serverOverrideAddress;
 	public readonly string email;
 	public readonly string password;
-	public readonly Cfc loginType;
+	public readonly LoginMode loginType;
 	public readonly string ssoKey;
 	public readonly long ssoSingleUserToken;
 
@@ -13,7 +13,7 @@ public class LoginDetails
 	/// This constructor is for email and password logins. The address is parsed with the default
 	/// game port as a fallback. The SSO fields stay at their defaults.
 	/// </summary>
-	public LoginDetails(string serverAddress, string userEmail, string userPassword, Cfc type)
+	public LoginDetails(string serverAddress, string userEmail, string userPassword, LoginMode type)
 	{
 		serverOverrideAddress = Cyi.Parse(serverAddress, Cwc.DEFAULT_GAME_PORT_RANGE_START);
 		email = userEmail;

@@ -33,7 +33,6 @@ global using PlayerMenuSelections = Cgkb;
 global using MatchmakingTier = Cvn;
 global using MatchmakingProgressField = Cmc;
 global using MatchmakingMapTier = Cvn;
-global using LoginMode = Cfc;
 global using InspectorEnumMode = Cnf;
 global using IItemData = Cko;
 global using IGameItem = Cko;
@@ -275,7 +274,7 @@ public enum Ces : byte
 	Global = (1 << 0),
 }
 
-public enum Cfc
+public enum LoginMode
 {
 	SOFT,
 	HARD,
