@@ -1243,12 +1243,12 @@ public class GroundVehicle : MonoBehaviour
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get NetPlayerClient script");
 		}
-		m_SimpleBotStatInterface = Cff.GetComponentInParents<SimpleBotStatInterface>(this);
+		m_SimpleBotStatInterface = ComponentUtil.GetComponentInParents<SimpleBotStatInterface>(this);
 		if (m_SimpleBotStatInterface == null)
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get SimpleBotStatInterface");
 		}
-		m_CombatEffect = Cff.GetComponentInParents<CombatEffect>(this);
+		m_CombatEffect = ComponentUtil.GetComponentInParents<CombatEffect>(this);
 		if (m_CombatEffect == null)
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get CombatEffect");

@@ -363,7 +363,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
     /// <returns>The first found component of the specified type. If none is found, returns null.</returns>
     public new T GetComponentInChildren<T>(bool includeInactive) where T : Component
     {
-        return Cff.GetComponentInChildren<T>(obj, includeInactive);
+        return ComponentUtil.GetComponentInChildren<T>(obj, includeInactive);
     }
 
     /// <summary>
@@ -373,7 +373,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
     /// <returns></returns>
     public new T GetComponentInParents<T>() where T : Component
     {
-        return Cff.GetComponentInParents<T>(obj);
+        return ComponentUtil.GetComponentInParents<T>(obj);
     }
 
     /// <summary>
@@ -383,7 +383,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
     /// <returns>A list of all components found.</returns>
     public new T[] GetComponentsInParents<T>() where T : Component
     {
-        return Cff.GetComponentsInParents<T>(obj);
+        return ComponentUtil.GetComponentsInParents<T>(obj);
     }
 
     /// <summary>
@@ -394,7 +394,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
     /// <returns>A reference to the first found component of the type specified. If not found, it will be added and then a reference to the component returned.</returns>
     public new T GetOrAddComponent<T>() where T : Component
     {
-        return Cff.GetOrAddComponent<T>(obj);
+        return ComponentUtil.GetOrAddComponent<T>(obj);
     }
 
     /// <summary>
@@ -440,7 +440,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
         // A null or destroyed component gives a null wrapper. A negative id skips the tracker and
         // holds the component directly. A positive id adds a DestructionTracker to the GameObject,
         // or reuses one.
-        return component == null ? null : (component.GetInstanceID() < 0 ? new SafeComponent<TComponent>(component, component.GetInstanceID()) : new SafeComponent<TComponent>(Cff.GetOrAddComponent<DestructionTracker>(component), component.GetInstanceID()));
+        return component == null ? null : (component.GetInstanceID() < 0 ? new SafeComponent<TComponent>(component, component.GetInstanceID()) : new SafeComponent<TComponent>(ComponentUtil.GetOrAddComponent<DestructionTracker>(component), component.GetInstanceID()));
     }
 
     public static implicit operator TComponent(SafeComponent<TComponent> obj)

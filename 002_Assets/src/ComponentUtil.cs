@@ -1,5 +1,4 @@
-global using ComponentUtil = Cff;
-public static class Cff
+public static class ComponentUtil
 {
     /// <summary>
     /// This forwards to the GameObject overloads in Cpf, so both receivers behave the same way.
@@ -31,4 +30,4 @@ public static class Cff
         }
         return result;
     } // method GetOrAddComponent
-} // class Cff
+} // class ComponentUtil
