@@ -68,7 +68,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		{
 			{
 				"UIGarage",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<Cfgb>(StartOrResumeTutorialRequest), this.CreateEventStruct<Ckgb>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<Ckgb>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
 			},
 			{
 				"UIOptionsMenu",
@@ -257,7 +257,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		base.GetComponent<UserTransferClient>().Quickmatch(request.BotBuildName, request.VehicleMode, request.GameModeRulesets, request.selectionSet);
 	}
 
-	private void StartOrResumeTutorialRequest(Cfgb request)
+	private void StartOrResumeTutorialRequest(StartOrResumeTutorialRequest request)
 	{
 		Logging.Logger.Info(UILog.COMPONENTS, new object[1] { "Recieved StartOrResumeTutorialRequest() event..." });
 		base.GetComponent<UserTransferClient>().StartOrResumeTutorial();

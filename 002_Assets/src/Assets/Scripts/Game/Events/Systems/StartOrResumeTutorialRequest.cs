@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying only a bot build name.
 	/// </summary>
-	public class Cfgb : Cueb
+	public class StartOrResumeTutorialRequest : Cueb
 	{
 		public string BotBuildName;
 	}
