@@ -1,6 +1,6 @@
 global using CBEventToast = TUEventGroupInviteToastPopUp;
 /// <summary>Toast asking the player to accept a group invitation.</summary>
-public class TUEventGroupInviteToastPopUp : Assets.Scripts.Game.Events.Systems.Cfhb
+public class TUEventGroupInviteToastPopUp : Assets.Scripts.Game.Events.Systems.TUEventToastPopUp
 {
     public GroupingUserClient groupingUser;
     public string inviter;

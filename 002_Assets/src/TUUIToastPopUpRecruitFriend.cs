@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using TFUMod;
 using UnityEngine;
 using ToastPopUpCancelEventData = RecruitHidden;
@@ -7,7 +8,7 @@ using ToastPopUpCancelEventData = RecruitHidden;
 /// </summary>
 public class TUUIToastPopupRecruitFriend : TUUIToastPopUpBase
 {
-	public override void OnInit(ToastPopUpData data)
+	public override void OnInit(TUEventToastPopUp data)
 	{	
 	}
 	
@@ -27,7 +28,7 @@ public class TUUIToastPopupRecruitFriend : TUUIToastPopUpBase
 		Hide();
 	}
 	
-	public override void ContentRefresh(ToastPopUpData data)
+	public override void ContentRefresh(TUEventToastPopUp data)
 	{
 	}
 }

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using System;
 using UnityEngine;
 
@@ -22,7 +23,7 @@ public class TUUIToastPopUpVote : TUUIToastPopUpBase
 	private GameModeVoteSystem voteSystem;
 	
 	
-	public override void OnInit(ToastPopUpData data)
+	public override void OnInit(TUEventToastPopUp data)
 	{
 		TUUIToastPopUpVoteData myData = (TUUIToastPopUpVoteData)data;		
 	
@@ -121,7 +122,7 @@ public class TUUIToastPopUpVote : TUUIToastPopUpBase
 	}
 	
 	
-	public override void ContentRefresh(ToastPopUpData data)
+	public override void ContentRefresh(TUEventToastPopUp data)
 	{
 		// A refresh re-runs the full init with the new data.
 		Init(data);

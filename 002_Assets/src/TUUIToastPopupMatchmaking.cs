@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
 
 public class TUUIToastPopupMatchmaking : TUUIToastPopUpBase {
@@ -13,7 +14,7 @@ public class TUUIToastPopupMatchmaking : TUUIToastPopUpBase {
 		labelProgressText = labelProgressTextObject.GetComponent<UILabel>();
 	}
 	
-	public override void OnInit (ToastPopUpData data)
+	public override void OnInit (TUEventToastPopUp data)
 	{
 		ToastPopUpMatchmakingData toastPopUpMatchmakingData = (ToastPopUpMatchmakingData)data;
 		if(toastPopUpMatchmakingData != null)
@@ -26,7 +27,7 @@ public class TUUIToastPopupMatchmaking : TUUIToastPopUpBase {
 		}
 	}
 	
-	public override void ContentRefresh (ToastPopUpData data)
+	public override void ContentRefresh (TUEventToastPopUp data)
 	{
 		Init(data);	
 	}

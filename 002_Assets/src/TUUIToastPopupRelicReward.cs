@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using System;
 using Fabric;
 using UnityEngine;
@@ -15,7 +16,7 @@ public class TUUIToastPopupRelicReward : TUUIToastPopUpBase
 	public EventTrigger audioTrigger;
     private int relicsTally;
 
-    public override void OnInit(ToastPopUpData data)
+    public override void OnInit(TUEventToastPopUp data)
     {
         // A fresh init starts the tally from zero; only ContentRefresh adds to an existing total.
         relicsTally = 0;
@@ -23,7 +24,7 @@ public class TUUIToastPopupRelicReward : TUUIToastPopUpBase
         UpdateRewardMessage(myData);
     }
 
-    public override void ContentRefresh(ToastPopUpData data)
+    public override void ContentRefresh(TUEventToastPopUp data)
     {
         ToastPopUpRelicRewardData myData = (ToastPopUpRelicRewardData)data;
         UpdateRewardMessage(myData);

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast with a text id and seconds.
 	/// </summary>
-	public class Ceib : Cfhb
+	public class Ceib : TUEventToastPopUp
 	{
 		public TextID textID;
 

@@ -7,7 +7,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Vote toast. options and keys are parallel arrays, one key per option.
 	/// </summary>
-	public class Cfib : Cfhb
+	public class Cfib : TUEventToastPopUp
 	{
 		public int countdownSeconds;
 

@@ -4,7 +4,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast for an achievement id and tier.
 	/// </summary>
-	public class Cghb : Cfhb
+	public class Cghb : TUEventToastPopUp
 	{
 		public int achievementID;
 

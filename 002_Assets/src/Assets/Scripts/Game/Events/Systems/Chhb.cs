@@ -4,7 +4,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast whose names, scores, times and factions arrays index the same players.
 	/// </summary>
-	public class Chhb : Cfhb
+	public class Chhb : TUEventToastPopUp
 	{
 		public int iconIdx;
 

@@ -4,7 +4,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast carrying a new value and a matchmaking component.
 	/// </summary>
-	public class Cwhb : Cfhb
+	public class Cwhb : TUEventToastPopUp
 	{
 		public string newValue;
 

@@ -4,7 +4,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast with a heading and a relic reward.
 	/// </summary>
-	public class Cxhb : Cfhb
+	public class Cxhb : TUEventToastPopUp
 	{
 		public TextID heading;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast carrying a challenge component and invite.
 	/// </summary>
-	public class TUEventChallengeInviteToastPopUp : Cfhb
+	public class TUEventChallengeInviteToastPopUp : TUEventToastPopUp
 	{
 		public ClientChallengeComponent challengeComponent;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast with only base toast fields; reached through base-type dispatch.
 	/// </summary>
-	public class TUUIShowToastPopupData : Cfhb
+	public class TUUIShowToastPopupData : TUEventToastPopUp
 	{
 	}
 }

@@ -1,11 +1,9 @@
-global using TUEventToastPopUp = Assets.Scripts.Game.Events.Systems.Cfhb;
-global using ToastPopUpData = Assets.Scripts.Game.Events.Systems.Cfhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Abstract base for toast events; dispatch with base types reaches its listeners.
 	/// </summary>
-	public abstract class Cfhb : Cueb
+	public abstract class TUEventToastPopUp : Cueb
 	{
 		public TUUIToastPopUp.ToastType toastType;
 
