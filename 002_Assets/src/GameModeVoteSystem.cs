@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Events.Systems;
-using TUUIVoteToast = Assets.Scripts.Game.Events.Systems.Cfib;
 using System;
 using Logging;
 using WelreLia;
@@ -41,7 +40,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
         }
         
 
-        TUUIVoteToast voteToast = new TUUIVoteToast();
+        TUUIToastPopUpVoteData voteToast = new TUUIToastPopUpVoteData();
         // Fractional seconds are dropped, so 9.8 becomes a 9 second countdown.
         voteToast.countdownSeconds = (int)fDuration;
         voteToast.botID = id;

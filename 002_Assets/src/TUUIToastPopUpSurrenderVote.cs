@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
 {
-    private TUEventSurrenderVote data;
+    private TUUIToastPopUpVoteData data;
     public UILabel labelName;
     private GameModeVoteSystem voteSystem;
     public GameObject activeVoteParent;
@@ -36,7 +36,7 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
         SurrenderManagerClient component = GameModeManagerClient.Get().GetComponent<SurrenderManagerClient>();
         component.OnUserCountChanged += UserCountChanged;
         component.OnVotesRecievedUpdate += VotesRecievedUpdate;
-        this.data = (TUEventSurrenderVote)theEvent;
+        this.data = (TUUIToastPopUpVoteData)theEvent;
         this.timeInSeconds = data.countdownSeconds;
         this.labelTimer.text = this.ConvertTimeToDisplayTime(this.timeInSeconds);
         this.voteSystem = data.voteSystem;

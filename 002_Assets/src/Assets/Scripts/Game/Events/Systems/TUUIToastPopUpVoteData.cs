@@ -1,5 +1,3 @@
-global using TUUIToastPopUpVoteData = Assets.Scripts.Game.Events.Systems.Cfib;
-global using TUEventSurrenderVote = Assets.Scripts.Game.Events.Systems.Cfib;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Vote toast. options and keys are parallel arrays, one key per option.
 	/// </summary>
-	public class Cfib : TUEventToastPopUp
+	public class TUUIToastPopUpVoteData : TUEventToastPopUp
 	{
 		public int countdownSeconds;
 
