@@ -57,7 +57,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 
 	public float m_interactedEffectDuration = 1f;
 
-	[talneria.Cfk]
+	[talneria.ObjectiveId]
 	public int m_interactXPReward;
 
 	public virtual bool InteractStart(GameObject a)

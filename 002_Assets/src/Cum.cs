@@ -113,7 +113,7 @@ public class Cum
 
 	public float m_time;
 
-	[Cfk]
+	[ObjectiveId]
 	public int m_ModuleUid;
 
 	public Vector3 m_AttackOrigin;

@@ -25,7 +25,7 @@ public class FieldModifierComponent : MonoBehaviour
 
 	public Component component;
 
-	[Cfk]
+	[ObjectiveId]
 	public int controlObjective;
 
 	public float multiplier;

@@ -5,6 +5,6 @@ using talneria;
 /// </summary>
 public class FullyHealedXPAwardComponent : XPAwardComponent
 {
-	[Cfk]
+	[ObjectiveId]
 	public int XPUid;
 }

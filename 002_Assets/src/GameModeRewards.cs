@@ -12,7 +12,7 @@ public class GameModeRewards : ScriptableObject
     public class RewardTable
     {
         public int relics;
-        [Cfk]
+        [ObjectiveId]
         public int XPUid;
         public int m_Energon;
         public int factionWarPoints;
@@ -36,7 +36,7 @@ public class GameModeRewards : ScriptableObject
     [Serializable]
     public class RewardItem
     {
-        [Cfk]
+        [ObjectiveId]
         public int itemUid;
         public int quantity;
     }
@@ -44,7 +44,7 @@ public class GameModeRewards : ScriptableObject
     [Serializable]
     public class ItemUnlockReward
     {
-        [Cfk]
+        [ObjectiveId]
         public int unlockUid;
     }
     

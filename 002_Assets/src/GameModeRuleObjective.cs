@@ -4,12 +4,12 @@ using uLink;
 using talneria;
 
 /// <summary>
-/// Objective id with a target value and the winning faction; the id field is marked Cfk.
+/// Objective id with a target value and the winning faction; the id field is marked ObjectiveId.
 /// </summary>
 [Serializable]
 public class GameModeObjective
 {
-    [Cfk]
+    [ObjectiveId]
     public int objective = 0;
     public int objectiveTarget = 0;
     public Ctm factionWhoWillWin;

@@ -49,7 +49,7 @@ public class LogicHUDElementTrigger : uLink.MonoBehaviour
     public float debugSize = 0.02f;
 
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int valueObjective;
 
     public List<ObjectiveValue> stateConditions;

@@ -36,17 +36,17 @@ public class LogicMaths : MonoBehaviour
     public Flags flags = Flags.EvaluateOnClock;
     public RunOn runOn;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int clock;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int inputA;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int inputB;
     public Operation operation;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int output;
 
     private bool TstFlag( Flags a ) { return ( flags & a ) != 0; }

@@ -7,7 +7,7 @@ public class LogicObjectiveSetter : MonoBehaviour
     public class ObjectiveValue
     {
         // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-        [talneria.Cfk]
+        [talneria.ObjectiveId]
         public int objective;
         public int value;
     }

@@ -22,7 +22,7 @@ public class LogicRandomSelector : MonoBehaviour
     }
 
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int inputObjective;
     public int inputValue = 1;
     public Flags flags;

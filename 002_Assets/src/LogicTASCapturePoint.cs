@@ -20,13 +20,13 @@ public class LogicTASCapturePoint : KOTHCapturePointComponent
     private Ctm gameplayFaction;
     public bool NoStartUpDelay = false;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int GameStartObjective;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int AutobotCapturedObjective;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int DecepticonCapturedObjective;
 
     private LocatorHUDComponent locatorHUDComponent;

@@ -12,15 +12,15 @@ public class LogicTimer : MonoBehaviour
     public float duration;
     public Flags flags;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int startObjective;
     public int startValue;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int stopObjective;
     public int stopValue;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int resetObjective;
     public int resetValue;
 

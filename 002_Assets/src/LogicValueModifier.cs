@@ -10,10 +10,10 @@ public class LogicValueModifier : MonoBehaviour
     public class Link
     {
         // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-        [talneria.Cfk]
+        [talneria.ObjectiveId]
         public int inputXAxis;
         // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-        [talneria.Cfk]
+        [talneria.ObjectiveId]
         public int outputYAxis;
     }
 

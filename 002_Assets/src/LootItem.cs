@@ -21,10 +21,10 @@ public sealed class LootItem
     [SerializeField]
     public float modelScale = 1f;
 
-    [SerializeField, talneria.Cfk]
+    [SerializeField, talneria.ObjectiveId]
     public int modelUid;
 
-    [SerializeField, talneria.Cfk]
+    [SerializeField, talneria.ObjectiveId]
     public int itemUid;
 
     private static bool codecIsSetup;

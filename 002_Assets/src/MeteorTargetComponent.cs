@@ -16,7 +16,7 @@ public class MeteorTargetComponent : uLink.MonoBehaviour
     public float elevationMax = 0;
     public bool automaticMeteor = false;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int arriveObjective;
 
     void Start()

@@ -9,6 +9,6 @@ public class MiningXPAwardComponent : XPAwardComponent
 {
     public int target;
     // TL2X-PROPS[WelreLia,WelreLia.XPEnergon]
-    [talneria.Cfk(typeof(WelreLia.XPEnergon))]
+    [talneria.ObjectiveId(typeof(WelreLia.XPEnergon))]
     public int XPUid;
 }

@@ -1,5 +1,5 @@
 using global::UnityEngine;
-using ObjectiveId = talneria.Cfk;
+using talneria;
 using ObjectiveTracker = Objectives;
 
 public class OnDeathTrigger : MonoBehaviour

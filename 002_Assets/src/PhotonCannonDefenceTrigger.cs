@@ -1,7 +1,7 @@
 using System;
 using global::UnityEngine;
 using TextArguments = LocalizedString;
-using ObjectiveId = talneria.Cfk;
+using talneria;
 using ObjectiveTracker = Objectives;
 using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;

@@ -1,6 +1,6 @@
 using System;
 using global::UnityEngine;
-using ObjectiveId = talneria.Cfk;
+using talneria;
 using GameplayFactionId = Ctm;
 using PrefabSpawner = InternalConfigUtils;
 using PlayerStateInfo = Cnp;

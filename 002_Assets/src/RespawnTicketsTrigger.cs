@@ -1,5 +1,5 @@
 using System;
-using ObjectiveId = talneria.Cfk;
+using talneria;
 using GameplayFactionId = Ctm;
 
 public class RespawnTicketsTrigger : BaseTrigger

@@ -1,4 +1,4 @@
-using ObjectiveId = talneria.Cfk;
+using talneria;
 using GameplayFactionId = Ctm;
 
 /// <summary>

@@ -8,7 +8,7 @@ public class Route : MonoBehaviour
     public class Marker
     {
         public Vector3 position;
-        [talneria.Cfk]
+        [talneria.ObjectiveId]
         public int uid;
     }
 

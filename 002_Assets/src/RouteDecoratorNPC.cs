@@ -24,7 +24,7 @@ public class RouteDecoratorNPC : RouteDecoratorBase
         [Serializable]
         public class Stage
         {
-            [talneria.Cfk]
+            [talneria.ObjectiveId]
             public int uidAction;
             public float delay;
         }

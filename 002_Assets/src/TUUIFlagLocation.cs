@@ -17,16 +17,16 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
 	/// Objective ids looked up through Ccp.GetObjective each frame; a lookup equal to 1 means that
 	/// state is active.
 	/// </summary>
-	[talneria.Cfk] public int AutoBotFlagAtBaseObjective;
-	[talneria.Cfk] public int DecepFlagAtBaseObjective;
-	[talneria.Cfk] public int AutoBotFlagCarriedObjective;
-	[talneria.Cfk] public int DecepFlagCarriedObjective;
-	[talneria.Cfk] public int AutoBotFlagDroppedObjective;
-	[talneria.Cfk] public int DecepFlagDroppedObjective;
-	[talneria.Cfk] public int AutoBotFlagCapturedObjective;
-	[talneria.Cfk] public int DecepFlagCapturedObjective;
-	[talneria.Cfk] public int AutoBotFlagReturnedObjective;
-	[talneria.Cfk] public int DecepFlagReturnedObjective;
+	[talneria.ObjectiveId] public int AutoBotFlagAtBaseObjective;
+	[talneria.ObjectiveId] public int DecepFlagAtBaseObjective;
+	[talneria.ObjectiveId] public int AutoBotFlagCarriedObjective;
+	[talneria.ObjectiveId] public int DecepFlagCarriedObjective;
+	[talneria.ObjectiveId] public int AutoBotFlagDroppedObjective;
+	[talneria.ObjectiveId] public int DecepFlagDroppedObjective;
+	[talneria.ObjectiveId] public int AutoBotFlagCapturedObjective;
+	[talneria.ObjectiveId] public int DecepFlagCapturedObjective;
+	[talneria.ObjectiveId] public int AutoBotFlagReturnedObjective;
+	[talneria.ObjectiveId] public int DecepFlagReturnedObjective;
 
     /// <summary>
     /// Cached once in Start, so a faction change later in the match is not picked up by SetColor or

@@ -425,29 +425,29 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
 {
     public UILabel chargeAutobot;   // "X%"
     public UILabel chargeDecepticon;   // "X%"
-    [Cfk]
+    [ObjectiveId]
     public int objectiveAutobot;
-    [Cfk]
+    [ObjectiveId]
     public int objectiveDecepticon;
     public int maxHealth;
 
     public UILabel chargeAutobot2;   // "X%"
     public UILabel chargeDecepticon2;   // "X%"
-    [Cfk]
+    [ObjectiveId]
     public int objectiveAutobot2;
-    [Cfk]
+    [ObjectiveId]
     public int objectiveDecepticon2;
     public int maxHealth2;
 
     public UILabel PowerAutobot;
     public UILabel PowerDecepticon;
-    [Cfk]
+    [ObjectiveId]
     public int powerobjectiveAutobot;
-    [Cfk]
+    [ObjectiveId]
     public int powerobjectiveDecepticon;
 
     public UILabel RedEnergon;
-    [Cfk]
+    [ObjectiveId]
     public int redenergonobjective;
 
     [HideInInspector]

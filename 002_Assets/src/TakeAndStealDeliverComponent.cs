@@ -32,10 +32,10 @@ public class TakeAndStealDeliverComponent : uLink.MonoBehaviour
 	/// </summary>
 	public GameObject DomeShield = null;
     
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int FlagCapturedMessage;
 
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int FlagTakenMessage;
     
 	/// <summary>

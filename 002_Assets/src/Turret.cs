@@ -53,7 +53,7 @@ public class Turret : uLink.MonoBehaviour
     public int m_ConeMaxTracersPerShot = 5;
     public float m_ConeAngle;
 
-    [talneria.Cfk]
+    [talneria.ObjectiveId]
     public int              m_moduleGuid;
 
     [Cul("", false)]

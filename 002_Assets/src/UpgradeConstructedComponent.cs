@@ -23,15 +23,15 @@ public class UpgradeConstructedComponent : uLink.MonoBehaviour
         }
         public Flags            flags;
 
-        [talneria.Cfk]
+        [talneria.ObjectiveId]
         public int              projectileModuleAutobot;
-        [talneria.Cfk]
+        [talneria.ObjectiveId]
         public int              projectileModuleDecepticon;
 
         public float            maxHealthMultiplier;
         public float            maxShieldMultiplier;
 
-		[talneria.Cfk]
+		[talneria.ObjectiveId]
 		public int				buffModule;
 		
 		[Cjt]

@@ -11,7 +11,7 @@ public class VFX_ShootableObjectTest : uLink.MonoBehaviour
 
     public GameObject onImpactVFX;
 
-    [Cfk]
+    [ObjectiveId]
     public int objective;
 
     private GameObject onImpactVFXClone;

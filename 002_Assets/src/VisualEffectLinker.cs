@@ -21,10 +21,10 @@ public class VisualEffectLinker : MonoBehaviour
 
     public Flags flags;
 
-    [Cfk]
+    [ObjectiveId]
     public int autobotPowerLevel;
 
-    [Cfk]
+    [ObjectiveId]
     public int decepticonPowerLevel;
 
     public int powerLevelThreashold;

@@ -3,7 +3,7 @@ using System;
 [Serializable]
 public class XPActivityReward
 {
-	[talneria.Cfk]
+	[talneria.ObjectiveId]
 	public int rewardUid;
 
 	/// <summary>

@@ -12,7 +12,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// Each base collection has its own Uid: A, B, C etc..
 		/// </summary>
-		[UnityEngine.SerializeField, Cfk]
+		[UnityEngine.SerializeField, ObjectiveId]
 		private BotStatBaseCollectionId m_baseCollectionUid = BotStatBaseCollectionId.None;
 
 		/// <summary>
@@ -153,13 +153,13 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// Bot Uid enum
 		/// </summary>
-		[UnityEngine.SerializeField, Cfk(typeof(Bot))]
+		[UnityEngine.SerializeField, ObjectiveId(typeof(Bot))]
 		private Bot m_botId = Bot.None;
 		
 		/// <summary>
 		/// Stat base collection Uid enum
 		/// </summary>
-		[UnityEngine.SerializeField, Cfk(typeof(BotStatBaseCollectionId))]
+		[UnityEngine.SerializeField, ObjectiveId(typeof(BotStatBaseCollectionId))]
 		private BotStatBaseCollectionId m_baseCollectionId = BotStatBaseCollectionId.None;
 		
 		public BaseCollectionAssignment()

@@ -4,13 +4,13 @@ namespace talneria
 {
     /// <summary>Marks a field that holds an objective id; the type names its uid section when given.</summary>
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class Cfk : Attribute
+    public sealed class ObjectiveId : Attribute
     {
-        public Cfk()
+        public ObjectiveId()
         {
         }
 
-        public Cfk(Type sectionType)
+        public ObjectiveId(Type sectionType)
         {
             SectionType = sectionType;
         }
