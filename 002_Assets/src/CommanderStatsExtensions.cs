@@ -63,7 +63,7 @@ public static class CommanderStatsExtensions
 	/// Collects matching (map, game mode) pairs from every map; returns the shared empty array
 	/// rather than null when there are no maps.
 	/// </summary>
-	public static KeyValuePair<MapStats, GameModeStats>[] Where(this CommanderStats stats, Cflb predicate)
+	public static KeyValuePair<MapStats, GameModeStats>[] Where(this CommanderStats stats, MapGameModeStatsPredicate predicate)
 	{
 		if (stats.m_MapStats != null)
 		{

@@ -12,7 +12,7 @@ public static class MapStatsExtensions
 	/// The predicate gets both the map and the game mode, so it can filter on either. Never returns
 	/// null.
 	/// </summary>
-	public static KeyValuePair<MapStats, GameModeStats>[] Where(this MapStats stats, Cflb predicate)
+	public static KeyValuePair<MapStats, GameModeStats>[] Where(this MapStats stats, MapGameModeStatsPredicate predicate)
 	{
 		if (stats.m_GameModeStats != null)
 		{

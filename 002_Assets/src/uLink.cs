@@ -294,7 +294,7 @@ public enum Cfl
 	Complex,
 }
 
-public delegate bool Cflb(MapStats mapStats, GameModeStats gameModeStats);
+public delegate bool MapGameModeStatsPredicate(MapStats mapStats, GameModeStats gameModeStats);
 
 public enum Cft
 {
