@@ -94,7 +94,7 @@ public class SocialTests
         report.dropDownArrow = new GameObject("Arrow");
         report.dropDownListLabel = screen.AddComponent<UILabel>();
         report.SendBackground = screen.AddComponent<UIButton>();
-        report.offenceType[0] = Cft.OFFENSIVE_NAME;
+        report.offenceType[0] = OffenceType.OFFENSIVE_NAME;
         report.AddToIgnore[0] = report.ConfirmAddingToIgnoreList[0] = true;
         try
         {
@@ -104,7 +104,7 @@ public class SocialTests
             report.SendMessage("SendClick");
             Assert.Null(TestGame.SentSince(before, "SendOffenceReport", 0.5));
             report.SendMessage("PopUpNoClick");
-            Assert.Equal(new object[] { "Wingman", Cft.OFFENSIVE_NAME, "" }, TestGame.SentSince(before, "SendOffenceReport")?.args);
+            Assert.Equal(new object[] { "Wingman", OffenceType.OFFENSIVE_NAME, "" }, TestGame.SentSince(before, "SendOffenceReport")?.args);
         }
         finally
         {

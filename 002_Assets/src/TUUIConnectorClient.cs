@@ -263,7 +263,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		base.GetComponent<UserTransferClient>().StartOrResumeTutorial();
 	}
 
-	public void SendOffenceReport(string character, Cft offence, string notes)
+	public void SendOffenceReport(string character, OffenceType offence, string notes)
 	{
 		Cw.VRPC(base.networkView, "SendOffenceReport", 0, uLink.RPCMode.Server, character, offence, notes);
 	}

@@ -2,7 +2,6 @@ global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
-global using OffenceType = Cft;
 global using ComponentState = Chbb;
 global using StagingTarget = Cis;
 global using Global = Cln;
@@ -296,7 +295,7 @@ public enum Cfl
 
 public delegate bool MapGameModeStatsPredicate(MapStats mapStats, GameModeStats gameModeStats);
 
-public enum Cft
+public enum OffenceType
 {
 	SPAMMING,
 	INAPPROPRIATE_BEHAVIOUR,
