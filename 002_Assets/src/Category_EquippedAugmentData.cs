@@ -100,7 +100,7 @@ public class Category_EquippedAugmentData : BlackboardCategoryBaseData
 					break;
 				}
 				BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".ShowWeaponIcon", true);
-				BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".Quantity", Cg.ItemCount(m_ActiveBoosters[i].boosterid).ToString());
+				BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".Quantity", PlayerInventory.ItemCount(m_ActiveBoosters[i].boosterid).ToString());
 			}
 			else
 			{

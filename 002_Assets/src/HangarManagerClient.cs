@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Events.Systems;
 using RelicRewardToast = Assets.Scripts.Game.Events.Systems.Cxhb;
-using UserInventory = Cg;
 using UserFactions = IGameUI;
 using BotUtils = HangarLogicHandler;
 
@@ -572,7 +571,7 @@ public class HangarManagerClient : uLink.MonoBehaviour
 								cannotafford = true;
 							}
 						}
-						else if (UserInventory.ItemCount(uid) < count)
+						else if (PlayerInventory.ItemCount(uid) < count)
 						{
 							cannotafford = true;
 						}
@@ -836,14 +835,14 @@ public class HangarManagerClient : uLink.MonoBehaviour
 		NetworkUserClient userclient = NetworkUserSingleton.instance.OwnerNetworkUser;
 		WelreLia.Bot curBotId = userclient.GetComponent<NetworkUserClientState>().Character.currentBotId;
 
-		if (UserInventory.HasBot(curBotId)) {
+		if (PlayerInventory.HasBot(curBotId)) {
 			return curBotId;
 		}
 
 		var faction = UserFactions.GetFactionClient(userclient);
 		var bots = BotUtils.GetAvailableBots(faction);
 		
-		return bots.First(a => UserInventory.HasBot(a.botUID)).botUID;
+		return bots.First(a => PlayerInventory.HasBot(a.botUID)).botUID;
 	}
 
 	public static string GetSafeBotNameForDeployment()

@@ -796,7 +796,7 @@ public static class IGameUI {
                         consumableDataUID = cData.GetItemUID();
 
                         Consumable cUIDEnum = (Consumable)consumableDataUID;
-                        numAbility = ClientItemInventory.ConsumableCount(cUIDEnum);
+                        numAbility = PlayerInventory.ConsumableCount(cUIDEnum);
                         consumableAbilityCategory = cData.m_AbilityCategory;
                         // A Consumable entry with a count of zero or less marks the player as
                         // having none, even though its UID and category are still reported.
@@ -849,7 +849,7 @@ public static class IGameUI {
                 {
                     int cUIDUint = cData.GetItemUID();
                     Consumable cUIDEnum = (Consumable)cUIDUint;
-                    numAbility = ClientItemInventory.ConsumableCount(cUIDEnum);
+                    numAbility = PlayerInventory.ConsumableCount(cUIDEnum);
                 }
              }
         }
@@ -880,7 +880,7 @@ public static class IGameUI {
                     {
                         int cUIDUint = cData.GetItemUID();
                         Consumable cUIDEnum = (Consumable)cUIDUint;
-                        probeCount = ClientItemInventory.ConsumableCount(cUIDEnum);
+                        probeCount = PlayerInventory.ConsumableCount(cUIDEnum);
                     }
                 }
             }

@@ -5,7 +5,6 @@ using WelreLia;
 using PointOfSale = MarketplaceCatalog;
 using Profile = Ch;
 using ClientSideDataStore = TUUIDataStore;
-using GameItemInventory = Cg;
 using Garage = IGameUI;
 
 /// <summary>
@@ -148,7 +147,7 @@ public class LoadoutButtons : MonoBehaviour {
 				SetProperty("HasNewConsumable", false);
 				continue;
 			}
-			if( GameItemInventory.IsNewlyAcquired(consumable.m_uid) )
+			if( PlayerInventory.IsNewlyAcquired(consumable.m_uid) )
 			{
 				SetProperty("HasNewConsumable", true);
 				break;
@@ -158,7 +157,7 @@ public class LoadoutButtons : MonoBehaviour {
 		
 		foreach(ProbeData prove in cachedProbeData)
 		{
-			if( GameItemInventory.IsNewlyAcquired(prove.m_uid) )
+			if( PlayerInventory.IsNewlyAcquired(prove.m_uid) )
 			{
 				SetProperty("HasNewProbes", true);
 				break;
@@ -214,7 +213,7 @@ public class LoadoutButtons : MonoBehaviour {
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".AbilityCategoryIcon", PowerCoreData.GetAbilityCategoryFromPowerCoreCategory(powercore.m_Category).ToString());
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".AbilityCategory", ConsumableRelatedUtil.GetAbilityCategoryString(PowerCoreData.GetAbilityCategoryFromPowerCoreCategory(powercore.m_Category)));
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".ShowWeaponIcon", true);
-				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".Quantity", GameItemInventory.ItemCount(powercore.GetItemUID()).ToString());
+				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".Quantity", PlayerInventory.ItemCount(powercore.GetItemUID()).ToString());
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".Name", TextManager.Text(powercore.GetLocalisedNameTextID()));
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".ShowGlow", false);
 				
@@ -267,7 +266,7 @@ public class LoadoutButtons : MonoBehaviour {
 			ConsumableData consumable = cachedConsumableData[i];
 			// Items with zero stock are skipped, so an installed but empty consumable shows the
 			// empty-slot state.
-			int quant = GameItemInventory.ItemCount(consumable.GetItemUID());
+			int quant = PlayerInventory.ItemCount(consumable.GetItemUID());
 		
 			if(consumable != null && quant > 0)
 			{
@@ -315,7 +314,7 @@ public class LoadoutButtons : MonoBehaviour {
 		for(int i=0; i<cachedProbeData.Count; i++)
 		{
 			ProbeData prove = cachedProbeData[i];
-			int quant = GameItemInventory.ItemCount(prove.GetItemUID());
+			int quant = PlayerInventory.ItemCount(prove.GetItemUID());
 					
 			SetProperty("ProbeSlot1.TooltipType", (int)GarageTooltip.TooltipType.type_extra_items);
 			SetProperty("ProbeSlot1.Name",TextManager.Text(prove.GetLocalisedNameTextID()));

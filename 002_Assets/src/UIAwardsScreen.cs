@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Logging;
 using WelreLia;
-using Scoreboard = Cg;
 
 /// <summary>
 /// Awards screen: one tab per enum of award UIDs, listing every award in that enum with the earned
@@ -166,7 +165,7 @@ public class UIAwardsScreen : TUUIBaseScene
                     InventoryData inData = new InventoryData();
                     inData.uid = item.GetItemUID();
                     // Without a network user the owned quantity is 0.
-                    inData.quantity = (netUser != null) ? Scoreboard.ItemCount(inData.uid) : 0;
+                    inData.quantity = (netUser != null) ? PlayerInventory.ItemCount(inData.uid) : 0;
                     inData.name = GetAwardName(awardData);
                     inData.description = GetAwardDescription(awardData);
                     inData.icon = itemData.icon;

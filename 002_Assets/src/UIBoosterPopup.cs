@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;
-using Scoreboard = Cg;
 using UIStore = HangarLogicHandler;
 
 /// <summary>
@@ -152,7 +151,7 @@ public class UIBoosterPopup : TUUIBaseScene
         {
             foreach (InventoryData id in mItems)
             {
-                id.quantity = (netUser != null) ? Scoreboard.ItemCount(id.uid) : 0;
+                id.quantity = (netUser != null) ? PlayerInventory.ItemCount(id.uid) : 0;
             }
 
             SetDataStoresForItems();
@@ -184,7 +183,7 @@ public class UIBoosterPopup : TUUIBaseScene
                     {
                         InventoryData inData = new InventoryData();
                         inData.uid = booster.GetItemUID();
-                        inData.quantity = (netUser != null) ? Scoreboard.ItemCount(inData.uid) : 0;
+                        inData.quantity = (netUser != null) ? PlayerInventory.ItemCount(inData.uid) : 0;
 
                         if (item as BoosterData != null)
                         {
@@ -236,7 +235,7 @@ public class UIBoosterPopup : TUUIBaseScene
                 string itemNamePath = "BoosterItem" + i;
 
 
-                bool isNewItem = Scoreboard.IsNewlyAcquired(inData.uid);
+                bool isNewItem = PlayerInventory.IsNewlyAcquired(inData.uid);
                 SetProperty(itemNamePath + ".Purchasable", false);
                 SetProperty(itemNamePath + ".Draggable", false);
 
@@ -292,7 +291,7 @@ public class UIBoosterPopup : TUUIBaseScene
                     BoosterData obj = GameItemDatabase.GetItem((int)value) as BoosterData;
                     if (obj != null)
                     {
-                        int quantity = Scoreboard.ItemCount(obj.GetItemUID());
+                        int quantity = PlayerInventory.ItemCount(obj.GetItemUID());
                         if (quantity > 0 && IsInCurrentTabCategory(obj))
                         {
                             count++;
@@ -309,7 +308,7 @@ public class UIBoosterPopup : TUUIBaseScene
                 BoosterData obj = GameItemDatabase.GetItem((int)value) as BoosterData;   
                 if (obj != null)
                 {
-                    int quantity = Scoreboard.ItemCount(obj.GetItemUID());
+                    int quantity = PlayerInventory.ItemCount(obj.GetItemUID());
                     if (quantity > 0)
                     {
                         count++;
@@ -358,7 +357,7 @@ public class UIBoosterPopup : TUUIBaseScene
         if (m_SelectedItemUID != 0)
         {        
             //make sure we have one available
-            if (Scoreboard.ItemCount(m_SelectedItemUID) > 0)
+            if (PlayerInventory.ItemCount(m_SelectedItemUID) > 0)
             {
                 MenuDataController.Instance.EquippedAugmentData.UpdateData(category);
                 // Activating a booster that is already running is refused with a single-button
@@ -435,9 +434,9 @@ public class UIBoosterPopup : TUUIBaseScene
         // Row number from the digits in the object name, used to clear that row's new-item badge.
         string value = Regex.Match(inGO.name, @"\d+").Value;
 
-        if (Scoreboard.IsNewlyAcquired(m_SelectedItemUID))
+        if (PlayerInventory.IsNewlyAcquired(m_SelectedItemUID))
         {
-            Scoreboard.MarkNewlyAcquired(m_SelectedItemUID, false);
+            PlayerInventory.MarkNewlyAcquired(m_SelectedItemUID, false);
             SetProperty("BoosterItem" + value + ".IsNew", false);
         }
         HighlightSelectedItem();

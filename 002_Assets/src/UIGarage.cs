@@ -164,7 +164,7 @@ public class UIGarage : MonoBehaviour
         var uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         UnityEngine.Debug.Log("SELECTED BOT: " + uid);
 
-        var botOwned = Cg.HasItem((int) uid);
+        var botOwned = PlayerInventory.HasItem((int) uid);
 
         Ckeb.instance.SetValue<bool>("Garage.BotIsVehicle", false);
         Ckeb.instance.SetValue("Hangar.DisablePowerCoreWidget", !botOwned);
@@ -317,7 +317,7 @@ public class UIGarage : MonoBehaviour
                 m_bInitialized = Init();
 
                 WelreLia.Bot uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-                var botOwned = Cg.HasItem((int) uid);
+                var botOwned = PlayerInventory.HasItem((int) uid);
 
                 Ckeb.instance.SetValue("Hangar.DisablePowerCoreWidget", !botOwned);
                 SetTabsForBot(!botOwned);
@@ -578,7 +578,7 @@ public class UIGarage : MonoBehaviour
             SetBotsGreyOutStatus();
             for (int i = 0; i < cachedOrderedBotList.Count; i++)
             {
-                var botOwned = Cg.HasBot(cachedOrderedBotList[i].botUID);
+                var botOwned = PlayerInventory.HasBot(cachedOrderedBotList[i].botUID);
 
                 Ckeb.instance.SetValue("Garage.GarageBot" + i + ".BotOwned", botOwned);
                 Ckeb.instance.SetValue<string>("Garage.GarageBot" + i + ".BotName",
@@ -588,7 +588,7 @@ public class UIGarage : MonoBehaviour
                     cachedOrderedBotList[i].botActive);
 
                 Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".IsNew",
-                    Cg.IsNewlyAcquired((int) cachedOrderedBotList[i].botUID));
+                    PlayerInventory.IsNewlyAcquired((int) cachedOrderedBotList[i].botUID));
 
                 if (!botOwned)
                 {
@@ -716,8 +716,8 @@ public class UIGarage : MonoBehaviour
             botsWithTimePlayed.Add((int) bot.botUID, hoursPlayed);
         }
 
-        bots = bots.OrderByDescending(g => Cg.HasItem((int) g.botUID))
-            .ThenBy(h => h.m_botData.m_IsFounderBot && !Cg.HasItem((int) h.botUID))
+        bots = bots.OrderByDescending(g => PlayerInventory.HasItem((int) g.botUID))
+            .ThenBy(h => h.m_botData.m_IsFounderBot && !PlayerInventory.HasItem((int) h.botUID))
             .ThenByDescending(e => botsWithTimePlayed[(int) e.botUID])
             .ThenBy(e => !IsBotOnSale((int) e.botUID))
             // Since there can be old pricing we want to pick the cheapest
@@ -924,7 +924,7 @@ public class UIGarage : MonoBehaviour
 
         HangarManagerClient.SetAutoEnergonWithdrawlBotFlag();
 
-        Cg.MarkNewlyAcquired((int) botUID, false);
+        PlayerInventory.MarkNewlyAcquired((int) botUID, false);
 
         bool isAutoTraining = false;
         if (GameModeManager.Get().GameMode == RegistrySingleton<GameModeProvider>.instance.GetEntryPointGameMode())
@@ -1019,7 +1019,7 @@ public class UIGarage : MonoBehaviour
 
         WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
-        if (!Cg.HasItem((int) botUID))
+        if (!PlayerInventory.HasItem((int) botUID))
         {
             return false;
         }
@@ -1367,7 +1367,7 @@ public class UIGarage : MonoBehaviour
 
         selectedBotIndex = int.Parse(numericGameObjectName);
         WelreLia.Bot botUID = cachedOrderedBotList[selectedBotIndex].botUID;
-        bool botOwned = Cg.HasItem((int) botUID);
+        bool botOwned = PlayerInventory.HasItem((int) botUID);
 
         // Only grid clicks set this flag, so only they play the fanfare speech on the next
         // respawn.
@@ -1379,7 +1379,7 @@ public class UIGarage : MonoBehaviour
 
         if (botOwned)
         {
-            Cg.MarkNewlyAcquired((int) botUID, false);
+            PlayerInventory.MarkNewlyAcquired((int) botUID, false);
             // Marking the bot as no longer new changes the inventory. This flag makes the next
             // OnBotInventoryChanged skip the grid rebuild it would otherwise start.
             changeCausedByNewStatus = true;
@@ -1429,7 +1429,7 @@ public class UIGarage : MonoBehaviour
                 for (int i = 0; i < cachedOrderedBotList.Count; i++)
                 {
                     var botGreyedOut = false;
-                    if (!(Cg.HasBot(cachedOrderedBotList[i].botUID)))
+                    if (!(PlayerInventory.HasBot(cachedOrderedBotList[i].botUID)))
                     {
                         botGreyedOut = true;
                     }
@@ -1526,7 +1526,7 @@ public class UIGarage : MonoBehaviour
             {
                 if (netUserClientState != null)
                 {
-                    if (Cg.HasBot(selectedBotUid))
+                    if (PlayerInventory.HasBot(selectedBotUid))
                         //If I actually own the bot then changing the seleted bot updates the current bot.  
                         //Stops people trying to start games with unpurchased bots.
                     {
@@ -1571,7 +1571,7 @@ public class UIGarage : MonoBehaviour
                 }
             }
 
-            bool botOwned = Cg.HasItem((int) selectedBotUid);
+            bool botOwned = PlayerInventory.HasItem((int) selectedBotUid);
             Ckeb.instance.SetValue("Garage.SelectedBot.Owned", botOwned);
             Ckeb.instance.SetValue("Garage.ShowLoadout", botOwned);
 
@@ -1833,7 +1833,7 @@ public class UIGarage : MonoBehaviour
         Ckeb.instance.SetValue("Garage.SelectedBot.Owned", true);
 
         var botOwned = false;
-        if (Cg.HasItem((int) selectedBotUid))
+        if (PlayerInventory.HasItem((int) selectedBotUid))
         {
             botOwned = true;
         }
@@ -2150,7 +2150,7 @@ public class UIGarage : MonoBehaviour
         var newTuning = false;
 
         WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-        if (!Cg.HasBot(botUID))
+        if (!PlayerInventory.HasBot(botUID))
         {
             return newTuning;
         }
@@ -2175,7 +2175,7 @@ public class UIGarage : MonoBehaviour
             currentBotUID = (int) Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
             bool newTints = false;
-            System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> tints = Cg.Tints();
+            System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> tints = PlayerInventory.Tints();
             foreach (InventoryItem tint in tints)
             {
                 TintData tintItem = GameItemDatabase.GetItem<TintData>(tint.uid);
@@ -2217,7 +2217,7 @@ public class UIGarage : MonoBehaviour
 
                 Cyp levellingDataCommander = null;
                 if (componentInChildren.GetLevellingDataCommander(out levellingDataCommander) && botUID > -1 &&
-                    Cg.HasBot((WelreLia.Bot) botUID))
+                    PlayerInventory.HasBot((WelreLia.Bot) botUID))
                 {
                     availableTuningPoints = levellingDataCommander.GetAvailableStatPoints();
                     if (availableTuningPoints > 0)
@@ -2233,7 +2233,7 @@ public class UIGarage : MonoBehaviour
 
     public static bool HasNewBot()
     {
-        System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> bots = Cg.Bots();
+        System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> bots = PlayerInventory.Bots();
         Faction faction = Cf.GetFactionClient(null);
         Cpkb.TAvailableBot[] botDatas = Cpkb.GetAvailableBots(faction);
         // Counts only new bots that belong to the player's current faction.
@@ -2248,7 +2248,7 @@ public class UIGarage : MonoBehaviour
 
     public static bool HasNewConsumable()
     {
-        System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> boosterData = Cg.Consumables();
+        System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> boosterData = PlayerInventory.Consumables();
         if (boosterData != null)
         {
             return boosterData.Any(item => item.count > 0 && item.isNewlyAcquired);

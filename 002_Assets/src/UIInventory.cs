@@ -148,7 +148,7 @@ public class UIInventory : TUUIBaseScene
 		// refresh counts only and keep the current list and selection.
 		if (uid != 0) 
 		{
-			InventoryManager.MarkNewlyAcquired (uid, false);
+			PlayerInventory.MarkNewlyAcquired (uid, false);
 			changeCausedByNewStatus = true;
 			this.SetProperty(inventoryItem.name + ".IsNew", false);
 		}
@@ -170,7 +170,7 @@ public class UIInventory : TUUIBaseScene
 		{
 			foreach (LoadoutItemData loadoutItem in m_items)
 			{
-				loadoutItem.quantity = (netUser != null) ? (InventoryManager.ItemCount(loadoutItem.uid)) : 0;
+				loadoutItem.quantity = (netUser != null) ? (PlayerInventory.ItemCount(loadoutItem.uid)) : 0;
 			}
 			SetDataStoreValues("InventoryItem");
             UpdateSelectedItemIndex(m_selectedItemIndex);
@@ -189,9 +189,9 @@ public class UIInventory : TUUIBaseScene
 	private void CacheInventory()
 	{
 		m_allInventoryItems = new List<InventoryItem>();
-		m_allInventoryItems.AddRange(InventoryManager.Consumables());
-        m_allInventoryItems.AddRange(InventoryManager.Boosters());
-        m_allInventoryItems.AddRange(InventoryManager.PowerCores());
+		m_allInventoryItems.AddRange(PlayerInventory.Consumables());
+        m_allInventoryItems.AddRange(PlayerInventory.Boosters());
+        m_allInventoryItems.AddRange(PlayerInventory.PowerCores());
 	}
 	
 	private void UpdateItems()
@@ -324,7 +324,7 @@ public class UIInventory : TUUIBaseScene
     {
         LoadoutItemData itemInfo = new LoadoutItemData();
         itemInfo.uid = itemData.GetItemUID();
-        itemInfo.quantity = (netUser != null) ? (InventoryManager.ItemCount(itemInfo.uid)) : 0;
+        itemInfo.quantity = (netUser != null) ? (PlayerInventory.ItemCount(itemInfo.uid)) : 0;
         itemInfo.name = TextManager.Text(itemData.GetLocalisedNameTextID());
         itemInfo.description = TextManager.Text(itemData.GetLocalisedDescriptionTextID());
         itemInfo.icon = itemData.GetIconName();
@@ -349,7 +349,7 @@ public class UIInventory : TUUIBaseScene
 		// other items.
 		var isPurchasable = WelreLia.UidUtils.GetUidSectionType(itemInfo.uid) != typeof(WelreLia.PowerCores);
         // lets get the latest quantity
-        itemInfo.quantity = (netUser != null) ? (InventoryManager.ItemCount(itemInfo.uid)) : 0;
+        itemInfo.quantity = (netUser != null) ? (PlayerInventory.ItemCount(itemInfo.uid)) : 0;
 
         this.SetProperty("SelectedItem.UID", itemInfo.uid);
         this.SetProperty("SelectedItem.Icon", string.IsNullOrEmpty(itemInfo.icon) ? "Empty" : itemInfo.icon);
@@ -412,7 +412,7 @@ public class UIInventory : TUUIBaseScene
             this.SetProperty(basePropertyName + i.ToString() + ".UID", item.uid);
             // Zero or negative counts are shown as "0".
             this.SetProperty(basePropertyName + i.ToString() + ".Count", item.quantity > 0 ? item.quantity.ToString() : "0");
-            this.SetProperty(basePropertyName + i.ToString() + ".IsNew", InventoryManager.IsNewlyAcquired(item.uid));
+            this.SetProperty(basePropertyName + i.ToString() + ".IsNew", PlayerInventory.IsNewlyAcquired(item.uid));
             this.SetProperty(basePropertyName + i.ToString() + ".DurationText", item.GetFormattedDuration());
             this.SetProperty(basePropertyName + i.ToString() + ".ShowDuration", item.duration > 0);
             this.SetProperty(basePropertyName + i.ToString() + ".TooltipBody", item.description);
@@ -467,7 +467,7 @@ public class UIInventory : TUUIBaseScene
     /// </summary>
     public static bool HasNew()
 	{
-        ReadOnlyCollection<InventoryItem> inventoryList = InventoryManager.Consumables();
+        ReadOnlyCollection<InventoryItem> inventoryList = PlayerInventory.Consumables();
         if (inventoryList != null && inventoryList.Count > 0)
         {
             if (inventoryList.Any(a => a.count > 0 && a.isNewlyAcquired))
@@ -476,7 +476,7 @@ public class UIInventory : TUUIBaseScene
             }
         }
 
-        inventoryList = InventoryManager.Boosters();
+        inventoryList = PlayerInventory.Boosters();
         if (inventoryList != null && inventoryList.Count > 0)
         {
             if (inventoryList.Any(a => a.count > 0 && a.isNewlyAcquired))
@@ -485,7 +485,7 @@ public class UIInventory : TUUIBaseScene
             }
         }
 
-        inventoryList = InventoryManager.PowerCores();
+        inventoryList = PlayerInventory.PowerCores();
         if (inventoryList != null && inventoryList.Count > 0)
         {
             if (inventoryList.Any(a => a.count > 0 && a.isNewlyAcquired))

@@ -192,7 +192,7 @@ public class UIInventoryPopup : TUUIBaseScene
 					{
 						LoadoutItemData itemInfo = new LoadoutItemData();
 						itemInfo.uid = consumableData.GetItemUID();
-						itemInfo.quantity = (netUser != null) ? (InventoryManager.ItemCount(itemInfo.uid)) : 0;
+						itemInfo.quantity = (netUser != null) ? (PlayerInventory.ItemCount(itemInfo.uid)) : 0;
                         // Outside a match every item of the type is listed, including unowned
                         // ones; in a match only owned items appear.
                         if(itemInfo.quantity > 0 || !isInGame)
@@ -216,7 +216,7 @@ public class UIInventoryPopup : TUUIBaseScene
 
 			String itemPropertyTag = "LoadoutItem" + (j + 1);
 					
-			bool isNewItem = InventoryManager.IsNewlyAcquired(item.uid);
+			bool isNewItem = PlayerInventory.IsNewlyAcquired(item.uid);
 
 			this.SetProperty(itemPropertyTag + ".Purchasable", false);
 			this.SetProperty(itemPropertyTag + ".Draggable", false);
@@ -370,7 +370,7 @@ public class UIInventoryPopup : TUUIBaseScene
 
 			if (m_SelectedItemUID != 0)
 			{
-				InventoryManager.MarkNewlyAcquired (m_SelectedItemUID, false);
+				PlayerInventory.MarkNewlyAcquired (m_SelectedItemUID, false);
 				changeCausedByNewStatus = true;
 				this.SetProperty(cardClicked.name + ".IsNew", false);
 			}
@@ -450,7 +450,7 @@ public class UIInventoryPopup : TUUIBaseScene
     {
 		int alreadyPowerCoreIndex = -1;
 		
-		if(UidUtils.IsUidInSection<WelreLia.Bot>(selectedBotUID) && InventoryManager.ItemCount(selectedItemUID) > 0 && UidUtils.IsUidInSection<WelreLia.PowerCores>(selectedItemUID))
+		if(UidUtils.IsUidInSection<WelreLia.Bot>(selectedBotUID) && PlayerInventory.ItemCount(selectedItemUID) > 0 && UidUtils.IsUidInSection<WelreLia.PowerCores>(selectedItemUID))
 		{			
 			//Now we need to check to make sure it's not equipped somewhere, that is a different integrator type
 			WelreLia.PowerCores[] integrators = LoadoutManager.PowerCores((WelreLia.Bot)selectedBotUID);
@@ -482,7 +482,7 @@ public class UIInventoryPopup : TUUIBaseScene
 	{
 		int alreadyPowerCoreIndex = -1;
 		
-		if(UidUtils.IsUidInSection<WelreLia.Bot>(selectedBotUID) && InventoryManager.ItemCount(selectedItemUID) > 0 && UidUtils.IsUidInSection<WelreLia.PowerCores>(selectedItemUID))
+		if(UidUtils.IsUidInSection<WelreLia.Bot>(selectedBotUID) && PlayerInventory.ItemCount(selectedItemUID) > 0 && UidUtils.IsUidInSection<WelreLia.PowerCores>(selectedItemUID))
 		{			
 			//Now we need to check to make sure it's not equipped somewhere, that is a different integrator type
 			WelreLia.PowerCores[] integrators = LoadoutManager.PowerCores((WelreLia.Bot)selectedBotUID);

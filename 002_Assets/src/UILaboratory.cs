@@ -378,7 +378,7 @@ public class UILaboratory : TUUIBaseScene
 		SetProperty("SelectedItem.Count", (item.batchQuantity > 0) ? ("+" + item.batchQuantity.ToString()) : string.Empty);
 		// This writes to the passed copy only; the owned count shown comes from the inventory, not
 		// the list entry.
-		item.quantity = (((UnityEngine.Object)netUser != (UnityEngine.Object)null) ? Cg.ItemCount(item.uid) : 0);
+		item.quantity = (((UnityEngine.Object)netUser != (UnityEngine.Object)null) ? PlayerInventory.ItemCount(item.uid) : 0);
 		SetProperty("SelectedItem.HaveAmount", item.quantity.ToString());
 	}
 

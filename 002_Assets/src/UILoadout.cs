@@ -5,7 +5,6 @@ using WelreLia;
 using UnityEngine;
 using GameItem = Cko;
 using LoadoutItem = HangarItemData;
-using ClientInventory = Cg;
 using EquipItemEvent = Assets.Scripts.Game.Events.Systems.Cigb;
 using UnequipConsumableEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
 
@@ -176,7 +175,7 @@ public class UILoadout : TUUIBaseScene
 					{
 						LoadoutItem item = new LoadoutItem();
 						item.uid = consumable.GetItemUID();
-						item.quantity = netUser != null ? ClientInventory.ItemCount(item.uid) : 0;
+						item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
 						// In game, only owned items are listed. Outside the game every item of the
 						// category is listed, even with a zero count.
 						if (item.quantity > 0 || !TUUIBaseScene.isInGame)
@@ -191,7 +190,7 @@ public class UILoadout : TUUIBaseScene
 					{
 						LoadoutItem item = new LoadoutItem();
 						item.uid = powerCore.GetItemUID();
-						item.quantity = netUser != null ? ClientInventory.ItemCount(item.uid) : 0;
+						item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
 						if (item.quantity > 0 || !TUUIBaseScene.isInGame)
 						{
 							item.name = itemData.name;
@@ -339,7 +338,7 @@ public class UILoadout : TUUIBaseScene
 						equippedItems = new List<int>();
 						foreach (Consumable consumable in loadOut.consumables)
 						{
-							if (ClientInventory.HasConsumable(consumable))
+							if (PlayerInventory.HasConsumable(consumable))
 							{
 								equippedItems.Add((int)consumable);
 							}

@@ -55,7 +55,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         m_ConfirmedPowerCoreUID = 0;
         m_ConfirmedSlotNum = 0;
 
-        var data = InventoryHelper.PowerCores();
+        var data = PlayerInventory.PowerCores();
         if (data == null || data.Count == 0)
         {
             SetProperty("HasItems", false, false);
@@ -149,7 +149,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                 inventoryItem.uid = powerCore.GetItemUID();
                 // With no network user the quantity is 0. That hides every core in a game but
                 // still lists them outside one.
-                inventoryItem.quantity = netUser != null ? InventoryHelper.ItemCount(inventoryItem.uid) : 0;
+                inventoryItem.quantity = netUser != null ? PlayerInventory.ItemCount(inventoryItem.uid) : 0;
 
                 // Outside a game, cores the player does not own are still listed, with quantity 0.
                 // In a game, only owned cores are listed.
@@ -189,7 +189,7 @@ public class UIPowerCorePopup : TUUIBaseScene
 
                 string itemBaseDataStoreString = "PowerCoreLoadoutItem" + (i + 1);
 
-                bool isNew = InventoryHelper.IsNewlyAcquired(inventoryItem.uid);
+                bool isNew = PlayerInventory.IsNewlyAcquired(inventoryItem.uid);
 
                 SetProperty(itemBaseDataStoreString + ".Purchasable", false, false);
                 SetProperty(itemBaseDataStoreString + ".Draggable", false, false);
@@ -748,7 +748,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         }
         if (m_SelectedItemUID != 0)
         {
-            InventoryHelper.MarkNewlyAcquired(m_SelectedItemUID, false);
+            PlayerInventory.MarkNewlyAcquired(m_SelectedItemUID, false);
             SetProperty(clickedObject.name + ".IsNew", false, false);
             var item = mItems.Where(c => c.uid == m_SelectedItemUID).FirstOrDefault();
             if (item != null)
@@ -817,7 +817,7 @@ public class UIPowerCorePopup : TUUIBaseScene
     {
         int retval = -1;
         if (WelreLia.UidUtils.IsUidInSection<WelreLia.Bot>(botTUUID)
-            && InventoryHelper.ItemCount(powerCoreTUUI) > 0
+            && PlayerInventory.ItemCount(powerCoreTUUI) > 0
             && WelreLia.UidUtils.IsUidInSection<WelreLia.PowerCores>(powerCoreTUUI))
         {
             WelreLia.PowerCores[] pcs = LoadoutHelper.PowerCores((WelreLia.Bot)botTUUID);
@@ -849,7 +849,7 @@ public class UIPowerCorePopup : TUUIBaseScene
     {
         int retval = -1;
         if (WelreLia.UidUtils.IsUidInSection<WelreLia.Bot>(botTUUID)
-            && InventoryHelper.ItemCount(powerCoreTUUI) > 0
+            && PlayerInventory.ItemCount(powerCoreTUUI) > 0
             && WelreLia.UidUtils.IsUidInSection<WelreLia.PowerCores>(powerCoreTUUI))
         {
             WelreLia.PowerCores[] pcs = LoadoutHelper.PowerCores((WelreLia.Bot)botTUUID);

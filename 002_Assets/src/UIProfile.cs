@@ -197,7 +197,7 @@ public class UIProfile : TUUIBaseScene
 
 	public static bool HasNewAugment()
 	{
-		ReadOnlyCollection<InventoryItem> val = Cg.Boosters();
+		ReadOnlyCollection<InventoryItem> val = PlayerInventory.Boosters();
 		if (val != null)
 		{
 			return val.Any((InventoryItem a) => a.isNewlyAcquired);
@@ -315,7 +315,7 @@ public class UIProfile : TUUIBaseScene
 				{
 					Cikb entry = new Cikb();
 					entry.uid = item2.GetItemUID();
-					entry.quantity = (((UnityEngine.Object)netUser != null) ? Cg.ItemCount(entry.uid) : 0);
+					entry.quantity = (((UnityEngine.Object)netUser != null) ? PlayerInventory.ItemCount(entry.uid) : 0);
 					entry.name = GetAwardName(item3);
 					entry.description = GetAwardDescription(item3);
 					entry.icon = itemData.icon;

@@ -386,7 +386,7 @@ public class UIRecomendationWindow : MonoBehaviour
 			Bot botSelected = UIDataset.instance.GetValue<Bot>("Garage.SelectedBot.UID");
 
 			//Update our inventory client-side
-			InventoryHelper.MarkNewlyAcquired(evt.purchasedUID, false);
+			PlayerInventory.MarkNewlyAcquired(evt.purchasedUID, false);
 			
 			//For now, only allow consumables to be installed - boosters do not require this
 			if(WelreLia.UidUtils.GetUidSectionType(evt.purchasedUID) != typeof(Booster))

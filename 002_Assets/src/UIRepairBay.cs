@@ -214,7 +214,7 @@ public class UIRepairBay : TUUIBaseScene
 				new TUUIRecomendationWindowDS();
 			
 			item.uid        = gItem.GetItemUID();
-			item.quantity	= netUser != null ? InventoryHelper.ItemCount(item.uid):0;
+			item.quantity	= netUser != null ? PlayerInventory.ItemCount(item.uid):0;
 
 			//Fill up the localised values
 			item.name 		= itemData.name;
@@ -300,7 +300,7 @@ public class UIRepairBay : TUUIBaseScene
 		int item = GetProperty<int>(invoker.name + ".UID");
         Bot botSelected = UIDataset.instance.GetValue<Bot>("Garage.SelectedBot.UID");
 		
-		if (item >= 0 && InventoryHelper.HasItem(item))
+		if (item >= 0 && PlayerInventory.HasItem(item))
 		{
 			ApplyConsumable_EventData installEvent =
 				new ApplyConsumable_EventData();

@@ -278,17 +278,17 @@ public class UIShop : TUUIBaseScene
             //update item count in items
             foreach (Cikb item in mItems)
             {
-                item.quantity = netUser != null ? Cg.ItemCount(item.uid) : 0;
+                item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
             }
 
             foreach (Cikb item in m_featuredItems)
             {
-                item.quantity = netUser != null ? Cg.ItemCount(item.uid) : 0;
+                item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
             }
 
             foreach (Cikb item in m_topSellingItems)
             {
-                item.quantity = netUser != null ? Cg.ItemCount(item.uid) : 0;
+                item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
             }
 
             string tabName = string.Empty;
@@ -363,7 +363,7 @@ public class UIShop : TUUIBaseScene
                 {
                     if (IsConsumableExcluded(consumableData)) continue;
 
-                    int count2 = Cg.ItemCount(consumableData.GetItemUID());
+                    int count2 = PlayerInventory.ItemCount(consumableData.GetItemUID());
 
                     // No status flag shows everything. Owned matches a count above zero, NotOwned
                     // matches zero, and both flags together also show everything.
@@ -984,7 +984,7 @@ public class UIShop : TUUIBaseScene
 
     private void UpdateSelectedItem(Cikb a)
     {
-        a.quantity = netUser != null ? Cg.ItemCount(a.uid) : 0;
+        a.quantity = netUser != null ? PlayerInventory.ItemCount(a.uid) : 0;
 
         SetProperty<int>("SelectedItem.UID", a.uid);
         SetProperty<string>("SelectedItem.Icon", string.IsNullOrEmpty(a.icon) ? "Empty" : a.icon);
@@ -1020,7 +1020,7 @@ public class UIShop : TUUIBaseScene
         Cikb item = new Cikb
         {
             uid = a.GetItemUID(),
-            quantity = nuc != null ? Cg.ItemCount(a.GetItemUID()) : 0,
+            quantity = nuc != null ? PlayerInventory.ItemCount(a.GetItemUID()) : 0,
             name = TextManager.Text(a.GetLocalisedNameTextID()),
             description = TextManager.Text(a.GetLocalisedDescriptionTextID()),
             icon = a.GetIconName(),
@@ -1107,7 +1107,7 @@ public class UIShop : TUUIBaseScene
         Cikb item = new Cikb
         {
             uid = a.GetItemUID(),
-            quantity = nuc != null ? Cg.ItemCount(a.GetItemUID()) : 0,
+            quantity = nuc != null ? PlayerInventory.ItemCount(a.GetItemUID()) : 0,
             name = TextManager.Text(a.GetLocalisedNameTextID()),
             description = TextManager.Text(a.GetLocalisedDescriptionTextID()),
             icon = a.GetIconName(),
@@ -1151,7 +1151,7 @@ public class UIShop : TUUIBaseScene
         TintData tintD = GameItemDatabase.GetItem<TintData>(a.GetItemUID());
 
         cjkb.uid = a.GetItemUID();
-        cjkb.quantity = nuc != null ? Cg.ItemCount(a.GetItemUID()) : 0;
+        cjkb.quantity = nuc != null ? PlayerInventory.ItemCount(a.GetItemUID()) : 0;
         cjkb.name = TextManager.Text(a.GetLocalisedNameTextID());
         cjkb.description = TextManager.Text(a.GetLocalisedDescriptionTextID());
         cjkb.icon = a.GetIconName();
@@ -1400,8 +1400,8 @@ public class UIShop : TUUIBaseScene
                     if (currentWarriorFilter == WarriorClassFilter.None || (currentWarriorFilter & classFilter) != 0)
                     {
                         if (currentStatusFilter == StatusFilterFlag.None ||
-                           (Cg.HasItem(botInt) && (currentStatusFilter & StatusFilterFlag.Owned) != 0) ||
-                           (!Cg.HasItem(botInt) && (currentStatusFilter & StatusFilterFlag.NotOwned) != 0))
+                           (PlayerInventory.HasItem(botInt) && (currentStatusFilter & StatusFilterFlag.Owned) != 0) ||
+                           (!PlayerInventory.HasItem(botInt) && (currentStatusFilter & StatusFilterFlag.NotOwned) != 0))
                         {
                             Cikb cikb = new Cikb();
                             cikb.name = TextManager.Text(botData.GetLocalisedNameTextID());
@@ -1447,7 +1447,7 @@ public class UIShop : TUUIBaseScene
                             }
 
                             // Owned bots show no price and a quantity of 1, whatever the SKU says.
-                            if (Cg.HasItem(botInt))
+                            if (PlayerInventory.HasItem(botInt))
                             {
                                 cikb.rmtc = -1;
                                 cikb.quantity = 1;
@@ -1484,8 +1484,8 @@ public class UIShop : TUUIBaseScene
             {
                 // For bots, the old and original prices show only when the bot is not owned and
                 // has a price.
-                SetProperty<bool>(datastorePrefix + i.ToString() + ".HasOldPrice", itemData.discount > 0 && !Cg.HasItem(itemData.uid) && itemData.rmtc >= 0);
-                SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowOriginalPrice", itemData.discount <= 0 && !Cg.HasItem(itemData.uid) && itemData.rmtc >= 0);
+                SetProperty<bool>(datastorePrefix + i.ToString() + ".HasOldPrice", itemData.discount > 0 && !PlayerInventory.HasItem(itemData.uid) && itemData.rmtc >= 0);
+                SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowOriginalPrice", itemData.discount <= 0 && !PlayerInventory.HasItem(itemData.uid) && itemData.rmtc >= 0);
                 // Discounts are whole numbers, so below 1 means no discount.
                 SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowNotOnSalePrice", itemData.discount < 1);
                 SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowOnSalePrice", itemData.discount > 0);
@@ -1504,7 +1504,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<string>(datastorePrefix + i.ToString() + ".Count", itemData.quantity > 0 ? itemData.quantity.ToString() : "0");
             SetProperty<string>(datastorePrefix + i.ToString() + ".CurrencyIcon", currencySpritePrefix);
             SetProperty<bool>(datastorePrefix + i.ToString() + ".Owned", itemData.quantity > 0 ? true : false);
-            SetProperty<bool>(datastorePrefix + i.ToString() + ".IsNew", Cg.IsNewlyAcquired(itemData.uid));
+            SetProperty<bool>(datastorePrefix + i.ToString() + ".IsNew", PlayerInventory.IsNewlyAcquired(itemData.uid));
 
             SetProperty<string>(datastorePrefix + i.ToString() + ".DurationText", itemData.GetFormattedDuration());
             SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowDuration", itemData.duration > 0);
@@ -1647,7 +1647,7 @@ public class UIShop : TUUIBaseScene
         }
 
         // Recruited hides the buy button and shows the already-recruited one.
-        SetProperty<bool>(datastorePrefix + ".Recruited", Cg.HasBot((WelreLia.Bot)m_botOfTheMonth.uid));  //Hides the buy button, replaces it with already recruited button
+        SetProperty<bool>(datastorePrefix + ".Recruited", PlayerInventory.HasBot((WelreLia.Bot)m_botOfTheMonth.uid));  //Hides the buy button, replaces it with already recruited button
         if (playerBotForThisFaction != null && playerBotForThisFaction.m_botData != null)
         {
             SetProperty<string>(datastorePrefix + ".TagLine", Cyq.Localize("BotStrapline" + playerBotForThisFaction.m_botData.m_NumericName));
@@ -1662,7 +1662,7 @@ public class UIShop : TUUIBaseScene
         int index = int.Parse(itemNumber);
 
         // Owned bots are not bought again; the click only logs a warning.
-        if (Cg.HasItem(mItems[index].uid))
+        if (PlayerInventory.HasItem(mItems[index].uid))
         {
             Debug.LogWarning("Attempting to buy bot: " + mItems[index].name + " , but we already own it...!");
             return;
@@ -1764,7 +1764,7 @@ public class UIShop : TUUIBaseScene
 
     public void FrontPageBotOfMonthPurchaseClicked()
     {
-        if (Cg.HasItem(m_botOfTheMonth.uid))
+        if (PlayerInventory.HasItem(m_botOfTheMonth.uid))
         {
             Debug.LogWarning("Attempting to buy bot: " + m_botOfTheMonth.name + " , but we already own it...!");
             return;
@@ -1887,7 +1887,7 @@ public class UIShop : TUUIBaseScene
             BotData botData = GameItemDatabase.GetItem<BotData>(botUID);
             // Buying a bundle whose bot is already owned asks for confirmation first. Both
             // handlers are static events and are removed on either answer.
-            bool flag = Cg.HasBot((WelreLia.Bot)botUID);
+            bool flag = PlayerInventory.HasBot((WelreLia.Bot)botUID);
             if (flag)
             {
                 Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBundleConfirmation", TUUILayer.Popup2, false), true);

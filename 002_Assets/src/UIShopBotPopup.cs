@@ -277,7 +277,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                     discount = originalPrice - price;
                 }
             }
-            bool ownsBot = Cg.HasItem(this.m_CurrentBotUID);
+            bool ownsBot = PlayerInventory.HasItem(this.m_CurrentBotUID);
             bool purchasable = !ownsBot;
             // A price still at -1 means no catalogue SKU was found, so the bot can't be bought
             // even if it isn't owned.
@@ -366,7 +366,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     }
 
     private void OnPurchaseClicked(GameObject sender) {
-        if (Cg.HasItem(this.m_CurrentBotUID)) {
+        if (PlayerInventory.HasItem(this.m_CurrentBotUID)) {
             Debug.LogWarning("Attempting to buy bot: " + this.m_CurrentBotUID.ToString() + " , but we already own it...!");
             return;
         }
@@ -426,7 +426,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         this.m_ShopItems.Clear();
         bool ownsBot = false;
         WelreLia.Bot currentBotUID = (WelreLia.Bot)this.m_CurrentBotUID;
-        if (Cg.ItemCount((int)currentBotUID) > 0) {
+        if (PlayerInventory.ItemCount((int)currentBotUID) > 0) {
             ownsBot = true;
         }
         string numericName = GameItemDatabase.GetItem<BotData>((int)currentBotUID).NumericName;
@@ -441,7 +441,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                 Cjkb shopItem = new Cjkb();
                 shopItem.uid = tintDatum.GetItemUID();
                 // Without a network user, every skin counts as unowned.
-                shopItem.quantity = (this.netUser != null ? Cg.ItemCount(shopItem.uid) : 0);
+                shopItem.quantity = (this.netUser != null ? PlayerInventory.ItemCount(shopItem.uid) : 0);
                 TextID unassigned = TextID.Unassigned;
                 if (Ctw.TryParse<TextID>(unassigned, string.Concat(numericName, "Tint", tintIndex, "Name"), out unassigned)) {
                     shopItem.name = TextManager.Text(unassigned);

@@ -286,7 +286,7 @@ public class UIShopBundles : TUUIBaseScene
                     }
                 }
 
-                var botOwned = Cg.HasItem(m_CurrentBotUID);
+                var botOwned = PlayerInventory.HasItem(m_CurrentBotUID);
 
                 bool botPurchasable = !botOwned;
 

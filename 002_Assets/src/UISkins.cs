@@ -161,7 +161,7 @@ public class UISkins : TUUIBaseScene
         global::WelreLia.Bot value = DataStoreManager.instance.GetValue<global::WelreLia.Bot>("Garage.SelectedBot.UID");
         // The flag is true only when the player owns the selected bot; it decides whether free
         // schemes count as owned and whether shop items can be bought.
-        if (InventoryManager.ItemCount((int)value) > 0)
+        if (PlayerInventory.ItemCount((int)value) > 0)
         {
             flag = true;
         }
@@ -180,7 +180,7 @@ public class UISkins : TUUIBaseScene
             }
             SkinPresentationData item = new SkinPresentationData();
             item.uid = tintData.GetItemUID();
-            item.quantity = ((netUser != null) ? InventoryManager.ItemCount(item.uid) : 0);
+            item.quantity = ((netUser != null) ? PlayerInventory.ItemCount(item.uid) : 0);
             TextID result = TextID.Unassigned;
             if (EnumUtils.TryParse<TextID>(result, numericName + "Tint" + num + "Name", out result))
             {
@@ -238,7 +238,7 @@ public class UISkins : TUUIBaseScene
                     m_ShopItems.Add(item);
                 }
             }
-            else if (InventoryManager.HasItem(item.uid))
+            else if (PlayerInventory.HasItem(item.uid))
             {
                 m_InventoryItems.Add(item);
             }
@@ -259,7 +259,7 @@ public class UISkins : TUUIBaseScene
                 continue;
             }
             string a = "ShopItem" + j;
-            InventoryManager.HasItem(skinPresentationData.uid);
+            PlayerInventory.HasItem(skinPresentationData.uid);
             SetProperty<string>(a + ".Name", skinPresentationData.name);
             SetProperty<string>(a + ".Description", skinPresentationData.description);
             SetProperty<Color>(a + ".ColorA", skinPresentationData.colorA);
@@ -297,7 +297,7 @@ public class UISkins : TUUIBaseScene
             SetProperty<bool>(a2 + ".Purchasable", false);
             SetProperty<string>(a2 + ".Count", string.Empty);
             SetProperty<string>(a2 + ".CurrencyIcon", "Icon_Relic");
-            SetProperty<bool>(a2 + ".IsNew", InventoryManager.IsNewlyAcquired(skinPresentationData2.uid));
+            SetProperty<bool>(a2 + ".IsNew", PlayerInventory.IsNewlyAcquired(skinPresentationData2.uid));
         }
     }
 
@@ -353,7 +353,7 @@ public class UISkins : TUUIBaseScene
                     // Clearing the new flag changes the inventory; this flag makes
                     // OnInventoryChanged skip one full rebuild caused by it.
                     changeCausedByNewStatus = true;
-                    InventoryManager.MarkNewlyAcquired(selectedItem.uid, false);
+                    PlayerInventory.MarkNewlyAcquired(selectedItem.uid, false);
                     SetProperty<bool>("InventoryItem" + num + ".IsNew", false);
                 }
                 global::WelreLia.Bot value2 = DataStoreManager.instance.GetValue<global::WelreLia.Bot>("Garage.SelectedBot.UID");
@@ -361,7 +361,7 @@ public class UISkins : TUUIBaseScene
                 // Purchase is offered only for unowned schemes that have a price (rmtc of 0 or
                 // more).
                 SetProperty<bool>("EnablePurchase", selectedItem.quantity == 0 && !(selectedItem.rmtc < 0));
-                if (InventoryManager.HasBot(value2))
+                if (PlayerInventory.HasBot(value2))
                 {
                     SetProperty<bool>("EnableEquip", selectedItem.quantity > 0);
                 }

@@ -252,7 +252,7 @@ public class UIStatus : TUUIBaseScene
             rp.uid = item.GetItemUID();
             // The quantity is 0 when there is no net user, so the count never comes from a missing
             // player.
-            rp.quantity = netUser != null ? Hsp.ItemCount(rp.uid) : 0;
+            rp.quantity = netUser != null ? PlayerInventory.ItemCount(rp.uid) : 0;
             rp.name = data.name;
             rp.description = data.description;
             rp.icon = data.icon;
@@ -464,7 +464,7 @@ public class UIStatus : TUUIBaseScene
     {
         int uid = GetProperty<int>(go.name + ".UID");
         WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-        if (uid >= 0 && Hsp.HasItem(uid))
+        if (uid >= 0 && PlayerInventory.HasItem(uid))
         {   
             TUUIRepairJobEvent evt = new TUUIRepairJobEvent();
             evt.botUID = (int)Uid;

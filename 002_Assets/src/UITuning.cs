@@ -7,7 +7,6 @@ using Game.Progression.SaveData;
 using Game.Progression.LevellingData;
 using System.Linq;
 using WelreLia;
-using HangarInventory = Cg;
 using HangarLoadout = Ch;
 using TextField = TextLookup;
 
@@ -67,13 +66,13 @@ public class UITuning : TUUIBaseScene
             return false;
         }
 
-        System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> playerCores = HangarInventory.PowerCores();
+        System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> playerCores = PlayerInventory.PowerCores();
 
         if (numPowerCores > 0)
         {
             if (playerCores.Any(a => a.count > 0))
             {
-                if (HangarInventory.PowerCores().Any(a => a.isNewlyAcquired))
+                if (PlayerInventory.PowerCores().Any(a => a.isNewlyAcquired))
                 {
                     return true;
                 }

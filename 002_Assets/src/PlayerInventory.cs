@@ -1,8 +1,3 @@
-global using Hsp = Cg;
-global using PlayerInventory = Cg;
-global using InventoryManager = Cg;
-global using InventoryHelper = Cg;
-global using ClientItemInventory = Cg;
 #pragma warning disable 414,649
 using System;
 using System.Collections.Generic;
@@ -15,9 +10,9 @@ using WelreLia;
 // -----------------------------------------------------------------------------
 /// Inventory helpers.
 // -----------------------------------------------------------------------------
-public class Cg
+public class PlayerInventory
 {
-	public Cg() { }
+	public PlayerInventory() { }
 
 	/// <summary>
 	/// Maps an item class to the local player's array for that kind; any other type gives null, so
