@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class DisplayNameProviderClient : uLink.MonoBehaviour
 {
-	private Action<Cgc, string[]> displayNameSettingCallback;
+	private Action<DisplayNameSettingResult, string[]> displayNameSettingCallback;
 	private int displayNameRequestId;
 	/// <summary>
 	/// Holds a placeholder until the server sends the real name.
@@ -20,7 +20,7 @@ public class DisplayNameProviderClient : uLink.MonoBehaviour
 		displayName.DisplayNamePlain = newDisplayName;
 		BroadcastMessage("OnDisplayName", this, SendMessageOptions.DontRequireReceiver);
 	}
-	public void SetDisplayName(string newName, Action<Cgc, string[]> callback)
+	public void SetDisplayName(string newName, Action<DisplayNameSettingResult, string[]> callback)
 	{
 		displayNameSettingCallback = callback;
 		int requestId = ++displayNameRequestId;
@@ -32,14 +32,14 @@ public class DisplayNameProviderClient : uLink.MonoBehaviour
 			if (displayNameSettingCallback != null && requestId == displayNameRequestId)
 			{
 				Logging.Logger.Warning(GameEngineLog.CLIENT, "SetDisplayName: Timed out waiting for server response");
-				Action<Cgc, string[]> pending = displayNameSettingCallback;
+				Action<DisplayNameSettingResult, string[]> pending = displayNameSettingCallback;
 				displayNameSettingCallback = null;
-				pending(Cgc.SERVER_ERROR, null);
+				pending(DisplayNameSettingResult.SERVER_ERROR, null);
 			}
 		}));
 	}
 	[RPC]
-	private void DisplayNameSettingReply(Cgc result, string[] values)
+	private void DisplayNameSettingReply(DisplayNameSettingResult result, string[] values)
 	{
 		if (displayNameSettingCallback != null)
 		{

@@ -303,7 +303,7 @@ public enum OffenceType
 	MACROING,
 }
 
-public enum Cgc
+public enum DisplayNameSettingResult
 {
 	OK,
 	USED,
