@@ -104,7 +104,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UILoadout",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cigb>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<Cggb>(EquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<Cigb>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore) }
 			},
 			{
 				"UIInventoryPopup",
@@ -116,7 +116,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIPowerCorePopup",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cggb>(EquipPowerCore), this.CreateEventStruct<Chgb>(UnEquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore), this.CreateEventStruct<Chgb>(UnEquipPowerCore) }
 			},
 			{
 				"UITuning",
@@ -273,7 +273,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "EquipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
 	}
 
-	private void EquipPowerCore(Cggb request)
+	private void EquipPowerCore(EquipPowerCoreEvent request)
 	{
 		Cw.VRPC(base.networkView, "EquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.slotnum);
 	}

@@ -120,7 +120,7 @@ public class UIGarage : MonoBehaviour
         Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>((Object)this,
             TUUIEventHandler_TUUIEvent_OnClose);
         Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>((Object)this, TUUIEventHandler_TUUIEvent_OnHide);
-        Creb.instance.AddEventListener<Cggb>((Object)this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
+        Creb.instance.AddEventListener<EquipPowerCoreEvent>((Object)this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
         Faction e = Cf.GetFactionClient(null);
 
@@ -207,7 +207,7 @@ public class UIGarage : MonoBehaviour
         Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(
             TUUIEventHandler_TUUIEvent_OnClose);
         Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide);
-        Creb.instance.RemoveEventListener<Cggb>(TUUIEventHandler_TUUIEvent_EquipPowerCore);
+        Creb.instance.RemoveEventListener<EquipPowerCoreEvent>(TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
         // This removes the listener under "Hangar.HangarTutorial", while Awake registered it under
         // "HangarTutorial.IsActive".
@@ -267,7 +267,7 @@ public class UIGarage : MonoBehaviour
         }
     }
 
-    private void TUUIEventHandler_TUUIEvent_EquipPowerCore(Cggb tEvent)
+    private void TUUIEventHandler_TUUIEvent_EquipPowerCore(EquipPowerCoreEvent tEvent)
     {
         UIBotNew uiBot = GetRenderedUIBot();
         if (uiBot != null)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 using EVent_EquipConsumable = Assets.Scripts.Game.Events.Systems.Cigb;
 using EVent_UnEquipConsumable = Assets.Scripts.Game.Events.Systems.Cjgb;
 using System;
@@ -397,7 +398,7 @@ public class UIInventoryPopup : TUUIBaseScene
 		{		
 			if(slotnum < maxCoreSlots)
 			{
-				EVent_EquipTecIntegrator ev = new EVent_EquipTecIntegrator();
+				EquipPowerCoreEvent ev = new EquipPowerCoreEvent();
 				ev.botUID = selectedBotUID;
 				ev.itemUID = selectedItemUID;
 				ev.slotnum = slotnum;

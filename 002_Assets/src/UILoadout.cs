@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using WelreLia;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 using GameItem = Cko;
 using LoadoutItem = HangarItemData;
 using EquipItemEvent = Assets.Scripts.Game.Events.Systems.Cigb;

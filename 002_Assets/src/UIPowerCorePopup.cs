@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 using LoadoutHelper = Ch;
 using UIPromptBox = Cskb;
 using TUUIEvent_UnEquipPowerCore = Assets.Scripts.Game.Events.Systems.Chgb;
@@ -802,7 +803,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         // dropped without telling the player.
         if (slotNum >= 0 && slotNum <= 4 && slotNum < numSlots)
         {
-            TUUIEvent_AutoEquipPowerCore triggerEvent = new TUUIEvent_AutoEquipPowerCore();
+            EquipPowerCoreEvent triggerEvent = new EquipPowerCoreEvent();
             triggerEvent.botUID = botUid;
             triggerEvent.itemUID = powerCoreUID;
             triggerEvent.slotnum = slotNum;
