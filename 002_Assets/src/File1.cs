@@ -3,6 +3,7 @@ using UnityEngine;
 using uLink;
 using System.Collections.Generic;
 using MessageCenter = IGameUI;
+using Assets.Scripts.Game.Events.Systems;
 using NetworkState = Co;
 using ClientProjectUtility = Cpf;
 using UINText = TextEntry;
