@@ -32,7 +32,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
     /// Parameters map in order to icon, text, action, disabled flag, center-text flag and button
     /// position.
     /// </summary>
-    TUUISelectorSelection CreateSelectorSelection(string a, string b, PlayerMenuSelections c, bool d, bool e, TUUISelectorHUD.ButtonPosition f)
+    TUUISelectorSelection CreateSelectorSelection(string a, string b, ButtonAction c, bool d, bool e, TUUISelectorHUD.ButtonPosition f)
     {
         return new TUUISelectorSelection {
                 playerRadialMenu = this,
@@ -106,7 +106,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
                 c = string.Format(TextManager.Text(TextID.UIGamePlayerInteractionInviteGroup), m_currentInviteeName);
             }
 
-            return CreateSelectorSelection("HUD_Defence_ConstructionUI_Group", c, PlayerMenuSelections.grouping, d, true, a);
+            return CreateSelectorSelection("HUD_Defence_ConstructionUI_Group", c, ButtonAction.grouping, d, true, a);
         }
 
         return null;
@@ -132,21 +132,21 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
             text = TextManager.Text(TextID.UIGamePlayerInteractionActionUnavailble);
         }
 
-        return CreateSelectorSelection("HUD_Defence_ConstructionUI_FriendRequest", text, PlayerMenuSelections.friendInvite, flag, true, a);
+        return CreateSelectorSelection("HUD_Defence_ConstructionUI_FriendRequest", text, ButtonAction.friendInvite, flag, true, a);
     }
 
     TUUISelectorSelection SetUpPrivateMessageSelection(TUUISelectorHUD.ButtonPosition a)
     {
         string text = string.Format(TextManager.Text(TextID.UIGamePlayerInteractionPrivateMessage), m_currentInviteeName);
 
-        return CreateSelectorSelection("HUD_Defence_ConstructionUI_PrivateMessage", text, PlayerMenuSelections.privateMessage, false, true, a);
+        return CreateSelectorSelection("HUD_Defence_ConstructionUI_PrivateMessage", text, ButtonAction.privateMessage, false, true, a);
     }
 
     TUUISelectorSelection SetUpReportPlayerSelection(TUUISelectorHUD.ButtonPosition a)
     {
         string tempText = string.Format(TextManager.Text(TextID.ChatBoxReportPlayer), m_currentInviteeName);
 
-        return CreateSelectorSelection("HUD_Defence_ConstructionUI_ReportPlayer", tempText, PlayerMenuSelections.report, false, true, a);
+        return CreateSelectorSelection("HUD_Defence_ConstructionUI_ReportPlayer", tempText, ButtonAction.report, false, true, a);
     }
 
     TUUISelectorSelection SetUpIgnorePlayerSelection(TUUISelectorHUD.ButtonPosition a)
@@ -172,7 +172,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
             tempText = string.Format("Adding {0} to your Ignore List is unavailable.", m_currentInviteeName);
         }
 
-        return CreateSelectorSelection("HUD_Defence_ConstructionUI_AddtoIgnore", tempText, PlayerMenuSelections.ignore, ignoring, true, a);
+        return CreateSelectorSelection("HUD_Defence_ConstructionUI_AddtoIgnore", tempText, ButtonAction.ignore, ignoring, true, a);
     }
 
     /// <summary>

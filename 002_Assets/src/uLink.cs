@@ -28,7 +28,6 @@ global using SendIgnoreResponse = Cos;
 global using SendFriendInviteResponse = Cms;
 global using QuestDifficulty = Cpm;
 global using ProxyNetState = Co;
-global using PlayerMenuSelections = Cgkb;
 global using MatchmakingTier = Cvn;
 global using MatchmakingProgressField = Cmc;
 global using MatchmakingMapTier = Cvn;
@@ -49,7 +48,6 @@ global using EnumMaskFlagMode = Cnf;
 global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
 global using CoreItemData = Cko;
-global using ButtonAction = Cgkb;
 global using BitMaskDisplay = Cnf;
 global using AppErrorCode = Cjs;
 global using AbilityCategory = Clm;
@@ -310,7 +308,7 @@ public enum DisplayNameSettingResult
 	SERVER_ERROR,
 }
 
-public enum Cgkb
+public enum ButtonAction
 {
 	build,
 	grouping,
