@@ -325,7 +325,7 @@ public enum Cgl
 	Off,
 }
 
-public interface Cgo
+public interface IExtractRateMultiplierProvider
 {
 	float GetExtractRateMultiplier(Faction faction);
 }
