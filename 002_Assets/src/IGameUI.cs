@@ -778,7 +778,7 @@ public static class IGameUI {
         if (user)
         {
             currentBotNo = CalcCurrentBotUID();
-            LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
+            LoadOut currentLoadout = LoadoutHelper.GetLoadOut(currentBotNo);
 
             // hasConsumable becomes true if the loadout lists any consumables at all, even if none
             // of them is of type Consumable.
@@ -836,7 +836,7 @@ public static class IGameUI {
 
         WelreLia.Bot currentBotNo = WelreLia.Bot.None;
         currentBotNo = CalcCurrentBotUID();
-        LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
+        LoadOut currentLoadout = LoadoutHelper.GetLoadOut(currentBotNo);
 
         // Unlike GetConsumableState, this does not check consumables for null before reading its
         // length.
@@ -867,7 +867,7 @@ public static class IGameUI {
         if (user)
         {
             WelreLia.Bot currentBotNo = CalcCurrentBotUID();
-            LoadOut currentLoadout = Ch.GetLoadOut(currentBotNo);
+            LoadOut currentLoadout = LoadoutHelper.GetLoadOut(currentBotNo);
 
             if (currentLoadout != null && currentLoadout.consumables != null && currentLoadout.consumables.Length > 0)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
-using Profile = Ch;
 using ClientSideDataStore = TUUIDataStore;
 using Garage = IGameUI;
 
@@ -72,7 +71,7 @@ public class LoadoutButtons : MonoBehaviour {
 		cachedProbeData = new List<ProbeData>();
 		
 		Bot bot = ClientSideDataStore.instance.GetValue<Bot>("Garage.SelectedBot.UID");
-		Consumable[] installedConsumables = Profile.Consumables(bot);
+		Consumable[] installedConsumables = LoadoutHelper.Consumables(bot);
 		if ( installedConsumables != null && installedConsumables.Length > 0 )
 		{
 			foreach( Consumable consumableUID in installedConsumables )
@@ -90,7 +89,7 @@ public class LoadoutButtons : MonoBehaviour {
 		}
 
 		// cache powercore data
-		PowerCores[] installedPowerCores = Profile.PowerCores(bot);
+		PowerCores[] installedPowerCores = LoadoutHelper.PowerCores(bot);
 		if (installedPowerCores != null && installedPowerCores.Length > 0) {
 			foreach (PowerCores powerCoreUID in installedPowerCores) {
 				PowerCoreData powerCore = GameItemDatabase.GetItem<PowerCoreData>((int)powerCoreUID);
@@ -175,7 +174,7 @@ public class LoadoutButtons : MonoBehaviour {
 		int maxPowerCoreSlots = HangarManagerClient.GetNumPowerCoreSlots();
 
 		Bot currentBot = ClientSideDataStore.instance.GetValue<Bot>("Garage.SelectedBot.UID");
-		LoadOut selectedBotLoadOut = Profile.GetLoadOut(currentBot);
+		LoadOut selectedBotLoadOut = LoadoutHelper.GetLoadOut(currentBot);
 		
 		// Zero marks an empty slot; extra cores beyond five are ignored.
 		int [] powercoreuids = new int[maxSlotsOfPowercores];
@@ -397,7 +396,7 @@ public class LoadoutButtons : MonoBehaviour {
 	public void OnBuyConsumableClicked()
 	{
 		Bot bot = ClientSideDataStore.instance.GetValue<Bot>("Garage.SelectedBot.UID");
-		LoadOut selectedBotLoadOut = Profile.GetLoadOut(bot);
+		LoadOut selectedBotLoadOut = LoadoutHelper.GetLoadOut(bot);
 		if(selectedBotLoadOut != null && selectedBotLoadOut.consumables != null && selectedBotLoadOut.consumables.Length > 0)
 		{
 			for(int i=0; i<selectedBotLoadOut.consumables.Length; ++i)
@@ -440,7 +439,7 @@ public class LoadoutButtons : MonoBehaviour {
 	public void OnBuyProbeClicked()
 	{
 		Bot bot = ClientSideDataStore.instance.GetValue<Bot>("Garage.SelectedBot.UID");
-		LoadOut selectedBotLoadOut = Profile.GetLoadOut(bot);
+		LoadOut selectedBotLoadOut = LoadoutHelper.GetLoadOut(bot);
 		if(selectedBotLoadOut != null)
 		{
 			for(int i=0; i<1; ++i)

@@ -732,7 +732,7 @@ public class PlayerControl : uLink.MonoBehaviour
     
     protected virtual LoadOut GetLoadOut(WelreLia.Bot botUID)
     {
-        return Ch.GetLoadOut(botUID);
+        return LoadoutHelper.GetLoadOut(botUID);
     }
 
 

@@ -7,7 +7,6 @@ using WelreLia;
 using UnityEngine;
 using CapsuleData = CollisionCapsule;
 using MathUtils = MathExtensions;
-using PlayerData = Ch;
 
 public class PlayerControlClient : PlayerControl
 {
@@ -471,7 +470,7 @@ public class PlayerControlClient : PlayerControl
 
 		if (m_MaterialManager)
 		{
-            WelreLia.Tint botTint = PlayerData.Tint(m_PlayerInterface.GetBotData().BotUID);
+            WelreLia.Tint botTint = LoadoutHelper.Tint(m_PlayerInterface.GetBotData().BotUID);
 			if (WelreLia.UidUtils.IsUidValid<WelreLia.Tint>(botTint))
 			{
 				TintData itemData = GameItemDatabase.GetItem<TintData>((int)botTint);
@@ -1972,7 +1971,7 @@ public class PlayerControlClient : PlayerControl
 		if (m_NetClient)
 		{
             WelreLia.Bot bot = GameClientUtils.CalcCurrentBotUID();
-            LoadOut loadout = PlayerData.GetLoadOut(bot);
+            LoadOut loadout = LoadoutHelper.GetLoadOut(bot);
 
             if (loadout != null && loadout.consumables != null && loadout.consumables.Length > 0)
             {

@@ -1122,7 +1122,7 @@ public class TUUICombatTooltips : MonoBehaviour
 
 		PlayerInterface player = localUser.GetComponentInChildren<PlayerInterface>();
 		BotData myData = player.GetBotData();
-		LoadOut loadout = LoadoutManager.GetLoadOut(myData.BotUID);
+		LoadOut loadout = LoadoutHelper.GetLoadOut(myData.BotUID);
 
 		if(evt.consumableSlot == 0)
 		{

@@ -422,7 +422,7 @@ public class UIGarage : MonoBehaviour
             }
             else
             {
-                var loadOut = Ch.GetLoadOut(uiBot.botUID);
+                var loadOut = LoadoutHelper.GetLoadOut(uiBot.botUID);
                 TintData tintData = null;
                 if (loadOut != null && loadOut.tint > 0)
                 {
@@ -906,7 +906,7 @@ public class UIGarage : MonoBehaviour
         var faction = Cf.GetFactionClient();
 
         TintData tintData = null;
-        LoadOut loadOut = Ch.GetLoadOut(botUID);
+        LoadOut loadOut = LoadoutHelper.GetLoadOut(botUID);
         if (loadOut != null && loadOut.tint > 0)
         {
             tintData = GameItemDatabase.GetItem((int)loadOut.tint) as TintData;

@@ -321,7 +321,7 @@ public class UIInventoryPopup : TUUIBaseScene
 					// same type is unequipped before the new one is equipped.
 					if (m_currentTabCategory.type == ConsumableData.ConsumableType.Consumable || m_currentTabCategory.type == ConsumableData.ConsumableType.Probe) 
 					{
-						LoadOut loadout = LoadoutManager.GetLoadOut (selectedBotUID);
+						LoadOut loadout = LoadoutHelper.GetLoadOut (selectedBotUID);
 						if (loadout != null && loadout.consumables != null) 
 						{
 							for (int i = 0; i < loadout.consumables.Length; i++) 
@@ -416,7 +416,7 @@ public class UIInventoryPopup : TUUIBaseScene
     {
         WelreLia.Bot botUID = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
-        LoadOut loadout = LoadoutManager.GetLoadOut(botUID);
+        LoadOut loadout = LoadoutHelper.GetLoadOut(botUID);
         if (loadout != null && loadout.consumables != null)
         {
             for (int i = 0; i < loadout.consumables.Length; i++) 
@@ -454,7 +454,7 @@ public class UIInventoryPopup : TUUIBaseScene
 		if(UidUtils.IsUidInSection<WelreLia.Bot>(selectedBotUID) && PlayerInventory.ItemCount(selectedItemUID) > 0 && UidUtils.IsUidInSection<WelreLia.PowerCores>(selectedItemUID))
 		{			
 			//Now we need to check to make sure it's not equipped somewhere, that is a different integrator type
-			WelreLia.PowerCores[] integrators = LoadoutManager.PowerCores((WelreLia.Bot)selectedBotUID);
+			WelreLia.PowerCores[] integrators = LoadoutHelper.PowerCores((WelreLia.Bot)selectedBotUID);
 			if(integrators != null)
 			{
 				int maxCoreSlots = integrators.Length;
@@ -486,7 +486,7 @@ public class UIInventoryPopup : TUUIBaseScene
 		if(UidUtils.IsUidInSection<WelreLia.Bot>(selectedBotUID) && PlayerInventory.ItemCount(selectedItemUID) > 0 && UidUtils.IsUidInSection<WelreLia.PowerCores>(selectedItemUID))
 		{			
 			//Now we need to check to make sure it's not equipped somewhere, that is a different integrator type
-			WelreLia.PowerCores[] integrators = LoadoutManager.PowerCores((WelreLia.Bot)selectedBotUID);
+			WelreLia.PowerCores[] integrators = LoadoutHelper.PowerCores((WelreLia.Bot)selectedBotUID);
 			if(integrators != null)
 			{
 				int maxCoreSlots = integrators.Length;

@@ -72,7 +72,7 @@ public class UILoadout : TUUIBaseScene
 		}
 		if (m_currentTabCategory.type == ConsumableData.ConsumableType.Consumable || m_currentTabCategory.type == ConsumableData.ConsumableType.Probe)
 		{
-			LoadOut loadOut = LoadOutManager.GetLoadOut(bot);
+			LoadOut loadOut = LoadoutHelper.GetLoadOut(bot);
 			if (loadOut != null && loadOut.consumables != null)
 			{
 				// Consumables and probes hold one slot per type, so every equipped item of the
@@ -320,7 +320,7 @@ public class UILoadout : TUUIBaseScene
 			{
 				continue;
 			}
-			LoadOut loadOut = LoadOutManager.GetLoadOut(bot);
+			LoadOut loadOut = LoadoutHelper.GetLoadOut(bot);
 			List<int> equippedItems = null;
 			if (loadOut != null)
 			{

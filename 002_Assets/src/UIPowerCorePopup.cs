@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
-using LoadoutHelper = Ch;
 using UIPromptBox = Cskb;
 using TUUIEvent_UnEquipPowerCore = Assets.Scripts.Game.Events.Systems.Chgb;
 

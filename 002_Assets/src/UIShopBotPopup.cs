@@ -328,7 +328,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             // A local colour choice is used only when both colours are set. Otherwise the order is
             // the loadout tint, then the bot's default two-tone colours, then no tint.
             if (!this.visibleBot.locallySelectedColourA.HasValue || !this.visibleBot.locallySelectedColourB.HasValue) {
-                LoadOut loadOut = Ch.GetLoadOut(rendererdUIBot.botUID);
+                LoadOut loadOut = LoadoutHelper.GetLoadOut(rendererdUIBot.botUID);
                 // A tint id of 0 or less means the loadout has no tint.
                 if (loadOut != null && (int)loadOut.tint > 0) {
                     item = GameItemDatabase.GetItem((int)loadOut.tint) as TintData;

@@ -357,7 +357,7 @@ public class UISkins : TUUIBaseScene
                     SetProperty<bool>("InventoryItem" + num + ".IsNew", false);
                 }
                 global::WelreLia.Bot value2 = DataStoreManager.instance.GetValue<global::WelreLia.Bot>("Garage.SelectedBot.UID");
-                global::WelreLia.Tint num2 = LoadoutManager.Tint(value2);
+                global::WelreLia.Tint num2 = LoadoutHelper.Tint(value2);
                 // Purchase is offered only for unowned schemes that have a price (rmtc of 0 or
                 // more).
                 SetProperty<bool>("EnablePurchase", selectedItem.quantity == 0 && !(selectedItem.rmtc < 0));
@@ -443,7 +443,7 @@ public class UISkins : TUUIBaseScene
             {
                 // For the built-in scheme, the current loadout tint UID is sent in a tint event
                 // instead, unless there is none (the zero value).
-                global::WelreLia.Tint num = LoadoutManager.Tint(value);
+                global::WelreLia.Tint num = LoadoutHelper.Tint(value);
                 if (num != default(global::WelreLia.Tint))
                 {
                     TUUINetworkTintEvent tUUINetworkTintEvent = new TUUINetworkTintEvent();
@@ -473,7 +473,7 @@ public class UISkins : TUUIBaseScene
             SetProperty<bool>("InventoryItem" + currentEquippedToggleIndex + ".IsEquipped", false);
         }
         global::WelreLia.Bot value = DataStoreManager.instance.GetValue<global::WelreLia.Bot>("Garage.SelectedBot.UID");
-        global::WelreLia.Tint num = LoadoutManager.Tint(value);
+        global::WelreLia.Tint num = LoadoutHelper.Tint(value);
         List<SkinPresentationData> list = null;
         list = m_InventoryItems;
         // A loadout tint of 0 is treated as the built-in scheme at inventory index 0.

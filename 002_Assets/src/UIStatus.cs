@@ -365,7 +365,7 @@ public class UIStatus : TUUIBaseScene
     {
         // get the uid of the currently selected consumable
         WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-        LoadOut CurrentLoadOut    = LoadoutManager.GetLoadOut(Uid);
+        LoadOut CurrentLoadOut    = LoadoutHelper.GetLoadOut(Uid);
 
         if (CurrentLoadOut != null)
         {
@@ -414,7 +414,7 @@ public class UIStatus : TUUIBaseScene
     {
         // get the uid of the currently selected consumable
         WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
-        LoadOut CurrentLoadOut = LoadoutManager.GetLoadOut(Uid);
+        LoadOut CurrentLoadOut = LoadoutHelper.GetLoadOut(Uid);
 
         if (CurrentLoadOut != null)
         {
@@ -609,7 +609,7 @@ public class UIStatus : TUUIBaseScene
         
         WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         
-        LoadOut CurrentLoadOut    = LoadoutManager.GetLoadOut(Uid);
+        LoadOut CurrentLoadOut    = LoadoutHelper.GetLoadOut(Uid);
         
         // Populate each bot power core slot
 

@@ -7,7 +7,6 @@ using Game.Progression.SaveData;
 using Game.Progression.LevellingData;
 using System.Linq;
 using WelreLia;
-using HangarLoadout = Ch;
 using TextField = TextLookup;
 
 public class UITuning : TUUIBaseScene
@@ -111,7 +110,7 @@ public class UITuning : TUUIBaseScene
     {
         if(WelreLia.UidUtils.IsUidInSection<WelreLia.Bot>(botUid))
         {
-            WelreLia.PowerCores[] powerCoreLoadout = HangarLoadout.PowerCores((WelreLia.Bot)botUid);
+            WelreLia.PowerCores[] powerCoreLoadout = LoadoutHelper.PowerCores((WelreLia.Bot)botUid);
             if (powerCoreLoadout != null && slotIndex < powerCoreLoadout.Length)
             {
                 return powerCoreLoadout[slotIndex];

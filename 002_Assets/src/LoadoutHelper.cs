@@ -1,5 +1,3 @@
-global using LoadOutManager = Ch;
-global using LoadoutManager = Ch;
 #pragma warning disable 414,649
 using System.Linq;
 using UnityEngine;
@@ -9,9 +7,9 @@ using WelreLia;
 // -----------------------------------------------------------------------------
 /// Loadout Helpers
 // -----------------------------------------------------------------------------
-public class Ch
+public class LoadoutHelper
 {
-	public Ch() { }
+	public LoadoutHelper() { }
 
 	/// <summary>
 	/// Linear search over the loadouts; returns the first one whose uid matches, or null when there
