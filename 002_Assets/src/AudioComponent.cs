@@ -48,7 +48,7 @@ public class AudioComponent : FabricComponent
         instance._audioSource.pitch = _pitch;
         instance._audioSource.Play();
         instance._dspTimeTriggered = AudioSettings.dspTime;
-        instance._currentState = Chbb.Playing;
+        instance._currentState = ComponentState.Playing;
     }
 
     internal override void StopInternal(ComponentInstance zInstance, bool stopNow, float target, float curve, double pauseTime = 0.0)
@@ -67,9 +67,9 @@ public class AudioComponent : FabricComponent
         foreach (ComponentInstance each in zInstance == null ? currentInstances.ToArray() : new[] { zInstance })
         {
             AudioComponentInstance instance = each as AudioComponentInstance;
-            if (instance != null && instance._currentState != Chbb.Stopped)
+            if (instance != null && instance._currentState != ComponentState.Stopped)
             {
-                instance._currentState = pause ? Chbb.Paused : Chbb.Playing;
+                instance._currentState = pause ? ComponentState.Paused : ComponentState.Playing;
             }
         }
     }
@@ -80,7 +80,7 @@ public class AudioComponent : FabricComponent
         {
             zInstance._audioSource.Stop();
         }
-        zInstance._currentState = Chbb.Stopped;
+        zInstance._currentState = ComponentState.Stopped;
         zInstance._componentStatus = ComponentStatus.Stopped;
     }
 }

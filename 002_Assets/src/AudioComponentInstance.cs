@@ -15,7 +15,7 @@ public class AudioComponentInstance : ComponentInstance {
 
   public bool _triggerPlayingHandlerOnce = true;
 
-  public Chbb _currentState = Chbb.Stopped;
+  public ComponentState _currentState = ComponentState.Stopped;
 
   public int _pauseTimeInSamples = 0;
   public double _pauseTimeInSec = 0.00;

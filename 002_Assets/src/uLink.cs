@@ -2,7 +2,6 @@ global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
-global using ComponentState = Chbb;
 global using StagingTarget = Cis;
 global using Global = Cln;
 global using GameModeState = Cmo;
@@ -362,7 +361,7 @@ public enum Cgp
 	NUM_BITS_USED = 19,
 	}
 
-public enum Chbb
+public enum ComponentState
 {
 	WaitingToPlay,
 	Playing,
