@@ -6,19 +6,19 @@ using System.Collections.Generic;
 /// Tracks pending requests by id until they are completed or time out. T1 is the request data and
 /// T2 the response data. Not synchronised, so all calls must come from one thread.
 /// </summary>
-public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, IEnumerable<Chd<T1, T2>>
+public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, IEnumerable<AsyncRequest<T1, T2>>
 {
 	/// <summary>
 	/// Ids start at 1 and only grow, so a fresh queue never hands out 0.
 	/// </summary>
 	int nextRequestId = 1;
-	List<Chd<T1, T2>> pendingRequests = new List<Chd<T1, T2>>();
+	List<AsyncRequest<T1, T2>> pendingRequests = new List<AsyncRequest<T1, T2>>();
 
     /// <summary>
     /// Yields straight from the live list. Completing or timing out a request while enumerating
     /// makes List throw InvalidOperationException.
     /// </summary>
-    IEnumerator<Chd<T1, T2>> IEnumerable<Chd<T1, T2>>.GetEnumerator()
+    IEnumerator<AsyncRequest<T1, T2>> IEnumerable<AsyncRequest<T1, T2>>.GetEnumerator()
     {
         foreach (var request in pendingRequests)
         {
@@ -28,14 +28,14 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
     {
-        return ((IEnumerable<Chd<T1, T2>>)this).GetEnumerator();
+        return ((IEnumerable<AsyncRequest<T1, T2>>)this).GetEnumerator();
     }
 
 	/// <summary>
 	/// timeout is in seconds from now. A request created with timeout 0 expires on the next
 	/// TimeoutRequests call.
 	/// </summary>
-	public Chd<T1, T2> QueueRequest(Func<int, T1> requestDataCreateAction, int timeout, Action<Chd<T1, T2>> timeoutAction)
+	public AsyncRequest<T1, T2> QueueRequest(Func<int, T1> requestDataCreateAction, int timeout, Action<AsyncRequest<T1, T2>> timeoutAction)
 	{
 		// The id is taken before the data is built, so the factory can embed it in the request
 		// payload.
@@ -48,7 +48,7 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 		}
 		
 		// Uses local wall-clock time, so a clock change shifts every pending deadline.
-		Chd<T1, T2> request = new Chd<T1, T2>(requestId, requestData, DateTime.Now.AddSeconds(timeout), timeoutAction);
+		AsyncRequest<T1, T2> request = new AsyncRequest<T1, T2>(requestId, requestData, DateTime.Now.AddSeconds(timeout), timeoutAction);
 		pendingRequests.Add(request);
 		
 		return request;
@@ -57,12 +57,12 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 	/// <summary>
 	/// Returns null when no pending request has this id.
 	/// </summary>
-	public Chd<T1, T2> FindRequest(int requestId)
+	public AsyncRequest<T1, T2> FindRequest(int requestId)
 	{
 		return FindRequest(req => req.requestId == requestId);
 	}
 	
-	public Chd<T1, T2> FindRequest(Predicate<Chd<T1, T2>> pred)
+	public AsyncRequest<T1, T2> FindRequest(Predicate<AsyncRequest<T1, T2>> pred)
 	{
 		return pendingRequests.Find(pred);
 	}
@@ -77,7 +77,7 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 	
 	public void CompleteRequest(int requestId, T2 responseData, Action<T1, T2> requestComplete)
 	{
-		Chd<T1, T2> request = pendingRequests.Find(req => req.requestId == requestId);
+		AsyncRequest<T1, T2> request = pendingRequests.Find(req => req.requestId == requestId);
 		
 		if (request == null)
 		{
@@ -91,9 +91,9 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 	/// <summary>
 	/// Unlike the id overload, this one throws when nothing matches.
 	/// </summary>
-	public void CompleteRequest(Predicate<Chd<T1, T2>> search, T2 responseData)
+	public void CompleteRequest(Predicate<AsyncRequest<T1, T2>> search, T2 responseData)
 	{
-        Chd<T1, T2> request = pendingRequests.Find(search);
+        AsyncRequest<T1, T2> request = pendingRequests.Find(search);
 		
 		if (request == null)
 		{
@@ -103,7 +103,7 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 		CompleteRequest(request, responseData);
 	}
 	
-	void CompleteRequest(Chd<T1, T2> request, T2 responseData)
+	void CompleteRequest(AsyncRequest<T1, T2> request, T2 responseData)
 	{
         CompleteRequest(request, responseData, null);
     }
@@ -112,7 +112,7 @@ public sealed class AsyncRequestQueue<T1, T2> : System.Collections.IEnumerable, 
 	/// Completes first, so the callback reads ResponseData without the not-finished exception.
 	/// Removal comes last, so the request is still findable while the callback runs.
 	/// </summary>
-	void CompleteRequest(Chd<T1, T2> request, T2 responseData, Action<T1, T2> requestComplete)
+	void CompleteRequest(AsyncRequest<T1, T2> request, T2 responseData, Action<T1, T2> requestComplete)
 	{
 		request.Complete(responseData);
 		if (requestComplete != null)

@@ -4,11 +4,11 @@ using System;
 /// One pending request of an AsyncRequestQueue: its id and data, when it times out, and the
 /// response once it completes. The response can be read only after the request completed.
 /// </summary>
-public class Chd<T1, T2>
+public class AsyncRequest<T1, T2>
 {
     public readonly int requestId;
     public readonly DateTime timeoutTime;
-    private readonly Action<Chd<T1, T2>> timeoutAction;
+    private readonly Action<AsyncRequest<T1, T2>> timeoutAction;
     private T2 responseData;
     private bool completed;
 
@@ -26,7 +26,7 @@ public class Chd<T1, T2>
         }
     }
 
-    public Chd(int requestId, T1 requestData, DateTime timeoutTime, Action<Chd<T1, T2>> timeoutAction)
+    public AsyncRequest(int requestId, T1 requestData, DateTime timeoutTime, Action<AsyncRequest<T1, T2>> timeoutAction)
     {
         this.requestId = requestId;
         this.RequestData = requestData;
