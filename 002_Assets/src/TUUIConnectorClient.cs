@@ -116,11 +116,11 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIPowerCorePopup",
-				new List<TUIEventStruct> { this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore), this.CreateEventStruct<Chgb>(UnEquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore), this.CreateEventStruct<UnequipPowerCoreEvent>(UnEquipPowerCore) }
 			},
 			{
 				"UITuning",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<Chgb>(UnEquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<UnequipPowerCoreEvent>(UnEquipPowerCore) }
 			},
 			{
 				"UISkins",
@@ -278,7 +278,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "EquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.slotnum);
 	}
 
-	private void UnEquipPowerCore(Chgb request)
+	private void UnEquipPowerCore(UnequipPowerCoreEvent request)
 	{
 		Cw.VRPC(base.networkView, "UnEquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.slotnum);
 	}

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
 using UIPromptBox = Cskb;
-using TUUIEvent_UnEquipPowerCore = Assets.Scripts.Game.Events.Systems.Chgb;
 
 public class UIPowerCorePopup : TUUIBaseScene
 {
@@ -479,7 +478,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         if (m_bAwaitingDestroyConfirmation)
         {
             AudioManager.PostEvent("GUI/Hangar/PowerCore_Destroy", Fabric.ActionType.PlaySound, null);
-            TUUIEvent_UnEquipPowerCore triggerEvent = new TUUIEvent_UnEquipPowerCore();
+            UnequipPowerCoreEvent triggerEvent = new UnequipPowerCoreEvent();
             triggerEvent.botUID = (int)tuBot;
             triggerEvent.slotnum = m_ConfirmedSlotNum;
             UIEventDispatcher.instance.DispatchEvent(triggerEvent, true);

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Identifies a bot and a slot, without an item.
 	/// </summary>
-	public class Chgb : Cueb
+	public class UnequipPowerCoreEvent : Cueb
 	{
 		public int botUID;
 
