@@ -253,7 +253,7 @@ public class PublicMission : uLink.MonoBehaviour
     void QueueToastPrefab(int iconIndex, int bonus, string title, int playerIdx, string[] names,
                           string[] scores, string[] times, Faction[] factions)
     {
-        Chhb toast = new Chhb();
+        TUEventMissionToastPopup toast = new TUEventMissionToastPopup();
         toast.toastType = TUUIToastPopUp.ToastType.PublicMission;
         toast.iconIdx = iconIndex;
         toast.title = title;

@@ -1,10 +1,9 @@
-global using TUEventMissionToastPopup = Assets.Scripts.Game.Events.Systems.Chhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Toast whose names, scores, times and factions arrays index the same players.
 	/// </summary>
-	public class Chhb : TUEventToastPopUp
+	public class TUEventMissionToastPopup : TUEventToastPopUp
 	{
 		public int iconIdx;
 
