@@ -73,14 +73,14 @@ class StatsUI : uLink.MonoBehaviour
 	public bool isVisible;
 	public UnityEngine.GUISkin guiSkin;
 	public int guiDepth;
-	Chu stats;
+	NetworkStats stats;
 	float lastStatsUpdate;
 	int frames;
 	/// <summary>
-	/// Every public instance field of Chu becomes one overlay row, so a new public field shows up
+	/// Every public instance field of NetworkStats becomes one overlay row, so a new public field shows up
 	/// automatically.
 	/// </summary>
-	readonly System.Reflection.FieldInfo[] fields = typeof(Chu).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+	readonly System.Reflection.FieldInfo[] fields = typeof(NetworkStats).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
 	/// <summary>
 	/// Update the statistics
@@ -96,7 +96,7 @@ class StatsUI : uLink.MonoBehaviour
 		// the last snapshot over the elapsed time, e.g. 31 frames in 0.52 s gives 59.
 		if(UnityEngine.Time.time - lastStatsUpdate > 0.5)
 		{
-			stats = new Chu();
+			stats = new NetworkStats();
 			stats.FrameRate = (int)(frames / (UnityEngine.Time.time - lastStatsUpdate));
 			lastStatsUpdate = UnityEngine.Time.time;
 			frames = 0;
@@ -109,7 +109,7 @@ class StatsUI : uLink.MonoBehaviour
 	/// The time to wait for server stats.
 	/// </summary>
 	public float serverStatsUpdateFrequency = 1.0f;
-	Chu serverStats;
+	NetworkStats serverStats;
 	float lastServerStatsUpdate;
 
 	/// <summary>
@@ -130,7 +130,7 @@ class StatsUI : uLink.MonoBehaviour
 	/// </summary>
 	/// <param name="serverStats"></param>
 	[UnityEngine.RPC]
-	void ReceiveServerStats(Chu serverStats)
+	void ReceiveServerStats(NetworkStats serverStats)
 	{
 		this.serverStats = serverStats;
 		lastServerStatsUpdate = UnityEngine.Time.time;
@@ -202,9 +202,9 @@ class StatsUI : uLink.MonoBehaviour
 			{
 				using(Cxi.Horizontal()) {
 					GUILayout.Label(field.Name + ": ", GUILayout.Width(columnWidth));
-					// Before the first snapshot a fresh Chu is built so the rows still have
+					// Before the first snapshot a fresh NetworkStats is built so the rows still have
 					// values.
-					GUILayout.Label(field.GetValue(stats ?? new Chu()).ToString() + " " + Cgu.GetUnits(field));
+					GUILayout.Label(field.GetValue(stats ?? new NetworkStats()).ToString() + " " + Cgu.GetUnits(field));
 				}
 			}
 		}
@@ -218,7 +218,7 @@ class StatsUI : uLink.MonoBehaviour
 		using(Cxi.Vertical(GUI.skin.box)) {
 			GUILayout.Label("Server:");
 
-			var fields = typeof(Chu).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+			var fields = typeof(NetworkStats).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 			foreach(var field in fields) {
 				using(Cxi.Horizontal()) {
 					GUILayout.Label(field.Name + ": ", GUILayout.Width(columnWidth));

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A bunch of statistics about a uLink network connection
 /// </summary>
-class Chu
+class NetworkStats
 {
 	public int BufferedRPCs;
 	public long MaxStored;
@@ -23,7 +23,7 @@ class Chu
 	/// <summary>
 	/// Collects the current statistics
 	/// </summary>
-	public Chu()
+	public NetworkStats()
 	{
 		// Overwritten by StatsUI with a frame count averaged over its own interval; this
 		// instantaneous value is only a fallback.
