@@ -399,7 +399,7 @@ public enum Chs
 	Release,
 }
 
-public struct Ci
+public struct BotRepairInfo
 {
 	/// <summary>
 	/// Time and percentage describe one repair; bLocked and bCurrentlyRepairing are separate flags,
