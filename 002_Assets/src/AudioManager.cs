@@ -236,14 +236,14 @@ public class AudioManager : RegistrySingleton<AudioManager>
         }
         if (possibleEventNames == null)
         {
-            Cjdb.Print("Can't trigger audio event - list of possible event names is null! The asset where this can be configured is \"" + owner + "\" (click to ping).", Cidb.Error, owner);
+            Cjdb.Print("Can't trigger audio event - list of possible event names is null! The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
             return string.Empty;
         }
         var possibleEventNameCount = possibleEventNames.Count();
         if (possibleEventNameCount == 0)
         {
             Cjdb.Print("Can't trigger audio event - list of possible event names is empty! The asset where this can be configured is \"" + owner + "\" (click to ping).",
-                Cidb.Error, owner);
+                LogSeverity.Error, owner);
             return string.Empty;
         }
         // The query is lazy, so tag replacement runs again on each enumeration (First, the loop
@@ -271,7 +271,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
             }
         }
         Cjdb.Print("Can't trigger audio event - at least one of the following events must exist: " +
-            possibleEventNames.ListToStringQuoted() + ". The asset where this can be configured is \"" + owner + "\" (click to ping).", Cidb.Error, null);
+            possibleEventNames.ListToStringQuoted() + ". The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, null);
         return string.Empty;
     }
 
@@ -317,7 +317,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         if (possibleReplacements == null)
         {
             Cjdb.Print("Legacy event name \"" + eventName + "\" needs replacing, but the list of possible replacements is null! The new events will take the form \""
-                + eventNameStart + "..." + eventNameEnd + "\". The asset where this can be configured is \"" + owner + "\" (click to ping).", Cidb.Error, owner);
+                + eventNameStart + "..." + eventNameEnd + "\". The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
             // With no replacements to try, the legacy name is returned unchecked, so the caller
             // still posts it.
             return eventName;
@@ -325,7 +325,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         if (possibleReplacements.Length == 0)
         {
             Cjdb.Print("Legacy event name \"" + eventName + "\" needs replacing, but the list of possible replacements is empty! The new events will take the form \""
-                + eventNameStart + "..." + eventNameEnd + "\". The asset where this can be configured is \"" + owner + "\" (click to ping).", Cidb.Error, owner);
+                + eventNameStart + "..." + eventNameEnd + "\". The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
             return eventName;
         }
         // The legacy eventName is appended last, so every existing replacement wins over it; for

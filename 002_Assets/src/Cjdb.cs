@@ -1,17 +1,17 @@
 /// <summary>
-/// Prints a message of a given severity (Cidb) to the log, with the object it is about as the
+/// Prints a message of a given severity (LogSeverity) to the log, with the object it is about as the
 /// log entry's context.
 /// </summary>
 public static class Cjdb
 {
-    public static void Print(string message, Cidb level, UnityEngine.Object context)
+    public static void Print(string message, LogSeverity level, UnityEngine.Object context)
     {
         switch (level)
         {
-            case Cidb.Error:
+            case LogSeverity.Error:
                 UnityEngine.Debug.LogError(message, context);
                 break;
-            case Cidb.Warning:
+            case LogSeverity.Warning:
                 UnityEngine.Debug.LogWarning(message, context);
                 break;
             default:

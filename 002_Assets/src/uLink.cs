@@ -418,7 +418,7 @@ public enum Cibb
 	Loaded,
 }
 
-public enum Cidb
+public enum LogSeverity
 {
 	Error,
 	Warning,
