@@ -104,15 +104,15 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UILoadout",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cigb>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore) }
 			},
 			{
 				"UIInventoryPopup",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cigb>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem) }
 			},
 			{
 				"UIRecomendationWindow",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cigb>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem) }
 			},
 			{
 				"UIPowerCorePopup",
@@ -124,7 +124,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UISkins",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cigb>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<Cngb>(GiveFreeTintItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<Cngb>(GiveFreeTintItem) }
 			},
 			{
 				"UIRepairBay",
@@ -268,7 +268,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "SendOffenceReport", 0, uLink.RPCMode.Server, character, offence, notes);
 	}
 
-	private void EquipItem(Cigb request)
+	private void EquipItem(EquipItemEvent request)
 	{
 		Cw.VRPC(base.networkView, "EquipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
 	}

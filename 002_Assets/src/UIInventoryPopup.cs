@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
-using EVent_EquipConsumable = Assets.Scripts.Game.Events.Systems.Cigb;
 using EVent_UnEquipConsumable = Assets.Scripts.Game.Events.Systems.Cjgb;
 using System;
 using System.Collections.Generic;
@@ -339,7 +338,7 @@ public class UIInventoryPopup : TUUIBaseScene
 						}
 					}
 					
-					EVent_EquipConsumable ev = new EVent_EquipConsumable();
+					EquipItemEvent ev = new EquipItemEvent();
 					ev.botUID = (int)selectedBotUID;
 					ev.itemUID = selectedItemUID;
 					TUUIEventDispatcher.instance.DispatchEvent(ev, true);

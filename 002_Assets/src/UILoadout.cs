@@ -6,7 +6,6 @@ using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
 using GameItem = Cko;
 using LoadoutItem = HangarItemData;
-using EquipItemEvent = Assets.Scripts.Game.Events.Systems.Cigb;
 using UnequipConsumableEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
 
 public class UILoadout : TUUIBaseScene

@@ -4,7 +4,7 @@ using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
 using ItemRoot = HangarLogicHandler;
-using InstallConsumable_EventData = Assets.Scripts.Game.Events.Systems.Cigb;
+using Assets.Scripts.Game.Events.Systems;
 
 /**
  * This is a convenient serializable definition of the recommendation payload which
@@ -392,8 +392,8 @@ public class UIRecomendationWindow : MonoBehaviour
 			if(WelreLia.UidUtils.GetUidSectionType(evt.purchasedUID) != typeof(Booster))
 			{
 				//Begin install on gearmod first! if not, this might screw with the loop
-				InstallConsumable_EventData installEvent =
-					new InstallConsumable_EventData();
+				EquipItemEvent installEvent =
+					new EquipItemEvent();
 				// The bot is cast straight to its int UID for the event.
 				installEvent.botUID = (int)botSelected;
 				installEvent.itemUID = evt.purchasedUID;

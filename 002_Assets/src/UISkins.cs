@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
 using PointOfSale = MarketplaceCatalog;
+using Assets.Scripts.Game.Events.Systems;
 using TUUISkinSelectedEvent = Assets.Scripts.Game.Events.Systems.Cogb;
-using TUUINetworkEvent = Assets.Scripts.Game.Events.Systems.Cigb;
 using TUUINetworkTintEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
 using SKU = MTXSku;
 using ShopPopupUtils = IGameUI;
@@ -434,7 +434,7 @@ public class UISkins : TUUIBaseScene
             int uID = selectedItem.uid;
             if (uID != -1)
             {
-                TUUINetworkEvent tUUINetworkEvent = new TUUINetworkEvent();
+                EquipItemEvent tUUINetworkEvent = new EquipItemEvent();
                 tUUINetworkEvent.botUID = (int)value;
                 tUUINetworkEvent.itemUID = uID;
                 Creb.instance.DispatchEvent(tUUINetworkEvent);

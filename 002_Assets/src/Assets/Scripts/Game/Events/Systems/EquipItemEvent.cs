@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event identifying a bot and an item.
 	/// </summary>
-	public class Cigb : Cueb
+	public class EquipItemEvent : Cueb
 	{
 		public int botUID;
 
