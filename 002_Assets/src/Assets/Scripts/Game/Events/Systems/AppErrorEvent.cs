@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a code and a description string.
 	/// </summary>
-	public class Ciib : Cueb
+	public class AppErrorEvent : Cueb
 	{
 		public Cjs code;
 		
