@@ -16,13 +16,13 @@ public class Cxu {
         return null;
     }
 
-    public static Cis GetStagingTargetFromCommandLine() {
+    public static StagingTarget GetStagingTargetFromCommandLine() {
         switch (GetCommandLineValue("stagingTarget")) {
-            case "development": return Cis.Development;
-            case "stable": return Cis.Stable;
-            case "live": return Cis.Live;
+            case "development": return StagingTarget.Development;
+            case "stable": return StagingTarget.Stable;
+            case "live": return StagingTarget.Live;
             // Missing or unknown values give None instead of an error.
-            default: return Cis.None;
+            default: return StagingTarget.None;
         }
     }
 }

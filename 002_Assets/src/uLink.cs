@@ -2,7 +2,6 @@ global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
-global using StagingTarget = Cis;
 global using Global = Cln;
 global using GameModeState = Cmo;
 global using GameModeManagerState = Cmo;
@@ -439,7 +438,7 @@ public enum Cil
 
 public delegate UnityEngine.Vector3[] GetNextTargetDelegate(Pathfinding.Path path, UnityEngine.Vector3 position);
 
-public enum Cis
+public enum StagingTarget
 {
 	None,
 	Development,
