@@ -18,11 +18,11 @@ public class ActionPermissionComponent : uLink.MonoBehaviour
 	public enum ProxyActionPermission
 	{
 	}
-	private Ciu actionPermissions;
+	private ActionPermissions actionPermissions;
 	private void Start()
 	{
 		CharacterData character = base.GetComponent<NetworkUserClientState>().Character;
-		this.actionPermissions = new Ciu(character.actionPermissionList);
+		this.actionPermissions = new ActionPermissions(character.actionPermissionList);
 	}
 	public bool CheckActionAllowed<T>() where T : struct, IConvertible
 	{

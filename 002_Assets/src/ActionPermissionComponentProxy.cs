@@ -8,12 +8,12 @@ using WelreLia;
 /// </summary>
 public class ActionPermissionComponentProxy : uLink.MonoBehaviour
 {
-    private Ciu actionPermissions;
+    private ActionPermissions actionPermissions;
 
     private void Start()
     {
         var character = this.GetComponent<NetworkUserProxyState>().Character;
-        this.actionPermissions = new Ciu(character.actionPermissionList);
+        this.actionPermissions = new ActionPermissions(character.actionPermissionList);
     }
 
     public bool CheckActionAllowed<T>() where T : struct, IConvertible

@@ -1,9 +1,9 @@
 using System;
 
-public class Ciu {
+public class ActionPermissions {
     private ActionCheckerDictionary actionCheckers;
 
-    public Ciu(PermissionsList sourceData) {
+    public ActionPermissions(PermissionsList sourceData) {
         this.actionCheckers = new ActionCheckerDictionary(sourceData);
     }
 
