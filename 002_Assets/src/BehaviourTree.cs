@@ -134,7 +134,7 @@ public abstract class Cov : Cxv {
 
 public abstract class Cmv : Cov {
 	protected abstract void GetChildShoulds(Int32 childIndex, out Boolean childShouldRestart, out Boolean childShouldRun);
-	protected abstract void ReviewChildResult(Int32 childIndex, Civ childResult);
+	protected abstract void ReviewChildResult(Int32 childIndex, Status childResult);
 	private List<Cxv> children = new List<Cxv>();
 	private Int32 nextChildIndex = -1;
 	public IList<Cxv> Children {
@@ -180,7 +180,7 @@ public abstract class Cmv : Cov {
 		node.ShouldRestart = childShouldRestart || ShouldRestart || shouldRestart;
 		if(node.ShouldRestart) {
 			node.ShouldRun = true;
-			node.Result = Civ.RUNNING;
+			node.Result = Status.RUNNING;
 		}
 		// Overrides the true set above, so a restarted child still only runs when both the
 		// container and the parent allow it.
@@ -211,7 +211,7 @@ public abstract class Clv : Cgw {
 		// A condition that should not run keeps its previous result and returns false.
 		if(ShouldRun) {
 			b = TheTree.ImplementLeafBody<Boolean>(body);
-			Result = b ? Civ.SUCCESS : Civ.FAILURE;
+			Result = b ? Status.SUCCESS : Status.FAILURE;
 		}
 		return b;
 	}

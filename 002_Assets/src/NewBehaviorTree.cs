@@ -7,7 +7,6 @@ global using Cwv = SingleDecorator;
 global using Cxv = Task;
 using UnityEngine;
 using System;
-using Status = Civ;
 
 #region Base
 

@@ -446,7 +446,7 @@ public enum StagingTarget
 	Live,
 }
 
-public enum Civ
+public enum Status
 {
 	INVALID,
 	RUNNING,
