@@ -454,7 +454,7 @@ public enum Status
 	FAILURE,
 }
 
-public struct Cj
+public struct CurrentRepairJobInfo
 {
 	public int TimeIndex;
 	public int OriginalTime;
