@@ -62,7 +62,7 @@ public class AudioEventTags
 			{
 				// This reads g.name before the null check below, so a null g with an NPCs/ prefix
 				// fails here instead of logging.
-				Cjdb.Print("Legacy audio event NPCs/ event received from " + g.name + " - " + eventName + ". Converted to new 'Bots/' format", LogSeverity.Info, g);
+				ContextLogger.Print("Legacy audio event NPCs/ event received from " + g.name + " - " + eventName + ". Converted to new 'Bots/' format", LogSeverity.Info, g);
 				eventName = eventName.Replace("NPCs/", "Bots/");
 			}
 			if (g == null)

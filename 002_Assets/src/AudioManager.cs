@@ -236,13 +236,13 @@ public class AudioManager : RegistrySingleton<AudioManager>
         }
         if (possibleEventNames == null)
         {
-            Cjdb.Print("Can't trigger audio event - list of possible event names is null! The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
+            ContextLogger.Print("Can't trigger audio event - list of possible event names is null! The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
             return string.Empty;
         }
         var possibleEventNameCount = possibleEventNames.Count();
         if (possibleEventNameCount == 0)
         {
-            Cjdb.Print("Can't trigger audio event - list of possible event names is empty! The asset where this can be configured is \"" + owner + "\" (click to ping).",
+            ContextLogger.Print("Can't trigger audio event - list of possible event names is empty! The asset where this can be configured is \"" + owner + "\" (click to ping).",
                 LogSeverity.Error, owner);
             return string.Empty;
         }
@@ -270,7 +270,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
                 return possibleEventName;
             }
         }
-        Cjdb.Print("Can't trigger audio event - at least one of the following events must exist: " +
+        ContextLogger.Print("Can't trigger audio event - at least one of the following events must exist: " +
             possibleEventNames.ListToStringQuoted() + ". The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, null);
         return string.Empty;
     }
@@ -316,7 +316,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         string eventNameEnd_ = eventNameEnd;
         if (possibleReplacements == null)
         {
-            Cjdb.Print("Legacy event name \"" + eventName + "\" needs replacing, but the list of possible replacements is null! The new events will take the form \""
+            ContextLogger.Print("Legacy event name \"" + eventName + "\" needs replacing, but the list of possible replacements is null! The new events will take the form \""
                 + eventNameStart + "..." + eventNameEnd + "\". The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
             // With no replacements to try, the legacy name is returned unchecked, so the caller
             // still posts it.
@@ -324,7 +324,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         }
         if (possibleReplacements.Length == 0)
         {
-            Cjdb.Print("Legacy event name \"" + eventName + "\" needs replacing, but the list of possible replacements is empty! The new events will take the form \""
+            ContextLogger.Print("Legacy event name \"" + eventName + "\" needs replacing, but the list of possible replacements is empty! The new events will take the form \""
                 + eventNameStart + "..." + eventNameEnd + "\". The asset where this can be configured is \"" + owner + "\" (click to ping).", LogSeverity.Error, owner);
             return eventName;
         }

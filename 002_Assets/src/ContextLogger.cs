@@ -2,7 +2,7 @@
 /// Prints a message of a given severity (LogSeverity) to the log, with the object it is about as the
 /// log entry's context.
 /// </summary>
-public static class Cjdb
+public static class ContextLogger
 {
     public static void Print(string message, LogSeverity level, UnityEngine.Object context)
     {
