@@ -104,15 +104,15 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UILoadout",
-				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<UnequipItemEvent>(UnequipItem), this.CreateEventStruct<EquipPowerCoreEvent>(EquipPowerCore) }
 			},
 			{
 				"UIInventoryPopup",
-				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<UnequipItemEvent>(UnequipItem) }
 			},
 			{
 				"UIRecomendationWindow",
-				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<UnequipItemEvent>(UnequipItem) }
 			},
 			{
 				"UIPowerCorePopup",
@@ -120,11 +120,11 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UITuning",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<UnequipPowerCoreEvent>(UnEquipPowerCore) }
+				new List<TUIEventStruct> { this.CreateEventStruct<UnequipItemEvent>(UnequipItem), this.CreateEventStruct<UnequipPowerCoreEvent>(UnEquipPowerCore) }
 			},
 			{
 				"UISkins",
-				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<Cjgb>(UnequipItem), this.CreateEventStruct<Cngb>(GiveFreeTintItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<UnequipItemEvent>(UnequipItem), this.CreateEventStruct<Cngb>(GiveFreeTintItem) }
 			},
 			{
 				"UIRepairBay",
@@ -283,7 +283,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "UnEquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.slotnum);
 	}
 
-	private void UnequipItem(Cjgb request)
+	private void UnequipItem(UnequipItemEvent request)
 	{
 		Cw.VRPC(base.networkView, "UnequipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
 	}

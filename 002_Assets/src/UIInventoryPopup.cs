@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
-using EVent_UnEquipConsumable = Assets.Scripts.Game.Events.Systems.Cjgb;
 using System;
 using System.Collections.Generic;
 using WelreLia;
@@ -329,7 +328,7 @@ public class UIInventoryPopup : TUUIBaseScene
 								if (_consumable != null && _consumable.type == m_currentTabCategory.type) 
 								{							
 									//unequip the equipped item of the same type
-									EVent_UnEquipConsumable un_ev = new EVent_UnEquipConsumable();
+									UnequipItemEvent un_ev = new UnequipItemEvent();
 									un_ev.botUID = (int)selectedBotUID;
 									un_ev.itemUID = (int) loadout.consumables[i];
 									TUUIEventDispatcher.instance.DispatchEvent(un_ev, true);
@@ -436,7 +435,7 @@ public class UIInventoryPopup : TUUIBaseScene
 
                 if (matchingItem)
                 {
-                    EVent_UnEquipConsumable ev = new EVent_UnEquipConsumable();
+                    UnequipItemEvent ev = new UnequipItemEvent();
                     ev.botUID = (int)botUID;
                     ev.itemUID = (int)loadout.consumables[i];
                     TUUIEventDispatcher.instance.DispatchEvent(ev, true);

@@ -6,7 +6,6 @@ using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
 using GameItem = Cko;
 using LoadoutItem = HangarItemData;
-using UnequipConsumableEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
 
 public class UILoadout : TUUIBaseScene
 {
@@ -81,7 +80,7 @@ public class UILoadout : TUUIBaseScene
 					ConsumableData consumable = GameItemDatabase.GetItem((int)loadOut.consumables[i]) as ConsumableData;
 					if (consumable != null && consumable.type == m_currentTabCategory.type)
 					{
-						UnequipConsumableEvent unequip = new UnequipConsumableEvent();
+						UnequipItemEvent unequip = new UnequipItemEvent();
 						unequip.botUID = (int)bot;
 						unequip.itemUID = (int)loadOut.consumables[i];
 						TUUIEventDispatcher.instance.DispatchEvent(unequip, true);
@@ -367,7 +366,7 @@ public class UILoadout : TUUIBaseScene
 		{
 			for (int i = 0; i < missingConsumables.Count; i++)
 			{
-				UnequipConsumableEvent unequip = new UnequipConsumableEvent();
+				UnequipItemEvent unequip = new UnequipItemEvent();
 				unequip.botUID = (int)bot;
 				unequip.itemUID = missingConsumables[i];
 				TUUIEventDispatcher.instance.DispatchEvent(unequip, true);

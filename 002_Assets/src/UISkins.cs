@@ -7,7 +7,6 @@ using UnityEngine;
 using PointOfSale = MarketplaceCatalog;
 using Assets.Scripts.Game.Events.Systems;
 using TUUISkinSelectedEvent = Assets.Scripts.Game.Events.Systems.Cogb;
-using TUUINetworkTintEvent = Assets.Scripts.Game.Events.Systems.Cjgb;
 using SKU = MTXSku;
 using ShopPopupUtils = IGameUI;
 
@@ -446,7 +445,7 @@ public class UISkins : TUUIBaseScene
                 global::WelreLia.Tint num = LoadoutHelper.Tint(value);
                 if (num != default(global::WelreLia.Tint))
                 {
-                    TUUINetworkTintEvent tUUINetworkTintEvent = new TUUINetworkTintEvent();
+                    UnequipItemEvent tUUINetworkTintEvent = new UnequipItemEvent();
                     tUUINetworkTintEvent.botUID = (int)value;
                     tUUINetworkTintEvent.itemUID = (int)num;
                     Creb.instance.DispatchEvent(tUUINetworkTintEvent);
