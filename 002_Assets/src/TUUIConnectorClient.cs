@@ -317,7 +317,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	/// </summary>
 	private void MTXWalletUpdate(Crs balanceMessage)
 	{
-		Creb.instance.DispatchEvent(new Cjib(balanceMessage), true);
+		Creb.instance.DispatchEvent(new MTXWalletUpdateEvent(balanceMessage), true);
 	}
 
 	private void MTXPointOfSaleUpdate(string posJSON)

@@ -1,12 +1,11 @@
-global using MTXWalletUpdateEvent = Assets.Scripts.Game.Events.Systems.Cjib;
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class Cjib : Cueb
+	public class MTXWalletUpdateEvent : Cueb
 	{
 		/// <summary>
 		/// The id type is required at construction.
 		/// </summary>
-		public Cjib(Crs idType)
+		public MTXWalletUpdateEvent(Crs idType)
 		{
 			this.idType = idType;
 		}
