@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using TUUUINotificationManager = IGameUI;
 using TextCatalogue = TextLookup;
-using TUEventHealthFX = Assets.Scripts.Game.Events.Systems.Cjjb;
+using Assets.Scripts.Game.Events.Systems;
 
 public class HealthComponent : uLink.MonoBehaviour
 {
