@@ -1143,10 +1143,10 @@ public class UIShop : TUUIBaseScene
     /// Like GetInventoryItem, but it also copies the tint's two colours and takes the batch size
     /// from the SKU's first item.
     /// </summary>
-    public static Cjkb GetInventoryTintItem(Cko a, Cvs b)
+    public static ShopItem GetInventoryTintItem(Cko a, Cvs b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
-        Cjkb cjkb = new Cjkb();
+        ShopItem cjkb = new ShopItem();
 
         TintData tintD = GameItemDatabase.GetItem<TintData>(a.GetItemUID());
 

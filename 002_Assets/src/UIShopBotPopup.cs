@@ -4,12 +4,12 @@ using UnityEngine;
 
 public class UIShopBotPopup : TUUIBaseScene {
     private int m_selectedBotIndex = -1;
-    private List<Cjkb> m_ShopItems = new List<Cjkb>();
+    private List<ShopItem> m_ShopItems = new List<ShopItem>();
     /// <summary>
     /// Setting the selected item re-tints the rendered bot right away, so a preview follows every
     /// selection without a separate call.
     /// </summary>
-    private Cjkb selectedItem {
+    private ShopItem selectedItem {
         get {
             return this.m_selectedItem;
         }
@@ -37,7 +37,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     }
 
     public UITexture texture;
-    private Cjkb m_selectedItem;
+    private ShopItem m_selectedItem;
 
     protected override void InternalStart() {
         Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, this.OnClose);
@@ -402,8 +402,8 @@ public class UIShopBotPopup : TUUIBaseScene {
     private void AddDefaultShopItem(WelreLia.Bot botUID) {
         BotData item = GameItemDatabase.GetItem((int)botUID) as BotData;
         if (item != null) {
-            Cjkb shopItem = new Cjkb();
-            // The default skin has uid -1 and is marked free. Its price fields are left as Cjkb's
+            ShopItem shopItem = new ShopItem();
+            // The default skin has uid -1 and is marked free. Its price fields are left as ShopItem's
             // own defaults.
             shopItem.uid = -1;
             shopItem.quantity = 1;
@@ -438,7 +438,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         for (int i = 0; i < (int)tintDataArray.Length; i++) {
             TintData tintDatum = tintDataArray[i];
             if (tintDatum != null && tintDatum.m_botuid == (int)currentBotUID) {
-                Cjkb shopItem = new Cjkb();
+                ShopItem shopItem = new ShopItem();
                 shopItem.uid = tintDatum.GetItemUID();
                 // Without a network user, every skin counts as unowned.
                 shopItem.quantity = (this.netUser != null ? PlayerInventory.ItemCount(shopItem.uid) : 0);
@@ -490,7 +490,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         // match m_ShopItems, because click handlers read the index back from the sender's name.
         Ckeb.instance.SetValue<int>("Skins.ShopGrid.ItemsCount", this.m_ShopItems.Count);
         for (int j = 0; j < this.m_ShopItems.Count; j++) {
-            Cjkb item = this.m_ShopItems[j];
+            ShopItem item = this.m_ShopItems[j];
             string prefix = string.Concat("Skins.ShopItem", j.ToString());
             Ckeb.instance.SetValue<string>(string.Concat(prefix, ".Name"), item.name);
             Ckeb.instance.SetValue<string>(string.Concat(prefix, ".Description"), item.description);
@@ -557,7 +557,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     }
 
     private void OnSkinClicked(GameObject sender) {
-        List<Cjkb> cjkbs = null;
+        List<ShopItem> cjkbs = null;
         cjkbs = this.m_ShopItems;
 
         int num = int.Parse(System.Text.RegularExpressions.Regex.Match(sender.name, "\\d+").Value);

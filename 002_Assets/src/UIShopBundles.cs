@@ -321,7 +321,7 @@ public class UIShopBundles : TUUIBaseScene
 		SetProperty("PackSubTitle", TextManager.Text((TextID)Enum.Parse(typeof(TextID), packageDisplayData.subTitleTextID)));
 		SetProperty("BundleName", package.id);
 		SetProperty("BundleDesc", "Description for: " + package.id);
-		Cjkb tintItem = null;
+		ShopItem tintItem = null;
 		// The price is held in hundredths. For example, 1999 becomes "19" and "99", shown as
 		// "19.99".
 		var priceInt = package.price / 100;
@@ -390,7 +390,7 @@ public class UIShopBundles : TUUIBaseScene
         return bot;
     }
 
-	void SetDataStoreValuesForTintItem(string storeValuePrefix, Cjkb item)
+	void SetDataStoreValuesForTintItem(string storeValuePrefix, ShopItem item)
 	{
 		this.SetProperty(storeValuePrefix + ".ColourA", item.colorA);
 		this.SetProperty(storeValuePrefix + ".ColourB", item.colorB);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>One entry of the shop: what it is, what it costs and whether it can be bought.</summary>
-public class Cjkb
+public class ShopItem
 {
     public int uid;
     public int quantity;
