@@ -67,7 +67,7 @@ public class Turret : uLink.MonoBehaviour
     [Cul("", false)]
     public string           m_targetSoundEffect = "Object/[ActiveFaction]_Turret/Target";
 
-    public Cjn m_turretType = Cjn.BUILDING_TURRET;
+    public TurretType m_turretType = TurretType.BUILDING_TURRET;
 
     MultiPointRaycast   m_MultiPointRaycast;
     bool firingSoundEffectStarted = false;

@@ -484,7 +484,7 @@ public enum Dof34QualitySetting
 
 public delegate void GraphNodeDelegate(Pathfinding.GraphNode node);
 
-public enum Cjn
+public enum TurretType
 {
 	FACTION_TURRET,
 	BASE_TURRET,
