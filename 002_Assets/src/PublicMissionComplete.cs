@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PublicMissionComplete : MonoBehaviour, Cjq
+public class PublicMissionComplete : MonoBehaviour, IPublicMissionComponent
 {
     public bool autoStart;
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PublicMissionJunction : MonoBehaviour, Cjq
+public class PublicMissionJunction : MonoBehaviour, IPublicMissionComponent
 {
     public enum Type
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class PublicMissionNotification : MonoBehaviour, Cjq
+public class PublicMissionNotification : MonoBehaviour, IPublicMissionComponent
 {
 	public List<TextID> autobotText;
 	public List<TextID> decepticonText;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PublicMissionProxy : MonoBehaviour, Cjq
+public class PublicMissionProxy : MonoBehaviour, IPublicMissionComponent
 {
     public enum TrackedArea
     {

@@ -1,4 +1,4 @@
 /// <summary>Marks the components that make up a public mission.</summary>
-public interface Cjq
+public interface IPublicMissionComponent
 {
 }
