@@ -13,7 +13,7 @@ public class BundleLoader : MonoBehaviour {
 	/// Per-user Bundles live in the bundles map.  Shared bundles are keyed by name only, and the
 	/// index itself is the shared bundle named "_Index".
 	/// </summary>
-	public static HookList downloadFailureHooks;
+	public static IDownloadFailureHooks downloadFailureHooks;
 
 	/// <summary>
 	/// The fallback logs an error and returns an instance with zero fields, so loading can continue

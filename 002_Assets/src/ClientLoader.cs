@@ -12,7 +12,7 @@ using UnityEngine;
 /// Boots the client: gets parameters from the local config or a server, wires bundle URLs, uploads
 /// old crash reports, then opens the patcher scene.
 /// </summary>
-public sealed class ClientLoader : MonoBehaviour, Cjr
+public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 {
 	private static ClientLoader _clientLoader;
 
@@ -43,12 +43,12 @@ public sealed class ClientLoader : MonoBehaviour, Cjr
 	public string LoadFailureMessage { get; private set; }
 
 	// ============= code below is injected by TFU-Mod ============
-	void Cjr.OnFailedToDownload()
+	void IDownloadFailureHooks.OnFailedToDownload()
 	{
 		ShowDownloadFailureUi();
 	}
 
-	void Cjr.OnSucceededAfterFailures()
+	void IDownloadFailureHooks.OnSucceededAfterFailures()
 	{
 		HideDownloadFailureUi();
 	}

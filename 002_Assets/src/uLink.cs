@@ -33,7 +33,6 @@ global using InspectorEnumMode = Cnf;
 global using IItemData = Cko;
 global using IGameItem = Cko;
 global using IEnergonStore = Cxm;
-global using HookList = Cjr;
 global using HangarTutorialType = Cndb;
 global using GameplayFaction = Ctm;
 global using GameModeTier = Cvn;
@@ -491,7 +490,7 @@ public enum TurretType
 	BUILDING_TURRET,
 }
 
-public interface Cjr
+public interface IDownloadFailureHooks
 {
 	void OnFailedToDownload();
 	void OnSucceededAfterFailures();
