@@ -10,32 +10,32 @@ public class ClientErrorHandler
 		baseClientErrorUrl = baseUrl;
 	}
 
-	public void HandleError(Cjs result, string details)
+	public void HandleError(AppErrorCode result, string details)
 	{
 		// Each result picks a help page under the base URL. Any result not handled here falls
 		// through to a generic error page that carries the result code and the details as query
 		// text.
-		if (result == Cjs.InvalidVersion || result == Cjs.ServerRestart)
+		if (result == AppErrorCode.InvalidVersion || result == AppErrorCode.ServerRestart)
 		{
 			Hooks.OpenURL(baseClientErrorUrl + "/error/game-updated");
 		}
-		else if (result == Cjs.Banned)
+		else if (result == AppErrorCode.Banned)
 		{
 			Hooks.OpenURL(baseClientErrorUrl + "/banned");
 		}
-		else if (result == Cjs.ServerFull)
+		else if (result == AppErrorCode.ServerFull)
 		{
 			Hooks.OpenURL(baseClientErrorUrl + "/error/server-full");
 		}
-		else if (result == Cjs.ServerNotAcceptingUser)
+		else if (result == AppErrorCode.ServerNotAcceptingUser)
 		{
 			Hooks.OpenURL(baseClientErrorUrl + "/error/maintenance");
 		}
-		else if (result == Cjs.InactivityKicked)
+		else if (result == AppErrorCode.InactivityKicked)
 		{
 			ClientApplication.instance.OpenFeedbackPage();
 		}
-		else if (result == Cjs.InDebt)
+		else if (result == AppErrorCode.InDebt)
 		{
 			Hooks.OpenURL(baseClientErrorUrl + "/en/support/billing/disputed-payment-login-issue");
 		}

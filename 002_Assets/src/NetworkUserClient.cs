@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Logging;
 using uLink;
 using UnityEngine;
-using XmppError = Cjs;
 
 /// <summary>
 /// Tells the server when every ready predicate holds, and reports the frame rate every five
@@ -71,7 +70,7 @@ public class NetworkUserClient : uLink.MonoBehaviour {
 
 	// Server calls this is it encounters an error serving the client
 	[RPC]
-	private void ReportError(XmppError reason, string errorMsg) {
+	private void ReportError(AppErrorCode reason, string errorMsg) {
 		
 		Logger.ErrorFormat(GameEngineLog.NETWORK_USER, "Server reported error {0}: {1}", reason, errorMsg);
 		ClientApplication.instance.ReportError(reason, errorMsg);

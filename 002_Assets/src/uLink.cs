@@ -46,7 +46,6 @@ global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
 global using CoreItemData = Cko;
 global using BitMaskDisplay = Cnf;
-global using AppErrorCode = Cjs;
 global using AbilityCategory = Clm;
 public enum Cbn
 {
@@ -496,7 +495,7 @@ public interface IDownloadFailureHooks
 	void OnSucceededAfterFailures();
 }
 
-public enum Cjs
+public enum AppErrorCode
 {
 	UnknownError,
 	ConnectionLost,

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// </summary>
 	public class AppErrorEvent : Cueb
 	{
-		public Cjs code;
+		public AppErrorCode code;
 		
 		public string description;
 	}
