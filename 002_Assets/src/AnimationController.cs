@@ -17,7 +17,7 @@ public class AnimationController : MonoBehaviour
         public byte m_PreviousAnimIndex;
 		public string m_ClipName; //animation windups/layers/delayed exhausted all contribute to this not being control name
 		public string m_ControlName;
-		[Cjt]
+		[PrefabAssetStreamMe]
 		public AnimationData m_AnimationData;
 
 		public float m_LastAnimRequestTime;
@@ -140,9 +140,9 @@ public class AnimationController : MonoBehaviour
 
     public string m_ObjectTag;
 
-    [Cjt]
+    [PrefabAssetStreamMe]
     public AnimationData[] m_AnimationList;
-    [Cjt]
+    [PrefabAssetStreamMe]
     public AnimationDataTable[] m_AnimationTables;
 
 	public AnimationController(){}

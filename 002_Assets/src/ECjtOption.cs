@@ -1,4 +1,4 @@
-/// <summary>How a [Cjt] field's asset is picked: from the field itself, or by the generic asset of its kind.</summary>
+/// <summary>How a [PrefabAssetStreamMe] field's asset is picked: from the field itself, or by the generic asset of its kind.</summary>
 public enum ECjtOption
 {
     m_Auto,

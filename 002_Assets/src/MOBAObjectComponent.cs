@@ -16,18 +16,18 @@ public class MOBAObjectComponent : uLink.MonoBehaviour
     private bool m_isActive = false;
     private GameObject m_owningBlueprint;
     private BlueprintTrigger m_owningBlueprintTrigger;
-    [Cjt(0)]
+    [PrefabAssetStreamMe(0)]
     public GameObject m_miningVFXPrefab;
-    [Cjt(0)]
+    [PrefabAssetStreamMe(0)]
     public GameObject m_miningVFXPrefabAutobot;
-    [Cjt(0)]
+    [PrefabAssetStreamMe(0)]
     public GameObject m_miningVFXPrefabDecepticon;
     private GameObject m_miningVFX;
     private GameObject m_owningHQ;
     private GameObject m_previousLink;
-    [Cjt(0)]
+    [PrefabAssetStreamMe(0)]
     public GameObject m_autobotActiveVFX;
-    [Cjt(0)]
+    [PrefabAssetStreamMe(0)]
     public GameObject m_decepticonActiveVFX;
     /// <summary>
     /// Starts true so SetOwningHQ does not update the beam before activation finishes.

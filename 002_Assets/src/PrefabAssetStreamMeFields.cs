@@ -7,18 +7,18 @@ using Logging;
 /// </summary>
 internal static class PrefabAssetStreamMeFields
 {
-    internal static readonly AttributedFieldCache<Cjt> instance = new AttributedFieldCache<Cjt>(false, false, null, true, new Selector());
+    internal static readonly AttributedFieldCache<PrefabAssetStreamMe> instance = new AttributedFieldCache<PrefabAssetStreamMe>(false, false, null, true, new Selector());
 
     /// <summary>
     /// Accepts only fields whose element type is a class; arrays are judged by their element type.
     /// </summary>
-    private class Selector : IAttributedFieldSelector<Cjt>
+    private class Selector : IAttributedFieldSelector<PrefabAssetStreamMe>
     {
         public Selector()
         {
         }
 
-        bool IAttributedFieldSelector<Cjt>.CheckField(FieldInfo field, bool isArray, Type nonArrayType, Cjt[] attributes)
+        bool IAttributedFieldSelector<PrefabAssetStreamMe>.CheckField(FieldInfo field, bool isArray, Type nonArrayType, PrefabAssetStreamMe[] attributes)
         {
             if (!nonArrayType.IsClass)
             {
@@ -29,11 +29,11 @@ internal static class PrefabAssetStreamMeFields
         }
 
         // All nested fields must share the same sequence id, otherwise no attributes apply.
-        Cjt[] IAttributedFieldSelector<Cjt>.CoalesceAttributes(AttributedFieldCache<Cjt>.Field[] nestedFields)
+        PrefabAssetStreamMe[] IAttributedFieldSelector<PrefabAssetStreamMe>.CoalesceAttributes(AttributedFieldCache<PrefabAssetStreamMe>.Field[] nestedFields)
         {
             // This assumes at least one nested field. The first field's attributes are kept only
             // if every other field has attributes with the same SequenceId in element 0.
-            Cjt[] attributes = nestedFields[0].attributes;
+            PrefabAssetStreamMe[] attributes = nestedFields[0].attributes;
             if (attributes != null)
             {
                 for (int i = 1; i < nestedFields.Length; i++)

@@ -13,7 +13,7 @@ public class TakeAndStealDeliverComponent : uLink.MonoBehaviour
 	/// <summary>
 	/// The object to instantiate as a replcement
 	/// </summary>
-	[Cjt]
+	[PrefabAssetStreamMe]
 	public GameObject itemToSpawn;
 
 	/// <summary>
@@ -24,7 +24,7 @@ public class TakeAndStealDeliverComponent : uLink.MonoBehaviour
 	/// <summary>
 	/// Location to return the Flag to score
 	/// </summary>
-	[Cjt]
+	[PrefabAssetStreamMe]
 	public GameObject ReturnPad = null;
 
 	/// <summary>

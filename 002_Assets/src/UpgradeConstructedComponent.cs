@@ -34,9 +34,9 @@ public class UpgradeConstructedComponent : uLink.MonoBehaviour
 		[talneria.ObjectiveId]
 		public int				buffModule;
 		
-		[Cjt]
+		[PrefabAssetStreamMe]
         public Material         radarUpgradedAutobot;
-        [Cjt]
+        [PrefabAssetStreamMe]
         public Material         radarUpgradedDecepticon;
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 [Serializable]
 public class VFXDetails
 {
-    [Cjt((ushort)0)]
+    [PrefabAssetStreamMe((ushort)0)]
     public GameObject m_effectPrefab;
 
     public GameObject m_spawnPosition;

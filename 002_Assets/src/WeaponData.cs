@@ -48,17 +48,17 @@ public class WeaponData : AbstractConfigData, IItemData
 	public ItemUnlockData m_ItemUnlockData;
 
 	// Prefab Links
-	[Cjt(ECjtOption.m_Auto)] public GameObject[] m_MeleeAttackVFXPrefab = new GameObject[3];
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_ProjectilePrefab;
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_BeamPrefab;
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_BeamNoTargetPrefab;
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_OverheatChargePrefab;
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_CoolingPrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject[] m_MeleeAttackVFXPrefab = new GameObject[3];
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_ProjectilePrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_BeamPrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_BeamNoTargetPrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_OverheatChargePrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_CoolingPrefab;
 
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_MuzzleFlashVFXPrefab;
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_BodyVFXPrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_MuzzleFlashVFXPrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_BodyVFXPrefab;
 
-	[Cjt(ECjtOption.m_Auto)] public GameObject m_FullyChargedVFXPrefab;
+	[PrefabAssetStreamMe(ECjtOption.m_Auto)] public GameObject m_FullyChargedVFXPrefab;
 
 	public WeaponAttachmentInfo[] m_WeaponAttachInfo = new WeaponAttachmentInfo[2];
 	public WeaponVisibilityInfo m_WeaponVisibilityInfo = new WeaponVisibilityInfo();
@@ -97,29 +97,29 @@ public class WeaponData : AbstractConfigData, IItemData
 	public float m_DelayBetweenShots;
 
 	// Robot base anims
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData m_RobotSpawnAnim;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData m_RobotDespawnAnim;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData m_RobotAimAnim;
 
 	// ranged weapon attacks
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public RangedWeaponAnimationList m_RangedWeaponAnims;
 
 	// Melee weapon attacks
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public MeleeAnimationList m_MeleeAnims;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public SawWeaponAnimInfo[] m_SawAnims;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData[] m_RobotAttackStartAnims;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData[] m_RobotAttackLoopAnims;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData[] m_RobotAttackEndAnims;
-	[Cjt(ECjtOption.m_Generic)]
+	[PrefabAssetStreamMe(ECjtOption.m_Generic)]
 	public AnimationData[] m_RobotSpecialAttackAnims;
 
 	// Targeting information for each weapon

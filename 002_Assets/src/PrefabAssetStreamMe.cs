@@ -6,19 +6,19 @@ using System;
 /// it; Option says how the asset is picked.
 /// </summary>
 [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-public sealed class Cjt : Attribute
+public sealed class PrefabAssetStreamMe : Attribute
 {
-    public Cjt(ushort sequenceId = 0)
+    public PrefabAssetStreamMe(ushort sequenceId = 0)
     {
         SequenceId = sequenceId;
     }
 
     /// <summary>Takes a plain 0 as a sequence id rather than as an option.</summary>
-    public Cjt(int sequenceId) : this((ushort)sequenceId)
+    public PrefabAssetStreamMe(int sequenceId) : this((ushort)sequenceId)
     {
     }
 
-    public Cjt(ECjtOption option)
+    public PrefabAssetStreamMe(ECjtOption option)
     {
         Option = option;
     }
