@@ -1,7 +1,6 @@
 global using CheckNode = Ckv;
 global using Composite = Cmv;
 global using ContainerOrDecorator = Cov;
-global using RepeatDecorator = Cjv;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,7 +20,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public TNode LogicalDecorator<TNode>(String comment = null) where TNode : Cwv, new() {
 		return Node<TNode>("LogicalDecorator", comment);
 	}
-	public TNode BlockingDecorator<TNode>(String comment = null) where TNode : Cjv, new() {
+	public TNode BlockingDecorator<TNode>(String comment = null) where TNode : RepeatDecorator, new() {
 		return Node<TNode>("BlockingDecorator", comment);
 	}
 	public TNode Condition<TNode>(String comment = null) where TNode : Cgw, new() {
@@ -217,5 +216,5 @@ public abstract class Clv : Cgw {
 	}
 }
 
-public abstract class Cjv : Cqv {
+public abstract class RepeatDecorator : Cqv {
 }
