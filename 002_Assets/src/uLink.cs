@@ -519,7 +519,7 @@ public enum AppErrorCode
 	HandoverFailed,
 }
 
-public struct Ck
+public struct CraftingJobInfo
 {
 	public int time;
 	public int itemid;
