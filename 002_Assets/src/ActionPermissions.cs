@@ -166,7 +166,7 @@ public class ActionPermissions {
             // The index is taken before the append, so it points at the entry about to be added.
             checker.externalIndex = rawList.actionPermissions.Length;
             PermissionEncoder encoder = new PermissionEncoder{actionTypeName=action.ToString()};
-            Cke.Add(ref rawList.actionPermissions, encoder);
+            ArrayHelpers.Add(ref rawList.actionPermissions, encoder);
         }
 
         public int GetAt(int index) {

@@ -51,16 +51,16 @@ public class CharacterData : PropertyHolder
 	/// These default array sizes fix the number of slots: 16 repair bays, 64 crafting jobs and 16
 	/// booster jobs. Every slot is created up front, so no entry starts out null.
 	/// </summary>
-	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public _RepairBayInfo[]			RepairBayData = Cke.CreateFilledByNew<_RepairBayInfo>(16);
+	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public _RepairBayInfo[]			RepairBayData = ArrayHelpers.CreateFilledByNew<_RepairBayInfo>(16);
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public int						RepairBayNumBots; // Repair bays, once the Repair bay is built, is starts at 3-6.
-	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public _CraftingInfo[]			CraftingBayData = Cke.CreateFilledByNew<_CraftingInfo>(64);
+	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public _CraftingInfo[]			CraftingBayData = ArrayHelpers.CreateFilledByNew<_CraftingInfo>(64);
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public int						CraftingLastJobID;   // used to increment ids of most recently added job id
 	/// <summary>
 	/// This count should stay equal to the number of non-zero entries in CraftingBayData.
 	/// </summary>
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public int						CraftingNumJobs = 0;                 // Number of jobs that are occupied (non zero)
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public int						BoostersNumJobs = 0;                 // Number of jobs that is currently boosted (i.e., NOT empty) 
-	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public _BoostersInfo[]			BoostersBayData = Cke.CreateFilledByNew<_BoostersInfo>(16);
+	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public _BoostersInfo[]			BoostersBayData = ArrayHelpers.CreateFilledByNew<_BoostersInfo>(16);
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ) ]
 											public CombatTooltipCallouts[] CombatTooltipCalloutsData = new CombatTooltipCallouts[0];
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]		public int						DonatedRawEnergon = 0;

@@ -453,14 +453,14 @@ public sealed class SBitArray : IEnumerable, ICollection, ICloneable
 	{
 		// Byte comparison is valid only while spare bits are zero, and FixInvalidState restores
 		// that.
-		return Cke.ArrayEquals(d, other.d);
+		return ArrayHelpers.ArrayEquals(d, other.d);
 	}
 
 	public override bool Equals(object obj)
 	{
 		SBitArray sba = obj as SBitArray;
 		if(sba != null)
-			return Cke.ArrayEquals(d, sba.d);
+			return ArrayHelpers.ArrayEquals(d, sba.d);
 		BitArray ba = obj as BitArray;
 		if(ba != null)
 			return Equals(ba);

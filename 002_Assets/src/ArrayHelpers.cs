@@ -5,7 +5,7 @@ using System;
 /// that returns the result. Any method that changes the length allocates a new array and leaves the
 /// input unchanged.
 /// </summary>
-public static class Cke
+public static class ArrayHelpers
 {
     public static bool ArrayEquals(this byte[] first, params byte[] second)
     {
@@ -264,4 +264,4 @@ public static class Cke
         removed = Remove(ref array, item);
         return array;
     } // method WithRemove
-} // class Cke
+} // class ArrayHelpers
