@@ -1,4 +1,4 @@
-public static class Ckf
+public static class CoroutineExtensions
 {
     /// <summary>
     /// The result depends entirely on CoroutineTracker having recorded this coroutine.
@@ -7,4 +7,4 @@ public static class Ckf
     {
         return CoroutineTracker.IsDone(coroutine);
     } // method IsDone
-} // class Ckf
+} // class CoroutineExtensions
