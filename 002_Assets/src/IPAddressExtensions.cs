@@ -1,4 +1,4 @@
-public static class Ckg
+public static class IPAddressExtensions
 {
     public static int ToInt(this System.Net.IPAddress address)
     {
@@ -8,4 +8,4 @@ public static class Ckg
             (int) (addressBytes[2] & byte.MaxValue) << 8 |
             (addressBytes[3] & byte.MaxValue);
     } // method ToInt
-} // class Ckg
+} // class IPAddressExtensions
