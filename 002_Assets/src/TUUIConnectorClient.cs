@@ -68,7 +68,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		{
 			{
 				"UIGarage",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<Ckgb>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
 			},
 			{
 				"UIOptionsMenu",
@@ -128,11 +128,11 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIRepairBay",
-				new List<TUIEventStruct> { this.CreateEventStruct<Ckgb>(UseItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem) }
 			},
 			{
 				"UIStatus",
-				new List<TUIEventStruct> { this.CreateEventStruct<Ckgb>(UseItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem) }
 			},
 			{
 				"UIHangar",
@@ -144,7 +144,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIDeathScreen",
-				new List<TUIEventStruct> { this.CreateEventStruct<Ckgb>(UseItem), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<Clgb>(RespawnNow) }
+				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<Clgb>(RespawnNow) }
 			},
 			{
 				"UIPlayerWaiting",
@@ -288,7 +288,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "UnequipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
 	}
 
-	private void UseItem(Ckgb request)
+	private void UseItem(UseItemEvent request)
 	{
 		Debug.Log("UseItem " + request.botUID + " " + request.itemUID);
 		Cw.VRPC(base.networkView, "UseItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.count);

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -302,8 +303,8 @@ public class UIRepairBay : TUUIBaseScene
 		
 		if (item >= 0 && PlayerInventory.HasItem(item))
 		{
-			ApplyConsumable_EventData installEvent =
-				new ApplyConsumable_EventData();
+			UseItemEvent installEvent =
+				new UseItemEvent();
 			installEvent.botUID = (int)botSelected;
 			installEvent.itemUID = item;
 			// One pack per click; the count shown drops after the server applies it.

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using PointOfSale = MarketplaceCatalog;
 using RepairPack = HangarItemData;
+using Assets.Scripts.Game.Events.Systems;
 using Item = Cko;
 using FabricCallBackType = Fabric.ActionType;
 
@@ -466,7 +467,7 @@ public class UIStatus : TUUIBaseScene
         WelreLia.Bot Uid = DataStoreManager.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         if (uid >= 0 && PlayerInventory.HasItem(uid))
         {   
-            TUUIRepairJobEvent evt = new TUUIRepairJobEvent();
+            UseItemEvent evt = new UseItemEvent();
             evt.botUID = (int)Uid;
             evt.itemUID = uid;
             // The requested count comes from the job fetched in the latest update, not from how
