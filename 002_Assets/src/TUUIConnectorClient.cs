@@ -322,7 +322,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 
 	private void MTXPointOfSaleUpdate(string posJSON)
 	{
-		Creb.instance.DispatchEvent(new Ckib(posJSON), true);
+		Creb.instance.DispatchEvent(new MTXPointOfSaleUpdateEvent(posJSON), true);
 	}
 
 	private void OnHangarOpenedEvent(UIHangar.TUUIEvent_HangarOpened evt)

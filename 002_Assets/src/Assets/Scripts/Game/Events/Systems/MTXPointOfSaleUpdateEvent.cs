@@ -3,9 +3,9 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// The position name is required at construction.
 	/// </summary>
-	public class Ckib : Cueb
+	public class MTXPointOfSaleUpdateEvent : Cueb
 	{
-		public Ckib(string posName)
+		public MTXPointOfSaleUpdateEvent(string posName)
 		{
 			this.posName = posName;
 		}
