@@ -240,7 +240,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 
 	private List<levelAction> levelActions;
 
-	private GameModeType fanfareMode;
+	private FanfareMode fanfareMode;
 
 	private int startXP;
 
@@ -562,7 +562,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		// Rewards are computed asynchronously; wait until the end-of-game rewards flag is set so
 		// the session stats read below are complete. Modes without rewards and the tutorial skip
 		// the wait.
-		if (fanfareMode != GameModeType.Tutorial && GameModeManager.Get().GameMode.hasRewards)
+		if (fanfareMode != FanfareMode.Tutorial && GameModeManager.Get().GameMode.hasRewards)
 		{
 			while (!networkUserClientState.Character.sessionStats.m_FinishedEndOfGameRewards)
 			{
@@ -660,7 +660,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			UIDataBinder.instance.SetValue("Fanfare.IsDecepticon", true);
 		}
 		UIDataBinder.instance.SetValue("Fanfare.ProgressWidget.Progress", 0f);
-		if (fanfareMode == GameModeType.PvE)
+		if (fanfareMode == FanfareMode.PvE)
 		{
 			string mapName = TextManager.Text(GameModeManagerClient.Get().Map.mapNameTextId);
 			UIDataBinder.instance.SetValue("FactionWonWidget.Victory.WinningFactionLabels.Title", mapName);
@@ -677,7 +677,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 				break;
 			}
 		}
-		else if (fanfareMode == GameModeType.Tutorial)
+		else if (fanfareMode == FanfareMode.Tutorial)
 		{
 			switch (factionClient)
 			{
@@ -762,7 +762,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			}
 			InputManager.UnlockCursor(this);
 		}
-		if (fanfareMode == GameModeType.Tutorial)
+		if (fanfareMode == FanfareMode.Tutorial)
 		{
 			endSceneWaitBeforeContinue = 7.5f;
 			StartCoroutine("Coroutine_StartAnimationTut");
@@ -1463,13 +1463,13 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			yield return new WaitForSeconds(1f);
 		}
 		yield return new WaitForSeconds(StartDelaySeconds * totalPercentDurationModifier);
-		if (fanfareMode != GameModeType.Tutorial)
+		if (fanfareMode != FanfareMode.Tutorial)
 		{
 			CutToCameraInterestPointComponent.enabled = true;
 		}
 		// The spinning logo and the win stinger only appear in PvP with a known winner; a draw or
 		// PvE skips them.
-		if (winningFaction != Faction.UNKNOWN && fanfareMode == GameModeType.PvP)
+		if (winningFaction != Faction.UNKNOWN && fanfareMode == FanfareMode.PvP)
 		{
 			if (winningFaction == Faction.AUTOBOT)
 			{
@@ -1489,7 +1489,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		data._targetPreset = "Mixer_EndGame";
 		AudioManager.PostEvent("DynamicMixer", ActionType.SwitchPreset, data);
 		AudioManager.PlayMusic(MusicTrack);
-		if (fanfareMode == GameModeType.PvP)
+		if (fanfareMode == FanfareMode.PvP)
 		{
 			FactionScoresAlpha.Play(forward: true);
 			AudioManager.PostEvent("GUI/FanfareScreen/Score_Swoosh", ActionType.PlaySound);
@@ -1913,7 +1913,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 	{
 		// Tutorial closing is handled by the tutorial sequence, so none of the scene routing below
 		// runs.
-		if (fanfareMode == GameModeType.Tutorial)
+		if (fanfareMode == FanfareMode.Tutorial)
 		{
 			TutorialSequence.instance.FanfareClosed();
 			return;

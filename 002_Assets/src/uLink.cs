@@ -13,8 +13,6 @@ global using IGameMode = Cln;
 global using GameMode = Cln;
 global using GameModeLoadInfo = Cln;
 global using ScorebarPrefabType = Cxn;
-global using FanfareMode = Ckn;
-global using GameModeType = Ckn;
 global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
 global using RuleSet = Cun;
@@ -542,7 +540,7 @@ public enum DofResolution
 
 public delegate void OnGraphDelegate(Pathfinding.NavGraph item);
 
-public enum Ckn
+public enum FanfareMode
 {
 	Default,
 	PvE,
@@ -1040,7 +1038,7 @@ public interface Cun
 	bool hasCapturePoints { get; }
 	bool hasTutorial { get; }
 	Cxn scorebarPrefabType { get; }
-	Ckn fanfareMode { get; }
+	FanfareMode fanfareMode { get; }
 	bool imbalancedTeams { get; }
 	bool IsImbalancedTeamsBuffed { get; }
 	bool IsAbandonmentPenalized { get; }
