@@ -235,7 +235,7 @@ public class HangarTests
         database.saveList = new List<GameItemDatabase.SaveItem>();
         foreach (UnityEngine.Object item in items)
         {
-            int uid = ((Cko)item).GetItemUID();
+            int uid = ((IGameItem)item).GetItemUID();
             EngineHost.Assets["Items/" + uid] = item;
             database.saveList.Add(new GameItemDatabase.SaveItem("Items/" + uid, uid, null));
         }

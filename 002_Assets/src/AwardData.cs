@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [System.Serializable]
-public class AwardData : ScriptableObject, IItemData
+public class AwardData : ScriptableObject, IGameItem
 {
     public enum RewardType
     {

@@ -36,7 +36,7 @@ public class ExtraVFXAttachPoints
     public Vector3 m_OffsetFromVehicleMiddleTop = Vector3.zero;
 }
 
-public class BotData : AbstractConfigData, IItemData
+public class BotData : AbstractConfigData, IGameItem
 {
     public BotData()
     {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [System.Serializable]
-public class ConsumableData : ScriptableObject, IItemData
+public class ConsumableData : ScriptableObject, IGameItem
 {
     public enum ConsumableType
     {

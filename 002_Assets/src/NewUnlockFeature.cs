@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Logging;
 using UnityEngine;
-using GameItem = Cko;
 
 [Serializable]
 public class ItemUnlocks
@@ -66,7 +65,7 @@ public class ItemUnlockComponent : uLink.MonoBehaviour
 	/// </summary>
 	private static TimeRemainingWarning[] s_warnings = new TimeRemainingWarning[2];
 
-	private static ItemUnlockData GetUnlockData(GameItem itemReference)
+	private static ItemUnlockData GetUnlockData(IGameItem itemReference)
 	{
 		return itemReference.GetItemUnlockData();
 	}

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
-public class PowerCoreData : ScriptableObject, IItemData
+public class PowerCoreData : ScriptableObject, IGameItem
 {
 	public enum PowerCoreRarity
 	{

@@ -7,7 +7,6 @@ using Game.Progression;
 using Game.Progression.Session;
 using Logging;
 using UnityEngine;
-using GameItem = Cko;
 using SessionInfo = CommanderProgressionSessionInfo;
 using LevelInfo = Game.Progression.Session.ProgressionSessionLevelInfo;
 using NetworkUtils = IGameUI;
@@ -502,7 +501,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		int[] powerCores = sessionStats.m_PowerCores;
 		foreach (int uId in powerCores)
 		{
-			GameItem item = GameItemDatabase.GetItem(uId);
+			IGameItem item = GameItemDatabase.GetItem(uId);
 			m_Powercores.Add(new AwardData(TextManager.Text(TextID.ScoreboardPowerCore), TextManager.Text(item.GetLocalisedNameTextID()).ToUpper(), TextManager.Text(item.GetLocalisedDescriptionTextID()), item.GetIconName(), 0f, string.Empty));
 			m_PowercoresEarned++;
 		}

@@ -202,7 +202,7 @@ public class UIInventory : TUUIBaseScene
         
         foreach(InventoryItem inventoryItem in m_allInventoryItems)
         {
-			CoreItemData itemData = GameItemDatabase.GetItem(inventoryItem.uid); 
+			IGameItem itemData = GameItemDatabase.GetItem(inventoryItem.uid); 
 			
 			//Need to handle these differently now, as Revive, Refined Energons, and PrototypePacks are not really Consumables anymore
 			if(itemData is ConsumableData && IsConsumableExcluded(itemData as ConsumableData))
@@ -250,7 +250,7 @@ public class UIInventory : TUUIBaseScene
 		return false;
     }
     
-    private bool IsItemInSelectedType(CoreItemData itemData)
+    private bool IsItemInSelectedType(IGameItem itemData)
     {
         // if its the all category, display them all
         if (itemTypeFilter == ItemTypeFilterFlag.All)
@@ -280,7 +280,7 @@ public class UIInventory : TUUIBaseScene
     }
 
     
-    private bool IsItemInCurrentFilter(CoreItemData itemData)
+    private bool IsItemInCurrentFilter(IGameItem itemData)
     {
         AbilityCategory category = itemData.GetAbilityCategory();
         if (itemData is BoosterData)
@@ -320,7 +320,7 @@ public class UIInventory : TUUIBaseScene
         return false;
     }
 
-    private LoadoutItemData GetItemInfo(CoreItemData itemData)
+    private LoadoutItemData GetItemInfo(IGameItem itemData)
     {
         LoadoutItemData itemInfo = new LoadoutItemData();
         itemInfo.uid = itemData.GetItemUID();

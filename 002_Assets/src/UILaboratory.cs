@@ -237,7 +237,7 @@ public class UILaboratory : TUUIBaseScene
 				{
 					continue;
 				}
-				Cko item = GameItemDatabase.GetItem(num);
+				IGameItem item = GameItemDatabase.GetItem(num);
 				GameItemDatabase.ItemData itemData = GameItemDatabase.GetItemData(item);
 				RecipeItem[] array = (item != null) ? item.GetRecipe() : null;
 				ConsumableData consumableData = item as ConsumableData;

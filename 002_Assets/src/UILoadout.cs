@@ -4,7 +4,6 @@ using System.Reflection;
 using WelreLia;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
-using GameItem = Cko;
 using LoadoutItem = HangarItemData;
 
 public class UILoadout : TUUIBaseScene
@@ -159,12 +158,12 @@ public class UILoadout : TUUIBaseScene
 					ConsumableData consumable = GameItemDatabase.GetItem((int)value) as ConsumableData;
 					if (consumable != null)
 					{
-						itemData = GameItemDatabase.GetItemData((GameItem)consumable);
+						itemData = GameItemDatabase.GetItemData((IGameItem)consumable);
 					}
 					PowerCoreData powerCore = GameItemDatabase.GetItem((int)value) as PowerCoreData;
 					if (powerCore != null)
 					{
-						itemData = GameItemDatabase.GetItemData((GameItem)powerCore);
+						itemData = GameItemDatabase.GetItemData((IGameItem)powerCore);
 					}
 					if (itemData == null)
 					{

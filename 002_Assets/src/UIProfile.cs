@@ -306,7 +306,7 @@ public class UIProfile : TUUIBaseScene
 			// underlying type or the cast throws.
 			foreach (int item in values)
 			{
-				Cko item2 = GameItemDatabase.GetItem(item);
+				IGameItem item2 = GameItemDatabase.GetItem(item);
 				GameItemDatabase.ItemData itemData = GameItemDatabase.GetItemData(item2);
 				AwardData item3 = GameItemDatabase.GetItem<AwardData>(item);
 				// Ids without a database item or item data are skipped. List positions therefore

@@ -355,7 +355,7 @@ public class UIShop : TUUIBaseScene
         {
             foreach (System.Object item in Enum.GetValues(enumType))
             {
-                Cko itemData = GameItemDatabase.GetItem((int)item);
+                IGameItem itemData = GameItemDatabase.GetItem((int)item);
                 GameItemDatabase.ItemData gameItemData = GameItemDatabase.GetItemData(itemData);
                 ConsumableData consumableData = itemData as ConsumableData;
 
@@ -801,7 +801,7 @@ public class UIShop : TUUIBaseScene
                     itemID = UidUtils.GetUIDValueFromFullName<WelreLia.Consumable>(sku.Items[0].ItemExternalId);
                 }
 
-                Cko itemData = GameItemDatabase.GetItem(itemID);
+                IGameItem itemData = GameItemDatabase.GetItem(itemID);
                 m_featuredItems.Add(GetInventoryItem(itemData, featuredItemsPos));
             }
 
@@ -822,7 +822,7 @@ public class UIShop : TUUIBaseScene
                     itemID = UidUtils.GetUIDValueFromFullName<WelreLia.Consumable>(sku.Items[0].ItemExternalId);
                 }
 
-                Cko itemData = GameItemDatabase.GetItem(itemID);
+                IGameItem itemData = GameItemDatabase.GetItem(itemID);
                 m_topSellingItems.Add(GetInventoryItem(itemData, topSellingItemsPos));
             }
 
@@ -932,7 +932,7 @@ public class UIShop : TUUIBaseScene
                                 itemID = UidUtils.GetUIDValueFromFullName<WelreLia.Consumable>(item.ItemExternalId);
                             }
 
-                            Cko itemData = GameItemDatabase.GetItem(itemID);
+                            IGameItem itemData = GameItemDatabase.GetItem(itemID);
 
                             Cikb cikb = GetInventoryItem(itemData, gcsPos);
 
@@ -1014,7 +1014,7 @@ public class UIShop : TUUIBaseScene
         }
     }
 
-    public static Cikb GetInventoryItem(Cko a, Cvs b)
+    public static Cikb GetInventoryItem(IGameItem a, Cvs b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         Cikb item = new Cikb
@@ -1101,7 +1101,7 @@ public class UIShop : TUUIBaseScene
     /// Prices the item from this one SKU. The item must be among the SKU's items, or it is marked
     /// unavailable and left unpriced.
     /// </summary>
-    public static Cikb GetInventoryItem(Cko a, Cys b)
+    public static Cikb GetInventoryItem(IGameItem a, Cys b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         Cikb item = new Cikb
@@ -1143,7 +1143,7 @@ public class UIShop : TUUIBaseScene
     /// Like GetInventoryItem, but it also copies the tint's two colours and takes the batch size
     /// from the SKU's first item.
     /// </summary>
-    public static ShopItem GetInventoryTintItem(Cko a, Cvs b)
+    public static ShopItem GetInventoryTintItem(IGameItem a, Cvs b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         ShopItem cjkb = new ShopItem();

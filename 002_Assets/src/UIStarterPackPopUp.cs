@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using WelreLia;
-using GameItem = Cko;
 using PointOfSale = MarketplaceCatalog;
 using SKU = MTXSku;
 using Item = MarketplaceItem;
@@ -58,7 +57,7 @@ public class UIStarterPackPopUp : TUUIBaseScene
             {
                 num = UidUtils.GetUIDValueFromFullName<Consumable>(item.ItemExternalId);
             }
-            GameItem item2 = GameItemDatabase.GetItem(num);
+            IGameItem item2 = GameItemDatabase.GetItem(num);
             PresentationInventoryItem inventoryItem = UIShop.GetInventoryItem(item2, skuByExternalId);
             // Each SKU item fills the "StarterPackItemN" slot at its own index in the SKU.
             SetDataStoreValuesForItem("StarterPackItem" + i, inventoryItem);

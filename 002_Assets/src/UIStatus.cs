@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PointOfSale = MarketplaceCatalog;
 using RepairPack = HangarItemData;
 using Assets.Scripts.Game.Events.Systems;
-using Item = Cko;
 using FabricCallBackType = Fabric.ActionType;
 
 public class UIStatus : TUUIBaseScene
@@ -243,7 +242,7 @@ public class UIStatus : TUUIBaseScene
         // Repair packs are looked up by this fixed item uid and not through the inventory list.
         // The entry is only added if the item exists and its consumable type is Repair_Pack.
         int uid = 807272470;
-        Item item = GameItemDatabase.GetItem(uid);
+        IGameItem item = GameItemDatabase.GetItem(uid);
         GameItemDatabase.ItemData data = GameItemDatabase.GetItemData(item);
         ConsumableData cd = item as ConsumableData;
 

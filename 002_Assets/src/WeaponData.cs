@@ -5,7 +5,7 @@ using UnityEngine;
 /// Per-weapon config asset, also served through IItemData. The firing, animation, IK and targeting
 /// fields below are read by weapon and robot code.
 /// </summary>
-public class WeaponData : AbstractConfigData, IItemData
+public class WeaponData : AbstractConfigData, IGameItem
 {
 	public enum FireType
 	{

@@ -28,8 +28,6 @@ global using MatchmakingTier = Cvn;
 global using MatchmakingProgressField = Cmc;
 global using MatchmakingMapTier = Cvn;
 global using InspectorEnumMode = Cnf;
-global using IItemData = Cko;
-global using IGameItem = Cko;
 global using IEnergonStore = Cxm;
 global using HangarTutorialType = Cndb;
 global using GameplayFaction = Ctm;
@@ -42,7 +40,6 @@ global using EnumMaskStyle = Cnf;
 global using EnumMaskFlagMode = Cnf;
 global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
-global using CoreItemData = Cko;
 global using BitMaskDisplay = Cnf;
 global using AbilityCategory = Clm;
 public enum Cbn
@@ -548,7 +545,7 @@ public enum FanfareMode
 	PvP = Default,
 }
 
-public interface Cko
+public interface IGameItem
 {
 	int GetItemUID();
 	TextID GetLocalisedNameTextID();
