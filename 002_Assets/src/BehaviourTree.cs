@@ -1,4 +1,3 @@
-global using CheckNode = Ckv;
 global using Composite = Cmv;
 global using ContainerOrDecorator = Cov;
 using System;
@@ -198,7 +197,7 @@ public abstract class Cmv : Cov {
 	}
 }
 
-public sealed class Ckv : Clv {
+public sealed class CheckNode : Clv {
 	public Boolean Tick(Func<Boolean> body) {
 		return BaseTick(body);
 	}
