@@ -573,7 +573,7 @@ public static class Ckr
 	public const string AnonymousPrefix = "/";
 }
 
-public struct Cl
+public struct BoostersJobInfo
 {
 	public int boosterid;
 	public int time;
