@@ -8,7 +8,7 @@ using Logging;
 public static class UniqueMillisTimestamp
 {
     private static object lockObj = new object();
-    private static long lastTimestamp = Clf.GetUnixEpochMillisUTC(DateTime.UtcNow);
+    private static long lastTimestamp = UnixEpochExtensions.GetUnixEpochMillisUTC(DateTime.UtcNow);
 
 	public static long Next
 	{
@@ -16,7 +16,7 @@ public static class UniqueMillisTimestamp
 		{
 			lock(lockObj)
 			{
-				long now = Clf.GetUnixEpochMillisUTC(DateTime.UtcNow);
+				long now = UnixEpochExtensions.GetUnixEpochMillisUTC(DateTime.UtcNow);
 				if(now <= lastTimestamp)
 						// If the clock just went backwards or the game is being stupidly busy
 				{

@@ -10,7 +10,7 @@ public static class UniqueSecondsTimestamp
 
 	private static int GetSeconds()
 	{
-		return (int)(Clf.GetUnixEpochMillisUTC(DateTime.UtcNow) / 1000);
+		return (int)(UnixEpochExtensions.GetUnixEpochMillisUTC(DateTime.UtcNow) / 1000);
 	}
 
 	public static int Next

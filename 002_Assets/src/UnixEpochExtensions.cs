@@ -1,6 +1,6 @@
 using System;
 
-public static class Clf
+public static class UnixEpochExtensions
 {
     private static DateTime UNIX_EPOCH_START = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
@@ -12,4 +12,4 @@ public static class Clf
     {
         return (long) (dateTime.ToUniversalTime() - UNIX_EPOCH_START).Ticks / 10000L;
     } // method GetUnixEpochMillisUTC
-} // class Clf
+} // class UnixEpochExtensions
