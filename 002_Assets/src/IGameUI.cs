@@ -25,6 +25,7 @@ global using ClientFunctions = IGameUI;
 global using ClientFacade = IGameUI;
 global using Cf = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
+using Assets.Scripts.Game.Events.Notifications;
 using Assets.Scripts.Game.Events.Objective;
 using Assets.Scripts.Game.Events.HUD.NPC;
 using System.Collections.Generic;

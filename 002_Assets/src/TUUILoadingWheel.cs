@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using UnityEngine;
 
 /// <summary>
@@ -18,15 +19,15 @@ public class TUUILoadingWheel : MonoBehaviour
     private void OnEnable()
     {
         // Added on every OnEnable but removed only in OnDestroy.
-        EventManager.instance.AddEventListener<LoadingSceneStateEvent>(this, SetEnable);
+        EventManager.instance.AddEventListener<UIShowLoadingWheelEvent>(this, SetEnable);
     }
 
     private void OnDestroy()
     {
-        EventManager.instance.RemoveEventListener<LoadingSceneStateEvent>(SetEnable);
+        EventManager.instance.RemoveEventListener<UIShowLoadingWheelEvent>(SetEnable);
     }
 
-    private void SetEnable(LoadingSceneStateEvent loadingEvent)
+    private void SetEnable(UIShowLoadingWheelEvent loadingEvent)
     {
         SetEnable(loadingEvent.isShowing);
         // Text is updated even when the event hides the container; 42 gives "Loading...\n42%".

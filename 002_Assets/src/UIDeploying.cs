@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using Jboy;
 using System.Collections;
 using UnityEngine;
@@ -32,7 +33,7 @@ public class UIDeploying : MonoBehaviour
         TUUIEventManager instance = TUUIEventManager.instance;
         instance.AddEventListener<TUUIEvent_Fade>(this, new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
         TUUIEventManager eventManager = TUUIEventManager.instance;
-        eventManager.AddEventListener<TUUIEvent_LoadingWheel>(this, new TUUIEventManager.EventDelegate<TUUIEvent_LoadingWheel>(this.OnLoadingWheelEvent));
+        eventManager.AddEventListener<UIShowLoadingWheelEvent>(this, new TUUIEventManager.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
     }
 
     private void OnDisable()
@@ -40,7 +41,7 @@ public class UIDeploying : MonoBehaviour
         TUUIEventManager instance = TUUIEventManager.instance;
         instance.RemoveEventListener<TUUIEvent_Fade>(new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
         TUUIEventManager eventManager = TUUIEventManager.instance;
-        eventManager.RemoveEventListener<TUUIEvent_LoadingWheel>(new TUUIEventManager.EventDelegate<TUUIEvent_LoadingWheel>(this.OnLoadingWheelEvent));
+        eventManager.RemoveEventListener<UIShowLoadingWheelEvent>(new TUUIEventManager.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
         this.listenersRemoved = true;
     }
 
@@ -113,7 +114,7 @@ public class UIDeploying : MonoBehaviour
     /// A percentage of -1 means progress is unknown and shows SYNCING with no number; 0 shows
     /// LOADING with the number hidden.
     /// </summary>
-    private void OnLoadingWheelEvent(TUUIEvent_LoadingWheel loadingWheelEvent)
+    private void OnLoadingWheelEvent(UIShowLoadingWheelEvent loadingWheelEvent)
     {
         bool flag = !this.loadingWheelObject;
         if (flag)
