@@ -1,6 +1,6 @@
 // The lobby list reply, read the way GameAccessManagerConnector reads it: Jboy's reader, with the
 // properties it doesn't know (a nested object, an array, a number) and a name that isn't a string skipped
-// through Clg.SkipObject, so the reader stays in step for the next lobby and the rest of the reply.
+// through JsonReaderWriterExtensions.SkipObject, so the reader stays in step for the next lobby and the rest of the reply.
 using System.Collections.Generic;
 using Jboy;
 using Xunit;
@@ -24,9 +24,9 @@ public class JsonTests
             {
                 switch (property)
                 {
-                default: Clg.SkipObject(reader, null); break;
-                case "lobbyUrl": if (!reader.TryReadString(out url)) Clg.SkipObject(reader, null); break;
-                case "name": if (!reader.TryReadString(out name)) Clg.SkipObject(reader, null); break;
+                default: JsonReaderWriterExtensions.SkipObject(reader, null); break;
+                case "lobbyUrl": if (!reader.TryReadString(out url)) JsonReaderWriterExtensions.SkipObject(reader, null); break;
+                case "name": if (!reader.TryReadString(out name)) JsonReaderWriterExtensions.SkipObject(reader, null); break;
                 }
             }
             reader.TryReadObjectEnd();

@@ -151,18 +151,18 @@ public class GameAccessManagerConnector : MonoBehaviour
 								// Unknown properties and non-string name or URL values are skipped
 								// so the reader stays in step.
 								default:
-									Clg.SkipObject(reader, null);
+									JsonReaderWriterExtensions.SkipObject(reader, null);
 									break;
 								case "lobbyUrl":
 									if (!reader.TryReadString(out lobbyUrl))
 									{
-										Clg.SkipObject(reader, null);
+										JsonReaderWriterExtensions.SkipObject(reader, null);
 									}
 									break;
 								case "name":
 									if (!reader.TryReadString(out lobbyName))
 									{
-										Clg.SkipObject(reader, null);
+										JsonReaderWriterExtensions.SkipObject(reader, null);
 									}
 									break;
 								}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-public static class Clg
+public static class JsonReaderWriterExtensions
 {
     /// <summary>
     /// This reads one token and skips the whole value. If a builder is given, the skipped JSON is
@@ -323,4 +323,4 @@ public static class Clg
             this.disposeAction.Invoke();
         } // method Dispose
     } // class JsonWriterDisposable
-} // class Clg
+} // class JsonReaderWriterExtensions
