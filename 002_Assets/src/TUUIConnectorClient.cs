@@ -144,7 +144,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIDeathScreen",
-				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<Clgb>(RespawnNow) }
+				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<RespawnNowEvent>(RespawnNow) }
 			},
 			{
 				"UIPlayerWaiting",
@@ -294,7 +294,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "UseItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.count);
 	}
 
-	private void RespawnNow(Clgb request)
+	private void RespawnNow(RespawnNowEvent request)
 	{
 		Debug.Log("RespawnNow " + request.botUID);
 		Cw.VRPC(base.networkView, "RespawnNowRPC", 0, uLink.RPCMode.Server, request.botUID);
