@@ -1,4 +1,5 @@
 using ScorebarEnergonUntoggleEvent = StopMiningObjectiveMessage;
+using Assets.Scripts.Game.Events.Systems;
 using ScorebarObjectiveValueUpdatedEvent = Assets.Scripts.Game.Events.Systems.Cmib;
 using UnityEngine;
 using uLink;
@@ -17,7 +18,7 @@ public class ScorebarObjectiveComponent_Energon : uLink.MonoBehaviour
 
     private void SetupEventListener()
     {
-        var data = new ScorebarEnergonToggleEvent();
+        var data = new StartMiningObjectiveMessage();
         data.trackingObjective = trackingObjective;
         data.target = target;
         data.icon = icon;

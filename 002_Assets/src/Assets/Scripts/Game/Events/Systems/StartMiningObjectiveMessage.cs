@@ -1,11 +1,9 @@
-global using StartMiningObjectiveMessage = Assets.Scripts.Game.Events.Systems.Clib;
-global using ScorebarEnergonToggleEvent = Assets.Scripts.Game.Events.Systems.Clib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Objective tracking with a target value, an icon and text.
 	/// </summary>
-	public class Clib : Cueb
+	public class StartMiningObjectiveMessage : Cueb
 	{
 		public int trackingObjective;
 
