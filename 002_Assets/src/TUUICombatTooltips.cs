@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1083,7 +1084,7 @@ public class TUUICombatTooltips : MonoBehaviour
 
 	}
 
-	void OnEquipmentActivate(EquipmentActivateEvent evt)
+	void OnEquipmentActivate(UIEquipmentActivationEvent evt)
 	{
 		// A state below 1 means this slot's tooltip should not show on use. The state is updated
 		// after the tooltip is shown.

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying an equipment slot.
+	/// </summary>
+	public class UIEquipmentActivationEvent : Cueb
+	{
+		public int equipmentSlot;
+	}
+}
