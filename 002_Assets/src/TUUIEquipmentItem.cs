@@ -49,19 +49,19 @@ public class TUUIEquipmentItem : MonoBehaviour
         InitIcon();
     }
 
-    private Color GetCategoryColor(Clm category)
+    private Color GetCategoryColor(AbilityCategory category)
     {
         // Assign the color based on the category
 
-        if (category == Clm.Defensive)
+        if (category == AbilityCategory.Defensive)
         {
             return defensiveActiveColor;
         }
-        else if (category == Clm.Offensive)
+        else if (category == AbilityCategory.Offensive)
         {
             return offensiveActiveColor;
         }
-        else if (category == Clm.Utility)
+        else if (category == AbilityCategory.Utility)
         {
             return utilityActiveColor;
         }
@@ -78,7 +78,7 @@ public class TUUIEquipmentItem : MonoBehaviour
             float max, cur;
             bool isCharged;
             bool isActive;
-            Clm category;
+            AbilityCategory category;
 
             Cf.GetEquipmentState(index, out max, out cur, out isCharged, out isActive, out category);
 

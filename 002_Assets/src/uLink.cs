@@ -41,7 +41,6 @@ global using EnumMaskFlagMode = Cnf;
 global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
 global using BitMaskDisplay = Cnf;
-global using AbilityCategory = Clm;
 public enum Cbn
 {
 	Lane01,
@@ -554,7 +553,7 @@ public interface IGameItem
 	RecipeItem[] GetRecipe();
 	bool GetExcludeFromDatabase();
 	ItemUnlockData GetItemUnlockData();
-	Clm GetAbilityCategory();
+	AbilityCategory GetAbilityCategory();
 }
 
 public static class Ckr
@@ -592,7 +591,7 @@ public enum DofBlurriness
 
 public delegate void OnScanDelegate(AstarPath astarPath);
 
-public enum Clm
+public enum AbilityCategory
 {
 	None,
 	Offensive,
