@@ -67,7 +67,7 @@ public class QuickMatchTests
         GameObject bot = TestGame.LocalBot("bot", 732);
         try
         {
-            foreach (List<Cln> offered in new[] { null, provider.GetGameModes() })
+            foreach (List<IGameMode> offered in new[] { null, provider.GetGameModes() })
             {
                 available.SetValue(provider, offered);
                 UIQuickMatch screen = new GameObject("UIQuickMatch").AddComponent<UIQuickMatch>();

@@ -13,7 +13,7 @@ public class ClientApplication : uLink.MonoBehaviour
 {
   public static ClientApplicationStateChanged OnClientApplicationStateChanged;
 
-  public event Action<GameMode> OnLoadingNewGameMode;
+  public event Action<IGameMode> OnLoadingNewGameMode;
 
   public event Action<float> OnLoadingProgress;
 
@@ -66,7 +66,7 @@ public class ClientApplication : uLink.MonoBehaviour
     }
   }
 
-  public GameMode CurrentGameMode { get; private set; }
+  public IGameMode CurrentGameMode { get; private set; }
 
   public string DeviceUniqueIdentifier { get; private set; }
 
@@ -325,7 +325,7 @@ public class ClientApplication : uLink.MonoBehaviour
     }
   }
 
-  private IEnumerator LoadLevel(GameMode newGameMode)
+  private IEnumerator LoadLevel(IGameMode newGameMode)
   {
     developmentOverlay.StatusLabel = "Loading GameMode '" + newGameMode.name
       + "' Map: '" + newGameMode.map.name + "'...";

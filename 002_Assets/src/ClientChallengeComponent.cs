@@ -133,7 +133,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
   /// <summary>
   /// Does nothing unless an outgoing invite exists and a game mode was chosen.
   /// </summary>
-  public void StartChallengeButtonClicked(GameMode gameMode, bool showGameModeInfoText)
+  public void StartChallengeButtonClicked(IGameMode gameMode, bool showGameModeInfoText)
   {
     if(outgoingChallengeInvite != null && gameMode != null)
     {

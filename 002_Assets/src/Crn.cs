@@ -4,29 +4,29 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 /// <summary>
-/// Holds a list of predicates over Cln and keeps a mode only when every predicate accepts it; an
+/// Holds a list of predicates over IGameMode and keeps a mode only when every predicate accepts it; an
 /// empty list accepts every mode.
 /// </summary>
 public class Crn
 {
-    List<Func<Cln, bool>> queries;
+    List<Func<IGameMode, bool>> queries;
     public Crn()
     {
-        queries = new List<Func<Cln, bool>>();
+        queries = new List<Func<IGameMode, bool>>();
     }
-    public Crn(Func<Cln, bool> query)
+    public Crn(Func<IGameMode, bool> query)
     {
-        queries = new List<Func<Cln, bool>>();
+        queries = new List<Func<IGameMode, bool>>();
         queries.Add(query);
     }
-    public void Add(Func<Cln, bool> query)
+    public void Add(Func<IGameMode, bool> query)
     {
         queries.Add(query);
     }
     /// <summary>
     /// Returns null, not an empty list, when the input is null, so callers must check for both.
     /// </summary>
-    public List<Cln> Query(IEnumerable<Cln> modes)
+    public List<IGameMode> Query(IEnumerable<IGameMode> modes)
     {
         if(modes == null)
         {
@@ -34,18 +34,18 @@ public class Crn
         }
         // TrueForAll stops at the first predicate that rejects the mode, so later predicates are
         // not evaluated for it.
-        Func<Cln, bool> matchesAll = ((Cln mode) =>
+        Func<IGameMode, bool> matchesAll = ((IGameMode mode) =>
         {
-            return queries.TrueForAll((Func<Cln, bool> q) =>
+            return queries.TrueForAll((Func<IGameMode, bool> q) =>
             {
                 return q(mode);
             });
         });
         return modes.Where(matchesAll).ToList();
     }
-    public bool IsValid(Cln mode)
+    public bool IsValid(IGameMode mode)
     {
-        Predicate<Func<Cln, bool>> matches = ((Func<Cln, bool> q) =>
+        Predicate<Func<IGameMode, bool>> matches = ((Func<IGameMode, bool> q) =>
         {
             return q(mode);
         });
@@ -53,23 +53,23 @@ public class Crn
         // Query does not guard null elements this way.
         return mode == null ? false : queries.TrueForAll(matches);
     }
-    public static Func<Cln, bool> MatchName(string name)
+    public static Func<IGameMode, bool> MatchName(string name)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return mode.name == name;
         });
     }
-    public static Func<Cln, bool> MatchBaseName(string name)
+    public static Func<IGameMode, bool> MatchBaseName(string name)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return mode.BaseName == name;
         });
     }
-    public static Func<Cln, bool> ActiveGameMode()
+    public static Func<IGameMode, bool> ActiveGameMode()
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(mode);
         });
@@ -78,9 +78,9 @@ public class Crn
     /// Modes that are not faction specific pass for every faction; faction-specific ones pass only
     /// for their allowed faction.
     /// </summary>
-    public static Func<Cln, bool> Faction(Faction faction)
+    public static Func<IGameMode, bool> Faction(Faction faction)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             if(!mode.isFactionSpecific)
             {
@@ -96,9 +96,9 @@ public class Crn
     /// <summary>
     /// Accepts every mode, so adding this predicate never narrows a query.
     /// </summary>
-    public static Func<Cln, bool> Tier(Cvn tier)
+    public static Func<IGameMode, bool> Tier(Cvn tier)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return true;
         });
@@ -106,9 +106,9 @@ public class Crn
     /// <summary>
     /// The tier argument is not used; only the mode's quick-match flag decides.
     /// </summary>
-    public static Func<Cln, bool> QuickMatch(Cvn tier)
+    public static Func<IGameMode, bool> QuickMatch(Cvn tier)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return mode.IsEnabledInQuickMatch;
         });
@@ -117,9 +117,9 @@ public class Crn
     /// Compares modifications by name, so two distinct instances with the same name count as a
     /// match.
     /// </summary>
-    public static Func<Cln, bool> ContainsModification(GameModeModification modification)
+    public static Func<IGameMode, bool> ContainsModification(GameModeModification modification)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return mode.ActiveModifications.Exists((GameModeModification m) =>
             {
@@ -127,9 +127,9 @@ public class Crn
             });
         });
     }
-    public static Func<Cln, bool> ContainsModification<TModification>() where TModification : GameModeModification
+    public static Func<IGameMode, bool> ContainsModification<TModification>() where TModification : GameModeModification
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             return Cmn.HasActiveModification<TModification>(mode);
         });
@@ -138,9 +138,9 @@ public class Crn
     /// Requires the same multiset of names regardless of order: [B, A] matches [A, B], but [A] does
     /// not match [A, A]. Both lists null counts as a match, one null does not.
     /// </summary>
-    public static Func<Cln, bool> MatchModifications(List<GameModeModification> modifications)
+    public static Func<IGameMode, bool> MatchModifications(List<GameModeModification> modifications)
     {
-        return ((Cln mode) =>
+        return ((IGameMode mode) =>
         {
             if(modifications == null && mode.ActiveModifications == null)
             {

@@ -1,6 +1,5 @@
 global using Cbm = FactionUtils;
 global using Faction_Helpers = FactionUtils;
-using Mode = Cln;
 using Logging;
 
 /// <summary>
@@ -39,7 +38,7 @@ public static class FactionUtils
     public static Faction GetAttackingFaction()
     {
         // GameModeManager.Get() must be non-null here; only a null GameMode is handled.
-        Mode gameMode = GameModeManager.Get().GameMode;
+        IGameMode gameMode = GameModeManager.Get().GameMode;
         if (gameMode == null)
         {
             Logger.Warning(GameLog.GAME, "Unable to get attacking faction as game mode is null.");
@@ -61,7 +60,7 @@ public static class FactionUtils
     /// </summary>
     public static Faction GetDefendingFaction()
     {
-        Mode gameMode = GameModeManager.Get().GameMode;
+        IGameMode gameMode = GameModeManager.Get().GameMode;
         if (gameMode == null)
         {
             Logger.Warning(GameLog.GAME, "Unable to get defending faction as game mode is null.");

@@ -1,12 +1,11 @@
 global using Ca = GameModeAudio;
-using GameModeDefinition = Cln;
 public class GameModeAudio {
   /// <summary>
   /// Each getter falls back to the type's default, or null, when no game mode is set.
   /// </summary>
   public static WelreLia.Music GetMusicForCurrentGameMode() {
     WelreLia.Music music = default(WelreLia.Music);
-    GameModeDefinition gameMode = GameModeManager.Get().GameMode;
+    IGameMode gameMode = GameModeManager.Get().GameMode;
     if (gameMode != null) {
       music = gameMode.music;
     }
@@ -15,7 +14,7 @@ public class GameModeAudio {
 
   public static WelreLia.RandomMusicSet GetRandomMusicSetForCurrentGameMode() {
     WelreLia.RandomMusicSet musicSet = default(WelreLia.RandomMusicSet);
-    GameModeDefinition gameMode = GameModeManager.Get().GameMode;
+    IGameMode gameMode = GameModeManager.Get().GameMode;
     if (gameMode != null) {
       musicSet = gameMode.musicRandomSet;
     }
@@ -23,7 +22,7 @@ public class GameModeAudio {
   }
 
   public static string GetAudioMixerPresetForCurrentGameMode() {
-    GameModeDefinition gameMode = GameModeManager.Get().GameMode;
+    IGameMode gameMode = GameModeManager.Get().GameMode;
     if (gameMode != null) {
       return gameMode.audioMixerPreset;
     }

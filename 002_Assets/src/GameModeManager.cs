@@ -75,7 +75,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 	/*============================================================================*/
 	#region VARIABLES
 	
-	public Cln GameMode
+	public IGameMode GameMode
 	{
 		get { return m_gameMode; }
 	}
@@ -135,7 +135,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 	protected List<AudioRequire> m_audioRequireComponents = new List<AudioRequire>();
 	
 	// RULES/CONFIG
-	protected Cln m_gameMode;
+	protected IGameMode m_gameMode;
 	protected bool m_isNearlyComplete;
 
 	// Respawn ticket triggers
@@ -312,7 +312,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 	/// <summary>
 	/// Prepare the game mode ready for initialisation when assigning players.
 	/// </summary>
-	public virtual void Setup(Cln gameMode)
+	public virtual void Setup(IGameMode gameMode)
 	{
 		// A mode already running is torn down first, so its rule components are not left on the
 		// GameObject alongside the new ones.

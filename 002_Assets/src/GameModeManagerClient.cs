@@ -109,7 +109,7 @@ public class GameModeManagerClient : GameModeManager
 	}
 
 
-    public override void Setup(GameMode a_gameModeInfo)
+    public override void Setup(IGameMode a_gameModeInfo)
     {   
         base.Setup(a_gameModeInfo);
 

@@ -15,7 +15,7 @@ public class GameModePlayerStatsManager : uLink.MonoBehaviour
         Default,
     }
 
-    private GameMode                 m_GameMode;
+    private IGameMode                 m_GameMode;
 
     private StatsDataComponent       m_StatsData = null;
 
@@ -454,7 +454,7 @@ public class GameModePlayerStatsManager : uLink.MonoBehaviour
     /// Must be set before any medal XP query, because those methods read m_GameMode without a null
     /// check.
     /// </summary>
-    public void SetGameMode(GameMode a_gameModeToSet)
+    public void SetGameMode(IGameMode a_gameModeToSet)
     {
         m_GameMode = a_gameModeToSet;
     }

@@ -13,15 +13,15 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// All queries check this flag and return null or false until LoadGameModes has finished.
     /// </summary>
     protected bool isAssetsLoaded;
-    protected GameMode entryPointGameMode;
-    protected Dictionary<Faction, GameMode> defaultFactionGameModes;
-    protected Dictionary<Faction, GameMode> defaultFactionTutorialGameModes;
-    protected List<GameMode> gameModes;
+    protected IGameMode entryPointGameMode;
+    protected Dictionary<Faction, IGameMode> defaultFactionGameModes;
+    protected Dictionary<Faction, IGameMode> defaultFactionTutorialGameModes;
+    protected List<IGameMode> gameModes;
     /// <summary>
     /// Never filled here; availability checks report an error and return false until something else
     /// sets it.
     /// </summary>
-    protected List<GameMode> availableGameModes;
+    protected List<IGameMode> availableGameModes;
 
     protected List<GameModeRulesetId> gameModeRulesetIds;
     protected List<MapId> mapIds;
@@ -86,7 +86,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         else
             Logging.Logger.Error(GameLog.GAME_MODE, "Unable to load a entry point game mode from GameModeTable.");
 
-        this.defaultFactionGameModes = new Dictionary<Faction, GameMode>();
+        this.defaultFactionGameModes = new Dictionary<Faction, IGameMode>();
 
         if (gameModeTable.autobotDefaultGameMode != null)
             this.defaultFactionGameModes.Add(Faction.AUTOBOT, gameModeTable.autobotDefaultGameMode);
@@ -98,7 +98,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
         else
             Logging.Logger.Error(GameLog.GAME_MODE, "Unable to load Decepticon's default game mode from GameModeTable configuration prefab.");
 
-        this.defaultFactionTutorialGameModes = new Dictionary<Faction, GameMode>();
+        this.defaultFactionTutorialGameModes = new Dictionary<Faction, IGameMode>();
 
         if (gameModeTable.autobotDefaultTutorialGameMode != null)
             this.defaultFactionTutorialGameModes.Add(Faction.AUTOBOT, gameModeTable.autobotDefaultTutorialGameMode);
@@ -130,9 +130,9 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
             }
         }
 
-        gameModes = new List<GameMode>();
-        gameModes.AddRange(unmodifiedGameModeList.Cast<GameMode>());
-        gameModes.AddRange(modifiedGameModeVariations.Cast<GameMode>());
+        gameModes = new List<IGameMode>();
+        gameModes.AddRange(unmodifiedGameModeList.Cast<IGameMode>());
+        gameModes.AddRange(modifiedGameModeVariations.Cast<IGameMode>());
         // Base modes and variants are kept together in one list sorted by name, so by-name lookups
         // return the first match in that order.
         gameModes = gameModes.OrderBy(a => a.name).ToList();
@@ -159,7 +159,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets the entry point <see cref="GameModeImpl"/>.
     /// </summary>
-    public GameMode GetEntryPointGameMode()
+    public IGameMode GetEntryPointGameMode()
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -170,12 +170,12 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets the default faction <see cref="GameModeImpl"/>.
     /// </summary>
-    public GameMode GetFactionDefaultGameMode(Faction faction)
+    public IGameMode GetFactionDefaultGameMode(Faction faction)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
 
-        GameMode gameMode;
+        IGameMode gameMode;
         if (defaultFactionGameModes.TryGetValue(faction, out gameMode))
             return gameMode;
         else
@@ -185,12 +185,12 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets the default faction tutorial <see cref="GameModeImpl"/>.
     /// </summary>
-    public GameMode GetFactionDefaultTutorialGameMode(Faction faction)
+    public IGameMode GetFactionDefaultTutorialGameMode(Faction faction)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
 
-        GameMode gameMode;
+        IGameMode gameMode;
         if (defaultFactionTutorialGameModes.TryGetValue(faction, out gameMode))
             return gameMode;
         else
@@ -200,7 +200,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets the <see cref="GameModeImpl"/> with the given <see cref="WelreLia.GameModeId"/>.
     /// </summary>
-    public GameMode GetGameMode(GameModeId uid)
+    public IGameMode GetGameMode(GameModeId uid)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -211,7 +211,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets the <see cref="GameModeImpl"/> with the given name.
     /// </summary>
-    public GameMode GetGameMode(String name)
+    public IGameMode GetGameMode(String name)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -224,7 +224,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// </summary>
     /// <param name="query"></param>
     /// <returns>Returns first game mode which satisfies the query, otherwise returns first game mode in the list.</returns>
-    public GameMode GetGameMode(IGameModeQuery query)
+    public IGameMode GetGameMode(IGameModeQuery query)
     {
         // A null query returns the first mode; if the provider is not loaded this throws on the
         // null list.
@@ -238,7 +238,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets all available game modes.
     /// </summary>
-    public List<GameMode> GetGameModes()
+    public List<IGameMode> GetGameModes()
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -250,7 +250,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets <see cref="GameModeImpl"/>'s by their names.
     /// </summary>
-    public List<GameMode> GetGameModes(IEnumerable<String> names)
+    public List<IGameMode> GetGameModes(IEnumerable<String> names)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -264,7 +264,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <param name="names"></param>
     /// <param name="query"></param>
     /// <returns></returns>
-    public List<GameMode> GetGameModes(IEnumerable<String> names, IGameModeQuery query)
+    public List<IGameMode> GetGameModes(IEnumerable<String> names, IGameModeQuery query)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -282,7 +282,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// </summary>
     /// <param name="query"></param>
     /// <returns></returns>
-    public List<GameMode> GetGameModes(IGameModeQuery query)
+    public List<IGameMode> GetGameModes(IGameModeQuery query)
     {
         var queryableGameModes = GetGameModes();
         if (query == null)
@@ -294,7 +294,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets <see cref="GameModeImpl"/>'s by their <see cref="GameModeRulesetTemplate"/> <see cref="GameModeRuleset"/>.
     /// </summary>
-    public List<GameMode> GetGameModesWithRuleSet(GameModeRulesetId uid)
+    public List<IGameMode> GetGameModesWithRuleSet(GameModeRulesetId uid)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -305,7 +305,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
     /// </summary>
-    public List<GameMode> GetGameModesWithRuleSet(GameModeRulesetId uid, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithRuleSet(GameModeRulesetId uid, IGameModeQuery query)
     {
         var gameModes = GetGameModesWithRuleSet(uid);
         if (query == null)
@@ -317,7 +317,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets <see cref="GameModeImpl"/>'s by their <see cref="GameModeRulesetTemplate"/> <see cref="GameModeRuleset"/>.
     /// </summary>
-    public List<GameMode> GetGameModesWithRuleSets(IEnumerable<GameModeRulesetId> uids)
+    public List<IGameMode> GetGameModesWithRuleSets(IEnumerable<GameModeRulesetId> uids)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -344,7 +344,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
     /// </summary>
-    public List<GameMode> GetGameModesWithRuleSet(IEnumerable<GameModeRulesetId> uids, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithRuleSet(IEnumerable<GameModeRulesetId> uids, IGameModeQuery query)
     {
         var gameModes = GetGameModesWithRuleSets(uids);
         if (query == null)
@@ -356,7 +356,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets <see cref="GameModeImpl"/>'s with specified <see cref="UserInterface.GameContentContainer.GameMap"/>.
     /// </summary>
-    public List<GameMode> GetGameModesWithMap(MapId uid)
+    public List<IGameMode> GetGameModesWithMap(MapId uid)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -367,7 +367,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Get all queryable game modes with the specified <see cref="UserInterface.GameContentContainer.GameMap"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
     /// </summary>
-    public List<GameMode> GetGameModesWithMap(MapId uid, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithMap(MapId uid, IGameModeQuery query)
     {
         var gameModes = GetGameModesWithMap(uid);
         if (query == null)
@@ -379,7 +379,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets <see cref="GameModeImpl"/>'s with specified <see cref="UserInterface.GameContentContainer.GameMap"/>'s.
     /// </summary>
-    public List<GameMode> GetGameModesWithMaps(IEnumerable<MapId> uids)
+    public List<IGameMode> GetGameModesWithMaps(IEnumerable<MapId> uids)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -390,7 +390,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Get all queryable game modes with the specified <see cref="UserInterface.GameContentContainer.GameMap"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
     /// </summary>
-    public List<GameMode> GetGameModesWithMaps(IEnumerable<MapId> uids, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithMaps(IEnumerable<MapId> uids, IGameModeQuery query)
     {
         var gameModes = GetGameModesWithMaps(uids);
         if (query == null)
@@ -419,7 +419,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Gets a boolean indicating whether the <see cref="GameModeImpl"/> is available.
     /// </summary>
-    public bool IsGameModeAvailable(GameMode mode)
+    public bool IsGameModeAvailable(IGameMode mode)
     {
         if (CheckProviderNotLoadedAndReportError())
             return false;
@@ -471,7 +471,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Compares against the mode's Id rather than its GameModeId.
     /// </summary>
-    public GameMode GetGameModeByHash(int gameModeHash)
+    public IGameMode GetGameModeByHash(int gameModeHash)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -484,13 +484,13 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// <summary>
     /// Try gets the <see cref="GameModeImpl"/> with the given name.
     /// </summary>
-    public bool TryGetGameMode(String name, out GameMode mode)
+    public bool TryGetGameMode(String name, out IGameMode mode)
     {
         mode = GetGameMode(name);
         return mode != null;
     }
 
-    public bool TryGetGameMode(GameModeId uid, out GameMode mode)
+    public bool TryGetGameMode(GameModeId uid, out IGameMode mode)
     {
         mode = GetGameMode(uid);
         return mode != null;

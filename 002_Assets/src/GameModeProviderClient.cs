@@ -16,7 +16,7 @@ public class GameModeProviderClient : GameModeProvider
         //       LoadGameModes might be okay iff this function may only be called while the GameModeManager is in a transitional state; otherwise the game may crash (I don't know that this is true atm, but it seems reasonable)
         LoadGameModes();
 
-        availableGameModes = new List<GameModeDescriptor>();
+        availableGameModes = new List<IGameMode>();
         foreach (var gameMode in gameModes)
         {
             // This relies on string.GetHashCode giving the same value here as on the server; a

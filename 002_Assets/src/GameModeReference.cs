@@ -13,9 +13,9 @@ public class GameModeReference
     private GameModeImpl gameModeRef;
     [SerializeField]
     private List<GameModeModification> modifications;
-    private Cln gameMode;
+    private IGameMode gameMode;
     private bool isReferenceLoadedFromProvider;
-    public Cln GameMode
+    public IGameMode GameMode
     {
         get
         {

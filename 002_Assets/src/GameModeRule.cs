@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public abstract class GameModeRule : uLink.MonoBehaviour
 {
-    public abstract void Init(GameModeManager manager, GameModeContext context);
+    public abstract void Init(GameModeManager manager, IGameMode context);
 
     public abstract void CleanUp();
 

@@ -11,7 +11,7 @@ public class GameModeRuleEnergonPool : GameModeRule
     public bool m_debugUpdate = false;
 
 
-    private void _Init(GameModeManager manager, GameModeDescriptor descriptor)
+    private void _Init(GameModeManager manager, IGameMode descriptor)
     {
 
     }
@@ -81,7 +81,7 @@ public class GameModeRuleEnergonPool : GameModeRule
     /// Both totals start from the descriptor, so the pool begins full until the server's RPCs
     /// replace these values.
     /// </summary>
-    public override void Init(GameModeManager manager, GameModeDescriptor descriptor)
+    public override void Init(GameModeManager manager, IGameMode descriptor)
     {
         m_totalPool = descriptor.totalEnergonPool;
 

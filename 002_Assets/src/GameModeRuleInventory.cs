@@ -27,7 +27,7 @@ public class GameModeRuleInventory : GameModeRule
     private GameModeDefenceStatus m_defenceStatus = new GameModeDefenceStatus();
 
     // ------------------------------------------------------------------------
-    private void _Init(GameModeManager gameMode,GameModeSettingsJson json)
+    private void _Init(GameModeManager gameMode,IGameMode json)
     {        
     }
 
@@ -145,7 +145,7 @@ public class GameModeRuleInventory : GameModeRule
     }
 
     // ------------------------------------------------------------------------
-    public override void Init(GameModeManager gameMode, GameModeSettingsJson json)
+    public override void Init(GameModeManager gameMode, IGameMode json)
     {
         // Both factions start from the same turret and mining tower counts in the settings.
         m_autobotInventory.m_invTurretCount = json.invTurretCount;

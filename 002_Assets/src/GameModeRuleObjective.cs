@@ -35,7 +35,7 @@ public class GameModeRuleObjective : GameModeRule
 		}
 	}
 
-	public override void Init(GameModeManager gameModeManager, Cln gameMode)
+	public override void Init(GameModeManager gameModeManager, IGameMode gameMode)
 	{
 		m_gameModeManager = gameModeManager;
 

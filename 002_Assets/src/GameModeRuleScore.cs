@@ -13,7 +13,7 @@ public class GameModeRuleScore : GameModeRule
     public int m_autobotScore = 0;
     public int m_decepticonScore = 0;
 
-    Cln m_gameMode;
+    IGameMode m_gameMode;
 
 	public static GameModeRuleScore GetScoreComponent()
 	{
@@ -60,7 +60,7 @@ public class GameModeRuleScore : GameModeRule
         }
 	}
 
-	public override void Init(GameModeManager gameModeManager, Cln gameMode)
+	public override void Init(GameModeManager gameModeManager, IGameMode gameMode)
 	{
 		m_gameMode = gameMode;
         // Without a score target the static instance is not registered, so the static lookups

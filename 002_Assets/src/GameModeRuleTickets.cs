@@ -15,7 +15,7 @@ public class GameModeRuleTickets : GameModeRule
     public int m_decepticonKills = -1;
     
     GameModeManager m_gameModeManager;
-	Cln m_gameMode;
+	IGameMode m_gameMode;
 
 	public void Update ()
 	{
@@ -25,7 +25,7 @@ public class GameModeRuleTickets : GameModeRule
 		}
 	}
 
-	public override void Init(GameModeManager gameModeManager, Cln gameMode)
+	public override void Init(GameModeManager gameModeManager, IGameMode gameMode)
 	{
 		m_gameModeManager = gameModeManager;
 		m_gameMode = gameMode;

@@ -17,9 +17,9 @@ public class GameModeRuleTimer : GameModeRule
 	public double m_timeLimit;
 
 	GameModeManager m_gameModeManager;
-	Cln m_gameMode;
+	IGameMode m_gameMode;
 
-	public override void Init(GameModeManager gameModeManager, Cln gameMode)
+	public override void Init(GameModeManager gameModeManager, IGameMode gameMode)
 	{
 		m_gameModeManager = gameModeManager;
 		m_gameMode = gameMode;

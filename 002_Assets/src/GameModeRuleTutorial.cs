@@ -10,7 +10,7 @@ public class GameModeRuleTutorial : GameModeRule
 {
 	private List<TutorialSequence> tutorialSequences = new List<TutorialSequence>();
 
-	public override void Init(GameModeManager gameModeManager, Cln gameMode)
+	public override void Init(GameModeManager gameModeManager, IGameMode gameMode)
 	{
 
 	}

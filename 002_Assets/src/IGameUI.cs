@@ -986,7 +986,7 @@ public static class IGameUI {
             return Cxn.None;
         }
 
-        GameMode gameMode = gameModeManager.GameMode;
+        IGameMode gameMode = gameModeManager.GameMode;
         if (gameMode == null)
         {
             Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + Cxn.None);
@@ -1362,7 +1362,7 @@ public static class IGameUI {
 
     public static TextID GetGameModeEnterMessageForFaction(Faction faction)
     {
-        GameMode gameMode = GameModeManager.Get().GameMode;
+        IGameMode gameMode = GameModeManager.Get().GameMode;
         if (gameMode != null)
         {
             switch (faction)

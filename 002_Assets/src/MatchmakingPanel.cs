@@ -47,7 +47,7 @@ public class MatchmakingPanel
 	}
 	private MatchmakingPanel.MsgState msgState;
 	private MatchmakingType mmType;
-	private Cln targetGameMode;
+	private IGameMode targetGameMode;
 	/// <summary>
 	/// Filled by property handlers and by Show/Hide/TransferAcceptanceProcessStarted, drained and
 	/// cleared at the end of every UpdatePanel.
@@ -163,7 +163,7 @@ public class MatchmakingPanel
 				break;
 			case MatchmakingPanel.Event.ChangeGameMode:
 			{
-				Cln gameModeByHash = RegistrySingleton<GameModeProvider>.instance.GetGameModeByHash(matchmakingInfo.targetGameMode);
+				IGameMode gameModeByHash = RegistrySingleton<GameModeProvider>.instance.GetGameModeByHash(matchmakingInfo.targetGameMode);
 				if (gameModeByHash != null)
 				{
 					gamemodetext = TextManager.Text(gameModeByHash.map.mapNameTextId);

@@ -737,7 +737,7 @@ public class PlayerControlClient : PlayerControl
 	{
 		if (m_PlayerInterface == null) return false;
 		if (m_PlayerInterface.IsSinglePlayer()) return false;
-		GameMode gameMode = GameModeManager.Get().GameMode;
+		IGameMode gameMode = GameModeManager.Get().GameMode;
 		if (gameMode != null)
 		{
 			return gameMode.IsInnerBase;

@@ -51,7 +51,7 @@ public class RaidDispatcher : uLink.MonoBehaviour
         return m_isRaidActive;
     }
 
-    public void Init(GameModeManager gameModeManager, Global globals)
+    public void Init(GameModeManager gameModeManager, IGameMode globals)
     {
         messagesToAutobots = globals.raidDispatcherMessagesToAutobots;
         messagesToDecepticons = globals.raidDispatcherMessagesToDecepticons;

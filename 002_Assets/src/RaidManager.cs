@@ -12,10 +12,10 @@ public class RaidManager : MonoBehaviour
     public static event Action<bool> AttackersInBase;
 
     private GameModeManager manager;
-    private Cln gameMode;
+    private IGameMode gameMode;
     private bool raidActive;
 
-    public void Init(GameModeManager manager, Cln gameMode)
+    public void Init(GameModeManager manager, IGameMode gameMode)
     {
         this.manager = manager;
         this.gameMode = gameMode;

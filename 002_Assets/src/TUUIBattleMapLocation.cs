@@ -16,10 +16,10 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     public TextID mapName;
     public TUUITooltipSource tooltipComponent;
     public string mapImage;
-    private List<GameMode> gameModes;
+    private List<IGameMode> gameModes;
     private bool showTooltip = false;
 
-    public List<GameMode> GameModes
+    public List<IGameMode> GameModes
     {
         get { return gameModes; }
     }
@@ -251,7 +251,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     /// <summary>
     /// Returns the player counts for this gamemode
     /// </summary>
-    private string GetPlayersString(GameMode mode)
+    private string GetPlayersString(IGameMode mode)
     {
         string players = string.Empty;
 
@@ -274,7 +274,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     /// <summary>
     /// Returns the average queue time for the gamemode
     /// </summary>
-    private string GetQueueTime(UserMatchmakingComponentClient matchmaking, Faction faction, GameMode mode)
+    private string GetQueueTime(UserMatchmakingComponentClient matchmaking, Faction faction, IGameMode mode)
     {
         string averageQueue = string.Empty;
 
@@ -298,7 +298,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     /// </summary>
     private class BattleMapRulesetData
     {
-        public GameMode gameMode;
+        public IGameMode gameMode;
         public bool locked;
         public bool useTier;
     }

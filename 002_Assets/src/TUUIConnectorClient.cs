@@ -218,7 +218,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	/// </summary>
 	private void DeployBot(Cqgb request)
 	{
-		Cln gameMode = GameModeManager.Get().GameMode;
+		IGameMode gameMode = GameModeManager.Get().GameMode;
 		if (gameMode != null && gameMode.GameModeId == WelreLia.GameModeId.Hangar)
 		{
 			Logging.Logger.Error(UILog.COMPONENTS, new object[1]

@@ -556,7 +556,7 @@ public partial class TUUIRoot : UIRoot
 
         Messenger.instance.DispatchEvent(e, true);
 
-        GameMode lastGameMode = GameModeManager.Get().GameMode;
+        IGameMode lastGameMode = GameModeManager.Get().GameMode;
         if (lastGameMode != null && lastGameMode.GameModeId == WelreLia.GameModeId.Hangar)
         {
             Logger.Error(UILog.COMPONENTS,

@@ -3,7 +3,6 @@ using System;
 using Assets.Scripts.Game.Events.Systems;
 using MatchmakingFSM = TextLookup;
 using TextKey = LocalizedString;
-using GameModeClient = Cln;
 using UnityEngine;
 
 public class TUUISocialRightQueueItem : MonoBehaviour
@@ -806,7 +805,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         {
             this.m_ConnectorClient.AbortMatchmakingRequest();
 
-            GameModeClient gameMode = GameModeManager.Get().GameMode;
+            IGameMode gameMode = GameModeManager.Get().GameMode;
             // Aborting from the entry-point game mode also hides the panel's button and marks the
             // window inactive, so the next queue event reopens it.
             if (gameMode.GameModeId == RegistrySingleton<GameModeProvider>.instance.GetEntryPointGameMode().GameModeId)

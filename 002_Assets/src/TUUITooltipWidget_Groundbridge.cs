@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using TUUIEvent_DisplayPrepMessageTrigger = Assets.Scripts.Game.Events.Systems.Cuhb;
-using PersistentMatchmakingData = Cln;
 
 /// <summary>
 /// Tooltip for a battle map location that offers three matchmaking tiers. It writes its state to
@@ -234,7 +233,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             var battleMapLocation = m_Initiator.GetComponent<TUUIBattleMapLocation>();
             if (battleMapLocation != null)
             {
-                PersistentMatchmakingData gameMode = null;
+                IGameMode gameMode = null;
 
                 gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.One);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))

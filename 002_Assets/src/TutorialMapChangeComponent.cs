@@ -26,14 +26,14 @@ public class TutorialMapChangeComponent : TutorialActionComponent
 	/// </summary>
 	IEnumerator Coroutine_WaitForLoadingScreenToClose()
 	{
-		GameMode currentGameMode = GameModeManager.Get().GameMode;
+		IGameMode currentGameMode = GameModeManager.Get().GameMode;
 
 		while (TUUIRoot.instance.IsSceneOpened(currentGameMode.CustomLoadingScreen, true))
 		{
 			yield return null;
 		}
 
-		GameMode targetGameMode = GameModeProvider.instance.GetGameMode(destination);
+		IGameMode targetGameMode = GameModeProvider.instance.GetGameMode(destination);
 		m_loadingScreen = targetGameMode.CustomLoadingScreen;
 
 		// Open up the loading scene

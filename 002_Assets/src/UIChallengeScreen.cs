@@ -15,7 +15,7 @@ public class UIChallengeScreen : MonoBehaviour
 
     Dictionary<string, GameModeRuleset> distinctRulesets = new Dictionary<string, GameModeRuleset>();
     Dictionary<string, Map> distinctMaps = new Dictionary<string, Map>();
-    private List<GameMode> challengeGameModeList;
+    private List<IGameMode> challengeGameModeList;
 
     public UIPopupList rulesetPopupList;
     public UIPopupList mapPopupList;
@@ -216,7 +216,7 @@ public class UIChallengeScreen : MonoBehaviour
     /// Returns null when no game mode matches; for two random picks the choice is uniform over all
     /// challenge modes, so a map with more modes is picked more often.
     /// </summary>
-    private GameMode FindSelectedGameMode(string selectedRuleset, string selectedMap )
+    private IGameMode FindSelectedGameMode(string selectedRuleset, string selectedMap )
     {
         showGameModeInfoText = false;
 
@@ -232,7 +232,7 @@ public class UIChallengeScreen : MonoBehaviour
             return challengeGameModeList[UnityEngine.Random.Range(0,challengeGameModeList.Count)];
         }
 
-        List<GameMode> result;
+        List<IGameMode> result;
 
         if (selectedRuleset == RulesetRandomString)
         {

@@ -294,7 +294,7 @@ public class UIDeathScreen : TUUIBaseScene
         localUserBotDeployMessage.RespawnNow = true;
         Creb.instance.DispatchEvent(localUserBotDeployMessage, true);
 
-        GameMode currentGameMode = GameModeManager.Get().GameMode;
+        IGameMode currentGameMode = GameModeManager.Get().GameMode;
         // Only logs; the deploy event has already been dispatched above.
         if (currentGameMode != null && currentGameMode.GameModeId == WelreLia.GameModeId.Hangar)
         {

@@ -502,7 +502,7 @@ public class UIFriendsList : MonoBehaviour {
                             // friends whose names differ only in case would share the same key.
                             DataBindingManager.instance.SetValue<bool>("UIFriendsList." + friend.displayName + ".RemoveFriendButtonActive", true);
 
-                            GameMode gameMode;
+                            IGameMode gameMode;
                             // If the game mode has custom presence text for the friend's faction,
                             // that text is fixed (STATIC). Otherwise the row is left for the
                             // per-second refresh, which shows the ruleset name when the mode is
@@ -668,7 +668,7 @@ public class UIFriendsList : MonoBehaviour {
                     UIFriendsListRow row = section.grid.transform.GetChild(n).GetComponent<UIFriendsListRow>();
                     if (row.userPresenceUpdate != UIFriendsListRow.UserPresenceUpdate.STATIC)
                     {
-                        GameMode gameMode;
+                        IGameMode gameMode;
                         if (friend.location != null && RegistrySingleton<GameModeProvider>.instance.TryGetGameMode(friend.location.gameModeId, out gameMode))
                         {
                             if (TextManager.Text(gameMode.gameModeTemplateRuleset.RulesetNameTextId) != string.Empty)

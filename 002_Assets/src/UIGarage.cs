@@ -997,7 +997,7 @@ public class UIGarage : MonoBehaviour
                 tUIEventDeployBot.VehicleMode = vehicleMode;
                 Creb.instance.DispatchEvent(tUIEventDeployBot);
 
-                Cln gameMode = GameModeManager.Get().GameMode;
+                IGameMode gameMode = GameModeManager.Get().GameMode;
                 if (gameMode != null && gameMode.GameModeId == WelreLia.GameModeId.Hangar)
                 {
                     Logging.Logger.Error<UILog>(UILog.COMPONENTS, "UIGarage.DeployTheBot calling DispatchEvent with TUUIEvent_DeployBot when GameModeId is Hangar, this is very bad and should not happen.  Use call stack to fix this.");

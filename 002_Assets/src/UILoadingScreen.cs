@@ -191,7 +191,7 @@ public class UILoadingScreen : MonoBehaviour
 		TUUIDataStore.instance.SetValue<string>("LoadingScreen.BotName", _botName);
 	}
 
-	private void LoadLevelDestinationChanged(GameModeLoadInfo gameMode)
+	private void LoadLevelDestinationChanged(IGameMode gameMode)
 	{
 		if (gameMode != null)
 		{

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
-using GameModeAssetInfo = Cln;
 using TUUIEvent_ScoreBoardPlayerAddFriend = AddFriendEvent;
 using TextIDUtils = TextLookup;
 
@@ -484,7 +483,7 @@ public class UIMapSelection : TUUIBaseScene
         {
             QueryParams queryParams = new QueryParams();
             queryParams.Add(QueryParams.ActiveGameMode());
-            List<GameModeAssetInfo> gameModes = RegistrySingleton<GameModeProvider>.instance.GetGameModes(queryParams);
+            List<IGameMode> gameModes = RegistrySingleton<GameModeProvider>.instance.GetGameModes(queryParams);
 
             if (gameModes != null)
             {
@@ -492,17 +491,17 @@ public class UIMapSelection : TUUIBaseScene
                 {
                     if (gameModes[i].gameModeTemplateRuleset != null)
                     {
-                        List<GameModeAssetInfo> list = null;
+                        List<IGameMode> list = null;
                         // Maps are grouped per ruleset id. OrderedDictionary keeps the order of
                         // first insertion, which fixes the tab order. Maps with no ruleset are
                         // left out and logged.
                         if (!m_gameModes.Contains(gameModes[i].gameModeTemplateRuleset.rulesetId))
                         {
-                            list = new List<GameModeAssetInfo>();
+                            list = new List<IGameMode>();
                         }
                         else
                         {
-                            list = m_gameModes[gameModes[i].gameModeTemplateRuleset.rulesetId] as List<GameModeAssetInfo>;
+                            list = m_gameModes[gameModes[i].gameModeTemplateRuleset.rulesetId] as List<IGameMode>;
                         }
 
                         list.Add(gameModes[i]);
@@ -582,7 +581,7 @@ public class UIMapSelection : TUUIBaseScene
 
 				TUUIRoot.instance.DispatchEvent (deployBotEvent, true);
 
-				GameModeAssetInfo gameMode = GameModeManager.Get().GameMode;
+				IGameMode gameMode = GameModeManager.Get().GameMode;
 				if (gameMode != null && gameMode.GameModeId == GameModeId.Hangar)
 				{
 					Logging.Logger.Error(UILog.COMPONENTS, "UIMapSelection.OnMapClicked calling DispatchEvent with TUUIEvent_DeployBot when GameModeId is Hangar, this is very bad and should not happen.  Use call stack to fix this.");
@@ -619,7 +618,7 @@ public class UIMapSelection : TUUIBaseScene
             int mapIndex = 0;
             // The "all" tab lists every group back to back with one running index, so map numbers
             // continue across rulesets.
-            foreach (List<GameModeAssetInfo> list in m_gameModes.Values)
+            foreach (List<IGameMode> list in m_gameModes.Values)
             {
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -634,7 +633,7 @@ public class UIMapSelection : TUUIBaseScene
         {
             // The integer indexer on OrderedDictionary selects by position, not by key, which is
             // why the tab offset is subtracted.
-            var l = m_gameModes[m_nSelectedTab - 1] as List<GameModeAssetInfo>;
+            var l = m_gameModes[m_nSelectedTab - 1] as List<IGameMode>;
             if (l != null)
             {
                 for (int i = 0; i < l.Count; i++)

@@ -523,7 +523,7 @@ public class UIProfile : TUUIBaseScene
 			// Checked again because the loop can end on a rejected map when no valid one exists.
 			if (val != null && IsValidMap(val.m_Uid))
 			{
-				List<Cln> gameModesWithMap = RegistrySingleton<GameModeProvider>.instance.GetGameModesWithMap(val.m_Uid);
+				List<IGameMode> gameModesWithMap = RegistrySingleton<GameModeProvider>.instance.GetGameModesWithMap(val.m_Uid);
 				num = Cmq.Results(component.Character.commanderStats, val.m_Uid).m_WinCount;
 				num2 = Cmq.Results(component.Character.commanderStats, val.m_Uid).m_LossCount;
 				num3 = num + num2;

@@ -190,7 +190,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		}
 		return true;
 	}
-	public bool VerifyPermissionsWithErrorMessage(Cln gameMode, bool showWarning)
+	public bool VerifyPermissionsWithErrorMessage(IGameMode gameMode, bool showWarning)
 	{
 		// Only competitive game modes are checked; a null or non-competitive mode always passes.
 		return gameMode == null || !gameMode.gameModeTemplateRuleset.matchmakingType.IsCompetitive() || this.VerifyPermissionsWithErrorMessage(showWarning);

@@ -40,7 +40,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         if (matchmake)
         {
             // Test permissions with first game-mode in group.
-            GameMode gameMode = RegistrySingleton<GameModeProvider>.instance.GetGameMode(gameModeNames[0]);
+            IGameMode gameMode = RegistrySingleton<GameModeProvider>.instance.GetGameMode(gameModeNames[0]);
             // Only the first mode is checked. On failure no request is sent and deploying does not
             // start.
             if (!this.matchmakingComponent.VerifyPermissionsWithErrorMessage(gameMode, true))
@@ -53,7 +53,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         this.networkView.RPC(isDirectQueue ? "ChangeMapRequestDirect" : "ChangeMapRequest", uLink.RPCMode.Server, botName, privateServer, gameModeNames, matchmake);
         if (matchmake)
         {
-            GameMode gm = RegistrySingleton<GameModeProvider>.instance.GetGameMode(gameModeNames[0]);
+            IGameMode gm = RegistrySingleton<GameModeProvider>.instance.GetGameMode(gameModeNames[0]);
             // Competitive queues stay on the current screen, and an unknown mode does too. Only
             // non-competitive queues and direct map changes start deploying here.
             if (gm != null && !gm.gameModeTemplateRuleset.matchmakingType.IsCompetitive())

@@ -10,7 +10,7 @@ public static class Cmn
     /// Returns the first active modification of type T in list order, or null when the mode or its
     /// active list is null or nothing matches.
     /// </summary>
-    public static T GetActiveModification<T>(this GameMode a_gameMode) where T : GameModeModification
+    public static T GetActiveModification<T>(this IGameMode a_gameMode) where T : GameModeModification
     {
         if (a_gameMode == null || a_gameMode.ActiveModifications == null)
             return null;
@@ -21,7 +21,7 @@ public static class Cmn
     /// <summary>
     /// Null mode or null active list counts as having no modification of type T.
     /// </summary>
-    public static bool HasActiveModification<T>(this GameMode a_gameMode) where T : GameModeModification
+    public static bool HasActiveModification<T>(this IGameMode a_gameMode) where T : GameModeModification
     {
         if (a_gameMode == null || a_gameMode.ActiveModifications == null)
             return false;
@@ -33,7 +33,7 @@ public static class Cmn
     /// A non-null active list marks a generated variant even if it is empty; unmodified assets keep
     /// it null. Throws on a null mode.
     /// </summary>
-    public static bool IsModifiedWithGameModeModification(this GameMode a_gameMode)
+    public static bool IsModifiedWithGameModeModification(this IGameMode a_gameMode)
     {
         return (a_gameMode.ActiveModifications != null);
     }
@@ -94,7 +94,7 @@ public static class Cmn
     /// <summary>
     /// Returns null, not an empty list, when no modifications are available; callers test for null.
     /// </summary>
-    private static List<List<GameModeModification>> GetModificationCombinations(this GameMode a_gameMode)
+    private static List<List<GameModeModification>> GetModificationCombinations(this IGameMode a_gameMode)
     {
         if (a_gameMode.AvailableModifications == null || a_gameMode.AvailableModifications.Count == 0)
             return null;
@@ -120,7 +120,7 @@ public static class Cmn
     /// Removes null entries in place and logs how many were dropped, so later Apply calls never hit
     /// a null.
     /// </summary>
-    private static void CheckForNullModifications(GameMode a_gameMode)
+    private static void CheckForNullModifications(IGameMode a_gameMode)
     {
         if (a_gameMode.AvailableModifications == null)
             return;

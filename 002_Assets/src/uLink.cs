@@ -2,16 +2,9 @@ global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
-global using Global = Cln;
 global using GameModeState = Cmo;
 global using GameModeManagerState = Cmo;
-global using GameModeSettingsJson = Cln;
-global using GameModeDescriptor = Cln;
-global using GameModeContext = Cln;
 global using PlayStyle = Cwn;
-global using IGameMode = Cln;
-global using GameMode = Cln;
-global using GameModeLoadInfo = Cln;
 global using ScorebarPrefabType = Cxn;
 global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
@@ -599,7 +592,7 @@ public enum AbilityCategory
 	Utility,
 }
 
-public interface Cln
+public interface IGameMode
 {
 	WelreLia.GameModeId GameModeId { get; }
 	int Id { get; }
