@@ -14,7 +14,7 @@ public class PropertySystemTests
         sent.m_Options.musicVolumeMute = true;
         sent.m_Options.m_CameraSensitivity = 200;
         sent.m_Options.m_UnhideChatWindowState = 7;
-        sent.founderLevel = Clt.GOLD;
+        sent.founderLevel = FounderLevel.GOLD;
         var stream = new uLink.BitStream(false);
         PropertySerializer.Serialize(sent, stream, null, null, true);
 
@@ -24,7 +24,7 @@ public class PropertySystemTests
         Assert.True(received.m_Options.musicVolumeMute);
         Assert.Equal(200, received.m_Options.m_CameraSensitivity);
         Assert.Equal(7, received.m_Options.m_UnhideChatWindowState);
-        Assert.Equal(Clt.GOLD, received.founderLevel);
+        Assert.Equal(FounderLevel.GOLD, received.founderLevel);
         Assert.Equal(0, received.saveSequenceNumber);
     }
 

@@ -20,7 +20,7 @@ public class AccountData : PropertyHolder
     /// <summary>
     /// This is synced to all clients but never saved.
     /// </summary>
-    [SyncProperty(Cnt.syncAll)] public Clt founderLevel;
+    [SyncProperty(Cnt.syncAll)] public FounderLevel founderLevel;
 
     [SyncProperty(Cnt.save)]
     public MTXWalletUpdate[] MTXWalletUpdates;

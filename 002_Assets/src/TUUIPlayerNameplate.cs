@@ -41,7 +41,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 	private string displayName;
 	
 	private NetPlayerProxy netPlayerProxy;
-	private Clt lastFounderLvl;
+	private FounderLevel lastFounderLvl;
 	
 	/// <summary>
 	/// Runs every frame from Update, so each label write is guarded by an equality check to avoid
@@ -201,7 +201,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 			var founder = networkUserStateComponent.Account.founderLevel;
 			// Only the NONE case is handled here; other tiers are left for CheckFounder to set up
 			// on a later frame.
-			if (founder == Clt.NONE) {
+			if (founder == FounderLevel.NONE) {
 				founderIcon.gameObject.SetActive(false);
 				modIcon.gameObject.SetActive(networkUserStateComponent.Character.isAdmin);
 			}
@@ -224,7 +224,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 		// player spawns.
 		if (netPlayerProxy && !netPlayerProxy.HasPlayerSpawnedIntoMap()) {
 			founderIcon.gameObject.SetActive(false);
-			lastFounderLvl = Clt.NONE;
+			lastFounderLvl = FounderLevel.NONE;
 			return;
 		}
 		
@@ -233,7 +233,7 @@ public class TUUIPlayerNameplate : MonoBehaviour
 			if (founder == lastFounderLvl) {
 				return;
 			}
-			if (founder == Clt.NONE) {
+			if (founder == FounderLevel.NONE) {
 				founderIcon.gameObject.SetActive(false);
 				modIcon.gameObject.SetActive(networkUserStateComponent.Character.isAdmin);
 			} else {
@@ -246,10 +246,10 @@ public class TUUIPlayerNameplate : MonoBehaviour
 					sprite = "Founders_D_";
 				}
 				switch (founder) {
-					case Clt.BRONZE:   sprite += "Bronze"; break;
-					case Clt.SILVER:   sprite += "Silver"; break;
-					case Clt.GOLD:     sprite += "Gold"; break;
-					case Clt.PLATINUM: sprite += "Plat"; break;
+					case FounderLevel.BRONZE:   sprite += "Bronze"; break;
+					case FounderLevel.SILVER:   sprite += "Silver"; break;
+					case FounderLevel.GOLD:     sprite += "Gold"; break;
+					case FounderLevel.PLATINUM: sprite += "Plat"; break;
 				}
 				founderIcon.spriteName = sprite;
 				founderIcon.gameObject.SetActive(true);

@@ -154,8 +154,8 @@ public class TUUITargetDetails : MonoBehaviour
 		}
 		if (this.networkUserStateComponent)
 		{
-			Clt founderLevel = this.networkUserStateComponent.Account.founderLevel;
-			if (founderLevel == Clt.NONE)
+			FounderLevel founderLevel = this.networkUserStateComponent.Account.founderLevel;
+			if (founderLevel == FounderLevel.NONE)
 			{
 				this.founderIcon.gameObject.SetActive(false);
 				// Players without founder status show the moderator icon only if they are admins.
@@ -177,16 +177,16 @@ public class TUUITargetDetails : MonoBehaviour
 				}
 				switch (founderLevel)
 				{
-				case Clt.BRONZE:
+				case FounderLevel.BRONZE:
 					text += "Bronze";
 					break;
-				case Clt.SILVER:
+				case FounderLevel.SILVER:
 					text += "Silver";
 					break;
-				case Clt.GOLD:
+				case FounderLevel.GOLD:
 					text += "Gold";
 					break;
-				case Clt.PLATINUM:
+				case FounderLevel.PLATINUM:
 					text += "Plat";
 					break;
 				}

@@ -713,7 +713,7 @@ public interface IGameMode
 	bool AutoCloseLoadingScreen { get; }
 }
 
-public enum Clt
+public enum FounderLevel
 {
 	NONE,
 	BRONZE,
