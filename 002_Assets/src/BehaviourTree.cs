@@ -197,13 +197,13 @@ public abstract class Cmv : Cov {
 	}
 }
 
-public sealed class CheckNode : Clv {
+public sealed class CheckNode : BooleanConditionCheckTask {
 	public Boolean Tick(Func<Boolean> body) {
 		return BaseTick(body);
 	}
 }
 
-public abstract class Clv : Cgw {
+public abstract class BooleanConditionCheckTask : Cgw {
 	protected Boolean BaseTick(Func<Boolean> body) {
 		var b = false;
 		// A condition that should not run keeps its previous result and returns false.
