@@ -722,7 +722,7 @@ public enum FounderLevel
 	PLATINUM,
 }
 
-public struct Cm
+public struct BonusRewards
 {
 	public int rewardFWP;
 	public int rewardRelics;
