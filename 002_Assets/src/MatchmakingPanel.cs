@@ -272,10 +272,10 @@ public class MatchmakingPanel
 	private void ProgressChangeHandler(object sender, StringBuilder path, object oldValue, object newValue)
 	{
 		this.matchChanges.Add(MatchmakingPanel.Event.ChangeProgress);
-		int progress = Crc.GetProgress((int)oldValue, Cmc.AUTOBOT_REQUIRED);
-		int progress2 = Crc.GetProgress((int)newValue, Cmc.AUTOBOT_REQUIRED);
-		int progress3 = Crc.GetProgress((int)oldValue, Cmc.DECEPTICON_REQUIRED);
-		int progress4 = Crc.GetProgress((int)newValue, Cmc.DECEPTICON_REQUIRED);
+		int progress = Crc.GetProgress((int)oldValue, MatchmakingProgressField.AUTOBOT_REQUIRED);
+		int progress2 = Crc.GetProgress((int)newValue, MatchmakingProgressField.AUTOBOT_REQUIRED);
+		int progress3 = Crc.GetProgress((int)oldValue, MatchmakingProgressField.DECEPTICON_REQUIRED);
+		int progress4 = Crc.GetProgress((int)newValue, MatchmakingProgressField.DECEPTICON_REQUIRED);
 		// A required count that drops from a positive value to a smaller positive one on either
 		// side is reported as reduced requirements.
 		if ((progress > 0 && progress2 > 0 && progress2 < progress) || (progress3 > 0 && progress4 > 0 && progress4 < progress3))
@@ -318,26 +318,26 @@ public class MatchmakingPanel
 		string result = string.Empty;
 		if (faction == Faction.AUTOBOT)
 		{
-			if (info.GetProgress(Cmc.AUTOBOT_REQUIRED) > 0)
+			if (info.GetProgress(MatchmakingProgressField.AUTOBOT_REQUIRED) > 0)
 			{
 				// Empty when the faction needs no players, e.g. "3/5" otherwise.
-				result = info.GetProgress(Cmc.AUTOBOT_CURRENT) + "/" + info.GetProgress(Cmc.AUTOBOT_REQUIRED);
+				result = info.GetProgress(MatchmakingProgressField.AUTOBOT_CURRENT) + "/" + info.GetProgress(MatchmakingProgressField.AUTOBOT_REQUIRED);
 			}
 		}
-		else if (faction == Faction.DECEPTICON && info.GetProgress(Cmc.DECEPTICON_REQUIRED) > 0)
+		else if (faction == Faction.DECEPTICON && info.GetProgress(MatchmakingProgressField.DECEPTICON_REQUIRED) > 0)
 		{
-			result = info.GetProgress(Cmc.DECEPTICON_CURRENT) + "/" + info.GetProgress(Cmc.DECEPTICON_REQUIRED);
+			result = info.GetProgress(MatchmakingProgressField.DECEPTICON_CURRENT) + "/" + info.GetProgress(MatchmakingProgressField.DECEPTICON_REQUIRED);
 		}
 		return result;
 	}
 	private string CalculateButtonLabelRatio(MatchmakingInfo info)
 	{
 		string result = string.Empty;
-		if (info.GetProgress(Cmc.AUTOBOT_REQUIRED) > 0 || info.GetProgress(Cmc.DECEPTICON_REQUIRED) > 0)
+		if (info.GetProgress(MatchmakingProgressField.AUTOBOT_REQUIRED) > 0 || info.GetProgress(MatchmakingProgressField.DECEPTICON_REQUIRED) > 0)
 		{
 			// Sums both factions, e.g. 3/5 and 2/5 give "5/10".
-			int num = info.GetProgress(Cmc.DECEPTICON_REQUIRED) + info.GetProgress(Cmc.AUTOBOT_REQUIRED);
-			result = info.GetProgress(Cmc.AUTOBOT_CURRENT) + info.GetProgress(Cmc.DECEPTICON_CURRENT) + "/" + num;
+			int num = info.GetProgress(MatchmakingProgressField.DECEPTICON_REQUIRED) + info.GetProgress(MatchmakingProgressField.AUTOBOT_REQUIRED);
+			result = info.GetProgress(MatchmakingProgressField.AUTOBOT_CURRENT) + info.GetProgress(MatchmakingProgressField.DECEPTICON_CURRENT) + "/" + num;
 		}
 		return result;
 	}

@@ -18,7 +18,6 @@ global using SendFriendInviteResponse = Cms;
 global using QuestDifficulty = Cpm;
 global using ProxyNetState = Co;
 global using MatchmakingTier = Cvn;
-global using MatchmakingProgressField = Cmc;
 global using MatchmakingMapTier = Cvn;
 global using InspectorEnumMode = Cnf;
 global using IEnergonStore = Cxm;
@@ -728,7 +727,7 @@ public struct BonusRewards
 	public int rewardRelics;
 }
 
-public enum Cmc
+public enum MatchmakingProgressField
 {
 	/// <summary>
 	/// These values are spaced 8 apart (24, 16, 8, 0), which fits byte-sized shift offsets into one
