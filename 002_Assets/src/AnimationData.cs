@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FlagsField = Cmf;
 using GameAccess = Cnf;
 
 [System.Serializable]
@@ -46,7 +45,7 @@ public class AnimationData : ScriptableObject
         BackwardRunSpeed = 1
     }
 
-    [FlagsField(GameAccess.HideAndKeepOff)]
+    [EnumDisplay(GameAccess.HideAndKeepOff)]
     public enum AnimFlags
     {
         /// <summary>

@@ -158,7 +158,7 @@ public class AnimationEventHandler : MonoBehaviour {
   ///// VFX   EVENTS /////
   ////////////////////////
 
-  [EnumFlags(EnumFlagsDisplay.ShowHexAndToggle)]
+  [EnumDisplay(EnumFlagsDisplay.ShowHexAndToggle)]
   public enum VfxEventFlags {
     /// <summary>
     /// These are bit flags that may be combined. UpdateVfx and OnDisable test AutoStop before

@@ -18,7 +18,7 @@ public class CustomCurve
 	{
 		private const int NUMBER_OF_TRIGGERS = 4;
 
-		[Cmf(Cnf.ShowHexAndToggle)]
+		[EnumDisplay(Cnf.ShowHexAndToggle)]
 		public enum TriggerDirection
 		{
 			ON_ENTER_LEFT	= 0x01, 

@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-[Cmf(Cnf.ShowHexAndToggle)]
+[EnumDisplay(Cnf.ShowHexAndToggle)]
 public enum ELogGenericSystem
 {
 	/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FlagsField = Cmf;
 using GameAccess = Cnf;
 
 public class EquipmentData : AbstractConfigData
@@ -14,7 +13,7 @@ public class EquipmentData : AbstractConfigData
         TransformationAction = 4,
     }
 
-    [FlagsField(GameAccess.HideAndKeepOff)]
+    [EnumDisplay(GameAccess.HideAndKeepOff)]
     public enum AnimationFlags
     {
         CanPlayUnarmed = ( 1 << 0 ),

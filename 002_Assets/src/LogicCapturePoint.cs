@@ -6,7 +6,7 @@ using EnumFlagsDisplay = Cnf;
 
 public class LogicCapturePoint : KOTHCapturePointComponent
 {
-	[EnumFlags(EnumFlagsDisplay.ShowHexAndToggle)]
+	[EnumDisplay(EnumFlagsDisplay.ShowHexAndToggle)]
 	public enum Flags
 	{
 		ShouldFlashHudOnStateChange = 1 << 0

@@ -25,7 +25,7 @@ public class LogicHUDElementTrigger : uLink.MonoBehaviour
         DecepticonShield
     }
 
-    [Cmf(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(Cnf.ShowHexAndToggle)]
     public enum Flags
     {
         /// <summary>

@@ -26,7 +26,7 @@ public class LogicMaths : MonoBehaviour
         Client
     }
 
-    [Cmf(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(Cnf.ShowHexAndToggle)]
     public enum Flags
     {
         EvaluateOnClock = 1,

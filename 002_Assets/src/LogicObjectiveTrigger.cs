@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Logging;
-using BitMask = Cmf;
 using GUIContent = LocalizedString;
 
 /* 
@@ -12,7 +11,7 @@ using GUIContent = LocalizedString;
  */
 public class LogicObjectiveTrigger : ContextTrigger
 {
-	[BitMask(BitMaskDisplay.ShowHexAndToggle)]
+	[EnumDisplay(BitMaskDisplay.ShowHexAndToggle)]
 	public enum Flags
 	{
 		ShouldFlashHudOnStateChange = 1 << 0,

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class LogicRandomSelector : MonoBehaviour
 {
-    [Cmf(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(Cnf.ShowHexAndToggle)]
     public enum Flags
     {
         /// <summary>

@@ -26,7 +26,7 @@ public class LogicTimer : MonoBehaviour
 
     public List<LogicGate.Output> outputs;
 
-    [Cmf(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(Cnf.ShowHexAndToggle)]
     public enum Flags
     {
         /// <summary>

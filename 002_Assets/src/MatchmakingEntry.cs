@@ -1,5 +1,4 @@
 using Logging;
-using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;
 
 /// <summary>

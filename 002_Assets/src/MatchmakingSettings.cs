@@ -6,7 +6,6 @@ global using MatchmakerRequest = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;
-using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;
 
 /// <summary>

@@ -1,4 +1,4 @@
-[Cmf(Cnf.ShowHexAndToggle)]
+[EnumDisplay(Cnf.ShowHexAndToggle)]
 public enum NPCBehaviourFlags
 {
 	/// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelreLia;
-using FlagsDisplay = Cmf;
 
 public class NPCSpawnSequence : MonoBehaviour, ITrackedEntity, IMapIconData
 {
@@ -59,7 +58,7 @@ public class NPCSpawnSequence : MonoBehaviour, ITrackedEntity, IMapIconData
 	/// <summary>
 	/// The values skip 0x100, so they are not a contiguous bit range.
 	/// </summary>
-	[FlagsDisplay(FlagsDisplayMode.ShowHexAndToggle)]
+	[EnumDisplay(FlagsDisplayMode.ShowHexAndToggle)]
 	public enum Flags
 	{		
 		RandomiseWaves			= 0x000001,

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Logging;
-using FlagsEditor = Cmf;
 
 
 /// <summary>
@@ -15,7 +14,7 @@ public class NPCSpawnerComponent : MonoBehaviour {
 
   
 
-    [FlagsEditor(FlagsEditorMode.ShowHexAndToggle)]
+    [EnumDisplay(FlagsEditorMode.ShowHexAndToggle)]
 	public enum Flags {
 		InfiniteWander = (1 << 0),
 		IgnoreTargets = (1 << 1)

@@ -3,7 +3,6 @@ using global::UnityEngine;
 using TextArguments = LocalizedString;
 using talneria;
 using ObjectiveTracker = Objectives;
-using EnumDisplay = Cmf;
 using EnumDisplayMode = Cnf;
 
 /// <summary>

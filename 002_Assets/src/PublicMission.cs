@@ -8,7 +8,7 @@ using Assets.Scripts.Game.Events.Systems;
 
 public class PublicMission : uLink.MonoBehaviour
 {
-    [Cmf(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(Cnf.ShowHexAndToggle)]
     public enum Flags
     {
         Single      = 1<<0,

@@ -10,7 +10,7 @@ public class RouteDecoratorNPC : RouteDecoratorBase
     [Serializable]
     public class Data
     {
-        [Cmf(Cnf.ShowHexAndToggle)]
+        [EnumDisplay(Cnf.ShowHexAndToggle)]
         public enum Flags
         {
             WaitForever = 1,

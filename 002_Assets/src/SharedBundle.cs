@@ -492,7 +492,7 @@ public class SharedBundle : ScriptableObject
 				otherBundle.LifetimeMonitor_OnObjectWillLoad(dep.file,done);
 			}
 	}
-	[Cmf(Cnf.ShowHexAndToggle)]
+	[EnumDisplay(Cnf.ShowHexAndToggle)]
 	private enum OnObjectLoadedFlags
 	{
 		None							= 0,

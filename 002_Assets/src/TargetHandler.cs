@@ -68,7 +68,7 @@ public class ConeTargetSphere {
 }
 
 public class TargetHandler : MonoBehaviour { 
-  [EnumFlagsField(EnumFlagsDisplay.HideAndKeepOff)]
+  [EnumDisplay(EnumFlagsDisplay.HideAndKeepOff)]
   public enum TargetFlags {
     Player = 0x01,
     CheckHealth = 0x02,

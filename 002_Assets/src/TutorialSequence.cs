@@ -8,7 +8,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Logging;
 using UnityEngine;
-using EnumMask = Cmf;
 
 public class TutorialSequence : uLink.MonoBehaviour
 {
@@ -29,7 +28,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 		Complete,
 	}
 
-	[EnumMask(EnumMaskStyle.ShowHexAndToggle)]
+	[EnumDisplay(EnumMaskStyle.ShowHexAndToggle)]
 	public enum PlayerControls
 	{
 		Camera = 1 << 0,

@@ -11,7 +11,7 @@ public class TutorialStateManageComponent : TutorialActionComponent
     /// <summary>
     /// Bit flags; bit n matches weapon index n in HasCorrectWeapon, for example index 2 tests 0x4.
     /// </summary>
-    [EnumFlags(EnumFlagsDisplay.ShowHexAndToggle)]
+    [EnumDisplay(EnumFlagsDisplay.ShowHexAndToggle)]
     public enum WeaponField
     {
         Weapon1            = 0x1,

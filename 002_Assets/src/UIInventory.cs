@@ -7,13 +7,12 @@ using UnityEngine;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Reflection;
-using EnumFlagsDisplay = Cmf;
 using POS = MarketplaceCatalog;
 using UIScreenOpener = IGameUI;
 
 public class UIInventory : TUUIBaseScene
 {
-	[Serializable][EnumFlagsDisplay(EnumFlagsDisplayMode.ShowHexAndToggle)]
+	[Serializable][EnumDisplay(EnumFlagsDisplayMode.ShowHexAndToggle)]
 	public enum ItemTypeFilterFlag
 	{
 		Augments = 0x2,
@@ -39,7 +38,7 @@ public class UIInventory : TUUIBaseScene
     /// </summary>
     private ItemTypeFilterFlag itemTypeFilter = ItemTypeFilterFlag.All;
 
-    [Serializable][EnumFlagsDisplay(EnumFlagsDisplayMode.ShowHexAndToggle)]
+    [Serializable][EnumDisplay(EnumFlagsDisplayMode.ShowHexAndToggle)]
     public enum CategoryFilterFlag
     {
         None         = 0,

@@ -8,7 +8,7 @@ using UIPromptBox = Cskb;
 
 public class UIPowerCorePopup : TUUIBaseScene
 {
-    [InspectorEnum(InspectorEnumMode.ShowHexAndToggle)]
+    [EnumDisplay(InspectorEnumMode.ShowHexAndToggle)]
     public enum PowerCoreFilter
     {
         Attack = 1,

@@ -10,7 +10,7 @@ public class UpgradeConstructedComponent : uLink.MonoBehaviour
     [System.Serializable]
     public class Level
     {
-        [Cmf(Cnf.ShowHexAndToggle)]
+        [EnumDisplay(Cnf.ShowHexAndToggle)]
         public enum Flags
         {
             /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class VisualEffectLinker : MonoBehaviour
 {
-    [Cmf(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(Cnf.ShowHexAndToggle)]
     public enum Flags
     {
         OnlyLinkWhenChildFactionsMatch = 1,

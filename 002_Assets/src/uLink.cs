@@ -203,7 +203,7 @@ public enum BotRigType
 	RigC,
 }
 
-[Cmf(Cnf.HideAndKeepOff)]
+[EnumDisplay(Cnf.HideAndKeepOff)]
 public enum ProgressStateFlags
 {
 	None = 0,
@@ -246,7 +246,7 @@ public enum ProgressStateFlags
 	ViewedLoadoutTooltips = (1 << 31),
 }
 
-[Cmf(Cnf.ShowHexAndToggle)]
+[EnumDisplay(Cnf.ShowHexAndToggle)]
 public enum Ces : byte
 {
 	None = 0,
@@ -992,7 +992,7 @@ public interface Cucb
 	bool GetEventListeners(int eventId, System.Collections.Generic.List<Fabric.EventListener> listeners);
 }
 
-[Cmf(Cnf.ShowHexAndToggle)]
+[EnumDisplay(Cnf.ShowHexAndToggle)]
 public enum Cuj
 {
 	STATUS = (1 << 0),
@@ -1261,7 +1261,7 @@ public enum Cybb
 	ToComponent,
 }
 
-[Cmf(Cnf.ShowHexAndToggle)]
+[EnumDisplay(Cnf.ShowHexAndToggle)]
 public enum Cyc
 {
 	ClientState_LOADING_GAME_MODE = (1 << 0),

@@ -1,7 +1,3 @@
-global using InspectorEnum = Cmf;
-global using EnumMaskFlag = Cmf;
-global using EnumFlagsField = Cmf;
-global using EnumFlags = Cmf;
 using System;
 
 /// <summary>
@@ -9,12 +5,12 @@ using System;
 /// HideAndKeepOff (future flags stay off) as the default.
 /// </summary>
 [AttributeUsage(AttributeTargets.Enum)]
-public sealed class Cmf: FlagsAttribute
+public sealed class EnumDisplay: FlagsAttribute
 {
     public readonly Cnf futureFlagPolicy;
 
-    public Cmf(Cnf policy = Cnf.HideAndKeepOff)
+    public EnumDisplay(Cnf policy = Cnf.HideAndKeepOff)
     {
         this.futureFlagPolicy = policy;
     } // constructor
-} // class Cmf
+} // class EnumDisplay
