@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using UnityEngine;
 
 /// <summary>
@@ -8,12 +9,12 @@ public class TUUIPrimaryNotification : TUUINotification
     public override void Start()
     {
         base.Start();
-        Events.instance.AddEventListener<NotifyPrimaryNotification>(this, InstantiatePrimaryNotification);
+        Events.instance.AddEventListener<UIPrimaryNotificationEvent>(this, InstantiatePrimaryNotification);
     }
     
     void OnDestroy()
     {
-        Events.instance.RemoveEventListener<NotifyPrimaryNotification>(InstantiatePrimaryNotification);
+        Events.instance.RemoveEventListener<UIPrimaryNotificationEvent>(InstantiatePrimaryNotification);
     }
 
     /// <summary>
@@ -48,7 +49,7 @@ public class TUUIPrimaryNotification : TUUINotification
         return tempString;
     }
     
-    void InstantiatePrimaryNotification(NotifyPrimaryNotification notify)
+    void InstantiatePrimaryNotification(UIPrimaryNotificationEvent notify)
     {
         if (notify.killer && notify.target)
         {

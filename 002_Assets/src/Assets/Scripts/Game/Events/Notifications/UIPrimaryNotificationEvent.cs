@@ -1,5 +1,3 @@
-global using UIPrimaryNotificationEvent = Assets.Scripts.Game.Events.Notifications.Cmfb;
-global using NotifyPrimaryNotification = Assets.Scripts.Game.Events.Notifications.Cmfb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Notifications
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification with text, duration, faction, priority, and killer and target objects.
 	/// </summary>
-	public class Cmfb : Cueb
+	public class UIPrimaryNotificationEvent : Cueb
 	{
 		public string text;
 
