@@ -68,7 +68,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		{
 			{
 				"UIGarage",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<Cmgb>(AcknowledgeRefund) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<AcknowledgeRefundEvent>(AcknowledgeRefund) }
 			},
 			{
 				"UIOptionsMenu",
@@ -300,7 +300,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "RespawnNowRPC", 0, uLink.RPCMode.Server, request.botUID);
 	}
 
-	private void AcknowledgeRefund(Cmgb request)
+	private void AcknowledgeRefund(AcknowledgeRefundEvent request)
 	{
 		Debug.Log("AcknowledgeRefund " + request.RefundAmount);
 		Cw.VRPC(base.networkView, "AcknowledgeRefundRPC", 0, uLink.RPCMode.Server, request.RefundAmount);

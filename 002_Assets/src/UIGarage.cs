@@ -194,7 +194,7 @@ public class UIGarage : MonoBehaviour
                 message,
                 TUUILayer.Popup3);
 
-            Cmgb evt = new Cmgb();
+            AcknowledgeRefundEvent evt = new AcknowledgeRefundEvent();
             evt.RefundAmount = repairPacksAmount;
             Creb.instance.DispatchEvent(evt);
         }
