@@ -383,7 +383,7 @@ namespace TFUMod
         {
             try
             {
-                Cmib p = new Cmib(); p.current = current;
+                UpdateMiningObjectiveMessage p = new UpdateMiningObjectiveMessage(); p.current = current;
                 Creb.instance.DispatchEvent(p, true);
             }
             catch (Exception e) { if (errors++ < 6) Log.Error("mining bar", e); }

@@ -1,6 +1,5 @@
 using ScorebarEnergonUntoggleEvent = StopMiningObjectiveMessage;
 using Assets.Scripts.Game.Events.Systems;
-using ScorebarObjectiveValueUpdatedEvent = Assets.Scripts.Game.Events.Systems.Cmib;
 using UnityEngine;
 using uLink;
 
@@ -51,7 +50,7 @@ public class ScorebarObjectiveComponent_Energon : uLink.MonoBehaviour
     [RPC]
     void EQMiningObjectiveUpdate(int val)
     {
-        var data = new ScorebarObjectiveValueUpdatedEvent();
+        var data = new UpdateMiningObjectiveMessage();
         data.current = val;
         ScorebarEventProxy.instance.DispatchEvent(data,true);
     }

@@ -1,10 +1,9 @@
-global using UpdateMiningObjectiveMessage = Assets.Scripts.Game.Events.Systems.Cmib;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// System event carrying a current value.
 	/// </summary>
-	public class Cmib : Cueb
+	public class UpdateMiningObjectiveMessage : Cueb
 	{
 		public float current;
 	}
