@@ -1113,7 +1113,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		combatTooltipsData.SetEquipmentTooltipState(evt.equipmentSlot);
 	}
 
-	void OnConsumableActivate(ConsumableActivateEvent evt)
+	void OnConsumableActivate(UIConsumableActivationEvent evt)
 	{
 		int state = combatTooltipsData.GetConsumableTooltipState(evt.consumableSlot);
 		if (state < 1)

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a consumable slot.
+	/// </summary>
+	public class UIConsumableActivationEvent : Cueb
+	{
+		public int consumableSlot;
+	}
+}
