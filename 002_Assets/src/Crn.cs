@@ -131,7 +131,7 @@ public class Crn
     {
         return ((IGameMode mode) =>
         {
-            return Cmn.HasActiveModification<TModification>(mode);
+            return GameModeModifications.HasActiveModification<TModification>(mode);
         });
     }
     /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 using Logger = Logging.Logger;
 using Localizer = TextLookup;
 using HudModuleInfo = BuffDataCollection;
-using GameModeModifications = Cmn;
 using MatchmakingTypeUtils = MatchmakingTypeExtensions;
 
 public class TUUITeamView : TUUIBaseScene

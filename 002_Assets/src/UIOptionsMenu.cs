@@ -44,7 +44,7 @@ public class UIOptionsMenu : TUUIBaseScene
 
         Cun gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 
-        if (Cmn.HasActiveModification<ChallengeModeModification>(GameModeManager.Get().GameMode))
+        if (GameModeModifications.HasActiveModification<ChallengeModeModification>(GameModeManager.Get().GameMode))
         {
             isChallengeMode = true;
         }

@@ -153,7 +153,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	private void OnGameModeInitialise()
 	{
 		gameModeManagerClient = GameModeManagerClient.Get();
-		if (Cmn.HasActiveModification<ChallengeModeModification>(GameModeManager.Get().GameMode))
+		if (GameModeModifications.HasActiveModification<ChallengeModeModification>(GameModeManager.Get().GameMode))
 		{
 			isChallengeMode = true;
 		}

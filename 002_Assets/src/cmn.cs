@@ -4,7 +4,7 @@ using System.Linq;
 /// <summary>
 /// Useful common methods that work on <see cref="GameModeImpl/> assets.
 /// </summary>
-public static class Cmn
+public static class GameModeModifications
 {
     /// <summary>
     /// Returns the first active modification of type T in list order, or null when the mode or its
