@@ -28,7 +28,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
         /// <summary>
         /// Notification on game mode manager state changes.
         /// </summary>
-        public static event Action<Cmo> OnGameModeManagerStateChanged;
+        public static event Action<GameModeManagerState> OnGameModeManagerStateChanged;
 
   	private static Action OnInitialised;
 	
@@ -127,7 +127,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		get { return m_surrenderedFaction; }
 	}
 
-	protected Cmo m_state;
+	protected GameModeManagerState m_state;
 	
 	protected Faction m_winningFaction = Faction.UNKNOWN;
 	protected Faction m_surrenderedFaction = Faction.UNKNOWN;
@@ -319,7 +319,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		if(m_gameMode != null)
 			Shutdown();
 		
-		ChangeState(Cmo.Initialising);
+		ChangeState(GameModeManagerState.Initialising);
 
 		Logging.Logger.Info<GameLog>(GameLog.MANAGERS, "GameModeManger: Setting up game mode "+gameMode+":"+gameMode ?? gameMode.name);
 		
@@ -412,7 +412,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		}
 		
 		// Raised last, which fires OnInitialised subscribers once everything above is in place.
-		ChangeState(Cmo.Initialised);
+		ChangeState(GameModeManagerState.Initialised);
 	}
 		
 	private void AddRule<T>() where T : GameModeRule
@@ -479,7 +479,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 	protected virtual void GameOver(Faction winner)
 	{
 		Logging.Logger.Info<GameLog>(GameLog.MANAGERS, "GameModeManger: Game Over!\n"+winner+" Wins!");
-		ChangeState(Cmo.GameOver);
+		ChangeState(GameModeManagerState.GameOver);
 		IsRunning = false;
 		IsGameOver = true;
 
@@ -538,11 +538,11 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		
 		// Subscribers see ShuttingDown while components still exist and Uninitialised after they
 		// are gone.
-		ChangeState(Cmo.ShuttingDown);
+		ChangeState(GameModeManagerState.ShuttingDown);
 
 		CleanUp();
 		
-		ChangeState(Cmo.Uninitialised);
+		ChangeState(GameModeManagerState.Uninitialised);
 	}
 	
 	/// <summary>
@@ -623,7 +623,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 	}
 
 	//-------------------------------------------------------------------------
-	protected void ChangeState(Cmo state)
+	protected void ChangeState(GameModeManagerState state)
 	{
 		Logging.Logger.Info<GameLog>(GameLog.MANAGERS, "GameModeManger ChangeState: "+m_state+" -> "+state);
 		// Repeating a state is only warned about; listeners are still notified again.
@@ -636,7 +636,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		{
 			OnGameModeManagerStateChanged(state);
 		}
-		if(state == Cmo.Initialised)
+		if(state == GameModeManagerState.Initialised)
 		{
 			if(OnInitialised != null)
 			{

@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using Jboy;
 using Logging;
-using ServerStates = Cmo;
 
 /// <summary>
 /// Client half of the match rules: sets up per-mode components when a mode loads and answers
@@ -268,14 +267,14 @@ public class GameModeManagerClient : GameModeManager
 
 
     [RPC]
-    void OnServerStateChanged(ServerStates a_newState)
+    void OnServerStateChanged(GameModeManagerState a_newState)
     {
 		// Switches on the current state, not the new one, so server changes are applied only while
 		// this client is Initialised or Running.
 		switch(m_state)
 		{
-			case ServerStates.Initialised:
-			case ServerStates.Running:
+			case GameModeManagerState.Initialised:
+			case GameModeManagerState.Running:
 				ChangeState(a_newState);
 				break;
 		}

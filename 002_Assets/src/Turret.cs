@@ -344,9 +344,9 @@ public class Turret : uLink.MonoBehaviour
         GameModeManager.OnGameModeManagerStateChanged += GameModeManagerStateChanged;
     }
 
-    void GameModeManagerStateChanged(GameModeState state)
+    void GameModeManagerStateChanged(GameModeManagerState state)
     {
-        if (state == GameModeState.GameOver)
+        if (state == GameModeManagerState.GameOver)
         {
             SetTurretActive(false);
         }

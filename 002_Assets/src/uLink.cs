@@ -2,8 +2,6 @@ global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
-global using GameModeState = Cmo;
-global using GameModeManagerState = Cmo;
 global using PlayStyle = Cwn;
 global using ScorebarPrefabType = Cxn;
 global using GameTier = Cvn;
@@ -753,7 +751,7 @@ public enum BokehDestination
 
 public delegate void Cmlb();
 
-public enum Cmo
+public enum GameModeManagerState
 {
 	Uninitialised,
 	Initialising,
