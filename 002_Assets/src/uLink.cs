@@ -761,7 +761,7 @@ public enum GameModeManagerState
 	ShuttingDown,
 }
 
-public static class Cmr
+public static class PackedBundlePaths
 {
 	/// <summary>
 	/// Trailing slashes let these pieces be joined by plain concatenation, for example
