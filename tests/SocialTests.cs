@@ -38,7 +38,7 @@ public class SocialTests
             EngineHost.RunUntil(() => false, 2.5);   // the answer stays in the input box for two seconds
             friends.OnSubmitInput("Wingman");
             Assert.Equal(new object[] { "Wingman" }, TestGame.SentSince(before, "SendFriendInvite")?.args);
-            TestGame.Game.SendRPC(TestGame.UserViewID, "SendFriendInviteResp", Cms.SUCCESS);
+            TestGame.Game.SendRPC(TestGame.UserViewID, "SendFriendInviteResp", SendFriendInviteResponse.SUCCESS);
             EngineHost.RunUntil(() => false, 0.3);
         }
         finally

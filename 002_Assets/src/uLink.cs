@@ -12,7 +12,6 @@ global using RemoveIgnoreResponse = Cps;
 global using RemoveFriendResponse = Cns;
 global using TrainingMissionTierEnum = Cvn;
 global using SendIgnoreResponse = Cos;
-global using SendFriendInviteResponse = Cms;
 global using QuestDifficulty = Cpm;
 global using ProxyNetState = Co;
 global using MatchmakingTier = Cvn;
@@ -786,7 +785,7 @@ public static class PackedBundlePaths
 	public const string Index_Unity3d = "_Index.unity3d";
 }
 
-public enum Cms
+public enum SendFriendInviteResponse
 {
 	SUCCESS,
 	SERVICE_UNAVAILABLE,
