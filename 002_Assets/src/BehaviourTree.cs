@@ -1,4 +1,3 @@
-global using Composite = Cmv;
 global using ContainerOrDecorator = Cov;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public Cxv Root {
 		get { return rootNode == null ? null : rootNode.Child; }
 	}
-	public TNode Container<TNode>(String comment = null) where TNode : Cmv, new() {
+	public TNode Container<TNode>(String comment = null) where TNode : Composite, new() {
 		return Node<TNode>("Container", comment);
 	}
 	public TNode LogicalDecorator<TNode>(String comment = null) where TNode : Cwv, new() {
@@ -130,7 +129,7 @@ public abstract class Cov : Cxv {
 	}
 }
 
-public abstract class Cmv : Cov {
+public abstract class Composite : Cov {
 	protected abstract void GetChildShoulds(Int32 childIndex, out Boolean childShouldRestart, out Boolean childShouldRun);
 	protected abstract void ReviewChildResult(Int32 childIndex, Status childResult);
 	private List<Cxv> children = new List<Cxv>();
