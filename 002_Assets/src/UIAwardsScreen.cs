@@ -48,7 +48,7 @@ public class UIAwardsScreen : TUUIBaseScene
 
     protected override void InternalStart()
     {
-        UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialId.Awards);
+        UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Awards);
     }
 
     private void OnInventoryChanged()

@@ -384,7 +384,7 @@ public class UILaboratory : TUUIBaseScene
 
 	protected override void InternalStart()
 	{
-		UITutorialInfoPopup.SetCurrentHangarTutorial(Cndb.Foundry);
+		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Foundry);
 		Creb.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>((UnityEngine.Object)this, OnQueueItemSliderChanged);
 		Creb.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>((UnityEngine.Object)this, OnQueueItemAccelerateClicked);
 		Creb.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>((UnityEngine.Object)this, OnQueueItemInstantClicked);

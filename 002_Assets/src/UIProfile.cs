@@ -48,7 +48,7 @@ public class UIProfile : TUUIBaseScene
 	{
 		// Items are still empty here, so selecting index 0 only marks the selection invalid. A
 		// real selection follows once a tab fills mItems.
-		UITutorialInfoPopup.SetCurrentHangarTutorial(Cndb.Awards);
+		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Awards);
 		InitStats();
 		SetAwardTabsNewStatus();
 		UpdateSelectedItemIndex(0);

@@ -171,7 +171,7 @@ public class UIShop : TUUIBaseScene
         // lightbox close.
         ClientApplication.instance.OnLightboxClose += OnLightboxClose;
 
-        UITutorialInfoPopup.SetCurrentHangarTutorial(Cndb.Store);
+        UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Store);
 
         SetInitialTab();
 

@@ -1,6 +1,5 @@
 global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
-global using HangarTutorialId = Cndb;
 global using GameModeHUD = Cxn;
 global using PlayStyle = Cwn;
 global using ScorebarPrefabType = Cxn;
@@ -18,7 +17,6 @@ global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
 global using InspectorEnumMode = Cnf;
 global using IEnergonStore = Cxm;
-global using HangarTutorialType = Cndb;
 global using GameplayFaction = Ctm;
 global using GameModeTier = Cvn;
 global using GameModeRuleset = Cun;
@@ -798,7 +796,7 @@ public enum SendFriendInviteResponse
 	ON_IGNORE_LIST,
 }
 
-public enum Cndb
+public enum HangarTutorialType
 {
 	Status,
 	Tuning,
