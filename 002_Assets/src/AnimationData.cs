@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameAccess = Cnf;
 
 [System.Serializable]
 public class AnimTransitionInfo
@@ -45,7 +44,7 @@ public class AnimationData : ScriptableObject
         BackwardRunSpeed = 1
     }
 
-    [EnumDisplay(GameAccess.HideAndKeepOff)]
+    [EnumDisplay(EnumDisplayMode.HideAndKeepOff)]
     public enum AnimFlags
     {
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Logging;
 using UnityEngine;
-using EnumFlagsDisplay = Cnf;
 
 public class AnimationEventHandler : MonoBehaviour {
   ////////////////////////
@@ -158,7 +157,7 @@ public class AnimationEventHandler : MonoBehaviour {
   ///// VFX   EVENTS /////
   ////////////////////////
 
-  [EnumDisplay(EnumFlagsDisplay.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   public enum VfxEventFlags {
     /// <summary>
     /// These are bit flags that may be combined. UpdateVfx and OnDisable test AutoStop before

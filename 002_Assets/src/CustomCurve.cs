@@ -18,7 +18,7 @@ public class CustomCurve
 	{
 		private const int NUMBER_OF_TRIGGERS = 4;
 
-		[EnumDisplay(Cnf.ShowHexAndToggle)]
+		[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 		public enum TriggerDirection
 		{
 			ON_ENTER_LEFT	= 0x01, 

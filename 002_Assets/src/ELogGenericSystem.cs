@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-[EnumDisplay(Cnf.ShowHexAndToggle)]
+[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 public enum ELogGenericSystem
 {
 	/// <summary>

@@ -7,9 +7,9 @@ using System;
 [AttributeUsage(AttributeTargets.Enum)]
 public sealed class EnumDisplay: FlagsAttribute
 {
-    public readonly Cnf futureFlagPolicy;
+    public readonly EnumDisplayMode futureFlagPolicy;
 
-    public EnumDisplay(Cnf policy = Cnf.HideAndKeepOff)
+    public EnumDisplay(EnumDisplayMode policy = EnumDisplayMode.HideAndKeepOff)
     {
         this.futureFlagPolicy = policy;
     } // constructor

@@ -5,7 +5,7 @@ using System;
 /// 0x21.
 /// </summary>
 [Serializable]
-[EnumDisplay(EnumMaskFlagMode.ShowHexAndToggle)]
+[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 public enum UILog
 {
 	UI_SCENES = 0x00000001,

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameAccess = Cnf;
 
 public class EquipmentData : AbstractConfigData
 {
@@ -13,7 +12,7 @@ public class EquipmentData : AbstractConfigData
         TransformationAction = 4,
     }
 
-    [EnumDisplay(GameAccess.HideAndKeepOff)]
+    [EnumDisplay(EnumDisplayMode.HideAndKeepOff)]
     public enum AnimationFlags
     {
         CanPlayUnarmed = ( 1 << 0 ),

@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using uLink;
 using WelreLia;
-using EnumFlagsDisplay = Cnf;
 
 public class LogicCapturePoint : KOTHCapturePointComponent
 {
-	[EnumDisplay(EnumFlagsDisplay.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum Flags
 	{
 		ShouldFlashHudOnStateChange = 1 << 0

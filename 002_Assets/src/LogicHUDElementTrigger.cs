@@ -25,7 +25,7 @@ public class LogicHUDElementTrigger : uLink.MonoBehaviour
         DecepticonShield
     }
 
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum Flags
     {
         /// <summary>

@@ -26,7 +26,7 @@ public class LogicMaths : MonoBehaviour
         Client
     }
 
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum Flags
     {
         EvaluateOnClock = 1,

@@ -11,7 +11,7 @@ using GUIContent = LocalizedString;
  */
 public class LogicObjectiveTrigger : ContextTrigger
 {
-	[EnumDisplay(BitMaskDisplay.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum Flags
 	{
 		ShouldFlashHudOnStateChange = 1 << 0,

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class LogicRandomSelector : MonoBehaviour
 {
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum Flags
     {
         /// <summary>

@@ -26,7 +26,7 @@ public class LogicTimer : MonoBehaviour
 
     public List<LogicGate.Output> outputs;
 
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum Flags
     {
         /// <summary>

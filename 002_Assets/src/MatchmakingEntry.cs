@@ -1,5 +1,4 @@
 using Logging;
-using EnumDisplayMode = Cnf;
 
 /// <summary>
 /// One queued request, keyed only by recepientCharId; state, skill score and wait time are packed

@@ -6,7 +6,6 @@ global using MatchmakerRequest = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;
-using EnumDisplayMode = Cnf;
 
 /// <summary>
 /// Tuning constants and lookup tables for matchmaking; the enums here are matched elsewhere by

@@ -1,4 +1,4 @@
-[EnumDisplay(Cnf.ShowHexAndToggle)]
+[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 public enum NPCBehaviourFlags
 {
 	/// <summary>

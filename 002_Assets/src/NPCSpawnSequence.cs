@@ -58,7 +58,7 @@ public class NPCSpawnSequence : MonoBehaviour, ITrackedEntity, IMapIconData
 	/// <summary>
 	/// The values skip 0x100, so they are not a contiguous bit range.
 	/// </summary>
-	[EnumDisplay(FlagsDisplayMode.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum Flags
 	{		
 		RandomiseWaves			= 0x000001,

@@ -14,7 +14,7 @@ public class NPCSpawnerComponent : MonoBehaviour {
 
   
 
-    [EnumDisplay(FlagsEditorMode.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum Flags {
 		InfiniteWander = (1 << 0),
 		IgnoreTargets = (1 << 1)

@@ -3,7 +3,6 @@ using global::UnityEngine;
 using TextArguments = LocalizedString;
 using talneria;
 using ObjectiveTracker = Objectives;
-using EnumDisplayMode = Cnf;
 
 /// <summary>
 /// Defence cannon that can be used only once its faction's power-level objective reaches

@@ -8,7 +8,7 @@ using Assets.Scripts.Game.Events.Systems;
 
 public class PublicMission : uLink.MonoBehaviour
 {
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum Flags
     {
         Single      = 1<<0,

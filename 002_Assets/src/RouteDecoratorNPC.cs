@@ -10,7 +10,7 @@ public class RouteDecoratorNPC : RouteDecoratorBase
     [Serializable]
     public class Data
     {
-        [EnumDisplay(Cnf.ShowHexAndToggle)]
+        [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
         public enum Flags
         {
             WaitForever = 1,

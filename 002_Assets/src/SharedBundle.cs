@@ -492,7 +492,7 @@ public class SharedBundle : ScriptableObject
 				otherBundle.LifetimeMonitor_OnObjectWillLoad(dep.file,done);
 			}
 	}
-	[EnumDisplay(Cnf.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	private enum OnObjectLoadedFlags
 	{
 		None							= 0,

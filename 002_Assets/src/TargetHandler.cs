@@ -5,7 +5,6 @@ using UnityEngine;
 using Cone = CollisionCone;
 using Sphere = CollisionSphere;
 using Debug = UnityEngine.Debug;
-using EnumFlagsDisplay = Cnf;
 
 [Serializable]
 public class TargetRangeInfo {
@@ -68,7 +67,7 @@ public class ConeTargetSphere {
 }
 
 public class TargetHandler : MonoBehaviour { 
-  [EnumDisplay(EnumFlagsDisplay.HideAndKeepOff)]
+  [EnumDisplay(EnumDisplayMode.HideAndKeepOff)]
   public enum TargetFlags {
     Player = 0x01,
     CheckHealth = 0x02,

@@ -28,7 +28,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 		Complete,
 	}
 
-	[EnumDisplay(EnumMaskStyle.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum PlayerControls
 	{
 		Camera = 1 << 0,

@@ -1,6 +1,5 @@
 using Logging;
 using UnityEngine;
-using EnumFlagsDisplay = Cnf;
 
 /// <summary>
 /// While managing, watches the player's form, weapon and area and shows a corrective popup for the
@@ -11,7 +10,7 @@ public class TutorialStateManageComponent : TutorialActionComponent
     /// <summary>
     /// Bit flags; bit n matches weapon index n in HasCorrectWeapon, for example index 2 tests 0x4.
     /// </summary>
-    [EnumDisplay(EnumFlagsDisplay.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum WeaponField
     {
         Weapon1            = 0x1,

@@ -4,7 +4,6 @@ using WelreLia;
 using System.Text.RegularExpressions;
 using System;
 using System.Linq;
-using EnumDisplayMode = Cnf;
 using UIStore = HangarLogicHandler;
 
 /// <summary>

@@ -12,7 +12,7 @@ using UIScreenOpener = IGameUI;
 
 public class UIInventory : TUUIBaseScene
 {
-	[Serializable][EnumDisplay(EnumFlagsDisplayMode.ShowHexAndToggle)]
+	[Serializable][EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum ItemTypeFilterFlag
 	{
 		Augments = 0x2,
@@ -38,7 +38,7 @@ public class UIInventory : TUUIBaseScene
     /// </summary>
     private ItemTypeFilterFlag itemTypeFilter = ItemTypeFilterFlag.All;
 
-    [Serializable][EnumDisplay(EnumFlagsDisplayMode.ShowHexAndToggle)]
+    [Serializable][EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum CategoryFilterFlag
     {
         None         = 0,

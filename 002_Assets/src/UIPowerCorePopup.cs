@@ -8,7 +8,7 @@ using UIPromptBox = Cskb;
 
 public class UIPowerCorePopup : TUUIBaseScene
 {
-    [EnumDisplay(InspectorEnumMode.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum PowerCoreFilter
     {
         Attack = 1,

@@ -10,7 +10,7 @@ using Logging;
 public class UIShop : TUUIBaseScene
 {
     [Serializable]
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum WarriorClassFilter
     {
         None = 0,
@@ -34,7 +34,7 @@ public class UIShop : TUUIBaseScene
     }
 
     [Serializable]
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum StatusFilterFlag
     {
         None = 0,
@@ -43,7 +43,7 @@ public class UIShop : TUUIBaseScene
     }
 
     [Serializable]
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum ConsumableFilterFlag
     {
         None = 0,
@@ -52,7 +52,7 @@ public class UIShop : TUUIBaseScene
     }
 
     [Serializable]
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum AugmentFilterFlag
     {
         None = 0,

@@ -10,7 +10,7 @@ public class UpgradeConstructedComponent : uLink.MonoBehaviour
     [System.Serializable]
     public class Level
     {
-        [EnumDisplay(Cnf.ShowHexAndToggle)]
+        [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
         public enum Flags
         {
             /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class VisualEffectLinker : MonoBehaviour
 {
-    [EnumDisplay(Cnf.ShowHexAndToggle)]
+    [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
     public enum Flags
     {
         OnlyLinkWhenChildFactionsMatch = 1,

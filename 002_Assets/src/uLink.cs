@@ -15,19 +15,12 @@ global using QuestDifficulty = Cpm;
 global using ProxyNetState = Co;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
-global using InspectorEnumMode = Cnf;
 global using IEnergonStore = Cxm;
 global using GameplayFaction = Ctm;
 global using GameModeTier = Cvn;
 global using GameModeRuleset = Cun;
 global using GameModeHUDElements = Cxn;
-global using FlagsEditorMode = Cnf;
-global using FlagsDisplayMode = Cnf;
-global using EnumMaskStyle = Cnf;
-global using EnumMaskFlagMode = Cnf;
-global using EnumFlagsDisplayMode = Cnf;
 global using EnergonType = Cwm;
-global using BitMaskDisplay = Cnf;
 public enum Cbn
 {
 	Lane01,
@@ -198,7 +191,7 @@ public enum BotRigType
 	RigC,
 }
 
-[EnumDisplay(Cnf.HideAndKeepOff)]
+[EnumDisplay(EnumDisplayMode.HideAndKeepOff)]
 public enum ProgressStateFlags
 {
 	None = 0,
@@ -241,7 +234,7 @@ public enum ProgressStateFlags
 	ViewedLoadoutTooltips = (1 << 31),
 }
 
-[EnumDisplay(Cnf.ShowHexAndToggle)]
+[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 public enum Ces : byte
 {
 	None = 0,
@@ -821,7 +814,7 @@ public enum HangarTutorialType
 	Unknown = 31,
 }
 
-public enum Cnf
+public enum EnumDisplayMode
 {
 	ShowHexAndToggle,
 	ShowToggleButNotHex,
@@ -987,7 +980,7 @@ public interface Cucb
 	bool GetEventListeners(int eventId, System.Collections.Generic.List<Fabric.EventListener> listeners);
 }
 
-[EnumDisplay(Cnf.ShowHexAndToggle)]
+[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 public enum Cuj
 {
 	STATUS = (1 << 0),
@@ -1256,7 +1249,7 @@ public enum Cybb
 	ToComponent,
 }
 
-[EnumDisplay(Cnf.ShowHexAndToggle)]
+[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 public enum Cyc
 {
 	ClientState_LOADING_GAME_MODE = (1 << 0),

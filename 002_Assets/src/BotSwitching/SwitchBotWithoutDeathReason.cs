@@ -3,7 +3,7 @@ namespace BotSwitching
   /// <summary>
   /// Values are bit flags, so combined reasons are held by OR-ing them together.
   /// </summary>
-  [EnumDisplay(Cnf.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   internal enum SwitchBotWithoutDeathReason
   {
     BLOCKED_BY_CHALLENGE_IN_PROGRESS = 1,

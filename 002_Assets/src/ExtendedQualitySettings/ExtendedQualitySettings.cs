@@ -22,7 +22,7 @@ namespace ExtendedQualitySettings
 	/// A bit for each effect is 1 &lt;&lt; its StepFlexibility index. Example: Fog is 1 &lt;&lt; 3,
 	/// which is 8.
 	/// </summary>
-	[EnumDisplay(EnumMaskFlagMode.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum StepFlexivityHex
 	{
 		SSAO = 1 << 0,
@@ -47,7 +47,7 @@ namespace ExtendedQualitySettings
 		CullingGroup2,
 	}
 
-	[EnumDisplay(EnumMaskFlagMode.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum TierOccluders
 	{
 		/// <summary>

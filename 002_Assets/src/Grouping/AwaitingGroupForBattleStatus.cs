@@ -3,7 +3,7 @@ namespace Grouping
   /// <summary>
   /// Values are single bits, so several blocking reasons can be held in one value at once.
   /// </summary>
-  [EnumDisplay(Cnf.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   internal enum AwaitingGroupForBattleStatus
   {
     BLOCKED_BY_INSTANCE_SWITCH = 1,

@@ -5,7 +5,7 @@ namespace Grouping
   /// Each reason is a distinct power of two, from 1 to 32. A new reason must take 64 to stay
   /// combinable with the others.
   /// </summary>
-  [EnumDisplay(Cnf.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   internal enum AwaitingGroupMatchmakingStatus
   {
     BLOCKED_BY_INSTANCE_SWITCH = 1,

@@ -101,7 +101,7 @@ namespace InputToAction
 	/// <summary>
 	/// Single bits in a byte, so modifiers can be combined. Example: LeftShift | LeftAlt is 5.
 	/// </summary>
-	[EnumDisplay(EnumMaskFlagMode.ShowHexAndToggle)]
+	[EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
 	public enum KeyModifiers : byte
 	{
 		None = 0,

@@ -3,7 +3,7 @@ namespace Robocade
   /// <summary>
   /// Values are bit flags, so both reasons can apply together as 3.
   /// </summary>
-  [EnumDisplay(Cnf.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   internal enum BotSkillLevelChangeRejectionReason
   {
     BLOCKED_BY_RULES = 1,

@@ -3,7 +3,7 @@ namespace Robocade
   /// <summary>
   /// Values are bit flags from 1 to 16. A value of zero means no flag is set.
   /// </summary>
-  [EnumDisplay(Cnf.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   internal enum RobocadeStatusAwaitingReason
   {
     BLOCKED_BY_RULES = 1,

@@ -4,7 +4,7 @@ namespace TriggerProperties
   /// Default is 0, meaning no flag. The other values are bits that can be combined, for example
   /// SingleLine | NoLabel = 5.
   /// </summary>
-  [EnumDisplay(Cnf.ShowHexAndToggle)]
+  [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
   public enum PropertyFlagTemplate
   {
     Default = 0,
