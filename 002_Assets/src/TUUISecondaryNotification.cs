@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using UnityEngine;
 
 /// <summary>
@@ -10,15 +11,15 @@ public class TUUISecondaryNotification : TUUINotification
         // Base setup runs each time the component is enabled, not once, so it repeats on every
         // re-enable.
         base.Start();
-        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate <SecondaryNotificationMessage> (InstantiateSecondaryNotification));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate <UISecondaryNotificationEvent> (InstantiateSecondaryNotification));
     }
 
     private void OnDisable()
     {
-        EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate <SecondaryNotificationMessage> (InstantiateSecondaryNotification));
+        EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate <UISecondaryNotificationEvent> (InstantiateSecondaryNotification));
     }
 
-    private void InstantiateSecondaryNotification(SecondaryNotificationMessage message)
+    private void InstantiateSecondaryNotification(UISecondaryNotificationEvent message)
     {
         // Secondary notifications carry none of the extra text fields, so all six are passed
         // empty.

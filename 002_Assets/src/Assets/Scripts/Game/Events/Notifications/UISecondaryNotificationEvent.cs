@@ -1,11 +1,9 @@
-global using UISecondaryNotificationEvent = Assets.Scripts.Game.Events.Notifications.Cnfb;
-global using SecondaryNotificationMessage = Assets.Scripts.Game.Events.Notifications.Cnfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>
 	/// Notification with text, state, duration, faction and priority.
 	/// </summary>
-	public class Cnfb : Cueb
+	public class UISecondaryNotificationEvent : Cueb
 	{
 		public string text;
 
