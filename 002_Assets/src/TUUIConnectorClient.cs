@@ -124,7 +124,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UISkins",
-				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<UnequipItemEvent>(UnequipItem), this.CreateEventStruct<Cngb>(GiveFreeTintItem) }
+				new List<TUIEventStruct> { this.CreateEventStruct<EquipItemEvent>(EquipItem), this.CreateEventStruct<UnequipItemEvent>(UnequipItem), this.CreateEventStruct<GiveFreeTintItemEvent>(GiveFreeTintItem) }
 			},
 			{
 				"UIRepairBay",
@@ -306,7 +306,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "AcknowledgeRefundRPC", 0, uLink.RPCMode.Server, request.RefundAmount);
 	}
 
-	private void GiveFreeTintItem(Cngb request)
+	private void GiveFreeTintItem(GiveFreeTintItemEvent request)
 	{
 		Debug.Log("GiveFreeTintItem " + request.itemUID);
 		Cw.VRPC(base.networkView, "GiveFreeTintItemRPC", 0, uLink.RPCMode.Server, request.itemUID);
