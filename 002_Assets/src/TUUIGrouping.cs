@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -467,7 +468,7 @@ public class TUUIGrouping : TUUIBaseScene
     private void ShowInvitationPopup(String inviter)
     {
         // Cancels any open group prompt before showing the invite toast.
-        CBEventCancelToast canceltoastdata = new CBEventCancelToast();
+        CancelToastEvent canceltoastdata = new CancelToastEvent();
         canceltoastdata.type = TUUIChat.promptTypes.group;
         Creb.instance.DispatchEvent(canceltoastdata, true);
 

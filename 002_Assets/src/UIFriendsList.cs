@@ -410,7 +410,7 @@ public class UIFriendsList : MonoBehaviour {
                             invites[invites.Count - 1].displayName, SystemMessageType.All);
                         // The toast refers to the newest invite and passes this panel so it can
                         // answer back through ToastInviteResponse or LastFriendInvite.
-                        EventDispatcher.instance.DispatchEvent(new ChatPromptEvent(){type = TUUIChat.promptTypes.friend}, true);
+                        EventDispatcher.instance.DispatchEvent(new CancelToastEvent(){type = TUUIChat.promptTypes.friend}, true);
                         TUEventFriendListInviteToastPopUp request = new TUEventFriendListInviteToastPopUp();
                         request.toastType = TUUIToastPopUp.ToastType.friendInvite;
                         request.inviter = invites[invites.Count - 1].displayName;
@@ -794,7 +794,7 @@ public class UIFriendsList : MonoBehaviour {
     /// </summary>
     void LastFriendInvite(bool accepted) {
         this.SendInviteResponse(invites[this.invites.Count() - 1], accepted);
-        EventDispatcher.instance.DispatchEvent(new ChatPromptEvent(), true);
+        EventDispatcher.instance.DispatchEvent(new CancelToastEvent(), true);
     }
 
     public void ToastInviteResponse(string username, bool accept) {
