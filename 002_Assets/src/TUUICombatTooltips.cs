@@ -1140,7 +1140,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		combatTooltipsData.SetConsumableTooltipState(evt.consumableSlot);
 	}
 
-	void OnWeaponActivate(WeaponActivateEvent evt)
+	void OnWeaponActivate(UIWeaponActivationEvent evt)
 	{
 	}
 
