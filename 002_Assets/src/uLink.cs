@@ -116,7 +116,7 @@ public enum PathCompleteState
 
 public interface IFunnelGraph
 {
-	void BuildFunnelCorridor(System.Collections.Generic.List<Pathfinding.GraphNode> path, int startIndex, int endIndex, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right, Cnlb portalCheck);
+	void BuildFunnelCorridor(System.Collections.Generic.List<Pathfinding.GraphNode> path, int startIndex, int endIndex, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right, PortalCheckDelegate portalCheck);
 	void AddPortal(Pathfinding.GraphNode fromNode, Pathfinding.GraphNode toNode, System.Collections.Generic.List<UnityEngine.Vector3> left, System.Collections.Generic.List<UnityEngine.Vector3> right);
 }
 
@@ -834,7 +834,7 @@ public enum EdgeDetectMode
 /// Corner positions are passed by ref, so the callback may change them; the bool result tells the
 /// caller whether the portal is used.
 /// </summary>
-public delegate bool Cnlb(Pathfinding.Cmz graph, Pathfinding.Coz fromNode, Pathfinding.Coz toNode, ref UnityEngine.Vector3 fromLeft, ref UnityEngine.Vector3 fromRight, ref UnityEngine.Vector3 toLeft, ref UnityEngine.Vector3 toRight);
+public delegate bool PortalCheckDelegate(Pathfinding.Cmz graph, Pathfinding.Coz fromNode, Pathfinding.Coz toNode, ref UnityEngine.Vector3 fromLeft, ref UnityEngine.Vector3 fromRight, ref UnityEngine.Vector3 toLeft, ref UnityEngine.Vector3 toRight);
 
 public enum Cns
 {
