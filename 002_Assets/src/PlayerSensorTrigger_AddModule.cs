@@ -3,7 +3,6 @@ using global::UnityEngine;
 using talneria;
 using GameplayFactionId = Ctm;
 using PrefabSpawner = InternalConfigUtils;
-using PlayerStateInfo = Cnp;
 
 /// <summary>
 /// Spawns the module for its objective as a child at start, and answers RPCs for the drop pod

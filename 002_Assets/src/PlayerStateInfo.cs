@@ -1,4 +1,4 @@
 /// <summary>The player's state as the sensor triggers see it.</summary>
-public class Cnp
+public class PlayerStateInfo
 {
 }
