@@ -42,7 +42,7 @@ public class SharedBundle : ScriptableObject
 	{
 		internal	AssetBundleRequest		request;
 		internal	ClipBundle				clipBundleAsset;
-		internal	Cnr.Request				reconstructRequest;
+		internal	BundleThread.Request				reconstructRequest;
 		internal	AssetBundleCreateRequest		createRequest;
 	}
 	private	AssetBundleRequest			aggregateRequest;
@@ -416,7 +416,7 @@ public class SharedBundle : ScriptableObject
 					return true;
 				}
 				state.request = null;
-				state.reconstructRequest = Cnr.QueueRequest(GreatestUserPriority,state.clipBundleAsset.ReconstructIterator());
+				state.reconstructRequest = BundleThread.QueueRequest(GreatestUserPriority,state.clipBundleAsset.ReconstructIterator());
 			}
 			if (!state.reconstructRequest.isDone)
 			{

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Runs queued loading jobs on one background thread, highest priority first; equal priorities run
 /// in queue order.
 /// </summary>
-public static class Cnr
+public static class BundleThread
 {
     public class Request
     {
