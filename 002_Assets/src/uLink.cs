@@ -8,7 +8,6 @@ global using IGameModeRuleset = Cun;
 global using RuleSet = Cun;
 global using MarketplaceError = Cqs;
 global using RemoveIgnoreResponse = Cps;
-global using RemoveFriendResponse = Cns;
 global using TrainingMissionTierEnum = Cvn;
 global using SendIgnoreResponse = Cos;
 global using QuestDifficulty = Cpm;
@@ -836,7 +835,7 @@ public enum EdgeDetectMode
 /// </summary>
 public delegate bool PortalCheckDelegate(Pathfinding.Cmz graph, Pathfinding.Coz fromNode, Pathfinding.Coz toNode, ref UnityEngine.Vector3 fromLeft, ref UnityEngine.Vector3 fromRight, ref UnityEngine.Vector3 toLeft, ref UnityEngine.Vector3 toRight);
 
-public enum Cns
+public enum RemoveFriendResponse
 {
 	SUCCESS,
 	NOT_A_FRIEND,
