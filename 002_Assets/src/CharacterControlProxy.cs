@@ -187,8 +187,8 @@ public class CharacterControlProxy: PlayerControl
 
 		if( states.Count > 1 )
 		{
-			ProxyNetState from = states[0];
-			ProxyNetState to = states[1];
+			ProxyNetworkState from = states[0];
+			ProxyNetworkState to = states[1];
             var timeDifference = to.timestamp - from.timestamp;
             // Two states with nearly the same timestamp would make t divide by close to zero, so
             // the older state is used as it stands.
@@ -251,7 +251,7 @@ public class CharacterControlProxy: PlayerControl
 		}
 		else if( m_NetPlayerProxy.LatestStates.Count == 1 )
 		{
-			ProxyNetState data = m_NetPlayerProxy.LatestStates[0];
+			ProxyNetworkState data = m_NetPlayerProxy.LatestStates[0];
 
 			float timePassed = (float)(currentTime - data.timestamp);
 			// With only one state there is nothing to interpolate between. Position is

@@ -4,7 +4,6 @@ using uLink;
 using System.Collections.Generic;
 using MessageCenter = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
-using NetworkState = Co;
 using ClientProjectUtility = Cpf;
 using UINText = TextEntry;
 using GameModeRewardsClientManager = Creb;
@@ -805,7 +804,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     /// Received states are kept in a 20-entry ring. Update reads index 0 as the newest state, so
     /// the RingBuffer keeps the latest addition at index 0.
     /// </summary>
-    RingBuffer<NetworkState> states = new RingBuffer<NetworkState>(20);
+    RingBuffer<ProxyNetworkState> states = new RingBuffer<ProxyNetworkState>(20);
 
     /// <summary>
     /// Remote players are drawn 0.2 s in the past, so there are usually two received states on
@@ -818,7 +817,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     /// </summary>
     public double extrapolationLimit = 0.5;
 
-    public List<NetworkState> LatestStates { get; set; }
+    public List<ProxyNetworkState> LatestStates { get; set; }
 
     public delegate void NetProxyClientInstantiated(GameObject player);
     public static event NetProxyClientInstantiated OnNetProxyClientInstantiated;
@@ -829,7 +828,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     //Unity methods
     void Start()
     {
-        LatestStates = new List<NetworkState>();
+        LatestStates = new List<ProxyNetworkState>();
 
         if (OnNetProxyClientInstantiated != null)
         {
@@ -913,8 +912,8 @@ public class NetPlayerProxy : uLink.MonoBehaviour
             }
 
             // When i is 0, both entries are the same state.
-            NetworkState state0 = states[Mathf.Max(i - 1, 0)];
-            NetworkState state1 = states[i];
+            ProxyNetworkState state0 = states[Mathf.Max(i - 1, 0)];
+            ProxyNetworkState state1 = states[i];
 
             LatestStates.Add(state1);
             LatestStates.Add(state0);
@@ -922,7 +921,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
         //Extrapolation
         else 
         {
-            NetworkState latestState = states[0];
+            ProxyNetworkState latestState = states[0];
 
             float extrapolationLength = (float)(interpolationTime - latestState.timestamp);
 
@@ -948,7 +947,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     [UnityEngine.RPC]
     void ProxyBotUpdate(PlayerStateForProxyBot state, CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
-        NetworkState netState;
+        ProxyNetworkState netState;
 
         netState.timestamp = info.timestamp;
         netState.pos = state.m_Position;
@@ -980,7 +979,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     [UnityEngine.RPC]
     void ProxyVehicleUpdate(PlayerStateForProxyVehicle state, CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
-        NetworkState netState;
+        ProxyNetworkState netState;
         
         netState.timestamp = info.timestamp;
         netState.pos = state.m_Position;
@@ -1012,7 +1011,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     [UnityEngine.RPC]
     void InvisibleUpdate(CloakState cloakState, uLink.NetworkViewID target, uLink.NetworkMessageInfo info)
     {
-        NetworkState state;
+        ProxyNetworkState state;
         
         state.timestamp = info.timestamp;
         state.pos = this.transform.position;
@@ -1037,7 +1036,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     {
         // On respawn the buffer is replaced, so the old positions are neither interpolated nor
         // extrapolated across the respawn.
-        states = new RingBuffer<NetworkState>(20);
+        states = new RingBuffer<ProxyNetworkState>(20);
     }
 
     [UnityEngine.RPC]

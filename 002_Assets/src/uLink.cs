@@ -11,7 +11,6 @@ global using RemoveIgnoreResponse = Cps;
 global using TrainingMissionTierEnum = Cvn;
 global using SendIgnoreResponse = Cos;
 global using QuestDifficulty = Cpm;
-global using ProxyNetState = Co;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
 global using IEnergonStore = Cxm;
@@ -842,7 +841,7 @@ public enum RemoveFriendResponse
 	NAME_NOT_FOUND,
 }
 
-public struct Co
+public struct ProxyNetworkState
 {
 	public double timestamp;
 	public UnityEngine.Vector3 pos;
