@@ -1,4 +1,4 @@
-public static class Cof
+public static class GUIStyleExtensions
 {
     /// <summary>
     /// The style is copied first, so the shared style passed in is never modified.
@@ -23,4 +23,4 @@ public static class Cof
         style.onHover.textColor = colour;
         style.onNormal.textColor = colour;
     } // method SetColour
-} // class Cof
+} // class GUIStyleExtensions
