@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using UnityEngine;
 
 /// <summary>
@@ -15,15 +16,15 @@ public class TUUITertiaryNotification : TUUINotification
         base.Start();
         // Registered in Start after base setup and removed in OnDestroy, so a destroyed instance
         // is not called back.
-        TUEvent.instance.AddEventListener<TUEventGuiMessageNotification>(this, InstantiateTertiaryNotification);
+        TUEvent.instance.AddEventListener<UITertiaryNotificationEvent>(this, InstantiateTertiaryNotification);
     }
 
     private void OnDestroy()
     {
-        TUEvent.instance.RemoveEventListener<TUEventGuiMessageNotification>(InstantiateTertiaryNotification);
+        TUEvent.instance.RemoveEventListener<UITertiaryNotificationEvent>(InstantiateTertiaryNotification);
     }
 
-    private void InstantiateTertiaryNotification(TUEventGuiMessageNotification theEvent)
+    private void InstantiateTertiaryNotification(UITertiaryNotificationEvent theEvent)
     {
         AddNotificationToQueue(theEvent.text, theEvent.state, theEvent.duration, theEvent.faction, theEvent.priority, notificationType.tertiary);
     }

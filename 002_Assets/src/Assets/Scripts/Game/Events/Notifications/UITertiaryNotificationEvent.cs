@@ -1,11 +1,9 @@
-global using UITertiaryNotificationEvent = Assets.Scripts.Game.Events.Notifications.Cofb;
-global using TUEventGuiMessageNotification = Assets.Scripts.Game.Events.Notifications.Cofb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>
 	/// Notification with the same fields as its sibling, but a distinct dispatch type.
 	/// </summary>
-	public class Cofb : Cueb
+	public class UITertiaryNotificationEvent : Cueb
 	{
 		public string text;
 
