@@ -116,7 +116,7 @@ public class UIGarage : MonoBehaviour
     {
         m_bClickedDeploy = false;
 
-        Creb.instance.AddEventListener<Cogb>((Object)this, TUUIEventHandler_TUUIEvent_ShowTint);
+        Creb.instance.AddEventListener<TUUISkinSelectedEvent>((Object)this, TUUIEventHandler_TUUIEvent_ShowTint);
         Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>((Object)this,
             TUUIEventHandler_TUUIEvent_OnClose);
         Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>((Object)this, TUUIEventHandler_TUUIEvent_OnHide);
@@ -203,7 +203,7 @@ public class UIGarage : MonoBehaviour
     private void OnDestroy()
     {
         UIBotNew.OnBotTransformed -= OnBotTransformed;
-        Creb.instance.RemoveEventListener<Cogb>(TUUIEventHandler_TUUIEvent_ShowTint);
+        Creb.instance.RemoveEventListener<TUUISkinSelectedEvent>(TUUIEventHandler_TUUIEvent_ShowTint);
         Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(
             TUUIEventHandler_TUUIEvent_OnClose);
         Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide);
@@ -237,7 +237,7 @@ public class UIGarage : MonoBehaviour
     /// Stores a tint preview locally so it outlives SetTints calls. It is cleared only when
     /// RespawnBots switches to a different prefab.
     /// </summary>
-    private void TUUIEventHandler_TUUIEvent_ShowTint(Cogb tEvent)
+    private void TUUIEventHandler_TUUIEvent_ShowTint(TUUISkinSelectedEvent tEvent)
     {
         visibleBot.locallySelectedColourA = tEvent.colorA;
         visibleBot.locallySelectedColourB = tEvent.colorB;

@@ -6,7 +6,6 @@ using WelreLia;
 using UnityEngine;
 using PointOfSale = MarketplaceCatalog;
 using Assets.Scripts.Game.Events.Systems;
-using TUUISkinSelectedEvent = Assets.Scripts.Game.Events.Systems.Cogb;
 using SKU = MTXSku;
 using ShopPopupUtils = IGameUI;
 
