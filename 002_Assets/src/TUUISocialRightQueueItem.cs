@@ -64,7 +64,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
     private void Start()
     {
-        EventDispatcher.instance.AddEventListener<UpdateConnectingPopupData>(this, new EventDispatcher.EventDelegate<UpdateConnectingPopupData>(this.UpdateItems));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingProgressEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
         EventDispatcher.instance.AddEventListener<SocialRightCloseWindow>(this, new EventDispatcher.EventDelegate<SocialRightCloseWindow>(this.CloseWindow));
         EventDispatcher.instance.AddEventListener<InitMatchmaking>(this, new EventDispatcher.EventDelegate<InitMatchmaking>(this.InitQueuing));
         EventDispatcher.instance.AddEventListener<InitJoinQueue>(this, new EventDispatcher.EventDelegate<InitJoinQueue>(this.InitJoinQueue));
@@ -137,7 +137,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
     private void AvailbilityLog(bool a) { }
 
-    public void UpdateItems(UpdateConnectingPopupData a)
+    public void UpdateItems(UIMatchmakingProgressEvent a)
     {
         // An empty string means "no update" for each field, so earlier values stay. A null value
         // is not empty and is stored, except for gameModeTextID, which rejects both.
@@ -822,7 +822,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
     void OnDestroy()
     {
-        EventDispatcher.instance.RemoveEventListener<UpdateConnectingPopupData>(new EventDispatcher.EventDelegate<UpdateConnectingPopupData>(this.UpdateItems));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
         EventDispatcher.instance.RemoveEventListener<SocialRightCloseWindow>(new EventDispatcher.EventDelegate<SocialRightCloseWindow>(this.CloseWindow));
         EventDispatcher.instance.RemoveEventListener<InitMatchmaking>(new EventDispatcher.EventDelegate<InitMatchmaking>(this.InitQueuing));
         EventDispatcher.instance.RemoveEventListener<InitGameMapMode>(new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));

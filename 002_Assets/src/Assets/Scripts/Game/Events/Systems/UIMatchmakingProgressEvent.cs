@@ -1,12 +1,10 @@
-global using UpdateConnectingPopupData = Assets.Scripts.Game.Events.Systems.Cohb;
-global using UIMatchmakingProgressEvent = Assets.Scripts.Game.Events.Systems.Cohb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Matchmaking status update. Progress and wait times travel as display strings, with one wait
 	/// time also kept as a float.
 	/// </summary>
-	public class Cohb : Cueb
+	public class UIMatchmakingProgressEvent : Cueb
 	{
 		/// <summary>
 		/// Two progress strings sent as preformatted text.
