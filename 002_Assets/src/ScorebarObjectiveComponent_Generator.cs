@@ -1,4 +1,4 @@
-using ScorebarCoreToggleEvent = Assets.Scripts.Game.Events.Systems.Coib;
+using Assets.Scripts.Game.Events.Systems;
 using ScorebarCoreUntoggleEvent = StopGeneratorObjectiveMessage;
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,7 +33,7 @@ public class ScorebarObjectiveComponent_Generator : uLink.MonoBehaviour
             }
         }
 
-        var discoveryData = new ScorebarCoreToggleEvent();
+        var discoveryData = new StartGeneratorObjectiveMessage();
         discoveryData.icon = icon;
         discoveryData.Objective = textID;
         discoveryData.healthComponents = generatorHealthComponents;

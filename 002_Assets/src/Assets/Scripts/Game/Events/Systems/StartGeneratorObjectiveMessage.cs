@@ -1,4 +1,3 @@
-global using StartGeneratorObjectiveMessage = Assets.Scripts.Game.Events.Systems.Coib;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -6,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Objective covering several health components.
 	/// </summary>
-	public class Coib : Cueb
+	public class StartGeneratorObjectiveMessage : Cueb
 	{
 		public List<HealthComponent> healthComponents;
 		
