@@ -1611,7 +1611,7 @@ public static class IGameUI {
 
 	public static void WaitForPlayerOppopsingSideJoined(uLink.NetworkViewID viewID)
 	{
-		UIWaitForPlayerOppopsingSideJoinedEvent evt = new UIWaitForPlayerOppopsingSideJoinedEvent();
+		UIWaitForPlayerOpposingSideJoinedEvent evt = new UIWaitForPlayerOpposingSideJoinedEvent();
 		evt.viewID = viewID;
 		EventManager.instance.DispatchEvent(evt);
 	}
