@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Language = Cor;
 
 [Serializable]
 public class ModuleSpecialsValues
@@ -146,9 +145,9 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
 
     public ItemUnlockData m_itemUnlockData;
 
-    [Language( "Modules/", true)]
+    [BundleNameAttribute( "Modules/", true)]
     public string[] namesForAudio;
-    [Language("Weapons/", true)]
+    [BundleNameAttribute("Weapons/", true)]
     public string[] m_NamesForAudioProjectile;
 
     public bool m_ActivationDoesNotRevealCloakPosition = false;

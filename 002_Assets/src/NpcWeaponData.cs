@@ -9,6 +9,6 @@ public class NpcWeaponData
 {
     public GameObject RigPrefab;
     public WeaponAttachmentInfo.AttachJoint AttachJoint;
-    [Ctl("Weapons/", true)]
+    [BundleNameAttribute("Weapons/", true)]
     public string[] NamesForAudio;
 }
