@@ -70,7 +70,7 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
 
                     AddIgnore(
                         args[1],
-                        (Cos result) =>
+                        (AddIgnoreResponse result) =>
                             {
                                 Debug.LogError("Add Ignore Response: " + result);
                             });
@@ -133,13 +133,13 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
         DebugCommands.Unregister(DbgCmd.list_ignores);
     }
 
-    public void AddIgnore(string displayName, Action<Cos> addIgnoreCallback)
+    public void AddIgnore(string displayName, Action<AddIgnoreResponse> addIgnoreCallback)
     {
         // Only one add request may be in flight, because the single stored callback is what the
         // server's AddIgnoreResp completes.
         if (lastAddIgnoreCallback != null)
         {
-            addIgnoreCallback(Cos.IGNORE_CURRENTLY_IN_PROGRESS);
+            addIgnoreCallback(AddIgnoreResponse.IGNORE_CURRENTLY_IN_PROGRESS);
             return;
         }
 
@@ -147,20 +147,20 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
         // server sends a new list.
         if (allIgnores.Length >= MaxIgnoreCount)
         {
-            addIgnoreCallback(Cos.NOT_ENOUGH_SPACE);
+            addIgnoreCallback(AddIgnoreResponse.NOT_ENOUGH_SPACE);
             return;
         }
 
         if (!DisplayNameValidator.IsValidNewDisplayName(displayName))
         {
-            addIgnoreCallback(Cos.NAME_INVALID);
+            addIgnoreCallback(AddIgnoreResponse.NAME_INVALID);
             return;
         }
 
         string normalisedDisplayName = DisplayNameValidator.ToNormalisedDisplayName(displayName);
         if (normalisedDisplayName == displayNameProvider.displayName.DisplayNameNormalised)
         {
-            addIgnoreCallback(Cos.IS_SELF);
+            addIgnoreCallback(AddIgnoreResponse.IS_SELF);
             return;
         }
 
@@ -170,14 +170,14 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
         {
             if (normalisedDisplayName == DisplayNameValidator.ToNormalisedDisplayName(ignore.displayName))
             {
-                addIgnoreCallback(Cos.ALREADY_AN_IGNORE);
+                addIgnoreCallback(AddIgnoreResponse.ALREADY_AN_IGNORE);
                 return;
             }
         }
 
         if (groupingUser.IsInGroupWith(normalisedDisplayName))
         {
-            addIgnoreCallback(Cos.IS_IN_GROUP);
+            addIgnoreCallback(AddIgnoreResponse.IS_IN_GROUP);
             return;
         }
 
@@ -185,7 +185,7 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
         {
             if (normalisedDisplayName == DisplayNameValidator.ToNormalisedDisplayName(friend.displayName))
             {
-                addIgnoreCallback(Cos.IS_FRIEND);
+                addIgnoreCallback(AddIgnoreResponse.IS_FRIEND);
                 return;
             }
         }
@@ -199,7 +199,7 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
     }
 
     [RPC]
-    private void AddIgnoreResp(Cos result)
+    private void AddIgnoreResp(AddIgnoreResponse result)
     {
         lastAddIgnoreCallback.Invoke(result);
         lastAddIgnoreCallback = null;
@@ -255,5 +255,5 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
 
     private Ignore[] allIgnores;
 
-    private Action<Cos> lastAddIgnoreCallback = null;
+    private Action<AddIgnoreResponse> lastAddIgnoreCallback = null;
 }

@@ -980,7 +980,7 @@ public class UIFriendsList : MonoBehaviour {
 
     void AddIgnore(string name, bool sendInputResponseText = true)
     {
-        IgnoreDataComponent.AddIgnore(name, delegate(SendIgnoreResponse response)
+        IgnoreDataComponent.AddIgnore(name, delegate(AddIgnoreResponse response)
         {
             this.HandleIgnoreResponse(response, name, sendInputResponseText);
         });
@@ -1010,44 +1010,44 @@ public class UIFriendsList : MonoBehaviour {
         }
     }
 
-	void HandleIgnoreResponse(SendIgnoreResponse response, string name, bool sendInputResponseText)
+	void HandleIgnoreResponse(AddIgnoreResponse response, string name, bool sendInputResponseText)
 	{
 		string input = response.ToString().Replace("_", " ");
 		switch (response)
 		{
-		case SendIgnoreResponse.SUCCESS:
+		case AddIgnoreResponse.SUCCESS:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreUser), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreUserShort);
 			break;
-		case SendIgnoreResponse.NAME_INVALID:
+		case AddIgnoreResponse.NAME_INVALID:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxAllUsernameNotFoundShort);
 			break;
-		case SendIgnoreResponse.ALREADY_AN_IGNORE:
+		case AddIgnoreResponse.ALREADY_AN_IGNORE:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerAlreadyIgnored), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxFriendPlayerAlreadyIgnoredShort);
 			break;
-		case SendIgnoreResponse.IGNORE_CURRENTLY_IN_PROGRESS:
+		case AddIgnoreResponse.IGNORE_CURRENTLY_IN_PROGRESS:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendPlayerIgnoreInProgress), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxFriendPlayerIgnoreInProgressShort);
 			break;
-		case SendIgnoreResponse.IS_SELF:
+		case AddIgnoreResponse.IS_SELF:
 			ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxIgnoreSelfAdd), null, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreSelfAddShort);
 			break;
-		case SendIgnoreResponse.IS_FRIEND:
+		case AddIgnoreResponse.IS_FRIEND:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreFriend), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreFriendShort);
 			break;
-		case SendIgnoreResponse.IS_IN_GROUP:
+		case AddIgnoreResponse.IS_IN_GROUP:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxIgnoreGroup), name), name, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxIgnoreGroupShort);
 			break;
-		case SendIgnoreResponse.NOT_ENOUGH_SPACE:
+		case AddIgnoreResponse.NOT_ENOUGH_SPACE:
 			ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxFriendIgnoreLimitReached), this.maxIgnores.ToString()), null, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxFriendIgnoreLimitReachedShort);
 			break;
-		case SendIgnoreResponse.SERVICE_UNAVAILABLE:
+		case AddIgnoreResponse.SERVICE_UNAVAILABLE:
 			ClientServices.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxFriendCannotConnect), null, SystemMessageType.All);
 			input = TextManager.Text(TextID.ChatBoxSystemServerUnavailable);
 			break;

@@ -9,7 +9,6 @@ global using RuleSet = Cun;
 global using MarketplaceError = Cqs;
 global using RemoveIgnoreResponse = Cps;
 global using TrainingMissionTierEnum = Cvn;
-global using SendIgnoreResponse = Cos;
 global using QuestDifficulty = Cpm;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
@@ -862,7 +861,7 @@ public struct ProxyNetworkState
 	public uLink.NetworkViewID m_TargetViewID;
 }
 
-public enum Cos
+public enum AddIgnoreResponse
 {
 	SUCCESS,
 	SERVICE_UNAVAILABLE,
