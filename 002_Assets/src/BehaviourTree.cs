@@ -1,11 +1,10 @@
-global using ContainerOrDecorator = Cov;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class BehaviourTree : MonoBehaviour {
 	private Cdw rootNode;
-	private Cov currentContainerOrDecorator;
+	private ContainerOrDecorator currentContainerOrDecorator;
 	private Int32 leafDepthCount;
 	private Boolean dependentNodeRestartIsPending;
 	protected abstract void BtRoot();
@@ -82,7 +81,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public virtual void OnDisable() {
 		StopTree();
 	}
-	internal void ImplementContainerOrDecoratorBody(Cov containerOrDecorator, Action body) {
+	internal void ImplementContainerOrDecoratorBody(ContainerOrDecorator containerOrDecorator, Action body) {
 		if(containerOrDecorator.TheTree != this) throw new InvalidOperationException();
 		var previous = currentContainerOrDecorator;
 		try {
@@ -123,13 +122,13 @@ public abstract class BehaviourTree : MonoBehaviour {
 	}
 }
 
-public abstract class Cov : Cxv {
+public abstract class ContainerOrDecorator : Cxv {
 	internal abstract TNode Node<TNode>(Boolean shouldRestart) where TNode : Cxv, new();
-	internal Cov() {
+	internal ContainerOrDecorator() {
 	}
 }
 
-public abstract class Composite : Cov {
+public abstract class Composite : ContainerOrDecorator {
 	protected abstract void GetChildShoulds(Int32 childIndex, out Boolean childShouldRestart, out Boolean childShouldRun);
 	protected abstract void ReviewChildResult(Int32 childIndex, Status childResult);
 	private List<Cxv> children = new List<Cxv>();
