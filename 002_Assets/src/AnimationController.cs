@@ -252,7 +252,7 @@ public class AnimationController : MonoBehaviour
 
         foreach (string boneName in AZ.m_BoneMasks)
         {
-            GameObject bone = Cpf.FindChildGameObjectByName(m_OwnerObject, boneName, true);
+            GameObject bone = GameObjectExtensions.FindChildGameObjectByName(m_OwnerObject, boneName, true);
             if (bone)
             {
                 AddMixingTransform(AnimName, bone.transform);
@@ -322,7 +322,7 @@ public class AnimationController : MonoBehaviour
         m_NumAnims = 0;
 		m_AnimationDataList = new List<AnimationData>();
 
-        m_OwnerObject = Cpf.FindChildGameObjectByTag( go, m_ObjectTag, true);
+        m_OwnerObject = GameObjectExtensions.FindChildGameObjectByTag( go, m_ObjectTag, true);
 		if(m_OwnerObject == null)
 		{
 			PlayerInstancer instancer = go.GetComponentInChildren<PlayerInstancer>();
@@ -331,7 +331,7 @@ public class AnimationController : MonoBehaviour
 				GameObject geo = instancer.GetInstance();
 				if(geo)
 				{
-					m_OwnerObject = Cpf.FindChildGameObjectByTag(geo, m_ObjectTag, true);
+					m_OwnerObject = GameObjectExtensions.FindChildGameObjectByTag(geo, m_ObjectTag, true);
 				}
 			}
 		}

@@ -364,7 +364,7 @@ public class AnimationEventHandler : MonoBehaviour {
       return;
     }
     if (!m_DecalTransformList.ContainsKey(x)) {
-      m_DecalTransformList.Add(x, TransformUtils.FindChildTransformByName(gameObject, x));
+      m_DecalTransformList.Add(x, GameObjectExtensions.FindChildTransformByName(gameObject, x));
     }
 
     Transform t = m_DecalTransformList[x];
@@ -380,7 +380,7 @@ public class AnimationEventHandler : MonoBehaviour {
     Transform t = transform;
     if (!StringUtils.IsNullOrWhiteSpace(evt.stringParameter)) {
       if (!m_DecalTransformList.ContainsKey(evt.stringParameter)) {
-        m_DecalTransformList.Add(evt.stringParameter, TransformUtils.FindChildTransformByName(gameObject, evt.stringParameter));
+        m_DecalTransformList.Add(evt.stringParameter, GameObjectExtensions.FindChildTransformByName(gameObject, evt.stringParameter));
       }
       t = m_DecalTransformList[evt.stringParameter];
     }

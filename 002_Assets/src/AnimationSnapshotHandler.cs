@@ -179,7 +179,7 @@ public class AnimationSnapshotHandler : MonoBehaviour
         m_OwnerObject = _OwnerObject;
 
         // An NPC component takes precedence, and no PlayerControl lookup is made for NPCs.
-        if (Cpf.GetComponentInParents<NPCClient>(gameObject, true) != null)
+        if (GameObjectExtensions.GetComponentInParents<NPCClient>(gameObject, true) != null)
         {
             m_IsNPC = true;
             m_PlayerControl = null;
@@ -187,7 +187,7 @@ public class AnimationSnapshotHandler : MonoBehaviour
         else
         {
             m_IsNPC = false;
-            m_PlayerControl = Cpf.GetComponentInParents<PlayerControl>(gameObject, true);            
+            m_PlayerControl = GameObjectExtensions.GetComponentInParents<PlayerControl>(gameObject, true);            
         }
 
         SetupSnapshotTransforms();
@@ -281,7 +281,7 @@ public class AnimationSnapshotHandler : MonoBehaviour
 
                 // Bones below the spine base count as upper body; everything else, including the
                 // root, counts as lower body.
-                if (Cpf.FindParentTransformByName(this_transform.gameObject, "T_SH_spineBaseJ") != null)
+                if (GameObjectExtensions.FindParentTransformByName(this_transform.gameObject, "T_SH_spineBaseJ") != null)
                 {
                     m_UpperBodySnapshotInfo.AddTransformInfo(transform_info);
                     m_CurrentUpperBodySnapshotInfo.AddTransformInfo(current_transform_info);

@@ -72,7 +72,7 @@ public class AnimationTimelineComponent : MonoBehaviour
                     for (int idx = 0; idx < targetJoints.Length; idx++)
                     {
                         string childName = targetJoints[idx];
-                        GameObject g = GameObjectHelper.FindChildGameObjectByName(this.animationComponent.gameObject, childName, true);
+                        GameObject g = GameObjectExtensions.FindChildGameObjectByName(this.animationComponent.gameObject, childName, true);
                         if (g)
                         {
                             animState.AddMixingTransform(g.transform, true);

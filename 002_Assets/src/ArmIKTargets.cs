@@ -14,10 +14,10 @@ public class ArmIKTargets
 	public ArmIKTargets(GameObject character, string limbName, string unusedBoneName, string rootBoneName, string midBoneName, string endBoneName)
 	{
 		this.m_IKLimb = new IKLimbSolver();
-		this.m_IKParent = TransformUtils.FindChildTransformByName(character, "T_SH_spineTopJ", true);
-		Transform rootBone = TransformUtils.FindChildTransformByName(character, rootBoneName, true);
-		Transform midBone = TransformUtils.FindChildTransformByName(character, midBoneName, true);
-		Transform endBone = TransformUtils.FindChildTransformByName(character, endBoneName, true);
+		this.m_IKParent = GameObjectExtensions.FindChildTransformByName(character, "T_SH_spineTopJ", true);
+		Transform rootBone = GameObjectExtensions.FindChildTransformByName(character, rootBoneName, true);
+		Transform midBone = GameObjectExtensions.FindChildTransformByName(character, midBoneName, true);
+		Transform endBone = GameObjectExtensions.FindChildTransformByName(character, endBoneName, true);
 		// Every target starts at the local origin of m_IKParent, so they all need placing before
 		// the solver gives a useful pose.
 		this.m_HandTarget = this.CreateTargetObject(limbName + " Hand IK Target", this.m_IKParent);

@@ -138,7 +138,7 @@ public class AudioSourceGroupComponent : FabricComponent
         if (this.volumeMeters == null)
         {
             // Meters are looked up once; later calls reuse the cached array even when it is empty.
-            this.volumeMeters = GameObjectUtils.GetComponentsInParents<VolumeMeter>(base.gameObject);
+            this.volumeMeters = GameObjectExtensions.GetComponentsInParents<VolumeMeter>(base.gameObject);
         }
 
         if (this.volumeMeters != null && this.volumeMeters.Length > 0)

@@ -82,10 +82,10 @@ public class ClippingDecal : Decal
 			MeshCombiner.MeshInstance[] instances = instanceList.ToArray();
 
 			// Component added only when some triangles survive clipping.
-			MeshRenderer mr = ComponentExtensions.GetOrAddComponent<MeshRenderer>(gameObject);
+			MeshRenderer mr = GameObjectExtensions.GetOrAddComponent<MeshRenderer>(gameObject);
 			mr.material = m_Material;
 			
-			MeshFilter mf = ComponentExtensions.GetOrAddComponent<MeshFilter>(gameObject);
+			MeshFilter mf = GameObjectExtensions.GetOrAddComponent<MeshFilter>(gameObject);
 
 			Mesh combined = MeshCombiner.Combine(instances, true, this.gameObject);
 			combined.name = "DecalMesh";

@@ -1,21 +1,21 @@
 public static class ComponentUtil
 {
     /// <summary>
-    /// This forwards to the GameObject overloads in Cpf, so both receivers behave the same way.
+    /// This forwards to the GameObject overloads in GameObjectExtensions, so both receivers behave the same way.
     /// </summary>
     public static T GetComponentInChildren<T>(this UnityEngine.Component component, bool includeInactive) where T: UnityEngine.Component
     {
-        return Cpf.GetComponentInChildren<T>(component.gameObject, includeInactive);
+        return GameObjectExtensions.GetComponentInChildren<T>(component.gameObject, includeInactive);
     } // method GetComponentInChildren
 
     public static T GetComponentInParents<T>(this UnityEngine.Component component) where T: UnityEngine.Component
     {
-        return Cpf.GetComponentInParents<T>(component.gameObject);
+        return GameObjectExtensions.GetComponentInParents<T>(component.gameObject);
     } // method GetComponentInParents
 
     public static T[] GetComponentsInParents<T>(this UnityEngine.Component component) where T: UnityEngine.Component
     {
-        return Cpf.GetComponentsInParents<T>(component.gameObject);
+        return GameObjectExtensions.GetComponentsInParents<T>(component.gameObject);
     } // method GetComponentsInParents
 
     /// <summary>

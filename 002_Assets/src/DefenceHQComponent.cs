@@ -26,9 +26,9 @@ public class DefenceHQComponent : MonoBehaviour
     {
         // All three children are dereferenced at the end of Start, so a missing one is logged here
         // and then still throws below.
-        m_shield = Cpf.FindChildGameObjectByName(this.gameObject, "Shield");
-		m_wsi = Cpf.FindChildGameObjectByName(this.gameObject, "WSI");
-		m_targetBox = Cpf.FindChildGameObjectByTag(this.gameObject, "TargetBox");
+        m_shield = GameObjectExtensions.FindChildGameObjectByName(this.gameObject, "Shield");
+		m_wsi = GameObjectExtensions.FindChildGameObjectByName(this.gameObject, "WSI");
+		m_targetBox = GameObjectExtensions.FindChildGameObjectByTag(this.gameObject, "TargetBox");
 
 		if(!m_shield)
 		{ Logging.Logger.Error(GameLog.GAME_COMPONENTS, "Missing 'Shield' game object!"); }

@@ -20,7 +20,7 @@ public class DefenseShieldComponent : MonoBehaviour
     {
         if (m_shield == null)
         {
-            m_shield = Cpf.FindChildGameObjectByTag(this.gameObject, "ObjectShield");
+            m_shield = GameObjectExtensions.FindChildGameObjectByTag(this.gameObject, "ObjectShield");
         }
 
         if (m_shield == null)
@@ -30,7 +30,7 @@ public class DefenseShieldComponent : MonoBehaviour
 
         // The shield goes on this faction's passable layer, presumably so friendly units can move
         // through it.
-        Cpf.SetLayerRecursive(m_shield, FactionProvider.GetFaction(this.gameObject) == Faction.AUTOBOT ? Ccm.AutobotPassableIndex : Ccm.DecepticonPassableIndex);
+        GameObjectExtensions.SetLayerRecursive(m_shield, FactionProvider.GetFaction(this.gameObject) == Faction.AUTOBOT ? Ccm.AutobotPassableIndex : Ccm.DecepticonPassableIndex);
 
 
         //Get fist links of each path

@@ -107,7 +107,7 @@ public class DropShipComponent : uLink.MonoBehaviour
 			{
 				GameObject attach = null;
 				List<Transform> list = new List<Transform>();
-				Cpf.AddChildTransformsStartingWithToArray(mesh, this.miningBeamAttach, ref list);
+				GameObjectExtensions.AddChildTransformsStartingWithToArray(mesh, this.miningBeamAttach, ref list);
 				// If several children match, the last one found is where the beam attaches.
 				foreach (Transform transform in list)
 				{

@@ -253,7 +253,7 @@ public class DynamicAudioClip : MonoBehaviour
 	{
 		// A child named "AudioSourceMaster" acts as a template so its settings carry over to the
 		// looping source and to every one-shot.
-		m_MasterAudioSource = Cpf.FindChildGameObjectByName(gameObject, "AudioSourceMaster", true);
+		m_MasterAudioSource = GameObjectExtensions.FindChildGameObjectByName(gameObject, "AudioSourceMaster", true);
 		if ((bool)m_MasterAudioSource)
 		{
 			GameObject obj = UnityEngine.Object.Instantiate(m_MasterAudioSource, base.transform.position, base.transform.rotation) as GameObject;

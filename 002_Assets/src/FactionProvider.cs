@@ -19,7 +19,7 @@ public abstract class FactionProvider : uLink.MonoBehaviour
 		}
 		// The provider may sit on any parent, so a child collider or part resolves to its owner's
 		// faction.
-		FactionProvider componentInParents = Cpf.GetComponentInParents<FactionProvider>(target, true);
+		FactionProvider componentInParents = GameObjectExtensions.GetComponentInParents<FactionProvider>(target, true);
 		if (componentInParents == null)
 		{
 			if (warnIfMissing)

@@ -4,7 +4,6 @@ using uLink;
 using System.Collections.Generic;
 using MessageCenter = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
-using ClientProjectUtility = Cpf;
 using UINText = TextEntry;
 using GameModeRewardsClientManager = Creb;
 
@@ -84,7 +83,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         // OnDestroy clears it unconditionally.
         s_netPlayerClient = this;
         
-        m_NetworkUserClientState = ClientProjectUtility.GetComponentInParents<NetworkUserClientState>(gameObject, true);
+        m_NetworkUserClientState = GameObjectExtensions.GetComponentInParents<NetworkUserClientState>(gameObject, true);
         
         m_botID = m_NetworkUserClientState.Character.currentBotId;
         if (OnNetPlayerClientInstantiated != null)
@@ -92,7 +91,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
             OnNetPlayerClientInstantiated(gameObject, m_botID);
         }
 
-        GameObject vehicleObject = ClientProjectUtility.FindChildGameObjectByTag(gameObject, "PhysicsVehicleInstancer", true);
+        GameObject vehicleObject = GameObjectExtensions.FindChildGameObjectByTag(gameObject, "PhysicsVehicleInstancer", true);
         if (vehicleObject != null)
         {
             PlayerInstancer instancer = vehicleObject.GetComponentInChildren<PlayerInstancer>(); 
@@ -835,13 +834,13 @@ public class NetPlayerProxy : uLink.MonoBehaviour
             OnNetProxyClientInstantiated(gameObject);
         }
 
-        m_NetworkUserProxyState = ClientProjectUtility.GetComponentInParents<NetworkUserProxyState>(gameObject, true);
+        m_NetworkUserProxyState = GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(gameObject, true);
  
         GameModeManagerClient mgr = GameModeManagerClient.Get();
 
         mgr.PlayerJoined(gameObject, FactionProvider.GetFaction(gameObject));
 
-        GameObject vehicleObject = ClientProjectUtility.FindChildGameObjectByTag(gameObject, "PhysicsVehicleInstancer", true);
+        GameObject vehicleObject = GameObjectExtensions.FindChildGameObjectByTag(gameObject, "PhysicsVehicleInstancer", true);
 
         if (vehicleObject != null)
         {

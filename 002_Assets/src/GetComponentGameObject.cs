@@ -438,7 +438,7 @@ public sealed class SafeGameObject
     /// <param name="flag"></param>
     public void SetComponentEnabledRecursively(bool flag)
     {
-        Cpf.SetComponentEnabledRecursively(obj, flag);
+        GameObjectExtensions.SetComponentEnabledRecursively(obj, flag);
     }
 
     /// <summary>
@@ -449,7 +449,7 @@ public sealed class SafeGameObject
     /// <returns>The GameObject if found, otherwise null.</returns>
     public GameObject FindChildGameObjectByName(string name, bool recursive = true)
     {
-        return Cpf.FindChildGameObjectByName(obj, name, recursive);
+        return GameObjectExtensions.FindChildGameObjectByName(obj, name, recursive);
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ public sealed class SafeGameObject
     /// <returns>The GameObject if found, otherwise null.</returns>
     public GameObject FindChildGameObjectByTag(string tag, bool recursive = true)
     {
-        return Cpf.FindChildGameObjectByTag(obj, tag, recursive);
+        return GameObjectExtensions.FindChildGameObjectByTag(obj, tag, recursive);
     }
 
     /// <summary>
@@ -471,7 +471,7 @@ public sealed class SafeGameObject
     /// <returns>Reference to the Transform.</returns>
     public Transform FindChildTransformByName(string name, bool recursive = true)
     {
-        return Cpf.FindChildTransformByName(obj, name, recursive);
+        return GameObjectExtensions.FindChildTransformByName(obj, name, recursive);
     }
 
     /// <summary>
@@ -481,7 +481,7 @@ public sealed class SafeGameObject
     /// <param name="collection">The List of Transform's to Add to. This collection is modified and is also the return parameter.</param>
     public void AddChildTransformsStartingWithToArray(string name, ref List<Transform> collection)
     {
-        Cpf.AddChildTransformsStartingWithToArray(obj, name, ref collection);
+        GameObjectExtensions.AddChildTransformsStartingWithToArray(obj, name, ref collection);
     }
 
     /// <summary>
@@ -492,7 +492,7 @@ public sealed class SafeGameObject
     /// <returns>Reference to the Transform</returns>
     public Transform FindChildTransformByTag(string tag, bool recursive = true)
     {
-        return Cpf.FindChildTransformByTag(obj, tag, recursive);
+        return GameObjectExtensions.FindChildTransformByTag(obj, tag, recursive);
     }
 
     /// <summary>
@@ -501,7 +501,7 @@ public sealed class SafeGameObject
     /// <param name="state"></param>
     public void SetRenderState(bool state)
     {
-        Cpf.SetRenderState(obj, state);
+        GameObjectExtensions.SetRenderState(obj, state);
     }
 
     /// <summary>
@@ -511,7 +511,7 @@ public sealed class SafeGameObject
     /// <param name="state"></param>
     public void SetRenderStateByTag(string tag, bool state)
     {
-        Cpf.SetRenderStateByTag(obj, tag, state);
+        GameObjectExtensions.SetRenderStateByTag(obj, tag, state);
     }
 
     /// <summary>
@@ -522,7 +522,7 @@ public sealed class SafeGameObject
     /// <returns>The found Component.</returns>
     public new T GetComponentInChildren<T>(bool includeInactive) where T : Component
     {
-        return Cpf.GetComponentInChildren<T>(obj, includeInactive);
+        return GameObjectExtensions.GetComponentInChildren<T>(obj, includeInactive);
     }
 
     /// <summary>
@@ -533,7 +533,7 @@ public sealed class SafeGameObject
     /// <returns></returns>
     public T GetComponentInParents<T>(bool includeInactive = true) where T : Component
     {
-        return Cpf.GetComponentInParents<T>(obj, includeInactive);
+        return GameObjectExtensions.GetComponentInParents<T>(obj, includeInactive);
     }
 
     /// <summary>
@@ -544,7 +544,7 @@ public sealed class SafeGameObject
     /// <returns>The component if it's found</returns>
     public T GetComponentInParentsOrChildren<T>(bool includeInactive) where T : Component
     {
-        return Cpf.GetComponentInParentsOrChildren<T>(obj, includeInactive);
+        return GameObjectExtensions.GetComponentInParentsOrChildren<T>(obj, includeInactive);
     }
 
     /// <summary>
@@ -554,7 +554,7 @@ public sealed class SafeGameObject
     /// <returns>A list of all components found.</returns>
     public new T[] GetComponentsInParents<T>() where T : Component
     {
-        return Cpf.GetComponentsInParents<T>(obj);
+        return GameObjectExtensions.GetComponentsInParents<T>(obj);
     }
 
     /// <summary>
@@ -564,7 +564,7 @@ public sealed class SafeGameObject
     /// <returns>A reference to the first found component of the type specified. If not found, it will be added and then a reference to the component returned.</returns>
     public T GetOrAddComponent<T>() where T : Component
     {
-        return Cpf.GetOrAddComponent<T>(obj);
+        return GameObjectExtensions.GetOrAddComponent<T>(obj);
     }
 
     /// <summary>
@@ -574,7 +574,7 @@ public sealed class SafeGameObject
     /// <returns>Returns true if this is a parent of parent</returns>
     public bool IsParentOf(GameObject parent)
     {
-        return Cpf.IsParentOf(obj, parent);
+        return GameObjectExtensions.IsParentOf(obj, parent);
     }
 
     /// <summary>
@@ -584,7 +584,7 @@ public sealed class SafeGameObject
     /// <returns>Returns true if this is a child of child</returns>
     public bool IsChildOf(GameObject child)
     {
-        return Cpf.IsChildOf(obj, child);
+        return GameObjectExtensions.IsChildOf(obj, child);
     }
 
     /// <summary>
@@ -593,7 +593,7 @@ public sealed class SafeGameObject
     /// <param name="layer">The new layer we want set to the gameObject and all children</param>
     public void SetLayerRecursive(int layer)
     {
-        Cpf.SetLayerRecursive(obj, layer);
+        GameObjectExtensions.SetLayerRecursive(obj, layer);
     }
 
     /// <summary>
@@ -603,7 +603,7 @@ public sealed class SafeGameObject
     /// <returns>True if found, otherwise false</returns>
     public bool FindTagInParents(string tag)
     {
-        return Cpf.FindTagInParents(obj, tag);
+        return GameObjectExtensions.FindTagInParents(obj, tag);
     }
 
     /// <summary>
@@ -613,7 +613,7 @@ public sealed class SafeGameObject
     /// <returns>A Transform on success, otherwise null.</returns>
     public Transform FindParentTransformByName(string name)
     {
-        return Cpf.FindParentTransformByName(obj, name);
+        return GameObjectExtensions.FindParentTransformByName(obj, name);
     }
 
     /// <summary>
@@ -669,7 +669,7 @@ public sealed class SafeGameObject
         // A null or destroyed GameObject gives a null wrapper. A negative id is held directly with
         // no tracker. A positive id gets a DestructionTracker added or reused, so wrapping changes
         // the GameObject's component list.
-        return go == null ? null : (go.GetInstanceID() < 0 ? new SafeGameObject(go) : new SafeGameObject(Cpf.GetOrAddComponent<DestructionTracker>(go)));
+        return go == null ? null : (go.GetInstanceID() < 0 ? new SafeGameObject(go) : new SafeGameObject(GameObjectExtensions.GetOrAddComponent<DestructionTracker>(go)));
     }
 
     public static implicit operator GameObject(SafeGameObject obj)

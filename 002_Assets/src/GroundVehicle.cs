@@ -389,7 +389,7 @@ public class GroundVehicle : MonoBehaviour
 		m_VehicleAudio = (VehicleAudio)base.gameObject.GetComponentInChildren(typeof(VehicleAudio));
 		m_CameraCar = (ThirdPersonCamera)UnityEngine.Object.FindObjectOfType(typeof(ThirdPersonCamera));
 		m_Wheels = new WheelData[m_FrontWheels.Count + m_RearWheels.Count];
-		Transform physicsVehicle = GameObjectUtils.FindChildTransformByTag(base.gameObject, "PhysicsVehicle");
+		Transform physicsVehicle = GameObjectExtensions.FindChildTransformByTag(base.gameObject, "PhysicsVehicle");
 		if (physicsVehicle != null)
 		{
 			m_VehicleAnimation = (Animation)physicsVehicle.gameObject.GetComponentInChildren(typeof(Animation));
@@ -601,7 +601,7 @@ public class GroundVehicle : MonoBehaviour
 		m_WheelStiffnessBlender.SetInitialAndDest(0f, 1f, 1f, 0f);
 		if (m_BikeRiderObject == null)
 		{
-			Transform rider = GameObjectUtils.FindChildTransformByName(base.gameObject, "Rider_01", true);
+			Transform rider = GameObjectExtensions.FindChildTransformByName(base.gameObject, "Rider_01", true);
 			if ((bool)rider)
 			{
 				m_BikeRiderObject = rider.gameObject;
@@ -1196,7 +1196,7 @@ public class GroundVehicle : MonoBehaviour
 
 	private void SetVehicleArrayEntry(string name, ref List<Transform> list)
 	{
-		Transform transform = GameObjectUtils.FindChildTransformByName(base.gameObject, name);
+		Transform transform = GameObjectExtensions.FindChildTransformByName(base.gameObject, name);
 		if (transform != null)
 		{
 			list.Add(transform);
@@ -1215,7 +1215,7 @@ public class GroundVehicle : MonoBehaviour
 	{
 		m_Parent = base.transform.parent.gameObject;
 		base.gameObject.layer = m_Parent.layer;
-		GameObject instancer = GameObjectUtils.FindChildGameObjectByTag(m_Parent, "PhysicsVehicleInstancer");
+		GameObject instancer = GameObjectExtensions.FindChildGameObjectByTag(m_Parent, "PhysicsVehicleInstancer");
 		if ((bool)instancer)
 		{
 			m_AnimationController = instancer.GetComponentInChildren<AnimationController>();
@@ -1253,10 +1253,10 @@ public class GroundVehicle : MonoBehaviour
 		{
 			Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle failed to get CombatEffect");
 		}
-		m_CenterOfMass = GameObjectUtils.FindChildTransformByName(base.gameObject, "CenterOfMass");
-		m_TurnPoint = GameObjectUtils.FindChildTransformByName(base.gameObject, "TurnPoint");
-		m_ChassisJoint = GameObjectUtils.FindChildTransformByName(base.gameObject, "T_ChassisJ");
-		m_BikeHandleBarJoint = GameObjectUtils.FindChildTransformByName(base.gameObject, "T_HandleBarsPVJ");
+		m_CenterOfMass = GameObjectExtensions.FindChildTransformByName(base.gameObject, "CenterOfMass");
+		m_TurnPoint = GameObjectExtensions.FindChildTransformByName(base.gameObject, "TurnPoint");
+		m_ChassisJoint = GameObjectExtensions.FindChildTransformByName(base.gameObject, "T_ChassisJ");
+		m_BikeHandleBarJoint = GameObjectExtensions.FindChildTransformByName(base.gameObject, "T_HandleBarsPVJ");
 		if ((bool)m_BikeHandleBarJoint)
 		{
 			m_InitalBikeHanldeBarRotation = m_BikeHandleBarJoint.localRotation;
@@ -1353,7 +1353,7 @@ public class GroundVehicle : MonoBehaviour
 					materialManager.AddMaterialsToCache(weaponInstance.transform, MaterialManager.Type.VehicleWeapon);
 				}
 				weaponInstance.transform.parent = base.gameObject.transform;
-				GameObject weaponObject = GameObjectUtils.FindChildGameObjectByTag(weaponInstance, "VehicleWeapon");
+				GameObject weaponObject = GameObjectExtensions.FindChildGameObjectByTag(weaponInstance, "VehicleWeapon");
 				if (weaponObject == null)
 				{
 					Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle::SetupWeapon: Unable to find tag VehicleWeapon for VehicleWeapon " + i + " on: " + base.gameObject);
@@ -1371,7 +1371,7 @@ public class GroundVehicle : MonoBehaviour
 				float[] lodHeights = ((i != 0) ? m_PlayerInterface.GetWeaponPrefabData().m_WeaponPrefabs[3].m_Weapon2LodTransitionHeights : m_PlayerInterface.GetWeaponPrefabData().m_WeaponPrefabs[3].m_Weapon1LodTransitionHeights);
 				if (lodHeights != null && lodHeights.Length > 0)
 				{
-					LODGroup lodGroup = GameObjectUtils.GetOrAddComponent<LODGroup>(weaponObject);
+					LODGroup lodGroup = GameObjectExtensions.GetOrAddComponent<LODGroup>(weaponObject);
 					Renderer[] renderers = weaponObject.GetComponentsInChildren<Renderer>(true);
 					// LOD group levels come from renderers whose names end in _lod0, _lod1 or
 					// _lod2. The height array must have at least three entries.
@@ -1409,7 +1409,7 @@ public class GroundVehicle : MonoBehaviour
 				{
 					Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle::SetupWeapon: Unable to find animation for weapon " + i + " on: " + base.gameObject);
 				}
-				GameObject rootJoint = GameObjectUtils.FindChildGameObjectByName(weaponInstance.gameObject, "T_ROOTJ");
+				GameObject rootJoint = GameObjectExtensions.FindChildGameObjectByName(weaponInstance.gameObject, "T_ROOTJ");
 				if (rootJoint != null)
 				{
 					item.m_WeaponRoot = rootJoint.transform;
@@ -1419,8 +1419,8 @@ public class GroundVehicle : MonoBehaviour
 					Logger.Error(GameLog.PLAYER_VEHICLE, "GroundVehicle::SetupWeapon: Unable to find root joint for weapon " + i + " on: " + base.gameObject);
 					item.m_WeaponRoot = null;
 				}
-				item.m_WeaponTargetA = GameObjectUtils.FindChildGameObjectByName(weaponInstance, "Loc_TargetingA");
-				item.m_WeaponTargetB = GameObjectUtils.FindChildGameObjectByName(weaponInstance, "Loc_TargetingB");
+				item.m_WeaponTargetA = GameObjectExtensions.FindChildGameObjectByName(weaponInstance, "Loc_TargetingA");
+				item.m_WeaponTargetB = GameObjectExtensions.FindChildGameObjectByName(weaponInstance, "Loc_TargetingB");
 				item.m_Weapon.SetActive(false);
 				m_Weapons.Add(item);
 			}

@@ -375,7 +375,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         // the mesh lists.
         m_Wheels = new WheelData[m_FrontWheels.Count + m_RearWheels.Count];
 
-        Transform phyicalVehicleTransform = GameObjectUtil.FindChildTransformByTag(this.gameObject, "PhysicsVehicle", true);
+        Transform phyicalVehicleTransform = GameObjectExtensions.FindChildTransformByTag(this.gameObject, "PhysicsVehicle", true);
         if (phyicalVehicleTransform != null)
         {
             m_VehicleAnimation = (Animation)(phyicalVehicleTransform.gameObject.GetComponentInChildren(typeof(Animation)));
@@ -814,10 +814,10 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
     /////////////////////////////////////////////////////////////////////
     private void SetVehicleArrayEntry(string n, ref List<Transform> v)
     {
-        Transform child = GameObjectUtil.FindChildTransformByTag(this.gameObject, n, true);
+        Transform child = GameObjectExtensions.FindChildTransformByTag(this.gameObject, n, true);
         if (child == null)
         {
-            child = GameObjectUtil.FindChildTransformByName(this.gameObject, n, true);
+            child = GameObjectExtensions.FindChildTransformByName(this.gameObject, n, true);
         }
 
         if (child != null)
@@ -850,7 +850,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
 
         this.gameObject.layer = m_Parent.layer;
 
-        GameObject physicalVehicleInstancer = GameObjectUtil.FindChildGameObjectByTag(m_Parent, "PhysicsVehicleInstancer", true);
+        GameObject physicalVehicleInstancer = GameObjectExtensions.FindChildGameObjectByTag(m_Parent, "PhysicsVehicleInstancer", true);
         if (physicalVehicleInstancer)
         {
             m_AnimationController = physicalVehicleInstancer.GetComponentInChildren<AnimationController>();
@@ -897,9 +897,9 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
             Logger.Error<GameLog>(GameLog.PLAYER_VEHICLE, "GroundVehicleProxy failed to get SimpleBotStatInterface");
         }
 
-        m_CenterOfMass = GameObjectUtil.FindChildTransformByName(this.gameObject, "CenterOfMass", true);
-        m_ChassisJoint = GameObjectUtil.FindChildTransformByName(this.gameObject, "T_ChassisJ", true);
-        m_BikeHandleBarJoint = GameObjectUtil.FindChildTransformByName(this.gameObject, "T_HandleBarsPVJ", true);
+        m_CenterOfMass = GameObjectExtensions.FindChildTransformByName(this.gameObject, "CenterOfMass", true);
+        m_ChassisJoint = GameObjectExtensions.FindChildTransformByName(this.gameObject, "T_ChassisJ", true);
+        m_BikeHandleBarJoint = GameObjectExtensions.FindChildTransformByName(this.gameObject, "T_HandleBarsPVJ", true);
 
         m_FrontWheels = new List<Transform>();
         m_RearWheels = new List<Transform>();
@@ -1028,7 +1028,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
 
                         instanceWeapon.transform.parent = this.gameObject.transform;
 
-                        GameObject vehicleWeapon = GameObjectUtil.FindChildGameObjectByTag(instanceWeapon, "VehicleWeapon", true);
+                        GameObject vehicleWeapon = GameObjectExtensions.FindChildGameObjectByTag(instanceWeapon, "VehicleWeapon", true);
                         if (vehicleWeapon == null)
                         {
                             Logger.Error<GameLog>(GameLog.PLAYER_VEHICLE, "GroundVehicle::SetupWeapon: Unable to find tag VehicleWeapon for VehicleWeapon " + i + " on: " + this.gameObject);
@@ -1056,7 +1056,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
 
                         if (lodTransitionHeights != null && lodTransitionHeights.Length > 0)
                         {
-                            LODGroup lodGroup = GameObjectUtil.GetOrAddComponent<LODGroup>(vehicleWeapon);
+                            LODGroup lodGroup = GameObjectExtensions.GetOrAddComponent<LODGroup>(vehicleWeapon);
                             Renderer[] renderers = vehicleWeapon.GetComponentsInChildren<Renderer>(true);
 
                             // One LOD level per transition height. Level n holds every renderer
@@ -1103,7 +1103,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
                             Logger.Error<GameLog>(GameLog.PLAYER_VEHICLE, "GroundVehicle::SetupWeapon: Unable to find animation for weapon " + i + " on: " + this.gameObject);
                         }
 
-                        GameObject weaponRoot = GameObjectUtil.FindChildGameObjectByName(instanceWeapon.gameObject, "T_ROOTJ", true);
+                        GameObject weaponRoot = GameObjectExtensions.FindChildGameObjectByName(instanceWeapon.gameObject, "T_ROOTJ", true);
                         if (weaponRoot != null)
                         {
                             weaponData.m_WeaponRoot = weaponRoot.transform;
@@ -1114,8 +1114,8 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
                             weaponData.m_WeaponRoot = null;
                         }
 
-                        weaponData.m_WeaponTargetA = GameObjectUtil.FindChildGameObjectByName(instanceWeapon, "Loc_TargetingA", true);
-                        weaponData.m_WeaponTargetB = GameObjectUtil.FindChildGameObjectByName(instanceWeapon, "Loc_TargetingB", true);
+                        weaponData.m_WeaponTargetA = GameObjectExtensions.FindChildGameObjectByName(instanceWeapon, "Loc_TargetingA", true);
+                        weaponData.m_WeaponTargetB = GameObjectExtensions.FindChildGameObjectByName(instanceWeapon, "Loc_TargetingB", true);
 
                         // Weapons start hidden. Only deploying through WeaponDeployed activates
                         // them.

@@ -221,7 +221,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         // Regen effects are hidden while the unit is in combat, at full health, or once the
         // showing timer has run out.
-        InCombatComponent componentInParents = ProjectUtilities.GetComponentInParents<InCombatComponent>(base.gameObject, true);
+        InCombatComponent componentInParents = GameObjectExtensions.GetComponentInParents<InCombatComponent>(base.gameObject, true);
         if (componentInParents && componentInParents.InCombat)
         {
             this.m_healthShowingTimeLeft = -1f;
@@ -488,7 +488,7 @@ public class HealthComponent : uLink.MonoBehaviour
         // Only the local player's kills update the kill count and show the Defeated notice.
         if (gameObject == PlayerControlClient.localPlayer)
         {
-            NetworkKilledPlayerCount componentInParents = ProjectUtilities.GetComponentInParents<NetworkKilledPlayerCount>(base.gameObject, true);
+            NetworkKilledPlayerCount componentInParents = GameObjectExtensions.GetComponentInParents<NetworkKilledPlayerCount>(base.gameObject, true);
             if (componentInParents)
             {
                 componentInParents.IncrementTimesKilled();

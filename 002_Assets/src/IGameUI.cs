@@ -255,7 +255,7 @@ public static class IGameUI {
 			
 		if (user)
 		{
-			return TransformFinder.FindChildTransformByName(user.gameObject, "T_SH_spineBaseJ", true);
+			return GameObjectExtensions.FindChildTransformByName(user.gameObject, "T_SH_spineBaseJ", true);
 		}
 		return null;
 	}

@@ -34,7 +34,7 @@ public class InheritPanelDepth : MonoBehaviour
 			return;
 		}
 		
-		UIPanel parentPanel = ComponentUtils.GetComponentInParents<UIPanel>(this.gameObject, false);
+		UIPanel parentPanel = GameObjectExtensions.GetComponentInParents<UIPanel>(this.gameObject, false);
 
 		// If we were not able to find a panel above us, the script can't get a parent panel, this GameObject doesn't have one
 		if(parentPanel == null)

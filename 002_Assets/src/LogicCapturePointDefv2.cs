@@ -74,7 +74,7 @@ public class LogicCapturePointDefv2 : KOTHCapturePointComponent
 		if (locatorHUDComponent && faction == RegistrySingleton<NetworkUserSingleton>.instance.GetFaction(true))
 		{
 			locatorHUDComponent.enabled = visibility;
-			RenderStateUtility.SetRenderState(this.gameObject, requiresFlashing);
+			GameObjectExtensions.SetRenderState(this.gameObject, requiresFlashing);
 		}
 	}
 

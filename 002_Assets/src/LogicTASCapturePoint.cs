@@ -89,7 +89,7 @@ public class LogicTASCapturePoint : KOTHCapturePointComponent
         if(locatorHUDComponent && faction == NetworkUserSingleton.instance.GetFaction())
         {
             locatorHUDComponent.enabled = visible;
-            Cpf.SetRenderState(gameObject, component);
+            GameObjectExtensions.SetRenderState(gameObject, component);
         }
     }
 

@@ -107,7 +107,7 @@ public class LootDropClient : MonoBehaviour
 		HealthComponent healthComponent = a.GetComponent<HealthComponent>();
 		if (healthComponent == null)
 		{
-			healthComponent = Cpf.GetComponentInParents<HealthComponent>(a, true);
+			healthComponent = GameObjectExtensions.GetComponentInParents<HealthComponent>(a, true);
 		}
 		if (healthComponent != null && healthComponent.IsAlive)
 		{
@@ -117,7 +117,7 @@ public class LootDropClient : MonoBehaviour
 				EnergonStoreComponent energonStoreComponent = a.GetComponent<EnergonStoreComponent>();
 				if (energonStoreComponent == null)
 				{
-					energonStoreComponent = Cpf.GetComponentInParents<EnergonStoreComponent>(a, true);
+					energonStoreComponent = GameObjectExtensions.GetComponentInParents<EnergonStoreComponent>(a, true);
 				}
 				// With a full energon store the claim is refused and the loot keeps its timed
 				// despawn.

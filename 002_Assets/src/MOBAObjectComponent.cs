@@ -57,7 +57,7 @@ public class MOBAObjectComponent : uLink.MonoBehaviour
             m_owningBlueprintTrigger.SetBuiltObject( gameObject );
             m_owningBlueprintTrigger.proxyHUDComponent = GetComponent<ProxyHUDComponent>();
 
-            var goConstructed = Cpf.FindChildGameObjectByName( gameObject,"Constructed",true );
+            var goConstructed = GameObjectExtensions.FindChildGameObjectByName( gameObject,"Constructed",true );
             // Reuses an existing "Constructed" child, or creates one, so built objects group under
             // the blueprint.
             goConstructed = goConstructed ? goConstructed : new GameObject( "Constructed" );
@@ -121,9 +121,9 @@ public class MOBAObjectComponent : uLink.MonoBehaviour
         if( m_previousLink == null ) m_previousLink = GetPreviousLink( hqComponent.m_bottomPath );
         if( m_previousLink == null ) m_previousLink = m_owningHQ;
 
-        var endPoint = Cpf.FindChildGameObjectByName( m_previousLink, "EnergonFocusPoint", true );
+        var endPoint = GameObjectExtensions.FindChildGameObjectByName( m_previousLink, "EnergonFocusPoint", true );
         // Prefers a focus point and falls back to the plain energon point.
-        if( endPoint == null ) endPoint = Cpf.FindChildGameObjectByName( m_previousLink, "EnergonPoint", true );
+        if( endPoint == null ) endPoint = GameObjectExtensions.FindChildGameObjectByName( m_previousLink, "EnergonPoint", true );
         if( endPoint != null ) return endPoint.transform;
 
         Logging.Logger.ErrorConcat<GameLog>( GameLog.GAME_COMPONENTS,new object[]{ "Failed to get Beam End Point for: ",gameObject } );
@@ -160,7 +160,7 @@ public class MOBAObjectComponent : uLink.MonoBehaviour
             GameObject miningPrefab = faction == Faction.AUTOBOT ? m_miningVFXPrefabAutobot : m_miningVFXPrefabDecepticon ;
             // Uses the faction prefab when set, otherwise the generic one.
             miningPrefab = ( miningPrefab != null ) ? miningPrefab : m_miningVFXPrefab;
-            var energonPoint = Cpf.FindChildGameObjectByName( gameObject, "EnergonPoint", true );
+            var energonPoint = GameObjectExtensions.FindChildGameObjectByName( gameObject, "EnergonPoint", true );
             // Assumes an "EnergonPoint" child exists; without it this throws.
             m_miningVFX = (GameObject)Instantiate( miningPrefab, energonPoint.transform.position, Quaternion.identity );
             if (m_miningVFX == null)

@@ -83,7 +83,7 @@ public class MiningProbe : uLink.MonoBehaviour
 	
 	private void _Start()
 	{
-		particleOrigin = Cpf.FindChildGameObjectByName(gameObject, "ProbeEffectsEmitter", true).transform;
+		particleOrigin = GameObjectExtensions.FindChildGameObjectByName(gameObject, "ProbeEffectsEmitter", true).transform;
 		
 		// The same spawn VFX is reused on despawn.
 		GameObject vfx = (GameObject)GameObject.Instantiate(spawnVfxPrefab, transform.position, Quaternion.identity);

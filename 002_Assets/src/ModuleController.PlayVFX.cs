@@ -1,7 +1,6 @@
 using Logging;
 using uLink;
 using UnityEngine;
-using jUObject = Cpf;
 
 public partial class ModuleController : UnityEngine.MonoBehaviour
 {
@@ -222,7 +221,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 				{
 					Vector3 p = t.transform.position;
 					// If no child named c exists, the effect sits at the object's own position.
-					Transform child = jUObject.FindChildTransformByName( t, c, true );
+					Transform child = GameObjectExtensions.FindChildTransformByName( t, c, true );
 					if( child != null )
 						p = child.transform.position;
 					
@@ -250,7 +249,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 					if( d )
 					{
 						Vector3 p = t.transform.position;
-						Transform child = jUObject.FindChildTransformByName( t, c, true );
+						Transform child = GameObjectExtensions.FindChildTransformByName( t, c, true );
 						if( child != null )
 						{
 							p = child.transform.position;
@@ -327,7 +326,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 			if( d )
 			{
 				Vector3 p = t.transform.position;
-				Transform child = jUObject.FindChildTransformByName( t, c, true );
+				Transform child = GameObjectExtensions.FindChildTransformByName( t, c, true );
 				if( child != null )
 					p = child.transform.position;
 				
@@ -500,7 +499,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 				if( !StringHelper.IsNullOrWhiteSpace( a.m_Effect.m_VFXCategoryData.m_TetherToPoint ) )
 					pointToFind = a.m_Effect.m_VFXCategoryData.m_TetherToPoint;
 				
-				Transform child = jUObject.FindChildTransformByName( toGameObject, pointToFind, true );
+				Transform child = GameObjectExtensions.FindChildTransformByName( toGameObject, pointToFind, true );
 				if( child )
 					t = child.transform;
 				

@@ -627,7 +627,7 @@ public partial class ModuleController : MonoBehaviour
 					case "NPC":
 						{
 							CharacterController cc = g.GetComponent<CharacterController>();
-							GameObject boxCollider = Cpf.FindChildGameObjectByName(g, "Box", true);
+							GameObject boxCollider = GameObjectExtensions.FindChildGameObjectByName(g, "Box", true);
 							if (cc != null && cc.enabled)
 							{
 								fHeightDiffMid += cc.center.y;
@@ -646,7 +646,7 @@ public partial class ModuleController : MonoBehaviour
 							if (npc)
 							{
 								CharacterController cc = npc.GetComponent<CharacterController>();
-								GameObject boxCollider = Cpf.FindChildGameObjectByName(npc, "Box", true);
+								GameObject boxCollider = GameObjectExtensions.FindChildGameObjectByName(npc, "Box", true);
 								if (cc != null && cc.enabled)
 								{
 									fHeightDiffMid += cc.center.y;

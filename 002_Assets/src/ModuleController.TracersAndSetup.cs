@@ -338,7 +338,7 @@ public partial class ModuleController : MonoBehaviour
 				}
 				vFireFrom = m_Attacker.transform.position;
 				{
-					GameObject vBox = Cpf.FindChildGameObjectByName(m_Attacker, "TargetBox", true);
+					GameObject vBox = GameObjectExtensions.FindChildGameObjectByName(m_Attacker, "TargetBox", true);
 					if (vBox)
 					{
 						vFireFrom = vBox.transform.position;
@@ -348,7 +348,7 @@ public partial class ModuleController : MonoBehaviour
 			case ModuleEffect.Affector.Source:
 				vFireFrom = a_state.m_Source.transform.position;
 				{
-					GameObject vBox = Cpf.FindChildGameObjectByName(a_state.m_Source, "TargetBox", true);
+					GameObject vBox = GameObjectExtensions.FindChildGameObjectByName(a_state.m_Source, "TargetBox", true);
 					if (vBox)
 					{
 						vFireFrom = vBox.transform.position;
@@ -363,7 +363,7 @@ public partial class ModuleController : MonoBehaviour
 				}
 				vFireFrom = m_Target.transform.position;
 				{
-					GameObject vBox = Cpf.FindChildGameObjectByName(m_Target, "TargetBox", true);
+					GameObject vBox = GameObjectExtensions.FindChildGameObjectByName(m_Target, "TargetBox", true);
 					if (vBox)
 					{
 						vFireFrom = vBox.transform.position;
@@ -373,7 +373,7 @@ public partial class ModuleController : MonoBehaviour
 			case ModuleEffect.Affector.User:
 				vFireFrom = a_state.m_User.transform.position;
 				{
-					GameObject vBox = Cpf.FindChildGameObjectByName(a_state.m_User, "TargetBox", true);
+					GameObject vBox = GameObjectExtensions.FindChildGameObjectByName(a_state.m_User, "TargetBox", true);
 					if (vBox)
 					{
 						vFireFrom = vBox.transform.position;
@@ -506,7 +506,7 @@ public partial class ModuleController : MonoBehaviour
 	{
 		//so now fire the tracer so we can get the 'impact' calcs done, etc.
 		Vector3 vFirePosi = aLaunchPoint.transform.position;
-		GameObject weaponGO = Cpf.FindChildGameObjectByName(aLaunchPoint, "Loc_TargetingB", true);
+		GameObject weaponGO = GameObjectExtensions.FindChildGameObjectByName(aLaunchPoint, "Loc_TargetingB", true);
 		if (weaponGO)
 		{
 			vFirePosi = weaponGO.transform.position; //try to cast forward
@@ -517,7 +517,7 @@ public partial class ModuleController : MonoBehaviour
 		if (aTargetingPoint == Vector3.zero)
 		{
 			//do targeting from A..B
-			GameObject targetingStart = Cpf.FindChildGameObjectByName(aLaunchPoint, "Loc_TargetingA", true);
+			GameObject targetingStart = GameObjectExtensions.FindChildGameObjectByName(aLaunchPoint, "Loc_TargetingA", true);
 			if (targetingStart)
 			{
 				vDir = (vFirePosi - targetingStart.transform.position).normalized;
@@ -597,7 +597,7 @@ public partial class ModuleController : MonoBehaviour
 		{
 			return;
 		}
-		hitBullet = Cpf.GetComponentInParents<Projectile>(aPenetrator);
+		hitBullet = GameObjectExtensions.GetComponentInParents<Projectile>(aPenetrator);
 		if (hitBullet)
 		{
 			return;
@@ -842,7 +842,7 @@ public partial class ModuleController : MonoBehaviour
             }
             
 			// try to find components for this object (and parents).
-			m_HealthComponent = Cpf.GetComponentInParents<HealthComponent>(gameObject); // only used if part of the robot vitals and dependent on setting in the scene
+			m_HealthComponent = GameObjectExtensions.GetComponentInParents<HealthComponent>(gameObject); // only used if part of the robot vitals and dependent on setting in the scene
 			
 			if (DebugDetailed())
 			{
@@ -858,7 +858,7 @@ public partial class ModuleController : MonoBehaviour
 			
 			// A MultiPointRaycast is added when neither this object nor its parents has one, so it
 			// is never null after setup.
-			m_MultiPointRaycast = Cpf.GetComponentInParents<MultiPointRaycast>(gameObject);
+			m_MultiPointRaycast = GameObjectExtensions.GetComponentInParents<MultiPointRaycast>(gameObject);
 			if(m_MultiPointRaycast == null)
 				m_MultiPointRaycast = gameObject.AddComponent<MultiPointRaycast>();
 

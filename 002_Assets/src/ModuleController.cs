@@ -703,7 +703,7 @@ public partial class ModuleController : MonoBehaviour
 			StopForDurationVFX();
 			m_WaitingToDestroy = true;
 			// The object is hidden at once, while its VFX finish before the server removes it.
-			RenderStateUtility.SetRenderState(this.gameObject, false);
+			GameObjectExtensions.SetRenderState(this.gameObject, false);
 
 		}
 	}

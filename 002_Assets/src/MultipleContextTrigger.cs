@@ -244,7 +244,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 		// throws when robotOnly is set.
 		if (component == null)
 		{
-			component = Cpf.GetComponentInParents<NetPlayerClient>(p, true);
+			component = GameObjectExtensions.GetComponentInParents<NetPlayerClient>(p, true);
 		}
 		if (robotOnly && !component.IsRobot())
 		{

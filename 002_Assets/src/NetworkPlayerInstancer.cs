@@ -29,7 +29,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
     {
 		// Every component starts disabled so nothing on the bot runs before its assets exist; only
 		// this component is re-enabled to drive the load.
-		Cpf.SetComponentEnabledRecursively(gameObject, false);
+		GameObjectExtensions.SetComponentEnabledRecursively(gameObject, false);
         enabled = true;
     }
 	
@@ -88,18 +88,18 @@ public class NetworkPlayerInstancer: MonoBehaviour
 	{
 		if (faction == Faction.AUTOBOT)
 		{
-			Cpf.SetLayerRecursive(gameObject, Ccm.AutobotPlayersIndex);
+			GameObjectExtensions.SetLayerRecursive(gameObject, Ccm.AutobotPlayersIndex);
 		}
 		else if (faction == Faction.DECEPTICON)
 		{
-			Cpf.SetLayerRecursive(gameObject, Ccm.DecepticonPlayersIndex);
+			GameObjectExtensions.SetLayerRecursive(gameObject, Ccm.DecepticonPlayersIndex);
 		}
 	}
 	
 	private void DoInstantiation(int botUID)
 	{
 		
-		NetworkUserProxyState ps = Cpf.GetComponentInParents<NetworkUserProxyState>(gameObject, true);
+		NetworkUserProxyState ps = GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(gameObject, true);
 		if (ps != null)
 		{
 			m_IsProxy = true;
@@ -120,7 +120,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 		}
 		else
 		{
-			NetworkUserClientState cs = Cpf.GetComponentInParents<NetworkUserClientState>(gameObject, true);
+			NetworkUserClientState cs = GameObjectExtensions.GetComponentInParents<NetworkUserClientState>(gameObject, true);
 			m_CharacterData = (cs != null) ? cs.Character : null;
 		}
 		
@@ -383,7 +383,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 		}
 		
 		// Enable all this bot's components
-		Cpf.SetComponentEnabledRecursively(gameObject, true);
+		GameObjectExtensions.SetComponentEnabledRecursively(gameObject, true);
 		
 		// Position the player at the single player spawn location...
 		if (m_SinglePlayer)
@@ -396,13 +396,13 @@ public class NetworkPlayerInstancer: MonoBehaviour
 			
 			// In single player mode, vehicle audio must not be triggered when the local player spawns,
 			// so the vehicle audio object is deactivated.
-			VehicleAudio va = Cpf.GetComponentInChildren<VehicleAudio>(this.gameObject, true); // true == also inactive
+			VehicleAudio va = GameObjectExtensions.GetComponentInChildren<VehicleAudio>(this.gameObject, true); // true == also inactive
 			if(va != null)
 			{
 				if(va.gameObject)
 				{
 					va.gameObject.SetActive(false);
-					Cpf.SetComponentEnabledRecursively(va.gameObject, false);
+					GameObjectExtensions.SetComponentEnabledRecursively(va.gameObject, false);
 				}
 			}
 		}

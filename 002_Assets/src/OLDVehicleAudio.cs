@@ -111,7 +111,7 @@ public class OLDVehicleAudio : MonoBehaviour
 		// the duckable group.
 		string groupName = m_IsLocalPlayer ? "Group_VehicleAudio" : "Group_VehicleAudio_Duckable";
 
-		GameObject groupGameObject = GameObjectUtils.FindChildGameObjectByName (FabricManager.Instance.gameObject, groupName,true/*bInactive*/);
+		GameObject groupGameObject = GameObjectExtensions.FindChildGameObjectByName (FabricManager.Instance.gameObject, groupName,true/*bInactive*/);
 
 		if (groupGameObject != null)
 		{

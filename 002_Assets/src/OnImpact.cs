@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using global::UnityEngine;
-using RenderUtility = Cpf;
 
 /// <summary>
 /// On contact with a player, replaces this object with an instance of prefab. The swap is held back
@@ -51,7 +50,7 @@ public class OnImpact : MonoBehaviour
                     {
                         this.m_ChangeToColldiers[i].enabled = false;
                     }
-                    RenderUtility.SetRenderState(base.gameObject, false);
+                    GameObjectExtensions.SetRenderState(base.gameObject, false);
                     this.CheckClearForChange();
                 }
                 else

@@ -413,7 +413,7 @@ public class PlayerControl : uLink.MonoBehaviour
         m_EnergonShieldParent.AddComponent<ShieldVFXUpdater>();
 
         //--- Find the RobotInstancer gameObject and get the animation component within it, similar to the Vehicle Instancer
-        GameObject robot = Cpf.FindChildGameObjectByTag(gameObject, "RobotInstancer", true);
+        GameObject robot = GameObjectExtensions.FindChildGameObjectByTag(gameObject, "RobotInstancer", true);
         if (robot != null)
         {
             PlayerInstancer robotInstancer = robot.GetComponentInChildren<PlayerInstancer>();
@@ -436,7 +436,7 @@ public class PlayerControl : uLink.MonoBehaviour
         }
 
         //--- Find the VehicleInstancer gameObject and get the animation component within it, this is a child of this component
-        GameObject vehicle = Cpf.FindChildGameObjectByTag(gameObject, "VehicleInstancer", true);
+        GameObject vehicle = GameObjectExtensions.FindChildGameObjectByTag(gameObject, "VehicleInstancer", true);
         
         if (vehicle != null)
         {
@@ -454,7 +454,7 @@ public class PlayerControl : uLink.MonoBehaviour
         	m_MaterialManager.AddMaterialsToCache( m_PlayerObject[ 1 ].transform, MaterialManager.Type.TransformVehicle ); 
         }
 
-        GameObject physicsVehicle = Cpf.FindChildGameObjectByTag(gameObject, "PhysicsVehicleInstancer", true);
+        GameObject physicsVehicle = GameObjectExtensions.FindChildGameObjectByTag(gameObject, "PhysicsVehicleInstancer", true);
         
         if (physicsVehicle != null)
         {
@@ -493,15 +493,15 @@ public class PlayerControl : uLink.MonoBehaviour
         m_CharacterController = GetComponent<CharacterController>(); 
         m_PlayerInterface     = GetComponent<PlayerInterface>();
 
-        m_RootBone = Cpf.FindChildTransformByName( m_PlayerObject[ 0 ], "T_SH_ROOTJ", true );
+        m_RootBone = GameObjectExtensions.FindChildTransformByName( m_PlayerObject[ 0 ], "T_SH_ROOTJ", true );
 
         m_SpineBones    = new UnityEngine.Transform[ (int)SpineBoneIndex.NUM_SPINE_BONES ];
-        m_SpineBones[ (int)SpineBoneIndex.SpineBase ] = Cpf.FindChildTransformByName( gameObject, "T_SH_spineBaseJ", true );     // Bone Controlin bone hierarchy - Must match model app naming
-        m_SpineBones[ (int)SpineBoneIndex.Spine01   ] = Cpf.FindChildTransformByName( gameObject, "T_SH_spine01J", true );     // Bone Controlin bone hierarchy - Must match model app naming
-        m_SpineBones[ (int)SpineBoneIndex.Spine02   ] = Cpf.FindChildTransformByName( gameObject, "T_SH_spine02J", true );     // Bone Controlin bone hierarchy - Must match model app naming
-        m_SpineBones[ (int)SpineBoneIndex.SpineTop  ] = Cpf.FindChildTransformByName( gameObject, "T_SH_spineTopJ", true );     // Bone Controlin bone hierarchy - Must match model app naming
+        m_SpineBones[ (int)SpineBoneIndex.SpineBase ] = GameObjectExtensions.FindChildTransformByName( gameObject, "T_SH_spineBaseJ", true );     // Bone Controlin bone hierarchy - Must match model app naming
+        m_SpineBones[ (int)SpineBoneIndex.Spine01   ] = GameObjectExtensions.FindChildTransformByName( gameObject, "T_SH_spine01J", true );     // Bone Controlin bone hierarchy - Must match model app naming
+        m_SpineBones[ (int)SpineBoneIndex.Spine02   ] = GameObjectExtensions.FindChildTransformByName( gameObject, "T_SH_spine02J", true );     // Bone Controlin bone hierarchy - Must match model app naming
+        m_SpineBones[ (int)SpineBoneIndex.SpineTop  ] = GameObjectExtensions.FindChildTransformByName( gameObject, "T_SH_spineTopJ", true );     // Bone Controlin bone hierarchy - Must match model app naming
 
-        m_SpineTargetBone = Cpf.FindChildTransformByName( gameObject, "T_SH_SpineTargetJ", true );     // Bone Controlin bone hierarchy - Must match model app naming
+        m_SpineTargetBone = GameObjectExtensions.FindChildTransformByName( gameObject, "T_SH_SpineTargetJ", true );     // Bone Controlin bone hierarchy - Must match model app naming
 
         // The upper-body layer is rooted at Spine01, so upper-body animations affect the bones
         // from there upward.
@@ -566,7 +566,7 @@ public class PlayerControl : uLink.MonoBehaviour
         SetIsDead( false ); // Bring us back to life after dead rag doll effect.
         SetIsDying( false ); // No longer dying.
 
-        GameObject helper = Cpf.FindChildGameObjectByTag( gameObject, "Shield", true );
+        GameObject helper = GameObjectExtensions.FindChildGameObjectByTag( gameObject, "Shield", true );
         if( helper )
         {
             helper.transform.localScale = Vector3.one * m_PlayerInterface.GetBotData().m_RobotScale;
@@ -581,16 +581,16 @@ public class PlayerControl : uLink.MonoBehaviour
 		if (IsProxy) // Only set up wheel references when there is a vehicle rig
 		{
 			m_TransformationFrontWheels = new List<UnityEngine.Transform>();
-			Cpf.AddChildTransformsStartingWithToArray(GetVehicleObject(), "TWheelF", ref m_TransformationFrontWheels);
+			GameObjectExtensions.AddChildTransformsStartingWithToArray(GetVehicleObject(), "TWheelF", ref m_TransformationFrontWheels);
 			
 			m_TransformationRearWheels = new List<UnityEngine.Transform>();
-			Cpf.AddChildTransformsStartingWithToArray(GetVehicleObject(), "TWheelB", ref m_TransformationRearWheels);
+			GameObjectExtensions.AddChildTransformsStartingWithToArray(GetVehicleObject(), "TWheelB", ref m_TransformationRearWheels);
 			
 			m_PhysicsFrontWheels = new List<UnityEngine.Transform>();
-			Cpf.AddChildTransformsStartingWithToArray(GetPhysicsVehicleObject(), "WheelF", ref m_PhysicsFrontWheels);
+			GameObjectExtensions.AddChildTransformsStartingWithToArray(GetPhysicsVehicleObject(), "WheelF", ref m_PhysicsFrontWheels);
 			
 			m_PhysicsRearWheels = new List<UnityEngine.Transform>();
-			Cpf.AddChildTransformsStartingWithToArray(GetPhysicsVehicleObject(), "WheelB", ref m_PhysicsRearWheels);
+			GameObjectExtensions.AddChildTransformsStartingWithToArray(GetPhysicsVehicleObject(), "WheelB", ref m_PhysicsRearWheels);
 		}
 
         GetRobotAnimationController().SetAnimTimeOnLayer(0, 0, true, false, true);
@@ -670,7 +670,7 @@ public class PlayerControl : uLink.MonoBehaviour
 
         InstantiateModuleDatasForBotItems();
         
-        m_HeadBone = Cpf.FindChildTransformByName( m_PlayerObject[ 0 ], "T_SH_HeadJ", true );
+        m_HeadBone = GameObjectExtensions.FindChildTransformByName( m_PlayerObject[ 0 ], "T_SH_HeadJ", true );
 
         m_OurFaction = FactionProvider.GetFaction( gameObject, true );
 
@@ -694,7 +694,7 @@ public class PlayerControl : uLink.MonoBehaviour
         m_RadioChatTextID.Add ( Cxl.Message.Thanks,         TextID.BotSpeechThanks       );
         m_RadioChatTextID.Add ( Cxl.Message.Wait,           TextID.BotSpeechWaitHere     );
 
-        Cpf.SetLayerRecursivelyOnAllRenderers( gameObject, gameObject.layer );
+        GameObjectExtensions.SetLayerRecursivelyOnAllRenderers( gameObject, gameObject.layer );
     }
 
     protected void BlendVisualRunSpeed()
@@ -866,22 +866,22 @@ public class PlayerControl : uLink.MonoBehaviour
 	{
 		foreach (UnityEngine.Transform frontWheel in m_TransformationFrontWheels)
 		{
-			Cpf.SetRenderState(frontWheel.gameObject, false);
+			GameObjectExtensions.SetRenderState(frontWheel.gameObject, false);
 		}
 		
 		foreach (UnityEngine.Transform rearWheel in m_TransformationRearWheels)
 		{
-			Cpf.SetRenderState(rearWheel.gameObject, false);
+			GameObjectExtensions.SetRenderState(rearWheel.gameObject, false);
 		}
 		
 		foreach (UnityEngine.Transform frontWheel in m_PhysicsFrontWheels)
 		{
-			Cpf.SetRenderState(frontWheel.gameObject, true);
+			GameObjectExtensions.SetRenderState(frontWheel.gameObject, true);
 		}
 		
 		foreach (UnityEngine.Transform rearWheel in m_PhysicsRearWheels)
 		{
-			Cpf.SetRenderState(rearWheel.gameObject, true);
+			GameObjectExtensions.SetRenderState(rearWheel.gameObject, true);
 		}
 	}
 
@@ -939,7 +939,7 @@ public class PlayerControl : uLink.MonoBehaviour
             GetRobotAnimationController().BlendAnimOnLayer( 3, 0.0f, 0.1f, true );
 
             GetVehicleObject().SetActive( true );
-            Cpf.SetRenderState( GetVehicleObject(), false ); // Hide the vehicle object until the transformation reveals it ( to prevent pop ).
+            GameObjectExtensions.SetRenderState( GetVehicleObject(), false ); // Hide the vehicle object until the transformation reveals it ( to prevent pop ).
             GetVehicleAnimationController().PlayAnim( "VehicleIdle", -1.0f );
 
             SetIsTransformingToVehicle( true );
@@ -951,7 +951,7 @@ public class PlayerControl : uLink.MonoBehaviour
             ResetPanels();
 
             GetRobotObject().SetActive( true );
-            Cpf.SetRenderState( GetRobotObject(), false ); // Hide the robot until the transformation reveals it ( to prevent pop ).
+            GameObjectExtensions.SetRenderState( GetRobotObject(), false ); // Hide the robot until the transformation reveals it ( to prevent pop ).
             GetRobotAnimationController().ForcePlayAnim( "Generic_Idle", -1.0f );
 
             SetIsTransformingToVehicle( false );
@@ -965,7 +965,7 @@ public class PlayerControl : uLink.MonoBehaviour
         // The transformation vehicle rig is replaced by the physics vehicle. Only the physics rig
         // stays rendered.
         GetVehicleObject().SetActive( false );
-        Cpf.SetRenderState( GetPhysicsVehicleObject(), true );
+        GameObjectExtensions.SetRenderState( GetPhysicsVehicleObject(), true );
 
         SetIsTransforming( false );
     }
@@ -988,7 +988,7 @@ public class PlayerControl : uLink.MonoBehaviour
         // This only toggles between Robot and Vehicle. PhysicsVehicle is never selected here.
         m_RigIndex = (m_RigIndex == RigIndices.Robot) ? RigIndices.Vehicle : RigIndices.Robot;
         
-        Cpf.SetRenderState( m_PlayerObject[ RigIndex() ], true );
+        GameObjectExtensions.SetRenderState( m_PlayerObject[ RigIndex() ], true );
 
         if(m_RigIndex == RigIndices.Robot)
         {
@@ -1198,9 +1198,9 @@ public class PlayerControl : uLink.MonoBehaviour
 
 	public void DisableAllRendering()
 	{
-		Cpf.SetRenderState( m_PlayerObject[ 0 ], false );
-		Cpf.SetRenderState( m_PlayerObject[ 1 ], false );
-        Cpf.SetRenderState( m_PlayerObject[ 2 ], false );
+		GameObjectExtensions.SetRenderState( m_PlayerObject[ 0 ], false );
+		GameObjectExtensions.SetRenderState( m_PlayerObject[ 1 ], false );
+        GameObjectExtensions.SetRenderState( m_PlayerObject[ 2 ], false );
     }
 
     public string Dump()

@@ -230,7 +230,7 @@ public class PlayerInterface : MonoBehaviour
         m_Faction = FactionProvider.GetFaction(base.gameObject, true);
         m_WeaponControlClient = GetComponent<WeaponControlClient>();
         m_PlayerControlClient = GetComponent<PlayerControlClient>();
-        m_GroundVehicleClient = ComponentUtils.GetComponentInChildren<GroundVehicle>(base.gameObject, true);
+        m_GroundVehicleClient = GameObjectExtensions.GetComponentInChildren<GroundVehicle>(base.gameObject, true);
         m_PlayerRotationControl = GetComponent<PlayerRotationControl>();
     }
 

@@ -117,7 +117,7 @@ public class PlayerRotationControl : MonoBehaviour
 		// need m_PlayerInterface set first.
 		CalcTurnSensitivities();
 		m_PlayerInterface = base.GetComponent<PlayerInterface>();
-		m_NetworkUserClientState = Cpf.GetComponentInParents<NetworkUserClientState>(base.gameObject, true);
+		m_NetworkUserClientState = GameObjectExtensions.GetComponentInParents<NetworkUserClientState>(base.gameObject, true);
 		m_PlayerInterface.GetThirdPersonCamera().m_MinCameraXAngle = m_MinCameraXAngle;
 		m_PlayerInterface.GetThirdPersonCamera().m_MaxCameraXAngle = m_MaxCameraXAngle;
 		m_PlayerInterface.GetThirdPersonCamera().m_VehicleMinCameraXAngle = m_VehicleMinCameraXAngle;

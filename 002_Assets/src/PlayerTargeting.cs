@@ -1479,7 +1479,7 @@ public class PlayerTargeting : MonoBehaviour
 							// later winner outside the group overwrites the flag.
 							if(groupingUser.InGroup)
 							{
-                                DisplayNameProviderClient displayNameProviderClient = ComponentUtils.GetComponentInParents<DisplayNameProviderClient>(targetObject, true);
+                                DisplayNameProviderClient displayNameProviderClient = GameObjectExtensions.GetComponentInParents<DisplayNameProviderClient>(targetObject, true);
 								viableGroupMember = groupingUser.IsInGroupWith( displayNameProviderClient.displayName.DisplayNameNormalised);
 							}							
 						}

@@ -61,7 +61,7 @@ public class PrefabPool
                 particleSystem.Simulate(0f, false, true);
                 particleSystem.enableEmission = true;
             }
-            Cpf.SetRenderState(gameObject, true);
+            GameObjectExtensions.SetRenderState(gameObject, true);
             gameObject.transform.position = b;
             gameObject.transform.rotation = c;
             // Scale is reset to the prefab's own scale, matching a fresh instance.

@@ -101,7 +101,7 @@ public class PrefabPoolManager : RegistrySingleton<PrefabPoolManager>
             {
                 // The component lets Destroy find the owning pool; reused objects already have it
                 // and just get the key reassigned.
-                PrefabPoolComponent orAddComponent = Cpf.GetOrAddComponent<PrefabPoolComponent>(gameObject);
+                PrefabPoolComponent orAddComponent = GameObjectExtensions.GetOrAddComponent<PrefabPoolComponent>(gameObject);
                 orAddComponent.m_PoolID = a;
             }
             return gameObject;

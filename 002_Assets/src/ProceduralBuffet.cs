@@ -13,7 +13,7 @@ public class ProceduralBuffet
 	/// </summary>
 	public void RegisterBone(GameObject _Object, string _Name, Vector3 RotationMask, float BlendTime)
 	{
-		Transform transform = TransformUtils.FindChildTransformByName(_Object, _Name, true);
+		Transform transform = GameObjectExtensions.FindChildTransformByName(_Object, _Name, true);
 		if (transform != null)
 		{
 			this.m_BuffetBones.Add(new ProceduralBuffet.BuffetInfo(transform, RotationMask, BlendTime));

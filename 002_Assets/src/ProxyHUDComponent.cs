@@ -87,7 +87,7 @@ public class ProxyHUDComponent : MonoBehaviour
 		{
 			if (!this.playerDisplayNameProvider)
 			{
-				this.playerDisplayNameProvider = ComponentUtils.GetComponentInParents<DisplayNameProviderClient>(base.gameObject, true);
+				this.playerDisplayNameProvider = GameObjectExtensions.GetComponentInParents<DisplayNameProviderClient>(base.gameObject, true);
 			}
 		}
 		else if (!this.npcDisplayNameProvider)
@@ -151,7 +151,7 @@ public class ProxyHUDComponent : MonoBehaviour
 			{
 				if (!this.networkUserProxyState)
 				{
-					this.networkUserProxyState = ComponentUtils.GetComponentInParents<NetworkUserProxyState>(base.gameObject, true);
+					this.networkUserProxyState = GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(base.gameObject, true);
 					return;
 				}
 				faction = this.networkUserProxyState.Character.faction;
@@ -160,7 +160,7 @@ public class ProxyHUDComponent : MonoBehaviour
 			{
 				if (!this.networkUserClientState)
 				{
-					this.networkUserClientState = ComponentUtils.GetComponentInParents<NetworkUserClientState>(base.gameObject, true);
+					this.networkUserClientState = GameObjectExtensions.GetComponentInParents<NetworkUserClientState>(base.gameObject, true);
 					return;
 				}
 				faction = this.networkUserClientState.Character.faction;

@@ -15,12 +15,12 @@ public static class ReferenceExtensions
     /// </summary>
     public static bool IsLocalPlayer(GameObject gameObject)
     {
-        return ComponentUtils.GetComponentInParents<NetworkUserClient>(gameObject, true) != null;
+        return GameObjectExtensions.GetComponentInParents<NetworkUserClient>(gameObject, true) != null;
     }
 
     public static bool IsRobot(GameObject gameObject)
     {
-        NetPlayerClient netPlayerClient = ComponentUtils.GetComponentInParents<NetPlayerClient>(gameObject, true);
+        NetPlayerClient netPlayerClient = GameObjectExtensions.GetComponentInParents<NetPlayerClient>(gameObject, true);
         if ((bool)netPlayerClient)
         {
             return netPlayerClient.IsRobot();
@@ -39,7 +39,7 @@ public static class ReferenceExtensions
     /// </summary>
     public static bool IsVehicle(GameObject gameObject)
     {
-        NetPlayerClient netPlayerClient = ComponentUtils.GetComponentInParents<NetPlayerClient>(gameObject, true);
+        NetPlayerClient netPlayerClient = GameObjectExtensions.GetComponentInParents<NetPlayerClient>(gameObject, true);
         if ((bool)netPlayerClient)
         {
             return !netPlayerClient.IsRobot();
@@ -82,7 +82,7 @@ public static class ReferenceExtensions
     /// </summary>
     public static T GetComponentInParentsOrChildren<T>(this GameObject gameObject) where T : Component
     {
-        T x = ComponentUtils.GetComponentInParents<T>(gameObject, true);
+        T x = GameObjectExtensions.GetComponentInParents<T>(gameObject, true);
         if (!(bool)x)
         {
             x = gameObject.GetComponentInChildren<T>();

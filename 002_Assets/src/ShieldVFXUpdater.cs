@@ -20,7 +20,7 @@ class ShieldVFXUpdater : MonoBehaviour
         m_ModuleController = transform.parent.gameObject.GetComponent<ModuleController>();
         m_PlayerControl = transform.parent.gameObject.GetComponent<PlayerControl>();
         m_PlayerControlClient = transform.parent.gameObject.GetComponent<PlayerControlClient>();
-        m_InitialShieldParent = Cpf.FindChildGameObjectByName(m_PlayerControl.GetRobotObject(), "Loc_TargetJoint", true);
+        m_InitialShieldParent = GameObjectExtensions.FindChildGameObjectByName(m_PlayerControl.GetRobotObject(), "Loc_TargetJoint", true);
         if (m_InitialShieldParent == null) m_InitialShieldParent = transform.parent.gameObject;
         // A player without a client controller is treated as remote, and its shield state comes
         // from effect tags.
@@ -47,12 +47,12 @@ class ShieldVFXUpdater : MonoBehaviour
             if (m_InitialShieldParent.transform.childCount > 0)
             {
                 // Look for the shield VFX on the robot.
-                m_ShieldVFX = Cpf.FindChildGameObjectByName(m_InitialShieldParent, "VFX_Chr_EnergonShield_S1Block_Active(Clone)", true);
+                m_ShieldVFX = GameObjectExtensions.FindChildGameObjectByName(m_InitialShieldParent, "VFX_Chr_EnergonShield_S1Block_Active(Clone)", true);
                 if (m_ShieldVFX != null)
                 {
                     m_ShieldVFX.transform.parent = transform;
                     // The moved VFX takes the player's layer so it renders with the player.
-                    Cpf.SetLayerRecursivelyOnAllRenderers(gameObject, m_PlayerControl.gameObject.layer);
+                    GameObjectExtensions.SetLayerRecursivelyOnAllRenderers(gameObject, m_PlayerControl.gameObject.layer);
                 }
             }
             else

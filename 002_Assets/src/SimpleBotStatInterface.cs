@@ -122,8 +122,8 @@ public class SimpleBotStatInterface : uLink.MonoBehaviour
 		if(tag == "Player")
 			m_IsPlayer = true;
 
-		m_BotStats = ComponentUtils.GetComponentInParents<ProgressionManagerClient>(gameObject, true);
-		m_NetworkUserClientState = ComponentUtils.GetComponentInParents<NetworkUserClientState>(gameObject, true);
+		m_BotStats = GameObjectExtensions.GetComponentInParents<ProgressionManagerClient>(gameObject, true);
+		m_NetworkUserClientState = GameObjectExtensions.GetComponentInParents<NetworkUserClientState>(gameObject, true);
 
 		// A proxy player without progression data is expected. It is flagged here so the getters
 		// skip their error log for it.

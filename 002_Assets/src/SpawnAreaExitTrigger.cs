@@ -227,12 +227,12 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 		if (a_ShieldOpen)
 		{
 			// OPEN - CLOSE START
-			GameObject vfx_autobot = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOT", false);
-			GameObject vfx_decepticon = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_CON", false);
+			GameObject vfx_autobot = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOT", false);
+			GameObject vfx_decepticon = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_CON", false);
 			// Only one faction's locator is expected. The Autobot branch wins if both exist.
 			if (vfx_autobot)
 			{
-				GameObject vfx_autobot_event = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOTEvent", true);
+				GameObject vfx_autobot_event = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOTEvent", true);
 				if (vfx_autobot_event)
 				{
 					vfx_autobot.SetActive(false);
@@ -243,13 +243,13 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 						anim_event.StartAnimation();
 					}
 				}
-				GameObject effect_rays = Cpf.FindChildGameObjectByName(parent, "Loc_VFXRays_BOT", true);
+				GameObject effect_rays = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXRays_BOT", true);
 				if (effect_rays)
 				{
 					effect_rays.SetActive(false);
 				}
 
-				effect_rays = Cpf.FindChildGameObjectByName(parent, "Loc_VFXRays_BOTEvent", true);
+				effect_rays = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXRays_BOTEvent", true);
 				if (effect_rays)
 				{
 					effect_rays.SetActive(true);
@@ -262,7 +262,7 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 			}
 			else if (vfx_decepticon)
 			{
-				GameObject vfx_decepticon_event = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_CONEvent", true);
+				GameObject vfx_decepticon_event = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_CONEvent", true);
 				if (vfx_decepticon_event)
 				{
 					vfx_decepticon.SetActive(false);
@@ -273,13 +273,13 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 						anim_event.StartAnimation();
 					}
 				}
-				GameObject effect_rays = Cpf.FindChildGameObjectByName(parent, "Loc_VFXRays_CON", true);
+				GameObject effect_rays = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXRays_CON", true);
 				if (effect_rays)
 				{
 					effect_rays.SetActive(false);
 				}
 
-				effect_rays = Cpf.FindChildGameObjectByName(parent, "Loc_VFXRays_CONEvent", true);
+				effect_rays = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXRays_CONEvent", true);
 				if (effect_rays)
 				{
 					effect_rays.SetActive(true);
@@ -298,8 +298,8 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 			{
 				// Reaching this point means the idle effects were already swapped out. An error is
 				// logged only when neither faction's event effects exist either.
-				vfx_autobot = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOTEvent", false);
-				vfx_decepticon = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_CONEvent", false);
+				vfx_autobot = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOTEvent", false);
+				vfx_decepticon = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_CONEvent", false);
 				if ((vfx_autobot == null) && (vfx_decepticon == null))
 				{
 					Logger.Error(GameLog.GAME_COMPONENTS, "SpawnAreaExitTrigger.ChangeShieldVisualState couldn't find Loc_VFXForeField for faction.");
@@ -309,8 +309,8 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 		else
 		{
 			// OPEN - CLOSE END
-			GameObject vfx_autobot = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOTEvent", false);
-			GameObject vfx_decepticon = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_CONEvent", false);
+			GameObject vfx_autobot = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOTEvent", false);
+			GameObject vfx_decepticon = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_CONEvent", false);
 			// Active effects are allowed to finish before they are removed, rather than being cut
 			// off.
 			if (vfx_autobot)
@@ -321,7 +321,7 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 					visual_effects[i].ContinueAndKill();
 				}
 
-				GameObject effect_rays = Cpf.FindChildGameObjectByName(parent, "Loc_VFXRays_BOTEvent", true);
+				GameObject effect_rays = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXRays_BOTEvent", true);
 				if (effect_rays)
 				{
 					visual_effects = effect_rays.GetComponentsInChildren<VisualEffect>();
@@ -339,7 +339,7 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 					visual_effects[i].ContinueAndKill();
 				}
 
-				GameObject effect_rays = Cpf.FindChildGameObjectByName(parent, "Loc_VFXRays_CONEvent", true);
+				GameObject effect_rays = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXRays_CONEvent", true);
 				if (effect_rays)
 				{
 					visual_effects = effect_rays.GetComponentsInChildren<VisualEffect>();
@@ -353,8 +353,8 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 			{
 				// If no event effects exist, the idle effects are looked for only so that a fully
 				// missing setup can be reported.
-				vfx_autobot = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOT", false);
-				vfx_decepticon = Cpf.FindChildGameObjectByName(parent, "Loc_VFXForeField_CON", false);
+				vfx_autobot = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_BOT", false);
+				vfx_decepticon = GameObjectExtensions.FindChildGameObjectByName(parent, "Loc_VFXForeField_CON", false);
 				if ((vfx_autobot == null) && (vfx_decepticon == null))
 				{
 					Logger.Error(GameLog.GAME_COMPONENTS, "SpawnAreaExitTrigger.ChangeShieldVisualState couldn't find Loc_VFXForeField_???Event for faction.");

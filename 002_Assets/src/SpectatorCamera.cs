@@ -180,12 +180,12 @@ public class SpectatorCamera : MonoBehaviour
 				}
 			}
 
-			// If a nearby collider passes Cpf.IsParentOf against the target, the camera snaps onto
+			// If a nearby collider passes GameObjectExtensions.IsParentOf against the target, the camera snaps onto
 			// the target.
 			Collider[] camColliders = Physics.OverlapSphere( transform.position, 1.0f, Ccm.AutobotPlayersBit | Ccm.DecepticonPlayersBit | Ccm.PlayerBoundaryBit );
 			foreach(Collider col in camColliders)
 			{
-				if(Cpf.IsParentOf(col.gameObject, target.gameObject))
+				if(GameObjectExtensions.IsParentOf(col.gameObject, target.gameObject))
 				{
 					transform.position = desiredLocation;
 					break;

@@ -156,13 +156,13 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
                 if (selectedTarget != string.Empty && targetedPlayer.m_Object != null)
                 {
 
-                    if (!Cpf.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true))
+                    if (!GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true))
                     {
                         return;
                     }
 
                     NetworkUserProxyState targetedPlayerProxy =
-                        Cpf.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true);
+                        GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true);
                     Faction localPlayerFaction = Cf.GetFactionClient();
 
                     // For each group member, if they are a proxy player, add their netview id to the array
@@ -174,13 +174,13 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
                         // If they arent the client player, add their proxy id
                         if (playerobject.Value != localPlayer)
                         {
-                            playersingroup[i] = Cpf
+                            playersingroup[i] = GameObjectExtensions
                                 .GetComponentInParents<NetworkUserProxyState>(playerobject.Value, true).networkView.viewID;
                         }
                         // if the are the client player, add their idea
                         else
                         {
-                            playersingroup[i] = Cpf
+                            playersingroup[i] = GameObjectExtensions
                                 .GetComponentInParents<NetworkUserClientState>(playerobject.Value, true).networkView.viewID;
                         }
                         i = i + 1;
@@ -192,7 +192,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
                         // The RPC is sent through the network view of the first member in Members.
                         var leaderUser = uLink.NetworkView.Get(groupingUser.Members.First().Value);
 
-                        var enemyPlayerViewID = Cpf.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true).networkView.viewID;
+                        var enemyPlayerViewID = GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true).networkView.viewID;
 
                         leaderUser.RPC("SentGroupingLeaderTargetMark", uLink.RPCMode.Server, selectedTarget, playersingroup, enemyPlayerViewID);
                     }

@@ -22,7 +22,7 @@ public class TUUIProxyHUDManager : MonoBehaviour
     {
         if (!UiCamera)
         {
-            UiCamera = ComponentUtils.GetComponentInParents<UICamera>(gameObject, true).camera;
+            UiCamera = GameObjectExtensions.GetComponentInParents<UICamera>(gameObject, true).camera;
         }
         // A fresh MultiPointRaycast is added to the main camera each time Start runs, so the
         // overlays have one shared line-of-sight helper.

@@ -391,7 +391,7 @@ public class TUUIPublicMission : MonoBehaviour
         GameObject obj = (view != null) ? view.gameObject : null;
         if (obj)
         {
-            string objName = Cpf.GetComponentInParents<DisplayNameProviderClient>(obj, true).displayName.DisplayNamePlain;
+            string objName = GameObjectExtensions.GetComponentInParents<DisplayNameProviderClient>(obj, true).displayName.DisplayNamePlain;
 
             if (ScoreLogItems.Count > 0)
             {

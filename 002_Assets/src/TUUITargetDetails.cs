@@ -246,13 +246,13 @@ public class TUUITargetDetails : MonoBehaviour
 			this.hasFounderStatusBeenChecked = false;
 		}
 		this.objectCurrentTarget = currentUITargetInfo.m_Object;
-		this.networkUserStateComponent = Cpf.GetComponentInParents<NetworkUserProxyState>(this.objectCurrentTarget, true);
+		this.networkUserStateComponent = GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(this.objectCurrentTarget, true);
 		this.CheckFounder();
-		NPCDisplayName componentInParents = Cpf.GetComponentInParents<NPCDisplayName>(this.objectCurrentTarget, true);
+		NPCDisplayName componentInParents = GameObjectExtensions.GetComponentInParents<NPCDisplayName>(this.objectCurrentTarget, true);
 		if (componentInParents)
 		{
 			this.labelName.text = TextManager.Text(componentInParents.displayName).ToUpper();
-			FactionComponent componentInParents2 = Cpf.GetComponentInParents<FactionComponent>(this.objectCurrentTarget, true);
+			FactionComponent componentInParents2 = GameObjectExtensions.GetComponentInParents<FactionComponent>(this.objectCurrentTarget, true);
 			if (componentInParents2)
 			{
 				// NPC factions use the Ctm enum while players use Faction, so the same ally, enemy
@@ -298,7 +298,7 @@ public class TUUITargetDetails : MonoBehaviour
 		}
 		else
 		{
-			DisplayNameProviderClient componentInParents3 = Cpf.GetComponentInParents<DisplayNameProviderClient>(this.objectCurrentTarget, true);
+			DisplayNameProviderClient componentInParents3 = GameObjectExtensions.GetComponentInParents<DisplayNameProviderClient>(this.objectCurrentTarget, true);
 			if (componentInParents3)
 			{
 				this.labelName.text = componentInParents3.displayName.DisplayNamePlain.ToUpper();

@@ -31,7 +31,7 @@ public class TUUITargetingManagerTime : MonoBehaviour
 	private float currentFrame;
     private void Start()
 	{
-		this.UICamera = Cpf.GetComponentInParents<UICamera>(base.gameObject, true).camera;
+		this.UICamera = GameObjectExtensions.GetComponentInParents<UICamera>(base.gameObject, true).camera;
 		// The arrays of 10 are replaced straight away by the GetComponentsInChildren results, so
 		// their length is whatever children exist.
 		this.tweenAlpha = new TweenAlpha[10];

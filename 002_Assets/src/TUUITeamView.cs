@@ -389,7 +389,7 @@ public class TUUITeamView : TUUIBaseScene
 	{
 		if ((bool)localPlayer && (bool)user)
 		{
-			GameObject gameObject = GameObjectUtils.FindChildGameObjectByTag(user, "Player", true);
+			GameObject gameObject = GameObjectExtensions.FindChildGameObjectByTag(user, "Player", true);
 			if ((bool)gameObject)
 			{
 				float num = Vector3.Distance(localPlayer.transform.position, gameObject.transform.position);
@@ -628,7 +628,7 @@ public class TUUITeamView : TUUIBaseScene
 		{
 			return;
 		}
-		NetworkUserProxy componentInParents = GameObjectUtils.GetComponentInParents<NetworkUserProxy>(user, true);
+		NetworkUserProxy componentInParents = GameObjectExtensions.GetComponentInParents<NetworkUserProxy>(user, true);
 		PlayerControlProxy componentInChildren = user.GetComponentInChildren<PlayerControlProxy>();
 		if (componentInChildren == null || componentInParents == null)
 		{
@@ -1011,7 +1011,7 @@ public class TUUITeamView : TUUIBaseScene
 			{
 				foreach (TeamMemberInfo item2 in list.ToList())
 				{
-					GameObject gameObject = GameObjectUtils.FindChildGameObjectByTag(item2.NetUser, "Player", true);
+					GameObject gameObject = GameObjectExtensions.FindChildGameObjectByTag(item2.NetUser, "Player", true);
 					// A teammate whose player object is not found is dropped from the list
 					// entirely, so a proxy that has not yet spawned its player is not shown in
 					// group mode.

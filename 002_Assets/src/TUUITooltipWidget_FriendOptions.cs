@@ -25,7 +25,7 @@ public class TUUITooltipWidget_FriendOptions : TUUITooltipWidget
         {
             // The friends list is looked up from the initiator and cached; the actions below throw
             // if none is found.
-            this.friendsListComponent = Cpf.GetComponentInParents<UIFriendsList>(this.m_Initiator, true);
+            this.friendsListComponent = GameObjectExtensions.GetComponentInParents<UIFriendsList>(this.m_Initiator, true);
         }
         Vector3 newlocation = this.m_Initiator.transform.position;
         this.gameObject.transform.position = newlocation;

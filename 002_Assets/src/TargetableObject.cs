@@ -23,7 +23,7 @@ public class TargetableObject
 		// null.
 		if ((bool)m_TargetHandler && m_TargetHandler.RequiresHealthCheck())
 		{
-			m_HealthComponent = Cpf.GetComponentInParents<HealthComponent>(obj, true);
+			m_HealthComponent = GameObjectExtensions.GetComponentInParents<HealthComponent>(obj, true);
 		}
 		else
 		{
@@ -31,8 +31,8 @@ public class TargetableObject
 		}
 		// Proxy and controller are searched up the parent chain, so a child collider resolves to
 		// its owning character.
-		m_ProxyComponent = Cpf.GetComponentInParents<PlayerControlProxy>(obj, true);
-		m_CharacterController = Cpf.GetComponentInParents<CharacterController>(obj, true);
+		m_ProxyComponent = GameObjectExtensions.GetComponentInParents<PlayerControlProxy>(obj, true);
+		m_CharacterController = GameObjectExtensions.GetComponentInParents<CharacterController>(obj, true);
 		if ((bool)m_TargetHandler)
 		{
 			m_Highlight = m_TargetHandler.GetHighlight();

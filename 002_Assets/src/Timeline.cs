@@ -232,7 +232,7 @@ public class Timeline : MonoBehaviour
         {
             anyJointSpecified = true;
             if (m_OwnerGO)
-                joint_go = CodeUtility.FindChildGameObjectByName(m_OwnerGO, a_cd.joint);
+                joint_go = GameObjectExtensions.FindChildGameObjectByName(m_OwnerGO, a_cd.joint);
         }
 
         if (joint_go == null && a_cd.joints != null && a_cd.joints.Length > 0)
@@ -244,7 +244,7 @@ public class Timeline : MonoBehaviour
                     anyJointSpecified = true;
                     if (m_OwnerGO)
                     {
-                        GameObject found = CodeUtility.FindChildGameObjectByName(m_OwnerGO, a_cd.joints[j]);
+                        GameObject found = GameObjectExtensions.FindChildGameObjectByName(m_OwnerGO, a_cd.joints[j]);
                         if (found != null)
                             joint_go = found;
                     }
@@ -257,7 +257,7 @@ public class Timeline : MonoBehaviour
         if (m_OwnerGO && joint_go == null && a_cd.joint == "Loc_TargetJoint")
         {
             anyJointSpecified = true;
-            joint_go = CodeUtility.FindChildGameObjectByName(m_OwnerGO, "T_ChassisJ");
+            joint_go = GameObjectExtensions.FindChildGameObjectByName(m_OwnerGO, "T_ChassisJ");
             if (joint_go != null)
             {
                 Logger.WarningConcatWithExplicitContext(m_OwnerGO, GameLog.TIMELINE,

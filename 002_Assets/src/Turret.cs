@@ -182,7 +182,7 @@ public class Turret : uLink.MonoBehaviour
 
         if (Module && Module.m_MuzzleFlashVFXPrefab)
         {
-            GameObject muzzleFlashBone = Cpf.FindChildGameObjectByName(gameObject, "BulletSpawnPoint");
+            GameObject muzzleFlashBone = GameObjectExtensions.FindChildGameObjectByName(gameObject, "BulletSpawnPoint");
             VisualEffect.Play(Module.m_MuzzleFlashVFXPrefab, muzzleFlashBone, null, 0);
         }
 

@@ -27,7 +27,7 @@ public class TurretDeployComponent : uLink.MonoBehaviour
             Logger.Error(GameLog.GAME_COMPONENTS, "NO Turret Prefab Provided", this);
         }
         // The store is searched in parents; Update assumes it was found.
-        m_energonStore = Cpf.GetComponentInParents<EnergonStoreComponent>(gameObject, true);
+        m_energonStore = GameObjectExtensions.GetComponentInParents<EnergonStoreComponent>(gameObject, true);
     }
 
     private void Update()

@@ -21,7 +21,7 @@ public abstract class TutorialComponent : MonoBehaviour
     {
         tutorialSequenceItem = GetComponent<TutorialSequenceItem>();
         // The sequence can be found on any ancestor, so items may be nested.
-        tutorialSequence = Cpf.GetComponentInParents<TutorialSequence>(gameObject, true);
+        tutorialSequence = GameObjectExtensions.GetComponentInParents<TutorialSequence>(gameObject, true);
     }
 
     public virtual void PlayerStartedItem(GameObject player, params object[] data)

@@ -41,7 +41,7 @@ public class TutorialSequenceItem : MonoBehaviour
 	public void Start()
 	{
 		// create a calculated ID to avoid conflicts with tutorial instances
-		tutorialSequence = GameObjectUtils.GetComponentInParents<TutorialSequence>(gameObject, true);
+		tutorialSequence = GameObjectExtensions.GetComponentInParents<TutorialSequence>(gameObject, true);
 		string sectionPath = gameObject.name;
 		
 		Transform transform = gameObject.transform;

@@ -189,11 +189,11 @@ public class UIBotNew : MonoBehaviour
 			AttachJointInfo attachInfo = WeaponAttachmentInfo.GetAttachJointInfo( m_FanfareWeaponInfo[ weaponIdx ].m_AttachJoint );
 			if( !StringUtils.IsNullOrWhiteSpace( attachInfo.m_Joint ) )
 			{
-				m_CachedWeaponAttachInfo.m_AttachJoints[ weaponIdx ] = GameObjectUtils.FindChildTransformByName( hangarGO, attachInfo.m_Joint, true );
+				m_CachedWeaponAttachInfo.m_AttachJoints[ weaponIdx ] = GameObjectExtensions.FindChildTransformByName( hangarGO, attachInfo.m_Joint, true );
 			}
 			if( !StringUtils.IsNullOrWhiteSpace( attachInfo.m_AssociatedMesh ) )
 			{
-				m_CachedWeaponAttachInfo.m_AssociatedMeshes[ weaponIdx ] = GameObjectUtils.FindChildGameObjectByName( hangarGO, attachInfo.m_AssociatedMesh, true );
+				m_CachedWeaponAttachInfo.m_AssociatedMeshes[ weaponIdx ] = GameObjectExtensions.FindChildGameObjectByName( hangarGO, attachInfo.m_AssociatedMesh, true );
 			}
 		}
 
@@ -226,10 +226,10 @@ public class UIBotNew : MonoBehaviour
 		{
 			if( m_Weapons[weaponIdx].m_GameObject != null )
 			{
-				GameObjectUtils.SetRenderState( m_Weapons[weaponIdx].m_GameObject, a_bVisible );
+				GameObjectExtensions.SetRenderState( m_Weapons[weaponIdx].m_GameObject, a_bVisible );
 				if( m_WeaponAlwaysDrawn && m_CachedWeaponAttachInfo.m_AssociatedMeshes[ weaponIdx ] )
 				{
-					GameObjectUtils.SetRenderState( m_CachedWeaponAttachInfo.m_AssociatedMeshes[ weaponIdx ], !a_bVisible );
+					GameObjectExtensions.SetRenderState( m_CachedWeaponAttachInfo.m_AssociatedMeshes[ weaponIdx ], !a_bVisible );
 				}
 			}
 		}
@@ -273,7 +273,7 @@ public class UIBotNew : MonoBehaviour
 					m_Weapons[weaponIdx].m_RendererList = m_Weapons[weaponIdx].m_GameObject.GetComponentsInChildren< Renderer >(true);
 
 					// Weapons take the robot's layer so the same camera renders them.
-					GameObjectUtils.SetLayerRecursive( m_Weapons[weaponIdx].m_GameObject, m_RobotData.GetGameObject().layer );
+					GameObjectExtensions.SetLayerRecursive( m_Weapons[weaponIdx].m_GameObject, m_RobotData.GetGameObject().layer );
 
 					m_materialManager.AddMaterialsToCache(m_Weapons[weaponIdx].m_GameObject.transform, MaterialManager.Type.Weapon);
 				}

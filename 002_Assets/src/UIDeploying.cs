@@ -67,7 +67,7 @@ public class UIDeploying : MonoBehaviour
             }
             else
             {
-                GameObjectUtil.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true).alpha = 1f;
+                GameObjectExtensions.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true).alpha = 1f;
             }
         }
         else
@@ -90,7 +90,7 @@ public class UIDeploying : MonoBehaviour
     {
         // Alpha is ramped linearly: with duration 0.5 it rises by 2 per second, so about 30 frames
         // at 60 fps reach 1. It may overshoot 1 on the last frame.
-        UIWidget widget = GameObjectUtil.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true);
+        UIWidget widget = GameObjectExtensions.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true);
         widget.alpha = 0f;
         while (widget.alpha < 1f)
         {
@@ -101,7 +101,7 @@ public class UIDeploying : MonoBehaviour
 
     private IEnumerator FadeFromBlack(float duration)
     {
-        UIWidget widget = GameObjectUtil.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true);
+        UIWidget widget = GameObjectExtensions.GetComponentInParents<UIWidget>(this.fadeToBlackObject, true);
         widget.alpha = 1f;
         while (widget.alpha > 0f)
         {

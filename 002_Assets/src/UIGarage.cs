@@ -511,7 +511,7 @@ public class UIGarage : MonoBehaviour
             Ckeb.instance.SetValue<Texture>("Garage.FactionIconTexture", (Texture) (Object) backgroundTextureAutobot);
         }
 
-        CubeMapController cubeMapController = Cpf.GetComponentInChildren<CubeMapController>(this.gameObject, true);
+        CubeMapController cubeMapController = GameObjectExtensions.GetComponentInChildren<CubeMapController>(this.gameObject, true);
         if (cubeMapController != null)
         {
             Cubemap cubemap = factionClient == Faction.DECEPTICON ? cubemapDecepticon : cubemapAutobot;
@@ -1056,9 +1056,9 @@ public class UIGarage : MonoBehaviour
         {
             StartCoroutine(SpinCamera());
 
-            Cpf.SetLayerRecursive(characterCamera.gameObject, Ccm.GUI3DIndex);
-            Cpf.SetLayerRecursive(SceneRoot3D.gameObject, Ccm.GUI3DIndex);
-            Cpf.SetLayerRecursive(target.gameObject, Ccm.GUI3DIndex);
+            GameObjectExtensions.SetLayerRecursive(characterCamera.gameObject, Ccm.GUI3DIndex);
+            GameObjectExtensions.SetLayerRecursive(SceneRoot3D.gameObject, Ccm.GUI3DIndex);
+            GameObjectExtensions.SetLayerRecursive(target.gameObject, Ccm.GUI3DIndex);
 
             target.transform.parent = SceneRoot3D.transform;
 

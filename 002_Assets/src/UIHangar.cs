@@ -243,7 +243,7 @@ public class UIHangar : TUUIBaseScene
 		{
 			GameObject UIRoot = TUUIRoot.instance.gameObject;
 			
-			GameObject UIHud = Cpf.FindChildGameObjectByName(UIRoot, "UIHud", true);
+			GameObject UIHud = GameObjectExtensions.FindChildGameObjectByName(UIRoot, "UIHud", true);
 					
 			// The camera is restored before the HUD is shown again, and only if this instance
 			// disabled it.

@@ -247,14 +247,14 @@ public class UILoadingScreen : MonoBehaviour
 		{
 			// Setting the bot to the positioner's layer is immediately overridden: all three
 			// objects end on the GUI3D layer, which must be the layer the bot camera renders.
-			LayerUtility.SetLayerRecursive(botTransform.gameObject, positioner.gameObject.layer);
+			GameObjectExtensions.SetLayerRecursive(botTransform.gameObject, positioner.gameObject.layer);
 			botTransform.parent = positioner.transform;
 			botTransform.localPosition = new Vector3(0f, 0f, 0f);
 			botTransform.Rotate(0f, 0f, 0f);
 			botTransform.localScale = Vector3.one;
-			LayerUtility.SetLayerRecursive(positioner.gameObject, Layers.GUI3DIndex);
-			LayerUtility.SetLayerRecursive(botTransform.gameObject, Layers.GUI3DIndex);
-			LayerUtility.SetLayerRecursive(botCamera.gameObject, Layers.GUI3DIndex);
+			GameObjectExtensions.SetLayerRecursive(positioner.gameObject, Layers.GUI3DIndex);
+			GameObjectExtensions.SetLayerRecursive(botTransform.gameObject, Layers.GUI3DIndex);
+			GameObjectExtensions.SetLayerRecursive(botCamera.gameObject, Layers.GUI3DIndex);
 		}
 	}
 

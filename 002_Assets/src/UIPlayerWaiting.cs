@@ -552,7 +552,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		{
 			return;
 		}
-		NetworkUserProxy componentInParents = Cpf.GetComponentInParents<NetworkUserProxy>(spawnEvent.proxyObject);
+		NetworkUserProxy componentInParents = GameObjectExtensions.GetComponentInParents<NetworkUserProxy>(spawnEvent.proxyObject);
 		GameObject gameObject = componentInParents.gameObject;
 		Faction faction = FactionProvider.GetFaction(gameObject);
 		if (faction == Faction.AUTOBOT)

@@ -209,7 +209,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     private void AssignBotToCamera(Transform botTransform, Camera camera) {
         if (camera != null) {
             // The model is moved onto the camera's layer so that this camera renders it.
-            Cpf.SetLayerRecursive(botTransform.gameObject, camera.gameObject.layer);
+            GameObjectExtensions.SetLayerRecursive(botTransform.gameObject, camera.gameObject.layer);
             botTransform.parent = camera.transform;
             botTransform.localPosition = this.botSpawnPosition;
             // The model is scaled by 100 under the camera and turned 180 degrees about Y after

@@ -225,7 +225,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		// Hide the catchphrase text on each page.
 		foreach(GameObject page in m_pages)
 		{
-			UILabel catchpraseText = Cpf.GetComponentInChildren<UILabel>(page, true);
+			UILabel catchpraseText = GameObjectExtensions.GetComponentInChildren<UILabel>(page, true);
 			
 			if(catchpraseText != null)
 			{
@@ -336,7 +336,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		Ckeb.instance.RemoveListener<bool>("Movie.Finished",OnMovieStateChanged);
 		
 		// Find our background image 
-		UIWidget background = Cpf.GetComponentInParents<UIWidget>(m_background, true);
+		UIWidget background = GameObjectExtensions.GetComponentInParents<UIWidget>(m_background, true);
 		
 		// When image was instantiated, it enable itself - now have to turn it back on
 		m_background.SetActive(true);

@@ -159,16 +159,16 @@ public class VehicleAudio : MonoBehaviour
 		// The local player uses the plain group and everyone else the duckable one; only the local
 		// group has volume metering turned on.
 		string VehicleGroupName = m_IsLocalPlayer ? "Group_VehicleAudio" : "Group_VehicleAudio_Duckable";
-		GameObject VehicleAudioGroup = UnityUtils.FindChildGameObjectByName(FabricManager.Instance.gameObject, VehicleGroupName);
+		GameObject VehicleAudioGroup = GameObjectExtensions.FindChildGameObjectByName(FabricManager.Instance.gameObject, VehicleGroupName);
 		if (VehicleAudioGroup != null)
 		{
 			m_FabricComponent = VehicleAudioGroup.GetComponent<AudioSourceGroupComponent>();
 		}
 
-		m_RigidBody = UnityUtils.GetComponentInParents<Rigidbody>(this.gameObject);
+		m_RigidBody = GameObjectExtensions.GetComponentInParents<Rigidbody>(this.gameObject);
 		
-		m_Vehicle = UnityUtils.GetComponentInParentsOrChildren<GroundVehicle>(this.gameObject);
-		m_VehicleProxy = UnityUtils.GetComponentInParentsOrChildren<GroundVehicleProxy>(this.gameObject);
+		m_Vehicle = GameObjectExtensions.GetComponentInParentsOrChildren<GroundVehicle>(this.gameObject);
+		m_VehicleProxy = GameObjectExtensions.GetComponentInParentsOrChildren<GroundVehicleProxy>(this.gameObject);
 
 		if(m_Vehicle == null && m_VehicleProxy == null)
 		{

@@ -478,7 +478,7 @@ public class VisualEffect : MonoBehaviour
             allTimelines[i].SetRenderState(active);
         }
 
-        Cpf.SetRenderState(this.gameObject, active);
+        GameObjectExtensions.SetRenderState(this.gameObject, active);
 
         // true includes inactive objects, so particles hidden by an earlier call are found and
         // reactivated.

@@ -73,8 +73,8 @@ public class VisualEffectLinker : MonoBehaviour
             {
                 return;
             }
-            GameObject gameObject2 = Cpf.FindChildGameObjectByName(gameObjectA, "EnergonPoint", true);
-            GameObject gameObject3 = Cpf.FindChildGameObjectByName(gameObjectB, "EnergonPoint", true);
+            GameObject gameObject2 = GameObjectExtensions.FindChildGameObjectByName(gameObjectA, "EnergonPoint", true);
+            GameObject gameObject3 = GameObjectExtensions.FindChildGameObjectByName(gameObjectB, "EnergonPoint", true);
             if ((bool)gameObject2 && (bool)gameObject3)
             {
                 vfxLink = VisualEffect.Play(gameObject, gameObject2.transform.position, 0u, null, null, null);

@@ -185,7 +185,7 @@ public class WeaponAnimHandler : MonoBehaviour
             }
         }
 
-        Cpf.SetRenderState(gameObject, visible);
+        GameObjectExtensions.SetRenderState(gameObject, visible);
     }
 
     void Update()

@@ -305,7 +305,7 @@ public class WeaponControl : MonoBehaviour
 						// logged, and HandleWeaponChange then skips instantiating that side.
 						if( !ajInfo.m_Joint.IsNullOrWhiteSpace() )
 						{
-							m_CachedWeaponAttachInfo[i].m_AttachJoints[j] = GameObjectHelper.FindChildTransformByName( meshObject, ajInfo.m_Joint, true );
+							m_CachedWeaponAttachInfo[i].m_AttachJoints[j] = GameObjectExtensions.FindChildTransformByName( meshObject, ajInfo.m_Joint, true );
 							if( m_CachedWeaponAttachInfo[i].m_AttachJoints[j] == null )
 							{
 								if( i == 3 )
@@ -330,12 +330,12 @@ public class WeaponControl : MonoBehaviour
 						
 						if( !ajInfo.m_AssociatedMesh.IsNullOrWhiteSpace() )
 						{
-							m_CachedWeaponAttachInfo[i].m_AssociatedMeshes[j] = GameObjectHelper.FindChildGameObjectByName( meshObject, ajInfo.m_AssociatedMesh, true );
+							m_CachedWeaponAttachInfo[i].m_AssociatedMeshes[j] = GameObjectExtensions.FindChildGameObjectByName( meshObject, ajInfo.m_AssociatedMesh, true );
 						}
 						
 						for( int k = 0;k < wpData.m_WeaponVisibilityInfo.m_Meshes.Length;k++ )
 						{
-							GameObject meshVis = GameObjectHelper.FindChildGameObjectByName( meshObject, wpData.m_WeaponVisibilityInfo.m_Meshes[k], true );
+							GameObject meshVis = GameObjectExtensions.FindChildGameObjectByName( meshObject, wpData.m_WeaponVisibilityInfo.m_Meshes[k], true );
 							if( meshVis != null )
 							{
 								m_CachedWeaponAttachInfo[i].m_VisibilityMeshes[j].Add( meshVis );
@@ -383,7 +383,7 @@ public class WeaponControl : MonoBehaviour
 		// The associated meshes are restored even when no weapon object existed.
 		if( m_CachedWeaponAttachInfo[m_CurrentWeaponIndex].m_AssociatedMeshes[a_WeaponNo] ) 
 		{
-			GameObjectHelper.SetRenderState(m_CachedWeaponAttachInfo[m_CurrentWeaponIndex].m_AssociatedMeshes[a_WeaponNo],true);
+			GameObjectExtensions.SetRenderState(m_CachedWeaponAttachInfo[m_CurrentWeaponIndex].m_AssociatedMeshes[a_WeaponNo],true);
 		}
 	}
 
@@ -467,7 +467,7 @@ public class WeaponControl : MonoBehaviour
 				// RemoveCurrentWeapon shows it again on the next swap.
 				if(m_CachedWeaponAttachInfo[m_RequestedWeaponIndex].m_AssociatedMeshes[i])
 				{
-					GameObjectHelper.SetRenderState(m_CachedWeaponAttachInfo[m_RequestedWeaponIndex].m_AssociatedMeshes[i],false);
+					GameObjectExtensions.SetRenderState(m_CachedWeaponAttachInfo[m_RequestedWeaponIndex].m_AssociatedMeshes[i],false);
 				}
 				if( m_CachedWeaponAttachInfo[m_RequestedWeaponIndex].m_AttachJoints[i] != null && fabInstance != null )
 				{
@@ -515,11 +515,11 @@ public class WeaponControl : MonoBehaviour
 							
 												
 							//init weapon targets
-							m_Weapons[i].m_TargetA = GameObjectHelper.FindChildTransformByName(m_Weapons[i].m_GameObject, "Loc_TargetingA", true);
-							m_Weapons[i].m_TargetB = GameObjectHelper.FindChildTransformByName(m_Weapons[i].m_GameObject, "Loc_TargetingB", true);
+							m_Weapons[i].m_TargetA = GameObjectExtensions.FindChildTransformByName(m_Weapons[i].m_GameObject, "Loc_TargetingA", true);
+							m_Weapons[i].m_TargetB = GameObjectExtensions.FindChildTransformByName(m_Weapons[i].m_GameObject, "Loc_TargetingB", true);
 							// This assumes the prefab has a child tagged RobotWeapon. Without one,
 							// reading .parent on the null result throws.
-							m_Weapons[i].m_Origin = GameObjectHelper.FindChildTransformByTag(m_Weapons[i].m_GameObject, "RobotWeapon", true).parent;
+							m_Weapons[i].m_Origin = GameObjectExtensions.FindChildTransformByTag(m_Weapons[i].m_GameObject, "RobotWeapon", true).parent;
 							
 							if( m_MaterialManager )
 							{
@@ -633,7 +633,7 @@ public class WeaponControl : MonoBehaviour
 					continue;
 				}
 
-				GameObject wepObj = GameObjectHelper.FindChildGameObjectByTag(m_Weapons[i].m_GameObject, "RobotWeapon", true);
+				GameObject wepObj = GameObjectExtensions.FindChildGameObjectByTag(m_Weapons[i].m_GameObject, "RobotWeapon", true);
 				LODGroup lodGroup = wepObj.GetOrAddComponent<LODGroup>();
 				Renderer[] renderers = wepObj.GetComponentsInChildren<Renderer>();
 				// Exactly three LOD levels are built, so the transition height array needs at

@@ -608,7 +608,7 @@ public partial class WeaponControlClient : WeaponControl
 				// The target is sent as the view ID of its nearest networked parent plus the path
 				// from that parent down to the hit child, so the server can find a child object
 				// that has no view of its own.
-				uLinkNetworkView targetView = Cpf.GetComponentInParents<uLinkNetworkView>(m_PlayerTargeting.m_CurrentTarget.Object(), true);
+				uLinkNetworkView targetView = GameObjectExtensions.GetComponentInParents<uLinkNetworkView>(m_PlayerTargeting.m_CurrentTarget.Object(), true);
 				if (targetView)
 				{
 					uLink.NetworkView networkView = uLink.NetworkView.Get(targetView.gameObject);

@@ -287,7 +287,7 @@ public partial class WeaponControlClient : WeaponControl
             }
             m_SniperHudActive = false;
             m_SniperScopeReady = false;
-            Cpf.SetRenderState(m_PlayerControl.GetRobotObject(), true);
+            GameObjectExtensions.SetRenderState(m_PlayerControl.GetRobotObject(), true);
         }
 
         m_WaitingForRestoreWeaponState = true;

@@ -552,7 +552,7 @@ public partial class WeaponControlClient : WeaponControl
 				// point, and falls back to the target's own transform.
 				if (targetObject.transform.parent)
 				{
-					Transform aimTransform = Cpf.FindChildTransformByName(targetObject.transform.parent.gameObject, "Loc_TargetJoint", false);
+					Transform aimTransform = GameObjectExtensions.FindChildTransformByName(targetObject.transform.parent.gameObject, "Loc_TargetJoint", false);
 					if (aimTransform)
 					{
 						retTransform = aimTransform.transform;

@@ -93,7 +93,7 @@ public class WeaponControlProxy: WeaponControl
 
         RegisterAnimationHandlers();
 
-        NetworkUserProxy userProxy = Cpf.GetComponentInParents<NetworkUserProxy>(gameObject, true); // Proxies only
+        NetworkUserProxy userProxy = GameObjectExtensions.GetComponentInParents<NetworkUserProxy>(gameObject, true); // Proxies only
         if (userProxy)
         {
             m_NetworkUserProxyState = userProxy.GetComponent<NetworkUserProxyState>();
@@ -164,7 +164,7 @@ public class WeaponControlProxy: WeaponControl
             // weapon in use by proxy, force replace mesh to invisible if necessary
             if (m_CachedWeaponAttachInfo[m_CurrentWeaponIndex].m_AssociatedMeshes[meshIndex])
             {
-                Cpf.SetRenderState(m_CachedWeaponAttachInfo[m_CurrentWeaponIndex].m_AssociatedMeshes[meshIndex], false);
+                GameObjectExtensions.SetRenderState(m_CachedWeaponAttachInfo[m_CurrentWeaponIndex].m_AssociatedMeshes[meshIndex], false);
             }
         }
     }
@@ -935,7 +935,7 @@ public class WeaponControlProxy: WeaponControl
         Vector3 impactPoint;
         // The impact point uses the same joint as the beam target, and falls back to the target
         // position.
-        Transform tr = Cpf.FindChildTransformByName(m_CurrentTarget, "Loc_TargetJoint");
+        Transform tr = GameObjectExtensions.FindChildTransformByName(m_CurrentTarget, "Loc_TargetJoint");
         if (tr != null)
         {
             impactPoint = tr.position;
@@ -1166,7 +1166,7 @@ public class WeaponControlProxy: WeaponControl
         }
         // Beam effects aim at the child named Loc_TargetJoint, and fall back to the target root
         // when it is missing.
-        m_BeamTarget = Cpf.FindChildTransformByName(m_CurrentTarget, "Loc_TargetJoint");
+        m_BeamTarget = GameObjectExtensions.FindChildTransformByName(m_CurrentTarget, "Loc_TargetJoint");
         
         if (m_BeamTarget == null)
         {

@@ -185,7 +185,7 @@ namespace PropertySystem
 		{
 			// All state components are kept on one child object, created on first use under this
 			// transform.
-			GameObject gameObject = Cpf.FindChildGameObjectByName(base.gameObject, statesName, true);
+			GameObject gameObject = GameObjectExtensions.FindChildGameObjectByName(base.gameObject, statesName, true);
 
 			if (gameObject == null)
 			{

@@ -1,18 +1,6 @@
-global using CodeUtility = Cpf;
-global using ComponentExtensions = Cpf;
-global using ComponentUtils = Cpf;
-global using GameObjectHelper = Cpf;
-global using GameObjectUtil = Cpf;
-global using GameObjectUtils = Cpf;
-global using LayerUtility = Cpf;
-global using ProjectUtilities = Cpf;
-global using RenderStateUtility = Cpf;
-global using TransformFinder = Cpf;
-global using TransformUtils = Cpf;
-global using UnityUtils = Cpf;
 using System.Collections.Generic;
 
-public static class Cpf
+public static class GameObjectExtensions
 {
     /// <summary>
     /// Only Behaviour and Collider have an enabled flag here. Other components, such as Transform,
@@ -259,4 +247,4 @@ public static class Cpf
         }
         return null;
     } // method FindParentTransformByName
-} // class Cpf
+} // class GameObjectExtensions
