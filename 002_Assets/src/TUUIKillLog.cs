@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,7 +50,7 @@ public class TUUIKillLog : MonoBehaviour
     {
         // Listeners are added in Start but removed only in OnDestroy, so events keep arriving
         // while disabled; KillReceived drops them then.
-        EventManager.instance.AddEventListener<KillReceivedEvent>(this, KillReceived);
+        EventManager.instance.AddEventListener<UIOnDeathEvent>(this, KillReceived);
         EventManager.instance.AddEventListener<GenericLogReceivedEvent>(this, GenericLogReceived);
         playerFaction = Cf.GetFactionClient();
     }
@@ -68,7 +69,7 @@ public class TUUIKillLog : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventManager.instance.RemoveEventListener<KillReceivedEvent>(KillReceived);
+        EventManager.instance.RemoveEventListener<UIOnDeathEvent>(KillReceived);
         EventManager.instance.RemoveEventListener<GenericLogReceivedEvent>(GenericLogReceived);
     }
 
@@ -93,7 +94,7 @@ public class TUUIKillLog : MonoBehaviour
         return valid;
     }
 
-    private void KillReceived(KillReceivedEvent killReceivedEvent)
+    private void KillReceived(UIOnDeathEvent killReceivedEvent)
     {
         if (!gameObject.activeSelf || !gameObject.activeInHierarchy)
         {

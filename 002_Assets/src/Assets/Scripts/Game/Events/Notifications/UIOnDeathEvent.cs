@@ -1,5 +1,3 @@
-global using UIOnDeathEvent = Assets.Scripts.Game.Events.Notifications.Cpfb;
-global using KillReceivedEvent = Assets.Scripts.Game.Events.Notifications.Cpfb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Notifications
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification naming a damage dealer, the receiver and the weapon.
 	/// </summary>
-	public class Cpfb : Cueb
+	public class UIOnDeathEvent : Cueb
 	{
 		public GameObject dealer;
 
