@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// On right-click of a chat line, fills the DataStore with menu labels for that sender and asks for
@@ -21,7 +22,7 @@ public class TUUIChatRightClickMessageReciever : MonoBehaviour
 		DataStore.instance.SetValue<string>("ChatRightClick.Ignore", string.Format(TextManager.Text(TextID.ChatBoxIgnorePlayer), this.playerName));
 		DataStore.instance.SetValue<string>("ChatRightClick.ReportPlayer", string.Format(TextManager.Text(TextID.ChatBoxReportPlayer), this.playerName));
 		DataStore.instance.SetValue<string>("ChatRightClick.Cancel", "Cancel");
-		ShowTooltipEvent showTooltipEvent = new ShowTooltipEvent();
+		TUUITooltipSceneEvent showTooltipEvent = new TUUITooltipSceneEvent();
 		showTooltipEvent.tooltipSceneID = 0;
 		showTooltipEvent.initiator = base.gameObject;
 		showTooltipEvent.type = UIDataStoreBundleTypes.ChatRightClick;

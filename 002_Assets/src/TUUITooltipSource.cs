@@ -149,7 +149,7 @@ public class TUUITooltipSource : MonoBehaviour
 			{
 				keepInitiator = true;
 			}
-			Cpgb tooltipEvent = new Cpgb();
+			TUUITooltipSceneEvent tooltipEvent = new TUUITooltipSceneEvent();
 			tooltipEvent.tooltipSceneID = this.tooltipSceneID;
 			// A hide event carries only the scene ID and show = false.
 			if (show)

@@ -1,10 +1,8 @@
-global using TUUITooltipSceneEvent = Assets.Scripts.Game.Events.Systems.Cpgb;
-global using ShowTooltipEvent = Assets.Scripts.Game.Events.Systems.Cpgb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class Cpgb : Cueb
+	public class TUUITooltipSceneEvent : Cueb
 	{
 		/// <summary>
 		/// The name defaults to an empty string, not null.
