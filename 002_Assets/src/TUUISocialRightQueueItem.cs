@@ -65,7 +65,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     private void Start()
     {
         EventDispatcher.instance.AddEventListener<UIMatchmakingProgressEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
-        EventDispatcher.instance.AddEventListener<SocialRightCloseWindow>(this, new EventDispatcher.EventDelegate<SocialRightCloseWindow>(this.CloseWindow));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingProgressCloseEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
         EventDispatcher.instance.AddEventListener<InitMatchmaking>(this, new EventDispatcher.EventDelegate<InitMatchmaking>(this.InitQueuing));
         EventDispatcher.instance.AddEventListener<InitJoinQueue>(this, new EventDispatcher.EventDelegate<InitJoinQueue>(this.InitJoinQueue));
         EventDispatcher.instance.AddEventListener<InitGameMapMode>(this, new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
@@ -699,7 +699,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         this.m_ChangesMade = true;
     }
 
-    public void CloseWindow(SocialRightCloseWindow a)
+    public void CloseWindow(UIMatchmakingProgressCloseEvent a)
     {
         // Closing clears queue state only when the queue tab is open and queuing; otherwise the
         // event is ignored.
@@ -823,7 +823,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     void OnDestroy()
     {
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
-        EventDispatcher.instance.RemoveEventListener<SocialRightCloseWindow>(new EventDispatcher.EventDelegate<SocialRightCloseWindow>(this.CloseWindow));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressCloseEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
         EventDispatcher.instance.RemoveEventListener<InitMatchmaking>(new EventDispatcher.EventDelegate<InitMatchmaking>(this.InitQueuing));
         EventDispatcher.instance.RemoveEventListener<InitGameMapMode>(new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
         EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
