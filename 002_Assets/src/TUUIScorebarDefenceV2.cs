@@ -478,7 +478,7 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     {
         // Listeners are added in Start and removed in OnDestroy, so the two calls must stay
         // paired.
-        Creb.instance.AddEventListener<Cpjb>(this, this.OnHUDElementNew);
+        Creb.instance.AddEventListener<UIHUDElementAddEvent>(this, this.OnHUDElementNew);
         Creb.instance.AddEventListener<Cqjb>(this, this.OnHUDElementUpdate);
         if (this.counterPanel != null)
         {
@@ -488,11 +488,11 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<Cpjb>(this.OnHUDElementNew);
+        Creb.instance.RemoveEventListener<UIHUDElementAddEvent>(this.OnHUDElementNew);
         Creb.instance.RemoveEventListener<Cqjb>(this.OnHUDElementUpdate);
     }
 
-    void OnHUDElementNew(Cpjb evt)
+    void OnHUDElementNew(UIHUDElementAddEvent evt)
     {
         GameObject pfb = null;
         // The first prefab entry whose type matches is used; a type with no entry creates no
