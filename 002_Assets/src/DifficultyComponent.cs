@@ -6,7 +6,7 @@ using UnityEngine;
 public class DifficultyComponent : uLink.MonoBehaviour
 {
 	#region Public Attributes
-	public Cpm difficulty;
+	public QuestDifficulty difficulty;
 	#endregion Public Attributes
 
 	#region Public Methods

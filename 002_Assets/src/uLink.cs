@@ -9,7 +9,6 @@ global using RuleSet = Cun;
 global using MarketplaceError = Cqs;
 global using RemoveIgnoreResponse = Cps;
 global using TrainingMissionTierEnum = Cvn;
-global using QuestDifficulty = Cpm;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
 global using IEnergonStore = Cxm;
@@ -875,7 +874,7 @@ public enum AddIgnoreResponse
 	IS_IN_GROUP,
 }
 
-public enum Cpm
+public enum QuestDifficulty
 {
 	Easy,
 	Medium,
