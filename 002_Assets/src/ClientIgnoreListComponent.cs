@@ -205,14 +205,14 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
         lastAddIgnoreCallback = null;
     }
 
-    public Cps RemoveIgnore(string displayName)
+    public RemoveIgnoreResponse RemoveIgnore(string displayName)
     {
         string normalisedDisplayName = DisplayNameValidator.ToNormalisedDisplayName(displayName);
         // A null normalised name means the input could not be normalised, so no entry can match
         // it.
         if (normalisedDisplayName == null)
         {
-            return Cps.NAME_NOT_FOUND;
+            return RemoveIgnoreResponse.NAME_NOT_FOUND;
         }
 
         for (int i = 0; i < allIgnores.Length; ++i)
@@ -220,13 +220,13 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
             if (DisplayNameValidator.ToNormalisedDisplayName(allIgnores[i].displayName) == normalisedDisplayName)
             {
                 RemoveIgnore(i);
-                return Cps.SUCCESS;
+                return RemoveIgnoreResponse.SUCCESS;
             }
         }
-        return Cps.NOT_AN_IGNORE;
+        return RemoveIgnoreResponse.NOT_AN_IGNORE;
     }
 
-    public Cps RemoveIgnore(Ignore ignore)
+    public RemoveIgnoreResponse RemoveIgnore(Ignore ignore)
     {
         for (int i = 0; i < allIgnores.Length; ++i)
         {
@@ -235,10 +235,10 @@ public class ClientIgnoreListComponent : uLink.MonoBehaviour
             if (ReferenceEquals(allIgnores[i], ignore))
             {
                 RemoveIgnore(i);
-                return Cps.SUCCESS;
+                return RemoveIgnoreResponse.SUCCESS;
             }
         }
-        return Cps.NOT_AN_IGNORE;
+        return RemoveIgnoreResponse.NOT_AN_IGNORE;
     }
 
     private void RemoveIgnore(int index)

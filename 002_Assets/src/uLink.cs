@@ -7,7 +7,6 @@ global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
 global using RuleSet = Cun;
 global using MarketplaceError = Cqs;
-global using RemoveIgnoreResponse = Cps;
 global using TrainingMissionTierEnum = Cvn;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
@@ -886,7 +885,7 @@ public enum QuestDifficulty
 	Normal = Easy,
 }
 
-public enum Cps
+public enum RemoveIgnoreResponse
 {
 	SUCCESS,
 	NOT_AN_IGNORE,
