@@ -51,7 +51,7 @@ public class TUUIKillLog : MonoBehaviour
         // Listeners are added in Start but removed only in OnDestroy, so events keep arriving
         // while disabled; KillReceived drops them then.
         EventManager.instance.AddEventListener<UIOnDeathEvent>(this, KillReceived);
-        EventManager.instance.AddEventListener<GenericLogReceivedEvent>(this, GenericLogReceived);
+        EventManager.instance.AddEventListener<UIGenericKillLogEvent>(this, GenericLogReceived);
         playerFaction = Cf.GetFactionClient();
     }
 
@@ -70,7 +70,7 @@ public class TUUIKillLog : MonoBehaviour
     private void OnDestroy()
     {
         EventManager.instance.RemoveEventListener<UIOnDeathEvent>(KillReceived);
-        EventManager.instance.RemoveEventListener<GenericLogReceivedEvent>(GenericLogReceived);
+        EventManager.instance.RemoveEventListener<UIGenericKillLogEvent>(GenericLogReceived);
     }
 
     private Faction GetFaction(GameObject target)
@@ -173,7 +173,7 @@ public class TUUIKillLog : MonoBehaviour
     /// Unlike kills, this shifts existing rows at once, and again when dequeued, so each generic
     /// entry moves older rows down two slots.
     /// </summary>
-    private void GenericLogReceived(GenericLogReceivedEvent evt)
+    private void GenericLogReceived(UIGenericKillLogEvent evt)
     {
         // Push down all existing kill entries
         TUUIKillLogInstance[] currentKillLogEntries = GetComponentsInChildren<TUUIKillLogInstance>();

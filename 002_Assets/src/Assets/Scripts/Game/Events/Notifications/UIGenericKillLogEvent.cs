@@ -1,5 +1,3 @@
-global using UIGenericKillLogEvent = Assets.Scripts.Game.Events.Notifications.Cqfb;
-global using GenericLogReceivedEvent = Assets.Scripts.Game.Events.Notifications.Cqfb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Notifications
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification tying a player object to an action string and an icon.
 	/// </summary>
-	public class Cqfb : Cueb
+	public class UIGenericKillLogEvent : Cueb
 	{
 		public GameObject player;
 
