@@ -68,15 +68,15 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		{
 			{
 				"UIGarage",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<AcknowledgeRefundEvent>(AcknowledgeRefund) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<UILocalUserBotDeployMessage>(DeployBot), this.CreateEventStruct<StartOrResumeTutorialRequest>(StartOrResumeTutorialRequest), this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<AcknowledgeRefundEvent>(AcknowledgeRefund) }
 			},
 			{
 				"UIOptionsMenu",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<UILocalUserBotDeployMessage>(DeployBot) }
 			},
 			{
 				"UIOptions",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<Cqgb>(DeployBot) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest), this.CreateEventStruct<UILocalUserBotDeployMessage>(DeployBot) }
 			},
 			{
 				"UIWaitingForPlayers",
@@ -84,7 +84,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIMapSelection",
-				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequestDirect>(ChangeMapRequestDirect), this.CreateEventStruct<Cqgb>(DeployBot) }
+				new List<TUIEventStruct> { this.CreateEventStruct<ChangeMapRequestDirect>(ChangeMapRequestDirect), this.CreateEventStruct<UILocalUserBotDeployMessage>(DeployBot) }
 			},
 			{
 				"UIGroundBridge",
@@ -144,7 +144,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIDeathScreen",
-				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<Cqgb>(DeployBot), this.CreateEventStruct<RespawnNowEvent>(RespawnNow) }
+				new List<TUIEventStruct> { this.CreateEventStruct<UseItemEvent>(UseItem), this.CreateEventStruct<UILocalUserBotDeployMessage>(DeployBot), this.CreateEventStruct<RespawnNowEvent>(RespawnNow) }
 			},
 			{
 				"UIPlayerWaiting",
@@ -216,7 +216,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	/// <summary>
 	/// Deploying is refused in Hangar mode and only logged, with no RPC and no deploy state change.
 	/// </summary>
-	private void DeployBot(Cqgb request)
+	private void DeployBot(UILocalUserBotDeployMessage request)
 	{
 		IGameMode gameMode = GameModeManager.Get().GameMode;
 		if (gameMode != null && gameMode.GameModeId == WelreLia.GameModeId.Hangar)

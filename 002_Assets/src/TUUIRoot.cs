@@ -186,7 +186,7 @@ public partial class TUUIRoot : UIRoot
 
     // The screens' names for bus events declared elsewhere: each is its twin, so the twin's
     // listeners receive it.
-    public class TUUIEvent_DeployBot : Assets.Scripts.Game.Events.Systems.Cqgb { }
+    public class TUUIEvent_DeployBot : Assets.Scripts.Game.Events.Systems.UILocalUserBotDeployMessage { }
 
     public class TUUIEvent_SwitchGameMode : Assets.Scripts.Game.Events.Systems.ChangeMapRequest { }
 

@@ -992,7 +992,7 @@ public class UIGarage : MonoBehaviour
 
             if (!playingTutorial)
             {
-                Cqgb tUIEventDeployBot = new Cqgb();
+                UILocalUserBotDeployMessage tUIEventDeployBot = new UILocalUserBotDeployMessage();
                 tUIEventDeployBot.BotBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
                 tUIEventDeployBot.VehicleMode = vehicleMode;
                 Creb.instance.DispatchEvent(tUIEventDeployBot);

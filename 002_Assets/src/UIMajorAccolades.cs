@@ -575,7 +575,7 @@ public class UIMapSelection : TUUIBaseScene
 			else
 			{
 				// To reset the level
-				TUUIEvent_DeployBot deployBotEvent = new TUUIEvent_DeployBot();
+				UILocalUserBotDeployMessage deployBotEvent = new UILocalUserBotDeployMessage();
 				deployBotEvent.BotBuildName = botBuildName;
 				deployBotEvent.VehicleMode = false;
 
