@@ -37,7 +37,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     private bool m_StartingMatchTimerActive;
     private float m_StartingMatchTimer;
 
-    private InitMatchmaking m_DefaultInitQueueAssets;
+    private UIMatchmakingOpenEvent m_DefaultInitQueueAssets;
 
     private bool m_Loaded;
     private NetworkUserClient m_LocalUser;
@@ -66,7 +66,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     {
         EventDispatcher.instance.AddEventListener<UIMatchmakingProgressEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
         EventDispatcher.instance.AddEventListener<UIMatchmakingProgressCloseEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
-        EventDispatcher.instance.AddEventListener<InitMatchmaking>(this, new EventDispatcher.EventDelegate<InitMatchmaking>(this.InitQueuing));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingOpenEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
         EventDispatcher.instance.AddEventListener<InitJoinQueue>(this, new EventDispatcher.EventDelegate<InitJoinQueue>(this.InitJoinQueue));
         EventDispatcher.instance.AddEventListener<InitGameMapMode>(this, new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
         EventDispatcher.instance.AddEventListener<InitHeaderText>(this, new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
@@ -83,7 +83,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
         // Placeholder values shown until real matchmaking data arrives; ClearQueueingElements also
         // restores these.
-        m_DefaultInitQueueAssets = new InitMatchmaking()
+        m_DefaultInitQueueAssets = new UIMatchmakingOpenEvent()
         {
             avgWaitTime = "-:--:--",
             progressa = "-/-",
@@ -366,7 +366,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
     }
 
-    public void InitQueuing(InitMatchmaking a)
+    public void InitQueuing(UIMatchmakingOpenEvent a)
     {
         this.m_MatchmakingProgressA = a.progressa;
         this.m_MatchmakingProgressD = a.progressd;
@@ -824,7 +824,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     {
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressCloseEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
-        EventDispatcher.instance.RemoveEventListener<InitMatchmaking>(new EventDispatcher.EventDelegate<InitMatchmaking>(this.InitQueuing));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingOpenEvent>(new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
         EventDispatcher.instance.RemoveEventListener<InitGameMapMode>(new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
         EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
         EventDispatcher.instance.RemoveEventListener<StartingMatchTimer>(new EventDispatcher.EventDelegate<StartingMatchTimer>(this.InitStartingMatch));

@@ -1,11 +1,9 @@
-global using UIMatchmakingOpenEvent = Assets.Scripts.Game.Events.Systems.Cqhb;
-global using InitMatchmaking = Assets.Scripts.Game.Events.Systems.Cqhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Matchmaking update without map or mode, with a challenge flag and a title id.
 	/// </summary>
-	public class Cqhb : Cueb
+	public class UIMatchmakingOpenEvent : Cueb
 	{
 		public bool challengeMode;
 
