@@ -1,4 +1,4 @@
-using ScorebarBossToggleEvent = Assets.Scripts.Game.Events.Systems.Cqib;
+using Assets.Scripts.Game.Events.Systems;
 using ScorebarBossUntoggleEvent = StopBossObjectiveMessage;
 using UnityEngine;
 using uLink;
@@ -13,7 +13,7 @@ public class ScorebarObjectiveComponent_Boss : uLink.MonoBehaviour
     
     private void SetupEventListener()
     {
-        var data = new ScorebarBossToggleEvent();
+        var data = new StartBossObjectiveMessage();
         data.icon = icon;
         data.healthComponent = GetComponent<HealthComponent>();
         data.Objective = textID;

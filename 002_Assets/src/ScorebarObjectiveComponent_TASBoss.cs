@@ -1,4 +1,4 @@
-using ScorebarTASBossToggleEvent = Assets.Scripts.Game.Events.Systems.Cqib;
+using Assets.Scripts.Game.Events.Systems;
 using ScorebarTASBossUntoggleEvent = GameAlertStopBossObjective_TAS;
 using UnityEngine;
 using uLink;
@@ -13,7 +13,7 @@ public class ScorebarObjectiveComponent_TASBoss : uLink.MonoBehaviour
     
     private void SetupEventListener()
     {
-        var data = new ScorebarTASBossToggleEvent();
+        var data = new StartBossObjectiveMessage();
         data.icon = icon;
         data.healthComponent = GetComponent<HealthComponent>();
         data.Objective = textID;

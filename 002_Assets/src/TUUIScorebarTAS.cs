@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using talneria;
 using WelreLia;
 using UnityEngine;
@@ -229,7 +230,7 @@ public class TUUIScorebarTAS : MonoBehaviour
 			FlagDomeStatusDecepticonC.transform.position = transformPosition;
 		}
 
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertStartBossObjective_TAS>(StartBossObjective));
+		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<StartBossObjectiveMessage>(StartBossObjective));
 		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertStopBossObjective_TAS>(StopBossObjective));
 
 		progressBarSliderComponent = progressBarObject.GetComponent<UISlider>();
@@ -576,7 +577,7 @@ public class TUUIScorebarTAS : MonoBehaviour
 		}
 	}
 
-	private void StartBossObjective(GameAlertStartBossObjective_TAS gameAlert)
+	private void StartBossObjective(StartBossObjectiveMessage gameAlert)
 	{
 		bossHealthComponent = gameAlert.healthComponent;
 		ObjectiveLabelComponent.text = TextManager.Text(gameAlert.Objective);
