@@ -479,7 +479,7 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
         // Listeners are added in Start and removed in OnDestroy, so the two calls must stay
         // paired.
         Creb.instance.AddEventListener<UIHUDElementAddEvent>(this, this.OnHUDElementNew);
-        Creb.instance.AddEventListener<Cqjb>(this, this.OnHUDElementUpdate);
+        Creb.instance.AddEventListener<UIHUDElementUpdateEvent>(this, this.OnHUDElementUpdate);
         if (this.counterPanel != null)
         {
             this.counterLabel = this.counterPanel.GetComponentInChildren<UILabel>();
@@ -489,7 +489,7 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     void OnDestroy()
     {
         Creb.instance.RemoveEventListener<UIHUDElementAddEvent>(this.OnHUDElementNew);
-        Creb.instance.RemoveEventListener<Cqjb>(this.OnHUDElementUpdate);
+        Creb.instance.RemoveEventListener<UIHUDElementUpdateEvent>(this.OnHUDElementUpdate);
     }
 
     void OnHUDElementNew(UIHUDElementAddEvent evt)
@@ -524,7 +524,7 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
         }
     }
 
-    void OnHUDElementUpdate(Cqjb evt)
+    void OnHUDElementUpdate(UIHUDElementUpdateEvent evt)
     {
         evt.hudElement.DoUpdate();
     }

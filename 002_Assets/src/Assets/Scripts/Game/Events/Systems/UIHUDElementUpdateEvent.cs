@@ -1,10 +1,9 @@
-global using UIHUDElementUpdateEvent = Assets.Scripts.Game.Events.Systems.Cqjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// System event referencing a scorebar HUD element.
 	/// </summary>
-	public class Cqjb : Cueb
+	public class UIHUDElementUpdateEvent : Cueb
 	{
 		public TUUIScorebarDefenceV2HUDElement hudElement;
 	}
