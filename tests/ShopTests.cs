@@ -28,12 +28,12 @@ public class ShopTests
         {
             Assert.True(EngineHost.RunUntil(() => mtx.GetWallet(Crs.ACCOUNT) != null && mtx.GetPointOfSale("catalogue") != null, 5));
             MTXSku sku = mtx.GetPointOfSale("catalogue").GetSku(1), dear = mtx.GetPointOfSale("catalogue").GetSku(3);
-            List<Cqs> refused = new List<Cqs>();
+            List<MarketplaceError> refused = new List<MarketplaceError>();
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", Sku(2, relics300), relics300, null, refused.Add);
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, Offer(13, 300), null, refused.Add);
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", dear, dear.PriceStrategies[0], null, refused.Add);
-            Assert.Equal(new[] { Cqs.INVALID_SKU, Cqs.INVALID_PRICE, Cqs.INSUFFICIENT_FUNDS }, refused);
+            Assert.Equal(new[] { MarketplaceError.INVALID_SKU, MarketplaceError.INVALID_PRICE, MarketplaceError.INSUFFICIENT_FUNDS }, refused);
             Assert.Null(TestGame.SentSince(before, "PurchaseSkuRPC", 0.5));
 
             UIPOSConfirmation.gameItemSKU = sku;
@@ -43,11 +43,11 @@ public class ShopTests
             Assert.Equal(new object[] { Crs.ACCOUNT, "catalogue", 1L, 11L }, TestGame.SentSince(before, "PurchaseSkuRPC")?.args);
             before = TestGame.Game.ReceivedRpcs;
             mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, sku.PriceStrategies[0], null, refused.Add);
-            Assert.Equal(Cqs.ALREADY_MAKING_PURCHASING, refused.Last());
+            Assert.Equal(MarketplaceError.ALREADY_MAKING_PURCHASING, refused.Last());
             Assert.Null(TestGame.SentSince(before, "PurchaseSkuRPC", 0.5));
             Assert.Equal(500u, mtx.GetWallet(Crs.ACCOUNT).GetBalance(MTXCurrency.RMTC));
 
-            TestGame.Game.SendRPC(TestGame.UserViewID, "PurchaseFailure", Cqs.SERVER_ERROR);
+            TestGame.Game.SendRPC(TestGame.UserViewID, "PurchaseFailure", MarketplaceError.SERVER_ERROR);
             Assert.True(EngineHost.RunUntil(() => !mtx.IsMakingPurchase, 5));
             Assert.Equal(500u, mtx.GetWallet(Crs.ACCOUNT).GetBalance(MTXCurrency.RMTC));
         }

@@ -156,7 +156,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 
     /// <param name="success">Called if the purchase successfully completes</param>
     /// <param name="failure">Called if the purchase fails due to an incomplete condition (for example if the character logs out)</param>
-    public void PurchaseSku(Crs wallet, string p, Cys sku, Cxs sku_price, Action success, Action<Cqs> failure)
+    public void PurchaseSku(Crs wallet, string p, Cys sku, Cxs sku_price, Action success, Action<MarketplaceError> failure)
     {
         try
         {
@@ -166,7 +166,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             {
                 if (failure != null)
                 {
-                    failure(Cqs.ALREADY_MAKING_PURCHASING);
+                    failure(MarketplaceError.ALREADY_MAKING_PURCHASING);
                 }
                 return;
             }
@@ -177,7 +177,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             {
                 if (failure != null)
                 {
-                    failure(Cqs.SHOP_UNAVAILABLE);
+                    failure(MarketplaceError.SHOP_UNAVAILABLE);
                 }
                 return;
             }
@@ -186,7 +186,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             {
                 if (failure != null)
                 {
-                    failure(Cqs.INVALID_SKU);
+                    failure(MarketplaceError.INVALID_SKU);
                 }
                 return;
             }
@@ -195,7 +195,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             {
                 if (failure != null)
                 {
-                    failure(Cqs.INVALID_PRICE);
+                    failure(MarketplaceError.INVALID_PRICE);
                 }
                 return;
             }
@@ -204,7 +204,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             {
                 if (failure != null)
                 {
-                    failure(Cqs.INSUFFICIENT_FUNDS);
+                    failure(MarketplaceError.INSUFFICIENT_FUNDS);
                 }
                 return;
             }
@@ -219,7 +219,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             Debug.LogException(ex);
             if (failure != null)
             {
-                failure(Cqs.CLIENT_ERROR);
+                failure(MarketplaceError.CLIENT_ERROR);
             }
             // Cleared here so a failed send does not make IsMakingPurchase stay true.
             PurchaseCallbacks = null;
@@ -233,12 +233,12 @@ public class MTXProviderClient : uLink.MonoBehaviour
     }
 
     [RPC]
-    private void PurchaseFailure(Cqs reason)
+    private void PurchaseFailure(MarketplaceError reason)
     {
         PurchaseResponse(reason);
     }
 
-    private void PurchaseResponse(Cqs? failure_reason = null)
+    private void PurchaseResponse(MarketplaceError? failure_reason = null)
     {
         // A reply with no pending purchase, for example a duplicate one, is logged and ignored.
         if (PurchaseCallbacks == null)

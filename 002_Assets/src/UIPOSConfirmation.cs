@@ -377,7 +377,7 @@ public class UIPOSConfirmation : TUUIBaseScene
                     // through OnInventoryChanged.
                     return; // success, inventory change in NetIndividualDataClient.HandleInventoryChanged.
                 },
-                (Cqs error) =>
+                (MarketplaceError error) =>
                 {
                     Logging.Logger.ErrorFormat(UILog.UI_SCENES, "Purchase of SKU: {0} ({1}) from POS: {2} for price ref: {3} failed (Error code: {4}).", m_sku.Id, m_sku.Name, posName, price.Reference, error);
 

@@ -6,7 +6,6 @@ global using ScorebarPrefabType = Cxn;
 global using GameTier = Cvn;
 global using IGameModeRuleset = Cun;
 global using RuleSet = Cun;
-global using MarketplaceError = Cqs;
 global using TrainingMissionTierEnum = Cvn;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
@@ -899,7 +898,7 @@ public enum Cql
 	High,
 }
 
-public enum Cqs
+public enum MarketplaceError
 {
 	ALREADY_MAKING_PURCHASING,
 	SHOP_UNAVAILABLE,
