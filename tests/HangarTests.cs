@@ -214,7 +214,7 @@ public class HangarTests
     /// <summary>The interface root's word that a screen is shown or hidden (TUUIConnectorClient sends its events then).</summary>
     static void Shown(string scene, bool visible)
     {
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(scene, TUUILayer.Menu0, visible), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(scene, TUUILayer.Menu0, visible), true);
     }
 
     static ConsumableData Consumable(WelreLia.Consumable uid, params RecipeItem[] recipe)

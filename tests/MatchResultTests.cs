@@ -268,7 +268,7 @@ sealed class MatchScene : IDisposable
         go.SetActive(true);
         screens.Add(new KeyValuePair<GameObject, TUUILayer>(go, layer));
         EngineHost.Frame();
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(name, layer, true), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(name, layer, true), true);
         return screen;
     }
 
@@ -313,7 +313,7 @@ sealed class MatchScene : IDisposable
         if (announced) NetworkUserSingleton.instance.OwnerNetworkUser = TestGame.User;
         foreach (KeyValuePair<GameObject, TUUILayer> screen in screens)
         {
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(screen.Key.name, screen.Value, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_SceneVisible(screen.Key.name, screen.Value, false), true);
             UnityEngine.Object.Destroy(screen.Key);
         }
         Manager.Shutdown();

@@ -74,7 +74,7 @@ public class ModToolsTests
         ui.SetActive(true);
         try
         {
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShop", TUUILayer.Menu3), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShop", TUUILayer.Menu3), true);
             Assert.False(root.IsSceneOpened("UIShop", true));
             GameObject notice = GameObject.Find("TFUNotice");
             Assert.True(notice != null && notice.GetComponent<TFUMod.NoticePanel>().enabled);

@@ -119,7 +119,7 @@ namespace TFUMod
                 if (Cf.IsHangarOpen()) Cf.CloseHangar();
                 foreach (string sc in new[] { "UIGarage", "UIBackground" })
                     if (TUUIRoot.instance != null && TUUIRoot.instance.IsSceneOpened(sc, true))
-                        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sc, false), true);
+                        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sc, false), true);
 
                 GameObject me = Cf.GetLocalUser();
                 UserTransferClient utc = me != null ? me.GetComponent<UserTransferClient>() : null;
@@ -384,7 +384,7 @@ namespace TFUMod
             try
             {
                 UpdateMiningObjectiveMessage p = new UpdateMiningObjectiveMessage(); p.current = current;
-                Creb.instance.DispatchEvent(p, true);
+                EventDispatcher.instance.DispatchEvent(p, true);
             }
             catch (Exception e) { if (errors++ < 6) Log.Error("mining bar", e); }
         }

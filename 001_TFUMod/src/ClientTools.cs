@@ -362,7 +362,7 @@ namespace TFUMod
                     if (manual) InputManager.SetContext(PlayContext);
                     return;
                 }
-                Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false), true);
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false), true);
                 InputManager.SetContext(PlayContext);
                 Log.Info("Closed the match waiting screen" + (manual ? " (F8)" : " (auto)"));
             }

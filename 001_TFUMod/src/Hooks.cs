@@ -330,7 +330,7 @@ namespace TFUMod
                 // The server is told before the local logout tears the connection down.
                 if (lv != null) { lv.RPC("PlayerQuitFromOptions", uLink.RPCMode.Server); }
                 // Each step is guarded on its own, so a failure in one doesn't stop the logout.
-                try { Creb.instance.DispatchEvent(new LogoutEvent(), true); } catch { }
+                try { EventDispatcher.instance.DispatchEvent(new LogoutEvent(), true); } catch { }
                 try { Cf.ClosePauseMenu(); } catch { }
                 ClientApplication.instance.Logout();
                 return true;

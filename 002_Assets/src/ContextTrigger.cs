@@ -153,14 +153,14 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 						base.networkView.RPC(this, "RequestInteractStart", uLink.RPCMode.Server);
 						InteractStartEvent startEvent = new InteractStartEvent();
 						startEvent.contextTriggerComponent = this;
-						Creb.instance.DispatchEvent(startEvent, true);
+						EventDispatcher.instance.DispatchEvent(startEvent, true);
 					}
 					if (interacting && InputManager.IsActionReleased(InputToAction.ActionIndex.ContextInteraction, InputToAction.InputContext.InGame))
 					{
 						interacting = false;
 						base.networkView.RPC(this, "RequestInteractStop", uLink.RPCMode.Server);
 						InteractStopEvent stopEvent = new InteractStopEvent();
-						Creb.instance.DispatchEvent(stopEvent, true);
+						EventDispatcher.instance.DispatchEvent(stopEvent, true);
 					}
 				}
 			}
@@ -291,7 +291,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 		// Clears interacting even on an unexpected denial, so held-input state always resets.
 		interacting = false;
 		InteractStopEvent stopEvent = new InteractStopEvent();
-		Creb.instance.DispatchEvent(stopEvent, true);
+		EventDispatcher.instance.DispatchEvent(stopEvent, true);
 	}
 
 	[RPC]

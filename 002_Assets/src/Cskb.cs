@@ -11,7 +11,7 @@ public static class Cskb
 		Ckeb.instance.SetValue("VideoPopup.Title", b);
 		Ckeb.instance.SetValue("VideoPopup.Description", string.Format(TextManager.Text(TextID.UIKnowledgeBaseDeployVideoDescription), b));
 		Ckeb.instance.SetValue<bool>("VideoPopup.ShowKBExtras", c);
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIVideoPopup", TUUILayer.Popup3, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIVideoPopup", TUUILayer.Popup3, false), true);
 	}
 
 	public static void ShowVideoPopup(string a, TextID b, bool c = false)
@@ -32,7 +32,7 @@ public static class Cskb
 		// earlier box.
 		Ckeb.instance.SetValue("MessageBox.ConfirmClicked", false);
 		Ckeb.instance.SetValue("MessageBox.CancelClicked", false);
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmBoxSingleButton", c, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmBoxSingleButton", c, false), true);
 	}
 
 	public static void ShowConfirmationBoxOneButton(string a, string b, TUUILayer c = TUUILayer.Popup3)
@@ -47,7 +47,7 @@ public static class Cskb
 		Ckeb.instance.SetValue("MessageBox.ConfirmClicked", false);
 		Ckeb.instance.SetValue("MessageBox.CancelClicked", false);
 		// Same values as the one-button box, but opens the two-button scene.
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UICOverwritePopup", c, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UICOverwritePopup", c, false), true);
 	}
 
 	public static void ShowConfirmationBoxTwoButton(string a, string b, TUUILayer c = TUUILayer.Popup3)
@@ -58,7 +58,7 @@ public static class Cskb
 	private static void _ShowMessageBox(string a)
 	{
 		Ckeb.instance.SetValue("MessageBox.MainText", a);
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIMessageBox", TUUILayer.Popup3, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIMessageBox", TUUILayer.Popup3, false), true);
 	}
 
 	public static void ShowMessageBox(string a)
@@ -94,9 +94,9 @@ public static class Cskb
 		};
 		for (int i = 0; i < array.Length; i++)
 		{
-			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(array[i], false), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(array[i], false), true);
 		}
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHud", TUUILayer.HUD0, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHud", TUUILayer.HUD0, false), true);
 		Cf.OpenPlayerWaiting();
 		TutorialSequence.OpenTutorialUI();
 	}

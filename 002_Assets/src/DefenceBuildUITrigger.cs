@@ -222,7 +222,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 		tuUISelectorHUDEvent.scale = Vector3.one;
 		tuUISelectorHUDEvent.position = Vector3.zero;
 
-		Creb.instance.DispatchEvent (tuUISelectorHUDEvent, true);
+		EventDispatcher.instance.DispatchEvent (tuUISelectorHUDEvent, true);
 	
 		// SEND OUT MESSAGES
 		if (!m_buildsTowersOnly)
@@ -243,7 +243,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 	
 		RemoveSelectorHUDMessage tuUIHideSelectorHUDEvent = new RemoveSelectorHUDMessage ();	
 		tuUIHideSelectorHUDEvent.owningObject = this.gameObject;
-		Creb.instance.DispatchEvent (tuUIHideSelectorHUDEvent, true);
+		EventDispatcher.instance.DispatchEvent (tuUIHideSelectorHUDEvent, true);
 
 		if (!m_buildsTowersOnly)
 		{

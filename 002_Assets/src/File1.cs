@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using MessageCenter = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using UINText = TextEntry;
-using GameModeRewardsClientManager = Creb;
 
 [RequireComponent(typeof(uLinkNetworkView))]
 public class NetPlayerClient : uLink.MonoBehaviour
@@ -720,7 +719,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         info.toastType = TUUIToastPopUp.ToastType.Achievement;
         info.tier = tier;
         
-        GameModeRewardsClientManager gmrewards = GameModeRewardsClientManager.instance;
+        EventDispatcher gmrewards = EventDispatcher.instance;
 
         gmrewards.DispatchEvent(info);
     }

@@ -78,7 +78,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
         
 
         voteToast.overrideAny = true;
-        Creb.instance.DispatchEvent(voteToast, true);
+        EventDispatcher.instance.DispatchEvent(voteToast, true);
     }
 
     /// <summary>
@@ -179,7 +179,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
         voteToast.overrideAny = true;
         // Only the Vote pop-up type is hidden, not SurrenderVote.
         voteToast.toastType = TUUIToastPopUp.ToastType.Vote;
-        Creb.instance.DispatchEvent(voteToast, true);
+        EventDispatcher.instance.DispatchEvent(voteToast, true);
     }
 
     public enum VoteType

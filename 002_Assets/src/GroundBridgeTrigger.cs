@@ -119,7 +119,7 @@ public class GroundBridgeTrigger : ContextTrigger
 		popupIsShown = false;
 		
 		TUUIRoot.TUUIEvent_CloseScene tuUIEventCloseScene = new TUUIRoot.TUUIEvent_CloseScene("UIGroundBridge", false);
-		Creb.instance.DispatchEvent(tuUIEventCloseScene, true);
+		EventDispatcher.instance.DispatchEvent(tuUIEventCloseScene, true);
 
 		return true;
 	}

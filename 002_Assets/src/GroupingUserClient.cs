@@ -60,14 +60,14 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 		this.Refresh();
 
 		// Accepting the cloud dialog answers the most recent invitation only.
-		EventBroker.instance.AddEventListener<CloudDialogAcceptSelectedEvent>(this, HandleLastInvite);
+		EventDispatcher.instance.AddEventListener<CloudDialogAcceptSelectedEvent>(this, HandleLastInvite);
 	}
 
 	/// <summary>
 	/// Unregistering here stops a destroyed component from still receiving dialog events.
 	/// </summary>
 	void OnDestroy() {
-		EventBroker.instance.RemoveEventListener<CloudDialogAcceptSelectedEvent>(HandleLastInvite);
+		EventDispatcher.instance.RemoveEventListener<CloudDialogAcceptSelectedEvent>(HandleLastInvite);
 	}
 
 	void OnEnable() { RegisterDebugCommands(); }
@@ -137,8 +137,8 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 		if (groupInfo.invitations.Length > 0) {
 			var inviter = DisplayName.ToNormalisedDisplayName(groupInfo.invitations.Last());
 			RPC("GroupInvitationResponse", inviter, evt.accepted);
-			EventBroker.instance.DispatchEvent(new HideToastEvent { overrideAny = true,  toastType=TUUIToastPopUp.ToastType.GroupInvite, inviter = inviter}, true);
-			EventBroker.instance.DispatchEvent(new ClearSystemToast(), true);
+			EventDispatcher.instance.DispatchEvent(new HideToastEvent { overrideAny = true,  toastType=TUUIToastPopUp.ToastType.GroupInvite, inviter = inviter}, true);
+			EventDispatcher.instance.DispatchEvent(new ClearSystemToast(), true);
 		}
 	}
 

@@ -947,7 +947,7 @@ public class HangarManagerClient : uLink.MonoBehaviour
         relicRewardToast.relicReward = relicReward;
         relicRewardToast.toastType = TUUIToastPopUp.ToastType.RelicReward;
         relicRewardToast.singleInstance = true;
-        EventManager.instance.DispatchEvent(relicRewardToast, true);
+        EventDispatcher.instance.DispatchEvent(relicRewardToast, true);
     }
     
     [UnityEngine.RPC]
@@ -958,7 +958,7 @@ public class HangarManagerClient : uLink.MonoBehaviour
         relicRewardToast.endPartialRelics = endPartialRelics;
         relicRewardToast.fromPublicMission = fromPublicMission;
         relicRewardToast.toastHeading = (TextID)(toastHeading == TextID.NONE ? 2835 : (int)toastHeading); // "HIGH COMMAND AWARD"
-        EventManager.instance.DispatchEvent(relicRewardToast, true);
+        EventDispatcher.instance.DispatchEvent(relicRewardToast, true);
     }
 	
 	// utility functions

@@ -739,7 +739,7 @@ public class HealthComponent : uLink.MonoBehaviour
                         {
                             health = this.m_HealthFX[this.m_CurrentHealthFXIndex].m_HealthPercentageForActivation
                         };
-                        TUMessageDispatch.instance.DispatchEvent(obj, true);
+                        EventDispatcher.instance.DispatchEvent(obj, true);
                     }
                 }
             }

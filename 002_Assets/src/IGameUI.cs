@@ -585,7 +585,7 @@ public static class IGameUI {
 		UIRefreshPlayerCombatPanelEvent evt = new UIRefreshPlayerCombatPanelEvent();
 		evt.showTooltip = showTooltip;
 		evt.showPrompt = showPrompt;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	// Icon sprite name
@@ -1144,7 +1144,7 @@ public static class IGameUI {
 			AudioManager.PostEvent(voiceOverAudioEvent);
 		}
 
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void HidePrimaryNotification()
@@ -1189,7 +1189,7 @@ public static class IGameUI {
 			AudioManager.PostEvent(voiceOverAudioEvent);
 		}
 
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void HideSecondaryNotification()
@@ -1232,7 +1232,7 @@ public static class IGameUI {
 			AudioManager.PostEvent(voiceOverAudioEvent);
 		}
 
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void HideTertiaryNotification()
@@ -1245,7 +1245,7 @@ public static class IGameUI {
 	    UIVictoryEvent evt = new UIVictoryEvent(UIVictoryEvent.GameWinner.AUTOBOT);
         evt.message = message;
         evt.delay = delay;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
 	}
 
     public static void DecepticonsVictory(TextID message = TextID.GenericHUDDecepticonWin, int delay = 0)
@@ -1253,7 +1253,7 @@ public static class IGameUI {
         UIVictoryEvent evt = new UIVictoryEvent(UIVictoryEvent.GameWinner.DECEPTICON);
         evt.message = message;
         evt.delay = delay;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
 	}
 
     public static void MatchDrawn(TextID message = TextID.GenericHUDDraw, int delay = 0)
@@ -1261,7 +1261,7 @@ public static class IGameUI {
        UIVictoryEvent evt = new UIVictoryEvent(UIVictoryEvent.GameWinner.DRAW);
        evt.message = message;
        evt.delay = delay;
-       EventManager.instance.DispatchEvent(evt);
+       EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void AFKNotification(TextID title, TextID details, AfkDetection.KickType type, float time)
@@ -1271,7 +1271,7 @@ public static class IGameUI {
         afkEvent.title = TextManager.Text(title);
         afkEvent.details = TextManager.Text(details);
         afkEvent.type = type;
-        EventManager.instance.DispatchEvent(afkEvent);
+        EventDispatcher.instance.DispatchEvent(afkEvent);
     }
 
     public static void AFKHanagarConfirmation(TextID title, TextID details)
@@ -1279,7 +1279,7 @@ public static class IGameUI {
         UIAFKHangarConfirmationEvent afkEvent = new UIAFKHangarConfirmationEvent();
         afkEvent.title = TextManager.Text(title);
         afkEvent.details = TextManager.Text(details);
-        EventManager.instance.DispatchEvent(afkEvent);
+        EventDispatcher.instance.DispatchEvent(afkEvent);
     }
 
     public static void AFKServerShutdownWarning(string title, string details)
@@ -1287,17 +1287,17 @@ public static class IGameUI {
         UIAFKServerShutdownWarningEvent afkEvent = new UIAFKServerShutdownWarningEvent();
         afkEvent.title = title;
         afkEvent.details = details;
-        EventManager.instance.DispatchEvent(afkEvent);
+        EventDispatcher.instance.DispatchEvent(afkEvent);
     }
 
     public static void AFKKickingClientToHangar()
     {
-        EventManager.instance.DispatchEvent(new UIAFKKickingClientToHangarEvent());
+        EventDispatcher.instance.DispatchEvent(new UIAFKKickingClientToHangarEvent());
     }
 
 	public static void ReturnToKeyboardNotification()
 	{
-		EventManager.instance.DispatchEvent(new UIAFKReturnToKeyboardEvent());
+		EventDispatcher.instance.DispatchEvent(new UIAFKReturnToKeyboardEvent());
 	}
 
 
@@ -1314,7 +1314,7 @@ public static class IGameUI {
 		evt.dealer = dealer;
 		evt.receiver = receiver;
 		evt.weapon = weapon;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 	
 	public static void AddGenericKillLog(GameObject player, string icon, string action)
@@ -1323,7 +1323,7 @@ public static class IGameUI {
 		evt.player = player;
 		evt.icon = icon;
 		evt.action = action;	
-		EventManager.instance.DispatchEvent(evt);		
+		EventDispatcher.instance.DispatchEvent(evt);		
 	}
 
     /// <summary>
@@ -1347,7 +1347,7 @@ public static class IGameUI {
         {
             AudioManager.PostEvent(voiceOverAudioEvent);
         }
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void ChampAwardNotification(string icon, string text, string streakStyle, float delay)
@@ -1357,7 +1357,7 @@ public static class IGameUI {
         evt.iconName = icon;
         evt.streakNum = streakStyle;
         evt.duration = delay;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static TextID GetGameModeEnterMessageForFaction(Faction faction)
@@ -1457,21 +1457,21 @@ public static class IGameUI {
 	{
 		UIKOTHCapturePointActiveEvent evt = new UIKOTHCapturePointActiveEvent();
 		evt.capturePoint = capturePoint;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void SetKOTHCapturePointInactive(KOTHCapturePointComponent capturePoint)
 	{
 		UIKOTHCapturePointInactiveEvent evt = new UIKOTHCapturePointInactiveEvent();
 		evt.capturePoint = capturePoint;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void SetTimerActive(bool active = true)
 	{
 		UISetTimerActiveEvent evt = new UISetTimerActiveEvent();
 		evt.active = active;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	/// <summary>
@@ -1493,7 +1493,7 @@ public static class IGameUI {
 	{
 		UIPublicMissionActiveEvent evt = new UIPublicMissionActiveEvent();
 		evt.active = active;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void SetPublicMissionData(TextID textHUDid, Color barColour, int iconIdx)
@@ -1502,14 +1502,14 @@ public static class IGameUI {
 		evt.textHUDId = textHUDid;
 		evt.barColour = barColour;
 		evt.iconIdx = iconIdx;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void SetPublicMissionProgress(float progress)
 	{
 		UISetPublicMissionProgressEvent evt = new UISetPublicMissionProgressEvent();
 		evt.progress = progress;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	static private bool s_pauseMenuOpen = false;
@@ -1555,7 +1555,7 @@ public static class IGameUI {
 			return;
 		}
         // Not thread safe. looking for better method. 
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIOptionsMenu", TUUILayer.OptionsMenu));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIOptionsMenu", TUUILayer.OptionsMenu));
     }
 
 	/// <summary>
@@ -1581,7 +1581,7 @@ public static class IGameUI {
     public static void ClosePauseMenu()
     {
         // Not thread safe. looking for better method. 
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIOptionsMenu"));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIOptionsMenu"));
     }
 
 	/// <summary>
@@ -1596,7 +1596,7 @@ public static class IGameUI {
 
     public static void CloseSettingsMenu()
     {
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIOptions"));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIOptions"));
     }
 
 	/// <summary>
@@ -1613,7 +1613,7 @@ public static class IGameUI {
 	{
 		UIWaitForPlayerOpposingSideJoinedEvent evt = new UIWaitForPlayerOpposingSideJoinedEvent();
 		evt.viewID = viewID;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 	
 	public static void ShowUIOverview(bool show = true)
@@ -1667,7 +1667,7 @@ public static class IGameUI {
 		if(!GameModeManagerClient.Get().IsRunning)
 			return;
 
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIDeathScreen", TUUILayer.UIDeathScreen));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIDeathScreen", TUUILayer.UIDeathScreen));
     }
 
 	static private bool s_hangarInstanceOpen = false;
@@ -1730,13 +1730,13 @@ public static class IGameUI {
 
         // Open order is background, hangar, deploying, then hide the ground bridge scene, each on
         // its own layer.
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBackground", TUUILayer.Background));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBackground", TUUILayer.Background));
 
-		EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHangar", TUUILayer.Menu3));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHangar", TUUILayer.Menu3));
 
-		EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIDeploying", TUUILayer.Deploying));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIDeploying", TUUILayer.Deploying));
 
-		EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIGroundBridge"));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIGroundBridge"));
 
 		GameObject camera = Camera.main.gameObject;
 		if (camera != null)
@@ -1792,7 +1792,7 @@ public static class IGameUI {
         evt.gameModeTextID = gameModeTextID;
         evt.fCurrnetWaitTime = fCurrnetWaitTime;
 
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void StopMatchmakingProgress()
@@ -1800,7 +1800,7 @@ public static class IGameUI {
         UIMatchmakingProgressCloseEvent evt = new UIMatchmakingProgressCloseEvent();
         evt.close = true;
 
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 	
 	/// <summary>
@@ -1827,7 +1827,7 @@ public static class IGameUI {
         evt.titleTextID = titleTextID;
 
 
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void SetMatchmakingHeader(TextID title,TextID headerTextID, bool challengeMode = false)
@@ -1837,14 +1837,14 @@ public static class IGameUI {
         headerEvent.headerTextID = headerTextID;
         headerEvent.titleTextID = title;
         headerEvent.challengeMode = challengeMode;
-        EventManager.instance.DispatchEvent(headerEvent);
+        EventDispatcher.instance.DispatchEvent(headerEvent);
     }
 
     // Helper function, in the interface so it can call it more easily.
     public static void OpenMatchmakingJoinQueue()
     {
         UIMatchmakingJoinQueueEvent joinQueueEvent = new UIMatchmakingJoinQueueEvent();
-        EventManager.instance.DispatchEvent(joinQueueEvent);
+        EventDispatcher.instance.DispatchEvent(joinQueueEvent);
     }
 
     // Helper function, in the interface so it can call it more easily.
@@ -1860,41 +1860,41 @@ public static class IGameUI {
         startingEvent.gameModeTextID = gameModeTextID;
         startingEvent.challengeMode = challengeMode;
 
-        EventManager.instance.DispatchEvent(startingEvent);
+        EventDispatcher.instance.DispatchEvent(startingEvent);
     }
 
     public static void EquipmentActivated(int equipmentSlot)
     {
         UIEquipmentActivationEvent evt = new UIEquipmentActivationEvent();
         evt.equipmentSlot = equipmentSlot;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void ConsumableActivated(int consumableSlot)
     {
         UIConsumableActivationEvent evt = new UIConsumableActivationEvent();
         evt.consumableSlot = consumableSlot;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void WeaponActivated()
     {
         UIWeaponActivationEvent evt = new UIWeaponActivationEvent();
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void HUDElementAdd(LogicHUDElementTrigger element)
     {
         UIHUDElementAddEvent evt = new UIHUDElementAddEvent();
         evt.hudElementTrigger = element;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void HUDElementUpdate(TUUIScorebarDefenceV2HUDElement element)
     {
         UIHUDElementUpdateEvent evt = new UIHUDElementUpdateEvent();
         evt.hudElement = element;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static bool IsFadeShown()
@@ -1917,7 +1917,7 @@ public static class IGameUI {
         evt.toBlack = toBlack;
         evt.showDeployingWheel = showDeployingWheel;
         evt.duration = duration;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void FadeToBlackInOut(float fadeToBlackInDuration, float fadeToBlackOutDuration, float holdAtBlackDuration)
@@ -1926,20 +1926,20 @@ public static class IGameUI {
         evt.fadeToBlackInDuration = fadeToBlackInDuration; // Time it takes to fully fade to black in seconds, set to zero for no transition
 		evt.fadeToBlackOutDuration = fadeToBlackOutDuration; // Time it takes to fully fade to clear in seconds, set to zero for no transition
 		evt.holdAtBlackDuration = holdAtBlackDuration; // How long to stay at fully black in seconds, set to zero for no hold
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     public static void UpdatedZoomLevel(int level)
     {
         UIZoomEvent evt = new UIZoomEvent();
         evt.level = level;
-        EventManager.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
 	public static void ShowLoadingWheel(bool isShowing, int layer)
 	{
 		UIShowLoadingWheelEvent evt = new UIShowLoadingWheelEvent(isShowing, layer);
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void OpenTierProgression(bool doProgression)
@@ -1950,8 +1950,8 @@ public static class IGameUI {
 	{
 		// The popup is closed before being reopened, so a repeat call shows a fresh instance
 		// rather than leaving an existing one as is.
-		EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", true));
-		EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIPOSConfirmation", TUUILayer.Popup3));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", true));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIPOSConfirmation", TUUILayer.Popup3));
 	}
 
 	public static void CloseSelectorHUD()
@@ -1959,7 +1959,7 @@ public static class IGameUI {
 		RemoveSelectorHUDMessage evt = new RemoveSelectorHUDMessage ();
 		// A null owning object clears the current HUD selection.
 		evt.owningObject = null;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	/// <summary>
@@ -1989,34 +1989,34 @@ public static class IGameUI {
 			}
 		}
 
-		EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIPlayerWaiting", TUUILayer.PopupTierProgress));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIPlayerWaiting", TUUILayer.PopupTierProgress));
 	}
 
     public static void ProxyInstantiated(GameObject proxyObject)
     {
         UIProxyInstantiatedEvent evt = new UIProxyInstantiatedEvent();
         evt.proxyObject = proxyObject;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
     }
 
 	public static void ProxySpawned(GameObject proxyObject)
 	{
 		UIProxySpawnedEvent evt = new UIProxySpawnedEvent();
 		evt.proxyObject = proxyObject;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	public static void ProxyLeave(GameObject proxyObject)
 	{
 		UIProxyLeaveEvent evt = new UIProxyLeaveEvent();
 		evt.proxyObject = proxyObject;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 	
 	public static void SetUITargetNoHide(bool enabled)
 	{
 		UISetTargetNoHideEvent evt = new UISetTargetNoHideEvent();
 		evt.noHideEnabled = enabled;
-		EventManager.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 }

@@ -137,7 +137,7 @@ public class LocatorHUDComponent : MonoBehaviour
 	{
 		EvtLocatorHUDAdd evt = new EvtLocatorHUDAdd();
 		evt.locatorHUDComponent = this;
-		Evt.instance.DispatchEvent(evt);
+		EventDispatcher.instance.DispatchEvent(evt);
 	}
 
     void OnDisable()
@@ -150,7 +150,7 @@ public class LocatorHUDComponent : MonoBehaviour
 		{
 			EvtLocatorHUDRemove evt = new EvtLocatorHUDRemove();
 			evt.locatorHUDComponent = this;
-			Evt.instance.DispatchEvent(evt);
+			EventDispatcher.instance.DispatchEvent(evt);
 		}
     }
 

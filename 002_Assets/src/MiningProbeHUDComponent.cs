@@ -13,7 +13,7 @@ public class MiningProbeHUDComponent : MonoBehaviour
     {
         Cveb evt = new Cveb();
         evt.probe = this.gameObject;
-        Creb.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
     }
 
     private void OnExpire()
@@ -22,7 +22,7 @@ public class MiningProbeHUDComponent : MonoBehaviour
         expired = true;
 		Cweb  evt = new Cweb();
 		evt.probe = this.gameObject;
-        Creb.instance.DispatchEvent(evt);
+        EventDispatcher.instance.DispatchEvent(evt);
 	}
 
 	private void OnDestroy()

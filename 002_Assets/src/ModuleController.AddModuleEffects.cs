@@ -707,7 +707,7 @@ public partial class ModuleController : MonoBehaviour {
         ModuleEffectsAddedEvent addedEvent = new ModuleEffectsAddedEvent();
         // The added event is sent even when no effect was added, as long as the module passed its
         // chance test.
-        GameEventDispatcher.instance.DispatchEvent(addedEvent, true);
+        EventDispatcher.instance.DispatchEvent(addedEvent, true);
         if (sourceModuleController) {
             sourceModuleController.FireActivationVFX(module.m_SourceActivationVFXPrefab);
         }

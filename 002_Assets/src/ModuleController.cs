@@ -864,7 +864,7 @@ public partial class ModuleController : MonoBehaviour
 		}
 
 		ModulesChangedEvent modulesChangedEvent = new ModulesChangedEvent();
-		EventService.instance.DispatchEvent(modulesChangedEvent, true);
+		EventDispatcher.instance.DispatchEvent(modulesChangedEvent, true);
 	}
 
 	private void PostRemoveEffect(int moduleGuid, ModuleController moduleController)

@@ -69,7 +69,7 @@ public class PlayerSummonComponent : uLink.MonoBehaviour
                 InteractStartEvent recallActivate = new InteractStartEvent();
                 recallActivate.duration = summonDuration;
 
-                EventManager.instance.DispatchEvent(recallActivate);
+                EventDispatcher.instance.DispatchEvent(recallActivate);
             }
             else
             {
@@ -100,7 +100,7 @@ public class PlayerSummonComponent : uLink.MonoBehaviour
 	{
 		summonActive = false;
 		InteractStopEvent recallCancel = new InteractStopEvent();
-		EventManager.instance.DispatchEvent(recallCancel);
+		EventDispatcher.instance.DispatchEvent(recallCancel);
 
 	}
 

@@ -103,7 +103,7 @@ public class ProxyHUDComponent : MonoBehaviour
 		proxyHUDInitialise.ownerObject = base.gameObject;
 		// The HUD instance is expected to come back through RegisterUI after this event is
 		// handled.
-		GoalManager.instance.DispatchEvent(proxyHUDInitialise, true);
+		EventDispatcher.instance.DispatchEvent(proxyHUDInitialise, true);
 		this.initialiseEventFired = true;
 	}
 

@@ -96,15 +96,15 @@ public class PublicMission : uLink.MonoBehaviour
 
     void OnEnable()
     {
-        Creb.instance.AddEventListener<UIHangar.TUUIEvent_HangarOpened>(this, OnHangarOpened);
-        Creb.instance.AddEventListener<UIHangar.TUUIEvent_HangarClosed>(this, OnHangarClosed);
+        EventDispatcher.instance.AddEventListener<UIHangar.TUUIEvent_HangarOpened>(this, OnHangarOpened);
+        EventDispatcher.instance.AddEventListener<UIHangar.TUUIEvent_HangarClosed>(this, OnHangarClosed);
         PlayerControlClient.OnPlayerSpawnedHandler += OnPlayerSpawned;
     }
 
     void OnDisable()
     {
-        Creb.instance.RemoveEventListener<UIHangar.TUUIEvent_HangarOpened>(OnHangarOpened);
-        Creb.instance.RemoveEventListener<UIHangar.TUUIEvent_HangarClosed>(OnHangarClosed);
+        EventDispatcher.instance.RemoveEventListener<UIHangar.TUUIEvent_HangarOpened>(OnHangarOpened);
+        EventDispatcher.instance.RemoveEventListener<UIHangar.TUUIEvent_HangarClosed>(OnHangarClosed);
         PlayerControlClient.OnPlayerSpawnedHandler -= OnPlayerSpawned;
     }
 
@@ -263,7 +263,7 @@ public class PublicMission : uLink.MonoBehaviour
         toast.times = times;
         toast.factions = factions;
         toast.singleInstance = true;
-        Creb.instance.DispatchEvent(toast, true);
+        EventDispatcher.instance.DispatchEvent(toast, true);
     }
     
     [RPC]
@@ -303,7 +303,7 @@ public class PublicMission : uLink.MonoBehaviour
         showEvent.playernames = names;
         showEvent.playerScore = scorestr;
         showEvent.missionComplete = complete;
-        Creb.instance.DispatchEvent(showEvent, true);
+        EventDispatcher.instance.DispatchEvent(showEvent, true);
     }
 
     class MessageText
@@ -377,7 +377,7 @@ public class PublicMission : uLink.MonoBehaviour
 
         UIEventPublicMissionDisplayMessage ev = new UIEventPublicMissionDisplayMessage();
         ev.missionDescription = text.tooltipMessage.textId;
-        Creb.instance.DispatchEvent(ev, true);
+        EventDispatcher.instance.DispatchEvent(ev, true);
     }
 
     [RPC]
@@ -414,7 +414,7 @@ public class PublicMission : uLink.MonoBehaviour
         PublicMissionScoreMessage feedback = new PublicMissionScoreMessage();
         feedback.amount = amount;
         feedback.viewID = viewID;
-        Creb.instance.DispatchEvent(feedback, true);
+        EventDispatcher.instance.DispatchEvent(feedback, true);
     }
 
     private IEnumerator ShowDialogInternal(MessageText messageText)

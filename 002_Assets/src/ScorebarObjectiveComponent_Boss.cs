@@ -17,13 +17,13 @@ public class ScorebarObjectiveComponent_Boss : uLink.MonoBehaviour
         data.icon = icon;
         data.healthComponent = GetComponent<HealthComponent>();
         data.Objective = textID;
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
     
     void OnDisable()
     {
         var data = new ScorebarBossUntoggleEvent();
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 
     void OnEnable()

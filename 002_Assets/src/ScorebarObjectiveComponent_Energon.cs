@@ -22,7 +22,7 @@ public class ScorebarObjectiveComponent_Energon : uLink.MonoBehaviour
         data.target = target;
         data.icon = icon;
         data.Objective = textID;
-        ScorebarEventProxy.instance.DispatchEvent(data, true);
+        EventDispatcher.instance.DispatchEvent(data, true);
 
     }
 
@@ -44,7 +44,7 @@ public class ScorebarObjectiveComponent_Energon : uLink.MonoBehaviour
     void OnDisable()
     {
         var data = new ScorebarEnergonUntoggleEvent();
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 
     [RPC]
@@ -52,6 +52,6 @@ public class ScorebarObjectiveComponent_Energon : uLink.MonoBehaviour
     {
         var data = new UpdateMiningObjectiveMessage();
         data.current = val;
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 }

@@ -38,13 +38,13 @@ public class ScorebarObjectiveComponent_Generator : uLink.MonoBehaviour
         discoveryData.Objective = textID;
         discoveryData.healthComponents = generatorHealthComponents;
 
-        ScorebarEventProxy.instance.DispatchEvent(discoveryData, true);
+        EventDispatcher.instance.DispatchEvent(discoveryData, true);
     }
 
     void OnDisable()
     {
         var data = new ScorebarCoreUntoggleEvent();
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 
     void OnEnable()

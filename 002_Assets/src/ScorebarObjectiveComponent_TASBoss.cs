@@ -17,13 +17,13 @@ public class ScorebarObjectiveComponent_TASBoss : uLink.MonoBehaviour
         data.icon = icon;
         data.healthComponent = GetComponent<HealthComponent>();
         data.Objective = textID;
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 
     void OnDisable()
     {
         var data = new ScorebarTASBossUntoggleEvent();
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 
     void OnEnable()

@@ -38,13 +38,13 @@ public class ScorebarObjectiveComponent_Waves : uLink.MonoBehaviour
         discoveryData.Objective = textID;
         discoveryData.spawnSequenceComponents = spawnSequenceComponents;
 
-        ScorebarEventProxy.instance.DispatchEvent(discoveryData,true);
+        EventDispatcher.instance.DispatchEvent(discoveryData,true);
     }
 
     private void OnDisable()
     {
         var data = new ScorebarWaveUntoggleEvent();
-        ScorebarEventProxy.instance.DispatchEvent(data, true);
+        EventDispatcher.instance.DispatchEvent(data, true);
     }
 
     private void OnEnable()
@@ -63,6 +63,6 @@ public class ScorebarObjectiveComponent_Waves : uLink.MonoBehaviour
     {
         var data = new ScorebarWaveUpdateEvent();
         data.killCount = killCount;
-        ScorebarEventProxy.instance.DispatchEvent(data,true);
+        EventDispatcher.instance.DispatchEvent(data,true);
     }
 }

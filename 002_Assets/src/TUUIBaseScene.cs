@@ -108,7 +108,7 @@ public class TUUIBaseScene : TUUIBaseSceneInterface
         if (!string.IsNullOrEmpty(m_SceneDependency) && (!TUUIRoot.instance.IsSceneOpened(m_SceneDependency, true)))
         {
             Debug.Log("Auto Closing UISCENE: " + this.gameObject.name + " - Dependency: " + m_SceneDependency + " has been closed...");
-            Central.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, true), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, true), true);
         }
 
         InternalUpdate();

@@ -73,7 +73,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
             TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Locked", false);
         }
 
-        EventManager.instance.AddEventListener<Event_GameModeChanged>(this, new EventManager.EventDelegate<Event_GameModeChanged>(FilterLocation));
+        EventDispatcher.instance.AddEventListener<Event_GameModeChanged>(this, new EventDispatcher.EventDelegate<Event_GameModeChanged>(FilterLocation));
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         {
             Event_GameModeAdded added = new Event_GameModeAdded();
             added.mode = gm;
-            EventManager.instance.DispatchEvent(added, true);
+            EventDispatcher.instance.DispatchEvent(added, true);
         }
     }
 

@@ -58,7 +58,7 @@ public class TUUIBuffInstanceManager : MonoBehaviour {
 
     void Start()
     {
-        EventManager.instance.AddEventListener<SelfSpawned>(this, new EventManager.EventDelegate<SelfSpawned>(SetCurrentBotData));
+        EventDispatcher.instance.AddEventListener<SelfSpawned>(this, new EventDispatcher.EventDelegate<SelfSpawned>(SetCurrentBotData));
     }
 
     void OnEnable()
@@ -68,7 +68,7 @@ public class TUUIBuffInstanceManager : MonoBehaviour {
 
     void OnDestroy()
     {
-        EventManager.instance.RemoveEventListener<SelfSpawned>(new EventManager.EventDelegate<SelfSpawned>(SetCurrentBotData));
+        EventDispatcher.instance.RemoveEventListener<SelfSpawned>(new EventDispatcher.EventDelegate<SelfSpawned>(SetCurrentBotData));
     }
 
     bool CheckHighlight(BuffInfo buff)

@@ -58,7 +58,7 @@ public class TUUIBuffManager : MonoBehaviour
 	
 	void Start()
 	{
-		EventCenterTFUMOD.instance.AddEventListener<ModuleInfoUpdatedEventArg>(this, UpdateModuleInfo);
+		EventDispatcher.instance.AddEventListener<ModuleInfoUpdatedEventArg>(this, UpdateModuleInfo);
 		
 		// The tables are static, so a second instance would throw on duplicate keys from
 		// Dictionary.Add; one known key stands for "already filled".
@@ -164,6 +164,6 @@ public class TUUIBuffManager : MonoBehaviour
     void OnDestroy()
     {
         // Unsubscribe so the event centre does not call into a destroyed component.
-        EventCenterTFUMOD.instance.RemoveEventListener<ModuleInfoUpdatedEventArg>(UpdateModuleInfo);
+        EventDispatcher.instance.RemoveEventListener<ModuleInfoUpdatedEventArg>(UpdateModuleInfo);
     }
 }

@@ -54,12 +54,12 @@ public class TUUIBuffTargetManager : MonoBehaviour
     void Start()
     {
         SetCurrentBotData();
-        EventCenterTFUMOD.instance.AddEventListener<PlayerBotChangedEventArg>(this, SetCurrentBotData);
+        EventDispatcher.instance.AddEventListener<PlayerBotChangedEventArg>(this, SetCurrentBotData);
     }
 
     void OnDestroy()
     {
-        EventCenterTFUMOD.instance.RemoveEventListener<PlayerBotChangedEventArg>(SetCurrentBotData);
+        EventDispatcher.instance.RemoveEventListener<PlayerBotChangedEventArg>(SetCurrentBotData);
     }
 
     string[] GetHighlightType()

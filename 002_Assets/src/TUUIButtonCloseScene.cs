@@ -21,7 +21,7 @@ public class TUUIButtonCloseScene : MonoBehaviour
         {
             return;
         }
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
     }
 
     protected void OnClick()
@@ -31,7 +31,7 @@ public class TUUIButtonCloseScene : MonoBehaviour
         {
             return;
         }
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
     }
 
     private void OnDoubleClick()
@@ -40,6 +40,6 @@ public class TUUIButtonCloseScene : MonoBehaviour
         {
             return;
         }
-        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
     }
 }

@@ -27,7 +27,7 @@ public class TUUIButtonOpenScene : MonoBehaviour
     {
         if (base.enabled && (trigger == Trigger.OnStart))
         {
-            EventManager.instance.DispatchEvent(
+            EventDispatcher.instance.DispatchEvent(
                 parent == null 
                 ? new TUUIRoot.TUUIEvent_OpenScene(sceneName, layer, hidden) 
                 : new TUUIRoot.TUUIEvent_OpenScene(sceneName, parent, hidden), 
@@ -50,7 +50,7 @@ public class TUUIButtonOpenScene : MonoBehaviour
                     // means this click is about to select it.
                     if (!button.selected) //need to send close pass here since button will be updated after OnClick is called
                     {
-                        EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+                        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
                         gotClosePass = true;
                     }
                 }
@@ -58,7 +58,7 @@ public class TUUIButtonOpenScene : MonoBehaviour
 
             if (!gotClosePass)
             {
-                EventManager.instance.DispatchEvent(
+                EventDispatcher.instance.DispatchEvent(
                     parent == null 
                     ? new TUUIRoot.TUUIEvent_OpenScene(sceneName, layer, hidden) 
                     : new TUUIRoot.TUUIEvent_OpenScene(sceneName, parent, hidden),

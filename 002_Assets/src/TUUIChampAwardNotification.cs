@@ -33,7 +33,7 @@ public class TUUIChampAwardNotification : MonoBehaviour
         DataBindingManager.instance.SetValue<string>("ChampAwardNotification.StreakNumber", string.Empty);
         DataBindingManager.instance.SetValue<string>("ChampAwardNotification.Icon", string.Empty);
 
-        EventCenterTFUMOD.instance.AddEventListener<ChampAwardEventArg>(this, AddNotificationToQueue);
+        EventDispatcher.instance.AddEventListener<ChampAwardEventArg>(this, AddNotificationToQueue);
     }
 
     void AddNotificationToQueue(ChampAwardEventArg e)

@@ -13,8 +13,8 @@ public class TUUIChatActivator : UnityEngine.MonoBehaviour
 {
 	private void Start()
 	{
-		Creb.instance.AddEventListener<KellyButtonStatusChangeEvent>(this, new Creb.EventDelegate<KellyButtonStatusChangeEvent>(this.SelectorHudActive));
-		Creb.instance.AddEventListener<KellyButtonStatusChangeEvent_OFF>(this, new Creb.EventDelegate<KellyButtonStatusChangeEvent_OFF>(this.SelectorHudInactive));
+		EventDispatcher.instance.AddEventListener<KellyButtonStatusChangeEvent>(this, new EventDispatcher.EventDelegate<KellyButtonStatusChangeEvent>(this.SelectorHudActive));
+		EventDispatcher.instance.AddEventListener<KellyButtonStatusChangeEvent_OFF>(this, new EventDispatcher.EventDelegate<KellyButtonStatusChangeEvent_OFF>(this.SelectorHudInactive));
 
 		this.isSelectorHudActive = false;
 		if (this.popupController == null)
@@ -78,13 +78,13 @@ public class TUUIChatActivator : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fresh delegates are passed here, so removal depends on Creb matching delegates by target and
+	/// Fresh delegates are passed here, so removal depends on EventDispatcher matching delegates by target and
 	/// method.
 	/// </summary>
 	private void OnDestroy()
 	{
-		Creb.instance.RemoveEventListener<KellyButtonStatusChangeEvent>(new Creb.EventDelegate<KellyButtonStatusChangeEvent>(this.SelectorHudActive));
-		Creb.instance.RemoveEventListener<KellyButtonStatusChangeEvent_OFF>(new Creb.EventDelegate<KellyButtonStatusChangeEvent_OFF>(this.SelectorHudInactive));
+		EventDispatcher.instance.RemoveEventListener<KellyButtonStatusChangeEvent>(new EventDispatcher.EventDelegate<KellyButtonStatusChangeEvent>(this.SelectorHudActive));
+		EventDispatcher.instance.RemoveEventListener<KellyButtonStatusChangeEvent_OFF>(new EventDispatcher.EventDelegate<KellyButtonStatusChangeEvent_OFF>(this.SelectorHudInactive));
 	}
 
 	/// <summary>

@@ -30,7 +30,7 @@ public class TUUIChatRightClickMessageReciever : MonoBehaviour
 		showTooltipEvent.m_xOffset = 100;
 		showTooltipEvent.m_yOffset = 0;
 		showTooltipEvent.show = true;
-		Creb.instance.DispatchEvent(showTooltipEvent, true);
+		EventDispatcher.instance.DispatchEvent(showTooltipEvent, true);
 	}
 
 	/// <summary>

@@ -15,12 +15,12 @@ public class TUUICombatChangeHandler : MonoBehaviour
 		this.eq2Component = this.eq2PanelObject.GetComponent<TUUIEquipmentItem>();
 		this.eq3Component = this.eq3PanelObject.GetComponent<TUUIEquipmentItem>();
 		
-		Creb.instance.AddEventListener<LocalPlayerInfoChangedRecievedEvent>(this, new Creb.EventDelegate<LocalPlayerInfoChangedRecievedEvent>(this.BotSpawned));
+		EventDispatcher.instance.AddEventListener<LocalPlayerInfoChangedRecievedEvent>(this, new EventDispatcher.EventDelegate<LocalPlayerInfoChangedRecievedEvent>(this.BotSpawned));
 	}
 	
 	private void OnDestroy()
 	{
-		Creb.instance.RemoveEventListener<LocalPlayerInfoChangedRecievedEvent>(new Creb.EventDelegate<LocalPlayerInfoChangedRecievedEvent>(this.BotSpawned));
+		EventDispatcher.instance.RemoveEventListener<LocalPlayerInfoChangedRecievedEvent>(new EventDispatcher.EventDelegate<LocalPlayerInfoChangedRecievedEvent>(this.BotSpawned));
 	}
 	
 	/// <summary>

@@ -139,12 +139,12 @@ public class TUUICombatTooltips : MonoBehaviour
 		// Shows the tooltips for the current spawn straight away, because this user may be ready
 		// after its respawn event has already fired.
 		StartCoroutine(OnRespawnComplete());
-		EventManager.instance.AddEventListener<NetworkUserClientStateRespawnComplete>(this, OnRespawnComplete);
+		EventDispatcher.instance.AddEventListener<NetworkUserClientStateRespawnComplete>(this, OnRespawnComplete);
 	}
 
 	private void OnDestroy()
 	{
-		EventManager.instance.RemoveEventListener<NetworkUserClientStateRespawnComplete>(OnRespawnComplete);
+		EventDispatcher.instance.RemoveEventListener<NetworkUserClientStateRespawnComplete>(OnRespawnComplete);
 	}
 
 	void OnRespawnComplete(NetworkUserClientStateRespawnComplete respawnEvent)

@@ -14,9 +14,9 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	{
 		public Type type;
 
-		public Creb.InternalEventDelegate callback;
+		public EventDispatcher.InternalEventDelegate callback;
 
-		public TUIEventStruct(Type srcType, Creb.InternalEventDelegate srcCallback)
+		public TUIEventStruct(Type srcType, EventDispatcher.InternalEventDelegate srcCallback)
 		{
 			this.type = srcType;
 			this.callback = srcCallback;
@@ -48,7 +48,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Wraps a typed handler so it fits the shared Cueb delegate; the cast throws if Creb delivers
+	/// Wraps a typed handler so it fits the shared Cueb delegate; the cast throws if EventDispatcher delivers
 	/// a different event type.
 	/// </summary>
 	private TUIEventStruct CreateEventStruct<T>(UIEventDelegate<T> callback) where T : Cueb
@@ -153,7 +153,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		};
 		// Scene visibility drives all other registration, so this listener must be added before
 		// any scene is shown.
-		Creb.instance.AddEventListener<TUUIRoot.TUUIEvent_SceneVisible>(this, this.OnSceneVisible);
+		EventDispatcher.instance.AddEventListener<TUUIRoot.TUUIEvent_SceneVisible>(this, this.OnSceneVisible);
 	}
 
 	/// <summary>
@@ -163,10 +163,10 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	{
 		if (this.m_SceneDelegates.TryGetValue(evt.sceneName, out var value) && value != null)
 		{
-			Creb instance = Creb.instance;
+			EventDispatcher instance = EventDispatcher.instance;
 			// Each show adds listeners and each hide removes the same delegate instances; because
 			// two scenes share an event type, hiding one may remove a handler the other still
-			// needs, depending on how Creb matches listeners.
+			// needs, depending on how EventDispatcher matches listeners.
 			if (evt.bVisible)
 			{
 				foreach (TUIEventStruct item in value)
@@ -198,8 +198,8 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		Creb.instance.RemoveEventListener<TUUIRoot.TUUIEvent_SceneVisible>(this.OnSceneVisible);
-		Creb instance = Creb.instance;
+		EventDispatcher.instance.RemoveEventListener<TUUIRoot.TUUIEvent_SceneVisible>(this.OnSceneVisible);
+		EventDispatcher instance = EventDispatcher.instance;
 		foreach (List<TUIEventStruct> value in this.m_SceneDelegates.Values)
 		{
 			if (value == null)
@@ -313,16 +313,16 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Forwards the wallet balance to the interface as a Creb event.
+	/// Forwards the wallet balance to the interface as a EventDispatcher event.
 	/// </summary>
 	private void MTXWalletUpdate(Crs balanceMessage)
 	{
-		Creb.instance.DispatchEvent(new MTXWalletUpdateEvent(balanceMessage), true);
+		EventDispatcher.instance.DispatchEvent(new MTXWalletUpdateEvent(balanceMessage), true);
 	}
 
 	private void MTXPointOfSaleUpdate(string posJSON)
 	{
-		Creb.instance.DispatchEvent(new MTXPointOfSaleUpdateEvent(posJSON), true);
+		EventDispatcher.instance.DispatchEvent(new MTXPointOfSaleUpdateEvent(posJSON), true);
 	}
 
 	private void OnHangarOpenedEvent(UIHangar.TUUIEvent_HangarOpened evt)
@@ -425,7 +425,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	{
 		Cwgb e = new Cwgb();
 		e.time = time;
-		Creb.instance.DispatchEvent(e, true);
+		EventDispatcher.instance.DispatchEvent(e, true);
 	}
 
 	[RPC]
@@ -444,6 +444,6 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		{
 			e.missionDescription = missionDescriptionCommanderId;
 		}
-		Creb.instance.DispatchEvent(e, true);
+		EventDispatcher.instance.DispatchEvent(e, true);
 	}
 }

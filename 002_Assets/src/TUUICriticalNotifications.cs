@@ -53,7 +53,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        TUEventManager.instance.AddEventListener<Crfb>(this, AddRemoveNotificationFromQueue);
+        EventDispatcher.instance.AddEventListener<Crfb>(this, AddRemoveNotificationFromQueue);
         ClearNotification.text = "";
         ClearNotification.priority = 0;
         ClearNotification.duration = -1f;
@@ -70,7 +70,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
 
     void OnDestroy()
     {
-        TUEventManager.instance.RemoveEventListener<Crfb>(AddRemoveNotificationFromQueue);
+        EventDispatcher.instance.RemoveEventListener<Crfb>(AddRemoveNotificationFromQueue);
     }
 
     /// <summary>

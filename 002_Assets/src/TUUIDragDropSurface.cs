@@ -7,7 +7,7 @@ public class TUUIDragDropSurface : MonoBehaviour
 {
     private void OnDrop(GameObject go)
     {
-        EventManager.instance.DispatchEvent(new TUUIEvent_Drop(gameObject, go), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_Drop(gameObject, go), true);
     }
 
     public class TUUIEvent_Drop : Cueb

@@ -20,7 +20,7 @@ public class TUUIEventSystemTest : MonoBehaviour
         if (!dispatcher)
         {
             int i = 0;
-            EventManager.instance.AddEventListener<TestUIEvent>(this, e =>
+            EventDispatcher.instance.AddEventListener<TestUIEvent>(this, e =>
             {
                 i++;
                 OnTestEvent(e);
@@ -34,7 +34,7 @@ public class TUUIEventSystemTest : MonoBehaviour
         if (dispatcher)
         {
             // Dispatchers send a new event on every frame.
-            EventManager.instance.DispatchEvent(new TestUIEvent(), true);
+            EventDispatcher.instance.DispatchEvent(new TestUIEvent(), true);
         }
         else if (nCounter-- <= 0)
         {

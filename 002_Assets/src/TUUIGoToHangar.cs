@@ -12,8 +12,8 @@ public class TUUIGoToHangar : MonoBehaviour {
     void OnClick()
     {
         InputManager.LockCursor(gameObject);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
         Cf.OpenHangar();
     }
 }

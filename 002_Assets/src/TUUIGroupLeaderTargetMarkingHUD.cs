@@ -32,7 +32,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
     {
         // Player objects are replaced on respawn, so the cached references are refreshed from this
         // event.
-        Creb.instance.AddEventListener<Crgb>(this, OnRespawn);
+        EventDispatcher.instance.AddEventListener<Crgb>(this, OnRespawn);
         for (int i = 0; i < IconNames.Length; i++)
         {
             Ckeb.instance.SetValue("GroupTargeMarker.Icon" + (i + 1), IconNames[i]);
@@ -54,7 +54,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<Crgb>(OnRespawn);
+        EventDispatcher.instance.RemoveEventListener<Crgb>(OnRespawn);
     }
 
     void TweenAlphas(bool forward)

@@ -6,7 +6,7 @@ public class TUUIGroupPanelActivator : MonoBehaviour {
 	public TUUIPopupWindowsController WinController;
 
 	void Start () {
-        Creb.instance.AddEventListener<HideShowGroupPanelEvent>(this, HideShowPanel);
+        EventDispatcher.instance.AddEventListener<HideShowGroupPanelEvent>(this, HideShowPanel);
 	}
 
     void HideShowPanel(HideShowGroupPanelEvent Event)
@@ -21,6 +21,6 @@ public class TUUIGroupPanelActivator : MonoBehaviour {
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<HideShowGroupPanelEvent>(HideShowPanel);
+        EventDispatcher.instance.RemoveEventListener<HideShowGroupPanelEvent>(HideShowPanel);
     }
 }

@@ -31,11 +31,11 @@ public class TUUIGrouping : TUUIBaseScene
     {
         // Listeners are registered here and removed in OnDestroy, so each added handler needs a
         // matching removal there.
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<LeaveRequest>(this.OnLeaveRequest));
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<KickRequest>(this.OnKickRequest));
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<BotSpawned>(this.OnBotSpawned));
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<ProxyAdded>(this.OnProxyAdded));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<LeaveRequest>(this.OnLeaveRequest));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<KickRequest>(this.OnKickRequest));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<BotSpawned>(this.OnBotSpawned));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<ProxyAdded>(this.OnProxyAdded));
 
         groupingUser = Cf.GetGroupingUser();
 
@@ -81,11 +81,11 @@ public class TUUIGrouping : TUUIBaseScene
 
     private void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<LeaveRequest>(new Creb.EventDelegate<LeaveRequest>(this.OnLeaveRequest));
-        Creb.instance.RemoveEventListener<KickRequest>(new Creb.EventDelegate<KickRequest>(this.OnKickRequest));
-        Creb.instance.RemoveEventListener<BotSpawned>(new Creb.EventDelegate<BotSpawned>(this.OnBotSpawned));
-        Creb.instance.RemoveEventListener<DisbandGroupRequest>(new Creb.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
-        Creb.instance.RemoveEventListener<ProxyAdded>(new Creb.EventDelegate<ProxyAdded>(this.OnProxyAdded));
+        EventDispatcher.instance.RemoveEventListener<LeaveRequest>(new EventDispatcher.EventDelegate<LeaveRequest>(this.OnLeaveRequest));
+        EventDispatcher.instance.RemoveEventListener<KickRequest>(new EventDispatcher.EventDelegate<KickRequest>(this.OnKickRequest));
+        EventDispatcher.instance.RemoveEventListener<BotSpawned>(new EventDispatcher.EventDelegate<BotSpawned>(this.OnBotSpawned));
+        EventDispatcher.instance.RemoveEventListener<DisbandGroupRequest>(new EventDispatcher.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
+        EventDispatcher.instance.RemoveEventListener<ProxyAdded>(new EventDispatcher.EventDelegate<ProxyAdded>(this.OnProxyAdded));
 
         TUUIToastPopUp.UIToastPopupAvailble -= this.ToastPopupAvailble;
 
@@ -336,7 +336,7 @@ public class TUUIGrouping : TUUIBaseScene
                     }
                 }
 
-                Creb.instance.DispatchEvent(new RefreshLocatorHUDElements(), true);
+                EventDispatcher.instance.DispatchEvent(new RefreshLocatorHUDElements(), true);
                 removedAllLocItems = true;
             }
 
@@ -462,7 +462,7 @@ public class TUUIGrouping : TUUIBaseScene
         }
 
         RefreshEvent showDebugEvent = new RefreshEvent();
-        Creb.instance.DispatchEvent(showDebugEvent, true);
+        EventDispatcher.instance.DispatchEvent(showDebugEvent, true);
     }
 
     private void ShowInvitationPopup(String inviter)
@@ -470,7 +470,7 @@ public class TUUIGrouping : TUUIBaseScene
         // Cancels any open group prompt before showing the invite toast.
         CancelToastEvent canceltoastdata = new CancelToastEvent();
         canceltoastdata.type = TUUIChat.promptTypes.group;
-        Creb.instance.DispatchEvent(canceltoastdata, true);
+        EventDispatcher.instance.DispatchEvent(canceltoastdata, true);
 
         CBEventToast toastinviteData = new CBEventToast();
         toastinviteData.toastType = TUUIToastPopUp.ToastType.GroupInvite;
@@ -481,13 +481,13 @@ public class TUUIGrouping : TUUIBaseScene
         // Together these keep one invite toast and stop a second from replacing it.
         toastinviteData.singleInstanceDontOverwrite = true;
         
-        Creb.instance.DispatchEvent(toastinviteData, true);
+        EventDispatcher.instance.DispatchEvent(toastinviteData, true);
     }
 
     private void HideInvitationPopup()
     {
         HideGroupInvitation groupInviteData = new HideGroupInvitation();
-        Creb.instance.DispatchEvent(groupInviteData, true);
+        EventDispatcher.instance.DispatchEvent(groupInviteData, true);
     }
 
     class GroupPlayerInfo

@@ -7,6 +7,6 @@ public class TUUIGroupingDisbandButton : MonoBehaviour
         // Handled by TUUIGrouping.OnDisbandRequest.
         DisbandGroupRequest groupData = new DisbandGroupRequest();
 
-        Creb.instance.DispatchEvent(groupData, true);
+        EventDispatcher.instance.DispatchEvent(groupData, true);
     }
 }

@@ -10,6 +10,6 @@ public class TUUIGroupingKickButton : MonoBehaviour
         // Slot is 1-based, matching the panel slot this button sits in.
         groupData.slot = slot;
 
-        Creb.instance.DispatchEvent(groupData, true);
+        EventDispatcher.instance.DispatchEvent(groupData, true);
     }
 }

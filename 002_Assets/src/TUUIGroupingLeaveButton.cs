@@ -7,6 +7,6 @@ public class TUUIGroupingLeaveButton : MonoBehaviour
         // Handled by TUUIGrouping.OnLeaveRequest.
         LeaveRequest groupData = new LeaveRequest();
 
-        Creb.instance.DispatchEvent(groupData, true);
+        EventDispatcher.instance.DispatchEvent(groupData, true);
     }
 }

@@ -10,7 +10,7 @@ public class TUUIHUDBotInfo : MonoBehaviour
     private void Start()
     {
         // The handler is empty; the listener is removed again in OnDestroy.
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<BotCreated>(this.InstantiateBot));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<BotCreated>(this.InstantiateBot));
     }
 
     private void InstantiateBot(BotCreated m)
@@ -23,6 +23,6 @@ public class TUUIHUDBotInfo : MonoBehaviour
 
     private void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<BotCreated>(new Creb.EventDelegate<BotCreated>(this.InstantiateBot));
+        EventDispatcher.instance.RemoveEventListener<BotCreated>(new EventDispatcher.EventDelegate<BotCreated>(this.InstantiateBot));
     }
 }

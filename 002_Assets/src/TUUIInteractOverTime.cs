@@ -18,14 +18,14 @@ public class TUUIInteractOverTime : MonoBehaviour
 
     void Start()
     {
-        Creb.instance.AddEventListener<InteractStartEvent>(this, StartProgress);
-        Creb.instance.AddEventListener<InteractStopEvent>(this, StopProgress);
+        EventDispatcher.instance.AddEventListener<InteractStartEvent>(this, StartProgress);
+        EventDispatcher.instance.AddEventListener<InteractStopEvent>(this, StopProgress);
     }
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<InteractStartEvent>(StartProgress);
-        Creb.instance.RemoveEventListener<InteractStopEvent>(StopProgress);
+        EventDispatcher.instance.RemoveEventListener<InteractStartEvent>(StartProgress);
+        EventDispatcher.instance.RemoveEventListener<InteractStopEvent>(StopProgress);
     }
 
     /// <summary>

@@ -50,8 +50,8 @@ public class TUUIKillLog : MonoBehaviour
     {
         // Listeners are added in Start but removed only in OnDestroy, so events keep arriving
         // while disabled; KillReceived drops them then.
-        EventManager.instance.AddEventListener<UIOnDeathEvent>(this, KillReceived);
-        EventManager.instance.AddEventListener<UIGenericKillLogEvent>(this, GenericLogReceived);
+        EventDispatcher.instance.AddEventListener<UIOnDeathEvent>(this, KillReceived);
+        EventDispatcher.instance.AddEventListener<UIGenericKillLogEvent>(this, GenericLogReceived);
         playerFaction = Cf.GetFactionClient();
     }
 
@@ -69,8 +69,8 @@ public class TUUIKillLog : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventManager.instance.RemoveEventListener<UIOnDeathEvent>(KillReceived);
-        EventManager.instance.RemoveEventListener<UIGenericKillLogEvent>(GenericLogReceived);
+        EventDispatcher.instance.RemoveEventListener<UIOnDeathEvent>(KillReceived);
+        EventDispatcher.instance.RemoveEventListener<UIGenericKillLogEvent>(GenericLogReceived);
     }
 
     private Faction GetFaction(GameObject target)

@@ -9,17 +9,17 @@ public class TUUILaboratoryQueueItem : MonoBehaviour
 {
     private void OnSliderChange(float a)
     {
-        Creb.instance.DispatchEvent(new TUUIEvent_SliderChanged(gameObject, a), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_SliderChanged(gameObject, a), true);
     }
 
     private void OnAccelerateClicked()
     {
-        Creb.instance.DispatchEvent(new TUUIEvent_AccelerateClicked(gameObject), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_AccelerateClicked(gameObject), true);
     }
 
     private void OnInstantClicked()
     {
-        Creb.instance.DispatchEvent(new TUUIEvent_InstantClicked(gameObject), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_InstantClicked(gameObject), true);
     }
 
     private IEnumerator Start()

@@ -19,12 +19,12 @@ public class TUUILoadingWheel : MonoBehaviour
     private void OnEnable()
     {
         // Added on every OnEnable but removed only in OnDestroy.
-        EventManager.instance.AddEventListener<UIShowLoadingWheelEvent>(this, SetEnable);
+        EventDispatcher.instance.AddEventListener<UIShowLoadingWheelEvent>(this, SetEnable);
     }
 
     private void OnDestroy()
     {
-        EventManager.instance.RemoveEventListener<UIShowLoadingWheelEvent>(SetEnable);
+        EventDispatcher.instance.RemoveEventListener<UIShowLoadingWheelEvent>(SetEnable);
     }
 
     private void SetEnable(UIShowLoadingWheelEvent loadingEvent)

@@ -11,10 +11,10 @@ public partial class TUUILocatorHUDManager
             this.UICamera = this.gameObject.GetComponentInParents<UICamera>(true).camera;
         }
 
-        ClientMain.instance.AddEventListener<LocatorHUDAddedEvent>(
+        EventDispatcher.instance.AddEventListener<LocatorHUDAddedEvent>(
             listener: this,
             eventHandler: this.AddLocatorHUDInstance);
-        ClientMain.instance.AddEventListener<LocatorHUDRemovedEvent>(
+        EventDispatcher.instance.AddEventListener<LocatorHUDRemovedEvent>(
             listener: this,
             eventHandler: this.RemoveLocatorHUDInstance);
 

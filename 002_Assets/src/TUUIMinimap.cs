@@ -6,14 +6,14 @@ public class TUUIMinimap : MonoBehaviour
 
     private void Start()
     {
-        ClientMain.instance.AddEventListener<MinimapZoomChangedEvent>(
+        EventDispatcher.instance.AddEventListener<MinimapZoomChangedEvent>(
             listener: this,
             eventHandler: this.ZoomLevelUpdate);
     }
 
     private void OnDestroy()
     {
-        ClientMain.instance.RemoveEventListener<MinimapZoomChangedEvent>(
+        EventDispatcher.instance.RemoveEventListener<MinimapZoomChangedEvent>(
             eventHandler: this.ZoomLevelUpdate);
     }
 

@@ -13,21 +13,21 @@ public partial class TUUIMiningHudPanel : MonoBehaviour
 
     private void Start()
     {
-        ClientMain.instance.AddEventListener<MiningProbeDeployedEvent>(
+        EventDispatcher.instance.AddEventListener<MiningProbeDeployedEvent>(
             this,
             this.InstantiateMiningHUD);
 
-        ClientMain.instance.AddEventListener<MiningProbeRemovedEvent>(
+        EventDispatcher.instance.AddEventListener<MiningProbeRemovedEvent>(
             this,
             this.RemoveMiningHUD);
     }
 
     private void OnDestroy()
     {
-        ClientMain.instance.RemoveEventListener<MiningProbeDeployedEvent>(
+        EventDispatcher.instance.RemoveEventListener<MiningProbeDeployedEvent>(
             this.InstantiateMiningHUD);
 
-        ClientMain.instance.RemoveEventListener<MiningProbeRemovedEvent>(
+        EventDispatcher.instance.RemoveEventListener<MiningProbeRemovedEvent>(
             this.RemoveMiningHUD);
     }
 }

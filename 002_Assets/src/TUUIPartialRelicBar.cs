@@ -33,8 +33,8 @@ public class TUUIPartialRelicBar : MonoBehaviour
 
 	private void Start()
 	{
-		Creb.instance.AddEventListener<PartialRelicRewardToast>(this, new Creb.EventDelegate<PartialRelicRewardToast>(SetRelicReward));
-		Creb.instance.AddEventListener<HidePartialRelicRewardEvent>(this, new Creb.EventDelegate<HidePartialRelicRewardEvent>(HideRelicReward));
+		EventDispatcher.instance.AddEventListener<PartialRelicRewardToast>(this, new EventDispatcher.EventDelegate<PartialRelicRewardToast>(SetRelicReward));
+		EventDispatcher.instance.AddEventListener<HidePartialRelicRewardEvent>(this, new EventDispatcher.EventDelegate<HidePartialRelicRewardEvent>(HideRelicReward));
 		sliderAnimator = ((Component)slider).GetComponent<TUUITweenFloatParam>();
 		((Behaviour)sliderAnimator).enabled = false;
 		relicIconAnimator = ((Component)relicIcon).GetComponent<UITweener>();
@@ -60,7 +60,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 					rewardEvent.duration = m_PublicMissionComponent.RelicRewardDuration;
 					rewardEvent.heading = data.toastHeading;
 					rewardEvent.relicReward = fullRelicsToReward;
-					Creb.instance.DispatchEvent(rewardEvent, true);
+					EventDispatcher.instance.DispatchEvent(rewardEvent, true);
 				}
 				else
 				{
@@ -69,7 +69,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 					toastEvent.relicReward = fullRelicsToReward;
 					toastEvent.toastType = TUUIToastPopUp.ToastType.RelicReward;
 					toastEvent.singleInstance = true;
-					Creb.instance.DispatchEvent(toastEvent, true);
+					EventDispatcher.instance.DispatchEvent(toastEvent, true);
 				}
 				fullRelicsToReward = 0;
 			}
@@ -80,7 +80,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 				toastEvent2.relicReward = 0;
 				toastEvent2.toastType = TUUIToastPopUp.ToastType.RelicReward;
 				toastEvent2.singleInstance = true;
-				Creb.instance.DispatchEvent(toastEvent2, true);
+				EventDispatcher.instance.DispatchEvent(toastEvent2, true);
 			}
 		}
 		// An animation already running picks up the new values when it next finishes.
@@ -137,7 +137,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 			rewardEvent.duration = m_PublicMissionComponent.RelicRewardDuration;
 			rewardEvent.heading = toastHeading;
 			rewardEvent.relicReward = 1;
-			Creb.instance.DispatchEvent(rewardEvent, true);
+			EventDispatcher.instance.DispatchEvent(rewardEvent, true);
 		}
 		else
 		{
@@ -146,7 +146,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 			toastEvent.relicReward = 1;
 			toastEvent.toastType = TUUIToastPopUp.ToastType.RelicReward;
 			toastEvent.singleInstance = true;
-			Creb.instance.DispatchEvent(toastEvent, true);
+			EventDispatcher.instance.DispatchEvent(toastEvent, true);
 		}
 	}
 

@@ -211,7 +211,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
         openSelectorBypass.position = SelectorHudPosition;
         
         // Dispatched bypassing the scene queue so the menu opens at once.
-        Events.instance.DispatchEvent(openSelectorBypass, true);
+        EventDispatcher.instance.DispatchEvent(openSelectorBypass, true);
     }
     
     void GetChatReference()
@@ -245,7 +245,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
         TUUICloseRadialMenuOpenFriendInvite temp = new TUUICloseRadialMenuOpenFriendInvite();
         
         temp.playerName = m_currentInviteeName;
-        Events.instance.DispatchEvent(temp, true);
+        EventDispatcher.instance.DispatchEvent(temp, true);
     }
 
     public void ReportPlayer()
@@ -255,7 +255,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
         if (!TUUIRoot.instance.IsSceneOpened("UIReportPlayer", true))
         {
             CrossSceneData.instance.SetValue<string>("ReportPlayer.Playername", m_currentInviteeName);
-            Events.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIReportPlayer", TUUILayer.Popup2, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIReportPlayer", TUUILayer.Popup2, false), true);
         }
     }
 
@@ -264,7 +264,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
         TUUICloseRadialMenuOpenIgnorePlayer temp = new TUUICloseRadialMenuOpenIgnorePlayer();
         
         temp.playerName = m_currentInviteeName;
-        Events.instance.DispatchEvent(temp, true);
+        EventDispatcher.instance.DispatchEvent(temp, true);
     }
 
     /// <summary>

@@ -9,12 +9,12 @@ public class TUUIPrimaryNotification : TUUINotification
     public override void Start()
     {
         base.Start();
-        Events.instance.AddEventListener<UIPrimaryNotificationEvent>(this, InstantiatePrimaryNotification);
+        EventDispatcher.instance.AddEventListener<UIPrimaryNotificationEvent>(this, InstantiatePrimaryNotification);
     }
     
     void OnDestroy()
     {
-        Events.instance.RemoveEventListener<UIPrimaryNotificationEvent>(InstantiatePrimaryNotification);
+        EventDispatcher.instance.RemoveEventListener<UIPrimaryNotificationEvent>(InstantiatePrimaryNotification);
     }
 
     /// <summary>

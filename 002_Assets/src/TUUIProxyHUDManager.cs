@@ -30,7 +30,7 @@ public class TUUIProxyHUDManager : MonoBehaviour
         groupingUser = CommonRefs.GetGroupingUser();
         // Listen before scanning the scene so objects announced after startup also get an overlay;
         // anything seen by both paths is caught by the duplicate check in AddProxyHUDInstance.
-        EventMgr.instance.AddEventListener<WatchObjectChanged>(this, AddProxyHUDInstance);
+        EventDispatcher.instance.AddEventListener<WatchObjectChanged>(this, AddProxyHUDInstance);
         ProxyHUDComponent[] container = (ProxyHUDComponent[])FindObjectsOfType(typeof(ProxyHUDComponent));
         foreach (ProxyHUDComponent container2 in container)
         {
@@ -40,7 +40,7 @@ public class TUUIProxyHUDManager : MonoBehaviour
 
     void OnDestroy()
     {
-        EventMgr.instance.RemoveEventListener<WatchObjectChanged>(AddProxyHUDInstance);
+        EventDispatcher.instance.RemoveEventListener<WatchObjectChanged>(AddProxyHUDInstance);
     }
 
     // event driven function, game specific will be notified when a target UI has been registered.

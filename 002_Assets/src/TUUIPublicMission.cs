@@ -150,12 +150,12 @@ public class TUUIPublicMission : MonoBehaviour
     /// </summary>
     void Start()
     {
-        Creb.instance.AddEventListener<Cwgb>(this, InitIncommingState);
-        Creb.instance.AddEventListener<Cxgb>(this, InitNewMission);
-        Creb.instance.AddEventListener<Czgb>(this, InitCompleteMission);
-        Creb.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
-        Creb.instance.AddEventListener<PublicMissionRelicRewardMessage>(this, InProgressRelicReward);
-        Creb.instance.AddEventListener<Cygb>(this, InitNewMissionText);
+        EventDispatcher.instance.AddEventListener<Cwgb>(this, InitIncommingState);
+        EventDispatcher.instance.AddEventListener<Cxgb>(this, InitNewMission);
+        EventDispatcher.instance.AddEventListener<Czgb>(this, InitCompleteMission);
+        EventDispatcher.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
+        EventDispatcher.instance.AddEventListener<PublicMissionRelicRewardMessage>(this, InProgressRelicReward);
+        EventDispatcher.instance.AddEventListener<Cygb>(this, InitNewMissionText);
         TUUIToastPopUp.UIToastPopupStateChange += ToastPopupStateChange;
         PlayerControlClient.OnPlayerSpawnedHandler += OnPlayerSpawned;
         m_LocalUser = Cf.GetLocalUser();
@@ -610,12 +610,12 @@ public class TUUIPublicMission : MonoBehaviour
     {
         PlayerControlClient.OnPlayerSpawnedHandler -= OnPlayerSpawned;
         TUUIToastPopUp.UIToastPopupStateChange -= ToastPopupStateChange;
-        Creb.instance.RemoveEventListener<Cwgb>(InitIncommingState);
-        Creb.instance.RemoveEventListener<Cxgb>(InitNewMission);
-        Creb.instance.RemoveEventListener<Czgb>(InitCompleteMission);
-        Creb.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
-        Creb.instance.RemoveEventListener<PublicMissionRelicRewardMessage>(InProgressRelicReward);
-        Creb.instance.RemoveEventListener<Cygb>(InitNewMissionText);
+        EventDispatcher.instance.RemoveEventListener<Cwgb>(InitIncommingState);
+        EventDispatcher.instance.RemoveEventListener<Cxgb>(InitNewMission);
+        EventDispatcher.instance.RemoveEventListener<Czgb>(InitCompleteMission);
+        EventDispatcher.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
+        EventDispatcher.instance.RemoveEventListener<PublicMissionRelicRewardMessage>(InProgressRelicReward);
+        EventDispatcher.instance.RemoveEventListener<Cygb>(InitNewMissionText);
     }
     #endregion
 

@@ -19,7 +19,7 @@ public class TUUIRegisterBotWithHUD : UnityEngine.MonoBehaviour
         newTrackingEvent.terrain = terrain;
 
         // Needs a PlayerControl on the same object, or the spine lookup fails.
-        UUIEventHandler.instance.DispatchEvent(newTrackingEvent, true);
+        EventDispatcher.instance.DispatchEvent(newTrackingEvent, true);
     }
 
     // Update is called once per frame

@@ -234,7 +234,7 @@ public class TUUIReportPlayer : MonoBehaviour
     {
         UUIEvent_IgnorePlayer evt = new UUIEvent_IgnorePlayer();
         evt.playerName = m_playername;
-        UUIEventHandler.instance.DispatchEvent(evt, true);
+        EventDispatcher.instance.DispatchEvent(evt, true);
     }
 
     void SendClick()
@@ -284,7 +284,7 @@ public class TUUIReportPlayer : MonoBehaviour
 
         // Closes the whole report scene after the fade starts.
         var uiEvent = new TUUIRoot.TUUIEvent_CloseScene("UIReportPlayer", false);
-        UUIEventHandler.instance.DispatchEvent(uiEvent, true);
+        EventDispatcher.instance.DispatchEvent(uiEvent, true);
     }
 
     void CancelClick()
@@ -292,7 +292,7 @@ public class TUUIReportPlayer : MonoBehaviour
         mainAssetAlphaTween.Play(false);
         
         var uiEvent = new TUUIRoot.TUUIEvent_CloseScene("UIReportPlayer", false);
-        UUIEventHandler.instance.DispatchEvent(uiEvent, true);
+        EventDispatcher.instance.DispatchEvent(uiEvent, true);
     }
 
     /// <summary>

@@ -246,7 +246,7 @@ public partial class TUUIRoot : UIRoot
     /// <summary>Sends a screen event through the game's event bus.</summary>
     public void DispatchEvent(Cueb e, bool includeBaseTypes = true)
     {
-        Messenger.instance.DispatchEvent(e, includeBaseTypes);
+        EventDispatcher.instance.DispatchEvent(e, includeBaseTypes);
     }
 
     protected override void Awake()
@@ -314,12 +314,12 @@ public partial class TUUIRoot : UIRoot
         mStateHandlers[(int)ClientApplication.ClientState.IN_GAME] = State_IN_GAME;
         mStateHandlers[(int)ClientApplication.ClientState.IN_GAME_SPECTATING] = State_IN_GAME_SPECTATING;
 
-        Messenger.instance.AddEventListener<TUUIEvent_OpenScene>(this, this.TUUIEventHandler_TUUIEvent_OpenScene);
-        Messenger.instance.AddEventListener<TUUIEvent_CloseScene>(this, this.TUUIEventHandler_TUUIEvent_CloseScene);
-        Messenger.instance.AddEventListener<TUUIEvent_ShowScene>(this, this.TUUIEventHandler_TUUIEvent_ShowScene);
-        Messenger.instance.AddEventListener<TUUIEvent_HideScene>(this, this.TUUIEventHandler_TUUIEvent_HideScene);
-        Messenger.instance.AddEventListener<TUUIEvent_CloseLayer>(this, this.TUUIEventHandler_TUUIEvent_CloseLayer);
-        Messenger.instance.AddEventListener<TUUIEvent_CloseAll>(this, this.TUUIEventHandler_TUUIEvent_CloseAll);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_OpenScene>(this, this.TUUIEventHandler_TUUIEvent_OpenScene);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_CloseScene>(this, this.TUUIEventHandler_TUUIEvent_CloseScene);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_ShowScene>(this, this.TUUIEventHandler_TUUIEvent_ShowScene);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_HideScene>(this, this.TUUIEventHandler_TUUIEvent_HideScene);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_CloseLayer>(this, this.TUUIEventHandler_TUUIEvent_CloseLayer);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_CloseAll>(this, this.TUUIEventHandler_TUUIEvent_CloseAll);
 
         NetworkUserSingleton.OnNetworkUserReady += OnUserInstantiated;
 
@@ -340,12 +340,12 @@ public partial class TUUIRoot : UIRoot
 
     void OnDestroy()
     {
-        Messenger.instance.RemoveEventListener<TUUIEvent_OpenScene>(this.TUUIEventHandler_TUUIEvent_OpenScene);
-        Messenger.instance.RemoveEventListener<TUUIEvent_CloseScene>(this.TUUIEventHandler_TUUIEvent_CloseScene);
-        Messenger.instance.RemoveEventListener<TUUIEvent_ShowScene>(this.TUUIEventHandler_TUUIEvent_ShowScene);
-        Messenger.instance.RemoveEventListener<TUUIEvent_HideScene>(this.TUUIEventHandler_TUUIEvent_HideScene);
-        Messenger.instance.RemoveEventListener<TUUIEvent_CloseLayer>(this.TUUIEventHandler_TUUIEvent_CloseLayer);
-        Messenger.instance.RemoveEventListener<TUUIEvent_CloseAll>(this.TUUIEventHandler_TUUIEvent_CloseAll);
+        EventDispatcher.instance.RemoveEventListener<TUUIEvent_OpenScene>(this.TUUIEventHandler_TUUIEvent_OpenScene);
+        EventDispatcher.instance.RemoveEventListener<TUUIEvent_CloseScene>(this.TUUIEventHandler_TUUIEvent_CloseScene);
+        EventDispatcher.instance.RemoveEventListener<TUUIEvent_ShowScene>(this.TUUIEventHandler_TUUIEvent_ShowScene);
+        EventDispatcher.instance.RemoveEventListener<TUUIEvent_HideScene>(this.TUUIEventHandler_TUUIEvent_HideScene);
+        EventDispatcher.instance.RemoveEventListener<TUUIEvent_CloseLayer>(this.TUUIEventHandler_TUUIEvent_CloseLayer);
+        EventDispatcher.instance.RemoveEventListener<TUUIEvent_CloseAll>(this.TUUIEventHandler_TUUIEvent_CloseAll);
     }
 
     void TUUIEventHandler_TUUIEvent_ShowScene(TUUIEvent_ShowScene a)
@@ -407,12 +407,12 @@ public partial class TUUIRoot : UIRoot
                     if (bMatch == true)
                     {
                         if (bVisible == true)
-                            Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnShow(t.gameObject), true);
+                            EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnShow(t.gameObject), true);
                         else
-                            Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnHide(t.gameObject, immediate), true);
+                            EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnHide(t.gameObject, immediate), true);
 
                         TUUIEvent_SceneVisible e = new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)i, bVisible);
-                        Messenger.instance.DispatchEvent(e, true);
+                        EventDispatcher.instance.DispatchEvent(e, true);
                     }
                 }
             }
@@ -544,7 +544,7 @@ public partial class TUUIRoot : UIRoot
     {
         TUUILayer[] exceptions = new TUUILayer[] { TUUILayer.Background, TUUILayer.AFK };
         CloseAllLayersExcept(exceptions, true);
-        Messenger.instance.DispatchEvent(new TUUIEvent_HideScene("UIBackground"), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_HideScene("UIBackground"), true);
         OpenSceneRequest(new TUUISceneRequest(TUUILayer.HUD0, "UIHud", false));
         NetworkUser.OpenPlayerWaiting();
         OpenSceneRequest(new TUUISceneRequest(TUUILayer.Deploying, "UIDeploying", false));
@@ -554,7 +554,7 @@ public partial class TUUIRoot : UIRoot
         e.BotBuildName = valueToReturn.ToString();
         e.VehicleMode = false;
 
-        Messenger.instance.DispatchEvent(e, true);
+        EventDispatcher.instance.DispatchEvent(e, true);
 
         IGameMode lastGameMode = GameModeManager.Get().GameMode;
         if (lastGameMode != null && lastGameMode.GameModeId == WelreLia.GameModeId.Hangar)
@@ -744,13 +744,13 @@ public partial class TUUIRoot : UIRoot
                     {
                         mLayers[layer].scene = null;
                     }
-                    Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnClose(t.gameObject, bCloseImmediately), true);
-                    Messenger.instance.DispatchEvent(new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)layer, false), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnClose(t.gameObject, bCloseImmediately), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)layer, false), true);
                 }
                 else
                 {
-                    Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnHide(t.gameObject, bCloseImmediately), true);
-                    Messenger.instance.DispatchEvent(new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)layer, false), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnHide(t.gameObject, bCloseImmediately), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)layer, false), true);
                 }
             }
         }
@@ -891,16 +891,16 @@ public partial class TUUIRoot : UIRoot
             {
                 if (request.bHidden == true)
                 {
-                    Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnHide(t.gameObject), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnHide(t.gameObject), true);
                     TUUIEvent_SceneVisible e = new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)layer, false);
-                    Messenger.instance.DispatchEvent(e, true);
+                    EventDispatcher.instance.DispatchEvent(e, true);
                 }
                 else
                 {
                     t.gameObject.SetActive(true);
-                    Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnShow(t.gameObject), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnShow(t.gameObject), true);
                     TUUIEvent_SceneVisible e = new TUUIEvent_SceneVisible(t.gameObject.name, (TUUILayer)layer, true);
-                    Messenger.instance.DispatchEvent(e, true);
+                    EventDispatcher.instance.DispatchEvent(e, true);
                 }
             }
             else
@@ -1078,12 +1078,12 @@ public partial class TUUIRoot : UIRoot
                         scene.gameObject.SetActive(!request.bHidden);
                         if (request.bHidden == false)
                         {
-                            Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnOpen(scene.gameObject), true);
-                            Messenger.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnShow(scene.gameObject), true);
+                            EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnOpen(scene.gameObject), true);
+                            EventDispatcher.instance.DispatchEvent(new TUUIScene.TUUIEvent_OnShow(scene.gameObject), true);
                             // When no existing entry matched the parent, oldLayer stays -1 and
                             // that value is cast into the event.
                             TUUIEvent_SceneVisible e = new TUUIEvent_SceneVisible(scene.gameObject.name, (TUUILayer)oldLayer, !request.bHidden);
-                            Messenger.instance.DispatchEvent(e, true);
+                            EventDispatcher.instance.DispatchEvent(e, true);
                         }
                         // The entry is reused only when it is one of the fixed enum layers. In
                         // every other case a new Layer entry is appended for the custom parent.

@@ -106,10 +106,10 @@ public class TUUIScene : MonoBehaviour
 				Object.Destroy(uIRoot.gameObject);
 			}
 		}
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide));
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIEvent_OnShow>(TUUIEventHandler_TUUIEvent_OnShow));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIEvent_OnShow>(TUUIEventHandler_TUUIEvent_OnShow));
 	}
 	private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIEvent_OnOpen a)
 	{
@@ -288,10 +288,10 @@ public class TUUIScene : MonoBehaviour
 	}
 	private void OnDestroy()
 	{
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide));
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIEvent_OnShow>(TUUIEventHandler_TUUIEvent_OnShow));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIEvent_OnShow>(TUUIEventHandler_TUUIEvent_OnShow));
 		// Destroy undoes the cursor and input context state again, in case the object is destroyed
 		// without a close event.
 		InputManager.LockCursor(this);

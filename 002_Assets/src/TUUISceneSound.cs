@@ -21,15 +21,15 @@ public class TUUISceneSound : MonoBehaviour
 	public string fabricAudioEvent;
 	private void Awake()
 	{
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnClose>(OnClose));
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnHide>(OnHide));
-		Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnShow>(OnShow));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(OnClose));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnHide>(OnHide));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnShow>(OnShow));
 	}
 	private void OnDestroy()
 	{
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIScene.TUUIEvent_OnClose>(OnClose));
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIScene.TUUIEvent_OnHide>(OnHide));
-		Creb.instance.RemoveEventListener(new Creb.EventDelegate<TUUIScene.TUUIEvent_OnShow>(OnShow));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(OnClose));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnHide>(OnHide));
+		EventDispatcher.instance.RemoveEventListener(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnShow>(OnShow));
 	}
 	private void OnShow(TUUIScene.TUUIEvent_OnShow a)
 	{

@@ -478,8 +478,8 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     {
         // Listeners are added in Start and removed in OnDestroy, so the two calls must stay
         // paired.
-        Creb.instance.AddEventListener<UIHUDElementAddEvent>(this, this.OnHUDElementNew);
-        Creb.instance.AddEventListener<UIHUDElementUpdateEvent>(this, this.OnHUDElementUpdate);
+        EventDispatcher.instance.AddEventListener<UIHUDElementAddEvent>(this, this.OnHUDElementNew);
+        EventDispatcher.instance.AddEventListener<UIHUDElementUpdateEvent>(this, this.OnHUDElementUpdate);
         if (this.counterPanel != null)
         {
             this.counterLabel = this.counterPanel.GetComponentInChildren<UILabel>();
@@ -488,8 +488,8 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<UIHUDElementAddEvent>(this.OnHUDElementNew);
-        Creb.instance.RemoveEventListener<UIHUDElementUpdateEvent>(this.OnHUDElementUpdate);
+        EventDispatcher.instance.RemoveEventListener<UIHUDElementAddEvent>(this.OnHUDElementNew);
+        EventDispatcher.instance.RemoveEventListener<UIHUDElementUpdateEvent>(this.OnHUDElementUpdate);
     }
 
     void OnHUDElementNew(UIHUDElementAddEvent evt)

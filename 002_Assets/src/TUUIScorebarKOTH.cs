@@ -82,8 +82,8 @@ public class TUUIScorebarKOTH : MonoBehaviour
 		capturePointComponent_B = capturePoint_B.GetComponent<TUUIScorebarKOTHCapturePoint>();
 		capturePointComponent_C = capturePoint_C.GetComponent<TUUIScorebarKOTHCapturePoint>();
 
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertKOTHLocationActive>(SetCapturePointActive));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<UIKOTHCapturePointInactiveEvent>(SetCapturePointInactive));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertKOTHLocationActive>(SetCapturePointActive));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIKOTHCapturePointInactiveEvent>(SetCapturePointInactive));
 
 		// The local player's side is always on the left: an Autobot sees the Autobot target on the
 		// left, and any other faction sees the Decepticon target there.

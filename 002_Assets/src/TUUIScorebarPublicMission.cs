@@ -44,8 +44,8 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 	// Use this for initialization
 	private void Start()
 	{
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertSetVisibility>(PublicMissionToggle));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertPublicMissionSetDisplayData>(SetPublicMissionData));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertPublicMissionProgress>(SetPublicMissionProgress));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertSetVisibility>(PublicMissionToggle));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionSetDisplayData>(SetPublicMissionData));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionProgress>(SetPublicMissionProgress));
 	}
 }

@@ -17,9 +17,9 @@ public class TUUIScorebarRaid : MonoBehaviour
 
 	private void Start()
 	{
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertUpdateObjective>(UpdateObjective));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertStartBossObjective>(StartObjective));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertStopBossObjective>(StopObjective));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertUpdateObjective>(UpdateObjective));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertStartBossObjective>(StartObjective));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertStopBossObjective>(StopObjective));
 
 		// The target is read once; it seeds the label as "0/target" before any update alert.
 		targetObjective = Root.GetAttackerRaidObjectiveTarget();

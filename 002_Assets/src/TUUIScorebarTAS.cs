@@ -230,8 +230,8 @@ public class TUUIScorebarTAS : MonoBehaviour
 			FlagDomeStatusDecepticonC.transform.position = transformPosition;
 		}
 
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<StartBossObjectiveMessage>(StartBossObjective));
-		GameAlertManager.instance.AddEventListener(this, new GameAlertManager.EventDelegate<GameAlertStopBossObjective_TAS>(StopBossObjective));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<StartBossObjectiveMessage>(StartBossObjective));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertStopBossObjective_TAS>(StopBossObjective));
 
 		progressBarSliderComponent = progressBarObject.GetComponent<UISlider>();
 		progressLabelComponent = progressLabelObject.GetComponent<UILabel>();

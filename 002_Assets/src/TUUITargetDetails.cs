@@ -75,7 +75,7 @@ public class TUUITargetDetails : MonoBehaviour
 		this.panelAssetWidget = this.panelAssets.GetComponent<UIWidget>();
 		// No matching RemoveEventListener appears in OnDisable; only the game-mode callback is
 		// unsubscribed there.
-		Creb.instance.AddEventListener<UISetTargetNoHideEvent>(this, new Creb.EventDelegate<UISetTargetNoHideEvent>(this.SetTargetNoHideEnabled));
+		EventDispatcher.instance.AddEventListener<UISetTargetNoHideEvent>(this, new EventDispatcher.EventDelegate<UISetTargetNoHideEvent>(this.SetTargetNoHideEnabled));
 		GameModeManager.OnInitialisedCallback += new Action(this.UpdateAssetPosition);
 	}
 

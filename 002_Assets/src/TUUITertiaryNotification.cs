@@ -16,12 +16,12 @@ public class TUUITertiaryNotification : TUUINotification
         base.Start();
         // Registered in Start after base setup and removed in OnDestroy, so a destroyed instance
         // is not called back.
-        TUEvent.instance.AddEventListener<UITertiaryNotificationEvent>(this, InstantiateTertiaryNotification);
+        EventDispatcher.instance.AddEventListener<UITertiaryNotificationEvent>(this, InstantiateTertiaryNotification);
     }
 
     private void OnDestroy()
     {
-        TUEvent.instance.RemoveEventListener<UITertiaryNotificationEvent>(InstantiateTertiaryNotification);
+        EventDispatcher.instance.RemoveEventListener<UITertiaryNotificationEvent>(InstantiateTertiaryNotification);
     }
 
     private void InstantiateTertiaryNotification(UITertiaryNotificationEvent theEvent)

@@ -34,7 +34,7 @@ public class TUUITimerPush : MonoBehaviour
 	{
 		timerMinutesLabelComponent = timerMinutesLabel.GetComponent<UILabel>();
 		timerSecondsLabelComponent = timerSecondsLabel.GetComponent<UILabel>();
-		TUEvent.instance.AddEventListener<HeadquartersResultEvent>(this, TimerToggle);
+		EventDispatcher.instance.AddEventListener<HeadquartersResultEvent>(this, TimerToggle);
 	}
 	
 	private void Update()

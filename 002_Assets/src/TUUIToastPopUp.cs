@@ -45,7 +45,7 @@ public class TUUIToastPopUp : MonoBehaviour
     private void Awake()
     {
         // Subscribed in Awake so events sent before Start are still queued.
-        TUEvent.instance.AddEventListener<TUEventToastPopUp>(this, QueueToastPrefab);
+        EventDispatcher.instance.AddEventListener<TUEventToastPopUp>(this, QueueToastPrefab);
     }
 
     private void Start()

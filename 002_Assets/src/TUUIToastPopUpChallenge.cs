@@ -19,7 +19,7 @@ public class TUUIToastPopUpChallenge : TUUIToastPopUpBase
     {
         this.challengeEventData = (TUEventChallengeInviteToastPopUp)theEvent;
         // A challenge result event closes the toast without sending any answer.
-        TUEvent.instance.AddEventListener<InviteResultChallengeResultEvent>(this, this.ChallengeCancelled);
+        EventDispatcher.instance.AddEventListener<InviteResultChallengeResultEvent>(this, this.ChallengeCancelled);
         this.labelTitle.text = TextManager.Text(TextID.UIGameChallengeToastPopupTitle);
         this.labelExplanation.text = "Accept Challenge from";
         this.labelPlayerName.text = this.challengeEventData.eventChallengeInvite.senderDisplayName + "?";

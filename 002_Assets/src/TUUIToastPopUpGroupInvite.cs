@@ -18,12 +18,12 @@ public class TUUIToastPopUpGroupInvite : TUUIToastPopUpBase
     private void Awake()
     {
         // Added in Awake and removed in InternalDestroy, which the base calls from OnDestroy.
-        TUEvent.instance.AddEventListener<InviteResultGroupResultEvent>(this, HideGroupToast);
+        EventDispatcher.instance.AddEventListener<InviteResultGroupResultEvent>(this, HideGroupToast);
     }
 
     public override void InternalDestroy()
     {
-        TUEvent.instance.RemoveEventListener<InviteResultGroupResultEvent>(HideGroupToast);
+        EventDispatcher.instance.RemoveEventListener<InviteResultGroupResultEvent>(HideGroupToast);
     }
 
     private void Update()

@@ -48,7 +48,7 @@ public class TUUIToastPopUpPublicMission : TUUIToastPopUpBase
         this.UpdateMissionResults(e);
         TUEventMissionEnded event2 = new TUEventMissionEnded();
         // Announces that the mission has ended each time the results toast is set up.
-        TUEvent.instance.DispatchEvent(event2, true);
+        EventDispatcher.instance.DispatchEvent(event2, true);
     }
 
     private void UpdateMissionResults(TUEventMissionToastPopup e)

@@ -17,14 +17,14 @@ public class TUUIToastPopupRecruitFriend : TUUIToastPopUpBase
 		Hooks.OpenURL("https://www.game-community.example/community/recruit-a-friend");
 		// Both handlers pass true as the event's default value.
 		bool defaultValue = true;
-		EventManager.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
+		EventDispatcher.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
 		Hide();
 	}
 	
 	private void OnCancelClick()
 	{
 		bool defaultValue = true;
-		EventManager.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
+		EventDispatcher.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
 		Hide();
 	}
 	

@@ -20,7 +20,7 @@ public class TUUIToggleOpenScene : MonoBehaviour {
 		{
 			// When parent is set, the scene opens under that transform; otherwise it opens on the
 			// given layer.
-			Creb.instance.DispatchEvent(parent == null ? new TUUIRoot.TUUIEvent_OpenScene(sceneName, layer, hiddenScene) : new TUUIRoot.TUUIEvent_OpenScene(sceneName, parent, hiddenScene), true);
+			EventDispatcher.instance.DispatchEvent(parent == null ? new TUUIRoot.TUUIEvent_OpenScene(sceneName, layer, hiddenScene) : new TUUIRoot.TUUIEvent_OpenScene(sceneName, parent, hiddenScene), true);
 		}
 		else
 		{
@@ -28,7 +28,7 @@ public class TUUIToggleOpenScene : MonoBehaviour {
 			// stays open.
 			if (closeOnToggleUnselected)
 			{
-				Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
+				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sceneName, false), true);
 			}
 		}
 	}

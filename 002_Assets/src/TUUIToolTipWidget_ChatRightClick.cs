@@ -54,7 +54,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 	{
 		AddFriendRequestEvent addFriendRequestEvent = new AddFriendRequestEvent();
 		addFriendRequestEvent.playerName = this.Playername.text;
-		Creb.instance.DispatchEvent(addFriendRequestEvent, true);
+		EventDispatcher.instance.DispatchEvent(addFriendRequestEvent, true);
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
@@ -62,7 +62,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 	{
 		IgnorePlayerRequestEvent ignorePlayerRequestEvent = new IgnorePlayerRequestEvent();
 		ignorePlayerRequestEvent.playerName = this.Playername.text;
-		Creb.instance.DispatchEvent(ignorePlayerRequestEvent, true);
+		EventDispatcher.instance.DispatchEvent(ignorePlayerRequestEvent, true);
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
@@ -103,7 +103,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 		}
 		if (!TUUIRoot.instance.IsSceneOpened("UIReportPlayer", true))
 		{
-			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIReportPlayer", TUUILayer.Popup2, false), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIReportPlayer", TUUILayer.Popup2, false), true);
 			// The name is stored under "ReportPlayer.Playername" so the report scene can read it.
 			Ckeb.instance.SetValue("ReportPlayer.Playername", this.Playername.text);
 			UnityEngine.Object.Destroy(base.gameObject);

@@ -167,7 +167,7 @@ public class TUUITooltipSource : MonoBehaviour
 				this.isShown = false;
 			}
 			tooltipEvent.show = show;
-			Creb.instance.DispatchEvent(tooltipEvent, true);
+			EventDispatcher.instance.DispatchEvent(tooltipEvent, true);
 		}
 	}
 

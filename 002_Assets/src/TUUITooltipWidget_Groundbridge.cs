@@ -76,7 +76,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
     {
         assetsObject.SetActive(false);
         BlackboardClient.instance.CleanCategory("GroundBridge.Selection");
-        EventManager.instance.DispatchEvent(new TUUIEvent_CloseSceneSelect(), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_CloseSceneSelect(), true);
     }
 
     private void OnWarpClicked()
@@ -164,21 +164,21 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
                 tier = tier,
                 onlyShowOwnFactionProgress = !matchmakingType.IsPvP()
             };
-            EventManager.instance.DispatchEvent(prep, true);
+            EventDispatcher.instance.DispatchEvent(prep, true);
         }
 
         Assets.Scripts.Game.Events.Systems.ChangeMapRequest event_MatchmakingRequest = new Assets.Scripts.Game.Events.Systems.ChangeMapRequest();
         event_MatchmakingRequest.BotBuildName = currentMechId;
         event_MatchmakingRequest.GameModeName = gameModeName;
         event_MatchmakingRequest.UseMatchmaking = true;
-        EventManager.instance.DispatchEvent(event_MatchmakingRequest, true);
+        EventDispatcher.instance.DispatchEvent(event_MatchmakingRequest, true);
 
         // Clears the "GroundBridge.Selection" blackboard category before the ground bridge scene
         // closes.
         OnCloseClicked();
 
         TUUIRoot.TUUIEvent_CloseScene event_closeScene = new TUUIRoot.TUUIEvent_CloseScene("UIGroundBridge", true);
-        EventManager.instance.DispatchEvent(event_closeScene, true);
+        EventDispatcher.instance.DispatchEvent(event_closeScene, true);
     }
 
     void SetTierIcon(MatchmakingTier tier)

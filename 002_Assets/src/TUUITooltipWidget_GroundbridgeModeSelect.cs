@@ -49,6 +49,6 @@ public class TUUITooltipWidget_GroundbridgeModeSelect : TUUITooltipWidget
         assetsObject.SetActive(false);
 
         TUUIRoot.TUUIEvent_CloseScene event_closeScene = new TUUIRoot.TUUIEvent_CloseScene("UITooltipScene", true);
-        EventManager.instance.DispatchEvent(event_closeScene, true);
+        EventDispatcher.instance.DispatchEvent(event_closeScene, true);
 	}
 }

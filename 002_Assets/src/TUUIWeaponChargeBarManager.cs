@@ -33,7 +33,7 @@ public class TUUIWeaponChargeBarManager : MonoBehaviour
 	{
 		// Registered before the local player check so later spawns still rebuild the bars even
 		// when no player exists yet.
-		EventManager.instance.AddEventListener<BotSpawnedEventData>(this, OnBotSpawned);
+		EventDispatcher.instance.AddEventListener<BotSpawnedEventData>(this, OnBotSpawned);
 		
 		NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated; // no point in this remaining hooked.
 		
@@ -50,7 +50,7 @@ public class TUUIWeaponChargeBarManager : MonoBehaviour
 	private void OnDestroy()
 	{
 		NetworkUserSingleton.OnNetworkUserReady -= OnUserInstantiated;
-		EventManager.instance.RemoveEventListener<BotSpawnedEventData>(OnBotSpawned);
+		EventDispatcher.instance.RemoveEventListener<BotSpawnedEventData>(OnBotSpawned);
 	}
 	
 	private void OnBotSpawned(BotSpawnedEventData data)

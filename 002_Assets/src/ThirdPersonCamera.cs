@@ -150,7 +150,7 @@ public class ThirdPersonCamera : MonoBehaviour
         // reinitialising after a match ends does not reopen it.
         if (GameModeManager.Get() == null || !GameModeManager.Get().IsGameOver)
         {
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIInGameMapScreen", TUUILayer.Popup1));
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIInGameMapScreen", TUUILayer.Popup1));
         }
     }
 

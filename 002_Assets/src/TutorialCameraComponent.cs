@@ -101,9 +101,9 @@ public class TutorialCameraComponent : TutorialActionComponent
             return;
         }
 
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.HUD0, true), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.UISocialLeft, true), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.UISocialRight, true), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.HUD0, true), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.UISocialLeft, true), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.UISocialRight, true), true);
 
         if (cameraType == CameraType.PlayerPosition)
         {
@@ -221,9 +221,9 @@ public class TutorialCameraComponent : TutorialActionComponent
         m_cameraTrans.parent = transform;
         UICamera.mainCamera.depth = m_originalUiCameraDepth;
 
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene(TUUILayer.HUD0), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene(TUUILayer.UISocialLeft), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene(TUUILayer.UISocialRight), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene(TUUILayer.HUD0), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene(TUUILayer.UISocialLeft), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene(TUUILayer.UISocialRight), true);
 
         // The pop matches the push in DoActions only if lockControls is unchanged in between.
         if (lockControls)

@@ -344,7 +344,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 		if (!TUUIRoot.instance.IsSceneOpened("UITutorial", true))
 		{
 			// Open the tutorial UI scene
-			EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UITutorial", TUUILayer.PopupTutorial, false), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UITutorial", TUUILayer.PopupTutorial, false), true);
 		}
 		else
 		{
@@ -405,7 +405,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 		{
 			m_skipping = true;
 			// This line yanks the tutorial UI away.  May want to instead just send mentors off screen instead.
-			EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(TUUILayer.PopupTutorial, true), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(TUUILayer.PopupTutorial, true), true);
 
 			NetworkUserClient user = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
 			if(GetTutorialState(user) == TutorialState.Complete)
@@ -423,7 +423,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 			// In some cases this wasn't running after the loading screen, have to ensure windows are closed, etc.
 			if(!HangarNavigation.IsHangarOpen())
 			{
-				EventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseAll(false), true);
+				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseAll(false), true);
 				HangarNavigation.OpenHangar();
 			}
 		}

@@ -26,11 +26,11 @@ public class UIAwayFromKeyboard : MonoBehaviour
         AwayNotificationObj.SetActive(false);
         HangarConfirmationObj.SetActive(false);
 
-        EventDispatch.instance.AddEventListener<AwayNotification>(this, AwayFromKeyboard);
-        EventDispatch.instance.AddEventListener<ReturnNotification>(this, ReturnToKeyboard);
-        EventDispatch.instance.AddEventListener<HangarConfirmation>(this, HangarConfirmation);
-        EventDispatch.instance.AddEventListener<KickingClient>(this, KickingClient);
-        EventDispatch.instance.AddEventListener<ServerShutdownWarning>(this, ServerShutdownWarning);
+        EventDispatcher.instance.AddEventListener<AwayNotification>(this, AwayFromKeyboard);
+        EventDispatcher.instance.AddEventListener<ReturnNotification>(this, ReturnToKeyboard);
+        EventDispatcher.instance.AddEventListener<HangarConfirmation>(this, HangarConfirmation);
+        EventDispatcher.instance.AddEventListener<KickingClient>(this, KickingClient);
+        EventDispatcher.instance.AddEventListener<ServerShutdownWarning>(this, ServerShutdownWarning);
     }
 
     private bool m_ShutdownServerWarningActive = false;

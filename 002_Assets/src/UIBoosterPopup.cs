@@ -337,7 +337,7 @@ public class UIBoosterPopup : TUUIBaseScene
 
     public void OnCancelClicked()
     {
-        EventDispatch.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIBoosterPopup", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIBoosterPopup", false), true);
     }
 
     /// <summary>

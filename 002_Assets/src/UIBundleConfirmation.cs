@@ -23,7 +23,7 @@ public class UIBundleConfirmation : TUUIBaseScene
         }
         // Subscribers run before the close event is dispatched, so handlers still see the scene
         // open; the close is sent whether or not anyone listened.
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
     }
 
     public void ConfirmButtonClicked()
@@ -32,6 +32,6 @@ public class UIBundleConfirmation : TUUIBaseScene
         {
             OnConfirmClicked();
         }
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
     }
 }

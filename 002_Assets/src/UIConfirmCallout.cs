@@ -33,7 +33,7 @@ public class UIConfirmCallout : TUUIBaseScene
         Ckeb.instance.SetValue<string>("ConfirmCallout.Title", title);
         Ckeb.instance.SetValue<string>("ConfirmCallout.Text", body);
 
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmCallout",TUUILayer.Popup2,false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmCallout",TUUILayer.Popup2,false), true);
     }
 
     protected override void InternalStart()
@@ -87,7 +87,7 @@ public class UIConfirmCallout : TUUIBaseScene
         Ckeb.instance.SetValue<bool>("ConfirmCallout.ConfirmClicked", true);
         Ckeb.instance.SetValue<bool>("ConfirmCallout.Active", false);
 
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(go.name, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(go.name, false), true);
     }
 
     public void OnCancelClicked(GameObject go)
@@ -95,6 +95,6 @@ public class UIConfirmCallout : TUUIBaseScene
         Ckeb.instance.SetValue<bool>("ConfirmCallout.CancelClicked", true);
         Ckeb.instance.SetValue<bool>("ConfirmCallout.Active", false);
 
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(go.name, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(go.name, false), true);
     }
 }

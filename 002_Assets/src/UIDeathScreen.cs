@@ -224,8 +224,8 @@ public class UIDeathScreen : TUUIBaseScene
             blockRespawn = true;
             InputManager.LockCursor(gameObject);
             Get.OpenHangar();
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
         }
     }
 
@@ -293,7 +293,7 @@ public class UIDeathScreen : TUUIBaseScene
         localUserBotDeployMessage.BotBuildName = receiverBotDataComponent.NumericName;
         localUserBotDeployMessage.VehicleMode = false;
         localUserBotDeployMessage.RespawnNow = true;
-        Creb.instance.DispatchEvent(localUserBotDeployMessage, true);
+        EventDispatcher.instance.DispatchEvent(localUserBotDeployMessage, true);
 
         IGameMode currentGameMode = GameModeManager.Get().GameMode;
         // Only logs; the deploy event has already been dispatched above.
@@ -317,8 +317,8 @@ public class UIDeathScreen : TUUIBaseScene
 
         userTransferClientComponent.EndDeploying();
 
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
         // Input locks are cleared after the closes so the respawned bot gets control; the hangar
         // path locks the cursor instead.
         InputManager.ClearAllLocks();
@@ -333,8 +333,8 @@ public class UIDeathScreen : TUUIBaseScene
             return;
         }       
         InputManager.LockCursor(gameObject);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
         Get.OpenHangar();
         blockRespawn = true;
     }

@@ -30,18 +30,18 @@ public class UIDeploying : MonoBehaviour
 
     private void Start()
     {
-        TUUIEventManager instance = TUUIEventManager.instance;
-        instance.AddEventListener<TUUIEvent_Fade>(this, new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
-        TUUIEventManager eventManager = TUUIEventManager.instance;
-        eventManager.AddEventListener<UIShowLoadingWheelEvent>(this, new TUUIEventManager.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
+        EventDispatcher instance = EventDispatcher.instance;
+        instance.AddEventListener<TUUIEvent_Fade>(this, new EventDispatcher.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
+        EventDispatcher eventManager = EventDispatcher.instance;
+        eventManager.AddEventListener<UIShowLoadingWheelEvent>(this, new EventDispatcher.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
     }
 
     private void OnDisable()
     {
-        TUUIEventManager instance = TUUIEventManager.instance;
-        instance.RemoveEventListener<TUUIEvent_Fade>(new TUUIEventManager.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
-        TUUIEventManager eventManager = TUUIEventManager.instance;
-        eventManager.RemoveEventListener<UIShowLoadingWheelEvent>(new TUUIEventManager.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
+        EventDispatcher instance = EventDispatcher.instance;
+        instance.RemoveEventListener<TUUIEvent_Fade>(new EventDispatcher.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
+        EventDispatcher eventManager = EventDispatcher.instance;
+        eventManager.RemoveEventListener<UIShowLoadingWheelEvent>(new EventDispatcher.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
         this.listenersRemoved = true;
     }
 

@@ -22,20 +22,20 @@ public class UIDetails : TUUIBaseScene
     {
         // Registered in Awake rather than InternalStart so the open event fired when the panel
         // first opens is not missed.
-        TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(this.TUUIEventHandler_TUUIEvent_OnOpen));
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(this.TUUIEventHandler_TUUIEvent_OnOpen));
     }
 
     protected override void InternalStart()
     {
         UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Details);
         Cpkb.SetStatWidgetTooltipData();
-        TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
     }
 
     protected override void InternalOnDestroy()
     {
-        TUUIEventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
-        TUUIEventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(this.TUUIEventHandler_TUUIEvent_OnOpen));
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(this.TUUIEventHandler_TUUIEvent_OnOpen));
     }
 
     private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen openEvent)

@@ -89,7 +89,7 @@ public class UIDonateEnergon : TUUIBaseScene
 
     public void OnCloseClicked()
     {
-        TUUIEventManager instance = TUUIEventManager.instance;
+        EventDispatcher instance = EventDispatcher.instance;
         TUUIRoot.TUUIEvent_CloseScene tUUIEvent_CloseScene = new TUUIRoot.TUUIEvent_CloseScene(base.gameObject, false);
         instance.DispatchEvent(tUUIEvent_CloseScene, true);
     }

@@ -199,7 +199,7 @@ public class UIFactionSelect : MonoBehaviour
         bool flag = this.m_bFactionButtonsEnabled;
         if (flag)
         {
-            TUUIEventManager instance = TUUIEventManager.instance;
+            EventDispatcher instance = EventDispatcher.instance;
             UIFactionSelect.TUUIEvent_FactionSelected tUUIEvent_FactionSelected = new UIFactionSelect.TUUIEvent_FactionSelected(Faction.AUTOBOT);
             instance.DispatchEvent(tUUIEvent_FactionSelected, true);
             // Setting this hides the selection panel at once so a second click cannot dispatch
@@ -214,7 +214,7 @@ public class UIFactionSelect : MonoBehaviour
         bool flag = this.m_bFactionButtonsEnabled;
         if (flag)
         {
-            TUUIEventManager instance = TUUIEventManager.instance;
+            EventDispatcher instance = EventDispatcher.instance;
             UIFactionSelect.TUUIEvent_FactionSelected tUUIEvent_FactionSelected = new UIFactionSelect.TUUIEvent_FactionSelected(Faction.DECEPTICON);
             instance.DispatchEvent(tUUIEvent_FactionSelected, true);
             this.factionSelected = true;

@@ -116,11 +116,11 @@ public class UIGarage : MonoBehaviour
     {
         m_bClickedDeploy = false;
 
-        Creb.instance.AddEventListener<TUUISkinSelectedEvent>((Object)this, TUUIEventHandler_TUUIEvent_ShowTint);
-        Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>((Object)this,
+        EventDispatcher.instance.AddEventListener<TUUISkinSelectedEvent>((Object)this, TUUIEventHandler_TUUIEvent_ShowTint);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>((Object)this,
             TUUIEventHandler_TUUIEvent_OnClose);
-        Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>((Object)this, TUUIEventHandler_TUUIEvent_OnHide);
-        Creb.instance.AddEventListener<EquipPowerCoreEvent>((Object)this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>((Object)this, TUUIEventHandler_TUUIEvent_OnHide);
+        EventDispatcher.instance.AddEventListener<EquipPowerCoreEvent>((Object)this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
         Faction e = Cf.GetFactionClient(null);
 
@@ -157,7 +157,7 @@ public class UIGarage : MonoBehaviour
         ShowLevelUpNotificationIfNeeded();
 
         ShowScene3D(true);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.Loading, false));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene(TUUILayer.Loading, false));
 
         UIBotNew.OnBotTransformed += OnBotTransformed;
 
@@ -196,18 +196,18 @@ public class UIGarage : MonoBehaviour
 
             AcknowledgeRefundEvent evt = new AcknowledgeRefundEvent();
             evt.RefundAmount = repairPacksAmount;
-            Creb.instance.DispatchEvent(evt);
+            EventDispatcher.instance.DispatchEvent(evt);
         }
     }
 
     private void OnDestroy()
     {
         UIBotNew.OnBotTransformed -= OnBotTransformed;
-        Creb.instance.RemoveEventListener<TUUISkinSelectedEvent>(TUUIEventHandler_TUUIEvent_ShowTint);
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(
+        EventDispatcher.instance.RemoveEventListener<TUUISkinSelectedEvent>(TUUIEventHandler_TUUIEvent_ShowTint);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(
             TUUIEventHandler_TUUIEvent_OnClose);
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide);
-        Creb.instance.RemoveEventListener<EquipPowerCoreEvent>(TUUIEventHandler_TUUIEvent_EquipPowerCore);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide);
+        EventDispatcher.instance.RemoveEventListener<EquipPowerCoreEvent>(TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
         // This removes the listener under "Hangar.HangarTutorial", while Awake registered it under
         // "HangarTutorial.IsActive".
@@ -782,7 +782,7 @@ public class UIGarage : MonoBehaviour
                     {
                         UIPOSConfirmation.gameItemUID = (int) uid;
                         UIPOSConfirmation.gameItemSKU = sku;
-                        Creb.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((Object) this,
+                        EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((Object) this,
                             OnConfirmPurchase);
                         Cf.OpenUIPOSConfirmation();
                     }
@@ -798,7 +798,7 @@ public class UIGarage : MonoBehaviour
 
     private void OnConfirmPurchase(UIPOSConfirmation.TUUIEvent_ConfirmPurchase tEvent)
     {
-        Creb.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
+        EventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
         // Confirmation only marks the bot as owned in the UI and plays the purchase animation. The
         // grid is rebuilt through the inventory-change path.
         if (tEvent.bConfirmed && selectedBotIndex >= 0)
@@ -947,7 +947,7 @@ public class UIGarage : MonoBehaviour
                 BotData botItem = GameItemDatabase.GetItem<BotData>((int) botUID);
 
                 Cskb.ShowVideoPopup(botBuildName, botItem.LocalisedNameTextID, true);
-                Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UITutorialInfoPopUp"));
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UITutorialInfoPopUp"));
             }
             else
             {
@@ -957,7 +957,7 @@ public class UIGarage : MonoBehaviour
                 tCBDeployBot.VehicleMode = vehicleMode;
                 tCBDeployBot.GameModeName = _sGameModeName;
                 tCBDeployBot.UseMatchmaking = true;
-                Creb.instance.DispatchEvent(tCBDeployBot);
+                EventDispatcher.instance.DispatchEvent(tCBDeployBot);
 
                 Logging.Logger.Info<UILog>(UILog.COMPONENTS, "Dispatching TUUIEvent_ChangeMapRequest()");
             }
@@ -986,7 +986,7 @@ public class UIGarage : MonoBehaviour
                 BotData botItem = GameItemDatabase.GetItem<BotData>((int) botUID);
 
                 Cskb.ShowVideoPopup(botBuildName, botItem.LocalisedNameTextID, true);
-                Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UITutorialInfoPopUp"));
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UITutorialInfoPopUp"));
                 playingTutorial = true;
             }
 
@@ -995,7 +995,7 @@ public class UIGarage : MonoBehaviour
                 UILocalUserBotDeployMessage tUIEventDeployBot = new UILocalUserBotDeployMessage();
                 tUIEventDeployBot.BotBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
                 tUIEventDeployBot.VehicleMode = vehicleMode;
-                Creb.instance.DispatchEvent(tUIEventDeployBot);
+                EventDispatcher.instance.DispatchEvent(tUIEventDeployBot);
 
                 IGameMode gameMode = GameModeManager.Get().GameMode;
                 if (gameMode != null && gameMode.GameModeId == WelreLia.GameModeId.Hangar)
@@ -1671,7 +1671,7 @@ public class UIGarage : MonoBehaviour
     public void CloseSubscreen(bool immediateClose = false)
     {
         Logging.Logger.Info<UILog>(UILog.UI_SCENES, "CloseSubscreen");
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(TUUILayer.Menu2, immediateClose));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(TUUILayer.Menu2, immediateClose));
         foreach (TUISubscreenButton tuuiSubscreenButton in subscreenButtons)
         {
             if (tuuiSubscreenButton.button != null)
@@ -1812,7 +1812,7 @@ public class UIGarage : MonoBehaviour
 
                 if (allowedToOpen)
                 {
-                    Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene(tuiSubscreenButton.sceneName,
+                    EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene(tuiSubscreenButton.sceneName,
                         TUUILayer.Menu2));
                 }
             }
@@ -1905,9 +1905,9 @@ public class UIGarage : MonoBehaviour
             TUUILayer.Loading,
             TUUILayer.Deploying
         }, true);
-        Creb.instance.DispatchEvent(closeOtherScenes);
+        EventDispatcher.instance.DispatchEvent(closeOtherScenes);
         Cf.FadeToBlack(true, false, 0.1f);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHangar", TUUILayer.Menu3));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHangar", TUUILayer.Menu3));
     }
 
     private void PlayRandomIdle()
@@ -2084,12 +2084,12 @@ public class UIGarage : MonoBehaviour
 
         if (show)
         {
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIBackground"));
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIBackground"));
             Cf.FadeToBlack(false, false, 0f);
         }
         else
         {
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIBackground"));
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIBackground"));
         }
     }
 

@@ -54,7 +54,7 @@ public class UIGroundBridge : MonoBehaviour
     // Desc: Awake function
     void Awake()
     {
-        TUUIEventDispatcher.instance.AddEventListener<GroundBridgeNodeAdded>(this, TUUIEventHandler_GroundBridgeNodeAdded);
+        EventDispatcher.instance.AddEventListener<GroundBridgeNodeAdded>(this, TUUIEventHandler_GroundBridgeNodeAdded);
     }
 
     //--------------------------------------------------------------------------
@@ -74,11 +74,11 @@ public class UIGroundBridge : MonoBehaviour
 
         // The close and the menu toggle are both dispatched delayed and in this order: the scene
         // closes first, then the in-game menu hides.
-        TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject, false), /* delayed */ true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject, false), /* delayed */ true);
 
         IngameMenu.ToggleIngameMenu ingameMenuEvent = new IngameMenu.ToggleIngameMenu();
         ingameMenuEvent.show = false;
-        TUUIEventDispatcher.instance.DispatchEvent(ingameMenuEvent, /* delayed */ true);
+        EventDispatcher.instance.DispatchEvent(ingameMenuEvent, /* delayed */ true);
     }
 
     //--------------------------------------------------------------------------
@@ -148,7 +148,7 @@ public class UIGroundBridge : MonoBehaviour
         // Close the ingame menu
         IngameMenu.ToggleIngameMenu ingameMenuEvent = new IngameMenu.ToggleIngameMenu();
         ingameMenuEvent.show = false;
-        TUUIEventDispatcher.instance.DispatchEvent(ingameMenuEvent, /* delayed */ true);
+        EventDispatcher.instance.DispatchEvent(ingameMenuEvent, /* delayed */ true);
 
         const string DATASTORE_BOUND_PROPERTY = "GroundbridgeModes.";
 
@@ -178,7 +178,7 @@ public class UIGroundBridge : MonoBehaviour
 
             // NOTE: passing null as ruleset to indicated selected node is a clear 'all'
             groundbridgeModeChanged.ruleset = null;
-            TUUIEventDispatcher.instance.DispatchEvent(groundbridgeModeChanged, true);
+            EventDispatcher.instance.DispatchEvent(groundbridgeModeChanged, true);
         }
         else // Otherwise one of the game modes were selected, find out which one
         {
@@ -202,7 +202,7 @@ public class UIGroundBridge : MonoBehaviour
                     // this index is out of range; slots are only bound in
                     // TUUIEventHandler_GroundBridgeNodeAdded, which keeps the two in step.
                     groundbridgeModeChanged.ruleset = m_GameModeRuleSets[index];
-                    TUUIEventDispatcher.instance.DispatchEvent(groundbridgeModeChanged, true);
+                    EventDispatcher.instance.DispatchEvent(groundbridgeModeChanged, true);
                 }
                 else
                 {

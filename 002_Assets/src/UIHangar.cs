@@ -64,10 +64,10 @@ public class UIHangar : TUUIBaseScene
 	// Desc: Awake function
 	void Awake()
     {
-		TUUIEventDispatcher.instance.AddEventListener<MTXWalletUpdateEvent>(this, OnMTXWalletUpdate);
+		EventDispatcher.instance.AddEventListener<MTXWalletUpdateEvent>(this, OnMTXWalletUpdate);
 		// Listeners registered here are removed in InternalOnDestroy; keep both lists in step.
-		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);        
-		TUUIEventDispatcher.instance.AddEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(this, OnLoggingOut);
+		EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);        
+		EventDispatcher.instance.AddEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(this, OnLoggingOut);
 
         Faction faction = Frontend.GetFactionClient();
         if (faction == Faction.AUTOBOT)
@@ -98,9 +98,9 @@ public class UIHangar : TUUIBaseScene
 	// Desc: OnDestroy function
 	protected override void InternalOnDestroy()
     {
-		TUUIEventDispatcher.instance.RemoveEventListener<MTXWalletUpdateEvent>(OnMTXWalletUpdate);
-		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
-		TUUIEventDispatcher.instance.RemoveEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(OnLoggingOut);
+		EventDispatcher.instance.RemoveEventListener<MTXWalletUpdateEvent>(OnMTXWalletUpdate);
+		EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+		EventDispatcher.instance.RemoveEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(OnLoggingOut);
 		// Cached bot visuals are released when the hangar goes away.
 		BotVisAutoLoader.FlushCachedBots();
     }
@@ -111,7 +111,7 @@ public class UIHangar : TUUIBaseScene
 	{		
 		UpdateCommander();
 
-        TUUIEventDispatcher.instance.DispatchEvent(new TUUIEvent_HangarOpened(), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_HangarOpened(), true);
 
         ShowHud(false);
 
@@ -319,7 +319,7 @@ public class UIHangar : TUUIBaseScene
 	{
 		if (ev.gameObject == this.gameObject)
 		{
-			TUUIEventDispatcher.instance.DispatchEvent(new TUUIEvent_HangarClosed(), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIEvent_HangarClosed(), true);
 			
 			ShowHud(true);
 		}

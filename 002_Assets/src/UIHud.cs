@@ -62,10 +62,10 @@ public class UIHud : MonoBehaviour
 			{
 				InputManager.PushContext(InputToAction.InputContext.Scoreboard);
 				UIResultScreen.SetResultScreenMode(UIResultScreen.ResultScreenMode.LiveEnabled);
-				TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIResultScreen"), true);
+				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIResultScreen"), true);
 				// A CloseScoreboard event is dispatched on open as well as on close.
 				CloseScoreboard closeEvent = new CloseScoreboard();
-				TUUIEventDispatcher.instance.DispatchEvent(closeEvent, true);
+				EventDispatcher.instance.DispatchEvent(closeEvent, true);
 				bScoreboardOpened = true;
 			}
 			// close scoreboard on key un-press
@@ -76,9 +76,9 @@ public class UIHud : MonoBehaviour
 				InputManager.PopContext(InputToAction.InputContext.Scoreboard);
 				UIResultScreen.SetResultScreenMode(UIResultScreen.ResultScreenMode.LiveDisabled);
 				CloseScoreboard closeEvent = new CloseScoreboard();
-				TUUIEventDispatcher.instance.DispatchEvent(closeEvent, true);
+				EventDispatcher.instance.DispatchEvent(closeEvent, true);
 
-				TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIResultScreen", false), true);
+				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIResultScreen", false), true);
 				bScoreboardOpened = false;
 			}
 
@@ -94,7 +94,7 @@ public class UIHud : MonoBehaviour
 				&& (InputManager.IsActionNotHeld(InputToAction.ActionIndex.ShowTierProgression, InputToAction.InputContext.TierProgression)
 				|| InputManager.CurrentContext() != InputToAction.InputContext.TierProgression))
 			{
-                TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UITierProgression", false), true);
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UITierProgression", false), true);
 				bTierProgressionOpened = false;
             }
 
@@ -116,10 +116,10 @@ public class UIHud : MonoBehaviour
 	// Desc: Start function
 	void Start()
 	{
-		TUUIEventDispatcher.instance.AddEventListener<GameOverEvent>(this, OnGameOver);
-		TUUIEventDispatcher.instance.AddEventListener<RespawnCompleteEvent>(this, OnRespawnComplete);
-		TUUIEventDispatcher.instance.AddEventListener<ShowHudEvent>(this, OnShowHud);
-		TUUIEventDispatcher.instance.AddEventListener<HideHudEvent>(this, OnHideHud);
+		EventDispatcher.instance.AddEventListener<GameOverEvent>(this, OnGameOver);
+		EventDispatcher.instance.AddEventListener<RespawnCompleteEvent>(this, OnRespawnComplete);
+		EventDispatcher.instance.AddEventListener<ShowHudEvent>(this, OnShowHud);
+		EventDispatcher.instance.AddEventListener<HideHudEvent>(this, OnHideHud);
 
         // show fanfare screen if game already over when we enter the map (may happen with a long loading screen)
         if (GameModeManager.Get().IsGameOver)
@@ -154,10 +154,10 @@ public class UIHud : MonoBehaviour
 	// Desc: Cleanup event handlers
 	void OnDestroy()
 	{
-		TUUIEventDispatcher.instance.RemoveEventListener<GameOverEvent>(OnGameOver);
-		TUUIEventDispatcher.instance.RemoveEventListener<RespawnCompleteEvent>(OnRespawnComplete);
-		TUUIEventDispatcher.instance.RemoveEventListener<ShowHudEvent>(OnShowHud);
-		TUUIEventDispatcher.instance.RemoveEventListener<HideHudEvent>(OnHideHud);
+		EventDispatcher.instance.RemoveEventListener<GameOverEvent>(OnGameOver);
+		EventDispatcher.instance.RemoveEventListener<RespawnCompleteEvent>(OnRespawnComplete);
+		EventDispatcher.instance.RemoveEventListener<ShowHudEvent>(OnShowHud);
+		EventDispatcher.instance.RemoveEventListener<HideHudEvent>(OnHideHud);
 
 		GameModeManager.Get().OnGameOverHandler -= OpenGameOverUI;
 	}
@@ -167,9 +167,9 @@ public class UIHud : MonoBehaviour
 	void OnGameOver(GameOverEvent ev)
 	{
 		bGameOver = true;
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"), true);
 		StartCoroutine(CoroutineOnGameOver());
 	}
 
@@ -193,10 +193,10 @@ public class UIHud : MonoBehaviour
 										TUUILayer.Popup4,		// Friend/Ignore quickaction widgets
 										TUUILayer.AFK}, false);
 
-		TUUIEventDispatcher.instance.DispatchEvent(ev, true);
+		EventDispatcher.instance.DispatchEvent(ev, true);
 
 		// open final rank fanfare
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIFanfareScreenV3", TUUILayer.Popup1, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIFanfareScreenV3", TUUILayer.Popup1, false), true);
 	}
 
 	IEnumerator EnteringInnerBase()
@@ -248,9 +248,9 @@ public class UIHud : MonoBehaviour
 			InputManager.PopContext(InputToAction.InputContext.Scoreboard);
 			UIResultScreen.SetResultScreenMode(UIResultScreen.ResultScreenMode.LiveDisabled);
 			CloseScoreboard closeEvent = new CloseScoreboard();
-			TUUIEventDispatcher.instance.DispatchEvent(closeEvent, true);
+			EventDispatcher.instance.DispatchEvent(closeEvent, true);
 
-			TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIResultScreen", false), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIResultScreen", false), true);
 			bScoreboardOpened = false;
 		}
 	}

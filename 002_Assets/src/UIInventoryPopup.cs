@@ -285,7 +285,7 @@ public class UIInventoryPopup : TUUIBaseScene
 	
 	public void OnCancelClicked ()
 	{
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
 	}
 
 	private void OnEquipClicked()
@@ -299,7 +299,7 @@ public class UIInventoryPopup : TUUIBaseScene
 			{
 				UnEquipItem (m_currentTabCategory.type == ConsumableData.ConsumableType.Probe);
 				isEquipping = true;
-				TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
+				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
 				return;
 			}
 			else if (m_SelectedItemUID != 0) 
@@ -331,7 +331,7 @@ public class UIInventoryPopup : TUUIBaseScene
 									UnequipItemEvent un_ev = new UnequipItemEvent();
 									un_ev.botUID = (int)selectedBotUID;
 									un_ev.itemUID = (int) loadout.consumables[i];
-									TUUIEventDispatcher.instance.DispatchEvent(un_ev, true);
+									EventDispatcher.instance.DispatchEvent(un_ev, true);
 								}
 							}
 						}
@@ -340,13 +340,13 @@ public class UIInventoryPopup : TUUIBaseScene
 					EquipItemEvent ev = new EquipItemEvent();
 					ev.botUID = (int)selectedBotUID;
 					ev.itemUID = selectedItemUID;
-					TUUIEventDispatcher.instance.DispatchEvent(ev, true);
+					EventDispatcher.instance.DispatchEvent(ev, true);
 				}
 			}
 
 			// Closes the popup even when nothing was equipped.
 			isEquipping = true;
-			TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
 		}
 	}
 
@@ -401,7 +401,7 @@ public class UIInventoryPopup : TUUIBaseScene
 				ev.itemUID = selectedItemUID;
 				ev.slotnum = slotnum;
 				
-                TUUIEventDispatcher.instance.DispatchEvent(ev, true);
+                EventDispatcher.instance.DispatchEvent(ev, true);
 			}
 		}
 	}
@@ -438,7 +438,7 @@ public class UIInventoryPopup : TUUIBaseScene
                     UnequipItemEvent ev = new UnequipItemEvent();
                     ev.botUID = (int)botUID;
                     ev.itemUID = (int)loadout.consumables[i];
-                    TUUIEventDispatcher.instance.DispatchEvent(ev, true);
+                    EventDispatcher.instance.DispatchEvent(ev, true);
                     break;
                 }
             }
@@ -525,7 +525,7 @@ public class UIInventoryPopup : TUUIBaseScene
 					WelreLia.Bot selectedBotUID = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 					AutoEquipPowerCore(m_ConfirmedSlotNum, (int)selectedBotUID, m_ConfirmedPowerCoreUID);
 					m_bAwaitingConfirmation = false;
-					TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
+					EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIInventoryPopup", false), true);
 				}
 			}
 		}

@@ -21,13 +21,13 @@ public class UIKeyBindingImage : MonoBehaviour
 
 	private void Start()
 	{
-		EventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
+		EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
 		SetupKey();
 	}
 
 	private void OnDestroy()
 	{
-		EventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+		EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
 	}
 
 	private void TUUIEventHandler_TUUIEvent_OnClose(TUUIScene.TUUIEvent_OnClose a_event)

@@ -61,7 +61,7 @@ public class UIKeyBindings : MonoBehaviour
 
     private void Start()
     {
-        EventDispatch.instance.AddEventListener<TFAwayFromKeyboard>(this, new EventDispatch.EventDelegate<TFAwayFromKeyboard>(OnAwayFromKeyboard));
+        EventDispatcher.instance.AddEventListener<TFAwayFromKeyboard>(this, new EventDispatcher.EventDelegate<TFAwayFromKeyboard>(OnAwayFromKeyboard));
         // Carousel keys are turned off while this screen is open, and the earlier value is put
         // back in OnDestroy.
         oldHangarCarouselState = DataStore.instance.GetValue<bool>("Hangar.DisableCarouselKeys");
@@ -71,7 +71,7 @@ public class UIKeyBindings : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventDispatch.instance.RemoveEventListener<TFAwayFromKeyboard>(new EventDispatch.EventDelegate<TFAwayFromKeyboard>(OnAwayFromKeyboard));
+        EventDispatcher.instance.RemoveEventListener<TFAwayFromKeyboard>(new EventDispatcher.EventDelegate<TFAwayFromKeyboard>(OnAwayFromKeyboard));
         DataStore.instance.SetValue("Hangar.DisableCarouselKeys", oldHangarCarouselState);
     }
 

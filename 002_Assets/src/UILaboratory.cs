@@ -385,9 +385,9 @@ public class UILaboratory : TUUIBaseScene
 	protected override void InternalStart()
 	{
 		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Foundry);
-		Creb.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>((UnityEngine.Object)this, OnQueueItemSliderChanged);
-		Creb.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>((UnityEngine.Object)this, OnQueueItemAccelerateClicked);
-		Creb.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>((UnityEngine.Object)this, OnQueueItemInstantClicked);
+		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>((UnityEngine.Object)this, OnQueueItemSliderChanged);
+		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>((UnityEngine.Object)this, OnQueueItemAccelerateClicked);
+		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>((UnityEngine.Object)this, OnQueueItemInstantClicked);
 		selectedItemIndex = -1;
 		SetProperty("EnableSelection", false);
 		UpdateQueue();
@@ -399,10 +399,10 @@ public class UILaboratory : TUUIBaseScene
 	/// </summary>
 	protected override void InternalOnDestroy()
 	{
-		Creb.instance.RemoveEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>(OnQueueItemSliderChanged);
-		Creb.instance.RemoveEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>(OnQueueItemAccelerateClicked);
-		Creb.instance.RemoveEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>(OnQueueItemInstantClicked);
-		Creb.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
+		EventDispatcher.instance.RemoveEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>(OnQueueItemSliderChanged);
+		EventDispatcher.instance.RemoveEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>(OnQueueItemAccelerateClicked);
+		EventDispatcher.instance.RemoveEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>(OnQueueItemInstantClicked);
+		EventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
 	}
 
 	private void OnQueueItemSliderChanged(TUUILaboratoryQueueItem.TUUIEvent_SliderChanged e)
@@ -436,7 +436,7 @@ public class UILaboratory : TUUIBaseScene
 							UIPOSConfirmation.gameItemSKU = cys;
 							HangarManagerClient.PauseCraftingJob(netUser, property, true);
 							SetProperty("PausedJobID", property);
-							Creb.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((UnityEngine.Object)this, OnConfirmPurchase);
+							EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((UnityEngine.Object)this, OnConfirmPurchase);
 							Cf.OpenUIPOSConfirmation();
 						}
 					}
@@ -450,7 +450,7 @@ public class UILaboratory : TUUIBaseScene
 	/// </summary>
 	private void OnConfirmPurchase(UIPOSConfirmation.TUUIEvent_ConfirmPurchase e)
 	{
-		Creb.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
+		EventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
 		int property = GetProperty<int>("PausedJobID");
 		if (property >= 0)
 		{

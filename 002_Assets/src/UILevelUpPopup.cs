@@ -25,7 +25,7 @@ public class UILevelUpPopup : TUUIBaseScene
 		{
 			NetworkUserClientState component = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>();
 			component.networkView.RPC("ClearAllSessionUnlocks", uLink.RPCMode.Server);
-			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UILevelUpPopup"));
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UILevelUpPopup"));
 		}
 	}
 
@@ -79,7 +79,7 @@ public class UILevelUpPopup : TUUIBaseScene
 		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreType", value);
 		Ckeb.instance.SetValue("LevelUp.ClearOnClose", closeContinuously);
 		AudioManager.PostEvent("GUI/Commander_LevelUp", ActionType.PlaySound, null);
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UILevelUpPopup", TUUILayer.Popup3));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UILevelUpPopup", TUUILayer.Popup3));
 	}
 
 	public static void Show(bool closeContinuously = false)

@@ -61,7 +61,7 @@ public class UILoadout : TUUIBaseScene
 				equipPowerCore.botUID = (int)bot;
 				equipPowerCore.itemUID = itemUID;
 				equipPowerCore.slotnum = slot;
-				TUUIEventDispatcher.instance.DispatchEvent(equipPowerCore, true);
+				EventDispatcher.instance.DispatchEvent(equipPowerCore, true);
 			}
 			// Power cores use EquipPowerCoreEvent only and never fall through to the generic equip
 			// below.
@@ -82,7 +82,7 @@ public class UILoadout : TUUIBaseScene
 						UnequipItemEvent unequip = new UnequipItemEvent();
 						unequip.botUID = (int)bot;
 						unequip.itemUID = (int)loadOut.consumables[i];
-						TUUIEventDispatcher.instance.DispatchEvent(unequip, true);
+						EventDispatcher.instance.DispatchEvent(unequip, true);
 					}
 				}
 			}
@@ -90,7 +90,7 @@ public class UILoadout : TUUIBaseScene
 		EquipItemEvent equip = new EquipItemEvent();
 		equip.botUID = (int)bot;
 		equip.itemUID = itemUID;
-		TUUIEventDispatcher.instance.DispatchEvent(equip, true);
+		EventDispatcher.instance.DispatchEvent(equip, true);
 	}
 
 	private static void UpdateItems_Consumables(UILoadout ld) { }
@@ -101,7 +101,7 @@ public class UILoadout : TUUIBaseScene
 
 	private void Awake()
 	{
-		TUUIEventDispatcher.instance.AddEventListener<TUUIDragDropSurface.TUUIEvent_Drop>(this, OnDropItem);
+		EventDispatcher.instance.AddEventListener<TUUIDragDropSurface.TUUIEvent_Drop>(this, OnDropItem);
 	}
 
 	protected override void InternalStart()
@@ -111,7 +111,7 @@ public class UILoadout : TUUIBaseScene
 
 	protected override void InternalOnDestroy()
 	{
-		TUUIEventDispatcher.instance.RemoveEventListener<TUUIDragDropSurface.TUUIEvent_Drop>(OnDropItem);
+		EventDispatcher.instance.RemoveEventListener<TUUIDragDropSurface.TUUIEvent_Drop>(OnDropItem);
 		TUUIDataStore.instance.RemoveListener<Bot>("Garage.SelectedBot.UID", OnBotChanged);
 	}
 
@@ -368,7 +368,7 @@ public class UILoadout : TUUIBaseScene
 				UnequipItemEvent unequip = new UnequipItemEvent();
 				unequip.botUID = (int)bot;
 				unequip.itemUID = missingConsumables[i];
-				TUUIEventDispatcher.instance.DispatchEvent(unequip, true);
+				EventDispatcher.instance.DispatchEvent(unequip, true);
 			}
 		}
 	}

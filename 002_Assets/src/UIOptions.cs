@@ -367,7 +367,7 @@ public class UIOptions : TUUIBaseScene
             // When the time runs out neither button was pressed, so the popup is closed here.
             if (!confirmed && !cancelled)
             {
-                Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UICOverwritePopup", false), true);
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UICOverwritePopup", false), true);
             }
             keyBindingPanel.waitingForConfirmation = false;
             // Cancel and timeout both go back to the resolution recorded before this change.

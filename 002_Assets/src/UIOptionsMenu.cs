@@ -170,7 +170,7 @@ public class UIOptionsMenu : TUUIBaseScene
                 }
 
                 LogoutEvent onLogoutEvent = new LogoutEvent();
-                Creb.instance.DispatchEvent(onLogoutEvent, true);
+                EventDispatcher.instance.DispatchEvent(onLogoutEvent, true);
 
                 ClientApplication.instance.Logout();
             }
@@ -266,7 +266,7 @@ public class UIOptionsMenu : TUUIBaseScene
             requestGameInstance.VehicleMode = false;
             requestGameInstance.GameModeName = mapName;
             requestGameInstance.UseMatchmaking = MatchMakingFlag;
-            Creb.instance.DispatchEvent(requestGameInstance, true);
+            EventDispatcher.instance.DispatchEvent(requestGameInstance, true);
             return true;
         }
 

@@ -295,7 +295,7 @@ public class UIPOSConfirmation : TUUIBaseScene
     void OnInventoryChanged()
     {
         this.SetProperty("ShowPurchasing", false);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
 
     }
 
@@ -327,8 +327,8 @@ public class UIPOSConfirmation : TUUIBaseScene
     private void CancelPurchase()
     {
         m_bCancelClicked = true;	// In case of delayed auto-click.
-        Creb.instance.DispatchEvent(new TUUIEvent_ConfirmPurchase(false), true);
-        Creb.instance.DispatchEvent( new TUUIRoot.TUUIEvent_CloseScene( this.gameObject, false ), true );
+        EventDispatcher.instance.DispatchEvent(new TUUIEvent_ConfirmPurchase(false), true);
+        EventDispatcher.instance.DispatchEvent( new TUUIRoot.TUUIEvent_CloseScene( this.gameObject, false ), true );
     }
 
     public class TUUIEvent_POSConfirmClicked : Cueb
@@ -345,7 +345,7 @@ public class UIPOSConfirmation : TUUIBaseScene
 
         //*** Event: UIPOSConfirmation_POSConfirmClicked ***
         TUUIEvent_POSConfirmClicked click = new TUUIEvent_POSConfirmClicked();
-        Creb.instance.DispatchEvent(click, true);
+        EventDispatcher.instance.DispatchEvent(click, true);
 
         this.SetProperty("ShowPurchasing", true);
 
@@ -371,7 +371,7 @@ public class UIPOSConfirmation : TUUIBaseScene
 					//*** Event: UIPOSConfirmation_POSConfirmed ***
 					TUUIEvent_ConfirmPurchase confirm = new TUUIEvent_ConfirmPurchase(true);
 					confirm.purchasedUID = m_gameItemUID;
-					Creb.instance.DispatchEvent(confirm, true);
+					EventDispatcher.instance.DispatchEvent(confirm, true);
 
                     // Success does not close the scene here. The inventory change closes it
                     // through OnInventoryChanged.
@@ -425,6 +425,6 @@ public class UIPOSConfirmation : TUUIBaseScene
 
     public void ErrorDialogOK()
     {
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
     }
 }

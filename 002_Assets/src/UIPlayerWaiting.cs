@@ -77,12 +77,12 @@ public class UIPlayerWaiting : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIHud", false));
-		Creb.instance.AddEventListener<Cujb>(this, OnProxyInstantiated);
-		Creb.instance.AddEventListener<Cvjb>(this, OnProxySpawned);
-		Creb.instance.AddEventListener<Cwjb>(this, OnProxyLeave);
-		Creb.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
-		Creb.instance.AddEventListener<Cyfb>(this, OnGameOver);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIHud", false));
+		EventDispatcher.instance.AddEventListener<Cujb>(this, OnProxyInstantiated);
+		EventDispatcher.instance.AddEventListener<Cvjb>(this, OnProxySpawned);
+		EventDispatcher.instance.AddEventListener<Cwjb>(this, OnProxyLeave);
+		EventDispatcher.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
+		EventDispatcher.instance.AddEventListener<Cyfb>(this, OnGameOver);
 		GameModeManager.OnInitialisedCallback += OnGameModeInitialise;
 		AudioManager.PlayMusic("Music_PreMatch");
 		Fabric.SwitchPresetData switchPresetData = new Fabric.SwitchPresetData();
@@ -106,7 +106,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		if (gameModeManagerClient.IsGameOver || TUUIRoot.instance.IsSceneOpened("UIFanfareScreenV3", true))
 		{
-			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
 		}
 	}
 
@@ -183,7 +183,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		GameModeManager.OnInitialisedCallback -= OnGameModeInitialise;
 		InputManager.PopContext(InputToAction.InputContext.NoInputWithPause);
 		InputManager.SetContext(InputToAction.InputContext.InGame);
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"));
 		Cf.RefreshPlayerCombatPanel();
 		WelreLia.Music musicForCurrentGameMode = Ca.GetMusicForCurrentGameMode();
 		if (musicForCurrentGameMode == WelreLia.Music.Random)
@@ -599,7 +599,7 @@ public class UIPlayerWaiting : MonoBehaviour
 
 	private void OnGameOver(Cyfb gameOverEvent)
 	{
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
 	}
 
 	/// <summary>
@@ -664,7 +664,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		}
 		if (gameModeManagerClient.IsGameOver || TUUIRoot.instance.IsSceneOpened("UIFanfareScreenV3", true))
 		{
-			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
 		}
 		// The ready timer is started once for the local user. The flag is reset when the game mode
 		// initialises, when the user is instantiated, and each time the user becomes fully loaded,
@@ -783,7 +783,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			changeGameModeEvent.VehicleMode = false;
 			changeGameModeEvent.GameModeName = name;
 			changeGameModeEvent.UseMatchmaking = false;
-			Creb.instance.DispatchEvent(changeGameModeEvent);
+			EventDispatcher.instance.DispatchEvent(changeGameModeEvent);
 		}
 	}
 
@@ -802,7 +802,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		if ((bool)localUser)
 		{
-			Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
 			Cf.OpenHangar();
 		}
 	}

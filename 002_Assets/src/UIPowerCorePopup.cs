@@ -345,7 +345,7 @@ public class UIPowerCorePopup : TUUIBaseScene
 
     public void OnCancelClicked()
     {
-        UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
     }
 
     public void OnEquipClicked()
@@ -365,7 +365,7 @@ public class UIPowerCorePopup : TUUIBaseScene
         {
             if (powercore.ToString().Contains("EmptySlot"))
             {
-                UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
             }
             else
             {
@@ -391,7 +391,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                 if (matchingSlot == selectedPowerCoreSlot)
                 {
                     // Dont overwrite our powercore if already equipped.
-                    UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+                    EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
                     return;
                 }
 
@@ -457,7 +457,7 @@ public class UIPowerCorePopup : TUUIBaseScene
             // Also reached when GetItem does not return a PowerCoreData. AutoEquipPowerCore then
             // filters out slots that are out of range.
             AutoEquipPowerCore(selectedPowerCoreSlot, (int)tuBot, uidOfPowerCoreToEquip);
-            UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
         }
         // This returns to menu when clicking an empty slot with selector shown
         else
@@ -465,7 +465,7 @@ public class UIPowerCorePopup : TUUIBaseScene
             // Setting the flag blocks further clicks and double clicks on items while the popup
             // closes.
             isEquipping = true;
-            UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
         }
     }
 
@@ -481,8 +481,8 @@ public class UIPowerCorePopup : TUUIBaseScene
             UnequipPowerCoreEvent triggerEvent = new UnequipPowerCoreEvent();
             triggerEvent.botUID = (int)tuBot;
             triggerEvent.slotnum = m_ConfirmedSlotNum;
-            UIEventDispatcher.instance.DispatchEvent(triggerEvent, true);
-            UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+            EventDispatcher.instance.DispatchEvent(triggerEvent, true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
         }
         else
         {
@@ -805,7 +805,7 @@ public class UIPowerCorePopup : TUUIBaseScene
             triggerEvent.botUID = botUid;
             triggerEvent.itemUID = powerCoreUID;
             triggerEvent.slotnum = slotNum;
-            UIEventDispatcher.instance.DispatchEvent(triggerEvent, true);
+            EventDispatcher.instance.DispatchEvent(triggerEvent, true);
         }
     }
 
@@ -931,7 +931,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                 WelreLia.Bot tuBot = UIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                 AutoEquipPowerCore(m_ConfirmedSlotNum, (int)tuBot, m_ConfirmedPowerCoreUID);
                 m_bAwaitingConfirmation = false;
-                UIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPowerCorePopup", false), true);
             }
         }
     }

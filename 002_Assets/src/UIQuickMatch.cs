@@ -130,11 +130,11 @@ public class UIQuickMatch : MonoBehaviour
 		}
 		// The searching info is dispatched before the request so the waiting screen has its text
 		// when the search starts.
-		TUUIEventDispatcher.instance.DispatchEvent(matchingInfoEvent);
+		EventDispatcher.instance.DispatchEvent(matchingInfoEvent);
 
 		uiConnector.QuickMatchRequest(quickMatchData);
 		// The scene closes right after the request is sent, without waiting for a reply.
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIQuickMatch"));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIQuickMatch"));
 	}
 
 	string GetModeIcon(TextID rulesetNameTextId) 
@@ -190,7 +190,7 @@ public class UIQuickMatch : MonoBehaviour
 
 	void OnCancelClick()
 	{
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIQuickMatch"));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIQuickMatch"));
 	}
 
 

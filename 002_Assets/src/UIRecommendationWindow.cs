@@ -328,7 +328,7 @@ public class UIRecomendationWindow : MonoBehaviour
 		hangar.storeToggle.value = true;
 
 		//Close this window
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(parentObject.name));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(parentObject.name));
 	}
 	
 
@@ -366,7 +366,7 @@ public class UIRecomendationWindow : MonoBehaviour
 						UIPOSConfirmation.gameItemSKU = sku;
 						// The listener is added once per purchase click and removed when the
 						// confirmation arrives.
-						TUUIEventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnConfirmPurchase);
+						EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnConfirmPurchase);
 						Common.OpenUIPOSConfirmation();
                         break;
                     }
@@ -379,7 +379,7 @@ public class UIRecomendationWindow : MonoBehaviour
 	{
 		// Removed before handling so a later confirmation from another window does not reach this
 		// one.
-		TUUIEventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
+		EventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnConfirmPurchase);
 
 		if (evt.bConfirmed )
 		{
@@ -398,11 +398,11 @@ public class UIRecomendationWindow : MonoBehaviour
 				installEvent.botUID = (int)botSelected;
 				installEvent.itemUID = evt.purchasedUID;
 				
-				TUUIEventDispatcher.instance.DispatchEvent(installEvent);
+				EventDispatcher.instance.DispatchEvent(installEvent);
 			}
 
 			//Close ourselves to return to garage
-			TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(parentObject.name));
+			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(parentObject.name));
 		}
 	}
 }

@@ -311,7 +311,7 @@ public class UIRepairBay : TUUIBaseScene
 			installEvent.count = 1; //only apply one per click, count reduces by one after applying successfully
 			
 			//Dispatch event
-			TUUIEventDispatcher.instance.DispatchEvent(installEvent);	
+			EventDispatcher.instance.DispatchEvent(installEvent);	
 		}
 	}
 	
@@ -319,7 +319,7 @@ public class UIRepairBay : TUUIBaseScene
 	void OnCloseButtonClicked()
 	{
 		//close
-		TUUIEventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIRepairBay"));
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIRepairBay"));
 	}
 	
 	// Update is called once per frame

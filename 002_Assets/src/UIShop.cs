@@ -1678,14 +1678,14 @@ public class UIShop : TUUIBaseScene
             UIPOSConfirmation.gameItemSKU = sku;
             // A listener is added for each confirmation opened and removed when the purchase
             // confirms.
-            Creb.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnBotPurchaseCompleted);
+            EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnBotPurchaseCompleted);
             Cf.OpenUIPOSConfirmation();
         }
     }
 
     private void OnBotPurchaseCompleted(UIPOSConfirmation.TUUIEvent_ConfirmPurchase a)
     {
-        Creb.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnBotPurchaseCompleted);
+        EventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnBotPurchaseCompleted);
     }
 
     private void OnBotClicked(GameObject obj)
@@ -1702,7 +1702,7 @@ public class UIShop : TUUIBaseScene
             // Popup tab 0 opens the bot page; OnBotTintClicked uses 1 for the tint page.
             SetProperty<int>("BotPopupTab", 0);
             SetProperty<bool>("BotPopupOpen", true);
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBotPopup", TUUILayer.Popup2, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBotPopup", TUUILayer.Popup2, false), true);
         }
     }
 
@@ -1715,7 +1715,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<int>("SelectedItem.BotUID", m_botOfTheMonth.uid);
             SetProperty<int>("BotPopupTab", 0);
             SetProperty<bool>("BotPopupOpen", true);
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBotPopup", TUUILayer.Popup2, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBotPopup", TUUILayer.Popup2, false), true);
         }
     }
 
@@ -1731,7 +1731,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<int>("SelectedItem.BotUID", mItems[index].uid);
             SetProperty<int>("BotPopupTab", 1);
             SetProperty<bool>("BotPopupOpen", true);
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBotPopup", TUUILayer.Popup2, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBotPopup", TUUILayer.Popup2, false), true);
         }
     }
 
@@ -1778,7 +1778,7 @@ public class UIShop : TUUIBaseScene
         {
             UIPOSConfirmation.gameItemUID = (int)playerBotUID;
             UIPOSConfirmation.gameItemSKU = sku;
-            Creb.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnBotPurchaseCompleted);
+            EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnBotPurchaseCompleted);
             Cf.OpenUIPOSConfirmation();
         }
     }
@@ -1861,7 +1861,7 @@ public class UIShop : TUUIBaseScene
 
             SetProperty<int>("ShopBundlePopup.BotUID", botUID);
             SetProperty<string>("ShopBundlePopup.SelectedPackageID", packageID);
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBundles", TUUILayer.Popup2, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIShopBundles", TUUILayer.Popup2, false), true);
         }
         else
         {
@@ -1869,7 +1869,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<string>("StartPackPopup.SelectedPackage", obj.name);
             SetProperty<string>("ShopBundlePopup.SelectedPackageID", packageID);
 
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIStarterPackPopup", TUUILayer.Popup2, false), true);
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIStarterPackPopup", TUUILayer.Popup2, false), true);
         }
 
     }
@@ -1890,7 +1890,7 @@ public class UIShop : TUUIBaseScene
             bool flag = PlayerInventory.HasBot((WelreLia.Bot)botUID);
             if (flag)
             {
-                Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBundleConfirmation", TUUILayer.Popup2, false), true);
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBundleConfirmation", TUUILayer.Popup2, false), true);
                 Ckeb.instance.SetValue<string>("BundleConfirmation.Title", string.Format(TextManager.Text(TextID.UIStoreStarterPackBotWarningHeading), TextManager.Text(botData.LocalisedNameTextID)));
                 UIBundleConfirmation.OnCancelClicked += OnConfirmationPopupCancel;
                 UIBundleConfirmation.OnConfirmClicked += OnConfirmationPopupConfirm;

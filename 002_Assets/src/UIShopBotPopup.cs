@@ -40,7 +40,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     private ShopItem m_selectedItem;
 
     protected override void InternalStart() {
-        Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, this.OnClose);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, this.OnClose);
 
         // A stored tab value of 1 opens the popup on the skins tab.
         if (Ckeb.instance.GetValue<int>("Shop.BotPopupTab") == 1) {
@@ -73,7 +73,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     }
 
     protected override void InternalOnDestroy() {
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new Creb.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.OnClose));
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.OnClose));
     }
 
     protected override void InternalUpdate() {
@@ -102,7 +102,7 @@ public class UIShopBotPopup : TUUIBaseScene {
     }
 
     public void OnCancelClicked() {
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIShopBotPopup", false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIShopBotPopup", false), true);
     }
 
     private void ShowLoadingMessage() {
@@ -379,13 +379,13 @@ public class UIShopBotPopup : TUUIBaseScene {
             UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
             // The listener is added on each purchase click and removed in OnBotPurchaseConfirmed,
             // whatever the answer.
-            Creb.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, new Creb.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this.OnBotPurchaseConfirmed));
+            EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, new EventDispatcher.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this.OnBotPurchaseConfirmed));
             Cf.OpenUIPOSConfirmation();
         }
     }
 
     private void OnBotPurchaseConfirmed(UIPOSConfirmation.TUUIEvent_ConfirmPurchase purchaseEvent) {
-        Creb.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(new Creb.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this.OnBotPurchaseConfirmed));
+        EventDispatcher.instance.RemoveEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(new EventDispatcher.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this.OnBotPurchaseConfirmed));
         if (purchaseEvent.bConfirmed) {
             // A confirmed purchase sets the garage's owned flag and plays the purchase animation.
             // Shop info here is refreshed by OnInventoryChanged, not here.

@@ -58,20 +58,20 @@ public class UISkins : TUUIBaseScene
                 tUUISkinSelectedEvent.colorA = m_selectedItem.colorA;
                 tUUISkinSelectedEvent.colorB = m_selectedItem.colorB;
             }
-            Creb.instance.DispatchEvent(tUUISkinSelectedEvent);
+            EventDispatcher.instance.DispatchEvent(tUUISkinSelectedEvent);
         }
     }
 
     private void Awake()
     {
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen));
     }
 
     protected override void InternalStart()
     {
         UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Resprays);
         UpdateItems();
-        Creb.instance.AddEventListener(this, new Creb.EventDelegate<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose));
         DataStoreManager.instance.AddListener<global::WelreLia.Bot>("Garage.SelectedBot.UID", OnBotChanged);
         SetCurrentEquippedToggle();
     }
@@ -79,8 +79,8 @@ public class UISkins : TUUIBaseScene
     protected override void InternalOnDestroy()
     {
         DataStoreManager.instance.RemoveListener<global::WelreLia.Bot>("Garage.SelectedBot.UID", OnBotChanged);
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
     }
 
     private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen a)
@@ -314,7 +314,7 @@ public class UISkins : TUUIBaseScene
             SKU skuByItemExternalId = mtx.GetSkuByItemExternalId("skins", fullUidName);
             if (skuByItemExternalId != null)
             {
-                Creb.instance.AddEventListener(this, new Creb.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
+                EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
                 UIPOSConfirmation.gameItemUID = uID;
                 UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
                 UIPOSConfirmation.itemName = m_ShopItems[index].name;
@@ -392,7 +392,7 @@ public class UISkins : TUUIBaseScene
                 {
                     UIPOSConfirmation.gameItemUID = uID;
                     UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
-                    Creb.instance.AddEventListener(this, new Creb.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
+                    EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
                     ShopPopupUtils.OpenUIPOSConfirmation();
                 }
             }
@@ -435,7 +435,7 @@ public class UISkins : TUUIBaseScene
                 EquipItemEvent tUUINetworkEvent = new EquipItemEvent();
                 tUUINetworkEvent.botUID = (int)value;
                 tUUINetworkEvent.itemUID = uID;
-                Creb.instance.DispatchEvent(tUUINetworkEvent);
+                EventDispatcher.instance.DispatchEvent(tUUINetworkEvent);
             }
             else
             {
@@ -447,7 +447,7 @@ public class UISkins : TUUIBaseScene
                     UnequipItemEvent tUUINetworkTintEvent = new UnequipItemEvent();
                     tUUINetworkTintEvent.botUID = (int)value;
                     tUUINetworkTintEvent.itemUID = (int)num;
-                    Creb.instance.DispatchEvent(tUUINetworkTintEvent);
+                    EventDispatcher.instance.DispatchEvent(tUUINetworkTintEvent);
                 }
             }
             SetProperty<bool>("EnableEquip", false);

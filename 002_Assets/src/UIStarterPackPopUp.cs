@@ -84,7 +84,7 @@ public class UIStarterPackPopUp : TUUIBaseScene
 
     public void OnCloseClicked()
     {
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
     }
 
     public void OnBuyClicked()
@@ -98,6 +98,6 @@ public class UIStarterPackPopUp : TUUIBaseScene
     private void OnLightboxClose(object sender, EventArgs args)
     {
         RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard().SetStopDetecting(false);
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject.name));
     }
 }

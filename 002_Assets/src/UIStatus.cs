@@ -160,7 +160,7 @@ public class UIStatus : TUUIBaseScene
 		// The deploy state is static, so each new panel starts the half-second wait again.
 		m_bCanDeploy = false;
 		m_DeployTimer = 0.0f;
-		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, TUUIEventHandler_TUUIEvent_OnOpen);
+		EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, TUUIEventHandler_TUUIEvent_OnOpen);
 	}
 	
 	protected override void InternalStart()
@@ -169,15 +169,15 @@ public class UIStatus : TUUIBaseScene
 		accelerationValue = 0.0F;
 		OnSliderChange(0.0F);
 		UpdateRepairPacks();
-		TUUIEventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
+		EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
 	}
 	
 	protected override void InternalOnDestroy()
 	{
 		// Both listeners are removed here. The open listener is added in Awake and the close
 		// listener in InternalStart.
-		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
-		TUUIEventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
+		EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+		EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
 	}
 	
 	private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen evt)

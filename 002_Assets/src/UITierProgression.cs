@@ -67,7 +67,7 @@ public class UITierProgression : MonoBehaviour
     {
         // The screen is rebuilt whenever a populate event arrives, and once at start with the
         // continue button shown.
-        Creb.instance.AddEventListener<TUUIEvent_PopulateTierProgression>(this, SetupData);
+        EventDispatcher.instance.AddEventListener<TUUIEvent_PopulateTierProgression>(this, SetupData);
         SetupData(true);
     }
 
@@ -621,7 +621,7 @@ public class UITierProgression : MonoBehaviour
 
     private void OnContinueClick()
     {
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UITierProgression", false));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UITierProgression", false));
     }
 
     /// <summary>

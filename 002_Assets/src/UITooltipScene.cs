@@ -23,12 +23,12 @@ public class UITooltipScene : MonoBehaviour
 
     void Awake()
     {
-        Creb.instance.AddEventListener<TUUITooltipSceneEvent>(this, TUUIEventHandler_ShowTooltip);
+        EventDispatcher.instance.AddEventListener<TUUITooltipSceneEvent>(this, TUUIEventHandler_ShowTooltip);
     }
 
     void OnDestroy()
     {
-        Creb.instance.RemoveEventListener<TUUITooltipSceneEvent>(TUUIEventHandler_ShowTooltip);
+        EventDispatcher.instance.RemoveEventListener<TUUITooltipSceneEvent>(TUUIEventHandler_ShowTooltip);
     }
 
     /// <summary>
@@ -56,7 +56,7 @@ public class UITooltipScene : MonoBehaviour
                 // A show request without an initiator is treated like a hide and closes the scene.
                 if (a_event.initiator)
                 {
-                    Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene(gameObject.name, gameObject.transform.parent));
+                    EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene(gameObject.name, gameObject.transform.parent));
 
                     // A new tooltip is spawned only when none exists or the requested type
                     // differs. Otherwise the existing widget is reused and only its data,
@@ -155,13 +155,13 @@ public class UITooltipScene : MonoBehaviour
                 else
                 {
                     // Close scene
-                    Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject));
+                    EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject));
                 }
             }
             else
             {
                 // Close scene
-                Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject));
+                EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject));
             }
         }
     }

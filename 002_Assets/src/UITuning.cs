@@ -16,7 +16,7 @@ public class UITuning : TUUIBaseScene
 
 	private void Awake()
     {
-        Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, TUUIEventHandler_TUUIEvent_OnOpen);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, TUUIEventHandler_TUUIEvent_OnOpen);
 	}
 
 	protected override void InternalStart ()
@@ -25,14 +25,14 @@ public class UITuning : TUUIBaseScene
 
         UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Tuning);
 
-        Creb.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, TUUIEventHandler_TUUIEvent_OnClose);
     }
 
     protected override void InternalOnDestroy()
     {
         DeInitStats();
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
-        Creb.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(TUUIEventHandler_TUUIEvent_OnOpen);
     }
 
     private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen a)

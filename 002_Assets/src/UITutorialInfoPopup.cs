@@ -75,7 +75,7 @@ public class UITutorialInfoPopup : TUUIBaseScene
         // Marks this section's tutorial as viewed, so SetCurrentHangarTutorial won't reopen it.
         HangarManagerClient.SetHangarTutorialViewed((int)m_current_HangarTutorialType);
         m_CurrentMessageIndex = 0;
-        Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject.name, false));
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(gameObject.name, false));
     }
 
     #region public static functions
@@ -83,7 +83,7 @@ public class UITutorialInfoPopup : TUUIBaseScene
     {
         // No popup opens once the user has clicked deploy.
         if (!HangarManager.HasUserClickedDeploy())
-            Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UITutorialInfoPopUp", TUUILayer.Popup3));
+            EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UITutorialInfoPopUp", TUUILayer.Popup3));
     }
 
     public static void SetCurrentHangarTutorial(HangarTutorialType type)

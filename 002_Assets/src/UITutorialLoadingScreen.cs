@@ -351,7 +351,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		}
 		
 		// Finally, destroy entire UI
-		Creb.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(TUUILayer.Loading, false), true);
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(TUUILayer.Loading, false), true);
 	}
 	
 	public void StartVideo()

@@ -6,12 +6,12 @@ public class UITutorialPOSConfirmation : TUUIBaseScene
 	{
         // Both this listener and the one removed in InternalOnDestroy create a new delegate from
         // the same method, so removal relies on delegate equality rather than reference identity.
-        TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
 	}
 
     protected override void InternalOnDestroy()
     {
-        TUUIEventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ public class UITutorialPOSConfirmation : TUUIBaseScene
 
 	private void CancelPurchase()
 	{
-        TUUIEventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
 	}
 	
 	/// <summary>
@@ -48,7 +48,7 @@ public class UITutorialPOSConfirmation : TUUIBaseScene
 	/// </summary>
 	private void ConfirmPurchase()
 	{
-        TUUIEventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
 		if (TutorialSequence.instance)
 		{
 			NetworkUserClient networkUserClient = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;

@@ -16,7 +16,7 @@ public class UIVideoPopup : TUUIBaseScene
 		// Registered in Awake rather than InternalStart so screens opened before start are still
 		// seen.
 		m_cleanCategory = false;
-		TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, this.TUUIEventHandler_TUUIEvent_OnOpen);
+		EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnOpen>(this, this.TUUIEventHandler_TUUIEvent_OnOpen);
 	}
 	
 	protected override void InternalStart()
@@ -25,7 +25,7 @@ public class UIVideoPopup : TUUIBaseScene
 		// Marks the details tutorial as current whenever the popup starts.
 		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Details);
 		StatWidgetTooltips.SetStatWidgetTooltipData();
-        TUUIEventManager.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
 		m_movieStreamer.onStartedPlaying += VideoStartedPlaying;
 		m_movieStreamer.onStoppedPlaying += VideoStoppedPlaying;
 
@@ -42,8 +42,8 @@ public class UIVideoPopup : TUUIBaseScene
 
 	protected override void InternalOnDestroy()
 	{
-        TUUIEventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new TUUIEventManager.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
-        TUUIEventManager.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(this.TUUIEventHandler_TUUIEvent_OnOpen);
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
+        EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnOpen>(this.TUUIEventHandler_TUUIEvent_OnOpen);
 		m_movieStreamer.onStartedPlaying -= VideoStartedPlaying;
 		m_movieStreamer.onStoppedPlaying -= VideoStoppedPlaying;
 	}
@@ -94,7 +94,7 @@ public class UIVideoPopup : TUUIBaseScene
 	private void DeployTheBot()
 	{
 		StopVideo();
-        TUUIEventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
 
 		GameObject uiGarage = GameObject.Find("UIGarage");
 		if (uiGarage != null)
@@ -172,7 +172,7 @@ public class UIVideoPopup : TUUIBaseScene
 	void Close()
 	{
 		StopVideo();
-        TUUIEventManager.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
+        EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(this.gameObject, false), true);
 	}
 	
 	public void CloseButtonClicked()

@@ -77,7 +77,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         var dataSync = new UpdateMatchmakingData();
         // The event is dispatched before the request goes out. Unlike ChangeMap, Quickmatch never
         // starts deploying.
-        BaseEventManager.instance.DispatchEvent(dataSync, true);
+        EventDispatcher.instance.DispatchEvent(dataSync, true);
         
         // The selection set is sent as a byte.
         this.networkView.RPC("QuickMatchRequest", uLink.RPCMode.Server, botName, privateServer, rulesets, (byte)gameModeSelection);

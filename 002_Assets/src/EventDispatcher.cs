@@ -1,27 +1,3 @@
-global using EventManager = Creb;
-global using Central = Creb;
-global using GoalManager = Creb;
-global using Evt = Creb;
-global using TUMessageDispatch = Creb;
-global using TUEvent = Creb;
-global using Events = Creb;
-global using GameAlertManager = Creb;
-global using ScorebarEventProxy = Creb;
-global using ClientMain = Creb;
-global using UIEventDispatcher = Creb;
-global using UUIEventHandler = Creb;
-global using EventBroker = Creb;
-global using EventService = Creb;
-global using EventMgr = Creb;
-global using TUEventManager = Creb;
-global using BaseEventManager = Creb;
-global using GameEventDispatcher = Creb;
-global using EventCenterTFUMOD = Creb;
-global using TUUIEventDispatcher = Creb;
-global using EventDispatch = Creb;
-global using EventDispatcher = Creb;
-global using TUUIEventManager = Creb;
-global using Messenger = Creb;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,7 +6,7 @@ using UnityEngine;
 /// Process-wide event bus keyed by exact event type. Listeners are wrapped so a destroyed receiver
 /// unsubscribes itself the next time its event is dispatched.
 /// </summary>
-public class Creb {
+public class EventDispatcher {
     public delegate void InternalEventDelegate(Cueb e);
     public delegate void EventDelegate<T>(T e) where T : Cueb;
 
@@ -41,15 +17,15 @@ public class Creb {
     /// </summary>
     private Dictionary<Delegate, InternalEventDelegate> delegateLookup = new Dictionary<Delegate, InternalEventDelegate>();
 
-    private static Creb instanceInternal = null;
+    private static EventDispatcher instanceInternal = null;
     /// <summary>
     /// Created lazily on first access, with no locking, so it should only be touched from one
     /// thread.
     /// </summary>
-    public static Creb instance {
+    public static EventDispatcher instance {
         get {
             if (instanceInternal == null) {
-                instanceInternal = new Creb();
+                instanceInternal = new EventDispatcher();
             }
             return instanceInternal;
         }
