@@ -38,12 +38,12 @@ public class TUUICriticalNotifications : MonoBehaviour {
     /// and its empty text hides the level.
     /// </summary>
     private CriticalNotificationList ClearNotification = new CriticalNotificationList();
-    private Crfb removeNotification = new Crfb();
+    private UICriticalNotificationEvent removeNotification = new UICriticalNotificationEvent();
     /// <summary>
     /// Reused for every critical-health toggle; the queue copies its fields instead of keeping the
     /// object.
     /// </summary>
-    private Crfb notification = new Crfb();
+    private UICriticalNotificationEvent notification = new UICriticalNotificationEvent();
 
     List<string> notificationStatus = new List<string>();
 
@@ -53,7 +53,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        EventDispatcher.instance.AddEventListener<Crfb>(this, AddRemoveNotificationFromQueue);
+        EventDispatcher.instance.AddEventListener<UICriticalNotificationEvent>(this, AddRemoveNotificationFromQueue);
         ClearNotification.text = "";
         ClearNotification.priority = 0;
         ClearNotification.duration = -1f;
@@ -70,7 +70,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
 
     void OnDestroy()
     {
-        EventDispatcher.instance.RemoveEventListener<Crfb>(AddRemoveNotificationFromQueue);
+        EventDispatcher.instance.RemoveEventListener<UICriticalNotificationEvent>(AddRemoveNotificationFromQueue);
     }
 
     /// <summary>
@@ -132,7 +132,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
     /// A single entry point for both adding and removing. Sending the same text again toggles it
     /// off, which is how critical health clears.
     /// </summary>
-    public void AddRemoveNotificationFromQueue(Crfb note)
+    public void AddRemoveNotificationFromQueue(UICriticalNotificationEvent note)
     {
 
         //create critical notification from notification

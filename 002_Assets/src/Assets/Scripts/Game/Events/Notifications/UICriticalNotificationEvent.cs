@@ -1,10 +1,9 @@
-global using UICriticalNotificationEvent = Assets.Scripts.Game.Events.Notifications.Crfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>
 	/// Critical notification. removeNotification asks for removal rather than display.
 	/// </summary>
-	public class Crfb : Cueb
+	public class UICriticalNotificationEvent : Cueb
 	{
 		public string text;
 
