@@ -139,15 +139,15 @@ public class TUUICombatTooltips : MonoBehaviour
 		// Shows the tooltips for the current spawn straight away, because this user may be ready
 		// after its respawn event has already fired.
 		StartCoroutine(OnRespawnComplete());
-		EventDispatcher.instance.AddEventListener<NetworkUserClientStateRespawnComplete>(this, OnRespawnComplete);
+		EventDispatcher.instance.AddEventListener<UIRefreshPlayerCombatPanelEvent>(this, OnRespawnComplete);
 	}
 
 	private void OnDestroy()
 	{
-		EventDispatcher.instance.RemoveEventListener<NetworkUserClientStateRespawnComplete>(OnRespawnComplete);
+		EventDispatcher.instance.RemoveEventListener<UIRefreshPlayerCombatPanelEvent>(OnRespawnComplete);
 	}
 
-	void OnRespawnComplete(NetworkUserClientStateRespawnComplete respawnEvent)
+	void OnRespawnComplete(UIRefreshPlayerCombatPanelEvent respawnEvent)
 	{
 		if(!respawnEvent.showTooltip)
 		{ return; }

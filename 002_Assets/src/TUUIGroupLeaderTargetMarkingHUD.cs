@@ -32,7 +32,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
     {
         // Player objects are replaced on respawn, so the cached references are refreshed from this
         // event.
-        EventDispatcher.instance.AddEventListener<Crgb>(this, OnRespawn);
+        EventDispatcher.instance.AddEventListener<UIRefreshPlayerCombatPanelEvent>(this, OnRespawn);
         for (int i = 0; i < IconNames.Length; i++)
         {
             Ckeb.instance.SetValue("GroupTargeMarker.Icon" + (i + 1), IconNames[i]);
@@ -45,7 +45,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
         playerControl = Cf.GetPlayerControlComponent();
     }
 
-    private void OnRespawn(Crgb evt)
+    private void OnRespawn(UIRefreshPlayerCombatPanelEvent evt)
     {
         localPlayer = PlayerControlClient.localPlayer;
         playerControl = Cf.GetPlayerControlComponent();
@@ -54,7 +54,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
 
     void OnDestroy()
     {
-        EventDispatcher.instance.RemoveEventListener<Crgb>(OnRespawn);
+        EventDispatcher.instance.RemoveEventListener<UIRefreshPlayerCombatPanelEvent>(OnRespawn);
     }
 
     void TweenAlphas(bool forward)
