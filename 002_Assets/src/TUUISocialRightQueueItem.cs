@@ -67,7 +67,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIMatchmakingProgressEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
         EventDispatcher.instance.AddEventListener<UIMatchmakingProgressCloseEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
         EventDispatcher.instance.AddEventListener<UIMatchmakingOpenEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
-        EventDispatcher.instance.AddEventListener<InitJoinQueue>(this, new EventDispatcher.EventDelegate<InitJoinQueue>(this.InitJoinQueue));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingJoinQueueEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
         EventDispatcher.instance.AddEventListener<InitGameMapMode>(this, new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
         EventDispatcher.instance.AddEventListener<InitHeaderText>(this, new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
         EventDispatcher.instance.AddEventListener<StartingMatchTimer>(this, new EventDispatcher.EventDelegate<StartingMatchTimer>(this.InitStartingMatch));
@@ -401,7 +401,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         winController.OpenClosePanel(0, true);
     }
 
-    public void InitJoinQueue(InitJoinQueue a)
+    public void InitJoinQueue(UIMatchmakingJoinQueueEvent a)
     {
         // Ignored while already joining or queuing, so a repeated event does not reset the
         // player's mode choice mid-queue.
@@ -829,7 +829,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
         EventDispatcher.instance.RemoveEventListener<StartingMatchTimer>(new EventDispatcher.EventDelegate<StartingMatchTimer>(this.InitStartingMatch));
         EventDispatcher.instance.RemoveEventListener<RecruitHidden>(new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
-        EventDispatcher.instance.RemoveEventListener<InitJoinQueue>(new EventDispatcher.EventDelegate<InitJoinQueue>(this.InitJoinQueue));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingJoinQueueEvent>(new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
         EventDispatcher.instance.RemoveEventListener<QuickMatchRequestSent>(new EventDispatcher.EventDelegate<QuickMatchRequestSent>(this.QuickMatchRequestSent));
         EventDispatcher.instance.RemoveEventListener<ClientEvent_PlayerUpdate>(new EventDispatcher.EventDelegate<ClientEvent_PlayerUpdate>(this.OnPlayerUpdate));
         TUUIToastPopUp.UIToastPopupStateChange -= this.ToastPopupStateChange;
