@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;
 using Jboy;
 using System.Collections;
@@ -31,7 +32,7 @@ public class UIDeploying : MonoBehaviour
     private void Start()
     {
         EventDispatcher instance = EventDispatcher.instance;
-        instance.AddEventListener<TUUIEvent_Fade>(this, new EventDispatcher.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
+        instance.AddEventListener<UIFadeEvent>(this, new EventDispatcher.EventDelegate<UIFadeEvent>(this.OnFadeEvent));
         EventDispatcher eventManager = EventDispatcher.instance;
         eventManager.AddEventListener<UIShowLoadingWheelEvent>(this, new EventDispatcher.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
     }
@@ -39,13 +40,13 @@ public class UIDeploying : MonoBehaviour
     private void OnDisable()
     {
         EventDispatcher instance = EventDispatcher.instance;
-        instance.RemoveEventListener<TUUIEvent_Fade>(new EventDispatcher.EventDelegate<TUUIEvent_Fade>(this.OnFadeEvent));
+        instance.RemoveEventListener<UIFadeEvent>(new EventDispatcher.EventDelegate<UIFadeEvent>(this.OnFadeEvent));
         EventDispatcher eventManager = EventDispatcher.instance;
         eventManager.RemoveEventListener<UIShowLoadingWheelEvent>(new EventDispatcher.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
         this.listenersRemoved = true;
     }
 
-    private void OnFadeEvent(TUUIEvent_Fade fadeEvent)
+    private void OnFadeEvent(UIFadeEvent fadeEvent)
     {
         // Stops any running fade so two coroutines never fight over the same widget alpha when
         // fade events arrive in quick succession.
