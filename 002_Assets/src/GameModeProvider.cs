@@ -220,11 +220,11 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get first game mode which satisfies the specified <see cref="IGameModeQuery"/> query.
+    /// Get first game mode which satisfies the specified <see cref="GameModeQuery"/> query.
     /// </summary>
     /// <param name="query"></param>
     /// <returns>Returns first game mode which satisfies the query, otherwise returns first game mode in the list.</returns>
-    public IGameMode GetGameMode(IGameModeQuery query)
+    public IGameMode GetGameMode(GameModeQuery query)
     {
         // A null query returns the first mode; if the provider is not loaded this throws on the
         // null list.
@@ -259,12 +259,12 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes which satisfies the specified <see cref="IGameModeQuery"/> query by game mode name.
+    /// Get all queryable game modes which satisfies the specified <see cref="GameModeQuery"/> query by game mode name.
     /// </summary>
     /// <param name="names"></param>
     /// <param name="query"></param>
     /// <returns></returns>
-    public List<IGameMode> GetGameModes(IEnumerable<String> names, IGameModeQuery query)
+    public List<IGameMode> GetGameModes(IEnumerable<String> names, GameModeQuery query)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -282,7 +282,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// </summary>
     /// <param name="query"></param>
     /// <returns></returns>
-    public List<IGameMode> GetGameModes(IGameModeQuery query)
+    public List<IGameMode> GetGameModes(GameModeQuery query)
     {
         var queryableGameModes = GetGameModes();
         if (query == null)
@@ -303,9 +303,9 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
+    /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="GameModeQuery"/> query.
     /// </summary>
-    public List<IGameMode> GetGameModesWithRuleSet(GameModeRulesetId uid, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithRuleSet(GameModeRulesetId uid, GameModeQuery query)
     {
         var gameModes = GetGameModesWithRuleSet(uid);
         if (query == null)
@@ -342,9 +342,9 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
+    /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="GameModeQuery"/> query.
     /// </summary>
-    public List<IGameMode> GetGameModesWithRuleSet(IEnumerable<GameModeRulesetId> uids, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithRuleSet(IEnumerable<GameModeRulesetId> uids, GameModeQuery query)
     {
         var gameModes = GetGameModesWithRuleSets(uids);
         if (query == null)
@@ -365,9 +365,9 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes with the specified <see cref="UserInterface.GameContentContainer.GameMap"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
+    /// Get all queryable game modes with the specified <see cref="UserInterface.GameContentContainer.GameMap"/> which satisfy the specified <see cref="GameModeQuery"/> query.
     /// </summary>
-    public List<IGameMode> GetGameModesWithMap(MapId uid, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithMap(MapId uid, GameModeQuery query)
     {
         var gameModes = GetGameModesWithMap(uid);
         if (query == null)
@@ -388,9 +388,9 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes with the specified <see cref="UserInterface.GameContentContainer.GameMap"/> which satisfy the specified <see cref="IGameModeQuery"/> query.
+    /// Get all queryable game modes with the specified <see cref="UserInterface.GameContentContainer.GameMap"/> which satisfy the specified <see cref="GameModeQuery"/> query.
     /// </summary>
-    public List<IGameMode> GetGameModesWithMaps(IEnumerable<MapId> uids, IGameModeQuery query)
+    public List<IGameMode> GetGameModesWithMaps(IEnumerable<MapId> uids, GameModeQuery query)
     {
         var gameModes = GetGameModesWithMaps(uids);
         if (query == null)

@@ -27,9 +27,9 @@ public class GameModeReference
                 // without them it is a plain name lookup.
                 if(modifications != null && modifications.Count > 0)
                 {
-                    Crn query = new Crn();
-                    query.Add(Crn.MatchBaseName(gameModeRef.name));
-                    query.Add(Crn.MatchModifications(modifications));
+                    GameModeQuery query = new GameModeQuery();
+                    query.Add(GameModeQuery.MatchBaseName(gameModeRef.name));
+                    query.Add(GameModeQuery.MatchModifications(modifications));
                     gameMode = RegistrySingleton<GameModeProvider>.instance.GetGameMode(query);
                 }
                 else

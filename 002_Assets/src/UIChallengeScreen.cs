@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GameModeRequirements = Crn;
 
 public class UIChallengeScreen : MonoBehaviour
 {
@@ -34,9 +33,9 @@ public class UIChallengeScreen : MonoBehaviour
 
     void Start()
     {
-        GameModeRequirements requirements = new GameModeRequirements();
-        requirements.Add(GameModeRequirements.ActiveGameMode());
-        requirements.Add(GameModeRequirements.ContainsModification<ChallengeModeModification>());
+        GameModeQuery requirements = new GameModeQuery();
+        requirements.Add(GameModeQuery.ActiveGameMode());
+        requirements.Add(GameModeQuery.ContainsModification<ChallengeModeModification>());
 
         challengeGameModeList = GameModeProvider.instance.GetGameModes(requirements);
 

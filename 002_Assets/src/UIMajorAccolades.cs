@@ -481,8 +481,8 @@ public class UIMapSelection : TUUIBaseScene
     {
         if (RegistrySingleton<GameModeProvider>.instance != null)
         {
-            QueryParams queryParams = new QueryParams();
-            queryParams.Add(QueryParams.ActiveGameMode());
+            GameModeQuery queryParams = new GameModeQuery();
+            queryParams.Add(GameModeQuery.ActiveGameMode());
             List<IGameMode> gameModes = RegistrySingleton<GameModeProvider>.instance.GetGameModes(queryParams);
 
             if (gameModes != null)

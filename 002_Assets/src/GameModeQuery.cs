@@ -1,5 +1,3 @@
-global using QueryParams = Crn;
-global using IGameModeQuery = Crn;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,14 +5,14 @@ using System.Linq;
 /// Holds a list of predicates over IGameMode and keeps a mode only when every predicate accepts it; an
 /// empty list accepts every mode.
 /// </summary>
-public class Crn
+public class GameModeQuery
 {
     List<Func<IGameMode, bool>> queries;
-    public Crn()
+    public GameModeQuery()
     {
         queries = new List<Func<IGameMode, bool>>();
     }
-    public Crn(Func<IGameMode, bool> query)
+    public GameModeQuery(Func<IGameMode, bool> query)
     {
         queries = new List<Func<IGameMode, bool>>();
         queries.Add(query);
