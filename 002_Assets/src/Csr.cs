@@ -1,7 +1,7 @@
 using System  ;
 using UnityEngine;
 using uLobby  ;
-using velvimex     ;  // for Crr
+using velvimex     ;  // for Floor
 
 /// <summary>
 /// Decodes one clip: a 5-byte prefix (32-bit output byte length, 8-bit bytes per sample) followed
@@ -554,7 +554,7 @@ public class Csr
     int bytesPerSample;
     byte[] data;
     int nextPacketPos;
-    Crr.STATE[] floorStates;
+    Floor.STATE[] floorStates;
     float[][] lastPacketPCM;
     Vorbis.BitArray bitUnpacker = new Vorbis.BitArray();
     int lastPacketN, lastPacketEnd, lastPacketNoResidueBits;

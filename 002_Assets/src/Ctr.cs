@@ -83,9 +83,9 @@ public class Ctr
         }
 
         int floorCount = 1 + bitUnpacker.ReadBits(6);
-        this.floor = new Crr[floorCount];
+        this.floor = new Floor[floorCount];
         for (int i = 0;  i < floorCount;  ++i)
-            this.floor[i] = new Crr(bitUnpacker);
+            this.floor[i] = new Floor(bitUnpacker);
 
         int residueCount = 1 + bitUnpacker.ReadBits(6);
         residue = new Cvr[residueCount];
@@ -115,7 +115,7 @@ public class Ctr
     internal int channels;
     internal int blocksize0, blocksize1;
     internal Cqr[] codebook;
-    internal Crr[] floor;
+    internal Floor[] floor;
     internal Cvr[] residue;
     internal Cur[] mapping;
     internal bool[] modeBlockflag;

@@ -7,7 +7,7 @@ namespace velvimex
 /// A floor configuration (Vorbis I floor type 1): reads its setup from the codec header, decodes a
 /// packet's floor values, and multiplies the rendered curve into a channel's residue.
 /// </summary>
-class Crr
+class Floor
 {
     /// <summary>One channel's decoded floor values for the current packet.</summary>
     public class STATE
@@ -31,7 +31,7 @@ class Crr
     private static readonly int[] Ranges = { 256, 128, 86, 64 };
     private static readonly float[] InverseDbTable = BuildInverseDbTable();
 
-    internal Crr(Cpr readBits)
+    internal Floor(Cpr readBits)
     {
         int floorType = readBits.ReadBits(16);
         if (floorType != 1) throw new Exception("floorType " + floorType);
