@@ -20,19 +20,19 @@ public class ShopTests
         BitStreamCodec.Add<MarketplaceCatalog>(MarketplaceCatalog.RpcDeserializer, WriteCatalog);   // the server's side of the wire
         BitStreamCodec.Add<MTXWalletSummary>(MTXWalletSummary.RpcDeserializer, WriteWallet);
         TestGame.Game.SendRPC(TestGame.UserViewID, "ReceivePointOfSale", "catalogue", new MarketplaceCatalog(new List<MTXSku> { Sku(1, relics300), Sku(3, relics900) }, null));
-        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveWallet", Crs.ACCOUNT, Wallet(500));
+        TestGame.Game.SendRPC(TestGame.UserViewID, "ReceiveWallet", MTXWalletIDType.ACCOUNT, Wallet(500));
         GameObject screen = new GameObject("UIPOSConfirmation");
         screen.SetActive(false);
         screen.AddComponent<UIPOSConfirmation>().category = "POSConfirmation";
         try
         {
-            Assert.True(EngineHost.RunUntil(() => mtx.GetWallet(Crs.ACCOUNT) != null && mtx.GetPointOfSale("catalogue") != null, 5));
+            Assert.True(EngineHost.RunUntil(() => mtx.GetWallet(MTXWalletIDType.ACCOUNT) != null && mtx.GetPointOfSale("catalogue") != null, 5));
             MTXSku sku = mtx.GetPointOfSale("catalogue").GetSku(1), dear = mtx.GetPointOfSale("catalogue").GetSku(3);
             List<MarketplaceError> refused = new List<MarketplaceError>();
             GameServer.ReceivedRpc[] before = TestGame.Game.ReceivedRpcs;
-            mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", Sku(2, relics300), relics300, null, refused.Add);
-            mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, Offer(13, 300), null, refused.Add);
-            mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", dear, dear.PriceStrategies[0], null, refused.Add);
+            mtx.PurchaseSku(MTXWalletIDType.ACCOUNT, "catalogue", Sku(2, relics300), relics300, null, refused.Add);
+            mtx.PurchaseSku(MTXWalletIDType.ACCOUNT, "catalogue", sku, Offer(13, 300), null, refused.Add);
+            mtx.PurchaseSku(MTXWalletIDType.ACCOUNT, "catalogue", dear, dear.PriceStrategies[0], null, refused.Add);
             Assert.Equal(new[] { MarketplaceError.INVALID_SKU, MarketplaceError.INVALID_PRICE, MarketplaceError.INSUFFICIENT_FUNDS }, refused);
             Assert.Null(TestGame.SentSince(before, "PurchaseSkuRPC", 0.5));
 
@@ -40,16 +40,16 @@ public class ShopTests
             screen.SetActive(true);
             EngineHost.RunUntil(() => false, 0.3);
             screen.SendMessage("ConfirmPurchase");
-            Assert.Equal(new object[] { Crs.ACCOUNT, "catalogue", 1L, 11L }, TestGame.SentSince(before, "PurchaseSkuRPC")?.args);
+            Assert.Equal(new object[] { MTXWalletIDType.ACCOUNT, "catalogue", 1L, 11L }, TestGame.SentSince(before, "PurchaseSkuRPC")?.args);
             before = TestGame.Game.ReceivedRpcs;
-            mtx.PurchaseSku(Crs.ACCOUNT, "catalogue", sku, sku.PriceStrategies[0], null, refused.Add);
+            mtx.PurchaseSku(MTXWalletIDType.ACCOUNT, "catalogue", sku, sku.PriceStrategies[0], null, refused.Add);
             Assert.Equal(MarketplaceError.ALREADY_MAKING_PURCHASING, refused.Last());
             Assert.Null(TestGame.SentSince(before, "PurchaseSkuRPC", 0.5));
-            Assert.Equal(500u, mtx.GetWallet(Crs.ACCOUNT).GetBalance(MTXCurrency.RMTC));
+            Assert.Equal(500u, mtx.GetWallet(MTXWalletIDType.ACCOUNT).GetBalance(MTXCurrency.RMTC));
 
             TestGame.Game.SendRPC(TestGame.UserViewID, "PurchaseFailure", MarketplaceError.SERVER_ERROR);
             Assert.True(EngineHost.RunUntil(() => !mtx.IsMakingPurchase, 5));
-            Assert.Equal(500u, mtx.GetWallet(Crs.ACCOUNT).GetBalance(MTXCurrency.RMTC));
+            Assert.Equal(500u, mtx.GetWallet(MTXWalletIDType.ACCOUNT).GetBalance(MTXCurrency.RMTC));
         }
         finally
         {

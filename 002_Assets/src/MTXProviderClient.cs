@@ -31,11 +31,11 @@ public class MTXProviderClient : uLink.MonoBehaviour
         get
         {
             // Null until Awake has run, so the wallet getters must check it.
-            if (Wallets == null || !Wallets.ContainsKey(Crs.ACCOUNT))
+            if (Wallets == null || !Wallets.ContainsKey(MTXWalletIDType.ACCOUNT))
             {
                 return null;
             }
-            return Wallets[Crs.ACCOUNT];
+            return Wallets[MTXWalletIDType.ACCOUNT];
         }
     }
 
@@ -43,11 +43,11 @@ public class MTXProviderClient : uLink.MonoBehaviour
     {
         get
         {
-            if (Wallets == null || !Wallets.ContainsKey(Crs.CHARACTER))
+            if (Wallets == null || !Wallets.ContainsKey(MTXWalletIDType.CHARACTER))
             {
                 return null;
             }
-            return Wallets[Crs.CHARACTER];
+            return Wallets[MTXWalletIDType.CHARACTER];
         }
     }
 
@@ -156,7 +156,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 
     /// <param name="success">Called if the purchase successfully completes</param>
     /// <param name="failure">Called if the purchase fails due to an incomplete condition (for example if the character logs out)</param>
-    public void PurchaseSku(Crs wallet, string p, Cys sku, Cxs sku_price, Action success, Action<MarketplaceError> failure)
+    public void PurchaseSku(MTXWalletIDType wallet, string p, Cys sku, Cxs sku_price, Action success, Action<MarketplaceError> failure)
     {
         try
         {
@@ -287,7 +287,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         networkView.RPC("RefreshWallets", uLink.RPCMode.Server);
     }
 
-    public Cat GetWallet(Crs wallet = default(Crs))
+    public Cat GetWallet(MTXWalletIDType wallet = default(MTXWalletIDType))
     {
         if (Wallets == null || !Wallets.ContainsKey(wallet))
         {
@@ -300,7 +300,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     {
         MTXDebugCommands.RegisterDebugCommands();
         // The initial capacity of 2 matches the two named wallet kinds, ACCOUNT and CHARACTER.
-        Wallets = new Dictionary<Crs, Cat>(2);
+        Wallets = new Dictionary<MTXWalletIDType, Cat>(2);
         PointOfSaleCache = new Dictionary<string, Cvs>();
         LastWalletRefresh = new DateTime(0);
         PurchaseCallbacks = null;
@@ -352,7 +352,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     }
 
     [RPC]
-    private void ReceiveWallet(Crs wallet, Cat data)
+    private void ReceiveWallet(MTXWalletIDType wallet, Cat data)
     {
         Wallets[wallet] = data;
         gameObject.BroadcastMessage(
@@ -361,7 +361,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             SendMessageOptions.DontRequireReceiver);
     }
 
-    private Dictionary<Crs, Cat> Wallets;
+    private Dictionary<MTXWalletIDType, Cat> Wallets;
 
     private Dictionary<string, Cvs> PointOfSaleCache;
 

@@ -315,7 +315,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	/// <summary>
 	/// Forwards the wallet balance to the interface as a EventDispatcher event.
 	/// </summary>
-	private void MTXWalletUpdate(Crs balanceMessage)
+	private void MTXWalletUpdate(MTXWalletIDType balanceMessage)
 	{
 		EventDispatcher.instance.DispatchEvent(new MTXWalletUpdateEvent(balanceMessage), true);
 	}

@@ -255,7 +255,7 @@ public class UIPOSConfirmation : TUUIBaseScene
     {
         if (mtx != null)
         {
-            Cat wallet = mtx.GetWallet(Crs.ACCOUNT);
+            Cat wallet = mtx.GetWallet(MTXWalletIDType.ACCOUNT);
             if (wallet != null)
             {
                 uint balance = wallet.GetBalance(MTXCurrency.RMTC);
@@ -364,7 +364,7 @@ public class UIPOSConfirmation : TUUIBaseScene
 
             Cxs price = m_sku.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
 
-            mtx.PurchaseSku(Crs.ACCOUNT, posName, m_sku, price, () =>
+            mtx.PurchaseSku(MTXWalletIDType.ACCOUNT, posName, m_sku, price, () =>
                 {
                     Logging.Logger.InfoFormat(UILog.UI_SCENES, "Purchase of SKU: {0} ({1}) from POS: {2} for price ref: {3} was succssful.", m_sku.Id, m_sku.Name, posName, price.Reference);
 
@@ -406,7 +406,7 @@ public class UIPOSConfirmation : TUUIBaseScene
 
     public void OnGetMoreClicked()
     {
-        Cat wallet = mtx.GetWallet(Crs.ACCOUNT);
+        Cat wallet = mtx.GetWallet(MTXWalletIDType.ACCOUNT);
         if (wallet != null)
         {
             uint balance = wallet.GetBalance(MTXCurrency.RMTC);

@@ -1,4 +1,3 @@
-global using MTXWalletIDType = Crs;
 global using ClientEventFlag = Cyc;
 global using GameModeHUD = Cxn;
 global using PlayStyle = Cwn;
@@ -919,7 +918,7 @@ public enum Crl
 	Add,
 }
 
-public enum Crs
+public enum MTXWalletIDType
 {
 	[Cwi("account")]
 	ACCOUNT,

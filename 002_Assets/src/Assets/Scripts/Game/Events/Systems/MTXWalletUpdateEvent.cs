@@ -5,11 +5,11 @@ namespace Assets.Scripts.Game.Events.Systems
 		/// <summary>
 		/// The id type is required at construction.
 		/// </summary>
-		public MTXWalletUpdateEvent(Crs idType)
+		public MTXWalletUpdateEvent(MTXWalletIDType idType)
 		{
 			this.idType = idType;
 		}
 
-		public Crs idType;
+		public MTXWalletIDType idType;
 	}
 }
