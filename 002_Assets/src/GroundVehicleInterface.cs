@@ -1,11 +1,10 @@
-global using GroundVehicleInterface = Cs;
 using UnityEngine;
 
 /// <summary>
 /// Forwards to whichever of client or proxy was set last; the setters clear the other one. With
 /// neither set, the proxy branch is taken and fails on null.
 /// </summary>
-public class Cs
+public class GroundVehicleInterface
 {
     GroundVehicle m_GroundVehicleClient;
     GroundVehicleProxy m_GroundVehicleProxy;
