@@ -927,7 +927,7 @@ public enum MTXWalletIDType
 	CHARACTER,
 }
 
-public enum Csc
+public enum MatchmakingStatus
 {
 	NotSet,
 	MatchmakingError,
