@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,10 +17,10 @@ public class TUUIChampAwardNotification : MonoBehaviour
 
     private class ChampAwardNotification
     {
-        public ChampAwardEventArg m_event;
+        public UIAwardBannerEvent m_event;
         public bool m_active;
 
-        public ChampAwardNotification(ChampAwardEventArg e, bool active)
+        public ChampAwardNotification(UIAwardBannerEvent e, bool active)
         {
             m_event = e;
             m_active = active;
@@ -33,10 +34,10 @@ public class TUUIChampAwardNotification : MonoBehaviour
         DataBindingManager.instance.SetValue<string>("ChampAwardNotification.StreakNumber", string.Empty);
         DataBindingManager.instance.SetValue<string>("ChampAwardNotification.Icon", string.Empty);
 
-        EventDispatcher.instance.AddEventListener<ChampAwardEventArg>(this, AddNotificationToQueue);
+        EventDispatcher.instance.AddEventListener<UIAwardBannerEvent>(this, AddNotificationToQueue);
     }
 
-    void AddNotificationToQueue(ChampAwardEventArg e)
+    void AddNotificationToQueue(UIAwardBannerEvent e)
     {
         // Queued inactive; Update activates the head of the list when nothing is showing.
         ChamAwardNotificationList.Add(new ChampAwardNotification(e, false));
