@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
 using System;
 
@@ -25,7 +26,7 @@ public class TUUITimerPush : MonoBehaviour
 		return string.Format("{0:D2}", time.Seconds);
 	}
 	
-	private void TimerToggle(HeadquartersResultEvent newTimerEvent)
+	private void TimerToggle(UISetTimerActiveEvent newTimerEvent)
 	{
 		enabler.SetActive(newTimerEvent.active);
 	}
@@ -34,7 +35,7 @@ public class TUUITimerPush : MonoBehaviour
 	{
 		timerMinutesLabelComponent = timerMinutesLabel.GetComponent<UILabel>();
 		timerSecondsLabelComponent = timerSecondsLabel.GetComponent<UILabel>();
-		EventDispatcher.instance.AddEventListener<HeadquartersResultEvent>(this, TimerToggle);
+		EventDispatcher.instance.AddEventListener<UISetTimerActiveEvent>(this, TimerToggle);
 	}
 	
 	private void Update()

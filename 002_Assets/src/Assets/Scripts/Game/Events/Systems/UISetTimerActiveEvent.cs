@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying one active flag.
+	/// </summary>
+	public class UISetTimerActiveEvent : Cueb
+	{
+		public bool active;
+	}
+}
