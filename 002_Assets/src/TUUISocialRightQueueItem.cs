@@ -70,7 +70,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIMatchmakingJoinQueueEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
         EventDispatcher.instance.AddEventListener<InitGameMapMode>(this, new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
         EventDispatcher.instance.AddEventListener<InitHeaderText>(this, new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
-        EventDispatcher.instance.AddEventListener<StartingMatchTimer>(this, new EventDispatcher.EventDelegate<StartingMatchTimer>(this.InitStartingMatch));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingStartingMatchEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingStartingMatchEvent>(this.InitStartingMatch));
         EventDispatcher.instance.AddEventListener<RecruitHidden>(this, new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
         EventDispatcher.instance.AddEventListener<QuickMatchRequestSent>(this, new EventDispatcher.EventDelegate<QuickMatchRequestSent>(this.QuickMatchRequestSent));
         EventDispatcher.instance.AddEventListener<ClientEvent_PlayerUpdate>(this, new EventDispatcher.EventDelegate<ClientEvent_PlayerUpdate>(this.OnPlayerUpdate));
@@ -570,7 +570,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         TUUIControlSettings.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", m_SelectedRuleset != GameModeSelection.GameModeSelectionSets.None);
     }
 
-    public void InitStartingMatch(StartingMatchTimer a)
+    public void InitStartingMatch(UIMatchmakingStartingMatchEvent a)
     {
         this.m_StartingMatchTimer = a.timeUntilMatchStart;
         this.m_StartingMatchTimerActive = true;
@@ -827,7 +827,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingOpenEvent>(new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
         EventDispatcher.instance.RemoveEventListener<InitGameMapMode>(new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
         EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
-        EventDispatcher.instance.RemoveEventListener<StartingMatchTimer>(new EventDispatcher.EventDelegate<StartingMatchTimer>(this.InitStartingMatch));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingStartingMatchEvent>(new EventDispatcher.EventDelegate<UIMatchmakingStartingMatchEvent>(this.InitStartingMatch));
         EventDispatcher.instance.RemoveEventListener<RecruitHidden>(new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingJoinQueueEvent>(new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
         EventDispatcher.instance.RemoveEventListener<QuickMatchRequestSent>(new EventDispatcher.EventDelegate<QuickMatchRequestSent>(this.QuickMatchRequestSent));

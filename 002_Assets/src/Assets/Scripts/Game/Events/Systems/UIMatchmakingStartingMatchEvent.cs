@@ -1,11 +1,9 @@
-global using UIMatchmakingStartingMatchEvent = Assets.Scripts.Game.Events.Systems.Cshb;
-global using StartingMatchTimer = Assets.Scripts.Game.Events.Systems.Cshb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Match start countdown. The abort button shows by default.
 	/// </summary>
-	public class Cshb : Cueb
+	public class UIMatchmakingStartingMatchEvent : Cueb
 	{
 		public TextID headerTextID;
 
