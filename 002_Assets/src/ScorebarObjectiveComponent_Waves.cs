@@ -1,4 +1,4 @@
-using ScoreBarWaveToggleEvent = Assets.Scripts.Game.Events.Systems.Csib;
+using Assets.Scripts.Game.Events.Systems;
 using ScorebarWaveUntoggleEvent = StopWavesObjectiveMessage;
 using ScorebarWaveUpdateEvent = UpdateWavesObjectiveMessage;
 using UnityEngine;
@@ -33,7 +33,7 @@ public class ScorebarObjectiveComponent_Waves : uLink.MonoBehaviour
             }
         }
 
-        var discoveryData = new ScoreBarWaveToggleEvent();
+        var discoveryData = new StartWavesObjectiveMessage();
         discoveryData.icon = icon;
         discoveryData.Objective = textID;
         discoveryData.spawnSequenceComponents = spawnSequenceComponents;

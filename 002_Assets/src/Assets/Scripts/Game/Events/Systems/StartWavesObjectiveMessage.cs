@@ -1,4 +1,3 @@
-global using StartWavesObjectiveMessage = Assets.Scripts.Game.Events.Systems.Csib;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -6,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Objective covering NPC spawn sequences.
 	/// </summary>
-	public class Csib : Cueb
+	public class StartWavesObjectiveMessage : Cueb
 	{
 		public List<NPCSpawnSequence> spawnSequenceComponents;
 		
