@@ -1,10 +1,9 @@
-global using UIFadeInOutEvent = Assets.Scripts.Game.Events.Systems.Csjb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Fade to black in three phases: in, hold, out.
 	/// </summary>
-	public class Csjb : Cueb
+	public class UIFadeInOutEvent : Cueb
 	{
 		public float fadeToBlackInDuration;
 
