@@ -142,7 +142,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         // Close the Hangar when we respawn if it's open
         if (TUUIRoot.instance != null && TUUIRoot.instance.IsSceneOpened("UIHangar"))
         {
-            Cskb.CloseHangar();
+            UIPopupHelper.CloseHangar();
         }
 
 		// Make sure my player gets saved when it needs to

@@ -10,7 +10,6 @@ using UnityEngine;
 using SessionInfo = CommanderProgressionSessionInfo;
 using LevelInfo = Game.Progression.Session.ProgressionSessionLevelInfo;
 using NetworkUtils = IGameUI;
-using UIConfirmationBox = Cskb;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {
@@ -544,7 +543,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 						if (networkUserClientState.Character != null && networkUserClientState.Character.m_HonourRewardMultiplier < 1f)
 						{
 							awaitingConfirmation = true;
-							UIConfirmationBox.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIGameAbandonPenaltyHeading), string.Format(TextManager.Text(TextID.UIGameAbandonPenaltyDesc), (1f - networkUserClientState.Character.m_HonourRewardMultiplier) * 100f), TUUILayer.OptionsPopup);
+							UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIGameAbandonPenaltyHeading), string.Format(TextManager.Text(TextID.UIGameAbandonPenaltyDesc), (1f - networkUserClientState.Character.m_HonourRewardMultiplier) * 100f), TUUILayer.OptionsPopup);
 						}
 						else
 						{

@@ -126,7 +126,7 @@ public class UIGarage : MonoBehaviour
 
         if (e == Faction.UNKNOWN)
         {
-            Cskb.ShowMessageBox("ERROR! Unknown Faction...");
+            UIPopupHelper.ShowMessageBox("ERROR! Unknown Faction...");
         }
 
         Ckeb.instance.AddListener<bool>("HangarTutorial.IsActive", OnTutorialChange);
@@ -189,7 +189,7 @@ public class UIGarage : MonoBehaviour
                 "Any Repair Packs stored in your inventory have been converted to their equivalent value in Relics.\n\n" +
                 roundedRefundValue + " Relics have been added to your account.";
 
-            Cskb.ShowConfirmationBoxOneButton(
+            UIPopupHelper.ShowConfirmationBoxOneButton(
                 "SYSTEM NOTICE",
                 message,
                 TUUILayer.Popup3);
@@ -282,7 +282,7 @@ public class UIGarage : MonoBehaviour
         {
             awaitingHonorConfirmation = true;
 
-            Cskb.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIGameAbandonInfoHeading),
+            UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIGameAbandonInfoHeading),
                 TextManager.Text(TextID.UIGameAbandonInfoDesc), TUUILayer.OptionsPopup);
             return;
         }
@@ -946,7 +946,7 @@ public class UIGarage : MonoBehaviour
             {
                 BotData botItem = GameItemDatabase.GetItem<BotData>((int) botUID);
 
-                Cskb.ShowVideoPopup(botBuildName, botItem.LocalisedNameTextID, true);
+                UIPopupHelper.ShowVideoPopup(botBuildName, botItem.LocalisedNameTextID, true);
                 EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UITutorialInfoPopUp"));
             }
             else
@@ -985,7 +985,7 @@ public class UIGarage : MonoBehaviour
             {
                 BotData botItem = GameItemDatabase.GetItem<BotData>((int) botUID);
 
-                Cskb.ShowVideoPopup(botBuildName, botItem.LocalisedNameTextID, true);
+                UIPopupHelper.ShowVideoPopup(botBuildName, botItem.LocalisedNameTextID, true);
                 EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UITutorialInfoPopUp"));
                 playingTutorial = true;
             }

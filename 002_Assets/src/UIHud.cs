@@ -301,7 +301,7 @@ public class UIHud : MonoBehaviour
         if (!NetUserClientState.Character.m_ViewedHonourReducedScreen)
         {
             awaitingHonorConfirmation = true;
-            UI_MessageBox.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIGameAbandonInfoHeading), TextManager.Text(TextID.UIGameAbandonInfoDesc), TUUILayer.OptionsPopup);
+            UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIGameAbandonInfoHeading), TextManager.Text(TextID.UIGameAbandonInfoDesc), TUUILayer.OptionsPopup);
         }
     }
 

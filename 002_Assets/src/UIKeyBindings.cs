@@ -434,7 +434,7 @@ public class UIKeyBindings : MonoBehaviour
         string oldFunctionName = FindFunctionName(selectedKeyChange);
         string confirmMessage = LocalizedString.New(TextID.OptionsKeyAlreadyAssigned, newFunctionName, oldFunctionName).GetLocalizedText();
 
-        WorldManager.ShowConfirmationBoxTwoButton(
+        UIPopupHelper.ShowConfirmationBoxTwoButton(
             TextManager.Text(TextID.OptionsConfirmBoxTitle),
             confirmMessage,
             TUUILayer.OptionsPopup);
@@ -580,7 +580,7 @@ public class UIKeyBindings : MonoBehaviour
 
         string confirmMessage = TextManager.Text(TextID.OptionsKeysRevertToDefault);
 
-        WorldManager.ShowConfirmationBoxTwoButton(
+        UIPopupHelper.ShowConfirmationBoxTwoButton(
             TextManager.Text(TextID.OptionsConfirmBoxTitle),
             confirmMessage,
             TUUILayer.OptionsPopup);

@@ -352,7 +352,7 @@ public class UIOptions : TUUIBaseScene
             // cleared on every exit path below.
             keyBindingPanel.waitingForConfirmation = true;
             string confirmMessage = Cxq.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(15f)).GetLocalizedText();
-            Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
+            UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
             // The player has 15 seconds to keep the new resolution. The loop ends on confirm, on
             // cancel, or when the time runs out, and the message counts down once per frame.
             float revertTime = Time.time + 15f;
@@ -816,7 +816,7 @@ public class UIOptions : TUUIBaseScene
     {
         keyBindingPanel.waitingForConfirmation = true;
         string confirmMessage = TextManager.Text(TextID.OptionsKeysUnsavedChanges);
-        Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
+        UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
         while (!Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked") && !Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
             yield return null;
@@ -867,7 +867,7 @@ public class UIOptions : TUUIBaseScene
         // With customMessage set, pageName is shown as the whole message instead of being inserted
         // into the generic text.
         string confirmMessage = ((!customMessage) ? Cxq.New(TextID.OptionsGenericDefaultConfirmation, pageName).GetLocalizedText() : pageName);
-        Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
+        UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
         while (!Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked") && !Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
             yield return null;

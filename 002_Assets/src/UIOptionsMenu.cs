@@ -292,7 +292,7 @@ public class UIOptionsMenu : TUUIBaseScene
             // only ask confirmation in PVP
             if (Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
             {
-                Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsSurrenderHeading), TextManager.Text(TextID.OptionsSurrenderConfirm), TUUILayer.OptionsPopup);
+                UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsSurrenderHeading), TextManager.Text(TextID.OptionsSurrenderConfirm), TUUILayer.OptionsPopup);
             }
 
             Cf.SetPauseMenuConfirmation(true);
@@ -315,15 +315,15 @@ public class UIOptionsMenu : TUUIBaseScene
             // only ask confirmation in PVP
             if (!isChallengeMode && Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
             {
-                Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsGenericLeaveMatchTitle), TextManager.Text(TextID.OptionsGenericLeaveMatchBody), TUUILayer.OptionsPopup);
+                UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsGenericLeaveMatchTitle), TextManager.Text(TextID.OptionsGenericLeaveMatchBody), TUUILayer.OptionsPopup);
             }
 			else if (useGroupingExitMapPopup)
 			{
-                Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsBaseGroupConfirm), TUUILayer.OptionsPopup);
+                UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsBaseGroupConfirm), TUUILayer.OptionsPopup);
             }
             else
             {
-                Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsBaseConfirm), TUUILayer.OptionsPopup);
+                UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsBaseConfirm), TUUILayer.OptionsPopup);
             }
 
             Cf.SetPauseMenuConfirmation(true);
@@ -344,11 +344,11 @@ public class UIOptionsMenu : TUUIBaseScene
             // only ask confirmation in PVP
             if (!isChallengeMode && Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
             {
-                Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsGenericLeaveMatchTitle), TextManager.Text(TextID.OptionsGenericLeaveMatchBody), TUUILayer.OptionsPopup);
+                UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsGenericLeaveMatchTitle), TextManager.Text(TextID.OptionsGenericLeaveMatchBody), TUUILayer.OptionsPopup);
             }
             else
             {
-                Cskb.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsLogoutConfirm), TUUILayer.OptionsPopup);
+                UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsLogoutConfirm), TUUILayer.OptionsPopup);
             }
 
             Cf.SetPauseMenuConfirmation(true);

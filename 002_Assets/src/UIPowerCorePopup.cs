@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
-using UIPromptBox = Cskb;
 
 public class UIPowerCorePopup : TUUIBaseScene
 {
@@ -417,7 +416,7 @@ public class UIPowerCorePopup : TUUIBaseScene
 
                     string confirmationString = string.Format("Equipping this powercore will destroy the {0} in" +
                         " powercore slot {1}\n\nAre you sure?", itemName, (matchingSlot + 1).ToString());
-                    UIPromptBox.ShowConfirmationBoxTwoButton(
+                    UIPopupHelper.ShowConfirmationBoxTwoButton(
                         "WARNING!",
                         confirmationString,
                         TUUILayer.Popup3
@@ -444,7 +443,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                         string confirmationString = string.Format("Equipping this powercore will destroy the {0} in" +
                             " powercore slot {1}\n\nAre you sure?", itemName, (selectedPowerCoreSlot + 1).ToString());
 
-                        UIPromptBox.ShowConfirmationBoxTwoButton(
+                        UIPopupHelper.ShowConfirmationBoxTwoButton(
                             "WARNING!",
                             confirmationString,
                             TUUILayer.Popup3
@@ -507,7 +506,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                 string confirmationString = string.Format("Removing this powercore will destroy the {0} in" +
                     " powercore slot {1}\n\nAre you sure?", itemName, (powerCoreSlotNum + 1).ToString());
 
-                UIPromptBox.ShowConfirmationBoxTwoButton(
+                UIPopupHelper.ShowConfirmationBoxTwoButton(
                     "WARNING!",
                     confirmationString,
                     TUUILayer.Popup3

@@ -588,6 +588,6 @@ public class UIShopBotPopup : TUUIBaseScene {
         }
         WelreLia.Bot botUID = (WelreLia.Bot)this.visibleBot.botUID;
         BotData item = GameItemDatabase.GetItem<BotData>((int)botUID);
-        Cskb.ShowVideoPopup(botUID.ToString(), item.LocalisedNameTextID, false);
+        UIPopupHelper.ShowVideoPopup(botUID.ToString(), item.LocalisedNameTextID, false);
     }
 }

@@ -527,7 +527,7 @@ public class UIShopBundles : TUUIBaseScene
         var uid = (WelreLia.Bot)visibleBot.botUID;
         BotData item = GameItemDatabase.GetItem<BotData>((int)uid);
 
-        Cskb.ShowVideoPopup(uid.ToString(), item.LocalisedNameTextID, false);
+        UIPopupHelper.ShowVideoPopup(uid.ToString(), item.LocalisedNameTextID, false);
     }
 
     private void OnLightboxClose(object sender, EventArgs e)

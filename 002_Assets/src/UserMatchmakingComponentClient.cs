@@ -203,21 +203,21 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 			Cf.PrimaryNotification(Cxq.New(TextID.UIGameGroupingBattleMap, new object[0]), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
 		case Cru.BLOCKED_BY_MEMBER_GAMEMODE:
-			Cskb.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingGroupMembersEngaged), TUUILayer.OptionsPopup);
+			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingGroupMembersEngaged), TUUILayer.OptionsPopup);
 			break;
 		case Cru.BLOCKED_BY_CHALLENGE_IN_PROGRESS:
 			Cf.PrimaryNotification(TextManager.Text(TextID.MatchmakingActionBlockedInChallenge), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
 		case Cru.BLOCKED_BY_INSTANCES_LOCKED:
-			Cskb.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByUpdate), TUUILayer.OptionsPopup);
+			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByUpdate), TUUILayer.OptionsPopup);
 			break;
 		case Cru.BLOCKED_BY_INSTANCE_SWITCH:
 		case Cru.MATCHMAKING_UNAVAILABLE:
-			Cskb.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByMaintenance), TUUILayer.OptionsPopup);
+			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByMaintenance), TUUILayer.OptionsPopup);
 			break;
 		// Any unlisted reason shows the same maintenance box as MATCHMAKING_UNAVAILABLE.
 		default:
-			Cskb.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByMaintenance), TUUILayer.OptionsPopup);
+			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByMaintenance), TUUILayer.OptionsPopup);
 			break;
 		}
 	}

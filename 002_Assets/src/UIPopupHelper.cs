@@ -1,7 +1,4 @@
-global using WorldManager = Cskb;
-global using UIPopupHelper = Cskb;
-global using UI_MessageBox = Cskb;
-public static class Cskb
+public static class UIPopupHelper
 {
 	private static void _ShowVideoPopup(string a, string b, bool c)
 	{
