@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class Csm
+public static class DrawArrow
 {
 	/// <summary>
 	/// Draws a ray with a two-line arrowhead at its tip. Each head line is scale times the ray
