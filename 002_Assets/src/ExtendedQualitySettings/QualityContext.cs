@@ -10,7 +10,7 @@ namespace ExtendedQualitySettings
 		public const Cto allCullingLayers = Cto.Everything;
 
 		[HideInInspector]
-		public Cso postProcessors;
+		public PostProcessors postProcessors;
 
 		[HideInInspector]
 		public TerrainContext terrainSettings = new TerrainContext();

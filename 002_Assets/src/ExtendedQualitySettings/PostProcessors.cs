@@ -4,7 +4,7 @@ namespace ExtendedQualitySettings
 {
     /// <summary>The post processors a quality context turns on.</summary>
     [Serializable]
-    public class Cso
+    public class PostProcessors
     {
     }
 }
