@@ -59,7 +59,7 @@ public sealed class ClipBundle : ScriptableObject
                 clipBundlePos += part.data.Length;
             } else {
                 var header = constructedHeaders[part.header];
-                clipBundlePos = new Csr(header, part.data).ToWav(clipBundleData, clipBundlePos);
+                clipBundlePos = new ClipDecoder(header, part.data).ToWav(clipBundleData, clipBundlePos);
             }
             yield return (float) (i + 1) / parts.Length;
         }

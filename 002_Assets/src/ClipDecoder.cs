@@ -7,9 +7,9 @@ using velvimex     ;  // for Floor
 /// Decodes one clip: a 5-byte prefix (32-bit output byte length, 8-bit bytes per sample) followed
 /// by length-prefixed audio packets, using the shared codec header for tables and configs.
 /// </summary>
-public class Csr
+public class ClipDecoder
 {
-    public Csr(Ctr theHeader, byte[] data)
+    public ClipDecoder(Ctr theHeader, byte[] data)
     {
         header = theHeader;
         this.data = data;
