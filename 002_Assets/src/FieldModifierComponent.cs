@@ -38,7 +38,7 @@ public class FieldModifierComponent : MonoBehaviour
 		// instead.
 		if (this.mode == FieldModifierComponent.Mode.SetFieldFromObjective && UidUtils.IsUidValid<int>(this.controlObjective))
 		{
-			Ccp.RegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet), Csz.All);
+			Ccp.RegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet), ObjectiveListenerValue.All);
 		}
 	}
 
