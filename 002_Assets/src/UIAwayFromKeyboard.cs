@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using UnityEngine;
 
 /// <summary>
@@ -18,15 +19,15 @@ public class UIAwayFromKeyboard : MonoBehaviour
     private bool m_ClientKicked = false;
     private Kick.KickType m_KickedDueTo;
 
-    private AwayNotification m_SavedNotification;
-    private AwayNotification m_CurrentNotification;
+    private UIAFKNotificationEvent m_SavedNotification;
+    private UIAFKNotificationEvent m_CurrentNotification;
 
     void Start()
     {
         AwayNotificationObj.SetActive(false);
         HangarConfirmationObj.SetActive(false);
 
-        EventDispatcher.instance.AddEventListener<AwayNotification>(this, AwayFromKeyboard);
+        EventDispatcher.instance.AddEventListener<UIAFKNotificationEvent>(this, AwayFromKeyboard);
         EventDispatcher.instance.AddEventListener<ReturnNotification>(this, ReturnToKeyboard);
         EventDispatcher.instance.AddEventListener<HangarConfirmation>(this, HangarConfirmation);
         EventDispatcher.instance.AddEventListener<KickingClient>(this, KickingClient);
@@ -133,7 +134,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
     /// current into the saved slot, and a later one is parked. A previously saved one is
     /// overwritten and lost.
     /// </summary>
-    private void AwayFromKeyboard(AwayNotification notification)
+    private void AwayFromKeyboard(UIAFKNotificationEvent notification)
     {
         if(m_CurrentNotification == null)
         {

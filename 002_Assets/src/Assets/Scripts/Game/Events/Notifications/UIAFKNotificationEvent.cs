@@ -1,11 +1,9 @@
-global using UIAFKNotificationEvent = Assets.Scripts.Game.Events.Notifications.Ctfb;
-global using AwayNotification = Assets.Scripts.Game.Events.Notifications.Ctfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
 	/// <summary>
 	/// Kick notice carrying a kick type and timers for the remaining time.
 	/// </summary>
-	public class Ctfb : Cueb
+	public class UIAFKNotificationEvent : Cueb
 	{
 		public string title;
 
