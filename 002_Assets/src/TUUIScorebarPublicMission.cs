@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using talneria;
 using WelreLia;
 using UnityEngine;
@@ -30,7 +31,7 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 		label.text = TextManager.Text(gameAlert.textHUDId);
 	}
 
-	private void PublicMissionToggle(GameAlertSetVisibility gameAlert)
+	private void PublicMissionToggle(UIPublicMissionActiveEvent gameAlert)
 	{
 		enabler.SetActive(gameAlert.active);
 	}
@@ -44,7 +45,7 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 	// Use this for initialization
 	private void Start()
 	{
-		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertSetVisibility>(PublicMissionToggle));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIPublicMissionActiveEvent>(PublicMissionToggle));
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionSetDisplayData>(SetPublicMissionData));
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionProgress>(SetPublicMissionProgress));
 	}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// Active flag, as a distinct dispatch type.
+	/// </summary>
+	public class UIPublicMissionActiveEvent : Cueb
+	{
+		public bool active;
+	}
+}
