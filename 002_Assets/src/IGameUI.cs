@@ -1931,7 +1931,7 @@ public static class IGameUI {
 
     public static void UpdatedZoomLevel(int level)
     {
-        UIZoomEvent evt = new UIZoomEvent();
+        MinimapZoomChangedEvent evt = new MinimapZoomChangedEvent();
         evt.level = level;
         EventDispatcher.instance.DispatchEvent(evt);
     }

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
 
 public class TUUIMinimap : MonoBehaviour

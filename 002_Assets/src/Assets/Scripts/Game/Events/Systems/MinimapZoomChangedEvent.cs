@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Events.Systems
+{
+	/// <summary>
+	/// System event carrying a level value.
+	/// </summary>
+	public class MinimapZoomChangedEvent : Cueb
+	{
+		public int level;
+	}
+}
