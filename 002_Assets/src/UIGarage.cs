@@ -1867,8 +1867,8 @@ public class UIGarage : MonoBehaviour
 
             if (botOwned)
             {
-                Ctkb recoveryTimer;
-                recoveryTimer = new Ctkb();
+                ClockTimeStamp recoveryTimer;
+                recoveryTimer = new ClockTimeStamp();
                 // The remaining time is cut to whole seconds before it is formatted.
                 recoveryTimer.seconds = (int) timeRemaining;
                 Ckeb.instance.SetValue("Garage.GestbotString3", recoveryTimer.ToString());

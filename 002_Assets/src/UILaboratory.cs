@@ -93,7 +93,7 @@ public class UILaboratory : TUUIBaseScene
 
 	private TabCategory m_currentTabCategory;
 
-	private Ctkb m_time = default(Ctkb);
+	private ClockTimeStamp m_time = default(ClockTimeStamp);
 
 	[SerializeField]
 	private MTXCategory[] m_mtxCategories;

@@ -95,7 +95,7 @@ public class UIOptionsMenu : TUUIBaseScene
         }
 
         int secondsLeft = surrenderManager.GetSecondsBeforeAllowed();
-        Ctkb time = new Ctkb();
+        ClockTimeStamp time = new ClockTimeStamp();
 
         BoxCollider     buttonCollider = SurrenderButton.GetComponent<BoxCollider>();
         TUUIButton      buttonButton = SurrenderButton.GetComponent<TUUIButton>();
@@ -106,7 +106,7 @@ public class UIOptionsMenu : TUUIBaseScene
             time.seconds = secondsLeft;
             string timeString = time.ToString();
             // Cuts the first three characters, the hours part and its separator, so only minutes
-            // and seconds remain. This assumes Ctkb formats with a two-digit hour prefix.
+            // and seconds remain. This assumes ClockTimeStamp formats with a two-digit hour prefix.
             timeString = timeString.Remove(0, 3);   // remove hours from string
             this.SetProperty("SurrenderTooltip", string.Format(TextManager.Text(TextID.UIGameEarlySurrenderTooltip), timeString));
             buttonCollider.enabled = false;

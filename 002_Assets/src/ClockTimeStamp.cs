@@ -1,6 +1,5 @@
-global using ClockTimeStamp = Ctkb;
 /// <summary>A span of whole seconds, shown as hours, minutes and seconds ("01:02:03").</summary>
-public struct Ctkb
+public struct ClockTimeStamp
 {
     public int seconds;
 
