@@ -9,7 +9,7 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 	/// <summary>
 	/// Cleared back to NO_FACTION whenever the site stops being in use.
 	/// </summary>
-	public Ctm m_buildfaction = Ctm.NO_FACTION;
+	public GameplayFactionId m_buildfaction = GameplayFactionId.NO_FACTION;
 	private bool m_hasFirstSync;
 	public MiningSite m_mingingSite;
 	[HideInInspector]
@@ -106,13 +106,13 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 		// the old owner.
 		if (!value)
 		{
-			m_buildfaction = Ctm.NO_FACTION;
+			m_buildfaction = GameplayFactionId.NO_FACTION;
 			((Component)this).gameObject.BroadcastMessage("ShouldHideVFX", false);
 		}
 	}
 
 	[RPC]
-	private void OnStartBuilding(Ctm buildfaction, string objectToBuild)
+	private void OnStartBuilding(GameplayFactionId buildfaction, string objectToBuild)
 	{
 		DefenceBuildUITrigger component = ((Component)this).gameObject.GetComponent<DefenceBuildUITrigger>();
 		// Assumes a DefenceBuildUITrigger on the same object and a match for the name; if either

@@ -13,7 +13,7 @@ public class BuildingSpawnerComponent : uLink.MonoBehaviour, IAnnotationName
     public bool autoStart;
     public GameObject buildingPrefab;
     public GameObject activatedOnCompletion;
-    public GameplayFaction gameplayFaction;
+    public GameplayFactionId gameplayFaction;
     public bool targetPlayersOnly;
     public float relicsToAwardOnBuildingDestroyed;
     public TextID relicRewardTextOverride;

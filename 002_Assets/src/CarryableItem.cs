@@ -286,15 +286,15 @@ public class CarryableItem : uLink.MonoBehaviour
 
         if (f)
         {
-            GameplayFaction faction = f.faction;
-            if (faction == GameplayFaction.AUTOBOT)
+            GameplayFactionId faction = f.faction;
+            if (faction == GameplayFactionId.AUTOBOT)
             {
                 if (m)
                 {
                     m.AutobotMesh.SetActive(b);
                 }
             }
-            else if (faction == GameplayFaction.DECEPTICON)
+            else if (faction == GameplayFactionId.DECEPTICON)
             {
                 if (m)
                 {

@@ -175,7 +175,7 @@ public class ConstructableComponent : uLink.MonoBehaviour
         {
             // hack: wait some frames long for the faction to be ready
             int maxFrames = 5;
-            while (factionComponent.faction == GameplayFaction.NO_FACTION)
+            while (factionComponent.faction == GameplayFactionId.NO_FACTION)
             {
                 maxFrames--;
                 if (maxFrames <= 0)

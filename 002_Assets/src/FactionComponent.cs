@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class FactionComponent : uLink.MonoBehaviour
 {
-	public GameplayFaction faction = GameplayFaction.NO_FACTION;
+	public GameplayFactionId faction = GameplayFactionId.NO_FACTION;
 
 	private Faction savedFaction = Faction.UNKNOWN;
 
@@ -33,7 +33,7 @@ public class FactionComponent : uLink.MonoBehaviour
 	}
 
 	[UnityEngine.RPC]
-	private void SetFaction(GameplayFaction faction)
+	private void SetFaction(GameplayFactionId faction)
 	{
 		this.faction = faction;
 		base.gameObject.BroadcastMessage("FactionChanged", this.GetFactionFromGameplayFaction(), SendMessageOptions.DontRequireReceiver);
@@ -46,7 +46,7 @@ public class FactionComponent : uLink.MonoBehaviour
 	public Faction GetFactionFromGameplayFaction()
 	{
 		GameModeManager gameModeManager = GameModeManager.Get();
-		if (this.faction == GameplayFaction.ATTACKER)
+		if (this.faction == GameplayFactionId.ATTACKER)
 		{
 			if (gameModeManager == null || gameModeManager.GameMode == null)
 			{
@@ -58,7 +58,7 @@ public class FactionComponent : uLink.MonoBehaviour
 			}
 			return this.savedFaction;
 		}
-		if (this.faction == GameplayFaction.DEFENDER)
+		if (this.faction == GameplayFactionId.DEFENDER)
 		{
 			if (gameModeManager == null || gameModeManager.GameMode == null)
 			{

@@ -7,27 +7,27 @@ using Logging;
 /// </summary>
 public static class FactionUtils
 {
-    public static GameplayFaction GetGameplayFactionFromFaction(Faction faction)
+    public static GameplayFactionId GetGameplayFactionFromFaction(Faction faction)
     {
         switch (faction)
         {
-            case Faction.AUTOBOT: return GameplayFaction.AUTOBOT;
-            case Faction.DECEPTICON: return GameplayFaction.DECEPTICON;
+            case Faction.AUTOBOT: return GameplayFactionId.AUTOBOT;
+            case Faction.DECEPTICON: return GameplayFactionId.DECEPTICON;
             // ATTACKER and DEFENDER have no counterpart here and map to NO_FACTION.
-            default: return GameplayFaction.NO_FACTION;
+            default: return GameplayFactionId.NO_FACTION;
         }
     }
 
-    public static Faction GetFactionFromGameplayFaction(GameplayFaction gameplayFaction)
+    public static Faction GetFactionFromGameplayFaction(GameplayFactionId gameplayFaction)
     {
         switch (gameplayFaction)
         {
-            case GameplayFaction.AUTOBOT: return Faction.AUTOBOT;
-            case GameplayFaction.DECEPTICON: return Faction.DECEPTICON;
+            case GameplayFactionId.AUTOBOT: return Faction.AUTOBOT;
+            case GameplayFactionId.DECEPTICON: return Faction.DECEPTICON;
             // Attacker and defender depend on the current game mode and come back UNKNOWN when
             // none defines them.
-            case GameplayFaction.ATTACKER: return GetAttackingFaction();
-            case GameplayFaction.DEFENDER: return GetDefendingFaction();
+            case GameplayFactionId.ATTACKER: return GetAttackingFaction();
+            case GameplayFactionId.DEFENDER: return GetDefendingFaction();
         }
         return Faction.UNKNOWN;
     }

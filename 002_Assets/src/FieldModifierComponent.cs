@@ -88,7 +88,7 @@ public class FieldModifierComponent : MonoBehaviour
 					PropertyInfo property = @object.GetType().GetProperty(this.propertyName);
 					if (property != null)
 					{
-						if (property.PropertyType == typeof(int) || property.PropertyType == typeof(float) || property.PropertyType == typeof(Faction) || property.PropertyType == typeof(Ctm))
+						if (property.PropertyType == typeof(int) || property.PropertyType == typeof(float) || property.PropertyType == typeof(Faction) || property.PropertyType == typeof(GameplayFactionId))
 						{
 							// Convert.ToInt32 rounds floats to the nearest integer with ties to
 							// even, so 2.5 becomes 2 and 3.5 becomes 4.
@@ -105,7 +105,7 @@ public class FieldModifierComponent : MonoBehaviour
 					FieldInfo field = @object.GetType().GetField(this.propertyName);
 					if (field != null)
 					{
-						if (field.FieldType == typeof(int) || field.FieldType == typeof(float) || field.FieldType == typeof(Faction) || field.FieldType == typeof(Ctm))
+						if (field.FieldType == typeof(int) || field.FieldType == typeof(float) || field.FieldType == typeof(Faction) || field.FieldType == typeof(GameplayFactionId))
 						{
 							num = Convert.ToInt32(field.GetValue(this.component));
 						}
@@ -157,7 +157,7 @@ public class FieldModifierComponent : MonoBehaviour
 					PropertyInfo property = @object.GetType().GetProperty(this.propertyName);
 					if (property != null)
 					{
-						if (property.PropertyType == typeof(int) || property.PropertyType == typeof(float) || property.PropertyType == typeof(Faction) || property.PropertyType == typeof(Ctm))
+						if (property.PropertyType == typeof(int) || property.PropertyType == typeof(float) || property.PropertyType == typeof(Faction) || property.PropertyType == typeof(GameplayFactionId))
 						{
 							property.SetValue(this.component, value, null);
 						}
@@ -172,7 +172,7 @@ public class FieldModifierComponent : MonoBehaviour
 					FieldInfo field = @object.GetType().GetField(this.propertyName);
 					if (field != null)
 					{
-						if (field.FieldType == typeof(int) || field.FieldType == typeof(float) || field.FieldType == typeof(Faction) || field.FieldType == typeof(Ctm))
+						if (field.FieldType == typeof(int) || field.FieldType == typeof(float) || field.FieldType == typeof(Faction) || field.FieldType == typeof(GameplayFactionId))
 						{
 							field.SetValue(this.component, value);
 						}

@@ -12,7 +12,7 @@ public class GameModeObjective
     [ObjectiveId]
     public int objective = 0;
     public int objectiveTarget = 0;
-    public Ctm factionWhoWillWin;
+    public GameplayFactionId factionWhoWillWin;
 }
 
 /// <summary>

@@ -47,7 +47,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 
 	public int score;
 
-	public Ctm favoursFaction;
+	public GameplayFactionId favoursFaction;
 
 	public MeteorTargetComponent meteorTarget;
 
@@ -373,7 +373,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 	[System.Serializable]
 	public class CapturePointActivationRule
 	{
-		public Ctm favouredFaction;
+		public GameplayFactionId favouredFaction;
 
 		public float activationDelay;
 

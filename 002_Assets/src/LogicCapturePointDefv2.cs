@@ -17,7 +17,7 @@ public class LogicCapturePointDefv2 : KOTHCapturePointComponent
 	public GameObject Shields;
 	public GameObject Shields02;
 
-	GameplayFaction gameplayFaction;
+	GameplayFactionId gameplayFaction;
 
 	public float knockbackAmount = 500;
 	public float knockbackAngle = 30;

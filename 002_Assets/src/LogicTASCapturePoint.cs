@@ -17,7 +17,7 @@ public class LogicTASCapturePoint : KOTHCapturePointComponent
     public float knockbackAngle = 30;
     public float impactRadius = 8;
     public int CaptureReset = 180;
-    private Ctm gameplayFaction;
+    private GameplayFactionId gameplayFaction;
     public bool NoStartUpDelay = false;
     // TL2X-PROPS[WelreLia,WelreLia.ObjectiveBase]
     [talneria.ObjectiveId]
@@ -52,10 +52,10 @@ public class LogicTASCapturePoint : KOTHCapturePointComponent
             if(faction){
                 switch (m_hillState){
                     case Czm.AutobotOwned:
-                        faction.faction = Ctm.AUTOBOT;
+                        faction.faction = GameplayFactionId.AUTOBOT;
                         break;
                     case Czm.DecepticonOwned:
-                        faction.faction = Ctm.DECEPTICON;
+                        faction.faction = GameplayFactionId.DECEPTICON;
                         break;
                 }
             }

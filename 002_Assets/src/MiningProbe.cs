@@ -1,4 +1,3 @@
-using EGameplayFaction = Ctm;
 using UnityEngine;
 using uLink;
 using System.Collections;
@@ -94,7 +93,7 @@ public class MiningProbe : uLink.MonoBehaviour
 		// decepticon model.
 		switch (FactionUtils.GetGameplayFactionFromFaction(FactionProvider.GetFaction(player, true)))
 		{
-			case EGameplayFaction.AUTOBOT: prefabToUse = autobotProbePrefab; break;
+			case GameplayFactionId.AUTOBOT: prefabToUse = autobotProbePrefab; break;
 			default              : prefabToUse = decepticonProbePrefab; break;
 		}
 

@@ -3,7 +3,6 @@ using talneria;
 using ObjectiveTracker = Objectives;
 using PlayerLookup = ReferenceExtensions;
 using FactionMapping = FactionUtils;
-using GameplayFactionId = Ctm;
 using DeathEventInfo = Cvm;
 
 /// <summary>

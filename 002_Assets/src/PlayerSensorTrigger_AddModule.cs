@@ -1,7 +1,6 @@
 using System;
 using global::UnityEngine;
 using talneria;
-using GameplayFactionId = Ctm;
 using PrefabSpawner = InternalConfigUtils;
 
 /// <summary>

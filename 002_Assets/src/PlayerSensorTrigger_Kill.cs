@@ -1,5 +1,4 @@
 using System;
-using GameplayFactionId = Ctm;
 
 /// <summary>
 /// Holds settings only and requires a BoxCollider.

@@ -1,5 +1,4 @@
 using System;
-using GameplayFactionId = Ctm;
 
 /// <summary>
 /// Holds settings only, a oneShot flag and a faction.

@@ -1,7 +1,6 @@
 using System;
 using global::UnityEngine;
 using FactionMapping = FactionUtils;
-using GameplayFactionId = Ctm;
 
 /// <summary>
 /// Spawns VFXtimeline at this object for each matching player that enters.

@@ -1,6 +1,5 @@
 using System;
 using talneria;
-using GameplayFactionId = Ctm;
 
 public class RespawnTicketsTrigger : BaseTrigger
 {

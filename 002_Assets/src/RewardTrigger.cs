@@ -1,5 +1,4 @@
 using talneria;
-using GameplayFactionId = Ctm;
 
 /// <summary>
 /// Reward settings: relics, an XP objective, energon to the bot and to the hangar, and an icon.

@@ -99,7 +99,7 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
                 // A Decepticon-owned flag is read from the AutoBot objective ids, and the Autobot
                 // case from the Decep ids, so each flag's icon follows the other team's objective
                 // set.
-                case Ctm.DECEPTICON:
+                case GameplayFactionId.DECEPTICON:
                     // The checks are independent ifs, not else-ifs: if several states read 1 at
                     // once, the last one (Returned) wins. If none is 1 the previous sprite stays.
                     if (c_AutoBotFlagAtBaseObjective == 1)
@@ -128,7 +128,7 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
                         offScreenIcon.spriteName = "Hangar_Button_Close";
 					}
                     break;
-                case Ctm.AUTOBOT:
+                case GameplayFactionId.AUTOBOT:
                     if (c_DecepFlagAtBaseObjective == 1)
 					{
                         iconSprite.spriteName = "Grounbridge_Icon_CTFGM";
@@ -158,7 +158,7 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
                 // A neutral flag shows Hangar_Icon_03 while the local player's own team's carried
                 // objective is active, else Hangar_Icon_04; other local factions leave the icon
                 // unchanged.
-                case Ctm.NO_FACTION:
+                case GameplayFactionId.NO_FACTION:
                     if (localPlayerFaction == Faction.AUTOBOT)
 					{
                         if(c_AutoBotFlagCarriedObjective == 1)
@@ -215,13 +215,13 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
             var faction = flagObjective.faction;
             switch(faction)
             {
-                case Ctm.AUTOBOT:
+                case GameplayFactionId.AUTOBOT:
                     offScreenArrow.color = allyColors;
                     offScreenIcon.color = allyColors;
                     arrowSprite.color = allyColors;
                     iconSprite.color = allyColors;
                     break;
-                case Ctm.DECEPTICON:
+                case GameplayFactionId.DECEPTICON:
                     offScreenArrow.color = enemyColors;
                     offScreenIcon.color = enemyColors;
                     arrowSprite.color = enemyColors;

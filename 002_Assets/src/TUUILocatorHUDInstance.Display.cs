@@ -69,7 +69,7 @@ public partial class TUUILocatorHUDInstance
         }
 
         this.storedFaction = faction;
-        if (faction == GameplayFaction.AUTOBOT)
+        if (faction == GameplayFactionId.AUTOBOT)
         {
             this.iconSprite.spriteName = this.locatorHUDComponent.autobotSprite;
             this.iconSprite.color = this.locatorHUDComponent.autobotColor;
@@ -85,7 +85,7 @@ public partial class TUUILocatorHUDInstance
                 }
             }
         }
-        else if (faction == GameplayFaction.DECEPTICON)
+        else if (faction == GameplayFactionId.DECEPTICON)
         {
             this.iconSprite.spriteName = this.locatorHUDComponent.decepticonSprite;
             this.iconSprite.color = this.locatorHUDComponent.decepticonColor;

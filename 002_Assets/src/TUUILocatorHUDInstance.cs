@@ -61,5 +61,5 @@ public partial class TUUILocatorHUDInstance : MonoBehaviour
     /// Starts as NO_FACTION so the first LateUpdate with any other faction applies sprites and
     /// colours.
     /// </summary>
-    private GameplayFaction storedFaction = GameplayFaction.NO_FACTION;
+    private GameplayFactionId storedFaction = GameplayFactionId.NO_FACTION;
 }

@@ -255,17 +255,17 @@ public class TUUITargetDetails : MonoBehaviour
 			FactionComponent componentInParents2 = GameObjectExtensions.GetComponentInParents<FactionComponent>(this.objectCurrentTarget, true);
 			if (componentInParents2)
 			{
-				// NPC factions use the Ctm enum while players use Faction, so the same ally, enemy
+				// NPC factions use the GameplayFactionId enum while players use Faction, so the same ally, enemy
 				// and neutral mapping is repeated for each.
-				Ctm faction = componentInParents2.faction;
+				GameplayFactionId faction = componentInParents2.faction;
 				if (this.playerFaction == Faction.AUTOBOT)
 				{
-					if (faction == Ctm.AUTOBOT)
+					if (faction == GameplayFactionId.AUTOBOT)
 					{
 						this.labelName.color = this.allyColor;
 						this.labelName.effectColor = this.allyOutlineColor;
 					}
-					else if (faction == Ctm.DECEPTICON)
+					else if (faction == GameplayFactionId.DECEPTICON)
 					{
 						this.labelName.color = this.enemyColor;
 						this.labelName.effectColor = this.enemyOutlineColor;
@@ -278,12 +278,12 @@ public class TUUITargetDetails : MonoBehaviour
 				}
 				else if (this.playerFaction == Faction.DECEPTICON)
 				{
-					if (faction == Ctm.AUTOBOT)
+					if (faction == GameplayFactionId.AUTOBOT)
 					{
 						this.labelName.color = this.enemyColor;
 						this.labelName.effectColor = this.enemyOutlineColor;
 					}
-					else if (faction == Ctm.DECEPTICON)
+					else if (faction == GameplayFactionId.DECEPTICON)
 					{
 						this.labelName.color = this.allyColor;
 						this.labelName.effectColor = this.allyOutlineColor;

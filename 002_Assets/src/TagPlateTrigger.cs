@@ -84,7 +84,7 @@ public class TagPlateTrigger : ContextTrigger
 			targetBox.SetActive(false);
 		}		
 		if (factionComponent != null){		
-			if (factionComponent.faction == GameplayFaction.AUTOBOT){				
+			if (factionComponent.faction == GameplayFactionId.AUTOBOT){				
 				// A missing VFX object for the plate's faction skips the power-down, so
 				// isPoweredDown stays false.
 				if (autobotVFX == null){
@@ -95,7 +95,7 @@ public class TagPlateTrigger : ContextTrigger
 					autobotVFXCtrl.DoContinue(false);
 				}
 				StartCoroutine("PowerDownAnim", autobotMesh);				
-			}else if (factionComponent.faction == GameplayFaction.DECEPTICON){
+			}else if (factionComponent.faction == GameplayFactionId.DECEPTICON){
 				if (decepticonVFX == null){
 					return;
 				}				

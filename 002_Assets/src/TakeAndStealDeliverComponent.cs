@@ -41,12 +41,12 @@ public class TakeAndStealDeliverComponent : uLink.MonoBehaviour
 	/// <summary>
 	/// Gameplay Faction for the Flag at the CapturePoint
 	/// </summary>
-	private Ctm tasCapturepointGameplayFaction;
+	private GameplayFactionId tasCapturepointGameplayFaction;
 
 	/// <summary>
 	/// Gameplay Faction for the Flag
 	/// </summary>
-	private Ctm flagGameplayFaction;
+	private GameplayFactionId flagGameplayFaction;
 
 
     /// <summary>

@@ -19,19 +19,19 @@ public class TestEnergonQuestManager : MonoBehaviour {
 	
 	public List<GameObject> GetPlayers()
 	{
-		return GetPlayers(GameplayFaction.NO_FACTION);
+		return GetPlayers(GameplayFactionId.NO_FACTION);
 	}
 
 	/// <summary>
 	/// Without a faction returns every object tagged Player; with one, players lacking a
 	/// FactionComponent are excluded.
 	/// </summary>
-	public List<GameObject> GetPlayers(GameplayFaction faction = GameplayFaction.NO_FACTION)
+	public List<GameObject> GetPlayers(GameplayFactionId faction = GameplayFactionId.NO_FACTION)
 	{
 		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
 		List<GameObject> playerList = new List<GameObject>(players);
 
-		if(faction != GameplayFaction.NO_FACTION) {
+		if(faction != GameplayFactionId.NO_FACTION) {
 			return playerList.FindAll(delegate(GameObject player) { 
 				FactionComponent comp = player.GetComponent<FactionComponent>();
 				return comp ? comp.faction == faction : false;

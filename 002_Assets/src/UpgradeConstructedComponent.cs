@@ -92,14 +92,14 @@ public class UpgradeConstructedComponent : uLink.MonoBehaviour
             FactionComponent factionComponent = turretGameObject.GetComponent<FactionComponent>();
             if(factionComponent)
             {
-                Ctm playerFaction = factionComponent.faction;
+                GameplayFactionId playerFaction = factionComponent.faction;
 
                 // Factions other than these two keep their current radar material.
-                if(playerFaction == Ctm.AUTOBOT)
+                if(playerFaction == GameplayFactionId.AUTOBOT)
                 {
                     marker.m_createdobj.renderer.material = levels[level].radarUpgradedAutobot;
                 }
-                else if(playerFaction == Ctm.DECEPTICON)
+                else if(playerFaction == GameplayFactionId.DECEPTICON)
                 {
                     marker.m_createdobj.renderer.material = levels[level].radarUpgradedDecepticon;
                 }

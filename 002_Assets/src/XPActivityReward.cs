@@ -11,7 +11,7 @@ public class XPActivityReward
 	/// </summary>
 	public float mapModifier = 1f;
 
-	public Ctm faction = Ctm.NO_FACTION;
+	public GameplayFactionId faction = GameplayFactionId.NO_FACTION;
 
 	public int bonusRelics;
 }

@@ -9,7 +9,6 @@ global using TrainingMissionTierEnum = Cvn;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
 global using IEnergonStore = Cxm;
-global using GameplayFaction = Ctm;
 global using GameModeTier = Cvn;
 global using GameModeRuleset = Cun;
 global using GameModeHUDElements = Cxn;
@@ -950,7 +949,7 @@ public enum Csl
 	BottomRight,
 }
 
-public enum Ctm
+public enum GameplayFactionId
 {
 	/// <summary>
 	/// Real factions are 0 and 1; attacker and defender roles start at 100 so a role can never be
