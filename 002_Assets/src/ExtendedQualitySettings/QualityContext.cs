@@ -7,7 +7,7 @@ namespace ExtendedQualitySettings
 	[Serializable]
 	public class QualityContext
 	{
-		public const Cto allCullingLayers = Cto.Everything;
+		public const CullingLayers allCullingLayers = CullingLayers.Everything;
 
 		[HideInInspector]
 		public PostProcessors postProcessors;
@@ -17,7 +17,7 @@ namespace ExtendedQualitySettings
 
 		public ClipPlanes clipPlanes = new ClipPlanes();
 
-		public Cto layerMask = Cto.Everything;
+		public CullingLayers layerMask = CullingLayers.Everything;
 
 		public RenderingPath renderingPath = RenderingPath.Forward;
 

@@ -4,7 +4,7 @@ namespace ExtendedQualitySettings
 {
     /// <summary>Culling layers a quality context draws, one bit a layer.</summary>
     [Flags]
-    public enum Cto
+    public enum CullingLayers
     {
         Everything = -1,
     }
