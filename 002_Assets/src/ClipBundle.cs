@@ -28,9 +28,9 @@ public sealed class ClipBundle : ScriptableObject
     /// </summary>
     public IEnumerator<float> ReconstructIterator()
     {
-        var constructedHeaders = new Ctr[headers.Length];
+        var constructedHeaders = new VorbisHeader[headers.Length];
         for (int i = 0; i < headers.Length; i++) {
-            constructedHeaders[i] = new Ctr(headers[i].data);
+            constructedHeaders[i] = new VorbisHeader(headers[i].data);
             headers[i] = null; // save memory
             yield return 0;
         }

@@ -9,7 +9,7 @@ using velvimex     ;  // for Floor
 /// </summary>
 public class ClipDecoder
 {
-    public ClipDecoder(Ctr theHeader, byte[] data)
+    public ClipDecoder(VorbisHeader theHeader, byte[] data)
     {
         header = theHeader;
         this.data = data;
@@ -549,7 +549,7 @@ public class ClipDecoder
         return outputUsed;
     }
 
-    Ctr header;
+    VorbisHeader header;
     int lengthInBytes;
     int bytesPerSample;
     byte[] data;

@@ -59,7 +59,7 @@ class Cvr
     /// <param name="vectors">Vectors.</param>
     /// <param name="blockSizeDiv2">Block size div2.</param>
     /// <param name="do_not_decode">Do not decode.</param>
-    internal void PacketDecode(Ctr header, Cpr bitUnpacker, int c, float[][] vectors, int blockSizeDiv2, int do_not_decode)
+    internal void PacketDecode(VorbisHeader header, Cpr bitUnpacker, int c, float[][] vectors, int blockSizeDiv2, int do_not_decode)
     {
         // Vectors are always zeroed first, so skipped channels and uncoded ranges come out as
         // zero.

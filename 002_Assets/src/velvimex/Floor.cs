@@ -96,7 +96,7 @@ class Floor
     /// <summary>
     /// Reads the floor values of one channel. False when the packet marks the channel unused.
     /// </summary>
-    internal bool PacketDecode(Ctr header, Cpr bitUnpacker, ref STATE state)
+    internal bool PacketDecode(VorbisHeader header, Cpr bitUnpacker, ref STATE state)
     {
         if (state == null) state = new STATE();
         if (state.Y == null || state.Y.Length < values) state.Y = new int[values];

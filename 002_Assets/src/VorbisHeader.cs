@@ -7,11 +7,11 @@ using Object = UnityEngine.Object;
 /// Holds the decoded codec setup: channel count, both block sizes, codebooks, floors, residues,
 /// mappings, modes, and precomputed transform tables.
 /// </summary>
-public class Ctr
+public class VorbisHeader
 {
     /// Parse and hold header.
     /// https://www.xiph.org/vorbis/doc/Vorbis_I_spec.html
-    public Ctr(byte[] header)
+    public VorbisHeader(byte[] header)
     {
         // Byte 0 holds the channel count. The bit-packed setup follows from byte 1.
         channels = header[0];
