@@ -963,7 +963,7 @@ public enum GameplayFactionId
 	DEFENDER = 101,
 }
 
-public interface Cucb
+public interface IFabricEventManager
 {
 	Fabric.Cqcb Process(Fabric.Event fabricEvent);
 	bool IsActive(UnityEngine.GameObject parentGameObject);
