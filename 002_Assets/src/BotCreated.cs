@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>Raised when the local player's bot has been created.</summary>
-public class BotCreated : Cueb
+public class BotCreated : TUUIEvent
 {
     public GameObject bot;
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>Raised when a bot has spawned.</summary>
-public class BotSpawned : Cueb
+public class BotSpawned : TUUIEvent
 {
     public GameObject bot;
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>Raised when the local player's bot has spawned, with the bot's object.</summary>
-public class BotSpawnedEventData : Cueb
+public class BotSpawnedEventData : TUUIEvent
 {
     public GameObject bot;
 }

@@ -1,4 +1,4 @@
 /// <summary>Takes down the system toast on screen (after the player answered it).</summary>
-public class ClearSystemToast : Cueb
+public class ClearSystemToast : TUUIEvent
 {
 }

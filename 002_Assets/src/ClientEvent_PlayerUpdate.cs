@@ -1,4 +1,4 @@
 /// <summary>Raised when the local player's data has changed.</summary>
-public class ClientEvent_PlayerUpdate : Cueb
+public class ClientEvent_PlayerUpdate : TUUIEvent
 {
 }

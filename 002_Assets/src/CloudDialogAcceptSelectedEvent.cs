@@ -1,5 +1,5 @@
 /// <summary>The player's answer to the last group invitation dialog.</summary>
-public class CloudDialogAcceptSelectedEvent : Cueb
+public class CloudDialogAcceptSelectedEvent : TUUIEvent
 {
     public bool accepted;
 }

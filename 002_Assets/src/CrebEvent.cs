@@ -1,4 +1,4 @@
 /// <summary>Base of events sent on the EventDispatcher bus.</summary>
-public class CrebEvent : Cueb
+public class CrebEvent : TUUIEvent
 {
 }

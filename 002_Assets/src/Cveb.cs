@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Event carrying a probe object. Listeners receive it by exact type.
 /// </summary>
-public class Cveb : Cueb
+public class Cveb : TUUIEvent
 {
 	public GameObject probe;
 }

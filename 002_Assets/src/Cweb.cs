@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Event carrying a probe object, kept as a type separate from the other probe event.
 /// </summary>
-public class Cweb : Cueb
+public class Cweb : TUUIEvent
 {
 	public GameObject probe;
 }

@@ -1,6 +1,6 @@
 /// <summary>
 /// Payload-less event; its type alone is the signal.
 /// </summary>
-public class Cxeb : Cueb
+public class Cxeb : TUUIEvent
 {
 }

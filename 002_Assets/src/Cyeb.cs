@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Event carrying a bot spine transform and a terrain reference.
 /// </summary>
-public class Cyeb : Cueb
+public class Cyeb : TUUIEvent
 {
 	public Transform botSpine;
 

@@ -1,4 +1,4 @@
 /// <summary>Asks the grouping window to disband the player's group.</summary>
-public class DisbandGroupRequest : Cueb
+public class DisbandGroupRequest : TUUIEvent
 {
 }

@@ -7,8 +7,8 @@ using UnityEngine;
 /// unsubscribes itself the next time its event is dispatched.
 /// </summary>
 public class EventDispatcher {
-    public delegate void InternalEventDelegate(Cueb e);
-    public delegate void EventDelegate<T>(T e) where T : Cueb;
+    public delegate void InternalEventDelegate(TUUIEvent e);
+    public delegate void EventDelegate<T>(T e) where T : TUUIEvent;
 
     private Dictionary<Type, InternalEventDelegate> delegates = new Dictionary<Type, InternalEventDelegate>();
     /// <summary>
@@ -31,7 +31,7 @@ public class EventDispatcher {
         }
     }
 
-    public void AddEventListener<TEvent> (UnityEngine.Object listener, EventDelegate<TEvent> eventHandler) where TEvent : Cueb {
+    public void AddEventListener<TEvent> (UnityEngine.Object listener, EventDelegate<TEvent> eventHandler) where TEvent : TUUIEvent {
         UnityEngine.Object obj = listener;
         var del = eventHandler;
 
@@ -47,7 +47,7 @@ public class EventDispatcher {
             return;
         }
 
-        var internalDelegate = new InternalEventDelegate((Cueb e) => {
+        var internalDelegate = new InternalEventDelegate((TUUIEvent e) => {
             // Unity's overloaded truth test is false once the object is destroyed, so a dead
             // receiver is dropped instead of invoked.
             if (obj) {
@@ -71,7 +71,7 @@ public class EventDispatcher {
             return;
         }
 
-        internalDelegate = delegate(Cueb e) {
+        internalDelegate = delegate(TUUIEvent e) {
             // Equals(null) goes through UnityEngine.Object's override, so it is true once the
             // receiver is destroyed. A receiver passed in as null is never checked before this
             // line.
@@ -100,7 +100,7 @@ public class EventDispatcher {
         }
     }
 
-    public void RemoveEventListener<TEvent> (EventDelegate<TEvent> eventHandler) where TEvent : Cueb {
+    public void RemoveEventListener<TEvent> (EventDelegate<TEvent> eventHandler) where TEvent : TUUIEvent {
         InternalEventDelegate lookup;
         if (delegateLookup.TryGetValue(eventHandler, out lookup)) {
             _RemoveEventListener(typeof(TEvent), lookup);
@@ -137,7 +137,7 @@ public class EventDispatcher {
     /// Listeners for the exact runtime type run first. Then, unless includeBaseTypes is false,
     /// listeners for each base type run, stopping before the root event class.
     /// </summary>
-    public void DispatchEvent(Cueb e, bool includeBaseTypes = true) {
+    public void DispatchEvent(TUUIEvent e, bool includeBaseTypes = true) {
         InternalEventDelegate tempDel;
         Type type = e.GetType();
 
@@ -157,7 +157,7 @@ public class EventDispatcher {
 
         // The root event class fails IsSubclassOf against itself, so root-level listeners never
         // receive derived events.
-        while (type != null && type.IsSubclassOf(typeof(Cueb))) {
+        while (type != null && type.IsSubclassOf(typeof(TUUIEvent))) {
             if (delegates.TryGetValue(type, out tempDel)) {
                 tempDel(e);
             }

@@ -1,4 +1,4 @@
 /// <summary>The raid's boss objective started.</summary>
-public class GameAlertStartBossObjective : Cueb
+public class GameAlertStartBossObjective : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The raid's boss objective ended.</summary>
-public class GameAlertStopBossObjective : Cueb
+public class GameAlertStopBossObjective : TUUIEvent
 {
 }

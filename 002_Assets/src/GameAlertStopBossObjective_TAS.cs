@@ -1,4 +1,4 @@
 /// <summary>The boss objective of the TAS mode ended.</summary>
-public class GameAlertStopBossObjective_TAS : Cueb
+public class GameAlertStopBossObjective_TAS : TUUIEvent
 {
 }

@@ -1,5 +1,5 @@
 /// <summary>The objective the raid scorebar tracks changed.</summary>
-public class GameAlertUpdateObjective : Cueb
+public class GameAlertUpdateObjective : TUUIEvent
 {
     public int trackingObjective;
 }

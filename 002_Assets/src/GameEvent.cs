@@ -1,4 +1,4 @@
 /// <summary>Base of the game's UI events sent on the event bus.</summary>
-public class GameEvent : Cueb
+public class GameEvent : TUUIEvent
 {
 }

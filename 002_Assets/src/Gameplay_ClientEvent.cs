@@ -1,4 +1,4 @@
 /// <summary>Raised when the local player respawns in a match.</summary>
-public class Gameplay_ClientEvent : Cueb
+public class Gameplay_ClientEvent : TUUIEvent
 {
 }

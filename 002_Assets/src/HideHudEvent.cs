@@ -1,4 +1,4 @@
 /// <summary>Hides the HUD.</summary>
-public class HideHudEvent : Cueb
+public class HideHudEvent : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The answer to a challenge invitation arrived.</summary>
-public class InviteResultChallengeResultEvent : Cueb
+public class InviteResultChallengeResultEvent : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The answer to a group invitation arrived.</summary>
-public class InviteResultGroupResultEvent : Cueb
+public class InviteResultGroupResultEvent : TUUIEvent
 {
 }

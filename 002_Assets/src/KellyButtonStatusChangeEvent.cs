@@ -1,4 +1,4 @@
 /// <summary>The selector HUD opened.</summary>
-public class KellyButtonStatusChangeEvent : Cueb
+public class KellyButtonStatusChangeEvent : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The selector HUD closed.</summary>
-public class KellyButtonStatusChangeEvent_OFF : Cueb
+public class KellyButtonStatusChangeEvent_OFF : TUUIEvent
 {
 }

@@ -1,5 +1,5 @@
 /// <summary>The player's answer to the last friend invitation.</summary>
-public class LastFriendInviteEvent : Cueb
+public class LastFriendInviteEvent : TUUIEvent
 {
     public bool accepted;
 }

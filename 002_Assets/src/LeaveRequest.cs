@@ -1,4 +1,4 @@
 /// <summary>Asks the grouping window to leave the group.</summary>
-public class LeaveRequest : Cueb
+public class LeaveRequest : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The local player's data changed.</summary>
-public class LocalPlayerInfoChangedRecievedEvent : Cueb
+public class LocalPlayerInfoChangedRecievedEvent : TUUIEvent
 {
 }

@@ -1,5 +1,5 @@
 /// <summary>A locator HUD element appeared.</summary>
-public class LocatorHUDAddedEvent : Cueb
+public class LocatorHUDAddedEvent : TUUIEvent
 {
     public LocatorHUDComponent locatorHUDComponent;
 }

@@ -1,5 +1,5 @@
 /// <summary>A locator HUD element went away.</summary>
-public class LocatorHUDRemovedEvent : Cueb
+public class LocatorHUDRemovedEvent : TUUIEvent
 {
     public LocatorHUDComponent locatorHUDComponent;
 }

@@ -1,4 +1,4 @@
 /// <summary>The HUD's module (buff) information changed.</summary>
-public class ModuleInfoUpdatedEventArg : Cueb
+public class ModuleInfoUpdatedEventArg : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>A controller's module effects changed (one was removed).</summary>
-public class ModulesChangedEvent : Cueb
+public class ModulesChangedEvent : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>Asks the results screen to show the scoreboard.</summary>
-public class OpenScoreboardEvent : Cueb
+public class OpenScoreboardEvent : TUUIEvent
 {
 }

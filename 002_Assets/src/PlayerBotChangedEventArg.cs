@@ -1,4 +1,4 @@
 /// <summary>The local player's bot changed.</summary>
-public class PlayerBotChangedEventArg : Cueb
+public class PlayerBotChangedEventArg : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>A quick-match request went to the server.</summary>
-public class QuickMatchRequestSent : Cueb
+public class QuickMatchRequestSent : TUUIEvent
 {
 }

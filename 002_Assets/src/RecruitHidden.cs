@@ -1,4 +1,4 @@
 /// <summary>The recruit-a-friend toast was hidden.</summary>
-public class RecruitHidden : Cueb
+public class RecruitHidden : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The grouping panel refreshed its members and invitations.</summary>
-public class RefreshEvent : Cueb
+public class RefreshEvent : TUUIEvent
 {
 }

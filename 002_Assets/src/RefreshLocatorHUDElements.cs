@@ -1,4 +1,4 @@
 /// <summary>The locator boxes above players were hidden or shown again; the locator HUD redraws them.</summary>
-public class RefreshLocatorHUDElements : Cueb
+public class RefreshLocatorHUDElements : TUUIEvent
 {
 }

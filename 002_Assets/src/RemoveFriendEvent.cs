@@ -1,5 +1,5 @@
 /// <summary>Asks the friends list to remove a friend.</summary>
-public class RemoveFriendEvent : Cueb
+public class RemoveFriendEvent : TUUIEvent
 {
     public string playerName;
 }

@@ -1,5 +1,5 @@
 /// <summary>Asks the friends list to take a player off the ignore list.</summary>
-public class RemoveIgnoreEvent : Cueb
+public class RemoveIgnoreEvent : TUUIEvent
 {
     public string playerName;
 }

@@ -1,4 +1,4 @@
 /// <summary>The local player has respawned.</summary>
-public class RespawnCompleteEvent : Cueb
+public class RespawnCompleteEvent : TUUIEvent
 {
 }

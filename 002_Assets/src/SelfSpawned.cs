@@ -1,4 +1,4 @@
 /// <summary>The local player's bot spawned.</summary>
-public class SelfSpawned : Cueb
+public class SelfSpawned : TUUIEvent
 {
 }

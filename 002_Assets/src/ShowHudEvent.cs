@@ -1,4 +1,4 @@
 /// <summary>Shows the HUD again.</summary>
-public class ShowHudEvent : Cueb
+public class ShowHudEvent : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The PvE boss objective ended.</summary>
-public class StopBossObjectiveMessage : Cueb
+public class StopBossObjectiveMessage : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The PvE generator objective ended.</summary>
-public class StopGeneratorObjectiveMessage : Cueb
+public class StopGeneratorObjectiveMessage : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>The PvE mining objective ended.</summary>
-public class StopMiningObjectiveMessage : Cueb
+public class StopMiningObjectiveMessage : TUUIEvent
 {
 }

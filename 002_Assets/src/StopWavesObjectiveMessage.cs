@@ -1,4 +1,4 @@
 /// <summary>The PvE waves objective ended.</summary>
-public class StopWavesObjectiveMessage : Cueb
+public class StopWavesObjectiveMessage : TUUIEvent
 {
 }

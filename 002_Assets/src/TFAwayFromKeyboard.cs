@@ -1,4 +1,4 @@
 /// <summary>The player went away from the keyboard.</summary>
-public class TFAwayFromKeyboard : Cueb
+public class TFAwayFromKeyboard : TUUIEvent
 {
 }

@@ -1,4 +1,4 @@
 /// <summary>A public mission ended: its results toast was set up.</summary>
-public class TUEventMissionEnded : Cueb
+public class TUEventMissionEnded : TUUIEvent
 {
 }

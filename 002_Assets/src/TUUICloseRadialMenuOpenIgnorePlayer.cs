@@ -1,5 +1,5 @@
 /// <summary>Closes the player radial menu and opens the ignore prompt for the named player.</summary>
-public class TUUICloseRadialMenuOpenIgnorePlayer : Cueb
+public class TUUICloseRadialMenuOpenIgnorePlayer : TUUIEvent
 {
     public string playerName;
 }

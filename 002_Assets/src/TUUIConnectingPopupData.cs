@@ -1,4 +1,4 @@
 /// <summary>Asks for the connecting pop-up while a quick-match request is sent; the type alone is the signal.</summary>
-public class TUUIConnectingPopupData : Cueb
+public class TUUIConnectingPopupData : TUUIEvent
 {
 }

@@ -23,7 +23,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		}
 	}
 
-	private delegate void UIEventDelegate(Cueb e);
+	private delegate void UIEventDelegate(TUUIEvent e);
 
 	private delegate void UIEventDelegate<T>(T e);
 
@@ -48,12 +48,12 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Wraps a typed handler so it fits the shared Cueb delegate; the cast throws if EventDispatcher delivers
+	/// Wraps a typed handler so it fits the shared TUUIEvent delegate; the cast throws if EventDispatcher delivers
 	/// a different event type.
 	/// </summary>
-	private TUIEventStruct CreateEventStruct<T>(UIEventDelegate<T> callback) where T : Cueb
+	private TUIEventStruct CreateEventStruct<T>(UIEventDelegate<T> callback) where T : TUUIEvent
 	{
-		return new TUIEventStruct(typeof(T), (Cueb e) => {
+		return new TUIEventStruct(typeof(T), (TUUIEvent e) => {
 			callback((T)(object)e);
 			return;
 		});				

@@ -10,7 +10,7 @@ public class TUUIDragDropSurface : MonoBehaviour
         EventDispatcher.instance.DispatchEvent(new TUUIEvent_Drop(gameObject, go), true);
     }
 
-    public class TUUIEvent_Drop : Cueb
+    public class TUUIEvent_Drop : TUUIEvent
     {
         public GameObject dropObject;
         public GameObject dropSurface;

@@ -1,4 +1,4 @@
 /// <summary>The ground bridge's selection tooltip was closed.</summary>
-public class TUUIEvent_CloseSceneSelect : Cueb
+public class TUUIEvent_CloseSceneSelect : TUUIEvent
 {
 }

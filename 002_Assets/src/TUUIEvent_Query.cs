@@ -5,11 +5,11 @@ using UnityEngine;
 /// <summary>
 /// Carries the selected tier, which defaults to Cvn.Three.
 /// </summary>
-public class Cfeb : Cueb
+public class Cfeb : TUUIEvent
 {
     public Cvn selectedTier = Cvn.Three;
 }
 
-public class Cgeb : Cueb
+public class Cgeb : TUUIEvent
 {
 }

@@ -44,7 +44,7 @@ public class TUUILaboratoryQueueItem : MonoBehaviour
     }
 
     #region Events
-    public class TUUIEvent_SliderChanged : Cueb
+    public class TUUIEvent_SliderChanged : TUUIEvent
     {
         public GameObject item;
         public float stepValue;
@@ -56,7 +56,7 @@ public class TUUILaboratoryQueueItem : MonoBehaviour
         }
     }
 
-    public class TUUIEvent_AccelerateClicked : Cueb
+    public class TUUIEvent_AccelerateClicked : TUUIEvent
     {
         public GameObject item;
 
@@ -66,7 +66,7 @@ public class TUUILaboratoryQueueItem : MonoBehaviour
         }
     }
 
-    public class TUUIEvent_InstantClicked : Cueb
+    public class TUUIEvent_InstantClicked : TUUIEvent
     {
         public GameObject item;
 

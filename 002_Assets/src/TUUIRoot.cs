@@ -244,7 +244,7 @@ public partial class TUUIRoot : UIRoot
     #region Methods
 
     /// <summary>Sends a screen event through the game's event bus.</summary>
-    public void DispatchEvent(Cueb e, bool includeBaseTypes = true)
+    public void DispatchEvent(TUUIEvent e, bool includeBaseTypes = true)
     {
         EventDispatcher.instance.DispatchEvent(e, includeBaseTypes);
     }

@@ -9,7 +9,7 @@ public class TUUIScene : MonoBehaviour
 	/// <summary>
 	/// Base for scene events; every handler ignores events whose gameObject is not its own.
 	/// </summary>
-	public class TUUIEvent_SceneEvent : Cueb
+	public class TUUIEvent_SceneEvent : TUUIEvent
 	{
 		public GameObject gameObject;
 		public TUUIEvent_SceneEvent(GameObject obj)

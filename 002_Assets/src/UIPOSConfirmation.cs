@@ -313,7 +313,7 @@ public class UIPOSConfirmation : TUUIBaseScene
 
 	bool m_bCancelClicked = false;
 
-    public class TUUIEvent_ConfirmPurchase : Cueb
+    public class TUUIEvent_ConfirmPurchase : TUUIEvent
     {
         public int purchasedUID = -1;
         public bool bConfirmed = true;
@@ -331,7 +331,7 @@ public class UIPOSConfirmation : TUUIBaseScene
         EventDispatcher.instance.DispatchEvent( new TUUIRoot.TUUIEvent_CloseScene( this.gameObject, false ), true );
     }
 
-    public class TUUIEvent_POSConfirmClicked : Cueb
+    public class TUUIEvent_POSConfirmClicked : TUUIEvent
     {
         public TUUIEvent_POSConfirmClicked()
         {

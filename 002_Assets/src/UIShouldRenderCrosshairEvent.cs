@@ -1,4 +1,4 @@
 /// <summary>Asks the HUD to draw the crosshair this frame.</summary>
-public class UIShouldRenderCrosshairEvent : Cueb
+public class UIShouldRenderCrosshairEvent : TUUIEvent
 {
 }

@@ -1,5 +1,5 @@
 /// <summary>The PvE waves objective's kill count changed.</summary>
-public class UpdateWavesObjectiveMessage : Cueb
+public class UpdateWavesObjectiveMessage : TUUIEvent
 {
     public int killCount;
 }

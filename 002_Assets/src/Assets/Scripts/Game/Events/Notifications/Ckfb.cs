@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Payload-less notification event; listeners react to the type alone.
 	/// </summary>
-	public class Ckfb : Cueb
+	public class Ckfb : TUUIEvent
 	{
 	}
 }

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Payload-less notification event; the type alone is the signal.
 	/// </summary>
-	public class Cufb : Cueb
+	public class Cufb : TUUIEvent
 	{
 	}
 }

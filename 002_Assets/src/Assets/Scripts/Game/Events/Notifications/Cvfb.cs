@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification event carrying a title and detail text.
 	/// </summary>
-	public class Cvfb : Cueb
+	public class Cvfb : TUUIEvent
 	{
 		public string title;
 

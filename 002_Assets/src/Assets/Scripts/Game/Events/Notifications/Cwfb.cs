@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification with a title and details, as a distinct dispatch type.
 	/// </summary>
-	public class Cwfb : Cueb
+	public class Cwfb : TUUIEvent
 	{
 		public string title;
 

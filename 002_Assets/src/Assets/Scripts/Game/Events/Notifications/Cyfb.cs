@@ -2,7 +2,7 @@ global using GameOverEvent = Assets.Scripts.Game.Events.Notifications.Cyfb;
 global using UIVictoryEvent = Assets.Scripts.Game.Events.Notifications.Cyfb;
 namespace Assets.Scripts.Game.Events.Notifications
 {
-	public class Cyfb : Cueb
+	public class Cyfb : TUUIEvent
 	{
 		/// <summary>
 		/// The winner is required at construction; message and delay keep their defaults unless

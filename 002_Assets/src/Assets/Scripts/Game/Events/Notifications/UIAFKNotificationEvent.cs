@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Kick notice carrying a kick type and timers for the remaining time.
 	/// </summary>
-	public class UIAFKNotificationEvent : Cueb
+	public class UIAFKNotificationEvent : TUUIEvent
 	{
 		public string title;
 

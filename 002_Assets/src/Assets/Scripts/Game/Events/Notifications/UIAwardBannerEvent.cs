@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification with main text, an icon, a duration and a streak count string.
 	/// </summary>
-	public class UIAwardBannerEvent : Cueb
+	public class UIAwardBannerEvent : TUUIEvent
 	{
 		public string mainText;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Critical notification. removeNotification asks for removal rather than display.
 	/// </summary>
-	public class UICriticalNotificationEvent : Cueb
+	public class UICriticalNotificationEvent : TUUIEvent
 	{
 		public string text;
 

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification tying a player object to an action string and an icon.
 	/// </summary>
-	public class UIGenericKillLogEvent : Cueb
+	public class UIGenericKillLogEvent : TUUIEvent
 	{
 		public GameObject player;
 

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification naming a damage dealer, the receiver and the weapon.
 	/// </summary>
-	public class UIOnDeathEvent : Cueb
+	public class UIOnDeathEvent : TUUIEvent
 	{
 		public GameObject dealer;
 

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification with text, duration, faction, priority, and killer and target objects.
 	/// </summary>
-	public class UIPrimaryNotificationEvent : Cueb
+	public class UIPrimaryNotificationEvent : TUUIEvent
 	{
 		public string text;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification with text, state, duration, faction and priority.
 	/// </summary>
-	public class UISecondaryNotificationEvent : Cueb
+	public class UISecondaryNotificationEvent : TUUIEvent
 	{
 		public string text;
 

@@ -2,7 +2,7 @@ using Assets.Scripts.Game.Events.HUD.NPC;
 
 namespace Assets.Scripts.Game.Events.Notifications
 {
-	public class UIShowLoadingWheelEvent : Cueb
+	public class UIShowLoadingWheelEvent : TUUIEvent
 	{
 		/// <summary>
 		/// The constructor overwrites the field's default of true, so isShowing is whatever the

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 	/// <summary>
 	/// Notification with the same fields as its sibling, but a distinct dispatch type.
 	/// </summary>
-	public class UITertiaryNotificationEvent : Cueb
+	public class UITertiaryNotificationEvent : TUUIEvent
 	{
 		public string text;
 

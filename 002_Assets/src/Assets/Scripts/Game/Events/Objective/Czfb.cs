@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Objective
 	/// <summary>
 	/// Objective event referencing a capture point component.
 	/// </summary>
-	public class Czfb : Cueb
+	public class Czfb : TUUIEvent
 	{
 		public KOTHCapturePointComponent capturePoint;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a refund amount.
 	/// </summary>
-	public class AcknowledgeRefundEvent : Cueb
+	public class AcknowledgeRefundEvent : TUUIEvent
 	{
 		public int RefundAmount;
 	}

@@ -1,6 +1,6 @@
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class ChangeMapRequest : Cueb
+	public class ChangeMapRequest : TUUIEvent
 	{
 		public string BotBuildName;
 

@@ -1,6 +1,6 @@
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class ChangeMapRequestDirect : Cueb
+	public class ChangeMapRequestDirect : TUUIEvent
 	{
 		public string BotBuildName;
 

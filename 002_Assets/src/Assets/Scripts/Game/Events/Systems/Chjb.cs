@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a slot index.
 	/// </summary>
-	public class Chjb : Cueb
+	public class Chjb : TUUIEvent
 	{
 		public int slot;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a player name.
 	/// </summary>
-	public class Cihb : Cueb
+	public class Cihb : TUUIEvent
 	{
 		public string playerName;
 	}

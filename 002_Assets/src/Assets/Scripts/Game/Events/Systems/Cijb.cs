@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying an accepted flag.
 	/// </summary>
-	public class Cijb : Cueb
+	public class Cijb : TUUIEvent
 	{
 		public bool accepted;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Player name, as a distinct dispatch type.
 	/// </summary>
-	public class Clhb : Cueb
+	public class Clhb : TUUIEvent
 	{
 		public string playerName;
 	}

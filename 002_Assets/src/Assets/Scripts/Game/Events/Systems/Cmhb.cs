@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Player name, as a distinct dispatch type.
 	/// </summary>
-	public class Cmhb : Cueb
+	public class Cmhb : TUUIEvent
 	{
 		public string playerName;
 	}

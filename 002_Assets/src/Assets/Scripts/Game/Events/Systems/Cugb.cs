@@ -7,7 +7,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// HUD text id, bar colour and icon index.
 	/// </summary>
-	public class Cugb : Cueb
+	public class Cugb : TUUIEvent
 	{
 		public TextID textHUDId;
 

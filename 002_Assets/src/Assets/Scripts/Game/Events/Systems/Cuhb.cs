@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Mode, map, icon and tier, with an own-faction filter flag.
 	/// </summary>
-	public class Cuhb : Cueb
+	public class Cuhb : TUUIEvent
 	{
 		public string mode;
 

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event referencing a proxy object.
 	/// </summary>
-	public class Cujb : Cueb
+	public class Cujb : TUUIEvent
 	{
 		public GameObject proxyObject;
 	}

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a progress value.
 	/// </summary>
-	public class Cvgb : Cueb
+	public class Cvgb : TUUIEvent
 	{
 		public float progress;
 	}

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Header and title ids with a challenge flag.
 	/// </summary>
-	public class Cvhb : Cueb
+	public class Cvhb : TUUIEvent
 	{
 		public TextID headerTextID;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Single health objective, as a distinct dispatch type.
 	/// </summary>
-	public class Cvib : Cueb
+	public class Cvib : TUUIEvent
 	{
 		public HealthComponent healthComponent;
 

@@ -7,7 +7,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Proxy object, as a distinct dispatch type.
 	/// </summary>
-	public class Cwjb : Cueb
+	public class Cwjb : TUUIEvent
 	{
 		public GameObject proxyObject;
 	}

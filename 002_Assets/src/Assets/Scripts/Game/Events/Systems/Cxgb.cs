@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Mission state with remaining time, total score and description.
 	/// </summary>
-	public class Cxgb : Cueb
+	public class Cxgb : TUUIEvent
 	{
 		public float timeTillEndMission;
 

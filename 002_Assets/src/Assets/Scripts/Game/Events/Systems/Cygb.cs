@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying only a mission description id.
 	/// </summary>
-	public class Cygb : Cueb
+	public class Cygb : TUUIEvent
 	{
 		public TextID missionDescription;
 	}

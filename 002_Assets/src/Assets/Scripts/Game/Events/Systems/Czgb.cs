@@ -4,7 +4,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Mission result. playernames and playerScore are parallel arrays.
 	/// </summary>
-	public class Czgb : Cueb
+	public class Czgb : TUUIEvent
 	{
 		public float totalScore;
 

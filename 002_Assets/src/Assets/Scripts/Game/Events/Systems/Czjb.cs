@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a buff flag.
 	/// </summary>
-	public class Czjb : Cueb
+	public class Czjb : TUUIEvent
 	{
 		public bool m_HasBuff;
 	}

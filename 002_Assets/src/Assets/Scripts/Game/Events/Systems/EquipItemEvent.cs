@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event identifying a bot and an item.
 	/// </summary>
-	public class EquipItemEvent : Cueb
+	public class EquipItemEvent : TUUIEvent
 	{
 		public int botUID;
 

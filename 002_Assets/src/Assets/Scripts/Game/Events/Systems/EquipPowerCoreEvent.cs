@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Identifies a bot, an item and a slot number.
 	/// </summary>
-	public class EquipPowerCoreEvent : Cueb
+	public class EquipPowerCoreEvent : TUUIEvent
 	{
 		public int botUID;
 

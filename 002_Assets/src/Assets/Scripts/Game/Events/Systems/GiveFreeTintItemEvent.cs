@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying only an item uid.
 	/// </summary>
-	public class GiveFreeTintItemEvent : Cueb
+	public class GiveFreeTintItemEvent : TUUIEvent
 	{
 		public int itemUID;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying one bool value.
 	/// </summary>
-	public class HideShowGroupPanelEvent : Cueb
+	public class HideShowGroupPanelEvent : TUUIEvent
 	{
 		public bool value;
 	}

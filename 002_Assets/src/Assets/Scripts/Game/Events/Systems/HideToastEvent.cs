@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast request with a type, a stored prefab, an override flag and an inviter.
 	/// </summary>
-	public class HideToastEvent : Cueb
+	public class HideToastEvent : TUUIEvent
 	{
 		public TUUIToastPopUp.ToastType toastType;
 

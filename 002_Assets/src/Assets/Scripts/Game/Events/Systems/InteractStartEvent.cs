@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Context trigger with a duration.
 	/// </summary>
-	public class InteractStartEvent : Cueb
+	public class InteractStartEvent : TUUIEvent
 	{
 		public ContextTrigger contextTriggerComponent;
 

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Kill log entry with a killer, a receiver and an icon.
 	/// </summary>
-	public class KillLogEntryEvent : Cueb
+	public class KillLogEntryEvent : TUUIEvent
 	{
 		public GameObject killer;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// The position name is required at construction.
 	/// </summary>
-	public class MTXPointOfSaleUpdateEvent : Cueb
+	public class MTXPointOfSaleUpdateEvent : TUUIEvent
 	{
 		public MTXPointOfSaleUpdateEvent(string posName)
 		{

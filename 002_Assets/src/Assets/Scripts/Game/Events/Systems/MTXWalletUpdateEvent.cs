@@ -1,6 +1,6 @@
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class MTXWalletUpdateEvent : Cueb
+	public class MTXWalletUpdateEvent : TUUIEvent
 	{
 		/// <summary>
 		/// The id type is required at construction.

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Buff flag tied to a proxy object.
 	/// </summary>
-	public class NetworkTeamBalanceStatusMessage : Cueb
+	public class NetworkTeamBalanceStatusMessage : TUUIEvent
 	{
 		public GameObject m_ProxyObject;
 

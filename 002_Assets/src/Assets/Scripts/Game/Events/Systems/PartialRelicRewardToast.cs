@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Toast with heading, relic values and a public mission flag.
 	/// </summary>
-	public class PartialRelicRewardToast : Cueb
+	public class PartialRelicRewardToast : TUUIEvent
 	{
 		public TextID toastHeading;
 

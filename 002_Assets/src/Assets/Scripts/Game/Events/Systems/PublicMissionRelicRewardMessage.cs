@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Relic reward with a heading and a display duration.
 	/// </summary>
-	public class PublicMissionRelicRewardMessage : Cueb
+	public class PublicMissionRelicRewardMessage : TUUIEvent
 	{
 		public int relicReward;
 

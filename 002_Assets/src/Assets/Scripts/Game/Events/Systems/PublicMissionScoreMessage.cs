@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Amount paired with a uLink network view id.
 	/// </summary>
-	public class PublicMissionScoreMessage : Cueb
+	public class PublicMissionScoreMessage : TUUIEvent
 	{
 		public uLink.NetworkViewID viewID;
 

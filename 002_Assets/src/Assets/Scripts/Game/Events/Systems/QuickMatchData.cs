@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Carries a list of ruleset ids and a selection set instead of mode names.
 	/// </summary>
-	public class QuickMatchData : Cueb
+	public class QuickMatchData : TUUIEvent
 	{
 		public WelreLia.GameModeRulesetId[] GameModeRulesets;
 

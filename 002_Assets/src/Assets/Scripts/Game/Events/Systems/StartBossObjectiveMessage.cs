@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Objective covering a single health component.
 	/// </summary>
-	public class StartBossObjectiveMessage : Cueb
+	public class StartBossObjectiveMessage : TUUIEvent
 	{
 		public HealthComponent healthComponent;
 

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Objective covering several health components.
 	/// </summary>
-	public class StartGeneratorObjectiveMessage : Cueb
+	public class StartGeneratorObjectiveMessage : TUUIEvent
 	{
 		public List<HealthComponent> healthComponents;
 		

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Objective tracking with a target value, an icon and text.
 	/// </summary>
-	public class StartMiningObjectiveMessage : Cueb
+	public class StartMiningObjectiveMessage : TUUIEvent
 	{
 		public int trackingObjective;
 

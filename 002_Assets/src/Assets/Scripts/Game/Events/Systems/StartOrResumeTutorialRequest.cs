@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying only a bot build name.
 	/// </summary>
-	public class StartOrResumeTutorialRequest : Cueb
+	public class StartOrResumeTutorialRequest : TUUIEvent
 	{
 		public string BotBuildName;
 	}

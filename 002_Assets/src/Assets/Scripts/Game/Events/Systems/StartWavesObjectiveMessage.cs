@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Objective covering NPC spawn sequences.
 	/// </summary>
-	public class StartWavesObjectiveMessage : Cueb
+	public class StartWavesObjectiveMessage : TUUIEvent
 	{
 		public List<NPCSpawnSequence> spawnSequenceComponents;
 		

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a health value.
 	/// </summary>
-	public class TUEventHealthFX : Cueb
+	public class TUEventHealthFX : TUUIEvent
 	{
 		public float health;
 	}

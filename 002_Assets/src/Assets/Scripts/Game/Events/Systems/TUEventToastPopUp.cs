@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Abstract base for toast events; dispatch with base types reaches its listeners.
 	/// </summary>
-	public abstract class TUEventToastPopUp : Cueb
+	public abstract class TUEventToastPopUp : TUUIEvent
 	{
 		public TUUIToastPopUp.ToastType toastType;
 

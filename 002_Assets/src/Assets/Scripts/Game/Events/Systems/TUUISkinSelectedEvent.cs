@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Nullable colours let a sender leave either colour unset.
 	/// </summary>
-	public class TUUISkinSelectedEvent : Cueb
+	public class TUUISkinSelectedEvent : TUUIEvent
 	{
 		public Color? colorA;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
 {
-	public class TUUITooltipSceneEvent : Cueb
+	public class TUUITooltipSceneEvent : TUUIEvent
 	{
 		/// <summary>
 		/// The name defaults to an empty string, not null.

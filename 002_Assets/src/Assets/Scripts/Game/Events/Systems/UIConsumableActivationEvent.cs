@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a consumable slot.
 	/// </summary>
-	public class UIConsumableActivationEvent : Cueb
+	public class UIConsumableActivationEvent : TUUIEvent
 	{
 		public int consumableSlot;
 	}

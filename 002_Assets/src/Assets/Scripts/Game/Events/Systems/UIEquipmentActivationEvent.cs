@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying an equipment slot.
 	/// </summary>
-	public class UIEquipmentActivationEvent : Cueb
+	public class UIEquipmentActivationEvent : TUUIEvent
 	{
 		public int equipmentSlot;
 	}

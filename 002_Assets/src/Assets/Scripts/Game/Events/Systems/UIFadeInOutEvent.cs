@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Fade to black in three phases: in, hold, out.
 	/// </summary>
-	public class UIFadeInOutEvent : Cueb
+	public class UIFadeInOutEvent : TUUIEvent
 	{
 		public float fadeToBlackInDuration;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event referencing a HUD element trigger.
 	/// </summary>
-	public class UIHUDElementAddEvent : Cueb
+	public class UIHUDElementAddEvent : TUUIEvent
 	{
 		public LogicHUDElementTrigger hudElementTrigger;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event referencing a scorebar HUD element.
 	/// </summary>
-	public class UIHUDElementUpdateEvent : Cueb
+	public class UIHUDElementUpdateEvent : TUUIEvent
 	{
 		public TUUIScorebarDefenceV2HUDElement hudElement;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Matchmaking update without map or mode, with a challenge flag and a title id.
 	/// </summary>
-	public class UIMatchmakingOpenEvent : Cueb
+	public class UIMatchmakingOpenEvent : TUUIEvent
 	{
 		public bool challengeMode;
 

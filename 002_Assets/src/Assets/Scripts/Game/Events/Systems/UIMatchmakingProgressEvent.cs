@@ -4,7 +4,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// Matchmaking status update. Progress and wait times travel as display strings, with one wait
 	/// time also kept as a float.
 	/// </summary>
-	public class UIMatchmakingProgressEvent : Cueb
+	public class UIMatchmakingProgressEvent : TUUIEvent
 	{
 		/// <summary>
 		/// Two progress strings sent as preformatted text.

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Match start countdown. The abort button shows by default.
 	/// </summary>
-	public class UIMatchmakingStartingMatchEvent : Cueb
+	public class UIMatchmakingStartingMatchEvent : TUUIEvent
 	{
 		public TextID headerTextID;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Active flag, as a distinct dispatch type.
 	/// </summary>
-	public class UIPublicMissionActiveEvent : Cueb
+	public class UIPublicMissionActiveEvent : TUUIEvent
 	{
 		public bool active;
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// showTooltip defaults to true and showPrompt to false.
 	/// </summary>
-	public class UIRefreshPlayerCombatPanelEvent : Cueb
+	public class UIRefreshPlayerCombatPanelEvent : TUUIEvent
 	{
 		public bool showPrompt;
 

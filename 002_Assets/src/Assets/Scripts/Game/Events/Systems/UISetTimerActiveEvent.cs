@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying one active flag.
 	/// </summary>
-	public class UISetTimerActiveEvent : Cueb
+	public class UISetTimerActiveEvent : TUUIEvent
 	{
 		public bool active;
 	}

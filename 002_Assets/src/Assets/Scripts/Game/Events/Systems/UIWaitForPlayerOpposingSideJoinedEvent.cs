@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a uLink network view id.
 	/// </summary>
-	public class UIWaitForPlayerOpposingSideJoinedEvent : Cueb
+	public class UIWaitForPlayerOpposingSideJoinedEvent : TUUIEvent
 	{
 		public uLink.NetworkViewID viewID;
 	}

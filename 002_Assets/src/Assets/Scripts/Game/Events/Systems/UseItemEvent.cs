@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Bot and item pair with a count.
 	/// </summary>
-	public class UseItemEvent : Cueb
+	public class UseItemEvent : TUUIEvent
 	{
 		public int botUID;
 

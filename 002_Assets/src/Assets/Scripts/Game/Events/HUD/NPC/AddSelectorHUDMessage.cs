@@ -6,7 +6,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event carrying a title, owner, selection list, position and scale.
 	/// </summary>
-	public class AddSelectorHUDMessage : Cueb
+	public class AddSelectorHUDMessage : TUUIEvent
 	{
 		public string titleText;
 

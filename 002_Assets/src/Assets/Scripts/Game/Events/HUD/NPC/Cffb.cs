@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event carrying an in-game map icon component.
 	/// </summary>
-	public class Cffb : Cueb
+	public class Cffb : TUUIEvent
 	{
 		public InGameMapIconComponent inGameMapIconComponent;
 	}

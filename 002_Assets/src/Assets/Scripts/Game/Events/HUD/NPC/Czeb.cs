@@ -6,7 +6,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event pairing a proxy HUD component with the object that owns it.
 	/// </summary>
-	public class Czeb : Cueb
+	public class Czeb : TUUIEvent
 	{
 		public ProxyHUDComponent proxyHUDComponent;
 

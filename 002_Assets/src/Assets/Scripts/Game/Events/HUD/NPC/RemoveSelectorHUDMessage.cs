@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event carrying only the owning game object.
 	/// </summary>
-	public class RemoveSelectorHUDMessage : Cueb
+	public class RemoveSelectorHUDMessage : TUUIEvent
 	{
 		public GameObject owningObject;
 	}

@@ -1,7 +1,6 @@
-global using TUUIEvent = Cueb;
 /// <summary>
 /// Root event type. Every payload dispatched through the bus derives from it.
 /// </summary>
-public class Cueb {
+public class TUUIEvent {
 
 }
