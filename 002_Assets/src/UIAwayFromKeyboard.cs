@@ -28,7 +28,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
         HangarConfirmationObj.SetActive(false);
 
         EventDispatcher.instance.AddEventListener<UIAFKNotificationEvent>(this, AwayFromKeyboard);
-        EventDispatcher.instance.AddEventListener<ReturnNotification>(this, ReturnToKeyboard);
+        EventDispatcher.instance.AddEventListener<UIAFKReturnToKeyboardEvent>(this, ReturnToKeyboard);
         EventDispatcher.instance.AddEventListener<HangarConfirmation>(this, HangarConfirmation);
         EventDispatcher.instance.AddEventListener<KickingClient>(this, KickingClient);
         EventDispatcher.instance.AddEventListener<ServerShutdownWarning>(this, ServerShutdownWarning);
@@ -162,7 +162,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
     /// Returning cancels idle countdowns but never a server-shutdown countdown, which then keeps
     /// being shown or is promoted from the saved slot.
     /// </summary>
-    private void ReturnToKeyboard(ReturnNotification notification)
+    private void ReturnToKeyboard(UIAFKReturnToKeyboardEvent notification)
     {
         if (m_CurrentNotification != null && m_CurrentNotification.type != Kick.KickType.SERVER_SHUTDOWN)
         {
