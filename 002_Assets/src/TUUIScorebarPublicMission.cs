@@ -13,7 +13,7 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 
 	private UISlider slider;
 
-	private void SetPublicMissionData(GameAlertPublicMissionSetDisplayData gameAlert)
+	private void SetPublicMissionData(UISetPublicMissionDataEvent gameAlert)
 	{
 		// Each lookup takes the first matching child, inactive ones included, so the prefab must
 		// hold at least one of each type.
@@ -46,7 +46,7 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 	private void Start()
 	{
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIPublicMissionActiveEvent>(PublicMissionToggle));
-		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionSetDisplayData>(SetPublicMissionData));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UISetPublicMissionDataEvent>(SetPublicMissionData));
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionProgress>(SetPublicMissionProgress));
 	}
 }

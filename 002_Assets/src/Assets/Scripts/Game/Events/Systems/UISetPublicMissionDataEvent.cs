@@ -1,5 +1,3 @@
-global using UISetPublicMissionDataEvent = Assets.Scripts.Game.Events.Systems.Cugb;
-global using GameAlertPublicMissionSetDisplayData = Assets.Scripts.Game.Events.Systems.Cugb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// HUD text id, bar colour and icon index.
 	/// </summary>
-	public class Cugb : TUUIEvent
+	public class UISetPublicMissionDataEvent : TUUIEvent
 	{
 		public TextID textHUDId;
 
