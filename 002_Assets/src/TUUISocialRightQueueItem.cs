@@ -68,7 +68,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIMatchmakingProgressCloseEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
         EventDispatcher.instance.AddEventListener<UIMatchmakingOpenEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
         EventDispatcher.instance.AddEventListener<UIMatchmakingJoinQueueEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
-        EventDispatcher.instance.AddEventListener<InitGameMapMode>(this, new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingSetGameMapModeEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingSetGameMapModeEvent>(this.SetGameMapMode));
         EventDispatcher.instance.AddEventListener<InitHeaderText>(this, new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
         EventDispatcher.instance.AddEventListener<UIMatchmakingStartingMatchEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingStartingMatchEvent>(this.InitStartingMatch));
         EventDispatcher.instance.AddEventListener<RecruitHidden>(this, new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
@@ -664,7 +664,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.ShowModeType", showModeType);
     }
 
-    private void SetGameMapMode(InitGameMapMode a)
+    private void SetGameMapMode(UIMatchmakingSetGameMapModeEvent a)
     {
         this.m_GameModeTextID = null;
         TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", a.icon);
@@ -825,7 +825,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressEvent>(this.UpdateItems));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressCloseEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingOpenEvent>(new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
-        EventDispatcher.instance.RemoveEventListener<InitGameMapMode>(new EventDispatcher.EventDelegate<InitGameMapMode>(this.SetGameMapMode));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingSetGameMapModeEvent>(new EventDispatcher.EventDelegate<UIMatchmakingSetGameMapModeEvent>(this.SetGameMapMode));
         EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingStartingMatchEvent>(new EventDispatcher.EventDelegate<UIMatchmakingStartingMatchEvent>(this.InitStartingMatch));
         EventDispatcher.instance.RemoveEventListener<RecruitHidden>(new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));

@@ -1,6 +1,6 @@
 using System.Linq;
 using UnityEngine;
-using TUUIEvent_DisplayPrepMessageTrigger = Assets.Scripts.Game.Events.Systems.Cuhb;
+using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Tooltip for a battle map location that offers three matchmaking tiers. It writes its state to
@@ -156,7 +156,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         // message was sent.
         if (!map.IsNullOrWhiteSpace() && !mode.IsNullOrWhiteSpace() && !icon.IsNullOrWhiteSpace())
         {
-            var prep = new TUUIEvent_DisplayPrepMessageTrigger()
+            var prep = new UIMatchmakingSetGameMapModeEvent()
             {
                 map = map,
                 mode = mode,

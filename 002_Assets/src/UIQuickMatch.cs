@@ -108,7 +108,7 @@ public class UIQuickMatch : MonoBehaviour
 
 		GameModeRuleset modeRuleset = RegistrySingleton<GameModeProvider>.instance.GetRuleSetById(rulesetId[0]);
 		UserMatchmakingTier userTier = (UserMatchmakingTier)netUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
-		TUUIEvent_QuickMatchSearchingFor matchingInfoEvent = new TUUIEvent_QuickMatchSearchingFor();
+		UIMatchmakingSetGameMapModeEvent matchingInfoEvent = new UIMatchmakingSetGameMapModeEvent();
 
 		if (modeRuleset != null)
 		{

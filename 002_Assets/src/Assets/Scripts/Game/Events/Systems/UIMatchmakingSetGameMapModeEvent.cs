@@ -1,11 +1,9 @@
-global using TUUIEvent_QuickMatchSearchingFor = Assets.Scripts.Game.Events.Systems.Cuhb;
-global using InitGameMapMode = Assets.Scripts.Game.Events.Systems.Cuhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Mode, map, icon and tier, with an own-faction filter flag.
 	/// </summary>
-	public class Cuhb : TUUIEvent
+	public class UIMatchmakingSetGameMapModeEvent : TUUIEvent
 	{
 		public string mode;
 
