@@ -35,7 +35,7 @@ public class TUUIGrouping : TUUIBaseScene
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<KickRequest>(this.OnKickRequest));
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<BotSpawned>(this.OnBotSpawned));
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
-        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<ProxyAdded>(this.OnProxyAdded));
+        EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIProxyInstantiatedEvent>(this.OnProxyAdded));
 
         groupingUser = Cf.GetGroupingUser();
 
@@ -85,7 +85,7 @@ public class TUUIGrouping : TUUIBaseScene
         EventDispatcher.instance.RemoveEventListener<KickRequest>(new EventDispatcher.EventDelegate<KickRequest>(this.OnKickRequest));
         EventDispatcher.instance.RemoveEventListener<BotSpawned>(new EventDispatcher.EventDelegate<BotSpawned>(this.OnBotSpawned));
         EventDispatcher.instance.RemoveEventListener<DisbandGroupRequest>(new EventDispatcher.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
-        EventDispatcher.instance.RemoveEventListener<ProxyAdded>(new EventDispatcher.EventDelegate<ProxyAdded>(this.OnProxyAdded));
+        EventDispatcher.instance.RemoveEventListener<UIProxyInstantiatedEvent>(new EventDispatcher.EventDelegate<UIProxyInstantiatedEvent>(this.OnProxyAdded));
 
         TUUIToastPopUp.UIToastPopupAvailble -= this.ToastPopupAvailble;
 
@@ -427,7 +427,7 @@ public class TUUIGrouping : TUUIBaseScene
         // Rebuilds at once instead of waiting for the next Update.
         RefreshGroupMembers();
     }
-    private void OnProxyAdded(ProxyAdded m)
+    private void OnProxyAdded(UIProxyInstantiatedEvent m)
     {
         if (groupingUser)
         {

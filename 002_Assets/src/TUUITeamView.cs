@@ -6,6 +6,7 @@ using UnityEngine;
 using Logger = Logging.Logger;
 using Localizer = TextLookup;
 using HudModuleInfo = BuffDataCollection;
+using Assets.Scripts.Game.Events.Systems;
 using MatchmakingTypeUtils = MatchmakingTypeExtensions;
 
 public class TUUITeamView : TUUIBaseScene
@@ -144,7 +145,7 @@ public class TUUITeamView : TUUIBaseScene
 	protected override void InternalStart()
 	{
 		Logger.InfoFormat(UILog.HUD, "Starting TUUITeamView");
-		EventDispatcher.instance.AddEventListener<ProxyAddedEvent>(this, OnProxyAdded);
+		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyAdded);
 		EventDispatcher.instance.AddEventListener<ProxySpawnedEvent>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<ProxyLeaveEvent>(this, OnProxyLeave);
 		groupingUser = ClientHelpers.GetGroupingUser();
@@ -206,7 +207,7 @@ public class TUUITeamView : TUUIBaseScene
 
 	protected override void InternalOnDestroy()
 	{
-		EventDispatcher.instance.RemoveEventListener<ProxyAddedEvent>(OnProxyAdded);
+		EventDispatcher.instance.RemoveEventListener<UIProxyInstantiatedEvent>(OnProxyAdded);
 		EventDispatcher.instance.RemoveEventListener<ProxySpawnedEvent>(OnProxySpawned);
 		EventDispatcher.instance.RemoveEventListener<ProxyLeaveEvent>(OnProxyLeave);
 		groupingUser = null;
@@ -1380,7 +1381,7 @@ public class TUUITeamView : TUUIBaseScene
 		}
 	}
 
-	private void OnProxyAdded(ProxyAddedEvent e)
+	private void OnProxyAdded(UIProxyInstantiatedEvent e)
 	{
 		AddNetWorkUserObjectToList(new TeamMemberInfo(e.proxyObject, null, null, null));
 	}

@@ -78,7 +78,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	private void Awake()
 	{
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIHud", false));
-		EventDispatcher.instance.AddEventListener<Cujb>(this, OnProxyInstantiated);
+		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyInstantiated);
 		EventDispatcher.instance.AddEventListener<Cvjb>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<Cwjb>(this, OnProxyLeave);
 		EventDispatcher.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
@@ -509,7 +509,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		return waitState;
 	}
 
-	private void OnProxyInstantiated(Cujb proxyEvent)
+	private void OnProxyInstantiated(UIProxyInstantiatedEvent proxyEvent)
 	{
 		if (!proxyEvent.proxyObject)
 		{
