@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using AudioEventField = Cul;
 using StringChecks = StringExtensions;
 using AudioEventArgs = Fabric.InitialiseParameters;
 using AudioEventAction = Fabric.ActionType;

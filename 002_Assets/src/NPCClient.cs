@@ -75,9 +75,9 @@ public class NPCClient : uLink.MonoBehaviour
     [System.Serializable]
     public class AudioParameters
     {
-        [Cul("", false)] public string m_KillStingMusic;
-        [Cul("", false)] public string m_KillStingVO;
-        [Cul("", false)] public string m_KillStingFX;
+        [AudioEventField("", false)] public string m_KillStingMusic;
+        [AudioEventField("", false)] public string m_KillStingVO;
+        [AudioEventField("", false)] public string m_KillStingFX;
 
         public string CharacterNameForAudio;
     }

@@ -10,7 +10,7 @@ public class RaidSirenComponent : MonoBehaviour
 {
     public GameObject[] m_raidWarningObjects;
     public GameObject[] m_raidActiveObjects;
-    [AudioEventName("", false)]
+    [AudioEventField("", false)]
     public string audioEvent;
 
     private bool m_raidWarning;

@@ -58,7 +58,7 @@ public class TimelineData : ScriptableObject
         public string joint;
         public string[] joints;
 
-        [AudioEvent("", false)] public string audioEventName;
+        [AudioEventField("", false)] public string audioEventName;
     }
 
     public List<CommandData> commands = new List<CommandData>();

@@ -9,11 +9,11 @@ using Fabric;
 /// </summary>
 public class Turret : uLink.MonoBehaviour
 {
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string m_KillStingMusic;
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string m_KillStingVO;
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string m_KillStingFX;
 		
     public GameObject   m_GunObj;
@@ -56,15 +56,15 @@ public class Turret : uLink.MonoBehaviour
     [talneria.ObjectiveId]
     public int              m_moduleGuid;
 
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string           m_rotatingSoundEffect = "Object/FactionTurret/[ActiveFaction]_Rotating";
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string           m_firingSoundEffect = "Object/FactionTurret/[ActiveFaction]_Firing";
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string           m_activatingSoundEffect = "Object/FactionTurret/[ActiveFaction]_Activate";
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string           m_deactivatingSoundEffect = "Object/FactionTurret/[ActiveFaction]_Deactivate";
-    [Cul("", false)]
+    [AudioEventField("", false)]
     public string           m_targetSoundEffect = "Object/[ActiveFaction]_Turret/Target";
 
     public TurretType m_turretType = TurretType.BUILDING_TURRET;
