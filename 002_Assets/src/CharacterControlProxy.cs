@@ -817,7 +817,7 @@ public class CharacterControlProxy: PlayerControl
 		UpdateOthersTargeting();
 	}
 
-	public void OnDeath( ReplicatedDeathMessage replicatedDeathMessage )
+	public void OnDeath( HealthAdjustInfo replicatedDeathMessage )
 	{
 		SetIsDead( true );
 	}

@@ -190,7 +190,7 @@ public class ConstructableComponent : uLink.MonoBehaviour
         }
     }
 
-    public void OnDeath(DamageInfo damageInfo)
+    public void OnDeath(HealthAdjustInfo damageInfo)
     {
         // The failure sound plays only if the structure dies before it is finished.
         if (IsBuilding() && !StringUtils.IsNullOrWhiteSpace(m_constructionFailedSoundEffect))

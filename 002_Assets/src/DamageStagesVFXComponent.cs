@@ -275,7 +275,7 @@ public class DamageStagesVFXComponent : MonoBehaviour
         }
     }
 
-    public void OnDeath(DamageInfo damageInfo)
+    public void OnDeath(HealthAdjustInfo damageInfo)
     {
         // The disabled timeline is not parented, so it outlives this component's objects.
         ChangeStageTo(DISABLED, m_disabledEffect, null, m_disabledEffectTimelinePrefab, true);

@@ -3,7 +3,7 @@ public class DeactivateOnEnabled : DeactivateOn
     /// <summary>
     /// Turns off the listed objects when OnEnabled is received; the damage info is ignored.
     /// </summary>
-    public void OnEnabled(DamageInfo obj)
+    public void OnEnabled(HealthAdjustInfo obj)
     {
         Deactivate();
     }

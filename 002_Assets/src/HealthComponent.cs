@@ -77,7 +77,7 @@ public class HealthComponent : uLink.MonoBehaviour
 
     public bool recharging;
 
-    public Cum lastDeath;
+    public HealthAdjustInfo lastDeath;
 
     private bool m_IsLocalClient;
 
@@ -207,7 +207,7 @@ public class HealthComponent : uLink.MonoBehaviour
         if (this.m_KillMeNow)
         {
             this.m_KillMeNow = false;
-            Cum healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
+            HealthAdjustInfo healthData = new HealthAdjustInfo(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
             base.BroadcastMessage("OnDeath", healthData, SendMessageOptions.DontRequireReceiver);
         }
         this.m_timeSinceAttackMessage += Time.deltaTime;
@@ -478,10 +478,10 @@ public class HealthComponent : uLink.MonoBehaviour
         this.m_IsAlive = false;
         uLink.NetworkView networkView = uLink.NetworkView.Find(killerId);
         GameObject gameObject = (networkView) ? networkView.gameObject : null;
-        Cum healthData;
+        HealthAdjustInfo healthData;
         if (gameObject == null)
         {
-            healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
+            healthData = new HealthAdjustInfo(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, base.gameObject, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
             this.lastDeath = healthData;
             return;
         }
@@ -515,11 +515,11 @@ public class HealthComponent : uLink.MonoBehaviour
         HealthComponent component = gameObject.GetComponent<HealthComponent>();
         if (component)
         {
-            healthData = new Cum(component.Health, component.Shields, component.MaxHealth, component.MaxShields, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, actionId, false, true, false, false, false, false, false, false, false, false, false);
+            healthData = new HealthAdjustInfo(component.Health, component.Shields, component.MaxHealth, component.MaxShields, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, actionId, false, true, false, false, false, false, false, false, false, false, false);
         }
         else
         {
-            healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, 0, false, true, false, false, false, false, false, false, false, false, false);
+            healthData = new HealthAdjustInfo(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, gameObject.transform.position, gameObject, base.gameObject, weaponData, 0, false, true, false, false, false, false, false, false, false, false, false);
         }
         this.lastDeath = healthData;
         base.BroadcastMessage("OnDeath", healthData, SendMessageOptions.DontRequireReceiver);
@@ -869,7 +869,7 @@ public class HealthComponent : uLink.MonoBehaviour
             // m_isDisabled.
             if (this.m_isDisabled != flag)
             {
-                Cum healthData = new Cum(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, null, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
+                HealthAdjustInfo healthData = new HealthAdjustInfo(0f, 0f, 0f, 0f, 1f, 1f, ModuleEffect.DamageType.Physical, 1f, false, base.gameObject.transform.position, null, base.gameObject, null, 0, false, true, false, false, false, false, false, false, false, false, false);
                 string message = (!flag) ? "OnEnabled" : "OnDisabled";
                 base.SendMessage(message, healthData, SendMessageOptions.DontRequireReceiver);
             }

@@ -2991,7 +2991,7 @@ public class PlayerControlClient : PlayerControl
 		localPlayer = null;
 	}
 
-	public void OnDeath(DeathData source)
+	public void OnDeath(HealthAdjustInfo source)
 	{
 		GameClientUtils.SecondaryNotification(String.Empty, false, 0, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 
@@ -3651,7 +3651,7 @@ public class PlayerControlClient : PlayerControl
 
         if (m_HealthComponent)
         {
-            DeathData deathData = m_HealthComponent.lastDeath;
+            HealthAdjustInfo deathData = m_HealthComponent.lastDeath;
             if (deathData != null && deathData.m_Dealer != null)
             {
                 PlayerControl PCcomp = deathData.m_Dealer.GetComponentInChildren<PlayerControl>();

@@ -372,12 +372,12 @@ public class Turret : uLink.MonoBehaviour
     {
     }
 
-    public void OnDisabled( Player player )
+    public void OnDisabled( HealthAdjustInfo player )
     {
         SetTurretActive( false );
     } 
 
-    public void OnEnabled( Player player )
+    public void OnEnabled( HealthAdjustInfo player )
     {
         SetTurretActive( true );
     } 

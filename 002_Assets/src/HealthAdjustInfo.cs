@@ -1,8 +1,3 @@
-global using Player = Cum;
-global using Pawn = Cum;
-global using ReplicatedDeathMessage = Cum;
-global using DamageInfo = Cum;
-global using DeathData = Cum;
 using System.Collections.Generic;
 using Logging;
 using UnityEngine;
@@ -12,7 +7,7 @@ using talneria;
 /// Describes one health or shield change: its amounts, type, source, target and the checks it
 /// skips.
 /// </summary>
-public class Cum
+public class HealthAdjustInfo
 {
 	/// <summary>
 	/// Bit set holding Flags values; each flag is one distinct bit, so flags combine freely.
@@ -60,12 +55,12 @@ public class Cum
 			return this.m_Flags & Value;
 		}
 
-		public bool Get(Cum.HealthAdjustFlags.Flags flag)
+		public bool Get(HealthAdjustInfo.HealthAdjustFlags.Flags flag)
 		{
 			return this.TestFlagBits((uint)flag) != 0U;
 		}
 
-		public void Set(Cum.HealthAdjustFlags.Flags flag, bool value)
+		public void Set(HealthAdjustInfo.HealthAdjustFlags.Flags flag, bool value)
 		{
 			if (value)
 			{
@@ -91,7 +86,7 @@ public class Cum
 		}
 	}
 
-	public Cum.HealthAdjustFlags m_Flags = new Cum.HealthAdjustFlags();
+	public HealthAdjustInfo.HealthAdjustFlags m_Flags = new HealthAdjustInfo.HealthAdjustFlags();
 
 	public float m_Health;
 
@@ -122,11 +117,11 @@ public class Cum
 
 	public float m_ShieldModifier;
 
-	public List<Cum.RedirectInfo> m_RedirectList;
+	public List<HealthAdjustInfo.RedirectInfo> m_RedirectList;
 
 	public List<GameObject> m_ShowHitmarksToList;
 
-	public Cum(float Health, float Shields, float maxHealth, float maxShields, float healthModifier, float shieldModifier, ModuleEffect.DamageType type, float damageStat, bool criticalHit, Vector3 attackOrigin, GameObject dealer, GameObject receiver, WeaponData weapon = null, int moduleUid = 0, bool cSpecial = false, bool statReduction = true, bool noKill = false, bool bypassRegularChecks = false, bool bypassAbsorbChecks = false, bool bypassDamageReductionMods = false, bool valuesArePercentages = false, bool ignoreFaction = false, bool ignoreDDI = false, bool ignoreCombat = false, bool bypassDamageBoostMods = false)
+	public HealthAdjustInfo(float Health, float Shields, float maxHealth, float maxShields, float healthModifier, float shieldModifier, ModuleEffect.DamageType type, float damageStat, bool criticalHit, Vector3 attackOrigin, GameObject dealer, GameObject receiver, WeaponData weapon = null, int moduleUid = 0, bool cSpecial = false, bool statReduction = true, bool noKill = false, bool bypassRegularChecks = false, bool bypassAbsorbChecks = false, bool bypassDamageReductionMods = false, bool valuesArePercentages = false, bool ignoreFaction = false, bool ignoreDDI = false, bool ignoreCombat = false, bool bypassDamageBoostMods = false)
 	{
 		this.m_Health = Health;
 		this.m_Shields = Shields;
@@ -148,27 +143,27 @@ public class Cum
 		this.m_Weapon = weapon;
 		// Rebuilds the flag set so nothing from the field initialiser carries over; TargetAbsorbed
 		// always starts false.
-		this.m_Flags = new Cum.HealthAdjustFlags();
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.StatReduction, statReduction);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.NoKill, noKill);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.ByPassRegularChecks, bypassRegularChecks);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.ByPassAbsorbAndCapChecks, bypassAbsorbChecks);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.ByPassDamageReductionModifiers, bypassDamageReductionMods);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.ByPassDamageBoostModifiers, bypassDamageBoostMods);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.ValuesArePercentages, valuesArePercentages);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.CriticalHit, criticalHit);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.IgnoreFaction, ignoreFaction);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.TargetAbsorbed, false);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.Special, cSpecial);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.IgnoreDDI, ignoreDDI);
-		this.m_Flags.Set(Cum.HealthAdjustFlags.Flags.IgnoreCombat, ignoreCombat);
+		this.m_Flags = new HealthAdjustInfo.HealthAdjustFlags();
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.StatReduction, statReduction);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.NoKill, noKill);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.ByPassRegularChecks, bypassRegularChecks);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.ByPassAbsorbAndCapChecks, bypassAbsorbChecks);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.ByPassDamageReductionModifiers, bypassDamageReductionMods);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.ByPassDamageBoostModifiers, bypassDamageBoostMods);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.ValuesArePercentages, valuesArePercentages);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.CriticalHit, criticalHit);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.IgnoreFaction, ignoreFaction);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.TargetAbsorbed, false);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.Special, cSpecial);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.IgnoreDDI, ignoreDDI);
+		this.m_Flags.Set(HealthAdjustInfo.HealthAdjustFlags.Flags.IgnoreCombat, ignoreCombat);
 		// The time is stamped at construction, not at the moment the change is applied.
 		this.m_time = Time.time;
 		this.m_ModuleUid = moduleUid;
 		this.m_AttackOrigin = attackOrigin;
 		this.m_HealthModifier = healthModifier;
 		this.m_ShieldModifier = shieldModifier;
-		this.m_RedirectList = new List<Cum.RedirectInfo>();
+		this.m_RedirectList = new List<HealthAdjustInfo.RedirectInfo>();
 		this.m_ShowHitmarksToList = new List<GameObject>();
 	}
 
