@@ -30,7 +30,7 @@ namespace TFUMod
             {
                 GameModeObjectsManager objects = GameModeObjectsManager.m_Instance;
                 GameModeManager manager = GameModeManager.Get();
-                Cun ruleset = manager != null ? manager.GameModeRuleset : null;
+                IGameModeRuleset ruleset = manager != null ? manager.GameModeRuleset : null;
                 if (objects == null || ruleset == null) return;
                 done = true;
                 int n = 0;

@@ -80,7 +80,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		get { return m_gameMode; }
 	}
 
-	public Cun GameModeRuleset
+	public IGameModeRuleset GameModeRuleset
 	{
 		get
 		{
@@ -334,7 +334,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 			return;
 		}
 
-        Cun gameModeRuleset = m_gameMode.gameModeTemplateRuleset;
+        IGameModeRuleset gameModeRuleset = m_gameMode.gameModeTemplateRuleset;
 
         //Create game rules only if we have a set game mode
         SetupRules();

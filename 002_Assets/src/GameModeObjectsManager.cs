@@ -117,7 +117,7 @@ public class GameModeObjectsManager : MonoBehaviour
 
 	IEnumerator Initialise()
 	{		
-		Cun type = m_modeManager.GameModeRuleset;
+		IGameModeRuleset type = m_modeManager.GameModeRuleset;
 		// Polls once per frame until Setup has assigned a mode with a ruleset.
 		while (type == null)
 		{

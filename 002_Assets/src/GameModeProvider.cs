@@ -292,7 +292,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Gets <see cref="GameModeImpl"/>'s by their <see cref="GameModeRulesetTemplate"/> <see cref="GameModeRuleset"/>.
+    /// Gets <see cref="GameModeImpl"/>'s by their <see cref="GameModeRulesetTemplate"/> <see cref="IGameModeRuleset"/>.
     /// </summary>
     public List<IGameMode> GetGameModesWithRuleSet(GameModeRulesetId uid)
     {
@@ -303,7 +303,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="GameModeQuery"/> query.
+    /// Get all queryable game modes with the specified <see cref="IGameModeRuleset"/> which satisfy the specified <see cref="GameModeQuery"/> query.
     /// </summary>
     public List<IGameMode> GetGameModesWithRuleSet(GameModeRulesetId uid, GameModeQuery query)
     {
@@ -315,7 +315,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Gets <see cref="GameModeImpl"/>'s by their <see cref="GameModeRulesetTemplate"/> <see cref="GameModeRuleset"/>.
+    /// Gets <see cref="GameModeImpl"/>'s by their <see cref="GameModeRulesetTemplate"/> <see cref="IGameModeRuleset"/>.
     /// </summary>
     public List<IGameMode> GetGameModesWithRuleSets(IEnumerable<GameModeRulesetId> uids)
     {
@@ -330,7 +330,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     /// </summary>
     /// <param name="uid">The ruleset id</param>
     /// <returns></returns>
-    public GameModeRuleset GetRuleSetById(GameModeRulesetId uid)
+    public IGameModeRuleset GetRuleSetById(GameModeRulesetId uid)
     {
         if (CheckProviderNotLoadedAndReportError())
             return null;
@@ -342,7 +342,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Get all queryable game modes with the specified <see cref="GameModeRuleset"/> which satisfy the specified <see cref="GameModeQuery"/> query.
+    /// Get all queryable game modes with the specified <see cref="IGameModeRuleset"/> which satisfy the specified <see cref="GameModeQuery"/> query.
     /// </summary>
     public List<IGameMode> GetGameModesWithRuleSet(IEnumerable<GameModeRulesetId> uids, GameModeQuery query)
     {
@@ -434,7 +434,7 @@ public class GameModeProvider :RegistrySingleton<GameModeProvider>
     }
 
     /// <summary>
-    /// Gets a boolean indicating whether there is any available <see cref="GameModeImpl"/> with the specified <see cref="GameModeRuleset"/>.
+    /// Gets a boolean indicating whether there is any available <see cref="GameModeImpl"/> with the specified <see cref="IGameModeRuleset"/>.
     /// </summary>
     public bool IsGameModeWithRulesetAvailable(GameModeRulesetId uid)
     {

@@ -993,7 +993,7 @@ public static class IGameUI {
             return Cxn.None;
         }
 
-        GameModeRuleset gamemodeRuelset = gameMode.gameModeTemplateRuleset;
+        IGameModeRuleset gamemodeRuelset = gameMode.gameModeTemplateRuleset;
         if (gamemodeRuelset == null)
         {
             Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + Cxn.None);

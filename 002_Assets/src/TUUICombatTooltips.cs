@@ -127,7 +127,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		passivesWidgets = Passives.GetComponentsInChildren<UIWidget>(true);
 		weaponsWidgets = Weapons.GetComponentsInChildren<UIWidget>(true);
 
-		GameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
+		IGameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 		bool showCombatTooltipsOnSpawn = gameModeRuleset.ShowCombatTooltipsOnSpawn;
 		// When the ruleset turns spawn tooltips off, the respawn listener is never added, so only
 		// the held key shows tooltips.

@@ -47,7 +47,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     private ClientChallengeComponent challengeComponent;
     private bool m_RecruitFriendSent;
     private bool m_RecruitHidden;
-    private GameModeRuleset m_CurrentRuleset;
+    private IGameModeRuleset m_CurrentRuleset;
     private GameModeSelection.GameModeSelectionSets m_SelectedRuleset;
 
     public delegate void UIMatchmakingAvailbilityUpdate(bool value);

@@ -12,7 +12,7 @@ public class UIChallengeScreen : MonoBehaviour
 
     private ClientChallengeComponent _challengeComponent = null;
 
-    Dictionary<string, GameModeRuleset> distinctRulesets = new Dictionary<string, GameModeRuleset>();
+    Dictionary<string, IGameModeRuleset> distinctRulesets = new Dictionary<string, IGameModeRuleset>();
     Dictionary<string, Map> distinctMaps = new Dictionary<string, Map>();
     private List<IGameMode> challengeGameModeList;
 
@@ -42,7 +42,7 @@ public class UIChallengeScreen : MonoBehaviour
         distinctRulesets.Clear();
         // Rulesets are keyed by localized name, so two rulesets with the same display text
         // collapse into one entry and the later one wins.
-        foreach (GameModeRuleset ruleset in challengeGameModeList.Select(a => a.gameModeTemplateRuleset).Distinct())
+        foreach (IGameModeRuleset ruleset in challengeGameModeList.Select(a => a.gameModeTemplateRuleset).Distinct())
         {
             string rulesetName = TextManager.Text(ruleset.RulesetNameTextId);
             distinctRulesets[rulesetName] = ruleset;
@@ -92,7 +92,7 @@ public class UIChallengeScreen : MonoBehaviour
     }
 
     IEnumerable<string> tempMapNamesList;
-    private void FilterMapPopupItems(GameModeRuleset _ruleset)
+    private void FilterMapPopupItems(IGameModeRuleset _ruleset)
     {
         mapPopupList.items.Clear();
         mapPopupList.items.Add(MapRandomString);

@@ -530,7 +530,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 				}
 				else
 				{
-					GameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
+					IGameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 					if (gameModeRuleset == null)
 					{
 						Logger.Error(UILog.UI_SCENES, "UIFanfareScreenV3:InternalStart No ruleset available, cannot show Fanfare");
@@ -573,7 +573,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 
 	private void StartFanfare()
 	{
-		GameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
+		IGameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 		if (gameModeRuleset != null)
 		{
 			if (!gameModeRuleset.hasRewards)
@@ -596,7 +596,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		GetBots();
 		GetChampagneMoments();
 		GetAchievements();
-		GameModeRuleset ruleset = GameModeManager.Get().GameModeRuleset;
+		IGameModeRuleset ruleset = GameModeManager.Get().GameModeRuleset;
 		fanfareMode = ruleset.fanfareMode;
 		Faction factionClient = NetworkUtils.GetFactionClient();
 		int totalXPEarned = 0;

@@ -26,7 +26,7 @@ public class UIGroundBridge : MonoBehaviour
     // Member variables
 
     // Reference to game modes
-    List<RuleSet> m_GameModeRuleSets = new List<RuleSet>();
+    List<IGameModeRuleset> m_GameModeRuleSets = new List<IGameModeRuleset>();
 
     //--------------------------------------------------------------------------
     // Classes
@@ -44,7 +44,7 @@ public class UIGroundBridge : MonoBehaviour
         /// <summary>
         /// Null means the "All" entry was chosen.
         /// </summary>
-        public RuleSet ruleset;
+        public IGameModeRuleset ruleset;
     }
 
     //--------------------------------------------------------------------------
@@ -95,12 +95,12 @@ public class UIGroundBridge : MonoBehaviour
 			return;
 		}
 		
-        RuleSet ruleset = ev.mode.gameModeTemplateRuleset;
+        IGameModeRuleset ruleset = ev.mode.gameModeTemplateRuleset;
         if (ruleset == null)
             return;
 
         // Ignore this one if the game mode is already active
-        foreach (RuleSet existingRuleset in m_GameModeRuleSets)
+        foreach (IGameModeRuleset existingRuleset in m_GameModeRuleSets)
         {
             // Reference comparison on the ruleset; a node carrying an already-listed ruleset adds
             // no new slot, so each ruleset appears once.

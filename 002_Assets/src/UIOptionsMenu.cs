@@ -42,7 +42,7 @@ public class UIOptionsMenu : TUUIBaseScene
         }
         else StartCoroutine(SetSurrenderTooltip());
 
-        Cun gameModeRuleset = GameModeManager.Get().GameModeRuleset;
+        IGameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 
         if (GameModeModifications.HasActiveModification<ChallengeModeModification>(GameModeManager.Get().GameMode))
         {

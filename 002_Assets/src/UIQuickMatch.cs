@@ -106,7 +106,7 @@ public class UIQuickMatch : MonoBehaviour
 		quickMatchData.selectionSet = gameModeSet;
 		quickMatchData.UseMatchmaking = true;
 
-		GameModeRuleset modeRuleset = RegistrySingleton<GameModeProvider>.instance.GetRuleSetById(rulesetId[0]);
+		IGameModeRuleset modeRuleset = RegistrySingleton<GameModeProvider>.instance.GetRuleSetById(rulesetId[0]);
 		UserMatchmakingTier userTier = (UserMatchmakingTier)netUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 		UIMatchmakingSetGameMapModeEvent matchingInfoEvent = new UIMatchmakingSetGameMapModeEvent();
 

@@ -123,7 +123,7 @@ public class UITierProgression : MonoBehaviour
         {
             // In free roam the state follows the player's tier. In other modes it follows the
             // map's tier.
-            GameModeRuleset playerInNewTier = GameModeManager.Get().GameModeRuleset;
+            IGameModeRuleset playerInNewTier = GameModeManager.Get().GameModeRuleset;
             if ( playerInNewTier.rulesetId == WelreLia.GameModeRulesetId.FreeRoam )
             {
                 switch (currentPlayerTier)

@@ -63,7 +63,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 			// per component lifetime.
 			if (this.m_PlayerSpawned && this.m_MmPanelAvailable && !this.m_AutoQueueTriggered)
 			{
-				Cun gameModeRuleset = GameModeManager.Get().GameModeRuleset;
+				IGameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 				if (gameModeRuleset.canCompetitiveMatchmakeFrom)
 				{
 					Cf.OpenMatchmakingJoinQueue();

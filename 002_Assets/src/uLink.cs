@@ -3,14 +3,11 @@ global using GameModeHUD = Cxn;
 global using PlayStyle = Cwn;
 global using ScorebarPrefabType = Cxn;
 global using GameTier = Cvn;
-global using IGameModeRuleset = Cun;
-global using RuleSet = Cun;
 global using TrainingMissionTierEnum = Cvn;
 global using MatchmakingTier = Cvn;
 global using MatchmakingMapTier = Cvn;
 global using IEnergonStore = Cxm;
 global using GameModeTier = Cvn;
-global using GameModeRuleset = Cun;
 global using GameModeHUDElements = Cxn;
 global using EnergonType = Cwm;
 public enum Cbn
@@ -578,7 +575,7 @@ public interface IGameMode
 	string name { get; }
 	string BaseName { get; }
 	Map map { get; }
-	Cun gameModeTemplateRuleset { get; }
+	IGameModeRuleset gameModeTemplateRuleset { get; }
 	bool IsGameModeEnabledByDefault { get; }
 	Cwn PlayStyle { get; }
 	System.Collections.Generic.List<GameModeModification> AvailableModifications { get; }
@@ -987,7 +984,7 @@ public enum Cuj
 	PRESENCE = (1 << 9),
 }
 
-public interface Cun
+public interface IGameModeRuleset
 {
 	string name { get; }
 	WelreLia.GameModeRulesetId rulesetId { get; }
