@@ -389,7 +389,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 		if (m_SinglePlayer)
 		{
 			// Assumes a FactionProvider on this object; without one this throws.
-			SpawnTransform spawnTransform = Cuo.GetSpawnLocationSinglePlayer(GetComponent<FactionProvider>().GetFaction());
+			SpawnTransform spawnTransform = PlayerSpawnManagerClient.GetSpawnLocationSinglePlayer(GetComponent<FactionProvider>().GetFaction());
 			
 			gameObject.transform.position = spawnTransform.position;
 			gameObject.transform.rotation = spawnTransform.rotation;

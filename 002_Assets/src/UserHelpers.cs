@@ -7,6 +7,6 @@ public static class UserHelpers
 	/// </summary>
 	public static SpawnTransform GetSpawnLocationSpectator()
 	{
-		return Cuo.GetSpawnLocationSinglePlayer(Faction.UNKNOWN);
+		return PlayerSpawnManagerClient.GetSpawnLocationSinglePlayer(Faction.UNKNOWN);
 	}
 }

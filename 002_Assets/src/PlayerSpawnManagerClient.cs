@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>The client's spawn points: where a single player game puts the local player.</summary>
-public class Cuo : PlayerSpawnManagerBase
+public class PlayerSpawnManagerClient : PlayerSpawnManagerBase
 {
 	/// <summary>
 	/// A random location of a random spawn point of the faction (of any spawn point when the
