@@ -93,9 +93,9 @@ public class VorbisHeader
             residue[i] = new Cvr(bitUnpacker);
 
         int mappingCount = 1 + bitUnpacker.ReadBits(6);
-        mapping = new Cur[mappingCount];
+        mapping = new VorbisMapping[mappingCount];
         for (int i = 0;  i < mappingCount;  ++i)
-            mapping[i] = new Cur(channels, bitUnpacker);
+            mapping[i] = new VorbisMapping(channels, bitUnpacker);
 
         int modeCount = 1 + bitUnpacker.ReadBits(6);
         this.modeBlockflag = new bool[modeCount];
@@ -117,7 +117,7 @@ public class VorbisHeader
     internal Cqr[] codebook;
     internal Floor[] floor;
     internal Cvr[] residue;
-    internal Cur[] mapping;
+    internal VorbisMapping[] mapping;
     internal bool[] modeBlockflag;
     internal int[] modeMapping;
     internal float[] A0, B0, C0;

@@ -7,7 +7,7 @@ namespace velvimex
 /// A channel mapping: submap assignment per channel, coupling pairs, and the floor and residue
 /// config used by each submap.
 /// </summary>
-class Cur
+class VorbisMapping
 {
     internal int submaps;
     internal int couplingSteps;
@@ -17,7 +17,7 @@ class Cur
     internal int[] submapFloor    ;
     internal int[] submapResidue  ;
 
-    internal Cur(int channels, Cpr readBits)
+    internal VorbisMapping(int channels, Cpr readBits)
     {
         int mapping = readBits.ReadBits(16);
         if (mapping != 0) throw new Exception("mapping " + mapping);
@@ -63,5 +63,5 @@ class Cur
             this.submapResidue[j] = readBits.ReadBits(8);
         }
     }
-}  // class Cur
+}  // class VorbisMapping
 }  // namespace velvimex
