@@ -145,7 +145,7 @@ namespace PropertySystem
 				{
 					// An enabler may bind only to a [Property] field whose scope is not saved; a
 					// saved field with the same name counts as missing.
-					FieldInfo boundField = fieldInfos.FirstOrDefault(f => f.Name == enablerAttribute.PropertyName && Cnc.GetCustomAttribute<Cpt>(f) != null && !Cut.IsSave(Cnc.GetCustomAttribute<Cpt>(f).scope));
+					FieldInfo boundField = fieldInfos.FirstOrDefault(f => f.Name == enablerAttribute.PropertyName && Cnc.GetCustomAttribute<Cpt>(f) != null && !PropertyFlagsExtensions.IsSave(Cnc.GetCustomAttribute<Cpt>(f).scope));
 
 					if (boundField == null)
 					{
@@ -158,11 +158,11 @@ namespace PropertySystem
 				}
 				else if (propertyAttribute != null)
 				{
-					if (Cut.IsSave(propertyAttribute.scope))
+					if (PropertyFlagsExtensions.IsSave(propertyAttribute.scope))
 					{
 						hasSaveField = true;
 					}
-					if (Cut.IsSync(propertyAttribute.scope))
+					if (PropertyFlagsExtensions.IsSync(propertyAttribute.scope))
 					{
 						hasSyncField = true;
 					}
@@ -198,12 +198,12 @@ namespace PropertySystem
 				errors.AppendFormat("\"{0}\" doesn't have any fields with [Property] attribute!\n", name);
 				return;
 			}
-			if (Cut.IsSave(scope) && !hasSaveField)
+			if (PropertyFlagsExtensions.IsSave(scope) && !hasSaveField)
 			{
 				errors.AppendFormat("\"{0}\" doesn't have any fields with [Property(Scope.save)] attribute but is a save property in {1}. Please remove redundant scope.\n", name, path);
 			}
 			// Uses the same message as the save check even though this one is about sync.
-			if (Cut.IsSync(scope) && !hasSyncField)
+			if (PropertyFlagsExtensions.IsSync(scope) && !hasSyncField)
 			{
 				errors.AppendFormat("\"{0}\" doesn't have any fields with [Property(Scope.save)] attribute but is a save property in {1}. Please remove redundant scope.\n", name, path);
 			}

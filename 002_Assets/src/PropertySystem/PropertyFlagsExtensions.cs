@@ -1,6 +1,6 @@
 namespace PropertySystem
 {
-	public static class Cut
+	public static class PropertyFlagsExtensions
 	{
 		/// <summary>
 		/// Bit 4 of the scope byte marks a saved property; any other bits are ignored here.
