@@ -4,7 +4,7 @@ using UnityEngine;
 /// Shared GUI styles for bordered boxes, cyan bold labels, toggles and buttons; each call builds a
 /// new style.
 /// </summary>
-public static class Cv
+public static class GUIStyleFactory
 {
 	private const int HALF_SIZE = 13;
 
