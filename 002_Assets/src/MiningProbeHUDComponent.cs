@@ -11,7 +11,7 @@ public class MiningProbeHUDComponent : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Cveb evt = new Cveb();
+        MiningProbeDeployedEvent evt = new MiningProbeDeployedEvent();
         evt.probe = this.gameObject;
         EventDispatcher.instance.DispatchEvent(evt);
     }
