@@ -55,7 +55,7 @@ public class CustomCurve
 			m_TriggerRight 	= right;
 			m_Color 		= color;
 
-			Cvf.Unused( m_Owner );
+			CodeUtils.Unused( m_Owner );
 		}
 
 		public CustomCurveTriggerVolume Clone(CustomCurve owner)

@@ -163,8 +163,8 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
         m_ChanceToApply.Init(1f, 1f);
         m_SpecialHealthDamage.Init(100f, 200f);
         m_SpecialShieldDamage.Init(100f, 200f);
-        Cvf.Unused(m_HealthRating);
-        Cvf.Unused(m_ShieldRating);
+        CodeUtils.Unused(m_HealthRating);
+        CodeUtils.Unused(m_ShieldRating);
     }
 
     public int GetItemUID()

@@ -17,7 +17,7 @@ public abstract class RegistrySingleton<T> : uLink.MonoBehaviour where T : Regis
 
 	public static void InstantiateSingleton()
 	{
-		Cvf.Unused<T>(instance);
+		CodeUtils.Unused<T>(instance);
 	}
 
 	public static T instance

@@ -1,7 +1,6 @@
-global using CodeUtils = Cvf;
-public static class Cvf
+public static class CodeUtils
 {
     public static void Unused<T>(this T value)
     {
     } // method Unused
-} // class Cvf
+} // class CodeUtils
