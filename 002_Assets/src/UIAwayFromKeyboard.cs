@@ -29,7 +29,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
 
         EventDispatcher.instance.AddEventListener<UIAFKNotificationEvent>(this, AwayFromKeyboard);
         EventDispatcher.instance.AddEventListener<UIAFKReturnToKeyboardEvent>(this, ReturnToKeyboard);
-        EventDispatcher.instance.AddEventListener<HangarConfirmation>(this, HangarConfirmation);
+        EventDispatcher.instance.AddEventListener<UIAFKHangarConfirmationEvent>(this, HangarConfirmation);
         EventDispatcher.instance.AddEventListener<KickingClient>(this, KickingClient);
         EventDispatcher.instance.AddEventListener<ServerShutdownWarning>(this, ServerShutdownWarning);
     }
@@ -153,7 +153,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
         }
     }
 
-    private void HangarConfirmation(HangarConfirmation notification)
+    private void HangarConfirmation(UIAFKHangarConfirmationEvent notification)
     {
         InitHangarConfirmation(notification.title, notification.details);
     }
