@@ -1044,7 +1044,7 @@ public interface IGameModeRuleset
 	bool UseCameraInterestPoints { get; }
 }
 
-public enum Cvg
+public enum Axis
 {
 	XAxis,
 	YAxis,
