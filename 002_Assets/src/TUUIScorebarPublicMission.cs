@@ -36,7 +36,7 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 		enabler.SetActive(gameAlert.active);
 	}
 
-	private void SetPublicMissionProgress(GameAlertPublicMissionProgress gameAlert)
+	private void SetPublicMissionProgress(UISetPublicMissionProgressEvent gameAlert)
 	{
 		if (slider)
 			slider.value = gameAlert.progress;
@@ -47,6 +47,6 @@ public class TUUIScorebarPublicMission : MonoBehaviour
 	{
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIPublicMissionActiveEvent>(PublicMissionToggle));
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UISetPublicMissionDataEvent>(SetPublicMissionData));
-		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertPublicMissionProgress>(SetPublicMissionProgress));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UISetPublicMissionProgressEvent>(SetPublicMissionProgress));
 	}
 }
