@@ -69,7 +69,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIMatchmakingOpenEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
         EventDispatcher.instance.AddEventListener<UIMatchmakingJoinQueueEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
         EventDispatcher.instance.AddEventListener<UIMatchmakingSetGameMapModeEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingSetGameMapModeEvent>(this.SetGameMapMode));
-        EventDispatcher.instance.AddEventListener<InitHeaderText>(this, new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
+        EventDispatcher.instance.AddEventListener<UIMatchmakingSetHeaderTextEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingSetHeaderTextEvent>(this.SetHeaderText));
         EventDispatcher.instance.AddEventListener<UIMatchmakingStartingMatchEvent>(this, new EventDispatcher.EventDelegate<UIMatchmakingStartingMatchEvent>(this.InitStartingMatch));
         EventDispatcher.instance.AddEventListener<RecruitHidden>(this, new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
         EventDispatcher.instance.AddEventListener<QuickMatchRequestSent>(this, new EventDispatcher.EventDelegate<QuickMatchRequestSent>(this.QuickMatchRequestSent));
@@ -381,7 +381,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         // state.
         this.SetAssetsActive(TUUISocialRightQueueItem.QueueItemAssets.queuing);
 
-        this.SetHeaderText(new InitHeaderText
+        this.SetHeaderText(new UIMatchmakingSetHeaderTextEvent
         {
             headerTextID = TextID.MatchmakingHeaderLookingForMatch,
             titleTextID = a.titleTextID
@@ -583,7 +583,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         // Must come before SetHeaderText so the header goes to the starting-match key.
         this.SetAssetsActive(TUUISocialRightQueueItem.QueueItemAssets.starting_match_countdown);
 
-        this.SetHeaderText(new InitHeaderText
+        this.SetHeaderText(new UIMatchmakingSetHeaderTextEvent
         {
             headerTextID = a.headerTextID,
             titleTextID = a.titleTextID,
@@ -646,7 +646,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         }
     }
 
-    private void SetHeaderText(InitHeaderText a)
+    private void SetHeaderText(UIMatchmakingSetHeaderTextEvent a)
     {
         if (this.m_CurrentAssetState == TUUISocialRightQueueItem.QueueItemAssets.queuing)
         {
@@ -826,7 +826,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingProgressCloseEvent>(new EventDispatcher.EventDelegate<UIMatchmakingProgressCloseEvent>(this.CloseWindow));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingOpenEvent>(new EventDispatcher.EventDelegate<UIMatchmakingOpenEvent>(this.InitQueuing));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingSetGameMapModeEvent>(new EventDispatcher.EventDelegate<UIMatchmakingSetGameMapModeEvent>(this.SetGameMapMode));
-        EventDispatcher.instance.RemoveEventListener<InitHeaderText>(new EventDispatcher.EventDelegate<InitHeaderText>(this.SetHeaderText));
+        EventDispatcher.instance.RemoveEventListener<UIMatchmakingSetHeaderTextEvent>(new EventDispatcher.EventDelegate<UIMatchmakingSetHeaderTextEvent>(this.SetHeaderText));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingStartingMatchEvent>(new EventDispatcher.EventDelegate<UIMatchmakingStartingMatchEvent>(this.InitStartingMatch));
         EventDispatcher.instance.RemoveEventListener<RecruitHidden>(new EventDispatcher.EventDelegate<RecruitHidden>(this.RecruitHidden));
         EventDispatcher.instance.RemoveEventListener<UIMatchmakingJoinQueueEvent>(new EventDispatcher.EventDelegate<UIMatchmakingJoinQueueEvent>(this.InitJoinQueue));
