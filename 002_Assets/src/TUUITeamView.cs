@@ -146,7 +146,7 @@ public class TUUITeamView : TUUIBaseScene
 	{
 		Logger.InfoFormat(UILog.HUD, "Starting TUUITeamView");
 		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyAdded);
-		EventDispatcher.instance.AddEventListener<ProxySpawnedEvent>(this, OnProxySpawned);
+		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<ProxyLeaveEvent>(this, OnProxyLeave);
 		groupingUser = ClientHelpers.GetGroupingUser();
 		m_classesNamesMapping.Add(815529988, "Assassin");
@@ -208,7 +208,7 @@ public class TUUITeamView : TUUIBaseScene
 	protected override void InternalOnDestroy()
 	{
 		EventDispatcher.instance.RemoveEventListener<UIProxyInstantiatedEvent>(OnProxyAdded);
-		EventDispatcher.instance.RemoveEventListener<ProxySpawnedEvent>(OnProxySpawned);
+		EventDispatcher.instance.RemoveEventListener<UIProxySpawnedEvent>(OnProxySpawned);
 		EventDispatcher.instance.RemoveEventListener<ProxyLeaveEvent>(OnProxyLeave);
 		groupingUser = null;
 		Logger.InfoFormat(UILog.HUD, "Destroying TUUITeamView");
@@ -1414,7 +1414,7 @@ public class TUUITeamView : TUUIBaseScene
 		}
 	}
 
-	private void OnProxySpawned(ProxySpawnedEvent e)
+	private void OnProxySpawned(UIProxySpawnedEvent e)
 	{
 		AddPlayerBot(e.proxyObject);
 	}

@@ -79,7 +79,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIHud", false));
 		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyInstantiated);
-		EventDispatcher.instance.AddEventListener<Cvjb>(this, OnProxySpawned);
+		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<Cwjb>(this, OnProxyLeave);
 		EventDispatcher.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
 		EventDispatcher.instance.AddEventListener<Cyfb>(this, OnGameOver);
@@ -546,7 +546,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		}
 	}
 
-	private void OnProxySpawned(Cvjb spawnEvent)
+	private void OnProxySpawned(UIProxySpawnedEvent spawnEvent)
 	{
 		if (!spawnEvent.proxyObject)
 		{

@@ -1,5 +1,3 @@
-global using ProxySpawnedEvent = Assets.Scripts.Game.Events.Systems.Cvjb;
-global using UIProxySpawnedEvent = Assets.Scripts.Game.Events.Systems.Cvjb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Proxy object, as a distinct dispatch type.
 	/// </summary>
-	public class Cvjb : TUUIEvent
+	public class UIProxySpawnedEvent : TUUIEvent
 	{
 		public GameObject proxyObject;
 	}
