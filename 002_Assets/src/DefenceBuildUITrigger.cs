@@ -260,7 +260,7 @@ public class DefenceBuildUITrigger: ContextTrigger
         HideUI();
     }
 
-    void OnDeath(DeathEvent deathEvent)
+    void OnDeath(DeathEventInfo deathEvent)
 	{
 		HideUI();
 	}

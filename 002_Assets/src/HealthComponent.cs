@@ -41,7 +41,7 @@ public class HealthComponent : uLink.MonoBehaviour
         public float m_BotEmissive = 1f;
     }
 
-    public delegate void DeathListener(DeathInfo info);
+    public delegate void DeathListener(DeathEventInfo info);
 
     public GameObject m_PlasmaHitEffectPrefab;
 
@@ -526,7 +526,7 @@ public class HealthComponent : uLink.MonoBehaviour
         TUUUINotificationManager.OnDeath(gameObject, base.gameObject, icon);
         if (this.m_DeathEvent != null)
         {
-            this.m_DeathEvent(new DeathInfo(base.gameObject, gameObject));
+            this.m_DeathEvent(new DeathEventInfo(base.gameObject, gameObject));
         }
         if (!string.IsNullOrEmpty(this.m_onDeathSoundEffect))
         {

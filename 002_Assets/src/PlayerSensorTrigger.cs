@@ -3,7 +3,6 @@ using talneria;
 using ObjectiveTracker = Objectives;
 using PlayerLookup = ReferenceExtensions;
 using FactionMapping = FactionUtils;
-using DeathEventInfo = Cvm;
 
 /// <summary>
 /// Counts the local player entering a box volume as objective progress. It can reset that progress

@@ -1,13 +1,11 @@
-global using DeathInfo = Cvm;
-global using DeathEvent = Cvm;
 using UnityEngine;
 
 /// <summary>
 /// Holds the killed object and its killer for a kill event.
 /// </summary>
-public class Cvm
+public class DeathEventInfo
 {
-	public Cvm(GameObject killed, GameObject killer)
+	public DeathEventInfo(GameObject killed, GameObject killer)
 	{
 		this.killed = killed;
 		this.killer = killer;
