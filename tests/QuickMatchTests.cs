@@ -12,8 +12,8 @@ public class QuickMatchTests
     public void QuickMatchRequestsFollowTheSyncedTier()
     {
         Assert.NotNull(TestGame.User);
-        Cvn before = TestGame.Character.m_Tier;
-        TestGame.SyncCharacter(c => c.m_Tier = Cvn.Three);   // UserMatchmakingTier.AdvancedPlayer
+        GameModeTier before = TestGame.Character.m_Tier;
+        TestGame.SyncCharacter(c => c.m_Tier = GameModeTier.Three);   // UserMatchmakingTier.AdvancedPlayer
         bool hadInput = InputManager.isInstantiated;
         // The handed-in game modes get the ruleset their name tells, and the server offers them all (as the content and
         // the server's SetAvailableGameModes would).

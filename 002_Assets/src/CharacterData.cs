@@ -20,7 +20,7 @@ public class CharacterData : PropertyHolder
 	/// </summary>
 	[ SyncProperty( Cnt.save ) ] public int					saveSequenceNumber = 0;
 
-	[ SyncProperty( Cnt.all      ) ] public Cvn					m_Tier; // Dirtside Passweps are no longer limited by tier. It is now a percentage of Neutral Dirt skill sockets.
+	[ SyncProperty( Cnt.all      ) ] public GameModeTier					m_Tier; // Dirtside Passweps are no longer limited by tier. It is now a percentage of Neutral Dirt skill sockets.
 	[ SyncProperty( Cnt.all      ) ] public bool					m_ViewedTierCompleteScreen = false;
 	[ SyncProperty( Cnt.all      ) ] public bool					isAdmin = false;
 	[ SyncProperty( Cnt.syncOwner | Cnt.save ), PropCheck ]
@@ -169,9 +169,9 @@ public class CharacterData : PropertyHolder
 	[ SyncProperty( Cnt.all ) ]                            public bool m_ViewedHonourReducedScreen = true;
 	
 	/// <summary>
-	/// Cvn.Invalid means no match has been started yet.
+	/// GameModeTier.Invalid means no match has been started yet.
 	/// </summary>
-	[ SyncProperty( Cnt.all ) ]                            public Cvn m_TierAtStartOfLastMatch = Cvn.Invalid;
+	[ SyncProperty( Cnt.all ) ]                            public GameModeTier m_TierAtStartOfLastMatch = GameModeTier.Invalid;
 
 	//repairpack refunded count
 	[SyncProperty(Cnt.syncOwner | Cnt.save)]
@@ -240,7 +240,7 @@ public class GroupMemberInfo
 {
 	[ SyncProperty( Cnt.syncAll   ) ] public string	displayName;
 	[ SyncProperty( Cnt.syncOwner ) ] public WelreLia.Bot	botId;
-	[ SyncProperty( Cnt.syncOwner ) ] public Cvn	tier;
+	[ SyncProperty( Cnt.syncOwner ) ] public GameModeTier	tier;
 	[ SyncProperty( Cnt.syncOwner ) ] public string gameMode;
 
 	public override string ToString()

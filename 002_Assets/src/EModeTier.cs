@@ -2,5 +2,5 @@
 public static class EModeTier
 {
 	/// <summary>From this tier on, bot stats get their tier benefits.</summary>
-	public const Cvn TierTwoMinimum = Cvn.Two;
+	public const GameModeTier TierTwoMinimum = GameModeTier.Two;
 }

@@ -725,14 +725,14 @@ public class NetPlayerClient : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    private void PlayerTierEarned(TrainingMissionTierEnum tier)
+    private void PlayerTierEarned(GameModeTier tier)
     {
         string txt;
         switch (tier)
         {
-            case TrainingMissionTierEnum.Two: txt = "Commander, you are now tier 2"; break;
-            case TrainingMissionTierEnum.Three: txt = "Commander, you are now tier 3"; break;
-            case TrainingMissionTierEnum.Complete: txt = "Commander, you have finished training."; break;
+            case GameModeTier.Two: txt = "Commander, you are now tier 2"; break;
+            case GameModeTier.Three: txt = "Commander, you are now tier 3"; break;
+            case GameModeTier.Complete: txt = "Commander, you have finished training."; break;
             // Tiers other than Two, Three and Complete show no notification.
             default: return;
         }

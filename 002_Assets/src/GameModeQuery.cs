@@ -94,7 +94,7 @@ public class GameModeQuery
     /// <summary>
     /// Accepts every mode, so adding this predicate never narrows a query.
     /// </summary>
-    public static Func<IGameMode, bool> Tier(Cvn tier)
+    public static Func<IGameMode, bool> Tier(GameModeTier tier)
     {
         return ((IGameMode mode) =>
         {
@@ -104,7 +104,7 @@ public class GameModeQuery
     /// <summary>
     /// The tier argument is not used; only the mode's quick-match flag decides.
     /// </summary>
-    public static Func<IGameMode, bool> QuickMatch(Cvn tier)
+    public static Func<IGameMode, bool> QuickMatch(GameModeTier tier)
     {
         return ((IGameMode mode) =>
         {

@@ -1776,7 +1776,7 @@ public static class IGameUI {
 	}
 
     public static void SetMatchmakingProgress(string progressa, string progressd, string buttonLabelProgress, string gameMap, string gameMode,
-                                              GameTier gameTier, string avgWaitTime, string currentWaitTime, string gameModeTextID, MatchmakingPanel matchmakingPanel,
+                                              GameModeTier gameTier, string avgWaitTime, string currentWaitTime, string gameModeTextID, MatchmakingPanel matchmakingPanel,
                                               float fCurrnetWaitTime)
     {
         UIMatchmakingProgressEvent evt = new UIMatchmakingProgressEvent();

@@ -114,7 +114,7 @@ public class MatchmakingPanel
 		string dectext = string.Empty;
 		string gamemodetext = string.Empty;
 		string gametypetext = string.Empty;
-		Cvn tier = Cvn.Invalid;
+		GameModeTier tier = GameModeTier.Invalid;
 		string avgWaitText = string.Empty;
 		string queueTimeText = string.Empty;
 		string gametypetextId = string.Empty;
@@ -224,7 +224,7 @@ public class MatchmakingPanel
 		{
 			// Queue time counts whole seconds since Show; e.g. 3725.4 s gives "1:02:05".
 			queueTimeText = MatchmakingPanel.GetStringFormat(new TimeSpan(0, 0, (int)(Time.time - this.startedWaiting)));
-			// Values not touched this call are passed as empty strings or Cvn.Invalid.
+			// Values not touched this call are passed as empty strings or GameModeTier.Invalid.
 			Cf.SetMatchmakingProgress(avtext, dectext, text, gamemodetext, gametypetext, tier, avgWaitText, queueTimeText, gametypetextId, null, Time.time - this.startedWaiting);
 		}
 	}

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System;
 using PropertySystem;
-using Tier = Cvn;
 
 /// <summary>
 /// Shows one battle map location: publishes its name and lock state to the UI controller on wake,
@@ -38,7 +37,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
             return;
 
         NetworkUserClientState state = localUser.GetComponent<NetworkUserClientState>();
-        Tier prestigeTier = state.Character.m_Tier;
+        GameModeTier prestigeTier = state.Character.m_Tier;
 
         // This flag starts true and turns false as soon as one mode at or below the player's tier
         // is available, so true here means the location shows as locked.
@@ -144,7 +143,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
 
         var user = Cf.GetLocalUser();
 
-        Tier prestigeTier = user.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
+        GameModeTier prestigeTier = user.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 
         Faction faction = Cf.GetFactionClient(null);
 
@@ -162,7 +161,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
             {
                 if (data.gameMode.gameModeTemplateRuleset == ruleset)
                 {
-                    if (gm.Tier <= Tier.Three)
+                    if (gm.Tier <= GameModeTier.Three)
                         data.useTier = true;
 
                     if (data.locked)
@@ -187,7 +186,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
                 dataArray[index] = new BattleMapRulesetData();
                 dataArray[index].gameMode = gm;
                 dataArray[index].locked = gm.Tier > prestigeTier;
-                dataArray[index].useTier = gm.Tier <= Tier.Three;
+                dataArray[index].useTier = gm.Tier <= GameModeTier.Three;
             }
         }
 
@@ -217,19 +216,19 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
 
             // The tier labels describe the player's matchmaking tier and are the same on every
             // row.
-            if (prestigeTier == Tier.One)
+            if (prestigeTier == GameModeTier.One)
             {
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - In Progress");
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Locked");
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Locked");
             }
-            else if (prestigeTier == Tier.Two)
+            else if (prestigeTier == GameModeTier.Two)
             {
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - In Progress");
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Locked");
             }
-            else if (prestigeTier == Tier.Three)
+            else if (prestigeTier == GameModeTier.Three)
             {
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
                 TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Complete");

@@ -3,11 +3,11 @@ using UnityEngine;
 
 
 /// <summary>
-/// Carries the selected tier, which defaults to Cvn.Three.
+/// Carries the selected tier, which defaults to GameModeTier.Three.
 /// </summary>
 public class Cfeb : TUUIEvent
 {
-    public Cvn selectedTier = Cvn.Three;
+    public GameModeTier selectedTier = GameModeTier.Three;
 }
 
 public class Cgeb : TUUIEvent

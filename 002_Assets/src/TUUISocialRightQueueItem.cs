@@ -29,7 +29,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     private string m_GameModeTextID;
     private string m_ButtonLabelProgress;
     private TUUISocialRightQueueItem.QueueItemAssets m_CurrentAssetState = TUUISocialRightQueueItem.QueueItemAssets.none;
-    private MatchmakingMapTier m_GameModeTier;
+    private GameModeTier m_GameModeTier;
     private bool m_ChangesMade;
     private bool m_WindowActive;
     private Faction m_faction;
@@ -94,7 +94,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
         m_ChangesMade = false;
         m_WindowActive = false;
-        m_GameModeTier = MatchmakingMapTier.Invalid;
+        m_GameModeTier = GameModeTier.Invalid;
 
         // Component lookups wait until the owner network user exists. If it is not ready yet, they
         // run on the ready event.
@@ -167,7 +167,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             this.m_ChangesMade = true;
         }
         // Invalid tier means "unchanged", matching the empty-string rule for the text fields.
-        if (a.gameTier != MatchmakingMapTier.Invalid)
+        if (a.gameTier != GameModeTier.Invalid)
         {
             this.m_GameModeTier = a.gameTier;
             this.m_ChangesMade = true;
@@ -353,10 +353,10 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             // mode name.
             switch (this.m_GameModeTier)
             {
-                case MatchmakingMapTier.One:
+                case GameModeTier.One:
                     modeName += " (Tier 1)";
                     break;
-                case MatchmakingMapTier.Two:
+                case GameModeTier.Two:
                     modeName += " (Tier 2)";
                     break;
             }

@@ -139,7 +139,7 @@ public class TUUITooltipSource : MonoBehaviour
 			{
 				keepInitiator = true;
 				GameObject localUser = Cf.GetLocalUser();
-				Cvn matchmakingTierForPlayer = localUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
+				GameModeTier matchmakingTierForPlayer = localUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 				if ((int)matchmakingTierForPlayer < 3)
 				{
 					return;

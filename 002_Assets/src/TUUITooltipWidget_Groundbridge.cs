@@ -10,8 +10,8 @@ using Assets.Scripts.Game.Events.Systems;
 public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
 {
     private GameObject lastInitiator;
-    private MatchmakingTier playerTier;
-    private MatchmakingTier selectedTier;
+    private GameModeTier playerTier;
+    private GameModeTier selectedTier;
     public GameObject assetsObject;
 
     private readonly string tier1Condition = "Condition:\nWeapons only. No S-Tech or Equipment are available. Low reward.";
@@ -34,9 +34,9 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         var player = ClientUtils.GetLocalUser();
         playerTier = player.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 
-        if (playerTier == MatchmakingTier.One)
+        if (playerTier == GameModeTier.One)
             OnTier1Selected();
-        else if (playerTier == MatchmakingTier.Two)
+        else if (playerTier == GameModeTier.Two)
             OnTier2Selected();
         else
             OnTier3Selected();
@@ -94,7 +94,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         var networkUserClientState = player.GetComponent<NetworkUserClientState>();
         var currentMechId = networkUserClientState.Character.currentBotId.ToString();
 
-        MatchmakingTier tier = MatchmakingTier.Invalid;
+        GameModeTier tier = GameModeTier.Invalid;
         MatchmakingType matchmakingType = MatchmakingType.NONE;
         var battleMapLocation = lastInitiator.GetComponent<TUUIBattleMapLocation>();
         string gameModeName = string.Empty;
@@ -103,7 +103,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         // Tiers One and Two must match bridge.Tier exactly. The third tier matches bridges marked
         // Complete and also applies the faction filter. The loops do not break, so the last
         // matching bridge wins.
-        if (selectedTier < MatchmakingTier.Three)
+        if (selectedTier < GameModeTier.Three)
         {
             //Don't check player faction here, we don't want to limit lower tier playtesting to one faction. 
             foreach (var bridge in battleMapLocation.GameModes)
@@ -130,7 +130,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
                 // local faction.
                 if (!bridge.isFactionSpecific || bridge.allowedFaction == Faction.UNKNOWN || bridge.allowedFaction == localFaction)
                 {
-                    if (bridge.Tier == MatchmakingTier.Complete && bridge.gameModeTemplateRuleset.name == gameMode && RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(bridge))
+                    if (bridge.Tier == GameModeTier.Complete && bridge.gameModeTemplateRuleset.name == gameMode && RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(bridge))
                     {
                         gameModeName = bridge.name;
                         tier = bridge.Tier;
@@ -181,18 +181,18 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         EventDispatcher.instance.DispatchEvent(event_closeScene, true);
     }
 
-    void SetTierIcon(MatchmakingTier tier)
+    void SetTierIcon(GameModeTier tier)
     {
         string thisObject = "GroundBridge." + gameObject.name;
 
         // Tiers the player has reached get the radio icon, and higher tiers get the lock.
-        if (playerTier == MatchmakingTier.One)
+        if (playerTier == GameModeTier.One)
         {
             BlackboardClient.instance.SetValue<string>(thisObject + ".Tier1Icon", "Grounbridge_Icon_RadioOff");
             BlackboardClient.instance.SetValue<string>(thisObject + ".Tier2Icon", "Grounbridge_Icon_Locked");
             BlackboardClient.instance.SetValue<string>(thisObject + ".Tier3Icon", "Grounbridge_Icon_Locked");
         }
-        else if (playerTier == MatchmakingTier.Two)
+        else if (playerTier == GameModeTier.Two)
         {
             BlackboardClient.instance.SetValue<string>(thisObject + ".Tier1Icon", "Grounbridge_Icon_RadioOff");
             BlackboardClient.instance.SetValue<string>(thisObject + ".Tier2Icon", "Grounbridge_Icon_RadioOff");
@@ -206,19 +206,19 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         }
 
         // A tier other than One, Two or Three leaves the Selected flags as they were.
-        if (tier == MatchmakingTier.One)
+        if (tier == GameModeTier.One)
         {
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier1Selected", true);
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier2Selected", false);
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier3Selected", false);
         }
-        else if (tier == MatchmakingTier.Two)
+        else if (tier == GameModeTier.Two)
         {
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier1Selected", false);
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier2Selected", true);
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier3Selected", false);
         }
-        else if (tier == MatchmakingTier.Three)
+        else if (tier == GameModeTier.Three)
         {
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier1Selected", false);
             BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier2Selected", false);
@@ -235,21 +235,21 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             {
                 IGameMode gameMode = null;
 
-                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.One);
+                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == GameModeTier.One);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))
                 {
                     BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier1Selected", false);
                     BlackboardClient.instance.SetValue<string>(thisObject + ".Tier1Icon", "Grounbridge_Icon_Locked");
                 }
 
-                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.Two);
+                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == GameModeTier.Two);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))
                 {
                     BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier2Selected", false);
                     BlackboardClient.instance.SetValue<string>(thisObject + ".Tier2Icon", "Grounbridge_Icon_Locked");
                 }
 
-                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == MatchmakingTier.Complete);
+                gameMode = battleMapLocation.GameModes.FirstOrDefault(mode => mode != null && mode.Tier == GameModeTier.Complete);
                 if (gameMode != null && !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(gameMode))
                 {
                     BlackboardClient.instance.SetValue<bool>(thisObject + ".Tier3Selected", false);
@@ -264,29 +264,29 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
         string thisObject = "GroundBridge." + gameObject.name;
         BlackboardClient.instance.SetValue<string>(thisObject + ".Condition", tier1Condition);
 
-        SetTierIcon(MatchmakingTier.One);
-        selectedTier = MatchmakingTier.One;
+        SetTierIcon(GameModeTier.One);
+        selectedTier = GameModeTier.One;
     }
 
     private void OnTier2Selected()
     {
         // Enum order is relied on. When the player has not reached this tier, the call is ignored
         // and selectedTier keeps its previous value.
-        if (playerTier < MatchmakingTier.Two)
+        if (playerTier < GameModeTier.Two)
             return;
 
         BlackboardClient.instance.SetValue<string>("GroundBridge." + gameObject.name + ".Condition", tier2Condition);
-        SetTierIcon(MatchmakingTier.Two);
-        selectedTier = MatchmakingTier.Two;
+        SetTierIcon(GameModeTier.Two);
+        selectedTier = GameModeTier.Two;
     }
 
     private void OnTier3Selected()
     {
-        if (playerTier < MatchmakingTier.Three)
+        if (playerTier < GameModeTier.Three)
             return;
 
         BlackboardClient.instance.SetValue<string>("GroundBridge." + gameObject.name + ".Condition", tier3Condition);
-        SetTierIcon(MatchmakingTier.Three);
-        selectedTier = MatchmakingTier.Three;
+        SetTierIcon(GameModeTier.Three);
+        selectedTier = GameModeTier.Three;
     }
 }

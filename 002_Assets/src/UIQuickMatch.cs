@@ -118,7 +118,7 @@ public class UIQuickMatch : MonoBehaviour
 			matchingInfoEvent.onlyShowOwnFactionProgress = !UtilsMatchRules.IsPvP(modeRuleset.matchmakingType);
 			// Only tiers below IntermediatePlayer are passed on; every other tier is sent as
 			// Invalid.
-			matchingInfoEvent.tier = (Cvn)(userTier < UserMatchmakingTier.IntermediatePlayer ? userTier : UserMatchmakingTier.Invalid);
+			matchingInfoEvent.tier = (GameModeTier)(userTier < UserMatchmakingTier.IntermediatePlayer ? userTier : UserMatchmakingTier.Invalid);
 		}
 		else
 		{
@@ -126,7 +126,7 @@ public class UIQuickMatch : MonoBehaviour
 			matchingInfoEvent.map = string.Empty;
 			matchingInfoEvent.onlyShowOwnFactionProgress = false;
 			matchingInfoEvent.icon = string.Empty;
-			matchingInfoEvent.tier = Cvn.Invalid;
+			matchingInfoEvent.tier = GameModeTier.Invalid;
 		}
 		// The searching info is dispatched before the request so the waiting screen has its text
 		// when the search starts.

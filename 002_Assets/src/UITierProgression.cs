@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Logging;
-using Tier = Cvn;
 
 public class UITierProgression : MonoBehaviour
 {
@@ -60,7 +59,7 @@ public class UITierProgression : MonoBehaviour
     private class StateData
 	{
 		public TierProgressionState state;
-        public Tier achievementListTier;
+        public GameModeTier achievementListTier;
 	}
 
     void Start()
@@ -84,9 +83,9 @@ public class UITierProgression : MonoBehaviour
 
         bool hasPlayedTier1 = GetPlayedTier1(isInInnerBase, NUCS);
 
-        Tier lastPlayerTier = NUCS.Character.m_TierAtStartOfLastMatch;
-        Tier currentPlayerTier = NUCS.Character.m_Tier;
-        Tier currentMapTier = GameModeManagerClient.Get().GameMode.Tier;
+        GameModeTier lastPlayerTier = NUCS.Character.m_TierAtStartOfLastMatch;
+        GameModeTier currentPlayerTier = NUCS.Character.m_Tier;
+        GameModeTier currentMapTier = GameModeManagerClient.Get().GameMode.Tier;
 
         StateData state = new StateData();
         state.state = TierProgressionState.invalid;
@@ -96,27 +95,27 @@ public class UITierProgression : MonoBehaviour
             if ( !hasPlayedTier1 )
             {
                 state.state = TierProgressionState.postTutorial;
-                state.achievementListTier = Tier.Invalid;
+                state.achievementListTier = GameModeTier.Invalid;
             }
-            else if ( currentPlayerTier == Tier.Complete )
+            else if ( currentPlayerTier == GameModeTier.Complete )
             {
                 state.state = TierProgressionState.tierComplete;
                 // After all tiers are complete, the tier three list is shown.
-                state.achievementListTier = Tier.Three;
+                state.achievementListTier = GameModeTier.Three;
             }
             else if ( currentPlayerTier == lastPlayerTier )
             {
                 state.state = TierProgressionState.tierFailed;
                 // When the tier has not changed since the last match, the tier's requirements were
                 // not met, so the same tier's list is shown again.
-                state.achievementListTier = (Tier)currentPlayerTier;
+                state.achievementListTier = (GameModeTier)currentPlayerTier;
             }
             else if ( currentPlayerTier > lastPlayerTier )
             {
                 state.state = TierProgressionState.tierSuccess;
                 // On success the list shows the tier just passed (the tier at the start of the
                 // last match), not the new one.
-                state.achievementListTier = (Tier)lastPlayerTier;
+                state.achievementListTier = (GameModeTier)lastPlayerTier;
             }
         }
         else
@@ -128,37 +127,37 @@ public class UITierProgression : MonoBehaviour
             {
                 switch (currentPlayerTier)
                 {
-                    case Tier.One:
+                    case GameModeTier.One:
                         state.state = TierProgressionState.tier1;
                         break;
-                    case Tier.Two:
+                    case GameModeTier.Two:
                         state.state = TierProgressionState.tier2;
                         break;
-                    case Tier.Three:
+                    case GameModeTier.Three:
                         state.state = TierProgressionState.tier3;
                         break;
                     default:
                         state.state = TierProgressionState.tierComplete;
                         break;
                 }
-                state.achievementListTier = (Tier)currentPlayerTier;
+                state.achievementListTier = (GameModeTier)currentPlayerTier;
             }
-            else if (currentMapTier == Tier.One)
+            else if (currentMapTier == GameModeTier.One)
             {
                 state.state = TierProgressionState.tier1;
                 state.achievementListTier = currentMapTier;
             }
-            else if (currentMapTier == Tier.Two)
+            else if (currentMapTier == GameModeTier.Two)
             {
                 state.state = TierProgressionState.tier2;
                 state.achievementListTier = currentMapTier;
             }
-            else if (currentMapTier == Tier.Three)
+            else if (currentMapTier == GameModeTier.Three)
             {
                 state.state = TierProgressionState.tier3;
                 state.achievementListTier = currentMapTier;
             }
-            else if (currentMapTier == Tier.Complete && currentPlayerTier == Tier.Three)
+            else if (currentMapTier == GameModeTier.Complete && currentPlayerTier == GameModeTier.Three)
             {
                 state.state = TierProgressionState.tier3;
                 state.achievementListTier = currentPlayerTier;
@@ -177,13 +176,13 @@ public class UITierProgression : MonoBehaviour
                          + "hasPlayedTier1(" + hasPlayedTier1 + ")");
             switch ( currentPlayerTier )
             {
-                case Tier.One:
+                case GameModeTier.One:
                     state.state = TierProgressionState.tier1;
                     break;
-                case Tier.Two:
+                case GameModeTier.Two:
                     state.state = TierProgressionState.tier2;
                     break;
-                case Tier.Three:
+                case GameModeTier.Three:
                     state.state = TierProgressionState.tier3;
                     break;
                 default:
@@ -207,7 +206,7 @@ public class UITierProgression : MonoBehaviour
 
         StateData data = GetCurrentTierProgressionState();
         TierProgressionState state = data.state;
-        Tier achievementListTier = data.achievementListTier;
+        GameModeTier achievementListTier = data.achievementListTier;
 
         // ShowContinue is written before the invalid check, so the button flag is always updated
         // even if nothing else is.
@@ -322,7 +321,7 @@ public class UITierProgression : MonoBehaviour
         }
     }
 
-    private List<AchievementProgress> GetAchievementListFromTier( Tier tier )
+    private List<AchievementProgress> GetAchievementListFromTier( GameModeTier tier )
     {
         List<AchievementProgress> list = new List<AchievementProgress>();
 
@@ -366,15 +365,15 @@ public class UITierProgression : MonoBehaviour
         // Tiers other than One, Two or Three, such as Complete or Invalid, use the tier three
         // list.
         List<WelreLia.Achievement> currentAchievs = tier3Achievements;
-        if (tier == Tier.One)
+        if (tier == GameModeTier.One)
         {
             currentAchievs = tier1Achievements;
         }
-        else if ( tier == Tier.Two )
+        else if ( tier == GameModeTier.Two )
         {
             currentAchievs = tier2Achievements;
         }
-        else if ( tier == Tier.Three )
+        else if ( tier == GameModeTier.Three )
         {
             currentAchievs = tier3Achievements;
         }
@@ -458,7 +457,7 @@ public class UITierProgression : MonoBehaviour
         return list;
     }
 
-    private string GetMentorChat( TierProgressionState state, Faction faction, Tier tier )
+    private string GetMentorChat( TierProgressionState state, Faction faction, GameModeTier tier )
     {
         if ( state == TierProgressionState.postTutorial )
         {
@@ -501,17 +500,17 @@ public class UITierProgression : MonoBehaviour
         return string.Empty;
     }
 
-    private string GetHeaderTitleFromTier( Tier tier )
+    private string GetHeaderTitleFromTier( GameModeTier tier )
     {
-        if ( tier == Tier.One )
+        if ( tier == GameModeTier.One )
         {
             return "TIER " + ( (int)tier + 1 ) + " : COMBAT ACADEMY";
         }
-        else if ( tier == Tier.Two )
+        else if ( tier == GameModeTier.Two )
         {
             return "TIER " + ( (int)tier + 1 ) + " : S-TECH ACADEMY";
         }
-        else if ( tier == Tier.Three )
+        else if ( tier == GameModeTier.Three )
         {
             return "TIER " + ( (int)tier + 1 ) + " : EQUIPMENT ACADEMY";
         }
@@ -519,17 +518,17 @@ public class UITierProgression : MonoBehaviour
         return string.Empty;
     }
 
-    private string GetRequiredAchievementsFromTier( Tier tier )
+    private string GetRequiredAchievementsFromTier( GameModeTier tier )
     {
-        if ( tier == Tier.One )
+        if ( tier == GameModeTier.One )
         {
             return "Complete any " + tier1Required + " tier " + ((int)tier + 1) + " challenges to progress";
         }
-        else if ( tier == Tier.Two )
+        else if ( tier == GameModeTier.Two )
         {
             return "Complete any " + tier2Required + " tier " + ((int)tier + 1) + " challenges to progress";
         }
-        else if ( tier == Tier.Three )
+        else if ( tier == GameModeTier.Three )
         {
             return "Complete any " + tier3Required + " tier " + ((int)tier + 1) + " challenges to progress";
         }

@@ -6,13 +6,13 @@ public class UserGameModeFilter : uLink.MonoBehaviour {
 	/// <summary>
 	/// A group uses the lowest tier among its members, so everyone can play at that level.
 	/// </summary>
-	public MatchmakingTier GetMatchmakingTierForPlayer() {
+	public GameModeTier GetMatchmakingTierForPlayer() {
 		// If we're in a group, we should take the lowest tier of everyone in the group
 		var groupingUserClient = this.GetComponent<GroupingUserClient>();
 		if (groupingUserClient.InGroup) {
 			// Complete is taken as the highest tier, so any member's tier replaces it unless
 			// equal.
-			var lowestTier = MatchmakingTier.Complete;
+			var lowestTier = GameModeTier.Complete;
 			foreach (var member in groupingUserClient.Members) {
 				var memberTier = member.Key.tier;
 				if (memberTier < lowestTier) {

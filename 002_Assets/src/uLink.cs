@@ -2,12 +2,7 @@ global using ClientEventFlag = Cyc;
 global using GameModeHUD = Cxn;
 global using PlayStyle = Cwn;
 global using ScorebarPrefabType = Cxn;
-global using GameTier = Cvn;
-global using TrainingMissionTierEnum = Cvn;
-global using MatchmakingTier = Cvn;
-global using MatchmakingMapTier = Cvn;
 global using IEnergonStore = Cxm;
-global using GameModeTier = Cvn;
 global using GameModeHUDElements = Cxn;
 global using EnergonType = Cwm;
 public enum Cbn
@@ -589,7 +584,7 @@ public interface IGameMode
 	Faction allowedFaction { get; }
 	bool isSpecificFactionAttacking { get; }
 	Faction attackingFaction { get; }
-	Cvn Tier { get; }
+	GameModeTier Tier { get; }
 	bool DisableTagPlatesOnGameStart { get; }
 	System.TimeSpan ReadyTime { get; }
 	System.TimeSpan NotificationTimeRunningOut { get; }
@@ -1051,7 +1046,7 @@ public enum Axis
 	ZAxis,
 }
 
-public enum Cvn
+public enum GameModeTier
 {
 	/// <summary>
 	/// Invalid is -1, so One through Complete take 0 to 3 and the default value of the enum is One,

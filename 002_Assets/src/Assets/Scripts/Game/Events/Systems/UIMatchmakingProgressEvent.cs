@@ -19,7 +19,7 @@ namespace Assets.Scripts.Game.Events.Systems
 
 		public string gameMode;
 
-		public Cvn gameTier;
+		public GameModeTier gameTier;
 
 		public string avgWaitTime;
 

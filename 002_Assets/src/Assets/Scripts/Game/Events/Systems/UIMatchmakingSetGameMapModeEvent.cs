@@ -11,7 +11,7 @@ namespace Assets.Scripts.Game.Events.Systems
 
 		public string icon;
 
-		public Cvn tier;
+		public GameModeTier tier;
 
 		public bool onlyShowOwnFactionProgress;
 	}
