@@ -88,9 +88,9 @@ public class VorbisHeader
             this.floor[i] = new Floor(bitUnpacker);
 
         int residueCount = 1 + bitUnpacker.ReadBits(6);
-        residue = new Cvr[residueCount];
+        residue = new VorbisResidue[residueCount];
         for (int i = 0;  i < residueCount;  ++i)
-            residue[i] = new Cvr(bitUnpacker);
+            residue[i] = new VorbisResidue(bitUnpacker);
 
         int mappingCount = 1 + bitUnpacker.ReadBits(6);
         mapping = new VorbisMapping[mappingCount];
@@ -116,7 +116,7 @@ public class VorbisHeader
     internal int blocksize0, blocksize1;
     internal Cqr[] codebook;
     internal Floor[] floor;
-    internal Cvr[] residue;
+    internal VorbisResidue[] residue;
     internal VorbisMapping[] mapping;
     internal bool[] modeBlockflag;
     internal int[] modeMapping;

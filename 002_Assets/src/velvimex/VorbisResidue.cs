@@ -8,14 +8,14 @@ namespace velvimex
 /// A residue configuration: the coded range [begin, end) split into partitions, with a class
 /// codebook and up to 8 pass books per class.
 /// </summary>
-class Cvr
+class VorbisResidue
 {
     private int type, begin, end;
     private int partitionSize, classifications;
     private int classbook;
     private int[] books; // all ints indexed by classification, or -1
 
-    internal Cvr(Cpr readBits)
+    internal VorbisResidue(Cpr readBits)
     {
         this.type  = readBits.ReadBits(16);
         this.begin = readBits.ReadBits(24);
@@ -181,5 +181,5 @@ class Cvr
             }
         }
     }
-}  // class Cvr
+}  // class VorbisResidue
 }  // namespace velvimex
