@@ -20,7 +20,7 @@ public class MiningProbeHUDComponent : MonoBehaviour
     {
         // Set first so OnDestroy does not send a second expire event.
         expired = true;
-		Cweb  evt = new Cweb();
+		MiningProbeRemovedEvent  evt = new MiningProbeRemovedEvent();
 		evt.probe = this.gameObject;
         EventDispatcher.instance.DispatchEvent(evt);
 	}
