@@ -31,7 +31,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIAFKReturnToKeyboardEvent>(this, ReturnToKeyboard);
         EventDispatcher.instance.AddEventListener<UIAFKHangarConfirmationEvent>(this, HangarConfirmation);
         EventDispatcher.instance.AddEventListener<KickingClient>(this, KickingClient);
-        EventDispatcher.instance.AddEventListener<ServerShutdownWarning>(this, ServerShutdownWarning);
+        EventDispatcher.instance.AddEventListener<UIAFKServerShutdownWarningEvent>(this, ServerShutdownWarning);
     }
 
     private bool m_ShutdownServerWarningActive = false;
@@ -212,7 +212,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
     /// A shutdown warning is suppressed when a countdown has no more than
     /// ServerShutdownDisplaySeconds left, so it never hides an imminent kick.
     /// </summary>
-    private void ServerShutdownWarning(ServerShutdownWarning notification)
+    private void ServerShutdownWarning(UIAFKServerShutdownWarningEvent notification)
     {
         if(m_CurrentNotification == null)
         {
