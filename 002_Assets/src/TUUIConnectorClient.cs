@@ -423,7 +423,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	[RPC]
 	private void ReceivedTimeTillNextMission(float time)
 	{
-		Cwgb e = new Cwgb();
+		TimeTillNextMissionEvent e = new TimeTillNextMissionEvent();
 		e.time = time;
 		EventDispatcher.instance.DispatchEvent(e, true);
 	}

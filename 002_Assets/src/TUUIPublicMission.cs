@@ -150,7 +150,7 @@ public class TUUIPublicMission : MonoBehaviour
     /// </summary>
     void Start()
     {
-        EventDispatcher.instance.AddEventListener<Cwgb>(this, InitIncommingState);
+        EventDispatcher.instance.AddEventListener<TimeTillNextMissionEvent>(this, InitIncommingState);
         EventDispatcher.instance.AddEventListener<Cxgb>(this, InitNewMission);
         EventDispatcher.instance.AddEventListener<Czgb>(this, InitCompleteMission);
         EventDispatcher.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
@@ -212,7 +212,7 @@ public class TUUIPublicMission : MonoBehaviour
     /// <summary>
     /// Ignored while a mission is running, so a countdown cannot replace the progress panel.
     /// </summary>
-    void InitIncommingState(Cwgb incommingMessage)
+    void InitIncommingState(TimeTillNextMissionEvent incommingMessage)
     {
         if (m_CurrentState != PublicMissionState.IN_PROGRESS)
         {
@@ -610,7 +610,7 @@ public class TUUIPublicMission : MonoBehaviour
     {
         PlayerControlClient.OnPlayerSpawnedHandler -= OnPlayerSpawned;
         TUUIToastPopUp.UIToastPopupStateChange -= ToastPopupStateChange;
-        EventDispatcher.instance.RemoveEventListener<Cwgb>(InitIncommingState);
+        EventDispatcher.instance.RemoveEventListener<TimeTillNextMissionEvent>(InitIncommingState);
         EventDispatcher.instance.RemoveEventListener<Cxgb>(InitNewMission);
         EventDispatcher.instance.RemoveEventListener<Czgb>(InitCompleteMission);
         EventDispatcher.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying one time value.
 	/// </summary>
-	public class Cwgb : TUUIEvent
+	public class TimeTillNextMissionEvent : TUUIEvent
 	{
 		public float time;
 	}
