@@ -1,10 +1,9 @@
-global using ToastPopUpMatchmakingData = Assets.Scripts.Game.Events.Systems.Cwhb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Toast carrying a new value and a matchmaking component.
 	/// </summary>
-	public class Cwhb : TUEventToastPopUp
+	public class ToastPopUpMatchmakingData : TUEventToastPopUp
 	{
 		public string newValue;
 
