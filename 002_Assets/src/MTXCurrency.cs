@@ -4,14 +4,14 @@ using System;
 public enum MTXCurrency
 {
 	/// <summary>
-	/// Each member's Cwi string matches its name.
+	/// Each member's WireName string matches its name.
 	/// </summary>
-	[Cwi("RMTC")]
+	[WireName("RMTC")]
 	RMTC,
-	[Cwi("IGC_AUTOBOT")]
+	[WireName("IGC_AUTOBOT")]
 	IGC_AUTOBOT,
-	[Cwi("IGC_DECEPTICON")]
+	[WireName("IGC_DECEPTICON")]
 	IGC_DECEPTICON,
-	[Cwi("RWC")]
+	[WireName("RWC")]
 	RWC,
 }

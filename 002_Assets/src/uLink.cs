@@ -911,10 +911,10 @@ public enum Crl
 
 public enum MTXWalletIDType
 {
-	[Cwi("account")]
+	[WireName("account")]
 	ACCOUNT,
 
-	[Cwi("character")]
+	[WireName("character")]
 	CHARACTER,
 }
 
