@@ -147,7 +147,7 @@ public class TUUITeamView : TUUIBaseScene
 		Logger.InfoFormat(UILog.HUD, "Starting TUUITeamView");
 		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyAdded);
 		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
-		EventDispatcher.instance.AddEventListener<ProxyLeaveEvent>(this, OnProxyLeave);
+		EventDispatcher.instance.AddEventListener<UIProxyLeaveEvent>(this, OnProxyLeave);
 		groupingUser = ClientHelpers.GetGroupingUser();
 		m_classesNamesMapping.Add(815529988, "Assassin");
 		m_classesNamesMapping.Add(815529993, "Sentinel");
@@ -209,7 +209,7 @@ public class TUUITeamView : TUUIBaseScene
 	{
 		EventDispatcher.instance.RemoveEventListener<UIProxyInstantiatedEvent>(OnProxyAdded);
 		EventDispatcher.instance.RemoveEventListener<UIProxySpawnedEvent>(OnProxySpawned);
-		EventDispatcher.instance.RemoveEventListener<ProxyLeaveEvent>(OnProxyLeave);
+		EventDispatcher.instance.RemoveEventListener<UIProxyLeaveEvent>(OnProxyLeave);
 		groupingUser = null;
 		Logger.InfoFormat(UILog.HUD, "Destroying TUUITeamView");
 	}
@@ -1390,7 +1390,7 @@ public class TUUITeamView : TUUIBaseScene
 	/// Only enemy bot records are dropped when a player leaves; ally records are kept by name, so a
 	/// rejoining ally's bot change is still detected.
 	/// </summary>
-	private void OnProxyLeave(ProxyLeaveEvent e)
+	private void OnProxyLeave(UIProxyLeaveEvent e)
 	{
 		TeamMemberInfo teamMemberInfo = null;
 		foreach (TeamMemberInfo playerTeamMate in m_playerTeamMates)

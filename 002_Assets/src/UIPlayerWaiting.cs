@@ -80,7 +80,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIHud", false));
 		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyInstantiated);
 		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
-		EventDispatcher.instance.AddEventListener<Cwjb>(this, OnProxyLeave);
+		EventDispatcher.instance.AddEventListener<UIProxyLeaveEvent>(this, OnProxyLeave);
 		EventDispatcher.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
 		EventDispatcher.instance.AddEventListener<Cyfb>(this, OnGameOver);
 		GameModeManager.OnInitialisedCallback += OnGameModeInitialise;
@@ -569,7 +569,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		}
 	}
 
-	private void OnProxyLeave(Cwjb leaveEvent)
+	private void OnProxyLeave(UIProxyLeaveEvent leaveEvent)
 	{
 		if (!leaveEvent.proxyObject)
 		{

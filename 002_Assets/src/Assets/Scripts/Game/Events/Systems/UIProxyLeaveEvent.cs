@@ -1,5 +1,3 @@
-global using ProxyLeaveEvent = Assets.Scripts.Game.Events.Systems.Cwjb;
-global using UIProxyLeaveEvent = Assets.Scripts.Game.Events.Systems.Cwjb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.Systems
@@ -7,7 +5,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Proxy object, as a distinct dispatch type.
 	/// </summary>
-	public class Cwjb : TUUIEvent
+	public class UIProxyLeaveEvent : TUUIEvent
 	{
 		public GameObject proxyObject;
 	}
