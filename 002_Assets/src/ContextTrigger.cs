@@ -23,7 +23,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 
 	public int EnergonRequired;
 
-	public Cwm energonType;
+	public EnergonType energonType;
 
 	public TextID m_interactText;
 

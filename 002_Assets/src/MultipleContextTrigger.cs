@@ -20,7 +20,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 
 	public int EnergonRequired;
 
-	public Cwm energonType;
+	public EnergonType energonType;
 
 	public Cxq interactText;
 

@@ -4,7 +4,6 @@ global using PlayStyle = Cwn;
 global using ScorebarPrefabType = Cxn;
 global using IEnergonStore = Cxm;
 global using GameModeHUDElements = Cxn;
-global using EnergonType = Cwm;
 public enum Cbn
 {
 	Lane01,
@@ -1075,7 +1074,7 @@ public enum Cvy
 	OnlyErrors,
 }
 
-public enum Cwm
+public enum EnergonType
 {
 	Blue,
 	Red,
@@ -1159,7 +1158,7 @@ public enum Heuristic
 
 public interface Cxm
 {
-	Cwm GetEnergonType();
+	EnergonType GetEnergonType();
 	bool IsEnergonStoreFull();
 	int GetCurrentEnergon();
 	bool CanSpend(int amount);
