@@ -1,6 +1,5 @@
 global using ClientEventFlag = Cyc;
 global using GameModeHUD = Cxn;
-global using PlayStyle = Cwn;
 global using ScorebarPrefabType = Cxn;
 global using IEnergonStore = Cxm;
 global using GameModeHUDElements = Cxn;
@@ -571,7 +570,7 @@ public interface IGameMode
 	Map map { get; }
 	IGameModeRuleset gameModeTemplateRuleset { get; }
 	bool IsGameModeEnabledByDefault { get; }
-	Cwn PlayStyle { get; }
+	PlayStyle PlayStyle { get; }
 	System.Collections.Generic.List<GameModeModification> AvailableModifications { get; }
 	System.Collections.Generic.List<GameModeModification> ActiveModifications { get; }
 	bool IsEnabledInQuickMatch { get; }
@@ -1081,7 +1080,7 @@ public enum EnergonType
 	BlueMainStore,
 }
 
-public enum Cwn
+public enum PlayStyle
 {
 	None,
 	PvE,
