@@ -945,7 +945,7 @@ public class NPCClient : uLink.MonoBehaviour
         {
             default:
                 break;
-            case (byte)Cwo.Attack:
+            case (byte)NPCActionId.Attack:
                 {
                     // Indices are stored even when invalid, because LaunchProjectile and
                     // DoAttackImpactFX read them later.
@@ -981,7 +981,7 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)Cwo.AttackEnd:
+            case (byte)NPCActionId.AttackEnd:
                 {
                     AnimationData animToPlay = null;
                     // If the stage has no exit animation, the code returns to Move directly. If it
@@ -1004,7 +1004,7 @@ public class NPCClient : uLink.MonoBehaviour
                     this.RemoveAttackEffect();
                 }
                 break;
-            case (byte)Cwo.React:
+            case (byte)NPCActionId.React:
                 {
                     // Buffets never cut off one already running and never interrupt Knockback or
                     // Attack. The hit effect plays regardless.
@@ -1026,7 +1026,7 @@ public class NPCClient : uLink.MonoBehaviour
                 }
                 break;
 
-            case (byte)Cwo.Jump:
+            case (byte)NPCActionId.Jump:
                 {
                     if(this.animationController.HasAnim(this.AnimNames.JumpLaunch))
                     {
@@ -1037,12 +1037,12 @@ public class NPCClient : uLink.MonoBehaviour
                     this.BlendOutPartialAnim();
                 }
                 break;
-            case (byte)Cwo.JumpEnd:
+            case (byte)NPCActionId.JumpEnd:
                 {
                     this.animationController.PlayAnim(this.AnimNames.JumpLanding);
                 }
                 break;
-            case (byte)Cwo.Die:
+            case (byte)NPCActionId.Die:
                 {
                     // The collider is switched off so the corpse no longer blocks movement or
                     // takes hits. OnEnable switches it back on.
@@ -1063,12 +1063,12 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)Cwo.Spawn:
+            case (byte)NPCActionId.Spawn:
                 {
                     this.PlaySpawnAnim();
                 }
                 break;
-            case (byte)Cwo.Despawn:
+            case (byte)NPCActionId.Despawn:
                 {
                     this.RemoveAlertEffect();
 
@@ -1102,30 +1102,30 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)Cwo.Alerted:
+            case (byte)NPCActionId.Alerted:
                 // AlertedQuick shows the alert effect without playing the alert animation or
                 // changing state.
                 this.AddAlertEffect();
                 this.animState = AnimState.Alerted;
                 this.animationController.PlayAnim(this.AnimNames.Alerted);
                 break;
-            case (byte)Cwo.AlertedQuick:
+            case (byte)NPCActionId.AlertedQuick:
                 this.AddAlertEffect();
                 break;
-            case (byte)Cwo.AlertedCancel:
+            case (byte)NPCActionId.AlertedCancel:
                 this.RemoveAlertEffect();
                 break;
-            case (byte)Cwo.Evade:
+            case (byte)NPCActionId.Evade:
                 this.RemoveAlertEffect();
                 break;
-            case (byte)Cwo.Idle:
+            case (byte)NPCActionId.Idle:
                 this.RemoveAlertEffect();
                 break;
-            case (byte)Cwo.IdleExtra:
+            case (byte)NPCActionId.IdleExtra:
                 this.animState = AnimState.IdleExtra;
                 this.animationController.ForcePlayAnim(this.AnimNames.IdleExtra);
                 break;
-            case (byte)Cwo.Knockback:
+            case (byte)NPCActionId.Knockback:
                 {
                     this.animState = AnimState.Knockback;
                     // Each interrupting reaction fades the partial layers over 0.25 s so
@@ -1134,7 +1134,7 @@ public class NPCClient : uLink.MonoBehaviour
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)Cwo.KnockbackEnd:
+            case (byte)NPCActionId.KnockbackEnd:
                 {
                     // An End RPC is ignored if the robot has since entered another state, so a
                     // late message cannot restart the out clip.
@@ -1144,14 +1144,14 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)Cwo.KnockedDown:
+            case (byte)NPCActionId.KnockedDown:
                 {
                     this.animState = AnimState.KnockedDown;
                     this.animationController.ForcePlayAnim(this.AnimNames.KnockedDown01A);
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)Cwo.KnockedDownEnd:
+            case (byte)NPCActionId.KnockedDownEnd:
                 {
                     if (this.animState == AnimState.KnockedDown)
                     {
@@ -1159,14 +1159,14 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)Cwo.Stunned:
+            case (byte)NPCActionId.Stunned:
                 {
                     this.animState = AnimState.Stunned;
                     this.animationController.ForcePlayAnim(this.AnimNames.Stunned01A);
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)Cwo.StunnedEnd:
+            case (byte)NPCActionId.StunnedEnd:
                 {
                     if (this.animState == AnimState.Stunned)
                     {
@@ -1174,14 +1174,14 @@ public class NPCClient : uLink.MonoBehaviour
                     }
                 }
                 break;
-            case (byte)Cwo.CriticalDamagedStart:
+            case (byte)NPCActionId.CriticalDamagedStart:
                 {
                     this.animState = AnimState.CriticalDamaged;
                     this.animationController.ForcePlayAnim(this.AnimNames.FullBodyCriticalDamagedIn);
                     this.BlendOutPartialAnim(0.25f);
                 }
                 break;
-            case (byte)Cwo.CriticalDamagedEnd:
+            case (byte)NPCActionId.CriticalDamagedEnd:
                 {
                     if (this.animState == AnimState.CriticalDamaged)
                     {

@@ -1091,7 +1091,7 @@ public enum PlayStyle
 /// Byte underlying type allows at most 256 entries; appending keeps existing numeric values stable,
 /// which inserting in the middle would not.
 /// </summary>
-public enum Cwo : byte
+public enum NPCActionId : byte
 {
 	Attack,
 	AttackEnd,
