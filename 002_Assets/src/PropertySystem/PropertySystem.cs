@@ -129,7 +129,7 @@ namespace PropertySystem
 
 	public abstract class PropertyHolder : Cxt
 	{
-		private readonly bmb.Cwt state = new bmb.Cwt();
+		private readonly bmb.PropertyState state = new bmb.PropertyState();
 		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
 
 		object Cxt.CreateState()
@@ -139,7 +139,7 @@ namespace PropertySystem
 			return Activator.CreateInstance(base.GetType());
 		}
 
-		bmb.Cwt Cxt.State
+		bmb.PropertyState Cxt.State
 		{
 			get
 			{
@@ -178,7 +178,7 @@ namespace PropertySystem
 	public abstract class PropertyContainerComponent : uLink.MonoBehaviour, Cxt
 	{
 		private const string statesName = "PropertyContainersStates";
-		private readonly bmb.Cwt state = new bmb.Cwt();
+		private readonly bmb.PropertyState state = new bmb.PropertyState();
 		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
 
 		object Cxt.CreateState()
@@ -195,7 +195,7 @@ namespace PropertySystem
 			return gameObject.AddComponent(base.GetType());
 		}
 
-		bmb.Cwt Cxt.State
+		bmb.PropertyState Cxt.State
 		{
 			get
 			{

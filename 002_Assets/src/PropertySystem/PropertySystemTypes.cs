@@ -7,7 +7,7 @@ global using ChangeHandlerHandle = PropertySystem.PropertyChangeListener;
 global using PropertyScope = PropertySystem.PropertyFlags;
 using System;
 using System.Text;
-using PropertyState = bmb.Cwt;
+using bmb;
 
 namespace PropertySystem
 {

@@ -6,7 +6,7 @@ namespace bmb
 	/// <summary>
 	/// Per-container state holder that both container base classes keep one of.
 	/// </summary>
-	public class Cwt
+	public class PropertyState
 	{
 		public Object Sync;
 	}
