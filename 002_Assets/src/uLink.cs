@@ -1138,7 +1138,7 @@ public enum Cwq
 	Cobbles,
 }
 
-public static class Cwu
+public static class AssetPaths
 {
 	/// <summary>
 	/// Trailing slash allows direct concatenation with a relative asset path.
