@@ -44,7 +44,7 @@ public class GameModeReference
                 string mods = string.Empty;
                 // Builds the modification list as "[A][B]" for the warning; an empty list gives an
                 // empty string.
-                Cxf.ForEach<string>(modifications.Select<GameModeModification, string>((GameModeModification m) =>
+                CollectionUtil.ForEach<string>(modifications.Select<GameModeModification, string>((GameModeModification m) =>
                 {
                     return m.name;
                 }), delegate(string s)

@@ -80,7 +80,7 @@ public class GroupingUserClient : GroupingLoggableBehaviour {
 	}
 
 	void RPC(string name, params object[] args) {
-		Log("Sent {0}({1})", name, ListUtils.ListToString(args));
+		Log("Sent {0}({1})", name, CollectionUtil.ListToString(args));
 		networkView.RPC(name, uLink.RPCMode.Server, args);
 	}
 

@@ -1,5 +1,4 @@
 global using Cht = PrefabAssetSplitRecurser;
-using Text = Cxf;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -95,8 +94,8 @@ public static class PrefabAssetSplitRecurser
 				if (serverComponentType != prefabComponentType)
 				{
 					Logger.ErrorConcatWithExplicitContext(prefab.gameObject, GameEngineLog.PREFAB_ASSET_STREAMING, "Mismatch: objComps[", serverCompsIndex, "] is ", serverComponentType != null ? serverComponentType.CSharpName() : "off end", ", prefabComps[", iPrefabComps, "] is ", prefabComponentType.CSharpName(), "!\n",
-						"obj = \"", serverObj.gameObject, "\", objComps = ", Text.ListToStringQuoted(serverComponents.Select(v => ReferenceEquals(v, null) ? null : v.GetType())), "\n",
-						"prefab = \"", prefab.gameObject, "\", prefabComps = ", Text.ListToStringQuoted(prefabComponents.Select(w => w.GetType())), "\n",
+						"obj = \"", serverObj.gameObject, "\", objComps = ", CollectionUtil.ListToStringQuoted(serverComponents.Select(v => ReferenceEquals(v, null) ? null : v.GetType())), "\n",
+						"prefab = \"", prefab.gameObject, "\", prefabComps = ", CollectionUtil.ListToStringQuoted(prefabComponents.Select(w => w.GetType())), "\n",
 						"Try using the Prefab Asset Splitter window to regenerate the stripped prefab from the original. ",
 						"If that doesn't help, then make sure PrefabAssetStreamer has a nice early script execution order. ",
 						"Failing that, maybe PrefabAssetSplitRecurser is buggy.");
@@ -134,8 +133,8 @@ public static class PrefabAssetSplitRecurser
 		if (serverObj.children.Length != prefabChildren.Length)
 		{
 			Logger.ErrorConcatWithExplicitContext(prefab.gameObject, GameEngineLog.PREFAB_ASSET_STREAMING, "Mismatch: prefab has ", prefabChildren.Length, " child(ren) but object had ", serverObj.children.Length, " at instantiation time!\n",
-				"obj = \"", serverObj.gameObject, "\", objectChildren = ", Text.ListToStringQuoted(serverObj.children.Select(x => x.name)), "\n",
-				"prefab = \"", prefab.gameObject, "\", prefabChildren = ", Text.ListToStringQuoted(prefabChildren.Select(y => y.gameObject.name)), "\n",
+				"obj = \"", serverObj.gameObject, "\", objectChildren = ", CollectionUtil.ListToStringQuoted(serverObj.children.Select(x => x.name)), "\n",
+				"prefab = \"", prefab.gameObject, "\", prefabChildren = ", CollectionUtil.ListToStringQuoted(prefabChildren.Select(y => y.gameObject.name)), "\n",
 				"Try using the Prefab Asset Splitter window to regenerate the stripped prefab from the original. ",
 				"If that doesn't help, then make sure PrefabAssetStreamer has a nice early script execution order. ",
 				"Failing that, maybe PrefabAssetSplitRecurser is buggy.");
@@ -159,8 +158,8 @@ public static class PrefabAssetSplitRecurser
 				{
 					Logger.ErrorConcatWithExplicitContext(prefabChild.gameObject, GameEngineLog.PREFAB_ASSET_STREAMING, "Mismatch: prefabChildren[", i, "].name == \"", prefabChildName, "\" but ",
 						"objectChildren[", i, "].name was \"", serverChild.name, "\" at instantiation time!\n",
-						"obj = \"", serverObj.gameObject, "\", objectChildren = ", Text.ListToStringQuoted(serverObj.children.Select(z => z.name)), "\n",
-						"prefab = \"", prefab.gameObject, "\", prefabChildren = ", Text.ListToStringQuoted(prefabChildren.Select(aa => aa.gameObject.name)), "\n",
+						"obj = \"", serverObj.gameObject, "\", objectChildren = ", CollectionUtil.ListToStringQuoted(serverObj.children.Select(z => z.name)), "\n",
+						"prefab = \"", prefab.gameObject, "\", prefabChildren = ", CollectionUtil.ListToStringQuoted(prefabChildren.Select(aa => aa.gameObject.name)), "\n",
 						"Try using the Prefab Asset Splitter window to regenerate the stripped prefab from the original. ",
 						"If that doesn't help, then make sure PrefabAssetStreamer has a nice early script execution order. ",
 						"Failing that, maybe PrefabAssetSplitRecurser is buggy.");

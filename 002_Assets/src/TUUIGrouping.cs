@@ -448,7 +448,7 @@ public class TUUIGrouping : TUUIBaseScene
     {
         if (groupingUser)
         {
-            Logging.Logger.Info(UILog.EVENTS, "Refreshed TUUIGrouping, members {0}, invitations {0}", Cxf.ListToString(groupingUser.Members), Cxf.ListToString(groupingUser.Invitations));
+            Logging.Logger.Info(UILog.EVENTS, "Refreshed TUUIGrouping, members {0}, invitations {0}", CollectionUtil.ListToString(groupingUser.Members), CollectionUtil.ListToString(groupingUser.Invitations));
             // Only the first pending invitation is shown at a time.
             if (groupingUser.Invitations.Any())
             {

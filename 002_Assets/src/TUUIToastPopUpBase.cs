@@ -68,7 +68,7 @@ public abstract class TUUIToastPopUpBase : MonoBehaviour
         UITweener[] tweens = base.GetComponentsInChildren<UITweener>();
         // Only tweens in group 1 make up the show and hide animation.
         IEnumerable<UITweener> onTweens = tweens.Where((UITweener a) => a.tweenGroup == 1);
-        CommonHelpers.ForEach(onTweens, a => a.PlayForward());
+        CollectionUtil.ForEach(onTweens, a => a.PlayForward());
         if (this.timeToShow > 0)
         {
             shownTimer = Timer.NewTimer((float)timeToShow, new Action(this.ShownTimerFinished));
@@ -90,7 +90,7 @@ public abstract class TUUIToastPopUpBase : MonoBehaviour
         UITweener longestTween = onTweens.Where((UITweener e) => e.duration == longestTweenTime).FirstOrDefault();
         // Destruction waits on the longest tween so the others have finished when it ends.
         longestTween.AddOnFinished(new EventDelegate.Callback(this.HideTweenFinished));
-        CommonHelpers.ForEach(onTweens, a =>
+        CollectionUtil.ForEach(onTweens, a =>
         {
             if (a.enabled != false)
             {

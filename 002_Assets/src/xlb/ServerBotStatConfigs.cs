@@ -347,7 +347,7 @@ namespace xlb
 				return;
 			}
 
-			Cxf.ForEach<BoostStatBotClassDefinition>( m_boostBotClassMapping.Mapping, delegate(BoostStatBotClassDefinition bcd) 
+			CollectionUtil.ForEach<BoostStatBotClassDefinition>( m_boostBotClassMapping.Mapping, delegate(BoostStatBotClassDefinition bcd) 
 			{
 				// Verify failures are only logged; the definition stays in the mapping and is
 				// still used.

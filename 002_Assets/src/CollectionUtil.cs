@@ -1,11 +1,8 @@
-global using CommonHelpers = Cxf;
-global using ListUtils = Cxf;
-global using CollectionUtil = Cxf;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-public static class Cxf
+public static class CollectionUtil
 {
     /// <summary>
     /// A null sequence gives the text "null". An element that is null throws when ToString is
@@ -84,4 +81,4 @@ public static class Cxf
     {
         yield return item;
     } // method Yield
-} // class Cxf
+} // class CollectionUtil
