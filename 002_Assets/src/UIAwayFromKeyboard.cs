@@ -30,7 +30,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIAFKNotificationEvent>(this, AwayFromKeyboard);
         EventDispatcher.instance.AddEventListener<UIAFKReturnToKeyboardEvent>(this, ReturnToKeyboard);
         EventDispatcher.instance.AddEventListener<UIAFKHangarConfirmationEvent>(this, HangarConfirmation);
-        EventDispatcher.instance.AddEventListener<KickingClient>(this, KickingClient);
+        EventDispatcher.instance.AddEventListener<UIAFKKickingClientToHangarEvent>(this, KickingClient);
         EventDispatcher.instance.AddEventListener<UIAFKServerShutdownWarningEvent>(this, ServerShutdownWarning);
     }
 
@@ -193,7 +193,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
     /// The kick reason comes from the displayed countdown. If none was displayed, m_KickedDueTo
     /// keeps its previous value.
     /// </summary>
-    private void KickingClient(KickingClient notification)
+    private void KickingClient(UIAFKKickingClientToHangarEvent notification)
     {
         if (m_CurrentNotification != null)
         {
