@@ -431,7 +431,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	[RPC]
 	private void ReceivedStartNextMission(TextID missionDescriptionPilotId, TextID missionDescriptionCommanderId, int totalScore, float timeTillEndMission)
 	{
-		Cxgb e = new Cxgb();
+		StartNextMissionEvent e = new StartNextMissionEvent();
 		e.totalScore = totalScore;
 		e.timeTillEndMission = timeTillEndMission;
 		// The first text is the first faction's (AUTOBOT, the order the factions take elsewhere);

@@ -151,7 +151,7 @@ public class TUUIPublicMission : MonoBehaviour
     void Start()
     {
         EventDispatcher.instance.AddEventListener<TimeTillNextMissionEvent>(this, InitIncommingState);
-        EventDispatcher.instance.AddEventListener<Cxgb>(this, InitNewMission);
+        EventDispatcher.instance.AddEventListener<StartNextMissionEvent>(this, InitNewMission);
         EventDispatcher.instance.AddEventListener<Czgb>(this, InitCompleteMission);
         EventDispatcher.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
         EventDispatcher.instance.AddEventListener<PublicMissionRelicRewardMessage>(this, InProgressRelicReward);
@@ -235,7 +235,7 @@ public class TUUIPublicMission : MonoBehaviour
         m_SlideProgress = false;
     }
 
-    void InitNewMission(Cxgb newMissionMessage)
+    void InitNewMission(StartNextMissionEvent newMissionMessage)
     {
         m_ProgressTimer = newMissionMessage.timeTillEndMission;
         System.TimeSpan phaseTimeTillEndMission;
@@ -611,7 +611,7 @@ public class TUUIPublicMission : MonoBehaviour
         PlayerControlClient.OnPlayerSpawnedHandler -= OnPlayerSpawned;
         TUUIToastPopUp.UIToastPopupStateChange -= ToastPopupStateChange;
         EventDispatcher.instance.RemoveEventListener<TimeTillNextMissionEvent>(InitIncommingState);
-        EventDispatcher.instance.RemoveEventListener<Cxgb>(InitNewMission);
+        EventDispatcher.instance.RemoveEventListener<StartNextMissionEvent>(InitNewMission);
         EventDispatcher.instance.RemoveEventListener<Czgb>(InitCompleteMission);
         EventDispatcher.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
         EventDispatcher.instance.RemoveEventListener<PublicMissionRelicRewardMessage>(InProgressRelicReward);

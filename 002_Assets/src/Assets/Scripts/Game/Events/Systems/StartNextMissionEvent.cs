@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Mission state with remaining time, total score and description.
 	/// </summary>
-	public class Cxgb : TUUIEvent
+	public class StartNextMissionEvent : TUUIEvent
 	{
 		public float timeTillEndMission;
 
