@@ -3,7 +3,6 @@ using uLink;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Events.Systems;
-using RelicRewardToast = Assets.Scripts.Game.Events.Systems.Cxhb;
 using UserFactions = IGameUI;
 using BotUtils = HangarLogicHandler;
 
@@ -942,7 +941,7 @@ public class HangarManagerClient : uLink.MonoBehaviour
     [UnityEngine.RPC]
     void OnRelicReward(int relicReward, TextID toastHeading)
     {
-        RelicRewardToast relicRewardToast = new RelicRewardToast();
+        ToastPopUpRelicRewardData relicRewardToast = new ToastPopUpRelicRewardData();
         relicRewardToast.heading = (TextID)(toastHeading == TextID.NONE ? 2835 : (int)toastHeading); // "HIGH COMMAND AWARD"
         relicRewardToast.relicReward = relicReward;
         relicRewardToast.toastType = TUUIToastPopUp.ToastType.RelicReward;

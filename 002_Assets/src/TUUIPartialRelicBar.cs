@@ -64,7 +64,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 				}
 				else
 				{
-					Cxhb toastEvent = new Cxhb();
+					ToastPopUpRelicRewardData toastEvent = new ToastPopUpRelicRewardData();
 					toastEvent.heading = data.toastHeading;
 					toastEvent.relicReward = fullRelicsToReward;
 					toastEvent.toastType = TUUIToastPopUp.ToastType.RelicReward;
@@ -75,7 +75,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 			}
 			else if (fullRelicsToReward > 0 && m_PublicMissionComponent.ReturnCurrentState() != TUUIPublicMission.PublicMissionState.IN_PROGRESS)
 			{
-				Cxhb toastEvent2 = new Cxhb();
+				ToastPopUpRelicRewardData toastEvent2 = new ToastPopUpRelicRewardData();
 				toastEvent2.heading = data.toastHeading;
 				toastEvent2.relicReward = 0;
 				toastEvent2.toastType = TUUIToastPopUp.ToastType.RelicReward;
@@ -141,7 +141,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 		}
 		else
 		{
-			Cxhb toastEvent = new Cxhb();
+			ToastPopUpRelicRewardData toastEvent = new ToastPopUpRelicRewardData();
 			toastEvent.heading = toastHeading;
 			toastEvent.relicReward = 1;
 			toastEvent.toastType = TUUIToastPopUp.ToastType.RelicReward;
