@@ -148,7 +148,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 			},
 			{
 				"UIPlayerWaiting",
-				new List<TUIEventStruct> { this.CreateEventStruct<Cxjb>(LockInRequest), this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
+				new List<TUIEventStruct> { this.CreateEventStruct<LockInRequestEvent>(LockInRequest), this.CreateEventStruct<ChangeMapRequest>(ChangeMapRequest) }
 			}
 		};
 		// Scene visibility drives all other registration, so this listener must be added before
@@ -345,7 +345,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		Cw.VRPC(base.networkView, "SetViewedHonourReducedScreen", 0, uLink.RPCMode.Server, new object[0]);
 	}
 
-	public void LockInRequest(Cxjb request)
+	public void LockInRequest(LockInRequestEvent request)
 	{
 		Cw.VRPC(base.networkView, "LockInRequest", 0, uLink.RPCMode.Server, new object[0]);
 	}
