@@ -383,7 +383,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 			b = null;
 			return false;
 		}
-		Cxm energonStoreInterface = EnergonStoreComponent.GetEnergonStoreInterface(a, energonType);
+		IEnergonStore energonStoreInterface = EnergonStoreComponent.GetEnergonStoreInterface(a, energonType);
 		if (energonStoreInterface == null)
 		{
 			Logger.Warning(GameLog.TRIGGERS, "Trying to interact with an object that doesn't have a 'EnergonStoreComponent' but this object requires energon: " + a);

@@ -260,7 +260,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 			SetDisplayText(TextID.UIGameInteractionAlreadyActive);
 			return false;
 		}
-		Cxm energonStoreInterface = EnergonStoreComponent.GetEnergonStoreInterface(p, energonType);
+		IEnergonStore energonStoreInterface = EnergonStoreComponent.GetEnergonStoreInterface(p, energonType);
 		if (energonStoreInterface == null)
 		{
 			Logger.Warning(GameLog.TRIGGERS, "Trying to interact with an object that doesn't have a 'EnergonStoreComponent' but this object requires energon: " + p);

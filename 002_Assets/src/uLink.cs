@@ -1,7 +1,6 @@
 global using ClientEventFlag = Cyc;
 global using GameModeHUD = Cxn;
 global using ScorebarPrefabType = Cxn;
-global using IEnergonStore = Cxm;
 global using GameModeHUDElements = Cxn;
 public enum Cbn
 {
@@ -1155,7 +1154,7 @@ public enum Heuristic
 	None,
 }
 
-public interface Cxm
+public interface IEnergonStore
 {
 	EnergonType GetEnergonType();
 	bool IsEnergonStoreFull();
