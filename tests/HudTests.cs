@@ -36,7 +36,7 @@ public class HudTests
         GameModeImpl mode = ScriptableObject.CreateInstance<GameModeImpl>();
         mode._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
         mode._gameModeTemplateRuleset._hasLimitedLives = true;
-        mode._gameModeTemplateRuleset._scorebarPrefabType = Cxn.TDM;
+        mode._gameModeTemplateRuleset._scorebarPrefabType = ScorebarPrefabType.TDM;
         mode.lives = 20;
         manager.Setup(mode);
         TestGame.Game.SendRPC(701, "SetAutobotLives", 17);

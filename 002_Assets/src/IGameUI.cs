@@ -977,27 +977,27 @@ public static class IGameUI {
 	/// <summary>
 	/// Each missing link in the chain is logged and yields the None bar type.
 	/// </summary>
-	public static Cxn GetGameModeHUDPrefab()
+	public static ScorebarPrefabType GetGameModeHUDPrefab()
 	{
         GameModeManagerClient gameModeManager = GameModeManagerClient.Get();
         if (!gameModeManager)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + Cxn.None);
-            return Cxn.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameModeManagerClient found, returning " + ScorebarPrefabType.None);
+            return ScorebarPrefabType.None;
         }
 
         IGameMode gameMode = gameModeManager.GameMode;
         if (gameMode == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + Cxn.None);
-            return Cxn.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No gameMode found, returning " + ScorebarPrefabType.None);
+            return ScorebarPrefabType.None;
         }
 
         IGameModeRuleset gamemodeRuelset = gameMode.gameModeTemplateRuleset;
         if (gamemodeRuelset == null)
         {
-            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + Cxn.None);
-            return Cxn.None;
+            Logger.Error(UILog.COMPONENTS, "IGameUI:GetGameModeHUDPrefab No ruleset found, returning " + ScorebarPrefabType.None);
+            return ScorebarPrefabType.None;
         }
 	
         return gamemodeRuelset.scorebarPrefabType;

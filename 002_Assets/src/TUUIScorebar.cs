@@ -184,30 +184,30 @@ public class TUUIScorebar : MonoBehaviour
     /// <summary>
     /// Returns null for None or any unlisted type, which hides the default elements.
     /// </summary>
-    GameObject GetPrefabFromType(GameModeHUDElements type)
+    GameObject GetPrefabFromType(ScorebarPrefabType type)
     {
 
-        if (type == GameModeHUDElements.Defence)
+        if (type == ScorebarPrefabType.Defence)
         {
             return defencePrefab;
         }
-        else if (type == GameModeHUDElements.DefenceV2)
+        else if (type == ScorebarPrefabType.DefenceV2)
         {
             return defence2Prefab;
         }
-        else if (type == GameModeHUDElements.KOTH)
+        else if (type == ScorebarPrefabType.KOTH)
         {
             return kothPrefab;
         }
-        else if (type == GameModeHUDElements.CTF)
+        else if (type == ScorebarPrefabType.CTF)
         {
             return ctfPrefab;
         }
-        else if (type == GameModeHUDElements.TAS)
+        else if (type == ScorebarPrefabType.TAS)
         {
             return tasPrefab;
         }
-        else if (type == GameModeHUDElements.TDM)
+        else if (type == ScorebarPrefabType.TDM)
         {
             return tdmPrefab;
         }
@@ -217,7 +217,7 @@ public class TUUIScorebar : MonoBehaviour
     /// <summary>
     /// Timer and counter are switched off first so only the chosen mode turns its own back on.
     /// </summary>
-    void SetActiveGameMode(GameModeHUDElements type)
+    void SetActiveGameMode(ScorebarPrefabType type)
     {
         //make sure these are not active before instantiating a new copy instead
         if (timerPanel != null)
@@ -239,28 +239,28 @@ public class TUUIScorebar : MonoBehaviour
             gameModePanel = NGUITools.AddChild(gameObject, newPrefab);
             gameModePanel.transform.localPosition = new Vector2(0, gameModeSectionYOffset);
 
-            if (type == GameModeHUDElements.Defence)
+            if (type == ScorebarPrefabType.Defence)
             {
                 SetupDefence(gameModePanel);
 
             }
-            else if (type == GameModeHUDElements.TDM)
+            else if (type == ScorebarPrefabType.TDM)
             {
                 SetupTDM(gameModePanel);
             }
-            else if (type == GameModeHUDElements.CTF)
+            else if (type == ScorebarPrefabType.CTF)
             {
                 SetupCTF(gameModePanel);
             }
-            else if (type == GameModeHUDElements.TAS)
+            else if (type == ScorebarPrefabType.TAS)
             {
                 SetupTAS(gameModePanel);
             }
-            else if (type == GameModeHUDElements.KOTH)
+            else if (type == ScorebarPrefabType.KOTH)
             {
                 SetupKOTH(gameModePanel);
             }
-            else if (type == GameModeHUDElements.DefenceV2)
+            else if (type == ScorebarPrefabType.DefenceV2)
             {
                 SetupDefence2(gameModePanel);
             }
@@ -287,10 +287,10 @@ public class TUUIScorebar : MonoBehaviour
     void OnGameModeInitialise()
     {
         // None means the mode is unsupported or not running, so the shared elements are hidden.
-        GameModeHUDElements gmType = ClientFunctions.GetGameModeHUDPrefab();
+        ScorebarPrefabType gmType = ClientFunctions.GetGameModeHUDPrefab();
 
         //  If GM is not supported or GM not running, return;
-        if (gmType == GameModeHUDElements.None)
+        if (gmType == ScorebarPrefabType.None)
         {
             defaultElementsObject.SetActive(false);
             return;

@@ -12,7 +12,7 @@ public class TUUITargetDetails : MonoBehaviour
 	[Serializable]
 	public class targetDetailGameModes
 	{
-		public Cxn gamemode;
+		public ScorebarPrefabType gamemode;
 
 		public int topOffset;
         public targetDetailGameModes() : base()
@@ -58,7 +58,7 @@ public class TUUITargetDetails : MonoBehaviour
 
 	private Faction playerFaction;
 
-	private Cxn currentGameMode;
+	private ScorebarPrefabType currentGameMode;
 
 	private UIWidget panelAssetWidget;
 
@@ -101,7 +101,7 @@ public class TUUITargetDetails : MonoBehaviour
 	/// </summary>
 	private void UpdateAssetPosition()
 	{
-		Cxn gameModeHUDPrefab = Cf.GetGameModeHUDPrefab();
+		ScorebarPrefabType gameModeHUDPrefab = Cf.GetGameModeHUDPrefab();
 		// The method returns early when the mode is unchanged, so repeated initialisation
 		// callbacks do not redo the lookup.
 		if (gameModeHUDPrefab == this.currentGameMode)

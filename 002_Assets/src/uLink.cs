@@ -1,7 +1,4 @@
 global using ClientEventFlag = Cyc;
-global using GameModeHUD = Cxn;
-global using ScorebarPrefabType = Cxn;
-global using GameModeHUDElements = Cxn;
 public enum Cbn
 {
 	Lane01,
@@ -994,7 +991,7 @@ public interface IGameModeRuleset
 	bool hasDifficulty { get; }
 	bool hasCapturePoints { get; }
 	bool hasTutorial { get; }
-	Cxn scorebarPrefabType { get; }
+	ScorebarPrefabType scorebarPrefabType { get; }
 	FanfareMode fanfareMode { get; }
 	bool imbalancedTeams { get; }
 	bool IsImbalancedTeamsBuffed { get; }
@@ -1162,7 +1159,7 @@ public interface IEnergonStore
 	bool CanSpend(int amount);
 }
 
-public enum Cxn
+public enum ScorebarPrefabType
 {
 	None,
 	Defence,
