@@ -1173,7 +1173,7 @@ public enum ScorebarPrefabType
 	Tutorial,
 }
 
-public enum Cxo
+public enum EnemyType
 {
 	Grunt01,
 	Screamer01,
