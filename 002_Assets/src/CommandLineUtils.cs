@@ -1,7 +1,7 @@
 using Logging;
 using System;
 
-public class Cxu {
+public class CommandLineUtils {
     public static string GetCommandLineValue(string key) {
         foreach (string str in Environment.GetCommandLineArgs()) {
             // Only the first '=' matters; text after a second '=' is dropped, and arguments
