@@ -1196,7 +1196,7 @@ public enum EnemyType
 	Max,
 }
 
-public enum Cxy
+public enum GraphDebugMode
 {
 	Areas,
 	G,
