@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class MusicComponentInstance : ComponentInstance {
   public MusicTransition _activeTransition;
-  public Cybb _musicTransitionState;
+  public MusicTransitionState _musicTransitionState;
   /// <summary>
   /// Both start null, and either may still be unset when read.
   /// </summary>

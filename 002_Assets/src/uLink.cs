@@ -1219,7 +1219,7 @@ public struct VoxelContour
 	public int area;
 }
 
-public enum Cybb
+public enum MusicTransitionState
 {
 	Idle,
 	FromComponent,
