@@ -32,11 +32,11 @@ public class ClientEventRecorder : RegistrySingleton<ClientEventRecorder>
 		started = true;
 	}
 
-	public void PushFlag(Cyc flag)
+	public void PushFlag(ClientEventFlag flag)
 	{
 		// Loading a game mode resets what has been sent, so every flag can be reported again for
 		// the new game.
-		if (flag == Cyc.ClientState_LOADING_GAME_MODE)
+		if (flag == ClientEventFlag.ClientState_LOADING_GAME_MODE)
 		{
 			sentFlags = 0;
 		}

@@ -143,7 +143,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			}
 		}
 		m_SentStartReadyTimer = false;
-		RegistrySingleton<ClientEventRecorder>.instance.PushFlag(Cyc.UIPlayerWaiting);
+		RegistrySingleton<ClientEventRecorder>.instance.PushFlag(ClientEventFlag.UIPlayerWaiting);
 	}
 
 	/// <summary>

@@ -48,7 +48,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		this.m_MmPanelAvailable = loaded;
 		if (loaded)
 		{
-			RegistrySingleton<ClientEventRecorder>.instance.PushFlag(Cyc.UISocialRightLoaded);
+			RegistrySingleton<ClientEventRecorder>.instance.PushFlag(ClientEventFlag.UISocialRightLoaded);
 		}
 	}
 	private IEnumerator UpdatePanel()

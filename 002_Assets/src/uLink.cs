@@ -1,4 +1,3 @@
-global using ClientEventFlag = Cyc;
 public enum Cbn
 {
 	Lane01,
@@ -1228,7 +1227,7 @@ public enum MusicTransitionState
 }
 
 [EnumDisplay(EnumDisplayMode.ShowHexAndToggle)]
-public enum Cyc
+public enum ClientEventFlag
 {
 	ClientState_LOADING_GAME_MODE = (1 << 0),
 	ClientState_IN_GAME = (1 << 1),
