@@ -11,7 +11,7 @@ public class TUUIRegisterBotWithHUD : UnityEngine.MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        UUIEvent_TrackBotOnHUD newTrackingEvent = new UUIEvent_TrackBotOnHUD();
+        TrackBotOnHUDEvent newTrackingEvent = new TrackBotOnHUDEvent();
 
         PlayerControl botParent = GetComponent<PlayerControl>();
         
