@@ -1242,7 +1242,7 @@ public static class IGameUI {
 
 	public static void AutobotsVictory(TextID message = TextID.GenericHUDAutobotWin, int delay = 0)
 	{
-	    UIVictoryEvent evt = new UIVictoryEvent(UIVictoryEvent.GameWinner.AUTOBOT);
+	    GameOverEvent evt = new GameOverEvent(GameOverEvent.GameWinner.AUTOBOT);
         evt.message = message;
         evt.delay = delay;
         EventDispatcher.instance.DispatchEvent(evt);
@@ -1250,7 +1250,7 @@ public static class IGameUI {
 
     public static void DecepticonsVictory(TextID message = TextID.GenericHUDDecepticonWin, int delay = 0)
 	{
-        UIVictoryEvent evt = new UIVictoryEvent(UIVictoryEvent.GameWinner.DECEPTICON);
+        GameOverEvent evt = new GameOverEvent(GameOverEvent.GameWinner.DECEPTICON);
         evt.message = message;
         evt.delay = delay;
         EventDispatcher.instance.DispatchEvent(evt);
@@ -1258,7 +1258,7 @@ public static class IGameUI {
 
     public static void MatchDrawn(TextID message = TextID.GenericHUDDraw, int delay = 0)
     {
-       UIVictoryEvent evt = new UIVictoryEvent(UIVictoryEvent.GameWinner.DRAW);
+       GameOverEvent evt = new GameOverEvent(GameOverEvent.GameWinner.DRAW);
        evt.message = message;
        evt.delay = delay;
        EventDispatcher.instance.DispatchEvent(evt);

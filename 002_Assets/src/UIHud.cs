@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.Notifications;
 using System.Collections;
 using System.Collections.Generic;
 using Game.Progression;

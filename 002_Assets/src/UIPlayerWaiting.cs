@@ -82,7 +82,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<UIProxyLeaveEvent>(this, OnProxyLeave);
 		EventDispatcher.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
-		EventDispatcher.instance.AddEventListener<Cyfb>(this, OnGameOver);
+		EventDispatcher.instance.AddEventListener<GameOverEvent>(this, OnGameOver);
 		GameModeManager.OnInitialisedCallback += OnGameModeInitialise;
 		AudioManager.PlayMusic("Music_PreMatch");
 		Fabric.SwitchPresetData switchPresetData = new Fabric.SwitchPresetData();
@@ -597,7 +597,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		ProcessAllPlayers();
 	}
 
-	private void OnGameOver(Cyfb gameOverEvent)
+	private void OnGameOver(GameOverEvent gameOverEvent)
 	{
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
 	}
