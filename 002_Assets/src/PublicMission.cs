@@ -1,4 +1,3 @@
-using UIEventPublicMissionDisplayMessage = Assets.Scripts.Game.Events.Systems.Cygb;
 using System;
 using System.Collections.Generic;
 using System.Collections;

@@ -155,7 +155,7 @@ public class TUUIPublicMission : MonoBehaviour
         EventDispatcher.instance.AddEventListener<Czgb>(this, InitCompleteMission);
         EventDispatcher.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
         EventDispatcher.instance.AddEventListener<PublicMissionRelicRewardMessage>(this, InProgressRelicReward);
-        EventDispatcher.instance.AddEventListener<Cygb>(this, InitNewMissionText);
+        EventDispatcher.instance.AddEventListener<UIEventPublicMissionDisplayMessage>(this, InitNewMissionText);
         TUUIToastPopUp.UIToastPopupStateChange += ToastPopupStateChange;
         PlayerControlClient.OnPlayerSpawnedHandler += OnPlayerSpawned;
         m_LocalUser = Cf.GetLocalUser();
@@ -272,7 +272,7 @@ public class TUUIPublicMission : MonoBehaviour
     /// TextID.None and unchanged text are ignored. The first new text after a state change is shown
     /// at once, and later ones slide.
     /// </summary>
-    void InitNewMissionText(Cygb textMessage)
+    void InitNewMissionText(UIEventPublicMissionDisplayMessage textMessage)
     {
         if (textMessage.missionDescription == TextID.None) return;
         string tempString;
@@ -615,7 +615,7 @@ public class TUUIPublicMission : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<Czgb>(InitCompleteMission);
         EventDispatcher.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
         EventDispatcher.instance.RemoveEventListener<PublicMissionRelicRewardMessage>(InProgressRelicReward);
-        EventDispatcher.instance.RemoveEventListener<Cygb>(InitNewMissionText);
+        EventDispatcher.instance.RemoveEventListener<UIEventPublicMissionDisplayMessage>(InitNewMissionText);
     }
     #endregion
 

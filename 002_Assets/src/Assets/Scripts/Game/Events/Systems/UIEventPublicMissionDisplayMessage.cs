@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying only a mission description id.
 	/// </summary>
-	public class Cygb : TUUIEvent
+	public class UIEventPublicMissionDisplayMessage : TUUIEvent
 	{
 		public TextID missionDescription;
 	}
