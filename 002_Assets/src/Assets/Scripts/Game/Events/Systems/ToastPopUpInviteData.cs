@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Invite toast; subclasses add the invite source.
 	/// </summary>
-	public class Cyhb : TUEventToastPopUp
+	public class ToastPopUpInviteData : TUEventToastPopUp
 	{
 		public string inviter;
 	}
