@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Net;
 
 /// <summary>Reads a server address written as "host" or "host:port".</summary>
-public static class Cyi
+public static class ServerAddressParser
 {
 	/// <summary>
 	/// The end point of the address; a missing port is defaultPort. A host name is looked up and
