@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.Events.Systems;
 using GUI_MsgTeamBalanceStatus = Assets.Scripts.Game.Events.Systems.Czjb;
-using GUI_MsgEventSomeonesTimersChanged = Assets.Scripts.Game.Events.Systems.Cyjb;
 using Logging;
 using System;
 using System.Collections.Generic;
@@ -713,7 +712,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
                 if ( b_logStateChangeRegardless == true || b_logThisStateChange == true || 
                      ( m_LocalClientViewID == viewID && b_logThisPlayerTimerSet == true ) )
                 {
-                    GUI_MsgEventSomeonesTimersChanged somebodySetTimerEvent = new GUI_MsgEventSomeonesTimersChanged();
+                    PlayerTimersChangedEvent somebodySetTimerEvent = new PlayerTimersChangedEvent();
 
                     EventDispatcher.instance.DispatchEvent(somebodySetTimerEvent, true);
 

@@ -81,7 +81,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyInstantiated);
 		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<UIProxyLeaveEvent>(this, OnProxyLeave);
-		EventDispatcher.instance.AddEventListener<Cyjb>(this, OnPlayerUpdate);
+		EventDispatcher.instance.AddEventListener<PlayerTimersChangedEvent>(this, OnPlayerUpdate);
 		EventDispatcher.instance.AddEventListener<GameOverEvent>(this, OnGameOver);
 		GameModeManager.OnInitialisedCallback += OnGameModeInitialise;
 		AudioManager.PlayMusic("Music_PreMatch");
@@ -592,7 +592,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		ProcessAllPlayers();
 	}
 
-	private void OnPlayerUpdate(Cyjb updateEvent)
+	private void OnPlayerUpdate(PlayerTimersChangedEvent updateEvent)
 	{
 		ProcessAllPlayers();
 	}

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// Payload-less system event; the type alone is the signal.
 	/// </summary>
-	public class Cyjb : TUUIEvent
+	public class PlayerTimersChangedEvent : TUUIEvent
 	{
 	}
 }
