@@ -8,9 +8,9 @@ namespace PropertySystem
 	using Cxt = IPropertyHolder;
 	using Cglb = PropertyChangedHandler;
 
-	public class Cyt : Exception
+	public class MemberNotFoundException : Exception
 	{
-		public Cyt(Type type, string memberPath, string part)
+		public MemberNotFoundException(Type type, string memberPath, string part)
 			: base(string.Format("Cannot find member {0} in type {1}. {2} part doesn't exist", memberPath, type, part))
 		{
 		}
@@ -50,10 +50,10 @@ namespace PropertySystem
 
 					if (members == null)
 					{
-						throw new Cyt(container.GetType(), memberPath, text);
+						throw new MemberNotFoundException(container.GetType(), memberPath, text);
 					}
 					// "@" selects the single element member of an array; any other name must match
-					// a member exactly or Cyt is thrown.
+					// a member exactly or MemberNotFoundException is thrown.
 					if (text == "@" && members.Count == 1 && members[0].@field.name == "@")
 					{
 						current = members[0];
@@ -63,7 +63,7 @@ namespace PropertySystem
 						current = members.Find((Ceu.Schema s) => s.@field.name == text);
 						if (current == null)
 						{
-							throw new Cyt(container.GetType(), memberPath, text);
+							throw new MemberNotFoundException(container.GetType(), memberPath, text);
 						}
 					}
 				}
