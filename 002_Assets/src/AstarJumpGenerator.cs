@@ -5,7 +5,7 @@ using System;
 /// <summary>
 /// Accumulates two sums for averaging. Reading N1Point or N2Point with avgCount 0 divides by zero.
 /// </summary>
-public struct Cyu {
+public struct PointPairAverage {
 	private Vector3 n1PointTotal;
 	private Vector3 n2PointTotal;
 	public Int32 avgCount;
