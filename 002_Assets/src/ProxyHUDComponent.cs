@@ -1,5 +1,5 @@
 using UnityEngine;
-using ProxyHUDInitialise = Assets.Scripts.Game.Events.HUD.NPC.Czeb;
+using Assets.Scripts.Game.Events.HUD.NPC;
 
 /// <summary>
 /// Owns the link between an entity and its TUUI proxy HUD instance. It raises the initialise event
@@ -98,7 +98,7 @@ public class ProxyHUDComponent : MonoBehaviour
 
 	private void FireInitialiseEvent()
 	{
-		ProxyHUDInitialise proxyHUDInitialise = new ProxyHUDInitialise();
+		ProxyHUDInitialisedEvent proxyHUDInitialise = new ProxyHUDInitialisedEvent();
 		proxyHUDInitialise.proxyHUDComponent = this;
 		proxyHUDInitialise.ownerObject = base.gameObject;
 		// The HUD instance is expected to come back through RegisterUI after this event is

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Events.HUD.NPC;
 using System.Collections.Generic;
 using UnityEngine;
 using Logging;
@@ -30,7 +31,7 @@ public class TUUIProxyHUDManager : MonoBehaviour
         groupingUser = CommonRefs.GetGroupingUser();
         // Listen before scanning the scene so objects announced after startup also get an overlay;
         // anything seen by both paths is caught by the duplicate check in AddProxyHUDInstance.
-        EventDispatcher.instance.AddEventListener<WatchObjectChanged>(this, AddProxyHUDInstance);
+        EventDispatcher.instance.AddEventListener<ProxyHUDInitialisedEvent>(this, AddProxyHUDInstance);
         ProxyHUDComponent[] container = (ProxyHUDComponent[])FindObjectsOfType(typeof(ProxyHUDComponent));
         foreach (ProxyHUDComponent container2 in container)
         {
@@ -40,11 +41,11 @@ public class TUUIProxyHUDManager : MonoBehaviour
 
     void OnDestroy()
     {
-        EventDispatcher.instance.RemoveEventListener<WatchObjectChanged>(AddProxyHUDInstance);
+        EventDispatcher.instance.RemoveEventListener<ProxyHUDInitialisedEvent>(AddProxyHUDInstance);
     }
 
     // event driven function, game specific will be notified when a target UI has been registered.
-    private void AddProxyHUDInstance(WatchObjectChanged evt)
+    private void AddProxyHUDInstance(ProxyHUDInitialisedEvent evt)
     {
         AddProxyHUDInstance(evt.proxyHUDComponent, evt.ownerObject);
     }

@@ -1,4 +1,3 @@
-global using WatchObjectChanged = Assets.Scripts.Game.Events.HUD.NPC.Czeb;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Events.HUD.NPC
@@ -6,7 +5,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 	/// <summary>
 	/// HUD event pairing a proxy HUD component with the object that owns it.
 	/// </summary>
-	public class Czeb : TUUIEvent
+	public class ProxyHUDInitialisedEvent : TUUIEvent
 	{
 		public ProxyHUDComponent proxyHUDComponent;
 
