@@ -27,7 +27,7 @@ public class TUUIScorebarKOTH : MonoBehaviour
 	[HideInInspector]
 	public UILabel decepticonScoreLabelComponent;
 
-	private void SetCapturePointActive(GameAlertKOTHLocationActive gameAlert)
+	private void SetCapturePointActive(UIKOTHCapturePointActiveEvent gameAlert)
 	{
 		SetCapturePointActive(gameAlert.capturePoint);
 	}
@@ -82,7 +82,7 @@ public class TUUIScorebarKOTH : MonoBehaviour
 		capturePointComponent_B = capturePoint_B.GetComponent<TUUIScorebarKOTHCapturePoint>();
 		capturePointComponent_C = capturePoint_C.GetComponent<TUUIScorebarKOTHCapturePoint>();
 
-		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertKOTHLocationActive>(SetCapturePointActive));
+		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIKOTHCapturePointActiveEvent>(SetCapturePointActive));
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIKOTHCapturePointInactiveEvent>(SetCapturePointInactive));
 
 		// The local player's side is always on the left: an Autobot sees the Autobot target on the
