@@ -152,7 +152,7 @@ public class TUUIPublicMission : MonoBehaviour
     {
         EventDispatcher.instance.AddEventListener<TimeTillNextMissionEvent>(this, InitIncommingState);
         EventDispatcher.instance.AddEventListener<StartNextMissionEvent>(this, InitNewMission);
-        EventDispatcher.instance.AddEventListener<Czgb>(this, InitCompleteMission);
+        EventDispatcher.instance.AddEventListener<UIRewardCompleteScreenShowEvent>(this, InitCompleteMission);
         EventDispatcher.instance.AddEventListener<PublicMissionScoreMessage>(this, UpdateMissionScore);
         EventDispatcher.instance.AddEventListener<PublicMissionRelicRewardMessage>(this, InProgressRelicReward);
         EventDispatcher.instance.AddEventListener<UIEventPublicMissionDisplayMessage>(this, InitNewMissionText);
@@ -295,7 +295,7 @@ public class TUUIPublicMission : MonoBehaviour
         }
     }
 
-    void InitCompleteMission(Czgb completeMessage)
+    void InitCompleteMission(UIRewardCompleteScreenShowEvent completeMessage)
     {
         // The results board has 8 rows, and entries beyond 8 are dropped.
         for (int i = 0; i < completeMessage.playernames.Length; i++)
@@ -612,7 +612,7 @@ public class TUUIPublicMission : MonoBehaviour
         TUUIToastPopUp.UIToastPopupStateChange -= ToastPopupStateChange;
         EventDispatcher.instance.RemoveEventListener<TimeTillNextMissionEvent>(InitIncommingState);
         EventDispatcher.instance.RemoveEventListener<StartNextMissionEvent>(InitNewMission);
-        EventDispatcher.instance.RemoveEventListener<Czgb>(InitCompleteMission);
+        EventDispatcher.instance.RemoveEventListener<UIRewardCompleteScreenShowEvent>(InitCompleteMission);
         EventDispatcher.instance.RemoveEventListener<PublicMissionScoreMessage>(UpdateMissionScore);
         EventDispatcher.instance.RemoveEventListener<PublicMissionRelicRewardMessage>(InProgressRelicReward);
         EventDispatcher.instance.RemoveEventListener<UIEventPublicMissionDisplayMessage>(InitNewMissionText);

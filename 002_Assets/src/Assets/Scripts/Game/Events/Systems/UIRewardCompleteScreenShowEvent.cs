@@ -1,10 +1,9 @@
-global using UIRewardCompleteScreenShowEvent = Assets.Scripts.Game.Events.Systems.Czgb;
 namespace Assets.Scripts.Game.Events.Systems
 {
 	/// <summary>
 	/// Mission result. playernames and playerScore are parallel arrays.
 	/// </summary>
-	public class Czgb : TUUIEvent
+	public class UIRewardCompleteScreenShowEvent : TUUIEvent
 	{
 		public float totalScore;
 
