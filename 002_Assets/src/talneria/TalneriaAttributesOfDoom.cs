@@ -58,11 +58,11 @@ namespace talneria
 		/// </summary>
 		public NumericFieldAttribute(Cyj numericLimitKind)
 		{
-			NumberStyle = Czj.Default;
+			NumberStyle = NumericFieldStyle.Default;
 			SetLimits(numericLimitKind);
 		}
 
-		public NumericFieldAttribute(Cyj numericLimitKind, Czj style)
+		public NumericFieldAttribute(Cyj numericLimitKind, NumericFieldStyle style)
 		{
 			NumberStyle = style;
 			SetLimits(numericLimitKind);
@@ -70,14 +70,14 @@ namespace talneria
 
 		public NumericFieldAttribute(int minInt, int maxInt)
 		{
-			NumberStyle = Czj.Default;
+			NumberStyle = NumericFieldStyle.Default;
 			MinIntValue = minInt;
 			MaxIntValue = maxInt;
 			MinFloatValue = minInt;
 			MaxFloatValue = maxInt;
 		}
 
-		public NumericFieldAttribute(int minInt, int maxInt, Czj style)
+		public NumericFieldAttribute(int minInt, int maxInt, NumericFieldStyle style)
 		{
 			NumberStyle = style;
 			MinIntValue = minInt;
@@ -88,14 +88,14 @@ namespace talneria
 
 		public NumericFieldAttribute(float minFloat, float maxFloat)
 		{
-			NumberStyle = Czj.Default;
+			NumberStyle = NumericFieldStyle.Default;
 			MinIntValue = (int)minFloat;
 			MaxIntValue = (int)maxFloat;
 			MinFloatValue = minFloat;
 			MaxFloatValue = maxFloat;
 		}
 
-		public NumericFieldAttribute(float minFloat, float maxFloat, Czj style)
+		public NumericFieldAttribute(float minFloat, float maxFloat, NumericFieldStyle style)
 		{
 			NumberStyle = style;
 			MinIntValue = (int)minFloat;
@@ -109,7 +109,7 @@ namespace talneria
 		public float MinFloatValue { get; private set; }
 		public float MaxFloatValue { get; private set; }
 
-		public Czj NumberStyle { get; private set; }
+		public NumericFieldStyle NumberStyle { get; private set; }
 
 		private void SetLimits(Cyj numericLimitKind)
 		{

@@ -1,5 +1,5 @@
 /// <summary>How a numeric field shows its number in the inspector (talneria.NumericFieldAttribute).</summary>
-public enum Czj
+public enum NumericFieldStyle
 {
     Default,
 }
