@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Events.Systems;
-using GUI_MsgTeamBalanceStatus = Assets.Scripts.Game.Events.Systems.Czjb;
 using Logging;
 using System;
 using System.Collections.Generic;
@@ -660,7 +659,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
                 {
                     if (m_LocalClientViewID == viewID)
                     {
-                        GUI_MsgTeamBalanceStatus teamBalanceStatusEvent = new GUI_MsgTeamBalanceStatus();
+                        TeamBalanceStatusEvent teamBalanceStatusEvent = new TeamBalanceStatusEvent();
 
                         teamBalanceStatusEvent.m_HasBuff = false;
 
@@ -686,7 +685,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
                 {
                     if (m_LocalClientViewID == viewID)
                     {
-                        GUI_MsgTeamBalanceStatus teamBalanceStatusEvent = new GUI_MsgTeamBalanceStatus();
+                        TeamBalanceStatusEvent teamBalanceStatusEvent = new TeamBalanceStatusEvent();
 
                         teamBalanceStatusEvent.m_HasBuff = true;
 

@@ -3,7 +3,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	/// <summary>
 	/// System event carrying a buff flag.
 	/// </summary>
-	public class Czjb : TUUIEvent
+	public class TeamBalanceStatusEvent : TUUIEvent
 	{
 		public bool m_HasBuff;
 	}
