@@ -22,12 +22,12 @@ public struct PointPairAverage {
 	}
 }
 
-public struct Czu {
+public struct EdgePair {
 	public Vector3 n1Left;
 	public Vector3 n1Right;
 	public Vector3 n2Left;
 	public Vector3 n2Right;
-	public Czu(Vector3 n1Left, Vector3 n1Right, Vector3 n2Left, Vector3 n2Right) {
+	public EdgePair(Vector3 n1Left, Vector3 n1Right, Vector3 n2Left, Vector3 n2Right) {
 		this.n1Left = n1Left;
 		this.n1Right = n1Right;
 		this.n2Left = n2Left;
@@ -39,7 +39,7 @@ public struct Czu {
 	Single Quality {
 		get { return Vector3.Distance(n1Left, n1Right) + Vector3.Distance(n2Left, n2Right); }
 	}
-	public void ReplaceIfBetter(Czu other) {
+	public void ReplaceIfBetter(EdgePair other) {
 		// A NaN first point marks an unset value, which any candidate replaces.
 		if(Cnh.IsNaN(n1Left) || other.Quality > Quality) this = other;
 	}
