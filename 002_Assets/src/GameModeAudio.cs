@@ -1,4 +1,3 @@
-global using Ca = GameModeAudio;
 public class GameModeAudio {
   /// <summary>
   /// Each getter falls back to the type's default, or null, when no game mode is set.

@@ -185,13 +185,13 @@ public class UIPlayerWaiting : MonoBehaviour
 		InputManager.SetContext(InputToAction.InputContext.InGame);
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"));
 		Cf.RefreshPlayerCombatPanel();
-		WelreLia.Music musicForCurrentGameMode = Ca.GetMusicForCurrentGameMode();
+		WelreLia.Music musicForCurrentGameMode = GameModeAudio.GetMusicForCurrentGameMode();
 		if (musicForCurrentGameMode == WelreLia.Music.Random)
 		{
 			UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(MusicManager));
 			if (array.Length > 0)
 			{
-				WelreLia.RandomMusicSet randomMusicSetForCurrentGameMode = Ca.GetRandomMusicSetForCurrentGameMode();
+				WelreLia.RandomMusicSet randomMusicSetForCurrentGameMode = GameModeAudio.GetRandomMusicSetForCurrentGameMode();
 				musicForCurrentGameMode = ((MusicManager)array[0]).GetRandomMusic(randomMusicSetForCurrentGameMode);
 			}
 		}
