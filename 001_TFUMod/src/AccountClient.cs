@@ -199,7 +199,7 @@ public static class AccountClient {
 
     // The login handshake: the login service, the typed login (email, password), and the continuations.
     public static IEnumerator Login(MockLobbyService lobby, LoginDetails details,
-                                    Action<LoginSuccessData> onSuccess, Action<Cac> onFailure) {
+                                    Action<LoginSuccessData> onSuccess, Action<LoginResult> onFailure) {
         // what goes on the wire is the hash; a saved password is stored as the hash already,
         // the "remembered" marker means "use the stored hash".
         string email = (details.email ?? "").Trim();
@@ -260,9 +260,9 @@ public static class AccountClient {
 
     // the message last given for a refused login - shown on the login screen
     public static string LastMessage = "";
-    private static void Fail(Action<Cac> onFailure, string msg) {
+    private static void Fail(Action<LoginResult> onFailure, string msg) {
         LastMessage = msg;
-        try { if (onFailure != null) onFailure((Cac)Enum.Parse(typeof(Cac), "AUTHENTICATION_FAILED")); }
+        try { if (onFailure != null) onFailure((LoginResult)Enum.Parse(typeof(LoginResult), "AUTHENTICATION_FAILED")); }
         catch (Exception e) { Log.Error("login failure", e); }
         try { Ckeb.instance.SetValue("Login.Message", msg); } catch {}
     }

@@ -17,7 +17,7 @@ namespace TFUMod
             Log.Info("Auto login as '" + user + "' (" + side + ") - server " + Hooks.GameServerAddress());
             LogIn(app, user, Config.Get("Password", ""), side,
                 delegate(LoginSuccessData result) { Log.Info("Auto login accepted"); },
-                delegate(Cac result)
+                delegate(LoginResult result)
                 {
                     Log.Info("Auto login refused (" + result + ") - showing the login window");
                     LoginPanel.Show(app);
@@ -48,7 +48,7 @@ namespace TFUMod
         /// screen.
         /// </summary>
         public static void LogIn(ClientApplication app, string email, string password, Faction side,
-            Action<LoginSuccessData> onSuccess, Action<Cac> onFailure)
+            Action<LoginSuccessData> onSuccess, Action<LoginResult> onFailure)
         {
             if (ClientLoader.Instance != null && ClientLoader.Instance.clientParameters != null)
             {

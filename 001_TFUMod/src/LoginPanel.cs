@@ -129,7 +129,7 @@ namespace TFUMod
             Close();
         }
 
-        private void Refused(Cac result)
+        private void Refused(LoginResult result)
         {
             busy = false;
             // The password is cleared after a refused login so it must be typed again.

@@ -1,5 +1,4 @@
 global using LobbyLoginErrorType = LoginResult;
-global using Cac = LoginResult;
 /// <summary>
 /// Numeric values follow declaration order from zero, so reordering or inserting entries changes
 /// existing codes.

@@ -26,7 +26,7 @@ public class RealLobbyService : LobbyService
     private Action<VersionCheckResponse, UrlData?> checkVersionCallback;
     private bool awaitingLoginResponse;
     private Action<LoginSuccessData> loginSuccessCallback;
-    private Action<Cac> loginFailCallback;
+    private Action<LoginResult> loginFailCallback;
     private bool awaitingFactionSelectResponse = false;
     private Action factionSelectSuccessCallback;
     private Action<Cbc> factionSelectFailureCallback;
@@ -171,7 +171,7 @@ public class RealLobbyService : LobbyService
         checkVersionCallback = null;
     }
 
-    public override void Login(LoginDetails loginData, Cxh device, Action<LoginSuccessData> successCallback, Action<Cac> failureCallback)
+    public override void Login(LoginDetails loginData, Cxh device, Action<LoginSuccessData> successCallback, Action<LoginResult> failureCallback)
     {
         loginSuccessCallback = successCallback;
         loginFailCallback = failureCallback;
@@ -202,7 +202,7 @@ public class RealLobbyService : LobbyService
             {
                 Logger.Warning<GameEngineLog>(GameEngineLog.CLIENT, "RealLobbyService: Timed out waiting for login response");
                 // A login timeout is reported to the caller as SERVER_ERROR.
-                loginFailCallback(Cac.SERVER_ERROR);
+                loginFailCallback(LoginResult.SERVER_ERROR);
                 FinishLoginRequest();
             }
         }));
@@ -222,7 +222,7 @@ public class RealLobbyService : LobbyService
     }
 
     [RPC]
-    private void LoginResponseFail(Cac reason)
+    private void LoginResponseFail(LoginResult reason)
     {
         if (awaitingLoginResponse)
         {
