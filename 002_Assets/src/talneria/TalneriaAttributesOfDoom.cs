@@ -1,6 +1,5 @@
 global using RangeGenericProperty = talneria.RangePropertyAttribute;
 global using IntRange = talneria.RangePropertyAttribute;
-global using Cak = talneria.NumericFieldAttribute;
 global using Cck = talneria.TextFieldAttribute;
 namespace talneria
 {

@@ -27,7 +27,7 @@ namespace Game.Progression
 		/// <summary>
 		/// Required XP for this level.
 		/// </summary>
-		[UnityEngine.SerializeField, Cak(Cyj.UnsignedInt)]
+		[UnityEngine.SerializeField, NumericField(Cyj.UnsignedInt)]
 		private int m_requiredXP;
 
 		/// <summary>

@@ -161,7 +161,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// The XP value
 		/// </summary>
-		[UnityEngine.SerializeField, Cak(Cyj.UnsignedInt)]
+		[UnityEngine.SerializeField, NumericField(Cyj.UnsignedInt)]
 		private int m_xpValue;
 
 		public XPValueInfo()
