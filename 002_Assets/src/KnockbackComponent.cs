@@ -1,4 +1,3 @@
-global using Can = KnockbackMotion;
 using UnityEngine;
 using Fabric;
 

@@ -30,7 +30,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 	float m_StationaryTimer = 0;
 	
 	Cin m_PullEffect = new Cin();
-	Can m_KnockbackEffect = new Can();
+	KnockbackMotion m_KnockbackEffect = new KnockbackMotion();
 	float m_RadiusForPullEffect = 10;
 	#endregion
 	
