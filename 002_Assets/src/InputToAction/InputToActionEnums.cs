@@ -1,6 +1,5 @@
 global using Czn = InputToAction.InputContext;
 global using Cco = InputToAction.BindingKeySlot;
-global using Cao = InputToAction.MouseAction;
 using System;
 
 namespace InputToAction
