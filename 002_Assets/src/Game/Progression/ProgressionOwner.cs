@@ -1,4 +1,3 @@
-global using Caq = Game.Progression.ProgressionOwner;
 global using ProgressionDataOwner = Game.Progression.ProgressionOwner;
 namespace Game.Progression
 {

@@ -40,7 +40,7 @@ namespace Game.Progression.Session
 	{
 		// Reference to owner progressionData
 		[Cpt(Cnt.syncOwner)]
-		public Caq ProgressionDataOwner;
+		public ProgressionOwner ProgressionDataOwner;
 		[Cpt(Cnt.syncOwner)]
 		public WelreLia.Bot BotId;
 		[Cpt(Cnt.syncOwner)]
