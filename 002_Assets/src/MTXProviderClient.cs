@@ -22,11 +22,11 @@ public class MTXProviderClient : uLink.MonoBehaviour
         BitStreamCodec.Add<Cus>(Cus.RpcDeserializer, null);
         BitStreamCodec.Add<Cxs>(Cxs.RpcDeserializer, null);
         BitStreamCodec.Add<Cts>(Cts.RpcDeserializer, null);
-        BitStreamCodec.Add<Cat>(Cat.RpcDeserializer, null);
+        BitStreamCodec.Add<MTXWalletSummary>(MTXWalletSummary.RpcDeserializer, null);
         BitStreamCodec.Add<Czs>(Czs.RpcDeserializer, null);
     }
 
-    public Cat AccountWallet
+    public MTXWalletSummary AccountWallet
     {
         get
         {
@@ -39,7 +39,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         }
     }
 
-    public Cat CharacterWallet
+    public MTXWalletSummary CharacterWallet
     {
         get
         {
@@ -172,7 +172,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             }
 
             Cvs point_of_sale = GetPointOfSale(p);
-            Cat wallet_obj = GetWallet(wallet);
+            MTXWalletSummary wallet_obj = GetWallet(wallet);
             if (point_of_sale == null || wallet_obj == null)
             {
                 if (failure != null)
@@ -287,7 +287,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         networkView.RPC("RefreshWallets", uLink.RPCMode.Server);
     }
 
-    public Cat GetWallet(MTXWalletIDType wallet = default(MTXWalletIDType))
+    public MTXWalletSummary GetWallet(MTXWalletIDType wallet = default(MTXWalletIDType))
     {
         if (Wallets == null || !Wallets.ContainsKey(wallet))
         {
@@ -300,7 +300,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     {
         MTXDebugCommands.RegisterDebugCommands();
         // The initial capacity of 2 matches the two named wallet kinds, ACCOUNT and CHARACTER.
-        Wallets = new Dictionary<MTXWalletIDType, Cat>(2);
+        Wallets = new Dictionary<MTXWalletIDType, MTXWalletSummary>(2);
         PointOfSaleCache = new Dictionary<string, Cvs>();
         LastWalletRefresh = new DateTime(0);
         PurchaseCallbacks = null;
@@ -352,7 +352,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     }
 
     [RPC]
-    private void ReceiveWallet(MTXWalletIDType wallet, Cat data)
+    private void ReceiveWallet(MTXWalletIDType wallet, MTXWalletSummary data)
     {
         Wallets[wallet] = data;
         gameObject.BroadcastMessage(
@@ -361,7 +361,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             SendMessageOptions.DontRequireReceiver);
     }
 
-    private Dictionary<MTXWalletIDType, Cat> Wallets;
+    private Dictionary<MTXWalletIDType, MTXWalletSummary> Wallets;
 
     private Dictionary<string, Cvs> PointOfSaleCache;
 

@@ -1,4 +1,3 @@
-global using Cat = MTXWalletSummary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -255,7 +255,7 @@ public class UIPOSConfirmation : TUUIBaseScene
     {
         if (mtx != null)
         {
-            Cat wallet = mtx.GetWallet(MTXWalletIDType.ACCOUNT);
+            MTXWalletSummary wallet = mtx.GetWallet(MTXWalletIDType.ACCOUNT);
             if (wallet != null)
             {
                 uint balance = wallet.GetBalance(MTXCurrency.RMTC);
@@ -406,7 +406,7 @@ public class UIPOSConfirmation : TUUIBaseScene
 
     public void OnGetMoreClicked()
     {
-        Cat wallet = mtx.GetWallet(MTXWalletIDType.ACCOUNT);
+        MTXWalletSummary wallet = mtx.GetWallet(MTXWalletIDType.ACCOUNT);
         if (wallet != null)
         {
             uint balance = wallet.GetBalance(MTXCurrency.RMTC);
