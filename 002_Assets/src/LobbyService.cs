@@ -49,7 +49,7 @@ public abstract class LobbyService : uLink.MonoBehaviour
 
 	public abstract void Login(LoginDetails login, Cxh faction, Action<LoginSuccessData> onLoginSuccess, Action<LoginResult> onLoginFail);
 
-	public abstract void FactionSelect(Faction faction, Action onFactionSuccess, Action<Cbc> onFactionFail);
+	public abstract void FactionSelect(Faction faction, Action onFactionSuccess, Action<CharacterLoginResult> onFactionFail);
 
 	public abstract void ConnectToGameServer();
 

@@ -41,7 +41,7 @@ public class MockLobbyService : LobbyService
 		if(onLoginSuccess != null) { onLoginSuccess.Invoke(new LoginSuccessData(Faction.UNKNOWN, true, 0)); }
 	}
 
-	public override void FactionSelect(Faction faction, Action onFactionSuccess, Action<Cbc> onFactionFail)
+	public override void FactionSelect(Faction faction, Action onFactionSuccess, Action<CharacterLoginResult> onFactionFail)
 	{
 		lastFaction = faction;
 		if (onFactionSuccess != null) { onFactionSuccess.Invoke(); }

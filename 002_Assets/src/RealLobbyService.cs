@@ -29,7 +29,7 @@ public class RealLobbyService : LobbyService
     private Action<LoginResult> loginFailCallback;
     private bool awaitingFactionSelectResponse = false;
     private Action factionSelectSuccessCallback;
-    private Action<Cbc> factionSelectFailureCallback;
+    private Action<CharacterLoginResult> factionSelectFailureCallback;
     private bool? readyToConnectToServer;
     private Action<InstanceInfo[]> instanceListCallback;
 
@@ -238,7 +238,7 @@ public class RealLobbyService : LobbyService
         loginFailCallback = null;
     }
 
-    public override void FactionSelect(Faction faction, Action successCallback, Action<Cbc> failureCallback)
+    public override void FactionSelect(Faction faction, Action successCallback, Action<CharacterLoginResult> failureCallback)
     {
         factionSelectSuccessCallback = successCallback;
         factionSelectFailureCallback = failureCallback;
@@ -253,7 +253,7 @@ public class RealLobbyService : LobbyService
             if (awaitingFactionSelectResponse)
             {
                 Logger.Warning<GameEngineLog>(GameEngineLog.CLIENT, "RealLobbyService: Timed out waiting for faction select response");
-                factionSelectFailureCallback(Cbc.SERVER_ERROR);
+                factionSelectFailureCallback(CharacterLoginResult.SERVER_ERROR);
                 FinishFactionSelectRequest();
             }
         }));
@@ -270,7 +270,7 @@ public class RealLobbyService : LobbyService
     }
 
     [RPC]
-    private void FactionSelectFailure(Cbc error)
+    private void FactionSelectFailure(CharacterLoginResult error)
     {
         Logger.Error<GameEngineLog>(GameEngineLog.CLIENT, "RealLobbyService: Faction selection failed");
         factionSelectFailureCallback(error);
