@@ -1,4 +1,3 @@
-global using Cblb = PopupStyle;
 global using TUUITooltipType = PopupStyle;
 global using UIDataStoreBundleTypes = PopupStyle;
 /// <summary>

@@ -9,7 +9,7 @@ public class TUUITooltipSource : MonoBehaviour
 {
 	public int tooltipSceneID;
 
-	public Cblb type;
+	public PopupStyle type;
 
 	public string[] dataStoreStrings;
 
@@ -41,7 +41,7 @@ public class TUUITooltipSource : MonoBehaviour
 		}
 		set
 		{
-			this.type = (Cblb)value;
+			this.type = (PopupStyle)value;
 		}
 	}
 
@@ -135,7 +135,7 @@ public class TUUITooltipSource : MonoBehaviour
 			bool keepInitiator = false;
 			// For the Groundbridge type, nothing is sent, neither show nor hide, while the local
 			// player's matchmaking tier is below 3.
-			if (this.type == Cblb.Groundbridge)
+			if (this.type == PopupStyle.Groundbridge)
 			{
 				keepInitiator = true;
 				GameObject localUser = Cf.GetLocalUser();
@@ -145,7 +145,7 @@ public class TUUITooltipSource : MonoBehaviour
 					return;
 				}
 			}
-			if (this.type == Cblb.GroundbridgeTier)
+			if (this.type == PopupStyle.GroundbridgeTier)
 			{
 				keepInitiator = true;
 			}

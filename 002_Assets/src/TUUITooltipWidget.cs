@@ -11,7 +11,7 @@ public class TUUITooltipWidget : MonoBehaviour
 	private TUUIDataStoreBaseValue[] m_ValueComponents;
 
 	[HideInInspector]
-	public Cblb type;
+	public PopupStyle type;
 
 	public int m_xOffset;
 

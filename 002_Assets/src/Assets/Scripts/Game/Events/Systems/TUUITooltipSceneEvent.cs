@@ -19,7 +19,7 @@ namespace Assets.Scripts.Game.Events.Systems
 		/// Tooltip payload. The offsets shift its placement, and keepCurrentInitiator leaves the
 		/// current initiator in place.
 		/// </summary>
-		public Cblb type;
+		public PopupStyle type;
 
 		public string[] dataStoreStrings;
 
