@@ -145,7 +145,7 @@ public class DropShipComponent : uLink.MonoBehaviour
 		FactionComponent component = base.GetComponent<FactionComponent>();
 		if (component)
 		{
-			component.faction = Cbm.GetGameplayFactionFromFaction(this.initialData.faction);
+			component.faction = FactionUtils.GetGameplayFactionFromFaction(this.initialData.faction);
 		}
 		this.factionMeshComponent = base.GetComponentInChildren<FactionMeshComponent>();
 		if (this.factionMeshComponent)

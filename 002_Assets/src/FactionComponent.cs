@@ -54,7 +54,7 @@ public class FactionComponent : uLink.MonoBehaviour
 			}
 			else
 			{
-				this.savedFaction = Cbm.GetAttackingFaction();
+				this.savedFaction = FactionUtils.GetAttackingFaction();
 			}
 			return this.savedFaction;
 		}
@@ -66,10 +66,10 @@ public class FactionComponent : uLink.MonoBehaviour
 			}
 			else
 			{
-				this.savedFaction = Cbm.GetDefendingFaction();
+				this.savedFaction = FactionUtils.GetDefendingFaction();
 			}
 			return this.savedFaction;
 		}
-		return Cbm.GetFactionFromGameplayFaction(this.faction);
+		return FactionUtils.GetFactionFromGameplayFaction(this.faction);
 	}
 }

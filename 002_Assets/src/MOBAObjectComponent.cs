@@ -274,7 +274,7 @@ public class MOBAObjectComponent : uLink.MonoBehaviour
         var comp = gameObject.GetComponent<FactionComponent>();
         if (comp != null)
         {
-            comp.faction = Cbm.GetGameplayFactionFromFaction(rdfaction);
+            comp.faction = FactionUtils.GetGameplayFactionFromFaction(rdfaction);
         }
         else
         {
