@@ -1,4 +1,3 @@
-global using Cc = DetectAwayFromKeyboard;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -16,7 +16,7 @@ public class UIPOSConfirmation : TUUIBaseScene
     private static string m_itemName;
     private static Cys m_sku;
 
-    private Cc m_afkDetectionComponent;
+    private DetectAwayFromKeyboard m_afkDetectionComponent;
     private bool m_bAutoPurchaseStarted;
     private bool m_bOneClickPurchaseEnabled;
     private bool m_bOneClickPurchaseErrorOccurred;
