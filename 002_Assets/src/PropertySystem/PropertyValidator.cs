@@ -9,7 +9,6 @@ namespace PropertySystem
 	using Object = System.Object;
 	using Cxt = IPropertyHolder;
 	using Cst = PropertyEnablerAttribute;
-	using Ccj = PathHolder;
 	using Cnc = global::MatchmakingInfoExtensions;
 
 	public static class PropertyValidator
@@ -70,7 +69,7 @@ namespace PropertySystem
 			// matches the "@" member name that AddChangeHandler accepts.
 			if (type.IsArray)
 			{
-				using (new Ccj(path, "@"))
+				using (new PathHolder(path, "@"))
 				{
 					if (!PropertyValidator.IsAtomic(type.GetElementType()) && !visited.Contains(type.GetElementType()))
 					{
@@ -166,9 +165,9 @@ namespace PropertySystem
 					{
 						hasSyncField = true;
 					}
-					// Ccj appends the field name to the path for this block, so nested errors show
+					// PathHolder appends the field name to the path for this block, so nested errors show
 					// the full member path.
-					using (new Ccj(path, fieldInfo.Name))
+					using (new PathHolder(path, fieldInfo.Name))
 					{
 						// Problems for fields with an enabler attribute, or with neither
 						// attribute, are written after this branch.
@@ -185,7 +184,7 @@ namespace PropertySystem
 				// Constants are never synced, so a constant without an attribute is not a problem.
 				if ((enablerAttribute != null || propertyAttribute == null) && problems.Count > 0 && !fieldInfo.IsLiteral)
 				{
-					using (new Ccj(path, fieldInfo.Name))
+					using (new PathHolder(path, fieldInfo.Name))
 					{
 						errors.AppendFormat("\"{0}\"::\"{1}\":\n{2}\n", name, path, string.Join("\n", problems.ToArray()));
 					}
