@@ -1,6 +1,5 @@
 global using RangeGenericProperty = talneria.RangePropertyAttribute;
 global using IntRange = talneria.RangePropertyAttribute;
-global using Cck = talneria.TextFieldAttribute;
 namespace talneria
 {
 	using System;

@@ -21,7 +21,7 @@ namespace Game.Progression
 		/// <summary>
 		/// The level value for this levelling information.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.SingleLine)]
+		[UnityEngine.SerializeField, TextField(TextFieldLineStyle.SingleLine)]
 		private int m_level;
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace Game.Progression
 		/// <summary>
 		/// Captures the last known total.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.Disabled)]
+		[UnityEngine.SerializeField, TextField(TextFieldLineStyle.Disabled)]
 		private int m_totalXP;
 		
 		/// <summary>

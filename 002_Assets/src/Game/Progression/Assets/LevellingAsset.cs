@@ -17,7 +17,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// The levelling data type.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.SingleLine)]
+		[UnityEngine.SerializeField, TextField(TextFieldLineStyle.SingleLine)]
 		private LevellingAssetType m_levellingAssetType;
 
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// The type of XP that this XPAsset is capable of storing.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.SingleLine)]
+		[UnityEngine.SerializeField, TextField(TextFieldLineStyle.SingleLine)]
 		private ProgressionXPType m_progressionXPType;
 
 		/// <summary>
@@ -155,7 +155,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// The name of the XP value type to display in the editor UI.
 		/// </summary>
-		[UnityEngine.SerializeField, Cck(TextFieldLineStyle.SingleLine)]
+		[UnityEngine.SerializeField, TextField(TextFieldLineStyle.SingleLine)]
 		private string m_xpValueName;
 
 		/// <summary>
