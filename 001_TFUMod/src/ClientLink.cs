@@ -99,8 +99,8 @@ namespace TFUMod
                         ServerReadyUp = false;
                         AttachedAt = Time.time;
                         // Players collide with their team's barriers.
-                        Physics.IgnoreLayerCollision(Ccm.AutobotPlayersIndex, Ccm.AutobotBarrierIndex, false);
-                        Physics.IgnoreLayerCollision(Ccm.DecepticonPlayersIndex, Ccm.DecepticonBarrierIndex, false);
+                        Physics.IgnoreLayerCollision(Layers.AutobotPlayersIndex, Layers.AutobotBarrierIndex, false);
+                        Physics.IgnoreLayerCollision(Layers.DecepticonPlayersIndex, Layers.DecepticonBarrierIndex, false);
                         AfterDeploy();
 
                         HangarTerminal.ClientSetup();

@@ -341,8 +341,8 @@ namespace TFUMod
                     }
                     opened++;
                 }
-                Physics.IgnoreLayerCollision(Ccm.AutobotPlayersIndex, Ccm.AutobotBarrierIndex, true);
-                Physics.IgnoreLayerCollision(Ccm.DecepticonPlayersIndex, Ccm.DecepticonBarrierIndex, true);
+                Physics.IgnoreLayerCollision(Layers.AutobotPlayersIndex, Layers.AutobotBarrierIndex, true);
+                Physics.IgnoreLayerCollision(Layers.DecepticonPlayersIndex, Layers.DecepticonBarrierIndex, true);
                 if (opened == 0 && !manual)
                     nextBarrierScan = Time.time + (++emptyBarrierScans < 3 ? 10f : 120f);
                 int walls = opened > 0 || manual ? SpawnBarriers.OpenOldWalls() : 0;

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace TFUMod
 {
     // Spawn-area walls set up the way the final maps have them: the "AllowBotWeapon" /
-    // "AllowConWeapon" walls on the team barrier layers (Ccm.AutobotBarrierIndex /
+    // "AllowConWeapon" walls on the team barrier layers (Layers.AutobotBarrierIndex /
     // DecepticonBarrierIndex) and listed in their area's exit trigger (m_ForceFields).
     public static class SpawnBarriers
     {
@@ -32,8 +32,8 @@ namespace TFUMod
                     }
                     if (botWall == null && conWall == null) continue;
                     System.Collections.Generic.List<BoxCollider> list = new System.Collections.Generic.List<BoxCollider>();
-                    if (botWall != null) { botWall.gameObject.layer = Ccm.AutobotBarrierIndex; list.Add(botWall); }
-                    if (conWall != null) { conWall.gameObject.layer = Ccm.DecepticonBarrierIndex; list.Add(conWall); }
+                    if (botWall != null) { botWall.gameObject.layer = Layers.AutobotBarrierIndex; list.Add(botWall); }
+                    if (conWall != null) { conWall.gameObject.layer = Layers.DecepticonBarrierIndex; list.Add(conWall); }
                     // The list holds the bot wall first, then the con wall, with only those found.
                     exit.m_ForceFields = list.ToArray();
                     changed++;
@@ -49,8 +49,8 @@ namespace TFUMod
                     GameObject go = c.gameObject;
                     // Only walls still on the exact old layer move, so walls already moved in the
                     // first pass are not counted again.
-                    if (go.name == "AllowBotWeapon" && go.layer == 25) { go.layer = Ccm.AutobotBarrierIndex; ported++; }
-                    else if (go.name == "AllowConWeapon" && go.layer == 26) { go.layer = Ccm.DecepticonBarrierIndex; ported++; }
+                    if (go.name == "AllowBotWeapon" && go.layer == 25) { go.layer = Layers.AutobotBarrierIndex; ported++; }
+                    else if (go.name == "AllowConWeapon" && go.layer == 26) { go.layer = Layers.DecepticonBarrierIndex; ported++; }
                 }
                 // Only logged when no exit was changed, so the two messages are not both shown for
                 // the same load.

@@ -180,8 +180,8 @@ public class CubeMapController : MonoBehaviour
                 gameObject.camera.cullingMask = main.cullingMask;
                 // Player layers are masked out so that characters are not baked into the
                 // reflection.
-                gameObject.camera.cullingMask &= ~Ccm.AutobotPlayersBit;
-                gameObject.camera.cullingMask &= ~Ccm.DecepticonPlayersBit;
+                gameObject.camera.cullingMask &= ~Layers.AutobotPlayersBit;
+                gameObject.camera.cullingMask &= ~Layers.DecepticonPlayersBit;
             }
             cam = gameObject.camera;
             // Disabled so that it renders only through RenderToCubemap, never as a normal scene

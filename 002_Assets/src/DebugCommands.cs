@@ -304,8 +304,8 @@ public class DebugCommands : UnityEngine.MonoBehaviour
         DoRegister(DbgCmd.friendly_collision, true, "Usage: 'friendly_collision on/off'",
             (cmd, p) =>
             {
-                Physics.IgnoreLayerCollision(Ccm.AutobotPlayersIndex, Ccm.AutobotPlayersIndex, IsOn(cmd));
-                Physics.IgnoreLayerCollision(Ccm.DecepticonPlayersIndex, Ccm.DecepticonPlayersIndex, IsOn(cmd));
+                Physics.IgnoreLayerCollision(Layers.AutobotPlayersIndex, Layers.AutobotPlayersIndex, IsOn(cmd));
+                Physics.IgnoreLayerCollision(Layers.DecepticonPlayersIndex, Layers.DecepticonPlayersIndex, IsOn(cmd));
                 return null;
             });
 

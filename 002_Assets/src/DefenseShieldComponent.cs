@@ -30,7 +30,7 @@ public class DefenseShieldComponent : MonoBehaviour
 
         // The shield goes on this faction's passable layer, presumably so friendly units can move
         // through it.
-        GameObjectExtensions.SetLayerRecursive(m_shield, FactionProvider.GetFaction(this.gameObject) == Faction.AUTOBOT ? Ccm.AutobotPassableIndex : Ccm.DecepticonPassableIndex);
+        GameObjectExtensions.SetLayerRecursive(m_shield, FactionProvider.GetFaction(this.gameObject) == Faction.AUTOBOT ? Layers.AutobotPassableIndex : Layers.DecepticonPassableIndex);
 
 
         //Get fist links of each path

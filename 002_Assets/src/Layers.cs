@@ -1,5 +1,4 @@
 global using LayerUtils = Layers;
-global using Ccm = Layers;
 using UnityEngine;
 using Logging;
 

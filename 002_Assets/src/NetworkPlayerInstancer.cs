@@ -88,11 +88,11 @@ public class NetworkPlayerInstancer: MonoBehaviour
 	{
 		if (faction == Faction.AUTOBOT)
 		{
-			GameObjectExtensions.SetLayerRecursive(gameObject, Ccm.AutobotPlayersIndex);
+			GameObjectExtensions.SetLayerRecursive(gameObject, Layers.AutobotPlayersIndex);
 		}
 		else if (faction == Faction.DECEPTICON)
 		{
-			GameObjectExtensions.SetLayerRecursive(gameObject, Ccm.DecepticonPlayersIndex);
+			GameObjectExtensions.SetLayerRecursive(gameObject, Layers.DecepticonPlayersIndex);
 		}
 	}
 	

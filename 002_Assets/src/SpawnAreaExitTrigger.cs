@@ -184,8 +184,8 @@ public class SpawnAreaExitTrigger : MonoBehaviour
 
 	private void SetPlayerAccessState(SpawnAreaPlayerInfo a_Player, bool a_AccessAllowed)
 	{
-		Physics.IgnoreLayerCollision(Ccm.AutobotPlayersIndex, Ccm.AutobotBarrierIndex, a_AccessAllowed);
-		Physics.IgnoreLayerCollision(Ccm.DecepticonPlayersIndex, Ccm.DecepticonBarrierIndex, a_AccessAllowed);
+		Physics.IgnoreLayerCollision(Layers.AutobotPlayersIndex, Layers.AutobotBarrierIndex, a_AccessAllowed);
+		Physics.IgnoreLayerCollision(Layers.DecepticonPlayersIndex, Layers.DecepticonBarrierIndex, a_AccessAllowed);
 		a_Player.m_AccessState = a_AccessAllowed;
 	}
 

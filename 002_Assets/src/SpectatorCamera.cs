@@ -145,7 +145,7 @@ public class SpectatorCamera : MonoBehaviour
 
 			// Collision ignores players, NPCs, target boxes, passable layers, the player boundary
 			// and Ignore Raycast.
-			int collisionBitMask = ~Physics.IgnoreRaycastLayer & ~Ccm.AutobotPlayersBit & ~Ccm.DecepticonPlayersBit & ~Ccm.NpcsBit & ~Ccm.TargetBoxesBit & ~Ccm.AutobotPassableBit & ~Ccm.DecepticonPassableBit & ~Ccm.PlayerBoundaryBit;
+			int collisionBitMask = ~Physics.IgnoreRaycastLayer & ~Layers.AutobotPlayersBit & ~Layers.DecepticonPlayersBit & ~Layers.NpcsBit & ~Layers.TargetBoxesBit & ~Layers.AutobotPassableBit & ~Layers.DecepticonPassableBit & ~Layers.PlayerBoundaryBit;
 
 			var tolerantColliders = Physics.OverlapSphere( targetToCameraNoGreaterThanRadius, m_CollisionRadius, collisionBitMask );
 			// Any solid, non-target collider near that point snaps the camera onto the target.
@@ -182,7 +182,7 @@ public class SpectatorCamera : MonoBehaviour
 
 			// If a nearby collider passes GameObjectExtensions.IsParentOf against the target, the camera snaps onto
 			// the target.
-			Collider[] camColliders = Physics.OverlapSphere( transform.position, 1.0f, Ccm.AutobotPlayersBit | Ccm.DecepticonPlayersBit | Ccm.PlayerBoundaryBit );
+			Collider[] camColliders = Physics.OverlapSphere( transform.position, 1.0f, Layers.AutobotPlayersBit | Layers.DecepticonPlayersBit | Layers.PlayerBoundaryBit );
 			foreach(Collider col in camColliders)
 			{
 				if(GameObjectExtensions.IsParentOf(col.gameObject, target.gameObject))
@@ -237,7 +237,7 @@ public class SpectatorCamera : MonoBehaviour
 	/// </summary>
 	void OnPreCull()
 	{
-	    var results = Physics.OverlapSphere( transform.position, 1.0f, Ccm.AutobotPlayersBit | Ccm.DecepticonPlayersBit | Ccm.NpcsBit );
+	    var results = Physics.OverlapSphere( transform.position, 1.0f, Layers.AutobotPlayersBit | Layers.DecepticonPlayersBit | Layers.NpcsBit );
 		
 		foreach ( Collider c in results )
 		{

@@ -1056,9 +1056,9 @@ public class UIGarage : MonoBehaviour
         {
             StartCoroutine(SpinCamera());
 
-            GameObjectExtensions.SetLayerRecursive(characterCamera.gameObject, Ccm.GUI3DIndex);
-            GameObjectExtensions.SetLayerRecursive(SceneRoot3D.gameObject, Ccm.GUI3DIndex);
-            GameObjectExtensions.SetLayerRecursive(target.gameObject, Ccm.GUI3DIndex);
+            GameObjectExtensions.SetLayerRecursive(characterCamera.gameObject, Layers.GUI3DIndex);
+            GameObjectExtensions.SetLayerRecursive(SceneRoot3D.gameObject, Layers.GUI3DIndex);
+            GameObjectExtensions.SetLayerRecursive(target.gameObject, Layers.GUI3DIndex);
 
             target.transform.parent = SceneRoot3D.transform;
 

@@ -51,7 +51,7 @@ public class VisualEffectInstancer : MonoBehaviour
 
     private void Awake()
     {
-        layerDropMask = Ccm.DefaultBit | Ccm.ReflectingElementsBit;
+        layerDropMask = Layers.DefaultBit | Layers.ReflectingElementsBit;
     }
 
     /// <summary>
