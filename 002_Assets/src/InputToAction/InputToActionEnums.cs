@@ -1,5 +1,4 @@
 global using Czn = InputToAction.InputContext;
-global using Cco = InputToAction.BindingKeySlot;
 using System;
 
 namespace InputToAction
