@@ -38,7 +38,7 @@ public class FieldModifierComponent : MonoBehaviour
 		// instead.
 		if (this.mode == FieldModifierComponent.Mode.SetFieldFromObjective && UidUtils.IsUidValid<int>(this.controlObjective))
 		{
-			Ccp.RegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet), ObjectiveListenerValue.All);
+			Objectives.RegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet), ObjectiveListenerValue.All);
 		}
 	}
 
@@ -48,7 +48,7 @@ public class FieldModifierComponent : MonoBehaviour
 		{
 			// Deregistration passes a new delegate for the same method, so removal relies on
 			// delegate equality rather than on reference identity.
-			Ccp.DeRegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet));
+			Objectives.DeRegisterListener(this.controlObjective, new ObjectiveChangedCallback(this.OnObjectiveSet));
 		}
 	}
 
@@ -129,7 +129,7 @@ public class FieldModifierComponent : MonoBehaviour
 				}
 				if (UidUtils.IsUidValid<int>(this.controlObjective))
 				{
-					Ccp.SetObjective(this.controlObjective, num);
+					Objectives.SetObjective(this.controlObjective, num);
 				}
 			}
 		}

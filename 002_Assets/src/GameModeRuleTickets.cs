@@ -131,13 +131,13 @@ public class GameModeRuleTickets : GameModeRule
 		    halfLivesObjective = 822083595;
         }
 
-		var oldLives = Ccp.GetObjective(livesObjective);
-		Ccp.SetObjective(livesObjective, livesLeft);
+		var oldLives = Objectives.GetObjective(livesObjective);
+		Objectives.SetObjective(livesObjective, livesLeft);
 		// Integer halving: with max 15 the threshold is 7, so going from 8 to 7 sets it but 7 to 6
 		// does not.
 		if (oldLives > maxLives / 2 && livesLeft <= maxLives / 2)
 		{
-			Ccp.SetObjective(halfLivesObjective, 1);
+			Objectives.SetObjective(halfLivesObjective, 1);
 		}
 	}
 }

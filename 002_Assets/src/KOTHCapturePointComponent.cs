@@ -153,7 +153,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 		case Czm.Contested:
 			this.m_currentEffect = this.m_contestedEffect;
 			this.ChangeAnimation();
-			Ccp.SetObjective(822083597, 1);
+			Objectives.SetObjective(822083597, 1);
 			break;
 		case Czm.Neutral:
 			this.m_currentEffect = this.m_emptyEffect;
@@ -167,7 +167,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 				}), true, Bwk.ajws, Faction.UNKNOWN, "GUI/KOTH/AreaUnoccupied", null, null, TUUINotification.PriorityLevel.Low);
 				if (this.m_previousOwner == RegistrySingleton<NetworkUserSingleton>.instance.GetFaction(false))
 				{
-					Ccp.SetObjective(822083598, 1);
+					Objectives.SetObjective(822083598, 1);
 				}
 			}
 			this.ChangeAnimation();
@@ -254,13 +254,13 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			{
 				this.groundEffectBasicAnimator.PlayAnimation(WelreLia.Animation.LoseGreen, 0f);
 				this.ChangeAreaEffect(this.areaFriendPrefab);
-				Ccp.SetObjective(822083600, 1);
+				Objectives.SetObjective(822083600, 1);
 			}
 			else
 			{
 				this.groundEffectBasicAnimator.PlayAnimation(WelreLia.Animation.LoseRed, 0f);
 				this.ChangeAreaEffect(this.areaEnemyPrefab);
-				Ccp.SetObjective(822083601, 1);
+				Objectives.SetObjective(822083601, 1);
 			}
 		}
 		else
@@ -337,7 +337,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			}), true, Bwk.ajws, Faction.UNKNOWN, "GUI/KOTH/AreaChangedLocation", null, null, TUUINotification.PriorityLevel.Low);
 			return;
 		}
-		Ccp.SetObjective(822083599, 1);
+		Objectives.SetObjective(822083599, 1);
 	}
 
 	[UnityEngine.RPC]

@@ -80,7 +80,7 @@ public class LogicHUDElementTrigger : uLink.MonoBehaviour
     [RPC]
     private void OnObjective(int a, int b)
     {
-        Ccp.SetObjective(a, b);
+        Objectives.SetObjective(a, b);
 
         // The objective is set first so the refresh below reads the new value; the refresh is
         // skipped until the element exists.

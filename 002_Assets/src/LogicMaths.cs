@@ -57,9 +57,9 @@ public class LogicMaths : MonoBehaviour
         // on both server and client.
         if( !ShouldRun() )
             return;
-        if( WelreLia.UidUtils.IsUidValid(inputA) ) Ccp.RegisterListener( inputA,new ObjectiveChangedCallback( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(inputB) ) Ccp.RegisterListener( inputB,new ObjectiveChangedCallback( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(clock) ) Ccp.RegisterListener( clock,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputA) ) Objectives.RegisterListener( inputA,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputB) ) Objectives.RegisterListener( inputB,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(clock) ) Objectives.RegisterListener( clock,new ObjectiveChangedCallback( OnObjectiveSet ) );
     }
 
     private void OnDisable()
@@ -67,9 +67,9 @@ public class LogicMaths : MonoBehaviour
         // Must mirror OnEnable exactly, or a listener registered there would be left behind.
         if( !ShouldRun() )
             return;
-        if( WelreLia.UidUtils.IsUidValid(inputA) ) Ccp.DeRegisterListener( inputA,new ObjectiveChangedCallback( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(inputB) ) Ccp.DeRegisterListener( inputB,new ObjectiveChangedCallback( OnObjectiveSet ) );
-        if( WelreLia.UidUtils.IsUidValid(clock) ) Ccp.DeRegisterListener( clock,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputA) ) Objectives.DeRegisterListener( inputA,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(inputB) ) Objectives.DeRegisterListener( inputB,new ObjectiveChangedCallback( OnObjectiveSet ) );
+        if( WelreLia.UidUtils.IsUidValid(clock) ) Objectives.DeRegisterListener( clock,new ObjectiveChangedCallback( OnObjectiveSet ) );
     }
 
     private void OnObjectiveSet( int a,int b )
@@ -82,8 +82,8 @@ public class LogicMaths : MonoBehaviour
 
         if( evaluate )
         {
-            int c = Ccp.GetObjective( inputA );
-            int d = Ccp.GetObjective( inputB );
+            int c = Objectives.GetObjective( inputA );
+            int d = Objectives.GetObjective( inputB );
             int result = 0;
             switch( operation )
             {
@@ -112,7 +112,7 @@ public class LogicMaths : MonoBehaviour
             }
             // Writing the output fires its listeners, so an output that is also an input or the
             // clock re-enters this method.
-            Ccp.SetObjective( output,result );
+            Objectives.SetObjective( output,result );
         }
     }
 

@@ -22,7 +22,7 @@ public class LogicObjectiveSetter : MonoBehaviour
     {
         if(objectiveValues != null){
             foreach( var value in objectiveValues ){
-                Ccp.SetObjective(value.objective, value.value);
+                Objectives.SetObjective(value.objective, value.value);
             }
         }
     }

@@ -2,7 +2,6 @@ global using CTFCoreWrapper = Objectives;
 global using TasObjective = Objectives;
 global using ObjectiveManager = Objectives;
 global using CcpLocal = Objectives;
-global using Ccp = Objectives;
 global using CampaignObjectiveProvider = Objectives;
 using System;
 using System.Collections.Generic;

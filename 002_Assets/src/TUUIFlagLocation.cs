@@ -14,7 +14,7 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
 
     
 	/// <summary>
-	/// Objective ids looked up through Ccp.GetObjective each frame; a lookup equal to 1 means that
+	/// Objective ids looked up through Objectives.GetObjective each frame; a lookup equal to 1 means that
 	/// state is active.
 	/// </summary>
 	[talneria.ObjectiveId] public int AutoBotFlagAtBaseObjective;
@@ -80,16 +80,16 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
     /// </summary>
     void SetStatus()
     {
-        int c_AutoBotFlagAtBaseObjective = Ccp.GetObjective(AutoBotFlagAtBaseObjective);
-		int c_DecepFlagAtBaseObjective = Ccp.GetObjective(DecepFlagAtBaseObjective);
-		int c_AutoBotFlagCarriedObjective = Ccp.GetObjective(AutoBotFlagCarriedObjective);
-		int c_DecepFlagCarriedObjective = Ccp.GetObjective(DecepFlagCarriedObjective);
-		int c_AutoBotFlagDroppedObjective = Ccp.GetObjective(AutoBotFlagDroppedObjective);
-		int c_DecepFlagDroppedObjective = Ccp.GetObjective(DecepFlagDroppedObjective);
-		int c_AutoBotFlagCapturedObjective = Ccp.GetObjective(AutoBotFlagCapturedObjective);
-		int c_DecepFlagCapturedObjective = Ccp.GetObjective(DecepFlagCapturedObjective);
-		int c_AutoBotFlagReturnedObjective = Ccp.GetObjective(AutoBotFlagReturnedObjective);
-		int c_DecepFlagReturnedObjective = Ccp.GetObjective(DecepFlagReturnedObjective);
+        int c_AutoBotFlagAtBaseObjective = Objectives.GetObjective(AutoBotFlagAtBaseObjective);
+		int c_DecepFlagAtBaseObjective = Objectives.GetObjective(DecepFlagAtBaseObjective);
+		int c_AutoBotFlagCarriedObjective = Objectives.GetObjective(AutoBotFlagCarriedObjective);
+		int c_DecepFlagCarriedObjective = Objectives.GetObjective(DecepFlagCarriedObjective);
+		int c_AutoBotFlagDroppedObjective = Objectives.GetObjective(AutoBotFlagDroppedObjective);
+		int c_DecepFlagDroppedObjective = Objectives.GetObjective(DecepFlagDroppedObjective);
+		int c_AutoBotFlagCapturedObjective = Objectives.GetObjective(AutoBotFlagCapturedObjective);
+		int c_DecepFlagCapturedObjective = Objectives.GetObjective(DecepFlagCapturedObjective);
+		int c_AutoBotFlagReturnedObjective = Objectives.GetObjective(AutoBotFlagReturnedObjective);
+		int c_DecepFlagReturnedObjective = Objectives.GetObjective(DecepFlagReturnedObjective);
         var flagObjective = locatorHUDComponent.GetComponent<FactionComponent>();
         if(flagObjective)
         {

@@ -86,7 +86,7 @@ public abstract class TUUIScorebarDefenceV2HUDElement : MonoBehaviour
             this.registered = true;
             if (this.hudElementTrigger && WelreLia.UidUtils.IsUidValid(this.hudElementTrigger.valueObjective))
             {
-                Ccp.RegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet, 1);
+                Objectives.RegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet, 1);
             }
         }
     }
@@ -97,7 +97,7 @@ public abstract class TUUIScorebarDefenceV2HUDElement : MonoBehaviour
         // trigger is assigned throws.
         if (WelreLia.UidUtils.IsUidValid(this.hudElementTrigger.valueObjective))
         {
-            Ccp.DeRegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet);
+            Objectives.DeRegisterListener(this.hudElementTrigger.valueObjective, this.OnObjectiveSet);
         }
     }
     private void OnObjectiveSet(int uid, int val)
@@ -134,7 +134,7 @@ public class TUUIScorebarDefenceV2HUDElement_Label : TUUIScorebarDefenceV2HUDEle
             UILabel label = this.GetComponent<UILabel>();
             if (label)
             {
-                int val = Ccp.GetObjective(this.hudElementTrigger.valueObjective);
+                int val = Objectives.GetObjective(this.hudElementTrigger.valueObjective);
                 // The text is a format string; for example "{0} left" with the value 3 gives "3
                 // left".
                 label.text = string.Format(text, val);
@@ -147,7 +147,7 @@ public class TUUIScorebarDefenceV2HUDElement_ProgressBar : TUUIScorebarDefenceV2
 {
     override public void DoUpdate()
     {
-        float val = Ccp.GetObjective(this.hudElementTrigger.valueObjective);
+        float val = Objectives.GetObjective(this.hudElementTrigger.valueObjective);
         float maxVal = this.hudElementTrigger.maxValue;
         // For example a value of 30 with a maximum of 120 gives 0.25, or 0.75 when InvertValue is
         // set.
@@ -545,31 +545,31 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     {
         if (UidUtils.IsUidValid(this.objectiveAutobot))
         {
-            Ccp.RegisterListener(this.objectiveAutobot, this.OnObjective, 1);
+            Objectives.RegisterListener(this.objectiveAutobot, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon))
         {
-            Ccp.RegisterListener(this.objectiveDecepticon, this.OnObjective, 1);
+            Objectives.RegisterListener(this.objectiveDecepticon, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.objectiveAutobot2))
         {
-            Ccp.RegisterListener(this.objectiveAutobot2, this.OnObjective, 1);
+            Objectives.RegisterListener(this.objectiveAutobot2, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon2))
         {
-            Ccp.RegisterListener(this.objectiveDecepticon2, this.OnObjective, 1);
+            Objectives.RegisterListener(this.objectiveDecepticon2, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveAutobot))
         {
-            Ccp.RegisterListener(this.powerobjectiveAutobot, this.OnObjective, 1);
+            Objectives.RegisterListener(this.powerobjectiveAutobot, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveDecepticon))
         {
-            Ccp.RegisterListener(this.powerobjectiveDecepticon, this.OnObjective, 1);
+            Objectives.RegisterListener(this.powerobjectiveDecepticon, this.OnObjective, 1);
         }
         if (UidUtils.IsUidValid(this.redenergonobjective))
         {
-            Ccp.RegisterListener(this.redenergonobjective, this.OnObjective, 1);
+            Objectives.RegisterListener(this.redenergonobjective, this.OnObjective, 1);
         }
         // Forcing writes every label with 0 so none shows its default text before the first
         // objective value arrives.
@@ -580,31 +580,31 @@ public class TUUIScorebarDefenceV2Manager : MonoBehaviour
     {
         if (UidUtils.IsUidValid(this.objectiveAutobot))
         {
-            Ccp.DeRegisterListener(this.objectiveAutobot, this.OnObjective);
+            Objectives.DeRegisterListener(this.objectiveAutobot, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon))
         {
-            Ccp.DeRegisterListener(this.objectiveDecepticon, this.OnObjective);
+            Objectives.DeRegisterListener(this.objectiveDecepticon, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.objectiveAutobot2))
         {
-            Ccp.DeRegisterListener(this.objectiveAutobot2, this.OnObjective);
+            Objectives.DeRegisterListener(this.objectiveAutobot2, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.objectiveDecepticon2))
         {
-            Ccp.DeRegisterListener(this.objectiveDecepticon2, this.OnObjective);
+            Objectives.DeRegisterListener(this.objectiveDecepticon2, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveAutobot))
         {
-            Ccp.DeRegisterListener(this.powerobjectiveAutobot, this.OnObjective);
+            Objectives.DeRegisterListener(this.powerobjectiveAutobot, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.powerobjectiveDecepticon))
         {
-            Ccp.DeRegisterListener(this.powerobjectiveDecepticon, this.OnObjective);
+            Objectives.DeRegisterListener(this.powerobjectiveDecepticon, this.OnObjective);
         }
         if (UidUtils.IsUidValid(this.redenergonobjective))
         {
-            Ccp.DeRegisterListener(this.redenergonobjective, this.OnObjective);
+            Objectives.DeRegisterListener(this.redenergonobjective, this.OnObjective);
         }
     }
     private void OnObjective(int uid, int val)

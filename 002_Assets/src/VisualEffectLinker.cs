@@ -128,11 +128,11 @@ public class VisualEffectLinker : MonoBehaviour
             int num = 0;
             if (faction == Faction.AUTOBOT)
             {
-                num = Ccp.GetObjective(autobotPowerLevel);
+                num = Objectives.GetObjective(autobotPowerLevel);
             }
             else if (faction == Faction.DECEPTICON)
             {
-                num = Ccp.GetObjective(decepticonPowerLevel);
+                num = Objectives.GetObjective(decepticonPowerLevel);
             }
 			if (num >= powerLevelThreashold)
 			{
