@@ -1,4 +1,3 @@
-global using Cct = SystemMessage;
 using System;
 using System.Collections;
 using System.Collections.Generic;

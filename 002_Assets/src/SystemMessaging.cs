@@ -15,7 +15,7 @@ internal class SystemMessaging : ChatLoggableBehaviour
 	public event SystemMessaging.MessageHandlerRaw OnMessageRaw;
 
 	[RPC]
-	private void ReceiveSystemMessage(SystemMessageType type, TextID textID, string fromString, Cct args)
+	private void ReceiveSystemMessage(SystemMessageType type, TextID textID, string fromString, SystemMessage args)
 	{
 		// The server arguments are flattened to an object array so local and remote messages share
 		// one path.
