@@ -26,7 +26,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public TNode OneOffAction<TNode>(String comment = null) where TNode : Chw, new() {
 		return Node<TNode>("OneOffAction", comment);
 	}
-	public TNode OngoingAction<TNode>(String comment = null) where TNode : Ccw, new() {
+	public TNode OngoingAction<TNode>(String comment = null) where TNode : LeafTask, new() {
 		return Node<TNode>("OngoingAction", comment);
 	}
 	private TNode Node<TNode>(String baseType, String comment) where TNode : Cxv, new() {

@@ -1,4 +1,3 @@
-global using Ccw = LeafTask;
 global using Cdw = BlockNode;
 global using Cgw = ConditionCheckTask;
 global using Chw = InstantTask;
