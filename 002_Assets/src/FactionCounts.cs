@@ -1,5 +1,4 @@
 global using QueueTimeList = FactionCounts;
-global using Cdd = FactionCounts;
 using System;
 using Logging;
 using uLink;

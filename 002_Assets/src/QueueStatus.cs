@@ -10,7 +10,7 @@ public class QueueStatus
 		Concurrency_High
 	}
 
-	private Cdd[] queueTimes;
+	private FactionCounts[] queueTimes;
 
 	public QueueStatus.ConcurrencyState state;
 
@@ -18,35 +18,35 @@ public class QueueStatus
 	{
 		// One slot per GameModeSelectionSets name. Slots are indexed by casting the enum, so its
 		// values must run from 0 to count-1.
-		this.queueTimes = new Cdd[Enum.GetNames(typeof(Ckc.GameModeSelectionSets)).Length];
+		this.queueTimes = new FactionCounts[Enum.GetNames(typeof(Ckc.GameModeSelectionSets)).Length];
 		for (int i = 0; i < this.queueTimes.Length; i++)
 		{
 			this.queueTimes[i].SetAllSame(WaitingTimes.AVG_WAITTIME_MIN);
 		}
 	}
 
-	public Cdd GetQueueTimes(Ckc.GameModeSelectionSets selectionSet)
+	public FactionCounts GetQueueTimes(Ckc.GameModeSelectionSets selectionSet)
 	{
 		return this.queueTimes[(int)selectionSet];
 	}
 
-	public void SetQueueTimes(Ckc.GameModeSelectionSets selectionSet, Cdd times)
+	public void SetQueueTimes(Ckc.GameModeSelectionSets selectionSet, FactionCounts times)
 	{
 		this.queueTimes[(int)selectionSet] = times;
 	}
 
 	/// <summary>
-	/// The write order must match RpcDeserializer: every Cdd in slot order, then state as one byte.
+	/// The write order must match RpcDeserializer: every FactionCounts in slot order, then state as one byte.
 	/// Both ends must have the same number of selection sets.
 	/// </summary>
 	public static void RpcSerializer(BitStream stream, object value, params object[] codecOptions)
 	{
 		QueueStatus status = (QueueStatus)value;
-		Cdd[] array = status.queueTimes;
+		FactionCounts[] array = status.queueTimes;
 		for (int i = 0; i < array.Length; i++)
 		{
-			Cdd times = array[i];
-			stream.Write<Cdd>(times, new object[0]);
+			FactionCounts times = array[i];
+			stream.Write<FactionCounts>(times, new object[0]);
 		}
 		stream.WriteByte((byte)status.state);
 	}
@@ -56,7 +56,7 @@ public class QueueStatus
 		QueueStatus status = new QueueStatus();
 		for (int i = 0; i < status.queueTimes.Length; i++)
 		{
-			status.queueTimes[i] = stream.Read<Cdd>(new object[0]);
+			status.queueTimes[i] = stream.Read<FactionCounts>(new object[0]);
 		}
 		status.state = (QueueStatus.ConcurrencyState)stream.ReadByte();
 		return status;

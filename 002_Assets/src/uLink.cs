@@ -570,7 +570,7 @@ public interface IGameMode
 	System.Collections.Generic.List<GameModeModification> ActiveModifications { get; }
 	bool IsEnabledInQuickMatch { get; }
 	int playerLimit { get; }
-	Cdd playerLimits { get; }
+	FactionCounts playerLimits { get; }
 	bool hasTimeLimit { get; }
 	System.TimeSpan timeLimit { get; }
 	bool isFactionSpecific { get; }
