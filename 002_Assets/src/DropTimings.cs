@@ -1,4 +1,3 @@
-global using Cdm = DropTimings;
 global using SurrenderSettings = DropTimings;
 using UnityEngine;
 

@@ -85,7 +85,7 @@ public class UIOptionsMenu : TUUIBaseScene
     /// <summary>
     /// Keeps the surrender button disabled until the manager allows it, refreshing the countdown
     /// once per second. It then polls every 10 seconds until the remaining match time drops below
-    /// Cdm.minimumTimeNeeded and disables the button again with a too-late tooltip.
+    /// DropTimings.minimumTimeNeeded and disables the button again with a too-late tooltip.
     /// </summary>
     IEnumerator SetSurrenderTooltip()
     {
@@ -124,12 +124,12 @@ public class UIOptionsMenu : TUUIBaseScene
         
         // Once this loop exits the time left is already below the minimum, so the check after it
         // always passes.
-        while (Cf.GetTimeLeft().TotalSeconds >= Cdm.minimumTimeNeeded)
+        while (Cf.GetTimeLeft().TotalSeconds >= DropTimings.minimumTimeNeeded)
         {
             yield return new WaitForSeconds(10);
         }
 
-        if (Cf.GetTimeLeft().TotalSeconds < Cdm.minimumTimeNeeded)
+        if (Cf.GetTimeLeft().TotalSeconds < DropTimings.minimumTimeNeeded)
         {
             buttonCollider.enabled = false;
             buttonButton.isEnabled = false;
