@@ -1,4 +1,3 @@
-global using Cdr = Conversion;
 using System;
 using UnityEngine;
 

@@ -12,9 +12,9 @@ public class Options
     [Cpt(Cnt.syncOwner | Cnt.save)]
     public bool m_CameraInvertYAxis = false;
     [Cpt(Cnt.syncOwner | Cnt.save)]
-    public byte m_CameraSensitivity = Cdr.PackUnsignedFloat01(0.5f);
+    public byte m_CameraSensitivity = Conversion.PackUnsignedFloat01(0.5f);
     [Cpt(Cnt.syncOwner | Cnt.save)]
-    public byte m_VehicleCameraSensitivity = Cdr.PackUnsignedFloat01(0.5f);
+    public byte m_VehicleCameraSensitivity = Conversion.PackUnsignedFloat01(0.5f);
     [Cpt(Cnt.syncOwner | Cnt.save)]
     public bool m_vehicleHandlingIsMouse = true;
     [Cpt(Cnt.syncOwner | Cnt.save)]
@@ -26,13 +26,13 @@ public class Options
     [Cpt(Cnt.syncOwner | Cnt.save)]
     public short m_AutoHideChatState = 10; //_CHATHIDDENSTATE_AUTOHIDE
     [Cpt(Cnt.syncOwner | Cnt.save)]
-    public byte musicVolume = Cdr.PackUnsignedFloat01(1f);
+    public byte musicVolume = Conversion.PackUnsignedFloat01(1f);
     [Cpt(Cnt.syncOwner | Cnt.save)]
-    public byte sfxVolume = Cdr.PackUnsignedFloat01(1f);
+    public byte sfxVolume = Conversion.PackUnsignedFloat01(1f);
 	[Cpt(Cnt.syncOwner | Cnt.save)]
-    public byte masterVolume = Cdr.PackUnsignedFloat01(1f);
+    public byte masterVolume = Conversion.PackUnsignedFloat01(1f);
 	[Cpt(Cnt.syncOwner | Cnt.save)]
-	public byte chatSfxVolume = Cdr.PackUnsignedFloat01(1f);
+	public byte chatSfxVolume = Conversion.PackUnsignedFloat01(1f);
 
     [Cpt(Cnt.syncOwner | Cnt.save)]
     public bool musicVolumeMute = false;

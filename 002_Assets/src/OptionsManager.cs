@@ -144,7 +144,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         {
             // Sensitivities are stored packed and unpacked to 0..1; the default 0.5 is the
             // midpoint when no user is present.
-            return Cdr.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.m_CameraSensitivity);
+            return Conversion.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.m_CameraSensitivity);
         }
         return 0.5f;
     }
@@ -154,7 +154,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = (a != null) ? a : RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState)
         {
-            return Cdr.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.m_VehicleCameraSensitivity);
+            return Conversion.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.m_VehicleCameraSensitivity);
         }
         return 0.5f;
     }
@@ -176,7 +176,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         {
             // Refreshes the cache from the account when available, so later calls without a user
             // return the last server value instead of the default.
-            OptionsManager.lastMusicVolume = Cdr.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.musicVolume);
+            OptionsManager.lastMusicVolume = Conversion.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.musicVolume);
         }
         return OptionsManager.lastMusicVolume;
     }
@@ -186,7 +186,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = (a != null) ? a : RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState)
         {
-            OptionsManager.lastSfxVolume = Cdr.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.sfxVolume);
+            OptionsManager.lastSfxVolume = Conversion.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.sfxVolume);
         }
         return OptionsManager.lastSfxVolume;
     }
@@ -196,7 +196,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = (a != null) ? a : RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState)
         {
-            OptionsManager.lastMasterVolume = Cdr.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.masterVolume);
+            OptionsManager.lastMasterVolume = Conversion.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.masterVolume);
         }
         return OptionsManager.lastMasterVolume;
     }
@@ -206,7 +206,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = (a != null) ? a : RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState)
         {
-            OptionsManager.lastChatSfxVolume = Cdr.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.chatSfxVolume);
+            OptionsManager.lastChatSfxVolume = Conversion.UnpackUnsignedFloat01(networkUserClientState.Account.m_Options.chatSfxVolume);
         }
         return OptionsManager.lastChatSfxVolume;
     }
@@ -317,7 +317,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            networkUserClientState.Account.m_Options.m_CameraSensitivity = Cdr.PackUnsignedFloat01(a);
+            networkUserClientState.Account.m_Options.m_CameraSensitivity = Conversion.PackUnsignedFloat01(a);
             OptionsManager.SendToServer(networkUserClientState.Account.m_Options);
         }
     }
@@ -327,7 +327,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            networkUserClientState.Account.m_Options.m_VehicleCameraSensitivity = Cdr.PackUnsignedFloat01(a);
+            networkUserClientState.Account.m_Options.m_VehicleCameraSensitivity = Conversion.PackUnsignedFloat01(a);
             OptionsManager.SendToServer(networkUserClientState.Account.m_Options);
         }
     }
@@ -341,7 +341,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         {
             // Packing to the 0..1 format may lose precision, so a later Get can return a value
             // slightly different from a.
-            networkUserClientState.Account.m_Options.musicVolume = Cdr.PackUnsignedFloat01(a);
+            networkUserClientState.Account.m_Options.musicVolume = Conversion.PackUnsignedFloat01(a);
             MasterVolumeControl.MusicVolume = a;
             OptionsManager.SendToServer(networkUserClientState.Account.m_Options);
         }
@@ -354,7 +354,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            networkUserClientState.Account.m_Options.sfxVolume = Cdr.PackUnsignedFloat01(a);
+            networkUserClientState.Account.m_Options.sfxVolume = Conversion.PackUnsignedFloat01(a);
             MasterVolumeControl.SfxVolume = a;
             OptionsManager.SendToServer(networkUserClientState.Account.m_Options);
         }
@@ -366,7 +366,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            networkUserClientState.Account.m_Options.masterVolume = Cdr.PackUnsignedFloat01(a);
+            networkUserClientState.Account.m_Options.masterVolume = Conversion.PackUnsignedFloat01(a);
             MasterVolumeControl.MasterVolume = a;
             OptionsManager.SendToServer(networkUserClientState.Account.m_Options);
         }
@@ -378,7 +378,7 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
         NetworkUserClientState networkUserClientState = RegistrySingleton<OptionsManager>.instance.GetNetworkUserClientState();
         if (networkUserClientState != null)
         {
-            networkUserClientState.Account.m_Options.chatSfxVolume = Cdr.PackUnsignedFloat01(a);
+            networkUserClientState.Account.m_Options.chatSfxVolume = Conversion.PackUnsignedFloat01(a);
             MasterVolumeControl.ChatSfxVolume = a;
             OptionsManager.SendToServer(networkUserClientState.Account.m_Options);
         }
