@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class BehaviourTree : MonoBehaviour {
-	private Cdw rootNode;
+	private BlockNode rootNode;
 	private ContainerOrDecorator currentContainerOrDecorator;
 	private Int32 leafDepthCount;
 	private Boolean dependentNodeRestartIsPending;
@@ -51,7 +51,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 			dependentNodeRestartIsPending = false;
 			if(rootNode == null) {
 				// The first tick builds the root and forces a restart so every node starts fresh.
-				rootNode = new Cdw();
+				rootNode = new BlockNode();
 				rootNode.TheTree = this;
 				rootNode.ShouldRestart = true;
 			} else {
