@@ -1,4 +1,3 @@
-global using Cet = NetworkKick;
 global using AfkDetection = NetworkKick;
 global using KickUtility = NetworkKick;
 global using Kick = NetworkKick;

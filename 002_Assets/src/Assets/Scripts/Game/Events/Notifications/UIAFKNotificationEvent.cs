@@ -9,7 +9,7 @@ namespace Assets.Scripts.Game.Events.Notifications
 
 		public string details;
 
-		public Cet.KickType type;
+		public NetworkKick.KickType type;
 
 		public float timeTillKick;
 
