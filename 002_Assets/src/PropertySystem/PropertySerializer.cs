@@ -1,4 +1,3 @@
-global using Ceu = PropertySystem.PropertySerializer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

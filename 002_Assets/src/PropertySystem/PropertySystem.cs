@@ -27,7 +27,7 @@ namespace PropertySystem
 
 		internal Czt AddChangeHandler(Cxt container, string memberPath, Cglb handler)
 		{
-			Ceu.SchemaContainer schema = Ceu.GetSchema(container.GetType());
+			PropertySerializer.SchemaContainer schema = PropertySerializer.GetSchema(container.GetType());
 
 			if (changeHandlers == null)
 			{
@@ -35,7 +35,7 @@ namespace PropertySystem
 				// fits.
 				changeHandlers = new Cglb[schema.FieldsCount];
 			}
-			Ceu.Schema current = schema.root;
+			PropertySerializer.Schema current = schema.root;
 
 			// An empty path registers on the root field; otherwise parts are split on dots, e.g.
 			// "a.@.b".
@@ -46,7 +46,7 @@ namespace PropertySystem
 				for (int i = 0; i < parts.Length; i++)
 				{
 					string text = parts[i];
-					List<Ceu.Schema> members = current.fieldType.members;
+					List<PropertySerializer.Schema> members = current.fieldType.members;
 
 					if (members == null)
 					{
@@ -60,7 +60,7 @@ namespace PropertySystem
 					}
 					else
 					{
-						current = members.Find((Ceu.Schema s) => s.@field.name == text);
+						current = members.Find((PropertySerializer.Schema s) => s.@field.name == text);
 						if (current == null)
 						{
 							throw new MemberNotFoundException(container.GetType(), memberPath, text);
