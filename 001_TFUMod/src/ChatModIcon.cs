@@ -175,7 +175,7 @@ namespace TFUMod
                 // Without a Registry object there is no server to be admin on, so the admin flag
                 // is cleared.
                 if (reg == null) { iAmAdmin = false; return; }   // no server here
-                GameObject me = Cf.GetLocalUser();
+                GameObject me = IGameUI.GetLocalUser();
                 if (me == null) { iAmAdmin = false; return; }
                 NetworkUserClientState ncs = me.GetComponent<NetworkUserClientState>();
                 iAmAdmin = ncs != null && ncs.Character != null && ncs.Character.isAdmin;

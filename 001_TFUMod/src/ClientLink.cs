@@ -116,12 +116,12 @@ namespace TFUMod
         {
             try
             {
-                if (Cf.IsHangarOpen()) Cf.CloseHangar();
+                if (IGameUI.IsHangarOpen()) IGameUI.CloseHangar();
                 foreach (string sc in new[] { "UIGarage", "UIBackground" })
                     if (TUUIRoot.instance != null && TUUIRoot.instance.IsSceneOpened(sc, true))
                         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(sc, false), true);
 
-                GameObject me = Cf.GetLocalUser();
+                GameObject me = IGameUI.GetLocalUser();
                 UserTransferClient utc = me != null ? me.GetComponent<UserTransferClient>() : null;
                 if (utc != null) utc.EndDeploying();
             }

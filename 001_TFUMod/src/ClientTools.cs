@@ -101,7 +101,7 @@ namespace TFUMod
 
         private static bool SafeIsHangarOpen()
         {
-            try { return Cf.IsHangarOpen(); }
+            try { return IGameUI.IsHangarOpen(); }
             catch { return false; }
         }
 
@@ -176,15 +176,15 @@ namespace TFUMod
             {
                 try
                 {
-                    if (Cf.IsHangarOpen())
+                    if (IGameUI.IsHangarOpen())
                     {
-                        Cf.CloseHangar();
+                        IGameUI.CloseHangar();
                         InputManager.SetContext(PlayContext);
                         Log.Info("Hangar menu closed");
                     }
                     else
                     {
-                        Cf.OpenHangar();
+                        IGameUI.OpenHangar();
                         Log.Info("Hangar menu opened (Barracks = bot selection)");
                     }
                 }
@@ -257,8 +257,8 @@ namespace TFUMod
                     scorebar = (TUUIScorebarTDM)UnityEngine.Object.FindObjectOfType(typeof(TUUIScorebarTDM));
                     if (scorebar == null) return;
                 }
-                int maxA = Cf.GetAutobotKillsMax();
-                int maxD = Cf.GetDecepticonKillsMax();
+                int maxA = IGameUI.GetAutobotKillsMax();
+                int maxD = IGameUI.GetDecepticonKillsMax();
                 if (maxA == lastMaxA && maxD == lastMaxD) return;
                 lastMaxA = maxA;
                 lastMaxD = maxD;

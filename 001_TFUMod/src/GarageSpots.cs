@@ -138,7 +138,7 @@ namespace TFUMod
         /// </summary>
         private static bool HangarOpen()
         {
-            try { return Cf.IsHangarOpen(); }
+            try { return IGameUI.IsHangarOpen(); }
             catch { return false; }
         }
 
@@ -147,7 +147,7 @@ namespace TFUMod
             try
             {
                 Log.Info("Opening the Garage from a garage spot in " + Application.loadedLevelName);
-                Cf.OpenHangar();
+                IGameUI.OpenHangar();
             }
             catch (Exception ex) { Log.Error("open garage", ex); }
         }

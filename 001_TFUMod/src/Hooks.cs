@@ -52,7 +52,7 @@ namespace TFUMod
         {
             try
             {
-                GameObject player = Cf.GetLocalUser();
+                GameObject player = IGameUI.GetLocalUser();
                 if (player == null) { return false; }
                 NetworkUserClientState state = player.GetComponent<NetworkUserClientState>();
                 if (state == null) { return false; }
@@ -289,7 +289,7 @@ namespace TFUMod
                 FieldInfo fGameMode = typeof(MoveMapTrigger).GetField("m_gameMode", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 UnityEngine.Object target = fGameMode == null ? null : fGameMode.GetValue(door) as UnityEngine.Object;
                 if (target == null) { return false; }
-                GameObject local = Cf.GetLocalUser();
+                GameObject local = IGameUI.GetLocalUser();
                 UserTransferClient transfer = local == null ? null : local.GetComponent<UserTransferClient>();
                 if (transfer == null)
                 {
@@ -325,13 +325,13 @@ namespace TFUMod
             try
             {
                 Log.Info("Options: Logout");
-                GameObject local = Cf.GetLocalUser();
+                GameObject local = IGameUI.GetLocalUser();
                 uLink.NetworkView lv = local == null ? null : uLink.NetworkView.Get(local);
                 // The server is told before the local logout tears the connection down.
                 if (lv != null) { lv.RPC("PlayerQuitFromOptions", uLink.RPCMode.Server); }
                 // Each step is guarded on its own, so a failure in one doesn't stop the logout.
                 try { EventDispatcher.instance.DispatchEvent(new LogoutEvent(), true); } catch { }
-                try { Cf.ClosePauseMenu(); } catch { }
+                try { IGameUI.ClosePauseMenu(); } catch { }
                 ClientApplication.instance.Logout();
                 return true;
             }

@@ -17,7 +17,7 @@ public class CapturePointsManager : uLink.MonoBehaviour
 		capturePoints.Add(capturePoint);
 
 		// Update minimap
-		Cf.SetKOTHCapturePointActive(capturePoint);
+		IGameUI.SetKOTHCapturePointActive(capturePoint);
     }
 
 	[RPC]
@@ -27,6 +27,6 @@ public class CapturePointsManager : uLink.MonoBehaviour
 		capturePoints.Remove(capturePoint);
 
 		// Update minimap
-		Cf.SetKOTHCapturePointInactive(capturePoint);
+		IGameUI.SetKOTHCapturePointInactive(capturePoint);
 	}
 }

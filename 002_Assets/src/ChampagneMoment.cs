@@ -165,7 +165,7 @@ public class ChampagneMoment : uLink.MonoBehaviour
                 {
                     // Streak and tier moments show the value as a whole number rounded down. For
                     // example, 7.9 is shown as "7".
-                    Cf.ChampAwardNotification(data.GetIconName(), ConvertTextIDToString(textID), Mathf.FloorToInt(a_value).ToString(), 3.0f);
+                    IGameUI.ChampAwardNotification(data.GetIconName(), ConvertTextIDToString(textID), Mathf.FloorToInt(a_value).ToString(), 3.0f);
                 }
                 break;
             case WelreLia.ChampagneMoment.DoubleKill:
@@ -174,7 +174,7 @@ public class ChampagneMoment : uLink.MonoBehaviour
             case WelreLia.ChampagneMoment.EscapeArtist:
             case WelreLia.ChampagneMoment.FirstBlood:
                 {
-                    Cf.ChampAwardNotification(data.GetIconName(), ConvertTextIDToString(textID), string.Empty, 3.0f);
+                    IGameUI.ChampAwardNotification(data.GetIconName(), ConvertTextIDToString(textID), string.Empty, 3.0f);
                 }
                 break;
             case WelreLia.ChampagneMoment.Saviour:
@@ -185,7 +185,7 @@ public class ChampagneMoment : uLink.MonoBehaviour
                    // actor's and the target's names. A name that can't be resolved is shown as
                    // "error".
                    localisedText = string.Format(ConvertTextIDToString(textID), m_PlayerStatsManager.GetNameFromViewID(a_viewID), m_PlayerStatsManager.GetNameFromViewID(a_targetViewID));
-                   Cf.ChampAwardNotification(data.GetIconName(), localisedText, string.Empty, 3.0f);
+                   IGameUI.ChampAwardNotification(data.GetIconName(), localisedText, string.Empty, 3.0f);
                 }
                 break;
             default:
@@ -193,7 +193,7 @@ public class ChampagneMoment : uLink.MonoBehaviour
                      // An ID with data but no layout case still shows a pop-up, so the missing
                      // setup is visible in game.
                      localisedText = "ChampagneMoment " + a_momentID.ToString() + " is not setup correctly on the client.";
-                     Cf.ChampAwardNotification(data.GetIconName(), localisedText, string.Empty, 3.0f);
+                     IGameUI.ChampAwardNotification(data.GetIconName(), localisedText, string.Empty, 3.0f);
                 }
                 break;
         }

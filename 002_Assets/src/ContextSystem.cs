@@ -96,7 +96,7 @@ public class ContextSystem : MonoBehaviour
 		    // the loop, the last trigger's output decides.
 		    if (displayText != null)
 		    {
-		        Cf.SecondaryNotification(displayText, true, 0, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+		        IGameUI.SecondaryNotification(displayText, true, 0, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 		    }
 		    else
 		    {
@@ -138,6 +138,6 @@ public class ContextSystem : MonoBehaviour
 
 	private void HideText()
 	{
-		Cf.HideSecondaryNotification();
+		IGameUI.HideSecondaryNotification();
 	}
 }

@@ -225,14 +225,14 @@ public class DefenceHQComponent : MonoBehaviour
 
                 // The value 3 and the nulls are passed through unchanged; shield-online and
                 // shield-offline use the same priority.
-                Cf.PrimaryNotification(topic, message, 3, null, null, null, TUUINotification.PriorityLevel.Low);
+                IGameUI.PrimaryNotification(topic, message, 3, null, null, null, TUUINotification.PriorityLevel.Low);
             }
             else
             {
                 TextID topic = faction == Faction.AUTOBOT ? TextID.DEFENSE_SHIELD_OFFLINE_AUTO : TextID.DEFENSE_SHIELD_OFFLINE_DECEPT;
                 TextID message = faction == Faction.AUTOBOT ? TextID.DEFENSE_SHIELD_OFFLINE_AUTO_DESC : TextID.DEFENSE_SHIELD_OFFLINE_DECEPT_DESC;
 
-                Cf.PrimaryNotification(topic, message, 3, null, null, null, TUUINotification.PriorityLevel.Low);
+                IGameUI.PrimaryNotification(topic, message, 3, null, null, null, TUUINotification.PriorityLevel.Low);
             }
         }
     }

@@ -9,7 +9,7 @@ public class FactionCheckEnableOnClient : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if (Cf.GetFactionClient(null) != this.faction)
+		if (IGameUI.GetFactionClient(null) != this.faction)
 		{
 			base.gameObject.SetActive(false);
 		}

@@ -77,7 +77,7 @@ public class GameModeNotifications : uLink.MonoBehaviour
         }
         m_AudioRequireList.Clear();
 
-        Faction clientsFaction = Cf.GetFactionClient();
+        Faction clientsFaction = IGameUI.GetFactionClient();
 
         if (m_AudioBundles == null)
         {
@@ -181,7 +181,7 @@ public class GameModeNotifications : uLink.MonoBehaviour
                         if (dialogueData.dialogueLetterboxActions[0].onlyVoice == true)
                         {
                             string voiceEventToPlay = string.Empty;
-                            if (Cf.GetFactionClient() == Faction.AUTOBOT)
+                            if (IGameUI.GetFactionClient() == Faction.AUTOBOT)
                             {
                                 voiceEventToPlay = TextManager.Voice(dialogueData.dialogueLetterboxActions[0].autobotTextId);
                             }
@@ -229,7 +229,7 @@ public class GameModeNotifications : uLink.MonoBehaviour
             return;
         }
 
-        if (a_faction != Faction.UNKNOWN && a_faction != Cf.GetFactionClient())
+        if (a_faction != Faction.UNKNOWN && a_faction != IGameUI.GetFactionClient())
         {
             return;
         }

@@ -66,7 +66,7 @@ public class GroundBridgeTrigger : ContextTrigger
 		
 		// The bridge always queues quick matchmaking across the PvP rulesets, not vehicle mode.
 		GameModeRulesetId[] rulesets = RulesetDefs.PvPRulesets;
-		GameObject pLocalUser = Cf.GetLocalUser();
+		GameObject pLocalUser = IGameUI.GetLocalUser();
 		
 		if(pLocalUser)
 		{

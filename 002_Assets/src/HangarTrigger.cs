@@ -29,6 +29,6 @@ public class HangarTrigger : uLink.MonoBehaviour
 			return;
 		}
 		
-		Cf.OpenHangar();
+		IGameUI.OpenHangar();
 	}
 }

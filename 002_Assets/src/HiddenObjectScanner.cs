@@ -13,7 +13,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 	{
 		this.player = base.gameObject;
 		this.healthComponent = this.player.GetComponent<HealthComponent>();
-		this.playerControl = Cf.GetPlayerControlComponent();
+		this.playerControl = IGameUI.GetPlayerControlComponent();
 		this.IsInitialised = true;
 	}
 
@@ -21,7 +21,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 	{
 		if (!this.playerControl)
 		{
-			this.playerControl = Cf.GetPlayerControlComponent();
+			this.playerControl = IGameUI.GetPlayerControlComponent();
 		}
 		// Only the owner reads input; the scan itself is asked of the server, which decides
 		// whether it runs.
@@ -33,7 +33,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 				{
 					if (this.isActive)
 					{
-						Cf.SecondaryNotification("Scanner is already active", true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+						IGameUI.SecondaryNotification("Scanner is already active", true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 					}
 					else
 					{
@@ -51,7 +51,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 		else if (base.networkView.isOwner && InputManager.IsActionPressed(InputToAction.ActionIndex.ScanForEnergon, InputToAction.InputContext.InGame) && !this.playerControl.GetEquipmentDisabled())
 		{
 			TextID notificationText = Cyq.Lookup("UIGameCannotUseScanning", true);
-			Cf.SecondaryNotification(notificationText, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.SecondaryNotification(notificationText, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 		}
 	}
 

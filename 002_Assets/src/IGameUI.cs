@@ -23,7 +23,6 @@ global using ClientHelpers = IGameUI;
 global using ClientGameState = IGameUI;
 global using ClientFunctions = IGameUI;
 global using ClientFacade = IGameUI;
-global using Cf = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;
 using Assets.Scripts.Game.Events.Objective;

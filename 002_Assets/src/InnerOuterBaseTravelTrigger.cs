@@ -32,7 +32,7 @@ public class InnerOuterBaseTravelTrigger : uLink.MonoBehaviour
 		// A missing or unavailable destination shows a notice rather than starting travel.
 		if (this.destinationGameMode == null || !RegistrySingleton<GameModeProvider>.instance.IsGameModeAvailable(this.destinationGameMode))
 		{
-			Cf.SecondaryNotification("Unable to access area at this time.", true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.SecondaryNotification("Unable to access area at this time.", true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 			return;
 		}
 		GameObject localPlayer = PlayerControlClient.localPlayer;
@@ -45,6 +45,6 @@ public class InnerOuterBaseTravelTrigger : uLink.MonoBehaviour
 		{
 			return;
 		}
-		Cf.GetLocalUser().GetComponent<UserTransferClient>().InnerOuterBaseTravel(this.destinationGameMode.name);
+		IGameUI.GetLocalUser().GetComponent<UserTransferClient>().InnerOuterBaseTravel(this.destinationGameMode.name);
 	}
 }

@@ -69,7 +69,7 @@ public class LocatorHudTrigger : BaseTrigger
 				}
 			}
 		
-			var playerFaction = Cf.GetFactionClient(null);
+			var playerFaction = IGameUI.GetFactionClient(null);
 	
 			if(playerFaction == Faction.UNKNOWN)
 			{

@@ -71,10 +71,10 @@ public class LogicHUDElementTrigger : uLink.MonoBehaviour
     {
         // Keeps asking for the HUD element each frame until one exists, so the add call is
         // expected to fill hudElement.
-        if (hudElement == null) Cf.HUDElementAdd(this);
+        if (hudElement == null) IGameUI.HUDElementAdd(this);
         // With AutoUpdate the element is refreshed every frame, not just when an objective RPC
         // arrives.
-        if ((flags & Flags.AutoUpdate) != 0) Cf.HUDElementUpdate(hudElement);
+        if ((flags & Flags.AutoUpdate) != 0) IGameUI.HUDElementUpdate(hudElement);
     }
 
     [RPC]
@@ -85,7 +85,7 @@ public class LogicHUDElementTrigger : uLink.MonoBehaviour
         // The objective is set first so the refresh below reads the new value; the refresh is
         // skipped until the element exists.
         if(hudElement){
-            Cf.HUDElementUpdate(hudElement);
+            IGameUI.HUDElementUpdate(hudElement);
         }
 
     }

@@ -124,7 +124,7 @@ public class MatchmakingPanel
 		if (this.msgState < MatchmakingPanel.MsgState.DisplayingMatchStarting && (double)this.lastAnnouncement > 0.0 && (double)(Time.time - this.lastAnnouncement) > 5.0)
 		{
 			this.SetMsgState(MatchmakingPanel.MsgState.DisplayingPermanentMessage);
-			Cf.SetMatchmakingHeader(this.GetTitleTextID(), TextID.MatchmakingHeaderLookingForPlayers, false);
+			IGameUI.SetMatchmakingHeader(this.GetTitleTextID(), TextID.MatchmakingHeaderLookingForPlayers, false);
 			this.lastAnnouncement = 0f;
 		}
 		// Uses Count each pass instead of foreach because the Show case appends events to this
@@ -140,7 +140,7 @@ public class MatchmakingPanel
 				string stringFormat = MatchmakingPanel.GetStringFormat(default(TimeSpan));
 				// Placeholder texts are shown until the ChangeGameMode, ChangeAvgWait and
 				// ChangeProgress events appended below fill real values later in this same loop.
-				Cf.OpenMatchmaking("-/-", "-/-", string.Empty, "-:--:--", stringFormat, string.Empty, this.GetTitleTextID(), null, 0f, this.mmType == MatchmakingType.CHALLENGE_PvP);
+				IGameUI.OpenMatchmaking("-/-", "-/-", string.Empty, "-:--:--", stringFormat, string.Empty, this.GetTitleTextID(), null, 0f, this.mmType == MatchmakingType.CHALLENGE_PvP);
 				this.matchChanges.Add(MatchmakingPanel.Event.ChangeGameMode);
 				this.matchChanges.Add(MatchmakingPanel.Event.ChangeAvgWait);
 				this.matchChanges.Add(MatchmakingPanel.Event.ChangeProgress);
@@ -149,7 +149,7 @@ public class MatchmakingPanel
 				break;
 			}
 			case MatchmakingPanel.Event.Hide:
-				Cf.StopMatchmakingProgress();
+				IGameUI.StopMatchmakingProgress();
 				this.m_QueueingUIOpen = false;
 				break;
 			case MatchmakingPanel.Event.ChangeProgress:
@@ -158,7 +158,7 @@ public class MatchmakingPanel
 				text = this.CalculateButtonLabelRatio(matchmakingInfo);
 				if (this.msgState < MatchmakingPanel.MsgState.DisplayingMatchStarting)
 				{
-					Cf.SetMatchmakingHeader(this.GetTitleTextID(), TextID.MatchmakingHeaderLookingForPlayers, false);
+					IGameUI.SetMatchmakingHeader(this.GetTitleTextID(), TextID.MatchmakingHeaderLookingForPlayers, false);
 				}
 				break;
 			case MatchmakingPanel.Event.ChangeGameMode:
@@ -188,14 +188,14 @@ public class MatchmakingPanel
 				{
 					this.SetMsgState(MatchmakingPanel.MsgState.DisplayingAnnouncement);
 					this.lastAnnouncement = Time.time;
-					Cf.SetMatchmakingHeader(this.GetTitleTextID(), (@event == MatchmakingPanel.Event.ChangeSearchExpanded) ? TextID.MatchmakingHeaderExpandedSearchTimeout : TextID.MatchmakingHeaderReducingGameRequirement, false);
+					IGameUI.SetMatchmakingHeader(this.GetTitleTextID(), (@event == MatchmakingPanel.Event.ChangeSearchExpanded) ? TextID.MatchmakingHeaderExpandedSearchTimeout : TextID.MatchmakingHeaderReducingGameRequirement, false);
 				}
 				break;
 			case MatchmakingPanel.Event.MatchStarting:
 				if (this.msgState < MatchmakingPanel.MsgState.DisplayingJoinCountdown)
 				{
 					this.SetMsgState(MatchmakingPanel.MsgState.DisplayingMatchStarting);
-					Cf.SetMatchmakingHeader(this.GetTitleTextID(), this.GetHeaderStartingMatchTextID(), false);
+					IGameUI.SetMatchmakingHeader(this.GetTitleTextID(), this.GetHeaderStartingMatchTextID(), false);
 				}
 				break;
 			case MatchmakingPanel.Event.JoiningMatch:
@@ -210,7 +210,7 @@ public class MatchmakingPanel
 					Logging.Logger.Warning(UILog.COMPONENTS, "Matchmaking Panel: JoiningMatch, GameMode is 'null'");
 				}
 				// The 15 passed here is a countdown length in seconds for the joining screen.
-				Cf.OpenMatchmakingStartingMatch(this.GetTitleTextID(), this.GetHeaderJoiningMatchTextID(), 15f, !GameModeManagerClient.Get().GameMode.gameModeTemplateRuleset.matchmakingType.IsCompetitive(), gamemodetext, gametypetext, gametypetextId, this.mmType == MatchmakingType.CHALLENGE_PvP);
+				IGameUI.OpenMatchmakingStartingMatch(this.GetTitleTextID(), this.GetHeaderJoiningMatchTextID(), 15f, !GameModeManagerClient.Get().GameMode.gameModeTemplateRuleset.matchmakingType.IsCompetitive(), gamemodetext, gametypetext, gametypetextId, this.mmType == MatchmakingType.CHALLENGE_PvP);
 				break;
 			default:
 				Logging.Logger.Error(UILog.COMPONENTS, "MatchmakingPanel event not handled! " + @event);
@@ -225,7 +225,7 @@ public class MatchmakingPanel
 			// Queue time counts whole seconds since Show; e.g. 3725.4 s gives "1:02:05".
 			queueTimeText = MatchmakingPanel.GetStringFormat(new TimeSpan(0, 0, (int)(Time.time - this.startedWaiting)));
 			// Values not touched this call are passed as empty strings or GameModeTier.Invalid.
-			Cf.SetMatchmakingProgress(avtext, dectext, text, gamemodetext, gametypetext, tier, avgWaitText, queueTimeText, gametypetextId, null, Time.time - this.startedWaiting);
+			IGameUI.SetMatchmakingProgress(avtext, dectext, text, gamemodetext, gametypetext, tier, avgWaitText, queueTimeText, gametypetextId, null, Time.time - this.startedWaiting);
 		}
 	}
 	public void Show(MatchmakingType matchmakingType)

@@ -150,11 +150,11 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 
 	public void ShowPopup(Cxq q)
 	{
-		Cf.SecondaryNotification(q, true, 0, Faction.UNKNOWN, null, PriorityLevel.Low);
+		IGameUI.SecondaryNotification(q, true, 0, Faction.UNKNOWN, null, PriorityLevel.Low);
 	}
 	public void HidePopup()
 	{
-		Cf.HideSecondaryNotification();
+		IGameUI.HideSecondaryNotification();
 	}
 
 	public void AddInteractVfx(InteractVfxComponent a)

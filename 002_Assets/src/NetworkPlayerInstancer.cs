@@ -448,7 +448,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 			
 			// Marks that the wheel needs hiding later; HideProgressIndicator only acts when this
 			// is set.
-			Cf.ShowLoadingWheel(true, percentEstimate);
+			IGameUI.ShowLoadingWheel(true, percentEstimate);
 			m_ProgressIndicationShown = true;
 		}
 		
@@ -473,15 +473,15 @@ public class NetworkPlayerInstancer: MonoBehaviour
 		{
 			m_ProgressIndicationShown = false;
 			
-			if(Cf.IsFadeShown())
+			if(IGameUI.IsFadeShown())
 			{
 				// Fade is shown (so we'll need to flip the switch once to
 				// restore the loading indicator to use the normal 0-100% range);
-				Cf.ShowLoadingWheel(true, -1);
+				IGameUI.ShowLoadingWheel(true, -1);
 			}
 			else
 			{
-				Cf.ShowLoadingWheel(false, 0);
+				IGameUI.ShowLoadingWheel(false, 0);
 			}
 		}
 

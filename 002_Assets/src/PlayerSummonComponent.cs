@@ -46,7 +46,7 @@ public class PlayerSummonComponent : uLink.MonoBehaviour
 			// The press is answered with a blocked notice instead of being ignored silently.
 			if(InputManager.IsActionPressed(InputToAction.ActionIndex.Summon, InputToAction.Context.InGame))
 			{
-				Cf.SecondaryNotification(TextManager.Text(TextID.UIGameRecallBlocked), true, 3);
+				IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameRecallBlocked), true, 3);
 			}
 
             // Losing eligibility mid-recall, for example by entering a spawn area, cancels it.
@@ -73,7 +73,7 @@ public class PlayerSummonComponent : uLink.MonoBehaviour
             }
             else
             {
-                Cf.SecondaryNotification(TextManager.Text(TextID.UIGameNoBaseRecall), true, 3);
+                IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameNoBaseRecall), true, 3);
             }
 		}
 		

@@ -318,7 +318,7 @@ public class PublicMission : uLink.MonoBehaviour
         lastAutobotText = autoTextSingle;
         lastDecepticonText = decepTextSingle;
 
-        if (Cf.IsHangarOpen()) 
+        if (IGameUI.IsHangarOpen()) 
         {
             return; //don't show messages in hangar
         }

@@ -14,7 +14,7 @@ public class RadarCamera : MonoBehaviour {
   public bool m_SelfRender = true;
 
   void Awake() {
-    Cf.SetRadar(gameObject);
+    IGameUI.SetRadar(gameObject);
     // Deactivated right after registering, so Start, Update and LateUpdate only run once it is
     // switched on again.
     gameObject.SetActive(false);
@@ -27,7 +27,7 @@ public class RadarCamera : MonoBehaviour {
   void Update() {
     if (!m_TargetTransform) {
       // Retried every frame because the local player may not exist yet when the radar is enabled.
-      m_TargetTransform = Cf.LocalPosition();
+      m_TargetTransform = IGameUI.LocalPosition();
     }
   }
 
@@ -39,7 +39,7 @@ public class RadarCamera : MonoBehaviour {
       transform.position = position;
 
       Vector3 angles;
-      Transform cameraTransform = Cf.GetCameraTransform();
+      Transform cameraTransform = IGameUI.GetCameraTransform();
       if (cameraTransform) {
         angles = cameraTransform.rotation.eulerAngles;
       }

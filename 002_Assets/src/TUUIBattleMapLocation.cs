@@ -30,7 +30,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Name", TextManager.Text(mapName));
 
         //do ownership stuff
-        UnityEngine.GameObject localUser = Cf.GetLocalUser();
+        UnityEngine.GameObject localUser = IGameUI.GetLocalUser();
         // With no local user, gameModes stays null and no change listener is added; Start and
         // Update both guard against that null list.
         if (localUser == null)
@@ -141,11 +141,11 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
 
         showTooltip = false;
 
-        var user = Cf.GetLocalUser();
+        var user = IGameUI.GetLocalUser();
 
         GameModeTier prestigeTier = user.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 
-        Faction faction = Cf.GetFactionClient(null);
+        Faction faction = IGameUI.GetFactionClient(null);
 
         //find all unique rulesets in our array
         BattleMapRulesetData[] dataArray = new BattleMapRulesetData[0];

@@ -82,7 +82,7 @@ public class TUUIChat : MonoBehaviour
     {
         if (chatComponent == null)
         {
-            chatComponent = Cf.GetChat();
+            chatComponent = IGameUI.GetChat();
         }
         lastActivity = Time.time;
         RenderList(true);
@@ -347,7 +347,7 @@ public class TUUIChat : MonoBehaviour
 
     private static T OwnerComponent<T>() where T : Component
     {
-        GameObject user = Cf.GetLocalUser();
+        GameObject user = IGameUI.GetLocalUser();
         return user != null ? user.GetComponent<T>() : null;
     }
 

@@ -399,7 +399,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	[RPC]
 	private void GuestBotDeployDenied()
 	{
-		Cf.OpenHangar();
+		IGameUI.OpenHangar();
 	}
 
 	[RPC]
@@ -416,7 +416,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 	[RPC]
 	private void OpposingPlayerJoinedGameMade(uLink.NetworkViewID viewID)
 	{
-		Cf.WaitForPlayerOppopsingSideJoined(viewID);
+		IGameUI.WaitForPlayerOppopsingSideJoined(viewID);
 		Logging.Logger.Info(GameLog.GAME, new object[1] { "OpposingPlayerJoinedGameMade - will be releasing you soon" });
 	}
 
@@ -436,7 +436,7 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 		e.timeTillEndMission = timeTillEndMission;
 		// The first text is the first faction's (AUTOBOT, the order the factions take elsewhere);
 		// every other faction gets the second.
-		if (Cf.GetFactionClient(null) == Faction.AUTOBOT)
+		if (IGameUI.GetFactionClient(null) == Faction.AUTOBOT)
 		{
 			e.missionDescription = missionDescriptionPilotId;
 		}

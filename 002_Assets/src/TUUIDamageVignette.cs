@@ -67,7 +67,7 @@ public class TUUIDamageVignette : MonoBehaviour
         // returns one.
         if (!healthComponent)
         {
-            healthComponent = Cf.GetHealthComponent();
+            healthComponent = IGameUI.GetHealthComponent();
         }
 
         if (healthComponent)

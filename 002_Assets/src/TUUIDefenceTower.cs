@@ -35,7 +35,7 @@ public class TUUIDefenceTower : MonoBehaviour
             return;
         }
 
-        GameModeDefenceStatus defenceMapStatus = Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus defenceMapStatus = IGameUI.GetDefenceMapStatus();
         List<GameModeObjectStatus> laneStatuses = null;
 
         if (lane == 1)

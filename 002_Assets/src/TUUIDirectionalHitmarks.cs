@@ -20,8 +20,8 @@ public class TUUIDirectionalHitmarks : MonoBehaviour
 
     void Update()
     {
-        List<float> mHitmarkDirectionList = Cf.GetDirectionHitmarkList();
-        List<float> mHitmarkDamageList = Cf.GetDamageHitmarkList();
+        List<float> mHitmarkDirectionList = IGameUI.GetDirectionHitmarkList();
+        List<float> mHitmarkDamageList = IGameUI.GetDamageHitmarkList();
 
         // The two lists are parallel: index i of the direction list belongs to index i of the
         // damage list. The loop bounds on directions but indexes damage, so the lists must be the
@@ -63,8 +63,8 @@ public class TUUIDirectionalHitmarks : MonoBehaviour
             }
 
             // Both lists are cleared after being consumed, so each hit spawns exactly one marker.
-            Cf.ClearDamageHitmarkList();
-            Cf.ClearDirectionHitmarkList();
+            IGameUI.ClearDamageHitmarkList();
+            IGameUI.ClearDirectionHitmarkList();
         }
     }
 }

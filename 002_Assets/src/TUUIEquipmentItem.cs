@@ -73,14 +73,14 @@ public class TUUIEquipmentItem : MonoBehaviour
     {
         // When the slot has no equipment, nothing is updated, so the locked state set by InitIcon
         // stays.
-        if(Cf.HasEquipment(index))
+        if(IGameUI.HasEquipment(index))
         {
             float max, cur;
             bool isCharged;
             bool isActive;
             AbilityCategory category;
 
-            Cf.GetEquipmentState(index, out max, out cur, out isCharged, out isActive, out category);
+            IGameUI.GetEquipmentState(index, out max, out cur, out isCharged, out isActive, out category);
 
             // Item not charged
             if (isCharged == false)
@@ -142,9 +142,9 @@ public class TUUIEquipmentItem : MonoBehaviour
     public void InitIcon()
     {
         // Make sure the icon name is set, index is valid and the icon object can be found.
-        if (Cf.HasEquipment(index) && iconObject)
+        if (IGameUI.HasEquipment(index) && iconObject)
         {
-            string iconFilename = Cf.GetEquipmentIcon(index);
+            string iconFilename = IGameUI.GetEquipmentIcon(index);
             
             if (iconFilename != string.Empty)
             {

@@ -36,7 +36,7 @@ public class TUUIFlagLocation : TUUILocatorHUDInstance
 
     void Start()
     {
-        localPlayerFaction = Cf.GetFactionClient();
+        localPlayerFaction = IGameUI.GetFactionClient();
     }
 
     public override void LateUpdate()

@@ -12,7 +12,7 @@ public class TUUIGameStartCountdownTimer : MonoBehaviour{
 
     void Start()
     {
-        localUser = Cf.GetLocalUser();
+        localUser = IGameUI.GetLocalUser();
     }
     
     void Update () {

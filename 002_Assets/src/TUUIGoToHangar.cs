@@ -14,6 +14,6 @@ public class TUUIGoToHangar : MonoBehaviour {
         InputManager.LockCursor(gameObject);
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
-        Cf.OpenHangar();
+        IGameUI.OpenHangar();
     }
 }

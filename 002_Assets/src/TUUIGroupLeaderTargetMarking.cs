@@ -16,7 +16,7 @@ public class TUUIGroupLeaderTargetMarking : MonoBehaviour
 
     void Start()
     {
-        groupingUser = Cf.GetGroupingUser();
+        groupingUser = IGameUI.GetGroupingUser();
         UpdateDataStore();
     }
 

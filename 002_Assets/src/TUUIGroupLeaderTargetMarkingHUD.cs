@@ -40,16 +40,16 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
             Ckeb.instance.SetValue("GroupTargeMarker.Numer" + (i + 1), (i + 1).ToString());
         }
         localPlayer = PlayerControlClient.localPlayer;
-        groupingUser = Cf.GetGroupingUser();
-        targetedPlayer = Cf.GetUITargetInfo();
-        playerControl = Cf.GetPlayerControlComponent();
+        groupingUser = IGameUI.GetGroupingUser();
+        targetedPlayer = IGameUI.GetUITargetInfo();
+        playerControl = IGameUI.GetPlayerControlComponent();
     }
 
     private void OnRespawn(UIRefreshPlayerCombatPanelEvent evt)
     {
         localPlayer = PlayerControlClient.localPlayer;
-        playerControl = Cf.GetPlayerControlComponent();
-        groupingUser = Cf.GetGroupingUser();
+        playerControl = IGameUI.GetPlayerControlComponent();
+        groupingUser = IGameUI.GetGroupingUser();
     }
 
     void OnDestroy()
@@ -151,7 +151,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
                     playerControl.m_BlockWeaponEquipmentInput = false;
                 }
 
-                targetedPlayer = Cf.GetUITargetInfo();
+                targetedPlayer = IGameUI.GetUITargetInfo();
                 // A mark is sent only if a key chose one and the UI currently has a target object.
                 if (selectedTarget != string.Empty && targetedPlayer.m_Object != null)
                 {
@@ -163,7 +163,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
 
                     NetworkUserProxyState targetedPlayerProxy =
                         GameObjectExtensions.GetComponentInParents<NetworkUserProxyState>(targetedPlayer.m_Object, true);
-                    Faction localPlayerFaction = Cf.GetFactionClient();
+                    Faction localPlayerFaction = IGameUI.GetFactionClient();
 
                     // For each group member, if they are a proxy player, add their netview id to the array
                     int i = 0;

@@ -37,12 +37,12 @@ public class TUUIGrouping : TUUIBaseScene
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<DisbandGroupRequest>(this.OnDisbandRequest));
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIProxyInstantiatedEvent>(this.OnProxyAdded));
 
-        groupingUser = Cf.GetGroupingUser();
+        groupingUser = IGameUI.GetGroupingUser();
 
         localPlayer = PlayerControlClient.localPlayer;
-        localUser = Cf.GetLocalUser();
-        localDisplayName = Cf.GetDisplayName();
-        faction = Cf.GetFactionClient(null);
+        localUser = IGameUI.GetLocalUser();
+        localDisplayName = IGameUI.GetDisplayName();
+        faction = IGameUI.GetFactionClient(null);
 
         // Subscribes Refresh to grouping changes on the owner's network user, either at once or
         // when that user becomes ready.
@@ -152,7 +152,7 @@ public class TUUIGrouping : TUUIBaseScene
         {
             if (!(bool)localUser)
             {
-                localUser = Cf.GetLocalUser();
+                localUser = IGameUI.GetLocalUser();
             }
 
             ProgressionManagerClient progressionManagerClient = this.localUser.GetComponent<ProgressionManagerClient>();

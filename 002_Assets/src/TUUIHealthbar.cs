@@ -23,7 +23,7 @@ public class TUUIHealthbar : MonoBehaviour
     // Methods
     private void SetHealthComponent()
     {
-        healthComponent = Cf.GetHealthComponent();
+        healthComponent = IGameUI.GetHealthComponent();
     }
 
     private void SetHealthbarFill(float healthVal, float maxVal)

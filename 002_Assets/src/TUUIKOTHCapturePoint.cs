@@ -24,7 +24,7 @@ public class TUUIKOTHCapturePoint : TUUILocatorHUDInstance
         // Read once in Start, so this marker stays bound to the capture point it was spawned for.
         kothCapturePointComponent = locatorHUDComponent.GetComponent<KOTHCapturePointComponent>();
         // Cached once; a faction change after Start is not reflected in colours or bar sides.
-        localPlayerFaction = Cf.GetFactionClient();
+        localPlayerFaction = IGameUI.GetFactionClient();
     }
 
     public override void LateUpdate()

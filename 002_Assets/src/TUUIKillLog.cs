@@ -52,7 +52,7 @@ public class TUUIKillLog : MonoBehaviour
         // while disabled; KillReceived drops them then.
         EventDispatcher.instance.AddEventListener<UIOnDeathEvent>(this, KillReceived);
         EventDispatcher.instance.AddEventListener<UIGenericKillLogEvent>(this, GenericLogReceived);
-        playerFaction = Cf.GetFactionClient();
+        playerFaction = IGameUI.GetFactionClient();
     }
 
     private void OnEnable()

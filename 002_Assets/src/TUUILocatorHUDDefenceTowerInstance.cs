@@ -24,7 +24,7 @@ public class TUUILocatorHUDDefenceTowerInstance : MonoBehaviour
     /// </summary>
     void GetLaneAndSlot()
     {
-        GameModeDefenceStatus mapStatus = Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus mapStatus = IGameUI.GetDefenceMapStatus();
         int currIndex = 0;
 
         foreach (GameModeObjectStatus blueprintStatus in mapStatus.m_topLaneStatuses)

@@ -46,7 +46,7 @@ public class TUUILocatorHUDGameModeInstance : TUUILocatorHUDInstance
             bool show = true;
 
             Faction secondPlayerFaction = FactionProvider.GetFaction(GetLocatorHUDComponent().gameObject, true);
-            Faction clientPlayerFaction = Cf.GetFactionClient();
+            Faction clientPlayerFaction = IGameUI.GetFactionClient();
 
             if (clientPlayerFaction != secondPlayerFaction)
             {

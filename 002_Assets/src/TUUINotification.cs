@@ -267,7 +267,7 @@ public class TUUINotification : MonoBehaviour
 	public virtual void Start()
 	{
 		labelComponent = label.GetComponent<UILabel>();
-		playerFaction = Cf.GetFactionClient(null);
+		playerFaction = IGameUI.GetFactionClient(null);
 		if (!labelComponent)
 		{
 			Logging.Logger.Error(UILog.HUD, "Couldn't find UILabel");
@@ -334,7 +334,7 @@ public class TUUINotification : MonoBehaviour
 		}
 		// Opening the hangar fades out whatever is showing and frees the queue, though the running
 		// coroutine is not stopped.
-		if (Cf.IsHangarOpen() && ShowingNotification)
+		if (IGameUI.IsHangarOpen() && ShowingNotification)
 		{
 			ShowingNotification = false;
 			CurrentPlayingNotification = null;

@@ -186,8 +186,8 @@ public class TUUIPlayerNameplate : MonoBehaviour
 		transform.localScale = new Vector2(fontSize, fontSize);
 		
 		namePlateLabel = GetComponent (typeof(UILabel)) as UILabel;
-		playerFaction = Cf.GetFactionClient ();
-		groupingUser = Cf.GetGroupingUser ();
+		playerFaction = IGameUI.GetFactionClient ();
+		groupingUser = IGameUI.GetGroupingUser ();
 		
 		if (proxyObject)
 		{

@@ -20,12 +20,12 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
 
     private void Start()
     {
-        m_groupingUser = Cf.GetGroupingUser();
+        m_groupingUser = IGameUI.GetGroupingUser();
 
         m_UIChat = ClientApplication.instance.GetComponentInChildren<TUUIChat>();
         m_UIFriends = ClientApplication.instance.GetComponentInChildren<UIFriendsList>();
 
-        m_LocalUser = Cf.GetLocalUser();
+        m_LocalUser = IGameUI.GetLocalUser();
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ public class TUUIPrivateChat : MonoBehaviour
     private void Start()
     {
         // Tabs live in shared chat data and outlive this UI, so their widgets are rebuilt here.
-        chatUIData = Cf.GetChat().chatUIData;
+        chatUIData = IGameUI.GetChat().chatUIData;
 
         if (chatUIData.privateChatTabs.Count > 0)
         {

@@ -289,7 +289,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 	{
 		float robotYPos = proxyHitMarkYPos;
 		float vehicleYPos = vehicleProxyHitmarkYPos;
-		if (GetHealthComponent() == Cf.GetHealthComponent())
+		if (GetHealthComponent() == IGameUI.GetHealthComponent())
 		{
 			robotYPos = ownHitMarkYPos;
 			vehicleYPos = vehicleOwnHitmarkYPos;
@@ -314,7 +314,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 			Faction proxyFaction = proxyHUDComponent.proxyFaction;
 			if (proxyHUDComponent.isPlayer)
 			{
-				if (proxyFaction == Cf.GetFactionClient(null))
+				if (proxyFaction == IGameUI.GetFactionClient(null))
 				{
 					if (playerControl && !playerControl.IsInInnerBase())
 					{
@@ -362,7 +362,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		{
 			proxyHUDComponent.GetComponents();
 		}
-		if (proxyFaction != Cf.GetFactionClient(null))
+		if (proxyFaction != IGameUI.GetFactionClient(null))
 		{
 			distanceElementsContainer.SetActive(true);
 			instantiatedNameplate = NGUITools.AddChild(losElementsContainer, nameplatePrefab);
@@ -452,7 +452,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 	private void InstantiateNeedHealIndicator()
 	{
 		Faction proxyFaction = proxyHUDComponent.proxyFaction;
-		if (proxyFaction != Cf.GetFactionClient(null))
+		if (proxyFaction != IGameUI.GetFactionClient(null))
 		{
 			return;
 		}
@@ -465,7 +465,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 	private void InstantiateTargetThreatLevel()
 	{
 		Faction proxyFaction = proxyHUDComponent.proxyFaction;
-		if (proxyFaction == Cf.GetFactionClient(null))
+		if (proxyFaction == IGameUI.GetFactionClient(null))
 		{
 			return;
 		}
@@ -486,7 +486,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 	private void InstantiateDeathMarker()
 	{
 		Faction proxyFaction = proxyHUDComponent.proxyFaction;
-		if (proxyFaction != Cf.GetFactionClient(null))
+		if (proxyFaction != IGameUI.GetFactionClient(null))
 		{
 			return;
 		}
@@ -499,7 +499,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 	private void InstantiateGroupLeaderTargetMarking()
 	{
 		Faction proxyFaction = proxyHUDComponent.proxyFaction;
-		if (proxyFaction == Cf.GetFactionClient(null))
+		if (proxyFaction == IGameUI.GetFactionClient(null))
 		{
 			return;
 		}
@@ -967,7 +967,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 		}
 		if (!weaponControlClient)
 		{
-			weaponControlClient = Cf.GetWeaponControlComponent();
+			weaponControlClient = IGameUI.GetWeaponControlComponent();
 		}
 		if (!localPlayer)
 		{

@@ -158,7 +158,7 @@ public class TUUIPublicMission : MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIEventPublicMissionDisplayMessage>(this, InitNewMissionText);
         TUUIToastPopUp.UIToastPopupStateChange += ToastPopupStateChange;
         PlayerControlClient.OnPlayerSpawnedHandler += OnPlayerSpawned;
-        m_LocalUser = Cf.GetLocalUser();
+        m_LocalUser = IGameUI.GetLocalUser();
         if (m_LocalUser)
         {
             m_ConnectorClient = m_LocalUser.GetComponent<TUUIConnectorClient>();

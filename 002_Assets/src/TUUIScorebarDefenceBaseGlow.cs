@@ -56,7 +56,7 @@ public class TUUIScorebarDefenceBaseGlow : MonoBehaviour
         }
 
         // Grab the status
-        GameModeDefenceStatus status = Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus status = IGameUI.GetDefenceMapStatus();
         if(null == status)
         {
             return;
@@ -66,7 +66,7 @@ public class TUUIScorebarDefenceBaseGlow : MonoBehaviour
         this.iconSprite.fillAmount = status.GetFactionBaseHealth(this.faction) / 100f;
 
         // Update the local player's faction
-        Faction faction = Cf.GetFactionClient(null);
+        Faction faction = IGameUI.GetFactionClient(null);
 
         // Autobots
         if (faction == Faction.AUTOBOT)

@@ -37,7 +37,7 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
 
         // The map status must already exist when Start runs, because it is read here without a
         // null check.
-        GameModeDefenceStatus status = Cf.GetDefenceMapStatus();
+        GameModeDefenceStatus status = IGameUI.GetDefenceMapStatus();
         int numLanes = 0;
         if (status.m_topLaneStatuses.Count > 0)
         {
@@ -76,9 +76,9 @@ public class TUUIScorebarDefenceManager : MonoBehaviour
             return;
         }
 
-        this.autobotScoreLabelComponent.text = Cf.GetAutobotEnergonPool().ToString();
-        this.decepticonScoreLabelComponent.text = Cf.GetDecepticonEnergonPool().ToString();
-        this.counterLabel.text = Cf.GetMapEnergonPoolLeft().ToString();
+        this.autobotScoreLabelComponent.text = IGameUI.GetAutobotEnergonPool().ToString();
+        this.decepticonScoreLabelComponent.text = IGameUI.GetDecepticonEnergonPool().ToString();
+        this.counterLabel.text = IGameUI.GetMapEnergonPoolLeft().ToString();
 
     }
 }

@@ -114,7 +114,7 @@ public class TUUIScorebarDefenceTarget : MonoBehaviour
     private void SetConnections(bool autobotConnector, bool decepticonConnector)
     {
         // Find which faction the user is
-        Faction playerFaction = Cf.GetFactionClient(null);
+        Faction playerFaction = IGameUI.GetFactionClient(null);
 
         // Enable the connections for the player's faction
         if (playerFaction == Faction.AUTOBOT)

@@ -28,8 +28,8 @@ public class TUUISniper : MonoBehaviour
         alphaTweens = GetComponentsInChildren<TweenAlpha>();
 
         // Caching the components
-        weaponControlClient = Cf.GetWeaponControlComponent();
-        healthComponent = Cf.GetHealthComponent();
+        weaponControlClient = IGameUI.GetWeaponControlComponent();
+        healthComponent = IGameUI.GetHealthComponent();
         localPlayer = PlayerControlClient.localPlayer;
 
         // Initialising the PlayerTargeting component
@@ -219,7 +219,7 @@ public class TUUISniper : MonoBehaviour
         // Caching my components
         if (!playerControlClient)
         {
-            playerControlClient = Cf.GetPlayerControlComponent();
+            playerControlClient = IGameUI.GetPlayerControlComponent();
             updateSniperState = false;
         }
         if (!playerTargeting)
@@ -238,12 +238,12 @@ public class TUUISniper : MonoBehaviour
         }
         if (!weaponControlClient)
         {
-            weaponControlClient = Cf.GetWeaponControlComponent();
+            weaponControlClient = IGameUI.GetWeaponControlComponent();
             updateSniperState = false;
         }
         if (!healthComponent)
         {
-            healthComponent = Cf.GetHealthComponent();
+            healthComponent = IGameUI.GetHealthComponent();
             updateSniperState = false;
         }
 

@@ -90,7 +90,7 @@ public class TUUISpecialBar : MonoBehaviour
 				return;
 			}
 		}
-		float icr = Cf.GetICR();
+		float icr = IGameUI.GetICR();
 		if (this.level == 1)
 		{
 			// ICR is clamped to between 0 and 100. For example, 150 gives 100, which is a full

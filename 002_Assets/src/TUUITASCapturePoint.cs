@@ -27,7 +27,7 @@ public class TUUITASCapturePoint : TUUILocatorHUDInstance
 	{
 		this.kothCapturePointComponent = base.locatorHUDComponent.GetComponent<KOTHCapturePointComponent>();
 		// The faction is read once at Start, so a faction change after spawn is not picked up.
-		this.localPlayerFaction = Cf.GetFactionClient(null);
+		this.localPlayerFaction = IGameUI.GetFactionClient(null);
 	}
 
 	public override void LateUpdate()

@@ -71,7 +71,7 @@ public class TUUITargetDetails : MonoBehaviour
 	private Cq lastTarget = new Cq();
     private void OnEnable()
 	{
-		this.playerFaction = Cf.GetFactionClient(null);
+		this.playerFaction = IGameUI.GetFactionClient(null);
 		this.panelAssetWidget = this.panelAssets.GetComponent<UIWidget>();
 		// No matching RemoveEventListener appears in OnDisable; only the game-mode callback is
 		// unsubscribed there.
@@ -101,7 +101,7 @@ public class TUUITargetDetails : MonoBehaviour
 	/// </summary>
 	private void UpdateAssetPosition()
 	{
-		ScorebarPrefabType gameModeHUDPrefab = Cf.GetGameModeHUDPrefab();
+		ScorebarPrefabType gameModeHUDPrefab = IGameUI.GetGameModeHUDPrefab();
 		// The method returns early when the mode is unchanged, so repeated initialisation
 		// callbacks do not redo the lookup.
 		if (gameModeHUDPrefab == this.currentGameMode)

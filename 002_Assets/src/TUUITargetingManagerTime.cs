@@ -144,7 +144,7 @@ public class TUUITargetingManagerTime : MonoBehaviour
 
 	private void Update()
 	{
-		this.info = Cf.GetUITargetInfo();
+		this.info = IGameUI.GetUITargetInfo();
 		if (this.info.m_Object == null || !this.inFront)
 		{
 			this.outOfRange.SetActive(false);

@@ -68,7 +68,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 
 	private void GroupInviteClick()
 	{
-		this.m_GroupingUser = Cf.GetGroupingUser();
+		this.m_GroupingUser = IGameUI.GetGroupingUser();
 		// If no grouping user exists, the menu stays open.
 		if (this.m_GroupingUser)
 		{
@@ -95,9 +95,9 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 	private void ReportPlayerClick()
 	{
 		// Reporting yourself only posts a local chat message.
-		if (this.Playername.text == Cf.GetDisplayName())
+		if (this.Playername.text == IGameUI.GetDisplayName())
 		{
-			Cf.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxCannotReportSelf), null, SystemMessageType.All);
+			IGameUI.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxCannotReportSelf), null, SystemMessageType.All);
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
 		}

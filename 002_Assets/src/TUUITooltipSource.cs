@@ -138,7 +138,7 @@ public class TUUITooltipSource : MonoBehaviour
 			if (this.type == PopupStyle.Groundbridge)
 			{
 				keepInitiator = true;
-				GameObject localUser = Cf.GetLocalUser();
+				GameObject localUser = IGameUI.GetLocalUser();
 				GameModeTier matchmakingTierForPlayer = localUser.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 				if ((int)matchmakingTierForPlayer < 3)
 				{

@@ -39,14 +39,14 @@ public class TurretDeployComponent : uLink.MonoBehaviour
             // FinalizeBuildTurretRPC.
             if(m_deployedTurret != null)
             {
-                Cf.PrimaryNotification("Already have turret Deployed!", true);
+                IGameUI.PrimaryNotification("Already have turret Deployed!", true);
                 return;
             }
             // Affordability is only checked on the client here; nothing is spent in this method.
             if(!m_energonStore.CanSpend(m_energonCost))
             {
                 Debug.LogError("Can't Afford: " + m_energonCost);
-                Cf.PrimaryNotification("Can't Afford: " + m_energonCost, true);
+                IGameUI.PrimaryNotification("Can't Afford: " + m_energonCost, true);
                 return;
             }
             networkView.RPC("RequestPlaceTurretRPC", uLink.RPCMode.Server);  

@@ -122,7 +122,7 @@ public class UIGarage : MonoBehaviour
         EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>((Object)this, TUUIEventHandler_TUUIEvent_OnHide);
         EventDispatcher.instance.AddEventListener<EquipPowerCoreEvent>((Object)this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
-        Faction e = Cf.GetFactionClient(null);
+        Faction e = IGameUI.GetFactionClient(null);
 
         if (e == Faction.UNKNOWN)
         {
@@ -140,7 +140,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     void Start()
     {
-        var faction = Cf.GetFactionClient(null);
+        var faction = IGameUI.GetFactionClient(null);
         if (faction == Faction.UNKNOWN)
         {
             HangarManagerClient.ReportClientError("Attempted to open the hangar with an unknown faction.");
@@ -361,7 +361,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     private void UpdateBotStreaming()
     {
-        var faction = Cf.GetFactionClient();
+        var faction = IGameUI.GetFactionClient();
         var availableBots = Cpkb.GetAvailableBots(faction);
 
         foreach (var botData in availableBots)
@@ -390,7 +390,7 @@ public class UIGarage : MonoBehaviour
 
         int currentlySelectedBotIndex = Ckeb.instance.GetValue<int>("Garage.SelectedBot.Index");
         m_IsCurrentBotWounded =
-            HangarManagerClient.IsBotBroken(Cf.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
+            HangarManagerClient.IsBotBroken(IGameUI.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
         if (m_IsCurrentBotWounded != oldIsWoundedState)
         {
             if (m_IsCurrentBotWounded)
@@ -498,7 +498,7 @@ public class UIGarage : MonoBehaviour
             }
         }
 
-        var factionClient = Cf.GetFactionClient(null);
+        var factionClient = IGameUI.GetFactionClient(null);
 
         // Any faction other than DECEPTICON gets the Autobot texture; the Autobot texture is also
         // used when the Decepticon one is missing.
@@ -572,7 +572,7 @@ public class UIGarage : MonoBehaviour
                 }
             }
 
-            var factionClient = Cf.GetFactionClient();
+            var factionClient = IGameUI.GetFactionClient();
 
             botsCount = cachedOrderedBotList.Count;
             SetBotsGreyOutStatus();
@@ -773,7 +773,7 @@ public class UIGarage : MonoBehaviour
                     TFUMod.Hooks.OpenURL("https://www.game-portal.example/founders-pack");
                     return;
                 }
-                else if (Cf.GetFactionClient() == selectedBot.m_botData.m_BotFaction)
+                else if (IGameUI.GetFactionClient() == selectedBot.m_botData.m_BotFaction)
                 {
                     WelreLia.Bot uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                     string externalId = WelreLia.UidUtils.GetFullUidName((int) uid);
@@ -784,7 +784,7 @@ public class UIGarage : MonoBehaviour
                         UIPOSConfirmation.gameItemSKU = sku;
                         EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((Object) this,
                             OnConfirmPurchase);
-                        Cf.OpenUIPOSConfirmation();
+                        IGameUI.OpenUIPOSConfirmation();
                     }
                 }
                 else
@@ -868,7 +868,7 @@ public class UIGarage : MonoBehaviour
 
         if (!ShouldPlayBotTutorialVideo(currentBotUID))
         {
-            Cf.FadeToBlack(true, true, 0);
+            IGameUI.FadeToBlack(true, true, 0);
         }
 
 
@@ -903,7 +903,7 @@ public class UIGarage : MonoBehaviour
         GameObject botPrefab = GetBotPrefab(botUID);
         string botBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
         BotRigType botRigType = GetBotRigType(botUID);
-        var faction = Cf.GetFactionClient();
+        var faction = IGameUI.GetFactionClient();
 
         TintData tintData = null;
         LoadOut loadOut = LoadoutHelper.GetLoadOut(botUID);
@@ -1111,7 +1111,7 @@ public class UIGarage : MonoBehaviour
         if (TUUIRoot.instance != null)
         {
             int currentlySelectedBotIndex = Ckeb.instance.GetValue<int>("Garage.SelectedBot.Index");
-            isBroken = HangarManagerClient.IsBotBroken(Cf.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
+            isBroken = HangarManagerClient.IsBotBroken(IGameUI.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
         }
 
         if (!isBroken && go != null)
@@ -1171,7 +1171,7 @@ public class UIGarage : MonoBehaviour
 
     private void RespawnBots()
     {
-        var faction = Cf.GetFactionClient();
+        var faction = IGameUI.GetFactionClient();
         if (faction != Faction.UNKNOWN)
         {
             Cpkb.TAvailableBot botData = null;
@@ -1241,7 +1241,7 @@ public class UIGarage : MonoBehaviour
                                 Ckeb.instance.GetValue<int>(
                                     "Garage.SelectedBot.Index");
                             m_IsCurrentBotWounded = HangarManagerClient.IsBotBroken(
-                                Cf.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
+                                IGameUI.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
                         }
 
                         // Initialise takes the grid index, while the wounded check above uses the
@@ -1419,7 +1419,7 @@ public class UIGarage : MonoBehaviour
 
     private void SetBotsGreyOutStatus()
     {
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN)
         {
             _sGameModeName = RegistrySingleton<GameModeProvider>.instance.GetFactionDefaultGameMode(factionClient)
@@ -1470,7 +1470,7 @@ public class UIGarage : MonoBehaviour
         int botIndex = selectedBotIndex;
 
 
-        Faction factionClient = Cf.GetFactionClient();
+        Faction factionClient = IGameUI.GetFactionClient();
         if (factionClient != Faction.UNKNOWN)
         {
             var selectedBotUid = WelreLia.Bot.A001;
@@ -1713,7 +1713,7 @@ public class UIGarage : MonoBehaviour
     private IEnumerator UpdateBotGridAfterFrameWait()
     {
         yield return new WaitForEndOfFrame();
-        var faction = Cf.GetFactionClient();
+        var faction = IGameUI.GetFactionClient();
 
         List<Cpkb.TAvailableBot> orderedBots = Cpkb.GetAvailableBots(faction).ToList();
         OrderBots(ref orderedBots);
@@ -1906,7 +1906,7 @@ public class UIGarage : MonoBehaviour
             TUUILayer.Deploying
         }, true);
         EventDispatcher.instance.DispatchEvent(closeOtherScenes);
-        Cf.FadeToBlack(true, false, 0.1f);
+        IGameUI.FadeToBlack(true, false, 0.1f);
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHangar", TUUILayer.Menu3));
     }
 
@@ -1931,7 +1931,7 @@ public class UIGarage : MonoBehaviour
 
     public void UnGreyAllBots()
     {
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN && cachedOrderedBotList != null)
         {
             botsCount = cachedOrderedBotList.Count;
@@ -1963,7 +1963,7 @@ public class UIGarage : MonoBehaviour
     public BotRigType GetBotRigType(WelreLia.Bot uid)
     {
         BotRigType botRigType = BotRigType.RigA;
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN && cachedOrderedBotList != null)
         {
             for (int i = 0; i < cachedOrderedBotList.Count; i++)
@@ -1982,7 +1982,7 @@ public class UIGarage : MonoBehaviour
     public GameObject GetBotPrefab(WelreLia.Bot uid)
     {
         GameObject botPrefab = null;
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN && cachedOrderedBotList != null)
         {
             for (int i = 0; i < cachedOrderedBotList.Count; i++)
@@ -2085,7 +2085,7 @@ public class UIGarage : MonoBehaviour
         if (show)
         {
             EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_HideScene("UIBackground"));
-            Cf.FadeToBlack(false, false, 0f);
+            IGameUI.FadeToBlack(false, false, 0f);
         }
         else
         {
@@ -2234,7 +2234,7 @@ public class UIGarage : MonoBehaviour
     public static bool HasNewBot()
     {
         System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> bots = PlayerInventory.Bots();
-        Faction faction = Cf.GetFactionClient(null);
+        Faction faction = IGameUI.GetFactionClient(null);
         Cpkb.TAvailableBot[] botDatas = Cpkb.GetAvailableBots(faction);
         // Counts only new bots that belong to the player's current faction.
         IEnumerable<InventoryItem> filteredBots = bots.Where(e => botDatas.Any(i => (int) i.botUID == e.uid));

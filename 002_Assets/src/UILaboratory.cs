@@ -195,7 +195,7 @@ public class UILaboratory : TUUIBaseScene
 					{
 						UIPOSConfirmation.gameItemUID = property;
 						UIPOSConfirmation.gameItemSKU = cys;
-						Cf.OpenUIPOSConfirmation();
+						IGameUI.OpenUIPOSConfirmation();
 						break;
 					}
 				}
@@ -437,7 +437,7 @@ public class UILaboratory : TUUIBaseScene
 							HangarManagerClient.PauseCraftingJob(netUser, property, true);
 							SetProperty("PausedJobID", property);
 							EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((UnityEngine.Object)this, OnConfirmPurchase);
-							Cf.OpenUIPOSConfirmation();
+							IGameUI.OpenUIPOSConfirmation();
 						}
 					}
 				}

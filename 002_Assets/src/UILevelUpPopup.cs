@@ -84,7 +84,7 @@ public class UILevelUpPopup : TUUIBaseScene
 
 	public static void Show(bool closeContinuously = false)
 	{
-		GameObject localUser = Cf.GetLocalUser();
+		GameObject localUser = IGameUI.GetLocalUser();
 		CharacterData character = localUser.GetComponent<NetworkUserClientState>().Character;
 		int currentLevel = character.CharacterProgressionInfo.CommanderProgressionInfo.CurrentLevel;
 		// Levels at or below zero show no popup.

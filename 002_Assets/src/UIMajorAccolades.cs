@@ -230,7 +230,7 @@ public class UIMajorAccolades : MonoBehaviour
 
 	private void Start()
     {
-		localUser = Cf.GetLocalUser();
+		localUser = IGameUI.GetLocalUser();
         localUserName = localUser.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain;
 		
 		// Collect data needed
@@ -244,7 +244,7 @@ public class UIMajorAccolades : MonoBehaviour
 			scoreboardDataIndex [sd.m_Name] = sd;
 		}
 
-		Faction localUserFaction = Cf.GetFactionClient (null);
+		Faction localUserFaction = IGameUI.GetFactionClient (null);
 		StatsDataComponent statsDataComponent = playerStatsManagerComponent.GetStatsDataComponent ();
 
 		List<StatsDataComponent.AwardedMedalData> awardDataList = new List<StatsDataComponent.AwardedMedalData>();

@@ -143,7 +143,7 @@ public class UIOptions : TUUIBaseScene
 
     protected override void InternalOnDestroy()
     {
-        Cf.OnSettingsMenuClosed();
+        IGameUI.OnSettingsMenuClosed();
     }
 
     private void InitControls()
@@ -575,7 +575,7 @@ public class UIOptions : TUUIBaseScene
         OptionsManager.SetSfxVolumeMute(GetProperty<bool>("SFXVolumeMute"));
         OptionsManager.SetChatSfxVolumeMute(GetProperty<bool>("ChatSFXVolumeMute"));
         // Chat message sounds follow the chat SFX mute directly.
-        Cf.GetChat().chatUIData.optionMessageSounds = !GetProperty<bool>("ChatSFXVolumeMute");
+        IGameUI.GetChat().chatUIData.optionMessageSounds = !GetProperty<bool>("ChatSFXVolumeMute");
         OptionsManager.SetMasterVolume(GetProperty<float>("MasterVolume"));
         OptionsManager.SetMusicVolume(GetProperty<float>("MusicVolume"));
         OptionsManager.SetSfxVolume(GetProperty<float>("SFXVolume"));
@@ -698,7 +698,7 @@ public class UIOptions : TUUIBaseScene
         if (autoHideChatItem != null)
         {
             OptionsManager.SetAutohideChatState((short)autoHideChatItem.type);
-            Cf.GetChat().chatUIData.optionAutoHideDelay = (short)autoHideChatItem.type;
+            IGameUI.GetChat().chatUIData.optionAutoHideDelay = (short)autoHideChatItem.type;
             m_currentChatAutohide = autoHideChatItem;
         }
     }
@@ -709,7 +709,7 @@ public class UIOptions : TUUIBaseScene
         if (unhideChatItem != null)
         {
             OptionsManager.SetUnhideChatWindowState((short)unhideChatItem.type);
-            Cf.GetChat().chatUIData.optionAutoReveal = unhideChatItem.type;
+            IGameUI.GetChat().chatUIData.optionAutoReveal = unhideChatItem.type;
             m_currentChatUnhide = unhideChatItem;
         }
     }
@@ -717,7 +717,7 @@ public class UIOptions : TUUIBaseScene
     private void ApplyChat()
     {
         OptionsManager.SetAutoTransparentWindowActive(GetProperty<bool>("ChatTransparencyWindowClicked"));
-        Cf.GetChat().chatUIData.optionAutoTransparency = GetProperty<bool>("ChatTransparencyWindowClicked");
+        IGameUI.GetChat().chatUIData.optionAutoTransparency = GetProperty<bool>("ChatTransparencyWindowClicked");
         GetAutohideSelection();
         GetUnhideSelection();
         UpdateChatChanged();
@@ -803,8 +803,8 @@ public class UIOptions : TUUIBaseScene
         // Otherwise the player must confirm discarding them.
         if (keyBindingPanel.CanCloseMenu() && !controlsChanged && !graphicsChanged && !audioChanged && !chatChanged && !hudChanged)
         {
-            Cf.CloseSettingsMenu();
-            Cf.ClosePauseMenu();
+            IGameUI.CloseSettingsMenu();
+            IGameUI.ClosePauseMenu();
         }
         else
         {
@@ -825,8 +825,8 @@ public class UIOptions : TUUIBaseScene
         // to the options.
         if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
-            Cf.CloseSettingsMenu();
-            Cf.ClosePauseMenu();
+            IGameUI.CloseSettingsMenu();
+            IGameUI.ClosePauseMenu();
         }
         keyBindingPanel.waitingForConfirmation = false;
     }

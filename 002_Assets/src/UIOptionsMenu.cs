@@ -21,10 +21,10 @@ public class UIOptionsMenu : TUUIBaseScene
 
     protected override void InternalStart()
     {
-        Cf.OnPauseMenuOpen();
+        IGameUI.OnPauseMenuOpen();
 
         surrenderManager = GameModeManagerClient.Get().GetComponent<SurrenderManagerClient>();
-        groupingUser = Cf.GetGroupingUser();
+        groupingUser = IGameUI.GetGroupingUser();
 
         // Outside PvP the surrender button stays disabled and shows a fixed tooltip. The countdown
         // coroutine runs only for PvP matchmaking.
@@ -79,7 +79,7 @@ public class UIOptionsMenu : TUUIBaseScene
 
     protected override void InternalOnDestroy()
     {
-        Cf.OnPauseMenuClosed();
+        IGameUI.OnPauseMenuClosed();
     }
 
     /// <summary>
@@ -124,12 +124,12 @@ public class UIOptionsMenu : TUUIBaseScene
         
         // Once this loop exits the time left is already below the minimum, so the check after it
         // always passes.
-        while (Cf.GetTimeLeft().TotalSeconds >= DropTimings.minimumTimeNeeded)
+        while (IGameUI.GetTimeLeft().TotalSeconds >= DropTimings.minimumTimeNeeded)
         {
             yield return new WaitForSeconds(10);
         }
 
-        if (Cf.GetTimeLeft().TotalSeconds < DropTimings.minimumTimeNeeded)
+        if (IGameUI.GetTimeLeft().TotalSeconds < DropTimings.minimumTimeNeeded)
         {
             buttonCollider.enabled = false;
             buttonButton.isEnabled = false;
@@ -150,14 +150,14 @@ public class UIOptionsMenu : TUUIBaseScene
             if (Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked"))
             {
                 m_bAwaitingLogoutConfirmation = false;
-                Cf.SetPauseMenuConfirmation(false);
+                IGameUI.SetPauseMenuConfirmation(false);
             }
             else if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 m_bAwaitingLogoutConfirmation = false;
-                Cf.SetPauseMenuConfirmation(false);
+                IGameUI.SetPauseMenuConfirmation(false);
 
-                GameObject localUser = Cf.GetLocalUser();
+                GameObject localUser = IGameUI.GetLocalUser();
                 if (localUser)
                 {
                     uLink.NetworkView netView = uLink.NetworkView.Get(localUser);
@@ -180,12 +180,12 @@ public class UIOptionsMenu : TUUIBaseScene
             if (Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked"))
             {
                 m_bAwaitingExitConfirmation = false;
-                Cf.SetPauseMenuConfirmation(false);
+                IGameUI.SetPauseMenuConfirmation(false);
             }
             else if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 m_bAwaitingExitConfirmation = false;
-                Cf.SetPauseMenuConfirmation(false);
+                IGameUI.SetPauseMenuConfirmation(false);
                 GoToBaseMap();
             }
         }
@@ -194,18 +194,18 @@ public class UIOptionsMenu : TUUIBaseScene
             if (Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked"))
             {
                 m_bAwaitingSurrenderConfirmation = false;
-                Cf.SetPauseMenuConfirmation(false);
+                IGameUI.SetPauseMenuConfirmation(false);
             }
             else if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 m_bAwaitingSurrenderConfirmation = false;
-                Cf.SetPauseMenuConfirmation(false);
+                IGameUI.SetPauseMenuConfirmation(false);
 
                 // Surrender starts on confirm. Outside PvP no box is shown (see
                 // OnSurrenderClicked), so the flag waits for whatever click flags the message box
                 // reports.
                 surrenderManager.StartSurrender();
-                Cf.ClosePauseMenu();
+                IGameUI.ClosePauseMenu();
             }
         }
     }
@@ -231,7 +231,7 @@ public class UIOptionsMenu : TUUIBaseScene
 			}
 		}
 
-        GameObject localUser = Cf.GetLocalUser();
+        GameObject localUser = IGameUI.GetLocalUser();
         if (localUser)
         {
             uLink.NetworkView netView = uLink.NetworkView.Get(localUser);
@@ -241,14 +241,14 @@ public class UIOptionsMenu : TUUIBaseScene
             }
         }
 
-        Faction team = Cf.GetFactionClient(null);
+        Faction team = IGameUI.GetFactionClient(null);
         // The destination is the faction's default game mode, not a map the player chose.
         string mapName = RegistrySingleton<GameModeProvider>.instance.GetFactionDefaultGameMode(team).name;
 
         Debug.Log("MapName: " + mapName);
         Debug.Log(GoToMap(mapName, true));
 
-        Cf.ClosePauseMenu();
+        IGameUI.ClosePauseMenu();
     }
 
     private bool GoToMap(string mapName, bool MatchMakingFlag)
@@ -259,7 +259,7 @@ public class UIOptionsMenu : TUUIBaseScene
             ClientApplication.instance.CurrentGameMode.name != mapName)
         {
             ChangeMapRequest requestGameInstance = new ChangeMapRequest();
-            NetworkUserClientState NetUser = Cf.GetLocalUser().GetComponent<NetworkUserClientState>();
+            NetworkUserClientState NetUser = IGameUI.GetLocalUser().GetComponent<NetworkUserClientState>();
             requestGameInstance.BotBuildName = NetUser.Character.currentBotId.ToString();
             // Always requests robot mode, not vehicle mode, with the local character's current bot
             // build.
@@ -275,12 +275,12 @@ public class UIOptionsMenu : TUUIBaseScene
 
     public void OnResumeClicked()
     {
-        Cf.ClosePauseMenu();
+        IGameUI.ClosePauseMenu();
     }
 
     public void OnSettingsClicked()
     {
-        Cf.OnSettingsMenuOpen();
+        IGameUI.OnSettingsMenuOpen();
     }
 
     public void OnSurrenderClicked()
@@ -295,7 +295,7 @@ public class UIOptionsMenu : TUUIBaseScene
                 UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsSurrenderHeading), TextManager.Text(TextID.OptionsSurrenderConfirm), TUUILayer.OptionsPopup);
             }
 
-            Cf.SetPauseMenuConfirmation(true);
+            IGameUI.SetPauseMenuConfirmation(true);
         }
     }
 
@@ -326,7 +326,7 @@ public class UIOptionsMenu : TUUIBaseScene
                 UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsBaseConfirm), TUUILayer.OptionsPopup);
             }
 
-            Cf.SetPauseMenuConfirmation(true);
+            IGameUI.SetPauseMenuConfirmation(true);
         }
     }
 
@@ -351,7 +351,7 @@ public class UIOptionsMenu : TUUIBaseScene
                 UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsBaseTitle), TextManager.Text(TextID.OptionsLogoutConfirm), TUUILayer.OptionsPopup);
             }
 
-            Cf.SetPauseMenuConfirmation(true);
+            IGameUI.SetPauseMenuConfirmation(true);
         }
     }
 }

@@ -184,7 +184,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		InputManager.PopContext(InputToAction.InputContext.NoInputWithPause);
 		InputManager.SetContext(InputToAction.InputContext.InGame);
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIHud"));
-		Cf.RefreshPlayerCombatPanel();
+		IGameUI.RefreshPlayerCombatPanel();
 		WelreLia.Music musicForCurrentGameMode = GameModeAudio.GetMusicForCurrentGameMode();
 		if (musicForCurrentGameMode == WelreLia.Music.Random)
 		{
@@ -775,7 +775,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		if ((bool)localUser)
 		{
-			Faction factionClient = Cf.GetFactionClient();
+			Faction factionClient = IGameUI.GetFactionClient();
 			string name = RegistrySingleton<GameModeProvider>.instance.GetFactionDefaultGameMode(factionClient).name;
 			ChangeMapRequest changeGameModeEvent = new ChangeMapRequest();
 			NetworkUserClientState component = localUser.GetComponent<NetworkUserClientState>();
@@ -803,7 +803,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		if ((bool)localUser)
 		{
 			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
-			Cf.OpenHangar();
+			IGameUI.OpenHangar();
 		}
 	}
 }

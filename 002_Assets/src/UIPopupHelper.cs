@@ -94,7 +94,7 @@ public static class UIPopupHelper
 			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseLayer(array[i], false), true);
 		}
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIHud", TUUILayer.HUD0, false), true);
-		Cf.OpenPlayerWaiting();
+		IGameUI.OpenPlayerWaiting();
 		TutorialSequence.OpenTutorialUI();
 	}
 }

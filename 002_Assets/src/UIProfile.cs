@@ -405,7 +405,7 @@ public class UIProfile : TUUIBaseScene
 	private string GetAwardCountString(AwardType a, int b)
 	{
 		NetworkUserClientState networkUserClientState = null;
-		GameObject localUser = Cf.GetLocalUser();
+		GameObject localUser = IGameUI.GetLocalUser();
 		if (localUser != null)
 		{
 			networkUserClientState = localUser.GetComponent<NetworkUserClientState>();
@@ -586,7 +586,7 @@ public class UIProfile : TUUIBaseScene
 		int num2 = 0;
 		int num3 = 0;
 		BotStats[] array = Cmq.MostPlayedBot(component.Character.commanderStats);
-		Faction factionClient = Cf.GetFactionClient(null);
+		Faction factionClient = IGameUI.GetFactionClient(null);
 		Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
 		if (array != null && array.Length != 0)
 		{

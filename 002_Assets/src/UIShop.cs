@@ -584,7 +584,7 @@ public class UIShop : TUUIBaseScene
                         UIPOSConfirmation.gameItemUID = gameItemUID;
                         UIPOSConfirmation.gameItemSKU = sku;
 
-                        Cf.OpenUIPOSConfirmation();
+                        IGameUI.OpenUIPOSConfirmation();
                         break;
                     }
                 }
@@ -724,7 +724,7 @@ public class UIShop : TUUIBaseScene
     void UpdateWarriorClassFilters()
     {
         Cpkb.TAvailableBot[] availableBots = null;
-        Faction faction = Cf.GetFactionClient(null);
+        Faction faction = IGameUI.GetFactionClient(null);
 
         availableBots = Cpkb.GetAvailableBots(faction);
 
@@ -760,7 +760,7 @@ public class UIShop : TUUIBaseScene
         Cvs botOfTheMonthPos = null;
 
 
-        Faction playerFaction = Cf.GetFactionClient(netUser);
+        Faction playerFaction = IGameUI.GetFactionClient(netUser);
         string topSpriteToSet = "Bundle_A001";
         string bottomSpriteToSet = "Bundle_A002";
         if (playerFaction == Faction.DECEPTICON)
@@ -862,7 +862,7 @@ public class UIShop : TUUIBaseScene
                 // "PackageItem" key number.
                 List<string> packageIDPopulationList = new List<string>(3);
 
-                Faction playerFaction = Cf.GetFactionClient(netUser);
+                Faction playerFaction = IGameUI.GetFactionClient(netUser);
 
                 if (playerFaction == Faction.AUTOBOT)
                 {
@@ -1384,7 +1384,7 @@ public class UIShop : TUUIBaseScene
             gcsPos = mtx.GetPointOfSale("catalogue");
         }
 
-        Faction playerFaction = Cf.GetFactionClient(null);
+        Faction playerFaction = IGameUI.GetFactionClient(null);
         Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(playerFaction);
 
         if (availableBots != null)
@@ -1625,7 +1625,7 @@ public class UIShop : TUUIBaseScene
         string datastorePrefix = "BotAdvert";
 
         //Populate 'guest bot' flavour text
-        Faction playerFaction = Cf.GetFactionClient(netUser);
+        Faction playerFaction = IGameUI.GetFactionClient(netUser);
         Cpkb.TAvailableBot[] availableBotsPlayer = Cpkb.GetAvailableBots(playerFaction);
 
         //Find corresponding player bot so flavour text populates. only bots appropriate to your allegiance will show up.
@@ -1679,7 +1679,7 @@ public class UIShop : TUUIBaseScene
             // A listener is added for each confirmation opened and removed when the purchase
             // confirms.
             EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnBotPurchaseCompleted);
-            Cf.OpenUIPOSConfirmation();
+            IGameUI.OpenUIPOSConfirmation();
         }
     }
 
@@ -1779,7 +1779,7 @@ public class UIShop : TUUIBaseScene
             UIPOSConfirmation.gameItemUID = (int)playerBotUID;
             UIPOSConfirmation.gameItemSKU = sku;
             EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnBotPurchaseCompleted);
-            Cf.OpenUIPOSConfirmation();
+            IGameUI.OpenUIPOSConfirmation();
         }
     }
 
@@ -1823,7 +1823,7 @@ public class UIShop : TUUIBaseScene
                         UIPOSConfirmation.gameItemUID = gameItemUID;
                         UIPOSConfirmation.gameItemSKU = sku;
 
-                        Cf.OpenUIPOSConfirmation();
+                        IGameUI.OpenUIPOSConfirmation();
                         break;
                     }
                 }

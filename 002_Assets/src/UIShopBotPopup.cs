@@ -80,7 +80,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         if (!(TUUIRoot.instance != null)) {
             return;
         }
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
         for (int i = 0; i < (int)availableBots.Length; i++) {
             Cpkb.TAvailableBot tAvailableBot = availableBots[i];
@@ -127,7 +127,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         // Reset first, so that if the saved Shop.SelectedItem.BotUID is not among this faction's
         // available bots, the method returns before info or model is touched.
         this.m_selectedBotIndex = -1;
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN) {
             Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
             WelreLia.Bot selectedBotUID = (WelreLia.Bot)Ckeb.instance.GetValue<int>("Shop.SelectedItem.BotUID");
@@ -238,7 +238,7 @@ public class UIShopBotPopup : TUUIBaseScene {
 
     private void SetBotInfo() {
         int botIndex = this.m_selectedBotIndex;
-        Faction factionClient = Cf.GetFactionClient(null);
+        Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient == Faction.UNKNOWN) {
             return;
         }
@@ -380,7 +380,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             // The listener is added on each purchase click and removed in OnBotPurchaseConfirmed,
             // whatever the answer.
             EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, new EventDispatcher.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this.OnBotPurchaseConfirmed));
-            Cf.OpenUIPOSConfirmation();
+            IGameUI.OpenUIPOSConfirmation();
         }
     }
 
@@ -550,7 +550,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                 UIPOSConfirmation.gameItemUID = item;
                 UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
                 UIPOSConfirmation.itemName = this.m_ShopItems[num].name;
-                Cf.OpenUIPOSConfirmation();
+                IGameUI.OpenUIPOSConfirmation();
             }
         }
 

@@ -40,7 +40,7 @@ public class UIShopBundles : TUUIBaseScene
     {
         ClientApplication.instance.OnLightboxClose += OnLightboxClose;
 
-        var faction = Cf.GetFactionClient(this.netUser);
+        var faction = IGameUI.GetFactionClient(this.netUser);
         if (faction == Faction.AUTOBOT)
         {
             this.SetProperty("Autobot", true);
@@ -72,7 +72,7 @@ public class UIShopBundles : TUUIBaseScene
     {
         if (TUUIRoot.instance != null)
         {
-            var myFaction = Cf.GetFactionClient(null);
+            var myFaction = IGameUI.GetFactionClient(null);
             var availableBots = Cpkb.GetAvailableBots(myFaction);
             foreach (var bot in availableBots)
             {
@@ -100,7 +100,7 @@ public class UIShopBundles : TUUIBaseScene
     /// </summary>
     void RespawnBots()
     {
-        var myFaction = Cf.GetFactionClient(netUser);
+        var myFaction = IGameUI.GetFactionClient(netUser);
         if (myFaction != Faction.UNKNOWN)
         {
             var availableBots = Cpkb.GetAvailableBots(myFaction);
@@ -246,7 +246,7 @@ public class UIShopBundles : TUUIBaseScene
     /// </summary>
     private void SetBotInfo()
     {
-        var myFaction = Cf.GetFactionClient(netUser);
+        var myFaction = IGameUI.GetFactionClient(netUser);
         if (myFaction != Faction.UNKNOWN)
         {
             BotData data = null;

@@ -76,7 +76,7 @@ public class UITierProgression : MonoBehaviour
     /// </summary>
     private StateData GetCurrentTierProgressionState()
     {
-        localUser = Cf.GetLocalUser();
+        localUser = IGameUI.GetLocalUser();
         playerControlClient = localUser.GetComponentInChildren<PlayerControlClient>();
         NetworkUserClientState NUCS = localUser.GetComponent<NetworkUserClientState>();
         bool isInInnerBase = playerControlClient.IsInInnerBase();
@@ -202,7 +202,7 @@ public class UITierProgression : MonoBehaviour
 
     private void SetupData( bool showContinue = true )
     {
-        Faction playerFaction = Cf.GetFactionClient();
+        Faction playerFaction = IGameUI.GetFactionClient();
 
         StateData data = GetCurrentTierProgressionState();
         TierProgressionState state = data.state;
@@ -325,7 +325,7 @@ public class UITierProgression : MonoBehaviour
     {
         List<AchievementProgress> list = new List<AchievementProgress>();
 
-        GameObject user = Cf.GetLocalUser();
+        GameObject user = IGameUI.GetLocalUser();
         // Each missing link in the chain yields an empty list rather than null, so the caller's
         // null check does not close the UI in these cases.
         if ( !user )

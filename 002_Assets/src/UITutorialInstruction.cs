@@ -626,7 +626,7 @@ public class UITutorialInstruction : MonoBehaviour
 	
 	void WriteToChat(string text)
 	{
-		Cf.GetChat().LocalMentorMessage(null, Faction.UNKNOWN, text);
+		IGameUI.GetChat().LocalMentorMessage(null, Faction.UNKNOWN, text);
 	}
 	
 	public void Suspend()

@@ -54,12 +54,12 @@ public class UITutorialLoadingScreen : MonoBehaviour
 	{
 		// The movie depends on the faction, so setup waits until the client has a faction.
 		// Instance stays null until then.
-		while(Cf.GetFactionClient() == Faction.UNKNOWN)
+		while(IGameUI.GetFactionClient() == Faction.UNKNOWN)
 		{
 			yield return null;
 		}
 		
-		string movieURL = Cf.GetFactionClient() == Faction.DECEPTICON ? MOVIE_URL_DC : MOVIE_URL_AB;
+		string movieURL = IGameUI.GetFactionClient() == Faction.DECEPTICON ? MOVIE_URL_DC : MOVIE_URL_AB;
 		
 		if (m_movie)
 		{

@@ -31,7 +31,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		base.StartCoroutine(this.UpdatePanel());
 		PlayerControlClient.OnPlayerSpawnedHandler += new PlayerControlClient.OnPlayerSpawned(this.OnPlayerSpawned);
 		TUUISocialRightQueueItem.UpdateUIMatchmakingAvailbility += new TUUISocialRightQueueItem.UIMatchmakingAvailbilityUpdate(this.SocialRightLoaded);
-		this.m_LocalUser = Cf.GetLocalUser();
+		this.m_LocalUser = IGameUI.GetLocalUser();
 		this.concurrencyState = new Cic();
 	}
 	private void OnDestroy()
@@ -66,7 +66,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 				IGameModeRuleset gameModeRuleset = GameModeManager.Get().GameModeRuleset;
 				if (gameModeRuleset.canCompetitiveMatchmakeFrom)
 				{
-					Cf.OpenMatchmakingJoinQueue();
+					IGameUI.OpenMatchmakingJoinQueue();
 					this.m_AutoQueueTriggered = true;
 				}
 			}
@@ -76,7 +76,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 	{
 		if (this.m_LocalUser == null)
 		{
-			this.m_LocalUser = Cf.GetLocalUser();
+			this.m_LocalUser = IGameUI.GetLocalUser();
 		}
 		DisplayNameProviderClient componentInChildren = this.m_LocalUser.GetComponentInChildren<DisplayNameProviderClient>();
 		if (componentInChildren)
@@ -96,11 +96,11 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 			else
 			{
 				PlayerPrefs.SetInt("CTRLMouseMode" + displayNameNormalised, 1);
-				Cf.PrimaryNotification("Press CTRL to enter mouse mode", true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+				IGameUI.PrimaryNotification("Press CTRL to enter mouse mode", true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 				return;
 			}
 			PlayerPrefs.SetInt("CTRLMouseMode" + displayNameNormalised, num + 1);
-			Cf.PrimaryNotification("Press CTRL to enter mouse mode", true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.PrimaryNotification("Press CTRL to enter mouse mode", true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 		}
 	}
 	private void OnStateChange(object sender, StringBuilder path, object oldValue, object newValue)
@@ -126,7 +126,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		ActionPermissionComponent component = base.GetComponent<ActionPermissionComponent>();
 		if (!component.CheckActionAllowed<Csu>())
 		{
-			Cf.SecondaryNotification(TextID.UIGameGroupingBattleMap, true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.SecondaryNotification(TextID.UIGameGroupingBattleMap, true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 			return false;
 		}
 		base.networkView.RPC("RPCMatchmakingAbort", uLink.RPCMode.Server, new object[0]);
@@ -160,7 +160,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		{
 			this.mmPanel.Hide();
 		}
-		Cf.FadeToBlack(false, false, 0f);
+		IGameUI.FadeToBlack(false, false, 0f);
 		ActionPermissionComponent component = base.GetComponent<ActionPermissionComponent>();
 		Logging.Logger.Error(GameEngineLog.MATCHMAKING_LOGIC, "MatchmakingRequestFailed! permissions  " + component.ToString<Cru>());
 		this.DisplayWarning(reason);
@@ -200,13 +200,13 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		switch (reason)
 		{
 		case Cru.BLOCKED_AS_GROUP_NON_LEADER:
-			Cf.PrimaryNotification(Cxq.New(TextID.UIGameGroupingBattleMap, new object[0]), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.PrimaryNotification(Cxq.New(TextID.UIGameGroupingBattleMap, new object[0]), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
 		case Cru.BLOCKED_BY_MEMBER_GAMEMODE:
 			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingGroupMembersEngaged), TUUILayer.OptionsPopup);
 			break;
 		case Cru.BLOCKED_BY_CHALLENGE_IN_PROGRESS:
-			Cf.PrimaryNotification(TextManager.Text(TextID.MatchmakingActionBlockedInChallenge), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.PrimaryNotification(TextManager.Text(TextID.MatchmakingActionBlockedInChallenge), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
 		case Cru.BLOCKED_BY_INSTANCES_LOCKED:
 			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByUpdate), TUUILayer.OptionsPopup);

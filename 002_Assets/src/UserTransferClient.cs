@@ -103,7 +103,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         Logging.Logger.Info(GameEngineLog.NETWORK_USER, "StartDeploying...");
 
         InputManager.SetContext(InputToAction.Context.None);
-        Cf.FadeToBlack(true);
+        IGameUI.FadeToBlack(true);
         this.PrepareAudioForLoadingScene(playLoadingAudio);
     }
 
@@ -198,7 +198,7 @@ public class UserTransferClient : uLink.MonoBehaviour
             (arg, player) =>
             {
                 GameModeRulesetId ruleset = DebugCommands.GetArg(arg, 0).ToEnum<GameModeRulesetId>();
-                Faction faction = Cf.GetFactionClient();
+                Faction faction = IGameUI.GetFactionClient();
                 // Faction-specific modes are kept only for the player's own faction. An empty
                 // result makes ChangeMap send nothing.
                 var gm = RegistrySingleton<GameModeProvider>.instance.GetGameModesWithRuleSet(ruleset).Where(m => !m.isFactionSpecific || m.allowedFaction == faction).Select(f => f.name).ToArray();

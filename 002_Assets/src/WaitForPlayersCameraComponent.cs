@@ -84,7 +84,7 @@ public class WaitForPlayersCameraComponent : MonoBehaviour
         {
             // With no points in the level, the camera falls back to a fixed overview pose and
             // retries after the same interval.
-            Cf.PrimaryNotification("PLEASE ADD SOME 'CameraInterestPointComponent' to this level", true, (int)m_timeBetweenCameraCuts);
+            IGameUI.PrimaryNotification("PLEASE ADD SOME 'CameraInterestPointComponent' to this level", true, (int)m_timeBetweenCameraCuts);
             gameObject.transform.position = new Vector3(256, 256, 256);
             gameObject.transform.rotation = Quaternion.Euler(new Vector3(280.0f, 300.0f, 0.0f));
             m_nextCameraCutIn = m_timeBetweenCameraCuts;

@@ -310,14 +310,14 @@ public partial class WeaponControlClient  : WeaponControl {
                 return false;
             }
             if(m_CurrentWeaponData.m_SpecialCanOnlyBeFiredWithATarget && (m_PlayerTargeting.m_CurrentTarget.Object() == null)) {
-                Cf.SecondaryNotification(TextID.UIGameCannotUseSpecialNoTarget, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+                IGameUI.SecondaryNotification(TextID.UIGameCannotUseSpecialNoTarget, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
                 return false;
             }
             // An m_SpecialRange of -1 means no range limit.
             if(m_CurrentWeaponData.m_SpecialRange != -1f) {
                 float distance = m_PlayerTargeting.m_CurrentTarget.DistanceToTarget;
                 if(distance > m_CurrentWeaponData.m_SpecialRange) {
-                    Cf.SecondaryNotification(TextID.UIGameCannotUseSpecialNoTarget, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+                    IGameUI.SecondaryNotification(TextID.UIGameCannotUseSpecialNoTarget, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
                     return false;
                 }
             }

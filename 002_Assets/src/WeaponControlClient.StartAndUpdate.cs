@@ -385,7 +385,7 @@ public partial class WeaponControlClient : WeaponControl
             m_PlayerTargeting.HandleWeaponChange(null, ModuleEffect.DamageType.Physical);
         }
 
-        Cf.WeaponActivated();
+        IGameUI.WeaponActivated();
     }
 
     protected override void Update()
