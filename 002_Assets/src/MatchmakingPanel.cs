@@ -1,4 +1,3 @@
-global using Cfb = MatchmakingPanel;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -7,6 +7,6 @@ namespace Assets.Scripts.Game.Events.Systems
 	{
 		public string newValue;
 
-		public Cfb matchmakingComponent;
+		public MatchmakingPanel matchmakingComponent;
 	}
 }

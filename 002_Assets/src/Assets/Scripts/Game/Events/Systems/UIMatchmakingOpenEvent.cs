@@ -24,7 +24,7 @@ namespace Assets.Scripts.Game.Events.Systems
 
 		public string gameModeTextID;
 
-		public Cfb matchmakingPanel;
+		public MatchmakingPanel matchmakingPanel;
 
 		public TextID titleTextID;
 	}

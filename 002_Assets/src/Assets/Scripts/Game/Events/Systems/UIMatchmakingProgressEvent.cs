@@ -32,6 +32,6 @@ namespace Assets.Scripts.Game.Events.Systems
 
 		public string gameModeTextID;
 
-		public Cfb matchmakingPanel;
+		public MatchmakingPanel matchmakingPanel;
 	}
 }
