@@ -1,4 +1,3 @@
-global using Cfm = InternalConfigUtils;
 global using InstantiateUtils = InternalConfigUtils;
 global using ScriptableObjectUtility = InternalConfigUtils;
 using System;

@@ -25,7 +25,7 @@ public class ModuleManager : RegistrySingleton<ModuleManager>
 			// during instantiation sees null and returns false rather than instantiating again.
 			instance.instantiatedModuleDatas[uId] = null;
 
-			Cfm.InstantiateAsChild(instance, ref originalModuleData);
+			InternalConfigUtils.InstantiateAsChild(instance, ref originalModuleData);
 			instance.instantiatedModuleDatas[uId] = originalModuleData;
 
 			instance.instantiatedModuleDataCounts[uId] = 1;

@@ -223,7 +223,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 		
 		// botData is passed by ref and replaced with the child instance, so the evaluator below is
 		// set on the instance.
-		Cfm.InstantiateAsChild<BotData>(this, ref botData);
+		InternalConfigUtils.InstantiateAsChild<BotData>(this, ref botData);
 		
 		botData.SetPriorityEvaluatorIncludingChildDatas
 		(	delegate (int greatestLoadedSequenceId)

@@ -763,7 +763,7 @@ public class PlayerControl : uLink.MonoBehaviour
                         ModuleData module = ModuleManager.GetModule(consumable.module.m_uid);
                         if (module && (module != this) && (ids.Contains(consumable.module.m_uid) == false)) {
                             ids.Add(consumable.module.m_uid);
-                            Cfm.InstantiateAsChild( this, ref module );
+                            InternalConfigUtils.InstantiateAsChild( this, ref module );
                         }
                     }
                 }
@@ -777,7 +777,7 @@ public class PlayerControl : uLink.MonoBehaviour
                         ModuleData module = ModuleManager.GetModule(powerCore.module.m_uid);
                         if (module && (module != this) && (ids.Contains(powerCore.module.m_uid) == false)) {
                             ids.Add(powerCore.module.m_uid);
-                            Cfm.InstantiateAsChild( this, ref module );
+                            InternalConfigUtils.InstantiateAsChild( this, ref module );
                         }
                     }
                 }
@@ -791,7 +791,7 @@ public class PlayerControl : uLink.MonoBehaviour
         
             if ( module && ( module != this ) && ( ids.Contains( shield.m_Module.m_uid ) == false ) ) {
                 ids.Add (shield.m_Module.m_uid);
-                Cfm.InstantiateAsChild( this, ref module );
+                InternalConfigUtils.InstantiateAsChild( this, ref module );
             }
         }
 
@@ -807,7 +807,7 @@ public class PlayerControl : uLink.MonoBehaviour
             if ( module && ( module != this ) && ( ids.Contains( (int)( teambufIDs[ index ] ) ) == false ) )
             {
                 ids.Add( (int)( teambufIDs[ index ] ) );
-                Cfm.InstantiateAsChild( this, ref module );
+                InternalConfigUtils.InstantiateAsChild( this, ref module );
             }
         }
 
@@ -816,7 +816,7 @@ public class PlayerControl : uLink.MonoBehaviour
         if ( powerup && ( powerup != this ) && ( ids.Contains( 806486836 ) == false ) )
         {
             ids.Add( 806486836 );
-            Cfm.InstantiateAsChild( this, ref powerup );
+            InternalConfigUtils.InstantiateAsChild( this, ref powerup );
         }
     }
 

@@ -247,11 +247,11 @@ public class WeaponData : AbstractConfigData, IGameItem
 		// null array is skipped.
 		if (m_PrimaryModuleData != null)
 			for (int i = 0; i < m_PrimaryModuleData.Length; ++i)
-				Cfm.InstantiateAsChild(this, ref m_PrimaryModuleData[i]);
+				InternalConfigUtils.InstantiateAsChild(this, ref m_PrimaryModuleData[i]);
 
 		if (m_SpecialModuleData != null)
 			for (int i = 0; i < m_SpecialModuleData.Length; ++i)
-				Cfm.InstantiateAsChild(this, ref m_SpecialModuleData[i]);
+				InternalConfigUtils.InstantiateAsChild(this, ref m_SpecialModuleData[i]);
 	}
 
 	public float TEMPValidateCriticalChance(float criticalChance)
