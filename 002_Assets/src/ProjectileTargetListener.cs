@@ -2,7 +2,6 @@ global using FnTu = ProjectileTargetData;
 global using Cgn = ProjectileTargetListenerData;
 global using HomingInfo = ProjectileTargetListenerData;
 global using RPCHomingInfo = ProjectileTargetData;
-global using Cfn = ProjectileTargetData;
 using UnityEngine;
 
 public class ProjectileTargetData

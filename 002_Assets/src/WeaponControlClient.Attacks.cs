@@ -602,7 +602,7 @@ public partial class WeaponControlClient : WeaponControl
 		// indices, the critical chance, the origin, the normalized direction and the target info.
 		if (m_NetClient)
 		{
-			Cfn targetInfo = new Cfn();
+			ProjectileTargetData targetInfo = new ProjectileTargetData();
 			if (m_PlayerTargeting.m_CurrentTarget.Object() != null)
 			{
 				// The target is sent as the view ID of its nearest networked parent plus the path
