@@ -1,5 +1,4 @@
 global using SetLevellingXPData = LevelUpResult;
-global using Cfq = LevelUpResult;
 using UnityEngine;
 using Game.Progression.Session;
 

@@ -29,7 +29,7 @@ public class UILevelUpPopup : TUUIBaseScene
 		}
 	}
 
-	public static void Show(Cfq powerCoreInfo, bool closeContinuously = false)
+	public static void Show(LevelUpResult powerCoreInfo, bool closeContinuously = false)
 	{
 		bool value = false;
 		bool value2 = false;
@@ -95,7 +95,7 @@ public class UILevelUpPopup : TUUIBaseScene
 		int lastKnownLevelUp = character.lastKnownLevelUp;
 		if (lastKnownLevelUp != currentLevel)
 		{
-			Cfq powerCoreInfo = Czp.Instance.BuildLevelUpList(lastKnownLevelUp, currentLevel);
+			LevelUpResult powerCoreInfo = Czp.Instance.BuildLevelUpList(lastKnownLevelUp, currentLevel);
 			// The displayed level is one higher than CurrentLevel.
 			powerCoreInfo.currentLevel = currentLevel + 1;
 			Show(powerCoreInfo, closeContinuously);
