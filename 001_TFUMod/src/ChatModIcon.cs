@@ -188,7 +188,7 @@ namespace TFUMod
         static bool Mine(TUUIChatMessage msg)
         {
             if (!iAmAdmin || string.IsNullOrEmpty(myName) || fMessage == null) return false;
-            Cfs m = fMessage.GetValue(msg) as Cfs;
+            ChatMessage m = fMessage.GetValue(msg) as ChatMessage;
             if (m == null || !string.Equals(m.fromString, myName, StringComparison.OrdinalIgnoreCase)) return false;
             int f = Convert.ToInt32(m.filter);   // the message's filter, read as int
             // Filters 2 and 3 never get the icon on our own lines.

@@ -1,4 +1,3 @@
-global using Cfs = ChatMessage;
 using Logging;
 using UnityEngine;
 
