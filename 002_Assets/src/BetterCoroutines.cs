@@ -1,4 +1,3 @@
-global using Cgd = BetterCoroutines;
 global using CoroutineUtils = BetterCoroutines;
 using System;
 using System.Collections;

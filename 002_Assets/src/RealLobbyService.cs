@@ -118,7 +118,7 @@ public class RealLobbyService : LobbyService
             ClientType.GAME_DEFAULT
         });
         // If no response comes before the timeout, the caller gets ErrorTimedOut with no URL data.
-        base.StartCoroutine(Cgd.Delayed(uLobbyActionTimeout(), delegate
+        base.StartCoroutine(BetterCoroutines.Delayed(uLobbyActionTimeout(), delegate
         {
             if (awaitingCheckVersionResponse)
             {
@@ -196,7 +196,7 @@ public class RealLobbyService : LobbyService
                 device
             });
         }
-        base.StartCoroutine(Cgd.Delayed(uLobbyActionTimeout(), delegate
+        base.StartCoroutine(BetterCoroutines.Delayed(uLobbyActionTimeout(), delegate
         {
             if (awaitingLoginResponse)
             {
@@ -248,7 +248,7 @@ public class RealLobbyService : LobbyService
             sessionKey,
             faction
         });
-        StartCoroutine(Cgd.Delayed(uLobbyActionTimeout(), delegate
+        StartCoroutine(BetterCoroutines.Delayed(uLobbyActionTimeout(), delegate
         {
             if (awaitingFactionSelectResponse)
             {
