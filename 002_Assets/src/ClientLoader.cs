@@ -244,9 +244,9 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 	/// </summary>
 	public static Cwr GetBundleUrlBuilder(string a, string b)
 	{
-		if (!Cgh.IsNullOrWhiteSpace(a))
+		if (!StringExtensions.IsNullOrWhiteSpace(a))
 		{
-			if (!Cgh.IsNullOrWhiteSpace(b))
+			if (!StringExtensions.IsNullOrWhiteSpace(b))
 			{
 				return new Czr(a, b);
 			}

@@ -72,7 +72,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 		ClientParameters clientParameters = new ClientParameters();
 		clientParameters.defaultLobby = DefaultLobby;
 		clientParameters.lobbyHosts = Lobbies;
-		if (!Cgh.IsNullOrWhiteSpace(gameCdnAddress))
+		if (!StringExtensions.IsNullOrWhiteSpace(gameCdnAddress))
 		{
 			clientParameters.gameCdnAddress = gameCdnAddress;
 		}
@@ -102,12 +102,12 @@ public class GameAccessManagerConnector : MonoBehaviour
 				Debug.Log("[GameAccessManager] Game is down for maintenance (503)");
 				Message = "Transformers Universe is currently offline, please check the website for more details.";
 			}
-			else if (!Cgh.IsNullOrWhiteSpace(www.error))
+			else if (!StringExtensions.IsNullOrWhiteSpace(www.error))
 			{
 				Debug.LogError("[GameAccessManager] Error fetching: " + www.error);
 				Message = $"There was an error loading Transformers Universe; the Lobby selection server returned an error: {www.error}. Please check your internet connection.";
 			}
-			else if (Cgh.IsNullOrWhiteSpace(www.text))
+			else if (StringExtensions.IsNullOrWhiteSpace(www.text))
 			{
 				Debug.LogError("[GameAccessManager] No data returned when fetching");
 				Message = "There was an error loading Transformers Universe; the Lobby selection server returned no data. Please check your internet connection.";
@@ -115,7 +115,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 			else
 			{
 				string contentType = Coh.GetContentType(www);
-				if (Cgh.IsNullOrWhiteSpace(contentType))
+				if (StringExtensions.IsNullOrWhiteSpace(contentType))
 				{
 					Debug.LogError("[GameAccessManager] No content type returned");
 					Message = "There was an error loading Transformers Universe; the Lobby selection server did not return a content type. Please check your internet connection.";
@@ -169,7 +169,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 							}
 							reader.TryReadObjectEnd();
 							// Entries without a URL are dropped; a missing name is allowed.
-							if (!Cgh.IsNullOrWhiteSpace(lobbyUrl))
+							if (!StringExtensions.IsNullOrWhiteSpace(lobbyUrl))
 							{
 								lobbies.Add(new Cy(lobbyName, lobbyUrl));
 							}

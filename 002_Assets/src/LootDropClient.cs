@@ -36,7 +36,7 @@ public class LootDropClient : MonoBehaviour
 					this.Owner.BroadcastMessage("OnLootDropCollected", this.Item, SendMessageOptions.RequireReceiver);
 					this.autodestroy = true;
 					this.LifeTime = 0f;
-					if (!Cgh.IsNullOrWhiteSpace(this.pickupAudio))
+					if (!StringExtensions.IsNullOrWhiteSpace(this.pickupAudio))
 					{
 						AudioManager.PostEvent(this.pickupAudio, base.gameObject, null);
 					}

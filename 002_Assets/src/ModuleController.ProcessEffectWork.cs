@@ -84,7 +84,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
         }
 
         // V-532, only play cloaked VFX
-        if (m_ClientModuleController && !Cgh.IsNullOrWhiteSpace(effectState.m_Effect.m_VFXCategoryData.m_VisiblityOverrideTag))
+        if (m_ClientModuleController && !StringExtensions.IsNullOrWhiteSpace(effectState.m_Effect.m_VFXCategoryData.m_VisiblityOverrideTag))
         {
             if (m_ClientModuleController.IsTagPresentInEffects(effectState.m_Effect.m_VFXCategoryData.m_VisiblityOverrideTag, effectState.m_Source, true))
             {
@@ -490,7 +490,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
                 {
                     // The event name is required, because the queued entry is matched against
                     // animation events by this name.
-                    if (Cgh.IsNullOrWhiteSpace(effectState.m_Effect.m_VFXCategoryData.m_OnAnimationEvent))
+                    if (StringExtensions.IsNullOrWhiteSpace(effectState.m_Effect.m_VFXCategoryData.m_OnAnimationEvent))
                     {
                         Logger.Error(GameLog.MODULES, "ModuleControllerClient ProcessEffect type is: " + type.ToString() + " and m_OnAnimationEvent was null or white space, this won't work.  Module: " + effectState.m_ModuleGuid.ToString("X") + " is: " + ((WelreLia.Ability_Effects)effectState.m_ModuleGuid).ToString());
                     }
@@ -532,7 +532,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
             case ModuleEffect.VFXCategory.VFXType.RemoveOnAnimationEvent:
                 {
                     string onAnimationEvent = effectState.m_Effect.m_VFXCategoryData.m_OnAnimationEvent;
-                    if (Cgh.IsNullOrWhiteSpace(onAnimationEvent))
+                    if (StringExtensions.IsNullOrWhiteSpace(onAnimationEvent))
                     {
                         Logger.Error(GameLog.MODULES, "ModuleControllerClient ProcessEffect type is: " + type.ToString() + " and m_OnAnimationEvent was null or white space, this won't work.  Module: " + effectState.m_ModuleGuid.ToString("X") + " is: " + ((WelreLia.Ability_Effects)effectState.m_ModuleGuid).ToString());
                     }
@@ -628,12 +628,12 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
         string groupName = effectState.m_GroupName;
         string tag = effectState.m_Effect.m_Tag;
 
-        if (Cgh.IsNullOrWhiteSpace(groupName))
+        if (StringExtensions.IsNullOrWhiteSpace(groupName))
         {
             groupName = string.Empty;
         }
 
-        if (Cgh.IsNullOrWhiteSpace(tag))
+        if (StringExtensions.IsNullOrWhiteSpace(tag))
         {
             tag = string.Empty;
         }

@@ -105,7 +105,7 @@ public partial class ModuleController : MonoBehaviour
         {
             for(int ii = 0;ii < aTags.Length; ii++)
             {
-                if (Cgh.IsNullOrWhiteSpace(aTags[ii]))
+                if (StringExtensions.IsNullOrWhiteSpace(aTags[ii]))
                 {
                     continue;
                 }
@@ -302,7 +302,7 @@ public partial class ModuleController : MonoBehaviour
         int nCount = 0;
         for(int ii = 0;ii < aTags.Length; ii++)
         {
-            if (Cgh.IsNullOrWhiteSpace(aTags[ii]))
+            if (StringExtensions.IsNullOrWhiteSpace(aTags[ii]))
             {
                 continue;
             }
@@ -398,7 +398,7 @@ public partial class ModuleController : MonoBehaviour
             {
                 for (int ii = 0; ii < aEffect.m_Effect.m_ConditionalCategoryData.m_Tags.Length; ii++)
                 {
-                    if (Cgh.IsNullOrWhiteSpace(aEffect.m_Effect.m_ConditionalCategoryData.m_Tags[ii]))
+                    if (StringExtensions.IsNullOrWhiteSpace(aEffect.m_Effect.m_ConditionalCategoryData.m_Tags[ii]))
                     {
                         continue;
                     }

@@ -145,7 +145,7 @@ public class PublicMission : uLink.MonoBehaviour
             sampleBundle = autobotSampleBundle;
         }
 
-        if (!Cgh.IsNullOrWhiteSpace(sampleBundle))
+        if (!StringExtensions.IsNullOrWhiteSpace(sampleBundle))
         {
             AddAudioBundle(sampleBundle);
         }

@@ -16,7 +16,7 @@ public class SimpleFailureMessage : MonoBehaviour
 	{
 		// A load-failure message from ClientLoader replaces the default text only when it is not
 		// blank.
-		if (ClientLoader.Instance != null && !Cgh.IsNullOrWhiteSpace(ClientLoader.Instance.LoadFailureMessage))
+		if (ClientLoader.Instance != null && !StringExtensions.IsNullOrWhiteSpace(ClientLoader.Instance.LoadFailureMessage))
 		{
 			CurrentMessage = ClientLoader.Instance.LoadFailureMessage;
 		}

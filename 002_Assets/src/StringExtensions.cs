@@ -1,7 +1,6 @@
 global using StringUtils = StringExtensions;
 global using Chars = StringExtensions;
 global using StringHelper = StringExtensions;
-global using Cgh = StringExtensions;
 global using StringUtil = StringExtensions;
 global using FormatHelper = StringExtensions;
 using System.Globalization;

@@ -41,7 +41,7 @@ public class TUUIEllipsisAnimator : MonoBehaviour
     private void HandleAnim()
     {
         // When the text is blank, the timer stops and no dots are added.
-        if (!Cgh.IsNullOrWhiteSpace(m_LabelText))
+        if (!StringExtensions.IsNullOrWhiteSpace(m_LabelText))
         {
             m_AnimTime += Time.deltaTime;
         }

@@ -249,7 +249,7 @@ public class TUUIPublicMission : MonoBehaviour
         Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.RelicAssetsActive", false);
         // The message text is used only when no description is held yet. Otherwise the text set
         // through InitNewMissionText stays.
-        if (Cgh.IsNullOrWhiteSpace(m_CurrentDescription))
+        if (StringExtensions.IsNullOrWhiteSpace(m_CurrentDescription))
         {
             Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", TextManager.Text(newMissionMessage.missionDescription));
             m_CurrentDescription = TextManager.Text(newMissionMessage.missionDescription);

@@ -125,11 +125,11 @@ public class TUUIScorebarDefenceV2HUDElement_Label : TUUIScorebarDefenceV2HUDEle
         // The localised text is used first, then the trigger's hardcoded text; when both are blank
         // the label keeps its old text.
         string text = TextManager.Text(this.hudElementTrigger.textID);
-        if (Cgh.IsNullOrWhiteSpace(text))
+        if (StringExtensions.IsNullOrWhiteSpace(text))
         {
             text = this.hudElementTrigger.hardcodedText;
         }
-        if (!Cgh.IsNullOrWhiteSpace(text))
+        if (!StringExtensions.IsNullOrWhiteSpace(text))
         {
             UILabel label = this.GetComponent<UILabel>();
             if (label)

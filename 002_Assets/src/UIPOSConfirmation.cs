@@ -206,7 +206,7 @@ public class UIPOSConfirmation : TUUIBaseScene
             {
                 itemName = m_itemName;
             }
-            assetName = Cgh.ToTitleCase(itemName);
+            assetName = StringExtensions.ToTitleCase(itemName);
         }
         if (m_sku != null)
         {

@@ -79,7 +79,7 @@ public class UIPatcher : MonoBehaviour
     /// <summary>
     /// A blank error message falls back to "Unknown Error", so the popup body always has text.
     /// </summary>
-    string m_ErrorMessage { get { return !Cgh.IsNullOrWhiteSpace(m_ErrorMessageRaw) ? m_ErrorMessageRaw : m_UnknownErrorBody; } }
+    string m_ErrorMessage { get { return !StringExtensions.IsNullOrWhiteSpace(m_ErrorMessageRaw) ? m_ErrorMessageRaw : m_UnknownErrorBody; } }
     float m_Progress;
     bool m_HasRemovedProxyArg;
     PatchInfo m_PatchInfo;
@@ -160,7 +160,7 @@ public class UIPatcher : MonoBehaviour
                 }
 
                 // Full progress with no patch info: an error text is a failed check, none is "no update".
-                m_CurrentState = Cgh.IsNullOrWhiteSpace(m_ErrorMessageRaw) ? EState.DONE : EState.CHECK_ERROR;
+                m_CurrentState = StringExtensions.IsNullOrWhiteSpace(m_ErrorMessageRaw) ? EState.DONE : EState.CHECK_ERROR;
             }
         });
     }
@@ -183,7 +183,7 @@ public class UIPatcher : MonoBehaviour
 
                 // Only an error text that is not blank counts as a failure, and it is only looked
                 // at on the final callback.
-                if (!Cgh.IsNullOrWhiteSpace(m_ErrorMessageRaw))
+                if (!StringExtensions.IsNullOrWhiteSpace(m_ErrorMessageRaw))
                 {
                     m_CurrentState = EState.APPLY_ERROR;
                 }
@@ -402,7 +402,7 @@ public class UIPatcher : MonoBehaviour
     {
         // This reads m_PatchInfo without a null check, so it needs a finished check that returned
         // patch info.
-        if(!Cgh.IsNullOrWhiteSpace(m_PatchInfo.PatchNotes))
+        if(!StringExtensions.IsNullOrWhiteSpace(m_PatchInfo.PatchNotes))
         {
             //Only if the patch notes url is a http address
             if (m_PatchInfo.PatchNotes.StartsWith("http://") || m_PatchInfo.PatchNotes.StartsWith("https://"))

@@ -66,7 +66,7 @@ public class UITutorialInstruction : MonoBehaviour
 	private string GetMessageTextRaw(TutorialInstructionData message)
 	{
 		string result = message.debugText;
-		if (Cgh.IsNullOrWhiteSpace(result))
+		if (StringExtensions.IsNullOrWhiteSpace(result))
 		{
 			result = message.GetText();
 		}
@@ -75,7 +75,7 @@ public class UITutorialInstruction : MonoBehaviour
 			Logging.Logger.Warning(GameLog.TUTORIAL, "Instruction box is using placeholder text. Ask Alex R for an appropriate TextID");
 		}
 		
-		if (Cgh.IsNullOrWhiteSpace(result))
+		if (StringExtensions.IsNullOrWhiteSpace(result))
 		{
 			Logging.Logger.Error(GameLog.TUTORIAL, "Instruction box has no message");
 			result = "MISSING TEXT";
@@ -352,7 +352,7 @@ public class UITutorialInstruction : MonoBehaviour
 			yield return null;
 		}
 		
-		if(!message.VOEnded && message.playSpeech && !Cgh.IsNullOrWhiteSpace(message.SpeechEvent))
+		if(!message.VOEnded && message.playSpeech && !StringExtensions.IsNullOrWhiteSpace(message.SpeechEvent))
 		{
 			TutorialSequence.instance.SetSpeechBlock(this);
 		}
@@ -364,7 +364,7 @@ public class UITutorialInstruction : MonoBehaviour
 		m_showTime = Time.time;
 		
 		// feed vo
-		if (!message.VOEnded && message.playSpeech && !Cgh.IsNullOrWhiteSpace(message.SpeechEvent))
+		if (!message.VOEnded && message.playSpeech && !StringExtensions.IsNullOrWhiteSpace(message.SpeechEvent))
 		{
 			AudioManager.PostEvent(message.SpeechEvent, this.gameObject);
 			message.VORequested();
@@ -409,7 +409,7 @@ public class UITutorialInstruction : MonoBehaviour
 		
 		if (m_topMessage != null)
 		{
-			if (!Cgh.IsNullOrWhiteSpace(m_topMessage.SpeechEvent) 
+			if (!StringExtensions.IsNullOrWhiteSpace(m_topMessage.SpeechEvent) 
 			    && !m_topMessage.VOStarted && AudioManager.IsEventActive(m_topMessage.SpeechEvent))
 			{
 			    m_topMessage.VOStarted = true;
@@ -418,7 +418,7 @@ public class UITutorialInstruction : MonoBehaviour
 			// Because && binds tighter than ||, this is true on every frame for a message without
 			// a speech event. That message counts as finished at once. A message with speech ends
 			// when it times out, or when it has started and its event is no longer active.
-			if (Cgh.IsNullOrWhiteSpace(m_topMessage.SpeechEvent) 
+			if (StringExtensions.IsNullOrWhiteSpace(m_topMessage.SpeechEvent) 
 			    || (!m_topMessage.VOEnded)
 			    && (m_topMessage.VOTimedOut || (m_topMessage.VOStarted && !AudioManager.IsEventActive(m_topMessage.SpeechEvent))))
 			{

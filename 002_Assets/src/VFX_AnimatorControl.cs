@@ -30,7 +30,7 @@ public class VFX_AnimatorControl : MonoBehaviour
         m_Animator.logWarnings = false;
         m_Animator.fireEvents = m_fireEvents;
 
-        if(Cgh.IsNullOrWhiteSpace(m_KillAfterStateComplete) == false)
+        if(StringExtensions.IsNullOrWhiteSpace(m_KillAfterStateComplete) == false)
         {
             // The hash must use the full "Layer.State" path because it is compared against
             // nameHash, which includes the layer name.

@@ -86,7 +86,7 @@ public class VisualEffect : MonoBehaviour
 
             // A missing attach point never fails the spawn; it falls back to T_ChassisJ for
             // Loc_TargetJoint, then to the owner itself.
-            if (!Cgh.IsNullOrWhiteSpace(attachPointName))
+            if (!StringExtensions.IsNullOrWhiteSpace(attachPointName))
             {
                 GameObject attachPoint = owner.FindChildGameObjectByName(attachPointName);
                 if (attachPoint == null && attachPointName == "Loc_TargetJoint")
