@@ -6,7 +6,6 @@ namespace PropertySystem
 	using UnityEngine;
 	using Object = System.Object;
 	using Cxt = IPropertyHolder;
-	using Cglb = PropertyChangedHandler;
 
 	public class MemberNotFoundException : Exception
 	{
@@ -22,10 +21,10 @@ namespace PropertySystem
 	/// </summary>
 	internal class PropertyChangeHandlerRegistry
 	{
-		private Cglb[] changeHandlers;
-		private Cglb overallChangeHandlers;
+		private PropertyChangedHandler[] changeHandlers;
+		private PropertyChangedHandler overallChangeHandlers;
 
-		internal Czt AddChangeHandler(Cxt container, string memberPath, Cglb handler)
+		internal Czt AddChangeHandler(Cxt container, string memberPath, PropertyChangedHandler handler)
 		{
 			PropertySerializer.SchemaContainer schema = PropertySerializer.GetSchema(container.GetType());
 
@@ -33,7 +32,7 @@ namespace PropertySystem
 			{
 				// Sized from the schema on first registration only, so every id from that schema
 				// fits.
-				changeHandlers = new Cglb[schema.FieldsCount];
+				changeHandlers = new PropertyChangedHandler[schema.FieldsCount];
 			}
 			PropertySerializer.Schema current = schema.root;
 
@@ -84,13 +83,13 @@ namespace PropertySystem
 			changeHandlers[registration.id] -= registration.handler;
 		}
 
-		internal Cglb AddOverallChangeHandler(Cglb handler)
+		internal PropertyChangedHandler AddOverallChangeHandler(PropertyChangedHandler handler)
 		{
 			overallChangeHandlers += handler;
 			return handler;
 		}
 
-		internal void RemoveOverallChangeHandler(Cglb handler)
+		internal void RemoveOverallChangeHandler(PropertyChangedHandler handler)
 		{
 			overallChangeHandlers -= handler;
 		}
@@ -154,7 +153,7 @@ namespace PropertySystem
 			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
 		}
 
-		public Czt AddChangeHandler(string memberPath, Cglb handler)
+		public Czt AddChangeHandler(string memberPath, PropertyChangedHandler handler)
 		{
 			return this.changeHandlers.AddChangeHandler(this, memberPath, handler);
 		}
@@ -164,12 +163,12 @@ namespace PropertySystem
 			this.changeHandlers.RemoveChangeHandler(registration);
 		}
 
-		public Cglb AddOverallChangeHandler(Cglb handler)
+		public PropertyChangedHandler AddOverallChangeHandler(PropertyChangedHandler handler)
 		{
 			return this.changeHandlers.AddOverallChangeHandler(handler);
 		}
 
-		public void RemoveOverallChangeHandler(Cglb handler)
+		public void RemoveOverallChangeHandler(PropertyChangedHandler handler)
 		{
 			this.changeHandlers.RemoveOverallChangeHandler(handler);
 		}
@@ -210,7 +209,7 @@ namespace PropertySystem
 			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
 		}
 
-		public Czt AddChangeHandler(string memberPath, Cglb handler)
+		public Czt AddChangeHandler(string memberPath, PropertyChangedHandler handler)
 		{
 			return this.changeHandlers.AddChangeHandler(this, memberPath, handler);
 		}
