@@ -1,5 +1,4 @@
 global using FnTu = ProjectileTargetData;
-global using Cgn = ProjectileTargetListenerData;
 global using HomingInfo = ProjectileTargetListenerData;
 global using RPCHomingInfo = ProjectileTargetData;
 using UnityEngine;

@@ -571,7 +571,7 @@ public partial class WeaponControlClient : WeaponControl
 		{
 			return false;
 		}
-		Cgn launchParams = new Cgn();
+		ProjectileTargetListenerData launchParams = new ProjectileTargetListenerData();
 		launchParams.m_Target = m_PlayerTargeting.m_CurrentTarget.Object();
 		launchParams.m_HomingCapability = m_PlayerTargeting.LockOnFactor();
 		if (m_CurrentModuleIndex != -1)
