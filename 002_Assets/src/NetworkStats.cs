@@ -80,15 +80,15 @@ class NetworkStats
 	/// Units shown after the value by the overlay; fields without the attribute are printed without
 	/// units.
 	/// </summary>
-	[Cgu("FPS")]
+	[Units("FPS")]
 	public int FrameRate;
 	public string LastNetworkError;
 	public int NetworkObjects;
 	public int Connections;
 	public int Ping;
-	[Cgu("B/s")]
+	[Units("B/s")]
 	public int Sent;
-	[Cgu("B/s")]
+	[Units("B/s")]
 	public int Received;
 	public long Resent;
 	public long Unsent;

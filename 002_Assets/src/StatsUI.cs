@@ -204,7 +204,7 @@ class StatsUI : uLink.MonoBehaviour
 					GUILayout.Label(field.Name + ": ", GUILayout.Width(columnWidth));
 					// Before the first snapshot a fresh NetworkStats is built so the rows still have
 					// values.
-					GUILayout.Label(field.GetValue(stats ?? new NetworkStats()).ToString() + " " + Cgu.GetUnits(field));
+					GUILayout.Label(field.GetValue(stats ?? new NetworkStats()).ToString() + " " + UnitsAttribute.GetUnits(field));
 				}
 			}
 		}
@@ -222,7 +222,7 @@ class StatsUI : uLink.MonoBehaviour
 			foreach(var field in fields) {
 				using(Cxi.Horizontal()) {
 					GUILayout.Label(field.Name + ": ", GUILayout.Width(columnWidth));
-					GUILayout.Label(field.GetValue(serverStats).ToString() + " " + Cgu.GetUnits(field));
+					GUILayout.Label(field.GetValue(serverStats).ToString() + " " + UnitsAttribute.GetUnits(field));
 				}
 			}
 		}

@@ -1,4 +1,3 @@
-global using Cgu = UnitsAttribute;
 using System;
 using System.ComponentModel;
 
