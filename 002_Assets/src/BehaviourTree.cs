@@ -20,7 +20,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public TNode BlockingDecorator<TNode>(String comment = null) where TNode : RepeatDecorator, new() {
 		return Node<TNode>("BlockingDecorator", comment);
 	}
-	public TNode Condition<TNode>(String comment = null) where TNode : Cgw, new() {
+	public TNode Condition<TNode>(String comment = null) where TNode : ConditionCheckTask, new() {
 		return Node<TNode>("Condition", comment);
 	}
 	public TNode OneOffAction<TNode>(String comment = null) where TNode : Chw, new() {
@@ -201,7 +201,7 @@ public sealed class CheckNode : BooleanConditionCheckTask {
 	}
 }
 
-public abstract class BooleanConditionCheckTask : Cgw {
+public abstract class BooleanConditionCheckTask : ConditionCheckTask {
 	protected Boolean BaseTick(Func<Boolean> body) {
 		var b = false;
 		// A condition that should not run keeps its previous result and returns false.

@@ -1,4 +1,3 @@
-global using Cgw = ConditionCheckTask;
 global using Chw = InstantTask;
 global using Cqv = Decorator;
 global using Cwv = SingleDecorator;
