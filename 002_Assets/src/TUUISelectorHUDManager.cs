@@ -1,5 +1,4 @@
 global using TUUISelectorSelection = DefenceSelection;
-global using Chkb = DefenceSelection;
 using Assets.Scripts.Game.Events.HUD.NPC;
 using uLobby;
 

@@ -12,7 +12,7 @@ namespace Assets.Scripts.Game.Events.HUD.NPC
 
 		public GameObject owningObject;
 
-		public List<Chkb> selections;
+		public List<DefenceSelection> selections;
 
 		public Vector3 position;
 
