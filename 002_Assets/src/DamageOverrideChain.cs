@@ -1,4 +1,3 @@
-global using Chn = DamageOverrideChain;
 /// <summary>The damage override carried with a set of module effects (usually none).</summary>
 public class DamageOverrideChain
 {

@@ -101,7 +101,7 @@ public class ModuleEffectState
 	public float m_ModifierCheckTimer;
 	
 	// damage pertaining data
-	public Chn m_OverrideDamage = null;
+	public DamageOverrideChain m_OverrideDamage = null;
 
 	// Use this function to check if the effect state has a specified tag as this takes
 	// into account the tags found within the effect data as well as the effect state.
