@@ -1,4 +1,3 @@
-global using Chp = CloakState;
 global using CloakedVehicleUpdate = PlayerStateForProxyVehicle;
 global using CloakedRobotUpdate = PlayerStateForProxyBot;
 using UnityEngine;

@@ -837,7 +837,7 @@ public struct ProxyNetworkState
 	/// should compare timestamps, not the order of arrival.
 	/// </summary>
 	public uint flags;
-	public Chp m_CloakState;
+	public CloakState m_CloakState;
 	public uLink.NetworkViewID m_TargetViewID;
 }
 
