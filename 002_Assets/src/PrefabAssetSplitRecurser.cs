@@ -1,4 +1,3 @@
-global using Cht = PrefabAssetSplitRecurser;
 using System;
 using System.Linq;
 using UnityEngine;

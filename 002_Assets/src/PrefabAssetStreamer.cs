@@ -36,7 +36,7 @@ public sealed class PrefabAssetStreamer : MonoBehaviour
     // bundles) is used as a template for duplicating the missing or incomplete objects as needed.
     // For multi-part prefab instances, each part needs a snapshot because the prefab instance being constructed by the later parts
     // has a complete and accurate snapshot of the prefab instance; the parts are constructed to match. 
-    private Cht.GameObjectState originalGameObjectState;
+    private PrefabAssetSplitRecurser.GameObjectState originalGameObjectState;
     
     // private data
     private Bundle currentlyLoadingBundle;
@@ -157,7 +157,7 @@ public sealed class PrefabAssetStreamer : MonoBehaviour
     void Awake() {
         // The snapshot is taken before any part is inserted, so it records the instance's default
         // state that RecurseIntoFullPrefab matches each part against.
-        originalGameObjectState = Cht.GetStrippedObjectState(transform);
+        originalGameObjectState = PrefabAssetSplitRecurser.GetStrippedObjectState(transform);
         if (prefabAssetStreamerUpdater == null) {
             // need to create a MonoBehaviour  not on a prefab in the scene so Unity can be nice
             // enough to detach the PrefabAssetStreamer from the prefabs and not destroy our
@@ -253,7 +253,7 @@ public sealed class PrefabAssetStreamer : MonoBehaviour
                     int sequenceId = sequenceIds[nextPosInSequenceIdArrayThatIsntYetLoaded];
                     
                     if (prefab != null) {
-                        Cht.RecurseIntoFullPrefab(originalGameObjectState, prefab.transform, null, delegate(Component instanceComp, Component prefabComp) {
+                        PrefabAssetSplitRecurser.RecurseIntoFullPrefab(originalGameObjectState, prefab.transform, null, delegate(Component instanceComp, Component prefabComp) {
                             InsertAssetsForComponent(instanceComp, prefabComp, sequenceId);
                         });
                     } else {
