@@ -23,7 +23,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public TNode Condition<TNode>(String comment = null) where TNode : ConditionCheckTask, new() {
 		return Node<TNode>("Condition", comment);
 	}
-	public TNode OneOffAction<TNode>(String comment = null) where TNode : Chw, new() {
+	public TNode OneOffAction<TNode>(String comment = null) where TNode : InstantTask, new() {
 		return Node<TNode>("OneOffAction", comment);
 	}
 	public TNode OngoingAction<TNode>(String comment = null) where TNode : LeafTask, new() {

@@ -1,4 +1,3 @@
-global using Chw = InstantTask;
 global using Cqv = Decorator;
 global using Cwv = SingleDecorator;
 global using Cxv = Task;
