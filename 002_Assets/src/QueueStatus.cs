@@ -1,4 +1,3 @@
-global using Cic = QueueStatus;
 using System;
 using uLink;
 public class QueueStatus

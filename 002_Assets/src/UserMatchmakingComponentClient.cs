@@ -15,8 +15,8 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 	private bool m_MmPanelAvailable;
 	private bool m_AutoQueueTriggered;
 	private GameObject m_LocalUser;
-	private Cic concurrencyState;
-	public Cic ConcurrencyState
+	private QueueStatus concurrencyState;
+	public QueueStatus ConcurrencyState
 	{
 		get
 		{
@@ -32,7 +32,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		PlayerControlClient.OnPlayerSpawnedHandler += new PlayerControlClient.OnPlayerSpawned(this.OnPlayerSpawned);
 		TUUISocialRightQueueItem.UpdateUIMatchmakingAvailbility += new TUUISocialRightQueueItem.UIMatchmakingAvailbilityUpdate(this.SocialRightLoaded);
 		this.m_LocalUser = IGameUI.GetLocalUser();
-		this.concurrencyState = new Cic();
+		this.concurrencyState = new QueueStatus();
 	}
 	private void OnDestroy()
 	{
@@ -147,7 +147,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		this.mmPanel.TransferAcceptanceProcessStarted(transferId, gameModeHash);
 	}
 	[RPC]
-	private void RPCConcurrencyStatusUpdate(Cic state)
+	private void RPCConcurrencyStatusUpdate(QueueStatus state)
 	{
 		this.concurrencyState = state;
 		Logging.Logger.Info(GameEngineLog.MATCHMAKING_LOGIC, "Concurrency State changed: " + this.concurrencyState);
