@@ -1,4 +1,3 @@
-global using Cih = TransformExtensions;
 using UnityEngine;
 public static class TransformExtensions
 {

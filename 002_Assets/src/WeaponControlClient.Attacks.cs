@@ -615,7 +615,7 @@ public partial class WeaponControlClient : WeaponControl
 					if (networkView)
 					{
 						targetInfo.m_ViewID = networkView.viewID;
-						targetInfo.m_ChildObjectPath = Cih.GetPathToParent(m_PlayerTargeting.m_CurrentTarget.Object().transform, targetView.transform);
+						targetInfo.m_ChildObjectPath = TransformExtensions.GetPathToParent(m_PlayerTargeting.m_CurrentTarget.Object().transform, targetView.transform);
 						targetInfo.m_HomingCapability = m_PlayerTargeting.LockOnFactor();
 						if (m_CurrentWeaponData.m_AlwaysFullHoming)
 						{
