@@ -2,7 +2,6 @@ global using TUUIRecomendationWindowDS = HangarItemData;
 global using PresentationInventoryItem = HangarItemData;
 global using LoadoutItemData = HangarItemData;
 global using InventoryData = HangarItemData;
-global using Cikb = HangarItemData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -79,7 +79,7 @@ public class UILaboratory : TUUIBaseScene
 
 	private string currencyIcon = "Gararge_Carousel_ScrollAlpha";
 
-	private List<Cikb> m_PopupItems = new List<Cikb>();
+	private List<HangarItemData> m_PopupItems = new List<HangarItemData>();
 
 	private List<TLaboratoryQueueItem> m_Queue = new List<TLaboratoryQueueItem>();
 
@@ -115,7 +115,7 @@ public class UILaboratory : TUUIBaseScene
 			SetProperty("LaboratoryItem" + m_nSelectedItem + ".IsSelected", false);
 			m_nSelectedItem = value;
 			SetProperty("LaboratoryItem" + m_nSelectedItem + ".IsSelected", true);
-			UpdateSelectedItem((m_nSelectedItem >= 0 && m_PopupItems.Count > m_nSelectedItem) ? m_PopupItems[m_nSelectedItem] : new Cikb());
+			UpdateSelectedItem((m_nSelectedItem >= 0 && m_PopupItems.Count > m_nSelectedItem) ? m_PopupItems[m_nSelectedItem] : new HangarItemData());
 		}
 	}
 
@@ -167,7 +167,7 @@ public class UILaboratory : TUUIBaseScene
 	{
 		if (m_currentMtxCategory != null && m_currentTabCategory != null)
 		{
-			UpdateSelectedItem((selectedItemIndex >= 0 && m_PopupItems.Count > selectedItemIndex) ? m_PopupItems[selectedItemIndex] : new Cikb());
+			UpdateSelectedItem((selectedItemIndex >= 0 && m_PopupItems.Count > selectedItemIndex) ? m_PopupItems[selectedItemIndex] : new HangarItemData());
 		}
 	}
 
@@ -250,7 +250,7 @@ public class UILaboratory : TUUIBaseScene
 		SetProperty("PopupItemsCount", m_PopupItems.Count);
 		for (int j = 0; j < m_PopupItems.Count; j++)
 		{
-			Cikb cikb = m_PopupItems[j];
+			HangarItemData cikb = m_PopupItems[j];
 			string str = "LaboratoryItem" + j;
 			SetProperty(str + ".Icon", cikb.icon);
 			SetProperty(str + ".Name", cikb.name);
@@ -311,7 +311,7 @@ public class UILaboratory : TUUIBaseScene
 		selectedItemIndex = newIndex;
 	}
 
-	private void UpdateSelectedItem(Cikb item)
+	private void UpdateSelectedItem(HangarItemData item)
 	{
 		SetProperty("SelectedItem.Icon", string.IsNullOrEmpty(item.icon) ? "Empty" : item.icon);
 		SetProperty("SelectedItem.Name", item.name);

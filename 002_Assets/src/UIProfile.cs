@@ -23,7 +23,7 @@ public class UIProfile : TUUIBaseScene
 
 	private int m_selectedItemIndex = -1;
 
-	private List<Cikb> mItems = new List<Cikb>();
+	private List<HangarItemData> mItems = new List<HangarItemData>();
 
 	public enum AwardType
 	{
@@ -148,7 +148,7 @@ public class UIProfile : TUUIBaseScene
 	{
 		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
 		bool flag = false;
-		Cikb excludeItem = mItems[a];
+		HangarItemData excludeItem = mItems[a];
 		if (component.Character.commanderStats.m_MedalsEarned != null)
 		{
 			List<AwardsEarned> list = component.Character.commanderStats.m_MedalsEarned.Where((AwardsEarned e) => e.m_AwardlID != excludeItem.uid).ToList<AwardsEarned>();
@@ -205,9 +205,9 @@ public class UIProfile : TUUIBaseScene
 		return false;
 	}
 
-	private void UpdateSelectedItem(Cikb a)
+	private void UpdateSelectedItem(HangarItemData a)
 	{
-		Cikb item = a;
+		HangarItemData item = a;
 		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
 		string text = "+0";
 		string value = "0";
@@ -313,7 +313,7 @@ public class UIProfile : TUUIBaseScene
 				// need not match enum order.
 				if (item2 != null && itemData != null)
 				{
-					Cikb entry = new Cikb();
+					HangarItemData entry = new HangarItemData();
 					entry.uid = item2.GetItemUID();
 					entry.quantity = (((UnityEngine.Object)netUser != null) ? PlayerInventory.ItemCount(entry.uid) : 0);
 					entry.name = GetAwardName(item3);
@@ -331,7 +331,7 @@ public class UIProfile : TUUIBaseScene
 		for (int j = 0; j < mItems.Count; j++)
 		{
 			float value = 1f;
-			Cikb newItem = mItems[j];
+			HangarItemData newItem = mItems[j];
 			string awardCountString = GetAwardCountString(m_currentTabCategory.type, newItem.uid);
 			string achievementTypeText = GetAchievementTypeText(newItem.uid);
 

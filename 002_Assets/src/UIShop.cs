@@ -83,10 +83,10 @@ public class UIShop : TUUIBaseScene
         }
     }
 
-    private List<Cikb> mItems = new List<Cikb>();
-    private List<Cikb> m_featuredItems = new List<Cikb>();
-    private List<Cikb> m_topSellingItems = new List<Cikb>();
-    private Cikb m_botOfTheMonth = new Cikb();
+    private List<HangarItemData> mItems = new List<HangarItemData>();
+    private List<HangarItemData> m_featuredItems = new List<HangarItemData>();
+    private List<HangarItemData> m_topSellingItems = new List<HangarItemData>();
+    private HangarItemData m_botOfTheMonth = new HangarItemData();
 
     public UIAtlas inventoryItemsAtlas;
     public GameObject statusFilterRoot;
@@ -276,17 +276,17 @@ public class UIShop : TUUIBaseScene
         else
         {
             //update item count in items
-            foreach (Cikb item in mItems)
+            foreach (HangarItemData item in mItems)
             {
                 item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
             }
 
-            foreach (Cikb item in m_featuredItems)
+            foreach (HangarItemData item in m_featuredItems)
             {
                 item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
             }
 
-            foreach (Cikb item in m_topSellingItems)
+            foreach (HangarItemData item in m_topSellingItems)
             {
                 item.quantity = netUser != null ? PlayerInventory.ItemCount(item.uid) : 0;
             }
@@ -689,7 +689,7 @@ public class UIShop : TUUIBaseScene
                 {
                     if (itemData == null || IsConsumableInCurrentFilter(itemData.type))
                     {
-                        Cikb cikb = GetInventoryItem(itemData, gcsPos);
+                        HangarItemData cikb = GetInventoryItem(itemData, gcsPos);
 
                         if (currentStatusFilter == StatusFilterFlag.None ||
                            (cikb.quantity > 0 && (currentStatusFilter & StatusFilterFlag.Owned) != 0) ||
@@ -934,7 +934,7 @@ public class UIShop : TUUIBaseScene
 
                             IGameItem itemData = GameItemDatabase.GetItem(itemID);
 
-                            Cikb cikb = GetInventoryItem(itemData, gcsPos);
+                            HangarItemData cikb = GetInventoryItem(itemData, gcsPos);
 
                             SetProperty<string>("PackageItem" + i.ToString() + ".Item" + j.ToString() + "Sprite", itemData.GetIconName());
                             SetProperty<bool>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".ShowDuration", cikb.duration > 0);
@@ -982,7 +982,7 @@ public class UIShop : TUUIBaseScene
         }
     }
 
-    private void UpdateSelectedItem(Cikb a)
+    private void UpdateSelectedItem(HangarItemData a)
     {
         a.quantity = netUser != null ? PlayerInventory.ItemCount(a.uid) : 0;
 
@@ -1014,10 +1014,10 @@ public class UIShop : TUUIBaseScene
         }
     }
 
-    public static Cikb GetInventoryItem(IGameItem a, Cvs b)
+    public static HangarItemData GetInventoryItem(IGameItem a, Cvs b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
-        Cikb item = new Cikb
+        HangarItemData item = new HangarItemData
         {
             uid = a.GetItemUID(),
             quantity = nuc != null ? PlayerInventory.ItemCount(a.GetItemUID()) : 0,
@@ -1101,10 +1101,10 @@ public class UIShop : TUUIBaseScene
     /// Prices the item from this one SKU. The item must be among the SKU's items, or it is marked
     /// unavailable and left unpriced.
     /// </summary>
-    public static Cikb GetInventoryItem(IGameItem a, Cys b)
+    public static HangarItemData GetInventoryItem(IGameItem a, Cys b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
-        Cikb item = new Cikb
+        HangarItemData item = new HangarItemData
         {
             uid = a.GetItemUID(),
             quantity = nuc != null ? PlayerInventory.ItemCount(a.GetItemUID()) : 0,
@@ -1403,7 +1403,7 @@ public class UIShop : TUUIBaseScene
                            (PlayerInventory.HasItem(botInt) && (currentStatusFilter & StatusFilterFlag.Owned) != 0) ||
                            (!PlayerInventory.HasItem(botInt) && (currentStatusFilter & StatusFilterFlag.NotOwned) != 0))
                         {
-                            Cikb cikb = new Cikb();
+                            HangarItemData cikb = new HangarItemData();
                             cikb.name = TextManager.Text(botData.GetLocalisedNameTextID());
                             cikb.description = TextManager.Text(botData.GetLocalisedDescriptionTextID());
 
@@ -1473,7 +1473,7 @@ public class UIShop : TUUIBaseScene
     {
         for (int i = 0; i < mItems.Count; ++i)
         {
-            Cikb itemData = mItems[i];
+            HangarItemData itemData = mItems[i];
 
             SetProperty<string>(datastorePrefix + i.ToString() + ".Icon", itemData.icon);
             SetProperty<string>(datastorePrefix + i.ToString() + ".Name", itemData.name);
@@ -1540,7 +1540,7 @@ public class UIShop : TUUIBaseScene
         {
             type = "FeaturedItem" + i.ToString();
 
-            Cikb itemData = m_featuredItems[i];
+            HangarItemData itemData = m_featuredItems[i];
 
             SetProperty<string>(type + ".Icon", itemData.icon);
             SetProperty<string>(type + ".Name", itemData.name);
@@ -1578,7 +1578,7 @@ public class UIShop : TUUIBaseScene
         {
             type = "TopSellerItem" + i.ToString();
 
-            Cikb itemData = m_topSellingItems[i];
+            HangarItemData itemData = m_topSellingItems[i];
 
             SetProperty<string>(type + ".Icon", itemData.icon);
             SetProperty<string>(type + ".Name", itemData.name);
