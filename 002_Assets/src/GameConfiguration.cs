@@ -1,4 +1,3 @@
-global using Cim = GameConfiguration;
 using UnityEngine;
 using Logging;
 

@@ -12,8 +12,8 @@ public class NetworkPlayerInstancer: MonoBehaviour
 {
 	public bool m_SinglePlayer;
 	public string m_CurrentBotRef;
-	public WelreLia.Bot m_DefaultAutobotNumber = Cim.DEFAULT_BOT_AUTOBOT;
-	public WelreLia.Bot m_DefaultDecepticonNumber = Cim.DEFAULT_BOT_DECEPTICON;
+	public WelreLia.Bot m_DefaultAutobotNumber = GameConfiguration.DEFAULT_BOT_AUTOBOT;
+	public WelreLia.Bot m_DefaultDecepticonNumber = GameConfiguration.DEFAULT_BOT_DECEPTICON;
 	public string[] m_PrefabNames;
 	
 	private CharacterData m_CharacterData;

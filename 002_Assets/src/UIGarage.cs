@@ -616,8 +616,8 @@ public class UIGarage : MonoBehaviour
             if (HangarManagerClient.GetHangarTutorialProgress() <= TutorialSequence.HangarProgress.Web)
             {
                 uidToSelect = factionClient == Faction.AUTOBOT
-                    ? Cim.DEFAULT_BOT_AUTOBOT
-                    : Cim.DEFAULT_BOT_DECEPTICON;
+                    ? GameConfiguration.DEFAULT_BOT_AUTOBOT
+                    : GameConfiguration.DEFAULT_BOT_DECEPTICON;
                 sendSpringCommand = true;
             }
             else if (selectedBotIndex == -1 ||
