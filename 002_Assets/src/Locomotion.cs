@@ -29,7 +29,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 	ControllerType m_ControllerType;
 	float m_StationaryTimer = 0;
 	
-	Cin m_PullEffect = new Cin();
+	PullEffect m_PullEffect = new PullEffect();
 	KnockbackMotion m_KnockbackEffect = new KnockbackMotion();
 	float m_RadiusForPullEffect = 10;
 	#endregion

@@ -1,4 +1,3 @@
-global using Cin = PullEffect;
 using System.Runtime.CompilerServices;
 using Logging;
 using UnityEngine;
