@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 {
-	private Cjc gameModeAvgWaitTimes;
+	private WaitingTimes gameModeAvgWaitTimes;
 	private MatchmakingPanel mmPanel;
 	private bool m_PlayerSpawned;
 	private bool m_MmPanelAvailable;
@@ -137,7 +137,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		base.networkView.RPC("RequestAverageWaitTimesForGameModes", uLink.RPCMode.Server, new object[0]);
 	}
 	[RPC]
-	private void ReceiveAverageWaitTimesForGameModes(Cjc waitTimes)
+	private void ReceiveAverageWaitTimesForGameModes(WaitingTimes waitTimes)
 	{
 		this.gameModeAvgWaitTimes = waitTimes;
 	}
@@ -171,7 +171,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		{
 			// Falls back to the minimum wait until the server has replied to
 			// RequestAverageWaitTimesForGameModes.
-			return Cjc.AVG_WAITTIME_MIN;
+			return WaitingTimes.AVG_WAITTIME_MIN;
 		}
 		return this.gameModeAvgWaitTimes.GetWaitingTime(gameModeHash, tier);
 	}

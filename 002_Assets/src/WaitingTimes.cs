@@ -1,5 +1,4 @@
 global using MatchmakingConstants = WaitingTimes;
-global using Cjc = WaitingTimes;
 using System;
 using System.Text;
 /// <summary>
