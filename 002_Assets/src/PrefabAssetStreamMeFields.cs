@@ -22,7 +22,7 @@ internal static class PrefabAssetStreamMeFields
         {
             if (!nonArrayType.IsClass)
             {
-                Logger.ErrorConcat<LibraryLog>(LibraryLog.MISC, "[PrefabAssetStreamMe] doesn't make sense for field \"", Cjh.CSharpName(field.DeclaringType), ".", field.Name, "\" of type ", field.FieldType, "!");
+                Logger.ErrorConcat<LibraryLog>(LibraryLog.MISC, "[PrefabAssetStreamMe] doesn't make sense for field \"", TypeExtensions.CSharpName(field.DeclaringType), ".", field.Name, "\" of type ", field.FieldType, "!");
                 return false;
             }
             return true;

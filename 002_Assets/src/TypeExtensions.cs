@@ -1,4 +1,3 @@
-global using Cjh = TypeExtensions;
 global using TypeNameUtil = TypeExtensions;
 using System;
 using System.Collections.Generic;
