@@ -45,7 +45,7 @@ public class GroundbridgeQuickMatch : MonoBehaviour
 			return;
 		}
 		// The request always asks for the PvP rulesets with matchmaking on and vehicle mode off.
-		GameModeRulesetId[] pvPRulesets = Ckc.PvPRulesets;
+		GameModeRulesetId[] pvPRulesets = MatchmakingSettings.PvPRulesets;
 		if (localUser)
 		{
 			TUUIConnectorClient component3 = localUser.GetComponent<TUUIConnectorClient>();

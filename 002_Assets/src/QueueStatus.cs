@@ -17,19 +17,19 @@ public class QueueStatus
 	{
 		// One slot per GameModeSelectionSets name. Slots are indexed by casting the enum, so its
 		// values must run from 0 to count-1.
-		this.queueTimes = new FactionCounts[Enum.GetNames(typeof(Ckc.GameModeSelectionSets)).Length];
+		this.queueTimes = new FactionCounts[Enum.GetNames(typeof(MatchmakingSettings.GameModeSelectionSets)).Length];
 		for (int i = 0; i < this.queueTimes.Length; i++)
 		{
 			this.queueTimes[i].SetAllSame(WaitingTimes.AVG_WAITTIME_MIN);
 		}
 	}
 
-	public FactionCounts GetQueueTimes(Ckc.GameModeSelectionSets selectionSet)
+	public FactionCounts GetQueueTimes(MatchmakingSettings.GameModeSelectionSets selectionSet)
 	{
 		return this.queueTimes[(int)selectionSet];
 	}
 
-	public void SetQueueTimes(Ckc.GameModeSelectionSets selectionSet, FactionCounts times)
+	public void SetQueueTimes(MatchmakingSettings.GameModeSelectionSets selectionSet, FactionCounts times)
 	{
 		this.queueTimes[(int)selectionSet] = times;
 	}

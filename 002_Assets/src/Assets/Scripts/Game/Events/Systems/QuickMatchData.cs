@@ -7,7 +7,7 @@ namespace Assets.Scripts.Game.Events.Systems
 	{
 		public WelreLia.GameModeRulesetId[] GameModeRulesets;
 
-		public Ckc.GameModeSelectionSets selectionSet;
+		public MatchmakingSettings.GameModeSelectionSets selectionSet;
 
 		public string BotBuildName;
 
