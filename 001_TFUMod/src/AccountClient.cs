@@ -264,7 +264,7 @@ public static class AccountClient {
         LastMessage = msg;
         try { if (onFailure != null) onFailure((LoginResult)Enum.Parse(typeof(LoginResult), "AUTHENTICATION_FAILED")); }
         catch (Exception e) { Log.Error("login failure", e); }
-        try { Ckeb.instance.SetValue("Login.Message", msg); } catch {}
+        try { TUUIDataStore.instance.SetValue("Login.Message", msg); } catch {}
     }
 }
 
@@ -433,7 +433,7 @@ public class SignUpPanel : MonoBehaviour {
         }
         Log.Info("Account created for '" + AccountClient.Of(d, "name") + "'");
         // fill the login screen's email box so logging in is just a Login button press away
-        try { Ckeb.instance.SetValue("Login.EmailAddress", email); } catch {}
+        try { TUUIDataStore.instance.SetValue("Login.EmailAddress", email); } catch {}
         try { PlayerPrefs.SetString("loginEmail", email); PlayerPrefs.SetString("tfuLoginName", email); PlayerPrefs.Save(); } catch {}
         pass = pass2 = "";   // never left sitting in the (now hidden) boxes
         done = true;

@@ -89,7 +89,7 @@ namespace TFUMod
         {
             try
             {
-                Ckeb.instance.SetValue<string>("Login.EmailAddress", AccountClient.RememberedEmail);
+                TUUIDataStore.instance.SetValue<string>("Login.EmailAddress", AccountClient.RememberedEmail);
             }
             catch
             {
@@ -98,7 +98,7 @@ namespace TFUMod
             {
                 // The form gets a marker string in place of the real password; only the email
                 // field is left alone when the player already typed one.
-                Ckeb.instance.SetValue<string>("Login.Password", "tfu-remembered");
+                TUUIDataStore.instance.SetValue<string>("Login.Password", "tfu-remembered");
             }
             catch
             {

@@ -23,7 +23,6 @@ global using TUUIControlSettings = TUUIDataStore;
 global using UIPropertyStore = TUUIDataStore;
 global using TUUIDatastoreManager = TUUIDataStore;
 global using UIDataStore = TUUIDataStore;
-global using Ckeb = TUUIDataStore;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -179,21 +179,21 @@ public class TUUIExpNotifiction : MonoBehaviour
             {
                 // The data store keys are numbered from 1, for example
                 // "ExpNotification.Level1_Label".
-                Ckeb.instance.SetValue<string>("ExpNotification.Level" + (i+1) + "_Label", ExpNotificationList[i].text + " +" + ExpNotificationList[i].exp);
+                TUUIDataStore.instance.SetValue<string>("ExpNotification.Level" + (i+1) + "_Label", ExpNotificationList[i].text + " +" + ExpNotificationList[i].exp);
             }
             else
             {
-                Ckeb.instance.SetValue<string>("ExpNotification.Level" + (i+1) + "_Label", ExpNotificationList[i].text);
+                TUUIDataStore.instance.SetValue<string>("ExpNotification.Level" + (i+1) + "_Label", ExpNotificationList[i].text);
             }
         }
 
         if (ExpCounter > 0)
         {
-            Ckeb.instance.SetValue<string>("ExpNotification.ExpCounter_Label", "[ +" + ExpCounter + "]");
+            TUUIDataStore.instance.SetValue<string>("ExpNotification.ExpCounter_Label", "[ +" + ExpCounter + "]");
         }
         else
         {
-            Ckeb.instance.SetValue<string>("ExpNotification.ExpCounter_Label", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("ExpNotification.ExpCounter_Label", string.Empty);
         }
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Publishes countdown text to the Ckeb store: a respawn countdown takes priority over the
+/// Publishes countdown text to the TUUIDataStore store: a respawn countdown takes priority over the
 /// match-start countdown.
 /// </summary>
 public class TUUIGameStartCountdownTimer : MonoBehaviour{
@@ -39,9 +39,9 @@ public class TUUIGameStartCountdownTimer : MonoBehaviour{
             string minutes = string.Format("{0:D2}", time.Minutes);
             string seconds = string.Format("{0:D2}", time.Seconds);
 
-            Ckeb.instance.SetValue("GameStartCountdownTimer.Active",true);
+            TUUIDataStore.instance.SetValue("GameStartCountdownTimer.Active",true);
             string c_text = TextManager.Text(TextID.UIGameRespawnIn) + "\n" + minutes + ":" + seconds;
-            Ckeb.instance.SetValue("GameStartCountdownTimer.Text",c_text);
+            TUUIDataStore.instance.SetValue("GameStartCountdownTimer.Text",c_text);
 			return;
         }
 
@@ -51,7 +51,7 @@ public class TUUIGameStartCountdownTimer : MonoBehaviour{
         // Under one second left the timer is hidden rather than showing "00:00".
         if((!startingMatch && !waitingForPlayers) || startTimer < 1f)
         {
-            Ckeb.instance.SetValue("GameStartCountdownTimer.Active",false);
+            TUUIDataStore.instance.SetValue("GameStartCountdownTimer.Active",false);
             return;
         }
 
@@ -66,8 +66,8 @@ public class TUUIGameStartCountdownTimer : MonoBehaviour{
         string c_minutes = string.Format("{0:D2}", c_time.Minutes);
         string c_seconds = string.Format("{0:D2}", c_time.Seconds);
 
-        Ckeb.instance.SetValue("GameStartCountdownTimer.Active",true);
+        TUUIDataStore.instance.SetValue("GameStartCountdownTimer.Active",true);
         string c_Text = TextManager.Text(TextID.UIGameStarting) + "\n" + c_minutes + ":" + c_seconds;
-        Ckeb.instance.SetValue("GameStartCountdownTimer.Text",c_Text);
+        TUUIDataStore.instance.SetValue("GameStartCountdownTimer.Text",c_Text);
     }
 }

@@ -35,9 +35,9 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
         EventDispatcher.instance.AddEventListener<UIRefreshPlayerCombatPanelEvent>(this, OnRespawn);
         for (int i = 0; i < IconNames.Length; i++)
         {
-            Ckeb.instance.SetValue("GroupTargeMarker.Icon" + (i + 1), IconNames[i]);
+            TUUIDataStore.instance.SetValue("GroupTargeMarker.Icon" + (i + 1), IconNames[i]);
 
-            Ckeb.instance.SetValue("GroupTargeMarker.Numer" + (i + 1), (i + 1).ToString());
+            TUUIDataStore.instance.SetValue("GroupTargeMarker.Numer" + (i + 1), (i + 1).ToString());
         }
         localPlayer = PlayerControlClient.localPlayer;
         groupingUser = IGameUI.GetGroupingUser();

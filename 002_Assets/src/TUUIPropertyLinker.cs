@@ -63,19 +63,19 @@ public class TUUIPropertyLinker : MonoBehaviour
 	{
 		if (value is float)
 		{
-			Ckeb.instance.SetValue<float>(this.m_UIValuePath, (float)value);
+			TUUIDataStore.instance.SetValue<float>(this.m_UIValuePath, (float)value);
 		}
 		else if (value is int || value is Enum)
 		{
-			Ckeb.instance.SetValue<int>(this.m_UIValuePath, (int)value);
+			TUUIDataStore.instance.SetValue<int>(this.m_UIValuePath, (int)value);
 		}
 		else if (value is string)
 		{
-			Ckeb.instance.SetValue<string>(this.m_UIValuePath, (string)value);
+			TUUIDataStore.instance.SetValue<string>(this.m_UIValuePath, (string)value);
 		}
 		else if (value is bool)
 		{
-			Ckeb.instance.SetValue<bool>(this.m_UIValuePath, (bool)value);
+			TUUIDataStore.instance.SetValue<bool>(this.m_UIValuePath, (bool)value);
 		}
 		else
 		{

@@ -6,7 +6,7 @@ using Assets.Scripts.Game.Events.Systems;
 
 /// <summary>
 /// Drives three panels (incoming countdown, progress, results), of which only the one matching
-/// m_CurrentState is slid in. Network handlers write label values through Ckeb, and Update runs the
+/// m_CurrentState is slid in. Network handlers write label values through TUUIDataStore, and Update runs the
 /// timers for the current state.
 /// </summary>
 public class TUUIPublicMission : MonoBehaviour
@@ -221,7 +221,7 @@ public class TUUIPublicMission : MonoBehaviour
             // "01:15", and 3700 gives "01:40".
             System.TimeSpan phaseTimePosRemaining = new System.TimeSpan(0, 0, (int)m_IncommingTimer);
             string phaseTimePosRemainingString = phaseTimePosRemaining.Minutes.ToString("D2") + ":" + phaseTimePosRemaining.Seconds.ToString("D2");
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionIncoming.Timer", phaseTimePosRemainingString.ToString());
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionIncoming.Timer", phaseTimePosRemainingString.ToString());
 
             m_IncomingTimerActive = true;
 
@@ -243,19 +243,19 @@ public class TUUIPublicMission : MonoBehaviour
         string phaseTimeTillEndMissionString;
         phaseTimeTillEndMissionString = phaseTimeTillEndMission.Minutes.ToString("D2") + ":" +
                                                                       phaseTimeTillEndMission.Seconds.ToString("D2");
-        Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Timer", phaseTimeTillEndMissionString);
+        TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Timer", phaseTimeTillEndMissionString);
 
-        Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.MainAssetsActive", true);
-        Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.RelicAssetsActive", false);
+        TUUIDataStore.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.MainAssetsActive", true);
+        TUUIDataStore.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.RelicAssetsActive", false);
         // The message text is used only when no description is held yet. Otherwise the text set
         // through InitNewMissionText stays.
         if (StringExtensions.IsNullOrWhiteSpace(m_CurrentDescription))
         {
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", TextManager.Text(newMissionMessage.missionDescription));
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", TextManager.Text(newMissionMessage.missionDescription));
             m_CurrentDescription = TextManager.Text(newMissionMessage.missionDescription);
         }
         
-        Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.TotalScore", newMissionMessage.totalScore.ToString());
+        TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.TotalScore", newMissionMessage.totalScore.ToString());
         m_TotalScore = newMissionMessage.totalScore;
 
         m_ProgressTimerActive = true;
@@ -288,7 +288,7 @@ public class TUUIPublicMission : MonoBehaviour
             }
             else
             {
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", tempString);
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", tempString);
                 m_CurrentDescription = tempString;
                 m_SlideProgress = true;
             }
@@ -302,31 +302,31 @@ public class TUUIPublicMission : MonoBehaviour
         {
             if (i < 8)
             {
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerName", completeMessage.playernames[i]);
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerName", completeMessage.playernames[i]);
             }
         }
         for (int i = 0; i < completeMessage.playerScore.Length; i++)
         {
             if (i < 8)
             {
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerScore", completeMessage.playerScore[i]);
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerScore", completeMessage.playerScore[i]);
             }
         }
         // Blanks the rows left over from an earlier, larger result. When there are 8 or more names
         // this loop does not run.
         for (int i = completeMessage.playernames.Length; i < 8; i++)
         {
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerName", string.Empty);
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerScore", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerName", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.Player" + (i + 1) + ".PlayerScore", string.Empty);
         }
-        Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.ObjectiveProgressNum", completeMessage.totalScore.ToString());
+        TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionComplete.ObjectiveProgressNum", completeMessage.totalScore.ToString());
         if (completeMessage.missionComplete)
         {
-            Ckeb.instance.SetValue<string>("UIHud.PublicMission.MissionComplete.Title", TextManager.Text(TextID.ToastCompleteHeading));
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMission.MissionComplete.Title", TextManager.Text(TextID.ToastCompleteHeading));
         }
         else
         {
-            Ckeb.instance.SetValue<string>("UIHud.PublicMission.MissionComplete.Title", TextManager.Text(TextID.ToastTimeoutHeading));
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMission.MissionComplete.Title", TextManager.Text(TextID.ToastTimeoutHeading));
         }
         // Counted down by UpdateComplete only while the state is COMPLETE.
         m_CompleteTimer = CompleteMissionDuration;
@@ -374,7 +374,7 @@ public class TUUIPublicMission : MonoBehaviour
                 StartCoroutine(ChangeMissionProgressStates(false));
             }
         }
-        Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.RelicsEarned", "+" + m_RelicReward.ToString());
+        TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.RelicsEarned", "+" + m_RelicReward.ToString());
     }
 
     #endregion
@@ -426,8 +426,8 @@ public class TUUIPublicMission : MonoBehaviour
         {
             if (ScoreLogItems.Count > i)
             {
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".name", ScoreLogItems[i].name);
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".Score", "+" + ScoreLogItems[i].amount.ToString());
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".name", ScoreLogItems[i].name);
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".Score", "+" + ScoreLogItems[i].amount.ToString());
 
                 if (!m_ScoreLogItemActive[i])
                 {
@@ -445,8 +445,8 @@ public class TUUIPublicMission : MonoBehaviour
     {
         for (int i = 0; i < ScoreLogItems.Count; i++)
         {
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".name", string.Empty);
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".Score", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".name", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.PlayerScoreLog.Player" + (i + 1).ToString() + ".Score", string.Empty);
         }
         ScoreLogItems.Clear();
     }
@@ -475,7 +475,7 @@ public class TUUIPublicMission : MonoBehaviour
                     AudioManager.PostEvent("GUI/PublicMissions/MissionInfo_Disappear", ActionType.PlaySound, null);
                     oldObj = MissionProgressObj;
 
-                    Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.ScoreLogActive", false);
+                    TUUIDataStore.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.ScoreLogActive", false);
                     // Score and log start again for the next mission.
                     m_TotalScore = 0;
                     ClearScoreLog();
@@ -514,7 +514,7 @@ public class TUUIPublicMission : MonoBehaviour
 
                     AudioManager.PostEvent("GUI/PublicMissions/Start", ActionType.PlaySound, null);
 
-                    Ckeb.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.ScoreLogActive", true);
+                    TUUIDataStore.instance.SetValue<bool>("UIHud.PublicMissions.MissionProgress.ScoreLogActive", true);
                     break;
                 case PublicMissionState.COMPLETE:
                     MissionCompletePosTween.Play(true);
@@ -562,7 +562,7 @@ public class TUUIPublicMission : MonoBehaviour
             posTween.Play(false);
             yield return new WaitForSeconds(TweenDuration);
 
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", missionText);
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Description", missionText);
             m_CurrentDescription = missionText;
             posTween.Play(true);
         }
@@ -648,7 +648,7 @@ public class TUUIPublicMission : MonoBehaviour
             string phaseTimePosRemainingString;
             phaseTimePosRemainingString = phaseTimePosRemaining.Minutes.ToString("D2") + ":" +
                                                                          phaseTimePosRemaining.Seconds.ToString("D2");
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionIncoming.Timer", phaseTimePosRemainingString.ToString());
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionIncoming.Timer", phaseTimePosRemainingString.ToString());
             // Ticks only in the last 6 seconds. For example, going from 3.02 to 2.98 changes the
             // whole second from 3 to 2 and plays one tick. Reaching 0 plays the last tick instead.
             if (m_IncommingTimer <= 6f)
@@ -669,7 +669,7 @@ public class TUUIPublicMission : MonoBehaviour
             if (m_IncommingTimer <= 0)
             {
                 m_IncommingTimer = 0;
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionIncoming.Timer", "00:00");
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionIncoming.Timer", "00:00");
                 m_IncomingTimerActive = false;
             }
         }
@@ -685,19 +685,19 @@ public class TUUIPublicMission : MonoBehaviour
             string phaseTimeLeftString;
             phaseTimeLeftString = phaseTimeLeft.Minutes.ToString("D2") + ":" +
                                   phaseTimeLeft.Seconds.ToString("D2");
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Timer", phaseTimeLeftString);
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Timer", phaseTimeLeftString);
             if (m_ProgressTimer <= 0)
             {
                 m_ProgressTimer = 0;
                 m_ProgressTimerActive = false;
-                Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Timer", "00:00");
+                TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.Timer", "00:00");
             }
         }
 
         // The label is rewritten only when the total has changed.
         if (m_TotalScore != m_LastTotalScore)
         {
-            Ckeb.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.TotalScore", m_TotalScore.ToString());
+            TUUIDataStore.instance.SetValue<string>("UIHud.PublicMissions.MissionProgress.TotalScore", m_TotalScore.ToString());
             m_LastTotalScore = m_TotalScore;
         }
     }

@@ -39,9 +39,9 @@ public class TUUISniper : MonoBehaviour
         }
 
         // Square colour initialisation
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareActiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareActiveColour);
     }
 
     void SetSniperActive()
@@ -91,43 +91,43 @@ public class TUUISniper : MonoBehaviour
         for (int i = 5; i >= 0; i--)
         {
             // I really have no other way of clearing things without iterating thru each one
-            Ckeb.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed" + i + "Active", false);
-            Ckeb.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed" + i + "Active", false);
-            Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed" + i, false);
-            Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed" + i, false);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed" + i + "Active", false);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed" + i + "Active", false);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed" + i, false);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed" + i, false);
         }
 
         // All three squares go to the inactive colour. Start and the end of the reload sequence
         // leave the inner one active.
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareInactiveColour);
     }
     IEnumerator Coroutine_ReloadAnimation(float reloadTime)
     {
         // Got a bit fancy with the animations here. I originally had them async but some tweaking had switched it all around.
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
         // Counts down from 5 to 0, six steps, each reloadTime / 8 long. With a 2 s reload each
         // step is 0.25 s and the loop takes 1.5 s.
         int i = 5;
         do
         {
             // Turning lights off
-            Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
 
             // Welcome to register hell!
-            Ckeb.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed" + i + "Active", true);
-            Ckeb.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed" + i + "Active", true);
-            Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed" + i, true);
-            Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed" + i, true);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed" + i + "Active", true);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed" + i + "Active", true);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed" + i, true);
+            TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed" + i, true);
 
             // Some sanity checking
             if (i <= 4)
             {
-                Ckeb.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed" + (i + 1) + "Active", false);
-                Ckeb.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed" + (i + 1) + "Active", false);
-                Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed" + (i + 1), false);
-                Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed" + (i + 1), false);
+                TUUIDataStore.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed" + (i + 1) + "Active", false);
+                TUUIDataStore.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed" + (i + 1) + "Active", false);
+                TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed" + (i + 1), false);
+                TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed" + (i + 1), false);
             }
 
             // "async" YIELD
@@ -138,28 +138,28 @@ public class TUUISniper : MonoBehaviour
 
         // It's a bit of a dirty hack. I can't be bothered to code in a get on 6 red lights
         // Final reset
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed0Active", false);
-        Ckeb.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed0Active", false);
-        Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed0", false);
-        Ckeb.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed0", false);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelLeftHandDetails.LeftRed0Active", false);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelRightHandDetails.RightRed0Active", false);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.LowerLineRed0", false);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelUpperLowerLines.UpperLineRed0", false);
 
         // Final setting for completion animation
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareActiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareActiveColour);
 
         // With the six loop steps, these three waits make the whole sequence nine eighths of
         // reloadTime. A 2 s reload takes 2.25 s.
         yield return new WaitForSeconds(reloadTime / 8);
 
         // Second loop setting for reload completion animation 
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareActiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.OuterSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareActiveColour);
 
         yield return new WaitForSeconds(reloadTime / 8);
 
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareInactiveColour);
-        Ckeb.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareActiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.MiddleSquareColour", SquareInactiveColour);
+        TUUIDataStore.instance.SetValue("SniperPanel.PanelSquares.InnerSquareColour", SquareActiveColour);
 
         yield return new WaitForSeconds(reloadTime / 8);
 

@@ -38,7 +38,7 @@ public class TUUISpecialBar : MonoBehaviour
 		// only published for a weapon that has one.
 		if (!this.activeWeapon || this.activeWeapon.m_SpecialModuleData == null)
 		{
-			Ckeb.instance.SetValue<bool>("CombatSpecialBar.Active", false);
+			TUUIDataStore.instance.SetValue<bool>("CombatSpecialBar.Active", false);
 		}
 		else
 		{
@@ -62,10 +62,10 @@ public class TUUISpecialBar : MonoBehaviour
 			{
 				text = "Heal";
 			}
-			Ckeb.instance.SetValue<bool>("CombatSpecialBar.Active", true);
-			Ckeb.instance.SetValue<string>("CombatSpecialBar.Bar", "HUD_Loadout_Special_" + text + "Bar");
-			Ckeb.instance.SetValue<string>("CombatSpecialBar.Lvl1", "HUD_Loadout_" + text + "01");
-			Ckeb.instance.SetValue<string>("CombatSpecialBar.Lvl2", "HUD_Loadout_" + text + "02");
+			TUUIDataStore.instance.SetValue<bool>("CombatSpecialBar.Active", true);
+			TUUIDataStore.instance.SetValue<string>("CombatSpecialBar.Bar", "HUD_Loadout_Special_" + text + "Bar");
+			TUUIDataStore.instance.SetValue<string>("CombatSpecialBar.Lvl1", "HUD_Loadout_" + text + "01");
+			TUUIDataStore.instance.SetValue<string>("CombatSpecialBar.Lvl2", "HUD_Loadout_" + text + "02");
 		}
 	}
 

@@ -78,8 +78,8 @@ public class TUUIToggleTabController : MonoBehaviour
 	{
 		// Writes a per-tab Selected flag and the SelectedTab name under dataStoreCategory, for
 		// example "Cat.TabA.Selected" = true and "Cat.SelectedTab" = "TabA".
-		Ckeb.instance.SetValue(dataStoreCategory + "." + tab.toggle.name + ".Selected", true);
-		Ckeb.instance.SetValue(dataStoreCategory + ".SelectedTab", tab.toggle.name);
+		TUUIDataStore.instance.SetValue(dataStoreCategory + "." + tab.toggle.name + ".Selected", true);
+		TUUIDataStore.instance.SetValue(dataStoreCategory + ".SelectedTab", tab.toggle.name);
         if (useSetActive)
         {
             foreach (GameObject element in tab.elementsToToggle)
@@ -107,10 +107,10 @@ public class TUUIToggleTabController : MonoBehaviour
 
 	private void DeselectTab(TabToggle tab)
 	{
-		Ckeb.instance.SetValue(dataStoreCategory + "."+ tab.toggle.name + ".Selected", false);
+		TUUIDataStore.instance.SetValue(dataStoreCategory + "."+ tab.toggle.name + ".Selected", false);
 		// Deselecting clears SelectedTab even if another tab has already written its own name
 		// there, so the order of the toggle callbacks matters.
-		Ckeb.instance.SetValue(dataStoreCategory + ".SelectedTab", string.Empty);
+		TUUIDataStore.instance.SetValue(dataStoreCategory + ".SelectedTab", string.Empty);
         if (useSetActive)
         {
             foreach (GameObject element in tab.elementsToToggle)

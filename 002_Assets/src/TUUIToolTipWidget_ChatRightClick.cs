@@ -105,7 +105,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 		{
 			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIReportPlayer", TUUILayer.Popup2, false), true);
 			// The name is stored under "ReportPlayer.Playername" so the report scene can read it.
-			Ckeb.instance.SetValue("ReportPlayer.Playername", this.Playername.text);
+			TUUIDataStore.instance.SetValue("ReportPlayer.Playername", this.Playername.text);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 	}

@@ -156,27 +156,27 @@ public class UIChallengeScreen : MonoBehaviour
     private void RefreshMatchInfoVisualElements()
     {
         // update popup value in CBEB
-        Ckeb.instance.SetValue<string>("PlayerWaiting.RulesetName", rulesetPopupList.value);
+        TUUIDataStore.instance.SetValue<string>("PlayerWaiting.RulesetName", rulesetPopupList.value);
         if (rulesetPopupList.value != RulesetRandomString)
         {
-            Ckeb.instance.SetValue<string>("PlayerWaiting.RulesetDesc", TextManager.Text(distinctRulesets[rulesetPopupList.value].modeDesc));
-            Ckeb.instance.SetValue<string>("PlayerWaiting.RulesetIcon", distinctRulesets[rulesetPopupList.value].groundbridgeIcon);
+            TUUIDataStore.instance.SetValue<string>("PlayerWaiting.RulesetDesc", TextManager.Text(distinctRulesets[rulesetPopupList.value].modeDesc));
+            TUUIDataStore.instance.SetValue<string>("PlayerWaiting.RulesetIcon", distinctRulesets[rulesetPopupList.value].groundbridgeIcon);
         }
         else
         {
-            Ckeb.instance.SetValue<string>("PlayerWaiting.RulesetDesc", "This match will start with a mission chosen at random.");
-            Ckeb.instance.SetValue<string>("PlayerWaiting.RulesetIcon", "Grounbridge_Icon_Random");
+            TUUIDataStore.instance.SetValue<string>("PlayerWaiting.RulesetDesc", "This match will start with a mission chosen at random.");
+            TUUIDataStore.instance.SetValue<string>("PlayerWaiting.RulesetIcon", "Grounbridge_Icon_Random");
         }
 
         // update popup value in CBEB
-        Ckeb.instance.SetValue<string>("PlayerWaiting.MapName", mapPopupList.value);
+        TUUIDataStore.instance.SetValue<string>("PlayerWaiting.MapName", mapPopupList.value);
         if (mapPopupList.value != MapRandomString)
         {
-            Ckeb.instance.SetValue<string>("PlayerWaiting.MapImage", distinctMaps[mapPopupList.value].playerWaitingPortrait);
+            TUUIDataStore.instance.SetValue<string>("PlayerWaiting.MapImage", distinctMaps[mapPopupList.value].playerWaitingPortrait);
         }
         else
         {
-            Ckeb.instance.SetValue<string>("PlayerWaiting.MapImage", "Queuing_Preview_RANDOM");
+            TUUIDataStore.instance.SetValue<string>("PlayerWaiting.MapImage", "Queuing_Preview_RANDOM");
         }
 
     }

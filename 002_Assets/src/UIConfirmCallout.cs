@@ -25,23 +25,23 @@ public class UIConfirmCallout : TUUIBaseScene
     /// </summary>
     public static void CreateCallout(string attachedObjectPath, Vector3 offset, string title, string body)
     {
-        Ckeb.instance.SetValue<string>("ConfirmCallout.AttachedObjectPath", attachedObjectPath);
+        TUUIDataStore.instance.SetValue<string>("ConfirmCallout.AttachedObjectPath", attachedObjectPath);
         // Only x and y are stored, so any z in the offset is dropped.
-        Ckeb.instance.SetValue<float>("ConfirmCallout.Position.X", offset.x);
-        Ckeb.instance.SetValue<float>("ConfirmCallout.Position.Y", offset.y);
+        TUUIDataStore.instance.SetValue<float>("ConfirmCallout.Position.X", offset.x);
+        TUUIDataStore.instance.SetValue<float>("ConfirmCallout.Position.Y", offset.y);
 
-        Ckeb.instance.SetValue<string>("ConfirmCallout.Title", title);
-        Ckeb.instance.SetValue<string>("ConfirmCallout.Text", body);
+        TUUIDataStore.instance.SetValue<string>("ConfirmCallout.Title", title);
+        TUUIDataStore.instance.SetValue<string>("ConfirmCallout.Text", body);
 
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmCallout",TUUILayer.Popup2,false), true);
     }
 
     protected override void InternalStart()
     {
-        attachedObjectPath = Ckeb.instance.GetValue<string>("ConfirmCallout.AttachedObjectPath");
+        attachedObjectPath = TUUIDataStore.instance.GetValue<string>("ConfirmCallout.AttachedObjectPath");
 
-        float offsetX = Ckeb.instance.GetValue<float>("ConfirmCallout.Position.X");
-        float offsetY = Ckeb.instance.GetValue<float>("ConfirmCallout.Position.Y");
+        float offsetX = TUUIDataStore.instance.GetValue<float>("ConfirmCallout.Position.X");
+        float offsetY = TUUIDataStore.instance.GetValue<float>("ConfirmCallout.Position.Y");
 
         offset = new Vector3(offsetX, offsetY, 0f);
 
@@ -61,7 +61,7 @@ public class UIConfirmCallout : TUUIBaseScene
             this.transform.localPosition = offset;
         }
 
-        Ckeb.instance.SetValue<bool>("ConfirmCallout.Active", true);
+        TUUIDataStore.instance.SetValue<bool>("ConfirmCallout.Active", true);
     }
 
     protected override void InternalUpdate()
@@ -84,16 +84,16 @@ public class UIConfirmCallout : TUUIBaseScene
     /// </summary>
     public void OnConfirmClicked(GameObject go)
     {
-        Ckeb.instance.SetValue<bool>("ConfirmCallout.ConfirmClicked", true);
-        Ckeb.instance.SetValue<bool>("ConfirmCallout.Active", false);
+        TUUIDataStore.instance.SetValue<bool>("ConfirmCallout.ConfirmClicked", true);
+        TUUIDataStore.instance.SetValue<bool>("ConfirmCallout.Active", false);
 
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(go.name, false), true);
     }
 
     public void OnCancelClicked(GameObject go)
     {
-        Ckeb.instance.SetValue<bool>("ConfirmCallout.CancelClicked", true);
-        Ckeb.instance.SetValue<bool>("ConfirmCallout.Active", false);
+        TUUIDataStore.instance.SetValue<bool>("ConfirmCallout.CancelClicked", true);
+        TUUIDataStore.instance.SetValue<bool>("ConfirmCallout.Active", false);
 
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(go.name, false), true);
     }

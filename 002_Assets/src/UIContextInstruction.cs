@@ -69,7 +69,7 @@ public class UIContextInstruction : MonoBehaviour
             return;
         }
 
-        Ckeb.instance.SetValue<string>("tutorialInstructionText", activeMessage.GetText());
+        TUUIDataStore.instance.SetValue<string>("tutorialInstructionText", activeMessage.GetText());
 
         if (activeMessage.graphicType == TutorialInstructionData.GraphicType.FireWeapon)
         {

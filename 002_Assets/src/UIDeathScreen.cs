@@ -26,7 +26,7 @@ public class UIDeathScreen : TUUIBaseScene
        
         HealthComponent healthComponent = Get.GetHealthComponent();
 
-        // On a missing kill record or killer the method returns early, leaving Ckeb values and bot
+        // On a missing kill record or killer the method returns early, leaving TUUIDataStore values and bot
         // data from before; receiverBotDataComponent stays null, so respawn is refused.
         var kill_info = healthComponent.lastDeath;
         if (kill_info == null) 
@@ -60,7 +60,7 @@ public class UIDeathScreen : TUUIBaseScene
         PlayerControl playerControl = dealer.GetComponentInChildren<PlayerControl>();
         if (playerControl)
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.ShowNPCKill", false);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.ShowNPCKill", false);
             botDataComponent = playerControl.GetBotData();
             if (botDataComponent)
             {
@@ -71,7 +71,7 @@ public class UIDeathScreen : TUUIBaseScene
         }
         else
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.ShowNPCKill", true);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.ShowNPCKill", true);
             NPCClient npc_client = dealer.GetComponentInChildren<NPCClient>();
             if (npc_client)
             {
@@ -103,8 +103,8 @@ public class UIDeathScreen : TUUIBaseScene
             if (networkPlayerInstancer)
             {
                 string current = networkPlayerInstancer.m_CurrentBotRef;
-                Ckeb.instance.SetValue<string>("DeathScreen.KillerPortrait", current);
-                Ckeb.instance.SetValue<string>("DeathScreen.BotName", BotData.GetBotName(current));
+                TUUIDataStore.instance.SetValue<string>("DeathScreen.KillerPortrait", current);
+                TUUIDataStore.instance.SetValue<string>("DeathScreen.BotName", BotData.GetBotName(current));
             }
         }
         else
@@ -143,9 +143,9 @@ public class UIDeathScreen : TUUIBaseScene
                     }
                 }
             }
-            Ckeb.instance.SetValue<string>("DeathScreen.KillerPortrait", npc_portrait_name);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.KillerPortrait", npc_portrait_name);
         }
-        Ckeb.instance.SetValue<string>("DeathScreen.KillerName", killer_name);
+        TUUIDataStore.instance.SetValue<string>("DeathScreen.KillerName", killer_name);
         
         // The kill/death counter exists only for player killers; its presence also decides whether
         // the weapon section is shown.
@@ -155,56 +155,56 @@ public class UIDeathScreen : TUUIBaseScene
             // The count is raised each time this screen starts, so opening it twice for one death
             // counts twice.
             networkKilledPlayerCount.IncrementDeathsFromPlayer();
-            Ckeb.instance.SetValue<bool>("DeathScreen.LifeDeathCounterBool", true);
-            Ckeb.instance.SetValue<string>("DeathScreen.YourKills", networkKilledPlayerCount.GetTimesKilled().ToString());
-            Ckeb.instance.SetValue<string>("DeathScreen.YourDeaths", networkKilledPlayerCount.GetDeathsFromPlayer().ToString());
-            Ckeb.instance.SetValue<Color>("DeathScreen.YourKillsColour", YourKillsColour);
-            Ckeb.instance.SetValue<Color>("DeathScreen.YourDeathsColour", EnemyKillsColour);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.LifeDeathCounterBool", true);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.YourKills", networkKilledPlayerCount.GetTimesKilled().ToString());
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.YourDeaths", networkKilledPlayerCount.GetDeathsFromPlayer().ToString());
+            TUUIDataStore.instance.SetValue<Color>("DeathScreen.YourKillsColour", YourKillsColour);
+            TUUIDataStore.instance.SetValue<Color>("DeathScreen.YourDeathsColour", EnemyKillsColour);
 
         }
         else 
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.LifeDeathCounterBool", false);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.LifeDeathCounterBool", false);
         }     
 
         // Killer's HP and SP Bars
         TUUIDeathScreenEnemyHealthShieldBar enemyBars = gameObject.GetComponentInChildren<TUUIDeathScreenEnemyHealthShieldBar>();
         enemyBars.SetHealthShields(kill_info.m_Health, kill_info.m_Shields, kill_info.m_MaxHealth, kill_info.m_MaxShields);
 
-        Ckeb.instance.SetValue<string>("DeathScreen.HealthPercent", ReturnHealthShieldPercent(kill_info.m_Health, kill_info.m_MaxHealth));
-        Ckeb.instance.SetValue<string>("DeathScreen.ShieldsPercent", ReturnHealthShieldPercent(kill_info.m_Shields, kill_info.m_MaxShields));
+        TUUIDataStore.instance.SetValue<string>("DeathScreen.HealthPercent", ReturnHealthShieldPercent(kill_info.m_Health, kill_info.m_MaxHealth));
+        TUUIDataStore.instance.SetValue<string>("DeathScreen.ShieldsPercent", ReturnHealthShieldPercent(kill_info.m_Shields, kill_info.m_MaxShields));
         
         // A weapon is shown only for player kills; NPC weapons fall through to the module check or
         // the empty state.
         if (kill_info.m_Weapon != null && networkKilledPlayerCount != null)
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.WeaponActive", true);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponUsed", TextManager.Text(TextID.UIDeathWeaponUsedLabel));
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.WeaponActive", true);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponUsed", TextManager.Text(TextID.UIDeathWeaponUsedLabel));
             ActivateWeaponOrEquipmentIcon("Weapon");
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponPortrait", kill_info.m_Weapon.m_Icon);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponName", Lang.Localize("BotCombatData" + kill_info.m_Weapon.name + "WeaponName"));
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponPortrait", kill_info.m_Weapon.m_Icon);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponName", Lang.Localize("BotCombatData" + kill_info.m_Weapon.name + "WeaponName"));
             // botDataComponent is null when the killer has no bot data, and the slot is then left
             // empty.
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponSlot", botDataComponent ? ReturnWeaponSlotString(botDataComponent, kill_info.m_Weapon.name) : string.Empty);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponSlot", botDataComponent ? ReturnWeaponSlotString(botDataComponent, kill_info.m_Weapon.name) : string.Empty);
         }
         else if (kill_info.m_ModuleUid > 0)
         {
             ModuleData module = ModuleManager.GetModule(kill_info.m_ModuleUid);
-            Ckeb.instance.SetValue<bool>("DeathScreen.WeaponActive", true);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponUsed", TextManager.Text(TextID.UIDeathEquipmentUsedLabel));
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.WeaponActive", true);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponUsed", TextManager.Text(TextID.UIDeathEquipmentUsedLabel));
             ActivateWeaponOrEquipmentIcon("Equipment");
-            Ckeb.instance.SetValue<string>("DeathScreen.EquipmentPortrait", module.m_DeathScreenIcon);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponName", TextManager.Text(module.m_BuffName));
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponSlot", string.Empty);            
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.EquipmentPortrait", module.m_DeathScreenIcon);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponName", TextManager.Text(module.m_BuffName));
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponSlot", string.Empty);            
         }
         else
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.WeaponActive", false);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponUsed", string.Empty);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponPortrait", string.Empty);
-            Ckeb.instance.SetValue<string>("DeathScreen.EquipmentPortrait", string.Empty);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponName", string.Empty);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponSlot", string.Empty);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.WeaponActive", false);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponUsed", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponPortrait", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.EquipmentPortrait", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponName", string.Empty);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponSlot", string.Empty);
         }
     }
 
@@ -216,8 +216,8 @@ public class UIDeathScreen : TUUIBaseScene
             // The bar fraction falls from 1 to 0. With a 10 s delay and 2.5 s gone it is 0.1 * 7.5
             // = 0.75, and the text shows "8".
             float _timerFloatValue = (1f / DeathScreenCloseDelay) * (DeathScreenCloseDelay - HangerTimer);
-            Ckeb.instance.SetValue<string>("DeathScreen.HangerTimerString", (Mathf.Round(DeathScreenCloseDelay - HangerTimer)).ToString());
-            Ckeb.instance.SetValue<float>("DeathScreen.HangerTimerFloat", _timerFloatValue);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.HangerTimerString", (Mathf.Round(DeathScreenCloseDelay - HangerTimer)).ToString());
+            TUUIDataStore.instance.SetValue<float>("DeathScreen.HangerTimerFloat", _timerFloatValue);
         }
         else if (!blockHangar)
         {
@@ -261,15 +261,15 @@ public class UIDeathScreen : TUUIBaseScene
     {
         if (command == "Equipment") 
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.WeaponIconActive", false);
-            Ckeb.instance.SetValue<string>("DeathScreen.WeaponPortrait", string.Empty);
-            Ckeb.instance.SetValue<bool>("DeathScreen.EquipmentIconActive", true);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.WeaponIconActive", false);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.WeaponPortrait", string.Empty);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.EquipmentIconActive", true);
         }
         else 
         {
-            Ckeb.instance.SetValue<bool>("DeathScreen.EquipmentIconActive", false);
-            Ckeb.instance.SetValue<string>("DeathScreen.EquipmentPortrait", string.Empty);
-            Ckeb.instance.SetValue<bool>("DeathScreen.WeaponIconActive", true);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.EquipmentIconActive", false);
+            TUUIDataStore.instance.SetValue<string>("DeathScreen.EquipmentPortrait", string.Empty);
+            TUUIDataStore.instance.SetValue<bool>("DeathScreen.WeaponIconActive", true);
         } 
     }
 

@@ -108,7 +108,7 @@ public class UIGarage : MonoBehaviour
         set
         {
             _botsCount = value;;
-            Ckeb.instance.SetValue<int>("Garage.BotCount", _botsCount);
+            TUUIDataStore.instance.SetValue<int>("Garage.BotCount", _botsCount);
         }
     }
 
@@ -129,7 +129,7 @@ public class UIGarage : MonoBehaviour
             UIPopupHelper.ShowMessageBox("ERROR! Unknown Faction...");
         }
 
-        Ckeb.instance.AddListener<bool>("HangarTutorial.IsActive", OnTutorialChange);
+        TUUIDataStore.instance.AddListener<bool>("HangarTutorial.IsActive", OnTutorialChange);
     }
 
     private static int availableTuningPoints;
@@ -148,7 +148,7 @@ public class UIGarage : MonoBehaviour
             return;
         }
 
-        Ckeb.instance.SetValue<bool>("Hangar.HangarLoaded", true);
+        TUUIDataStore.instance.SetValue<bool>("Hangar.HangarLoaded", true);
 
         Fade3D();
         cachedOrderedBotList = Cpkb.GetAvailableBots(faction).ToList();
@@ -161,13 +161,13 @@ public class UIGarage : MonoBehaviour
 
         UIBotNew.OnBotTransformed += OnBotTransformed;
 
-        var uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        var uid = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         UnityEngine.Debug.Log("SELECTED BOT: " + uid);
 
         var botOwned = PlayerInventory.HasItem((int) uid);
 
-        Ckeb.instance.SetValue<bool>("Garage.BotIsVehicle", false);
-        Ckeb.instance.SetValue("Hangar.DisablePowerCoreWidget", !botOwned);
+        TUUIDataStore.instance.SetValue<bool>("Garage.BotIsVehicle", false);
+        TUUIDataStore.instance.SetValue("Hangar.DisablePowerCoreWidget", !botOwned);
         SetTabsForBot(!botOwned);
 
         HandleRepairPackRefunds();
@@ -211,13 +211,13 @@ public class UIGarage : MonoBehaviour
 
         // This removes the listener under "Hangar.HangarTutorial", while Awake registered it under
         // "HangarTutorial.IsActive".
-        Ckeb.instance.RemoveListener<bool>("Hangar.HangarTutorial", OnTutorialChange);
+        TUUIDataStore.instance.RemoveListener<bool>("Hangar.HangarTutorial", OnTutorialChange);
     }
 
     private void OnBotTransformed(UIBotNew.EUIBotState botState)
     {
         bool isVehicle = botState == UIBotNew.EUIBotState.Vehicle;
-        Ckeb.instance.SetValue<bool>("Garage.BotIsVehicle", isVehicle);
+        TUUIDataStore.instance.SetValue<bool>("Garage.BotIsVehicle", isVehicle);
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ public class UIGarage : MonoBehaviour
         if (oldValue && !newValue)
         {
             SetBotInfo();
-            Ckeb.instance.SetValue<bool>("Garage.ShowLoadout", true);
+            TUUIDataStore.instance.SetValue<bool>("Garage.ShowLoadout", true);
         }
     }
 
@@ -316,10 +316,10 @@ public class UIGarage : MonoBehaviour
             {
                 m_bInitialized = Init();
 
-                WelreLia.Bot uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+                WelreLia.Bot uid = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                 var botOwned = PlayerInventory.HasItem((int) uid);
 
-                Ckeb.instance.SetValue("Hangar.DisablePowerCoreWidget", !botOwned);
+                TUUIDataStore.instance.SetValue("Hangar.DisablePowerCoreWidget", !botOwned);
                 SetTabsForBot(!botOwned);
             }
         }
@@ -340,7 +340,7 @@ public class UIGarage : MonoBehaviour
 
         if (awaitingHonorConfirmation)
         {
-            if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+            if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 awaitingHonorConfirmation = false;
                 // Uses the backing field rather than the property. This works because
@@ -388,7 +388,7 @@ public class UIGarage : MonoBehaviour
         // play once per change and not every frame.
         var oldIsWoundedState = m_IsCurrentBotWounded;
 
-        int currentlySelectedBotIndex = Ckeb.instance.GetValue<int>("Garage.SelectedBot.Index");
+        int currentlySelectedBotIndex = TUUIDataStore.instance.GetValue<int>("Garage.SelectedBot.Index");
         m_IsCurrentBotWounded =
             HangarManagerClient.IsBotBroken(IGameUI.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
         if (m_IsCurrentBotWounded != oldIsWoundedState)
@@ -504,11 +504,11 @@ public class UIGarage : MonoBehaviour
         // used when the Decepticon one is missing.
         if (factionClient == Faction.DECEPTICON && backgroundTextureDecepticon != null)
         {
-            Ckeb.instance.SetValue<Texture>("Garage.FactionIconTexture", (Texture) (Object) backgroundTextureDecepticon);
+            TUUIDataStore.instance.SetValue<Texture>("Garage.FactionIconTexture", (Texture) (Object) backgroundTextureDecepticon);
         }
         else if (backgroundTextureAutobot != null)
         {
-            Ckeb.instance.SetValue<Texture>("Garage.FactionIconTexture", (Texture) (Object) backgroundTextureAutobot);
+            TUUIDataStore.instance.SetValue<Texture>("Garage.FactionIconTexture", (Texture) (Object) backgroundTextureAutobot);
         }
 
         CubeMapController cubeMapController = GameObjectExtensions.GetComponentInChildren<CubeMapController>(this.gameObject, true);
@@ -518,9 +518,9 @@ public class UIGarage : MonoBehaviour
             cubeMapController.SetCubemap(cubemap);
         }
 
-        Ckeb.instance.SetValue<string>("Garage.FactionSprite",
+        TUUIDataStore.instance.SetValue<string>("Garage.FactionSprite",
             factionClient == Faction.DECEPTICON ? "Gararge_BG_Decepticon" : "Gararge_BG_Autobot");
-        Ckeb.instance.SetValue<bool>("Garage.FactionSpriteVisible", !(factionClient == Faction.UNKNOWN));
+        TUUIDataStore.instance.SetValue<bool>("Garage.FactionSpriteVisible", !(factionClient == Faction.UNKNOWN));
 
         if (factionClient != Faction.UNKNOWN)
         {
@@ -531,7 +531,7 @@ public class UIGarage : MonoBehaviour
 
             bool showMaps = false;
 
-            Ckeb.instance.SetValue<bool>("Garage.ShowMaps", showMaps);
+            TUUIDataStore.instance.SetValue<bool>("Garage.ShowMaps", showMaps);
 
             if (TutorialSequence.GetTutorialState(networkUserClient) == TutorialSequence.TutorialState.Complete)
             {
@@ -580,14 +580,14 @@ public class UIGarage : MonoBehaviour
             {
                 var botOwned = PlayerInventory.HasBot(cachedOrderedBotList[i].botUID);
 
-                Ckeb.instance.SetValue("Garage.GarageBot" + i + ".BotOwned", botOwned);
-                Ckeb.instance.SetValue<string>("Garage.GarageBot" + i + ".BotName",
+                TUUIDataStore.instance.SetValue("Garage.GarageBot" + i + ".BotOwned", botOwned);
+                TUUIDataStore.instance.SetValue<string>("Garage.GarageBot" + i + ".BotName",
                     BotData.GetBotName(cachedOrderedBotList[i].name));
-                Ckeb.instance.SetValue<string>("Garage.GarageBot" + i + ".BuildName", cachedOrderedBotList[i].name);
-                Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".ButtonElementsActive",
+                TUUIDataStore.instance.SetValue<string>("Garage.GarageBot" + i + ".BuildName", cachedOrderedBotList[i].name);
+                TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".ButtonElementsActive",
                     cachedOrderedBotList[i].botActive);
 
-                Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".IsNew",
+                TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".IsNew",
                     PlayerInventory.IsNewlyAcquired((int) cachedOrderedBotList[i].botUID));
 
                 if (!botOwned)
@@ -597,14 +597,14 @@ public class UIGarage : MonoBehaviour
                     // price (-1) and whose slot is inactive.
                     if (price == -1 && !cachedOrderedBotList[i].botActive)
                     {
-                        Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".EnableTooltip", true);
-                        Ckeb.instance.SetValue<string>("Garage.GarageBot" + i + ".TooltipHeader", "Error");
-                        Ckeb.instance.SetValue<string>("Garage.GarageBot" + i + ".TooltipBody",
+                        TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".EnableTooltip", true);
+                        TUUIDataStore.instance.SetValue<string>("Garage.GarageBot" + i + ".TooltipHeader", "Error");
+                        TUUIDataStore.instance.SetValue<string>("Garage.GarageBot" + i + ".TooltipBody",
                             TextManager.Text(TextID.MTXStoreUnavailable));
                     }
                     else
                     {
-                        Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".EnableTooltip", false);
+                        TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".EnableTooltip", false);
                     }
                 }
             }
@@ -643,7 +643,7 @@ public class UIGarage : MonoBehaviour
             }
 
 
-            Ckeb.instance.SetValue<string>("Garage.SelectedBot.Name",
+            TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.Name",
                 cachedOrderedBotList[selectedBotIndex].name);
 
             ProgressionManagerClient progressionManagerClient = null;
@@ -668,9 +668,9 @@ public class UIGarage : MonoBehaviour
 
 
                 // "D2" pads the level to two digits, for example 7 becomes "07".
-                Ckeb.instance.SetValue<string>("Garage.GarageBot" + i + ".Level", level.ToString("D2"));
-                Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".Selected", i == selectedBotIndex);
-                Ckeb.instance.SetValue<string>("Garage.SelectedBot.LocalisedName",
+                TUUIDataStore.instance.SetValue<string>("Garage.GarageBot" + i + ".Level", level.ToString("D2"));
+                TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".Selected", i == selectedBotIndex);
+                TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.LocalisedName",
                     BotData.GetBotName(cachedOrderedBotList[selectedBotIndex].name));
             }
         }
@@ -775,7 +775,7 @@ public class UIGarage : MonoBehaviour
                 }
                 else if (IGameUI.GetFactionClient() == selectedBot.m_botData.m_BotFaction)
                 {
-                    WelreLia.Bot uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+                    WelreLia.Bot uid = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                     string externalId = WelreLia.UidUtils.GetFullUidName((int) uid);
                     Cys sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", externalId) : null;
                     if (sku != null)
@@ -803,7 +803,7 @@ public class UIGarage : MonoBehaviour
         // grid is rebuilt through the inventory-change path.
         if (tEvent.bConfirmed && selectedBotIndex >= 0)
         {
-            Ckeb.instance.SetValue("Garage.SelectedBot.Owned", true);
+            TUUIDataStore.instance.SetValue("Garage.SelectedBot.Owned", true);
 
             if (spawnedBot != null)
             {
@@ -857,7 +857,7 @@ public class UIGarage : MonoBehaviour
 
     private void OnBotDeployClicked()
     {
-        WelreLia.Bot currentBotUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot currentBotUID = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         if (!GetDeployButtonStatus())
         {
             Debug.Log("Can't deploy bot" + currentBotUID);
@@ -881,7 +881,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     private IEnumerator DeployTheBotWhenLoaded()
     {
-        while (GetBotPrefab(Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID")) == null)
+        while (GetBotPrefab(TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID")) == null)
             yield return null;
         DeployTheBot();
     }
@@ -898,10 +898,10 @@ public class UIGarage : MonoBehaviour
         InputManager.PopContext(InputToAction.InputContext.Chat);
         InputManager.LockCursor(RegistrySingleton<InputManager>.instance);
 
-        WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot botUID = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
         GameObject botPrefab = GetBotPrefab(botUID);
-        string botBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
+        string botBuildName = TUUIDataStore.instance.GetValue<string>("Garage.SelectedBot.Name");
         BotRigType botRigType = GetBotRigType(botUID);
         var faction = IGameUI.GetFactionClient();
 
@@ -953,7 +953,7 @@ public class UIGarage : MonoBehaviour
             {
                 // Inform everyone who needs to know that we want to load a map.
                 ChangeMapRequest tCBDeployBot = new ChangeMapRequest();
-                tCBDeployBot.BotBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
+                tCBDeployBot.BotBuildName = TUUIDataStore.instance.GetValue<string>("Garage.SelectedBot.Name");
                 tCBDeployBot.VehicleMode = vehicleMode;
                 tCBDeployBot.GameModeName = _sGameModeName;
                 tCBDeployBot.UseMatchmaking = true;
@@ -993,7 +993,7 @@ public class UIGarage : MonoBehaviour
             if (!playingTutorial)
             {
                 UILocalUserBotDeployMessage tUIEventDeployBot = new UILocalUserBotDeployMessage();
-                tUIEventDeployBot.BotBuildName = Ckeb.instance.GetValue<string>("Garage.SelectedBot.Name");
+                tUIEventDeployBot.BotBuildName = TUUIDataStore.instance.GetValue<string>("Garage.SelectedBot.Name");
                 tUIEventDeployBot.VehicleMode = vehicleMode;
                 EventDispatcher.instance.DispatchEvent(tUIEventDeployBot);
 
@@ -1017,14 +1017,14 @@ public class UIGarage : MonoBehaviour
             return false;
         }
 
-        WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot botUID = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
         if (!PlayerInventory.HasItem((int) botUID))
         {
             return false;
         }
 
-        bool btnActive = Ckeb.instance.GetValue<bool>("Garage.DeployActive");
+        bool btnActive = TUUIDataStore.instance.GetValue<bool>("Garage.DeployActive");
         return btnActive;
     }
 
@@ -1110,7 +1110,7 @@ public class UIGarage : MonoBehaviour
         var isBroken = false;
         if (TUUIRoot.instance != null)
         {
-            int currentlySelectedBotIndex = Ckeb.instance.GetValue<int>("Garage.SelectedBot.Index");
+            int currentlySelectedBotIndex = TUUIDataStore.instance.GetValue<int>("Garage.SelectedBot.Index");
             isBroken = HangarManagerClient.IsBotBroken(IGameUI.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
         }
 
@@ -1238,7 +1238,7 @@ public class UIGarage : MonoBehaviour
                         if (TUUIRoot.instance != null)
                         {
                             int currentlySelectedBotIndex =
-                                Ckeb.instance.GetValue<int>(
+                                TUUIDataStore.instance.GetValue<int>(
                                     "Garage.SelectedBot.Index");
                             m_IsCurrentBotWounded = HangarManagerClient.IsBotBroken(
                                 IGameUI.ConvertBotNumberToBotUID(currentlySelectedBotIndex));
@@ -1327,7 +1327,7 @@ public class UIGarage : MonoBehaviour
         do
         {
             selectedBotIndex = GetSafeBotIndex(selectedBotIndex + 1);
-        } while (!Ckeb.instance.GetValue<bool>("Garage.GarageBot" + selectedBotIndex + ".ButtonElementsActive"));
+        } while (!TUUIDataStore.instance.GetValue<bool>("Garage.GarageBot" + selectedBotIndex + ".ButtonElementsActive"));
 
         RespawnBots();
     }
@@ -1345,7 +1345,7 @@ public class UIGarage : MonoBehaviour
         do
         {
             selectedBotIndex = GetSafeBotIndex(selectedBotIndex - 1);
-        } while (!Ckeb.instance.GetValue<bool>("Garage.GarageBot" + selectedBotIndex + ".ButtonElementsActive"));
+        } while (!TUUIDataStore.instance.GetValue<bool>("Garage.GarageBot" + selectedBotIndex + ".ButtonElementsActive"));
 
         RespawnBots();
     }
@@ -1373,7 +1373,7 @@ public class UIGarage : MonoBehaviour
         // respawn.
         playFanfareSpeechOnNextRespawn = true;
 
-        Ckeb.instance.SetValue<bool>("Hangar.DisablePowerCoreWidget", !botOwned);
+        TUUIDataStore.instance.SetValue<bool>("Hangar.DisablePowerCoreWidget", !botOwned);
 
         SetTabsForBot(!botOwned);
 
@@ -1383,15 +1383,15 @@ public class UIGarage : MonoBehaviour
             // Marking the bot as no longer new changes the inventory. This flag makes the next
             // OnBotInventoryChanged skip the grid rebuild it would otherwise start.
             changeCausedByNewStatus = true;
-            Ckeb.instance.SetValue("Garage.GarageBot" + selectedBotIndex + ".IsNew", false);
+            TUUIDataStore.instance.SetValue("Garage.GarageBot" + selectedBotIndex + ".IsNew", false);
         }
 
-        Ckeb.instance.SetValue<bool>("Garage.BotIsVehicle", false);
+        TUUIDataStore.instance.SetValue<bool>("Garage.BotIsVehicle", false);
 
         RespawnBots();
 
         bool newBotsAvailable = TuningHasNew() || RespraysHasNew() || HasNewBot();
-        Ckeb.instance.SetValue<bool>("Hangar.BarracksHasNew", newBotsAvailable);
+        TUUIDataStore.instance.SetValue<bool>("Hangar.BarracksHasNew", newBotsAvailable);
     }
 
     /// <summary>
@@ -1414,7 +1414,7 @@ public class UIGarage : MonoBehaviour
             }
         }
 
-        Ckeb.instance.SetValue("Garage." + tuningButton.name + ".Enabled", !botOwned);
+        TUUIDataStore.instance.SetValue("Garage." + tuningButton.name + ".Enabled", !botOwned);
     }
 
     private void SetBotsGreyOutStatus()
@@ -1436,14 +1436,14 @@ public class UIGarage : MonoBehaviour
 
                     if (!botGreyedOut)
                     {
-                        Ckeb.instance.SetValue<Color>("Garage.GarageBot" + i + ".ButtonActiveColor", activeColor);
+                        TUUIDataStore.instance.SetValue<Color>("Garage.GarageBot" + i + ".ButtonActiveColor", activeColor);
                     }
                     else
                     {
-                        Ckeb.instance.SetValue<Color>("Garage.GarageBot" + i + ".ButtonActiveColor", inactiveColor);
+                        TUUIDataStore.instance.SetValue<Color>("Garage.GarageBot" + i + ".ButtonActiveColor", inactiveColor);
 
-                        Ckeb.instance.SetValue<bool>("Garage.ShowBotPrice", false);
-                        Ckeb.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", false);
+                        TUUIDataStore.instance.SetValue<bool>("Garage.ShowBotPrice", false);
+                        TUUIDataStore.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", false);
                     }
                 }
             }
@@ -1489,12 +1489,12 @@ public class UIGarage : MonoBehaviour
             int currentBotIndex = int.Parse(numericGameObjectName);
 
             //We need to know when a bot changes to enable/disable Guestbot 
-            Ckeb.instance.SetValue<string>("Garage.SelectedBot.Name", selectedBotFullName);
-            Ckeb.instance.SetValue("Garage.SelectedBot.UID", selectedBotUid);
-            Ckeb.instance.SetValue<int>("Garage.SelectedBot.Index", currentBotIndex);
-            Ckeb.instance.SetValue<bool>("Garage.SelectedBotFlag", true);
+            TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.Name", selectedBotFullName);
+            TUUIDataStore.instance.SetValue("Garage.SelectedBot.UID", selectedBotUid);
+            TUUIDataStore.instance.SetValue<int>("Garage.SelectedBot.Index", currentBotIndex);
+            TUUIDataStore.instance.SetValue<bool>("Garage.SelectedBotFlag", true);
 
-            Ckeb.instance.SetValue<string>("Garage.SelectedBot.LocalisedName",
+            TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.LocalisedName",
                 BotData.GetBotName(selectedBotFullName));
 
             if (progressionManagerClient != null)
@@ -1502,19 +1502,19 @@ public class UIGarage : MonoBehaviour
                 Cxp levellingDataBot = null;
                 if (progressionManagerClient.GetLevellingDataBot(selectedBotUid, out levellingDataBot))
                 {
-                    Ckeb.instance.SetValue<string>("Garage.SelectedBot.CurrentLevel",
+                    TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.CurrentLevel",
                         levellingDataBot.CurrentLevel.ToString("D2"));
                     // An empty NextLevel means the bot is at its highest level, which is signalled
                     // by NextLevelTotalXP being 0 or less.
-                    Ckeb.instance.SetValue<string>("Garage.SelectedBot.NextLevel",
+                    TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.NextLevel",
                         levellingDataBot.NextLevelTotalXP > 0
                             ? (levellingDataBot.CurrentLevel + 1).ToString("D2")
                             : string.Empty);
-                    Ckeb.instance.SetValue<float>("Garage.SelectedBot.XPProgress",
+                    TUUIDataStore.instance.SetValue<float>("Garage.SelectedBot.XPProgress",
                         levellingDataBot.XPToNextLevelPerc);
                     // For example, 350 XP with 1000 needed shows "350/1000"; at the highest level
                     // only "350" is shown.
-                    Ckeb.instance.SetValue<string>("Garage.SelectedBot.XPProgressText",
+                    TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.XPProgressText",
                         levellingDataBot.CurrentXP.ToString() +
                         (levellingDataBot.NextLevelTotalXP > 0
                             ? "/" + levellingDataBot.NextLevelTotalXP.ToString()
@@ -1539,17 +1539,17 @@ public class UIGarage : MonoBehaviour
                 }
             }
 
-            Ckeb.instance.SetValue<string>("Garage.SelectedBot.XPProgressBackground",
+            TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.XPProgressBackground",
                 factionClient == Faction.AUTOBOT
                     ? "Red Bar2"
                     : "Purple Bar2");
-            Ckeb.instance.SetValue<string>("Garage.SelectedBot.XPProgressForeground",
+            TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.XPProgressForeground",
                 factionClient == Faction.AUTOBOT
                     ? "Red Bar Bright2"
                     : "Purple Bar Bright2");
 
-            Ckeb.instance.SetValue("Garage.IsFounderBot", false);
-            Ckeb.instance.SetValue("Garage.RecruitButtonText", TextManager.Text(TextID.UIHangarRecruitButton));
+            TUUIDataStore.instance.SetValue("Garage.IsFounderBot", false);
+            TUUIDataStore.instance.SetValue("Garage.RecruitButtonText", TextManager.Text(TextID.UIHangarRecruitButton));
 
             if (botData != null)
             {
@@ -1564,20 +1564,20 @@ public class UIGarage : MonoBehaviour
 
                 if (botData.m_IsFounderBot)
                 {
-                    Ckeb.instance.SetValue("Garage.IsFounderBot", true);
-                    Ckeb.instance.SetValue("Garage.RecruitButtonText",
+                    TUUIDataStore.instance.SetValue("Garage.IsFounderBot", true);
+                    TUUIDataStore.instance.SetValue("Garage.RecruitButtonText",
                         TextManager.Text(TextID.UIHangarBecomeAFounderLabel));
-                    Ckeb.instance.SetValue("Garage.FounderBotIcon", botData.m_FounderBotIcon);
+                    TUUIDataStore.instance.SetValue("Garage.FounderBotIcon", botData.m_FounderBotIcon);
                 }
             }
 
             bool botOwned = PlayerInventory.HasItem((int) selectedBotUid);
-            Ckeb.instance.SetValue("Garage.SelectedBot.Owned", botOwned);
-            Ckeb.instance.SetValue("Garage.ShowLoadout", botOwned);
+            TUUIDataStore.instance.SetValue("Garage.SelectedBot.Owned", botOwned);
+            TUUIDataStore.instance.SetValue("Garage.ShowLoadout", botOwned);
 
             if (HangarManagerClient.GetHangarTutorialProgress() != TutorialSequence.HangarProgress.Complete)
             {
-                Ckeb.instance.SetValue("Garage.ShowLoadout", false);
+                TUUIDataStore.instance.SetValue("Garage.ShowLoadout", false);
             }
 
             var externalId = WelreLia.UidUtils.GetFullUidName((int) selectedBotUid);
@@ -1591,16 +1591,16 @@ public class UIGarage : MonoBehaviour
                 // shown, and the plain price flag is set only when there is no discount.
                 var discount = Mathf.FloorToInt((float) sku.GetPriceStrategyByCurrency(MTXCurrency.RMTC).OriginalAmount.Value -
                                                 (float) priceStrategyByCurrency.Amount);
-                Ckeb.instance.SetValue("Garage.ShowBotPrice", (discount <= 0));
-                Ckeb.instance.SetValue<string>("Garage.SelectedBotPrice", priceStrategyByCurrency.Amount.ToString());
-                Ckeb.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", (discount > 0));
-                Ckeb.instance.SetValue<string>("Garage.SelectedBotOldPrice",
+                TUUIDataStore.instance.SetValue("Garage.ShowBotPrice", (discount <= 0));
+                TUUIDataStore.instance.SetValue<string>("Garage.SelectedBotPrice", priceStrategyByCurrency.Amount.ToString());
+                TUUIDataStore.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", (discount > 0));
+                TUUIDataStore.instance.SetValue<string>("Garage.SelectedBotOldPrice",
                     (priceStrategyByCurrency.Amount + discount).ToString());
             }
             else
             {
-                Ckeb.instance.SetValue<bool>("Garage.ShowBotPrice", false);
-                Ckeb.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", false);
+                TUUIDataStore.instance.SetValue<bool>("Garage.ShowBotPrice", false);
+                TUUIDataStore.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", false);
             }
 
             var isGuestBot = false;
@@ -1612,21 +1612,21 @@ public class UIGarage : MonoBehaviour
                 isGuestBot = true;
             }
 
-            Ckeb.instance.SetValue("Garage.Guestbot", isGuestBot);
+            TUUIDataStore.instance.SetValue("Garage.Guestbot", isGuestBot);
             if (isGuestBot)
             {
                 unlockSucceeded = UpdateGuestBotUI(selectedBotUid);
             }
             else
             {
-                Ckeb.instance.SetValue("Garage.GuestbotUIEnabled", false);
-                Ckeb.instance.SetValue("Garage.GuestbotTimeEnabled", false);
+                TUUIDataStore.instance.SetValue("Garage.GuestbotUIEnabled", false);
+                TUUIDataStore.instance.SetValue("Garage.GuestbotTimeEnabled", false);
             }
 
             // Set the currently selected bot index
             for (int i = 0; i < cachedOrderedBotList.Count; i++)
             {
-                Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".Selected", botIndex == i);
+                TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".Selected", botIndex == i);
             }
 
             // DeployActive is not updated when the bot number is 0 or there is no UI root, so the
@@ -1648,7 +1648,7 @@ public class UIGarage : MonoBehaviour
                     deployActive = false;
                 }
 
-                Ckeb.instance.SetValue("Garage.DeployActive", deployActive);
+                TUUIDataStore.instance.SetValue("Garage.DeployActive", deployActive);
             }
         }
     }
@@ -1676,7 +1676,7 @@ public class UIGarage : MonoBehaviour
         {
             if (tuuiSubscreenButton.button != null)
             {
-                Ckeb.instance.SetValue<bool>("Garage." + tuuiSubscreenButton.button.name + ".Selected",
+                TUUIDataStore.instance.SetValue<bool>("Garage." + tuuiSubscreenButton.button.name + ".Selected",
                     false);
             }
         }
@@ -1703,8 +1703,8 @@ public class UIGarage : MonoBehaviour
         if (!changeCausedByNewStatus)
         {
             StartCoroutine(UpdateBotGridAfterFrameWait());
-            Ckeb.instance.SetValue<bool>("Garage.ShowBotPrice", false);
-            Ckeb.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", false);
+            TUUIDataStore.instance.SetValue<bool>("Garage.ShowBotPrice", false);
+            TUUIDataStore.instance.SetValue<bool>("Garage.SelectedBotHasOldPrice", false);
         }
 
         changeCausedByNewStatus = false;
@@ -1784,7 +1784,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     private void OpenSubscreen(GameObject button)
     {
-        if (!Ckeb.instance.GetValue<bool>("Hangar.GarageButton.Selected"))
+        if (!TUUIDataStore.instance.GetValue<bool>("Hangar.GarageButton.Selected"))
         {
             Debug.Log("Not opening Garage SubScreen...");
             return;
@@ -1799,12 +1799,12 @@ public class UIGarage : MonoBehaviour
                 var allowedToOpen = true;
                 if (tuiSubscreenButton.sceneName == "UITuning")
                 {
-                    if (!Ckeb.instance.GetValue<bool>("Garage.SelectedBot.Owned"))
+                    if (!TUUIDataStore.instance.GetValue<bool>("Garage.SelectedBot.Owned"))
                     {
                         allowedToOpen = false;
                     }
 
-                    if (Ckeb.instance.GetValue<bool>("Garage.Guestbot"))
+                    if (TUUIDataStore.instance.GetValue<bool>("Garage.Guestbot"))
                     {
                         allowedToOpen = false;
                     }
@@ -1817,7 +1817,7 @@ public class UIGarage : MonoBehaviour
                 }
             }
 
-            Ckeb.instance.SetValue<bool>("Garage." + tuiSubscreenButton.button.name + ".Selected",
+            TUUIDataStore.instance.SetValue<bool>("Garage." + tuiSubscreenButton.button.name + ".Selected",
                 tuiSubscreenButton.button == button);
         }
     }
@@ -1830,7 +1830,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     private bool UpdateGuestBotUI(WelreLia.Bot selectedBotUid)
     {
-        Ckeb.instance.SetValue("Garage.SelectedBot.Owned", true);
+        TUUIDataStore.instance.SetValue("Garage.SelectedBot.Owned", true);
 
         var botOwned = false;
         if (PlayerInventory.HasItem((int) selectedBotUid))
@@ -1860,10 +1860,10 @@ public class UIGarage : MonoBehaviour
                 botOwned = false;
             }
 
-            Ckeb.instance.SetValue("Garage.GuestbotUIEnabled", !botOwned);
-            Ckeb.instance.SetValue("Garage.GuestbotTimeEnabled", botOwned);
-            Ckeb.instance.SetValue("Garage.GestbotString1", currentValue + "/" + targetValue);
-            Ckeb.instance.SetValue("Garage.GestbotString2", currentValue2 + "/" + targetValue2);
+            TUUIDataStore.instance.SetValue("Garage.GuestbotUIEnabled", !botOwned);
+            TUUIDataStore.instance.SetValue("Garage.GuestbotTimeEnabled", botOwned);
+            TUUIDataStore.instance.SetValue("Garage.GestbotString1", currentValue + "/" + targetValue);
+            TUUIDataStore.instance.SetValue("Garage.GestbotString2", currentValue2 + "/" + targetValue2);
 
             if (botOwned)
             {
@@ -1871,7 +1871,7 @@ public class UIGarage : MonoBehaviour
                 recoveryTimer = new ClockTimeStamp();
                 // The remaining time is cut to whole seconds before it is formatted.
                 recoveryTimer.seconds = (int) timeRemaining;
-                Ckeb.instance.SetValue("Garage.GestbotString3", recoveryTimer.ToString());
+                TUUIDataStore.instance.SetValue("Garage.GestbotString3", recoveryTimer.ToString());
             }
         }
 
@@ -1881,8 +1881,8 @@ public class UIGarage : MonoBehaviour
     private void SetDeployButtonText()
     {
         bool selectButtonEnabled = false;
-        Ckeb.instance.SetValue("Garage.SelectButtonEnabled", selectButtonEnabled);
-        Ckeb.instance.SetValue("Garage.DeployButtonEnabled", !selectButtonEnabled && !Ckeb.instance.GetValue<bool>("CompanionApp"));
+        TUUIDataStore.instance.SetValue("Garage.SelectButtonEnabled", selectButtonEnabled);
+        TUUIDataStore.instance.SetValue("Garage.DeployButtonEnabled", !selectButtonEnabled && !TUUIDataStore.instance.GetValue<bool>("CompanionApp"));
     }
 
     private bool ReadyToDeploy()
@@ -1938,7 +1938,7 @@ public class UIGarage : MonoBehaviour
             for (int i = 0; i < cachedOrderedBotList.Count; i++)
             {
                 cachedOrderedBotList[i].botActive = true;
-                Ckeb.instance.SetValue<bool>("Garage.GarageBot" + i + ".ButtonElementsActive", true);
+                TUUIDataStore.instance.SetValue<bool>("Garage.GarageBot" + i + ".ButtonElementsActive", true);
             }
         }
     }
@@ -2096,22 +2096,22 @@ public class UIGarage : MonoBehaviour
     private void SetTabNewInfo()
     {
         bool tuningHasNew = TuningHasNew();
-        Ckeb.instance.SetValue("Garage.TuningHasNew", tuningHasNew);
+        TUUIDataStore.instance.SetValue("Garage.TuningHasNew", tuningHasNew);
 
         // Singular label for 0 or 1 points. The value is the static count last cached by
         // HasSpareTuningPoints.
         if (availableTuningPoints < 2)
         {
-            Ckeb.instance.SetValue("Garage.UnassignedTuningPointsLabel",
+            TUUIDataStore.instance.SetValue("Garage.UnassignedTuningPointsLabel",
                 TextManager.Text(TextID.UIHangarUnassignedTuningPoint));
         }
         else
         {
-            Ckeb.instance.SetValue("Garage.UnassignedTuningPointsLabel",
+            TUUIDataStore.instance.SetValue("Garage.UnassignedTuningPointsLabel",
                 TextManager.Text(TextID.UIHangarUnassignedTuningPoints));
         }
 
-        Ckeb.instance.SetValue("Garage.SkinsHasNew", RespraysHasNew());
+        TUUIDataStore.instance.SetValue("Garage.SkinsHasNew", RespraysHasNew());
     }
 
     private void AutoOpenTuningTab(bool openWindow)
@@ -2121,7 +2121,7 @@ public class UIGarage : MonoBehaviour
             return;
         }
 
-        WelreLia.Bot uid = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot uid = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         // TuningNotificationBotUID remembers the bot that last auto-opened tuning, so the tab
         // opens once per bot and not on every visit.
         if (uid == netUserClientState.Character.currentBotId &&
@@ -2149,7 +2149,7 @@ public class UIGarage : MonoBehaviour
     {
         var newTuning = false;
 
-        WelreLia.Bot botUID = Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        WelreLia.Bot botUID = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
         if (!PlayerInventory.HasBot(botUID))
         {
             return newTuning;
@@ -2172,7 +2172,7 @@ public class UIGarage : MonoBehaviour
             RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser != null)
         {
             int currentBotUID = -1;
-            currentBotUID = (int) Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+            currentBotUID = (int) TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
             bool newTints = false;
             System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> tints = PlayerInventory.Tints();
@@ -2201,7 +2201,7 @@ public class UIGarage : MonoBehaviour
     {
         int botUID = -1;
 
-        botUID = (int) Ckeb.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
+        botUID = (int) TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
 
 
         NetworkUserClient networkUserClient = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;

@@ -20,7 +20,7 @@ public class UILevelUpPopup : TUUIBaseScene
 	/// </summary>
 	public static void Close()
 	{
-		bool value = Ckeb.instance.GetValue<bool>("LevelUp.ClearOnClose");
+		bool value = TUUIDataStore.instance.GetValue<bool>("LevelUp.ClearOnClose");
 		if (value)
 		{
 			NetworkUserClientState component = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>();
@@ -37,36 +37,36 @@ public class UILevelUpPopup : TUUIBaseScene
 		if (powerCoreInfo.powerCoreExpandedCount > 0)
 		{
 			value2 = true;
-			Ckeb.instance.SetValue("LevelUp.HasPowerCore", true);
+			TUUIDataStore.instance.SetValue("LevelUp.HasPowerCore", true);
 		}
 		else
 		{
-			Ckeb.instance.SetValue("LevelUp.HasPowerCore", false);
+			TUUIDataStore.instance.SetValue("LevelUp.HasPowerCore", false);
 		}
-		Ckeb.instance.SetValue("LevelUp.RankIcon", powerCoreInfo.currentLevel.ToString("D3"));
-		Ckeb.instance.SetValue("LevelUp.LevelReached", powerCoreInfo.currentLevel.ToString());
-		Ckeb.instance.SetValue("LevelUp.RelicsAmount", "+" + powerCoreInfo.relicsAwarded + " Relics");
-		Ckeb.instance.SetValue("LevelUp.TuningPointsAmount", string.Format(TextManager.Text(TextID.UIHangarLevelUpTuningPointInfo), powerCoreInfo.statPointsUnlocked.ToString()));
+		TUUIDataStore.instance.SetValue("LevelUp.RankIcon", powerCoreInfo.currentLevel.ToString("D3"));
+		TUUIDataStore.instance.SetValue("LevelUp.LevelReached", powerCoreInfo.currentLevel.ToString());
+		TUUIDataStore.instance.SetValue("LevelUp.RelicsAmount", "+" + powerCoreInfo.relicsAwarded + " Relics");
+		TUUIDataStore.instance.SetValue("LevelUp.TuningPointsAmount", string.Format(TextManager.Text(TextID.UIHangarLevelUpTuningPointInfo), powerCoreInfo.statPointsUnlocked.ToString()));
 		switch (powerCoreInfo.powerCoreType)
 		{
 		case PowerCoreType.Common:
-			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue01");
+			TUUIDataStore.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue01");
 			value = true;
 			break;
 		case PowerCoreType.Uncommon:
-			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue02");
+			TUUIDataStore.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue02");
 			value = true;
 			break;
 		case PowerCoreType.Rare:
-			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue03");
+			TUUIDataStore.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue03");
 			value = true;
 			break;
 		case PowerCoreType.Legendary:
-			Ckeb.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue04");
+			TUUIDataStore.instance.SetValue("LevelUp.PowerCoreType.Core", "PowerCrystal_Blue04");
 			value = true;
 			break;
 		}
-		Ckeb.instance.SetValue("LevelUp.PowerCoreTypeUnlocked", value);
+		TUUIDataStore.instance.SetValue("LevelUp.PowerCoreTypeUnlocked", value);
 		// Only one advice line is shown: a power core type unlock wins over a slot expansion, and
 		// tuning point advice appears only when neither applies.
 		if (value2 && value)
@@ -74,10 +74,10 @@ public class UILevelUpPopup : TUUIBaseScene
 			value2 = false;
 		}
 		value3 = (!value && !value2);
-		Ckeb.instance.SetValue("LevelUp.AdviseTuningPoint", value3);
-		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreSlot", value2);
-		Ckeb.instance.SetValue("LevelUp.AdvisePowercoreType", value);
-		Ckeb.instance.SetValue("LevelUp.ClearOnClose", closeContinuously);
+		TUUIDataStore.instance.SetValue("LevelUp.AdviseTuningPoint", value3);
+		TUUIDataStore.instance.SetValue("LevelUp.AdvisePowercoreSlot", value2);
+		TUUIDataStore.instance.SetValue("LevelUp.AdvisePowercoreType", value);
+		TUUIDataStore.instance.SetValue("LevelUp.ClearOnClose", closeContinuously);
 		AudioManager.PostEvent("GUI/Commander_LevelUp", ActionType.PlaySound, null);
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UILevelUpPopup", TUUILayer.Popup3));
 	}

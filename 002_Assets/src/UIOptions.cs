@@ -356,14 +356,14 @@ public class UIOptions : TUUIBaseScene
             // The player has 15 seconds to keep the new resolution. The loop ends on confirm, on
             // cancel, or when the time runs out, and the message counts down once per frame.
             float revertTime = Time.time + 15f;
-            while (!Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked") && !Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked") && revertTime > Time.time)
+            while (!TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked") && !TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked") && revertTime > Time.time)
             {
                 confirmMessage = Cxq.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(revertTime - Time.time)).GetLocalizedText();
-                Ckeb.instance.SetValue("MessageBox.Text", confirmMessage);
+                TUUIDataStore.instance.SetValue("MessageBox.Text", confirmMessage);
                 yield return null;
             }
-            bool confirmed = Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked");
-            bool cancelled = Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked");
+            bool confirmed = TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked");
+            bool cancelled = TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked");
             // When the time runs out neither button was pressed, so the popup is closed here.
             if (!confirmed && !cancelled)
             {
@@ -817,13 +817,13 @@ public class UIOptions : TUUIBaseScene
         keyBindingPanel.waitingForConfirmation = true;
         string confirmMessage = TextManager.Text(TextID.OptionsKeysUnsavedChanges);
         UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
-        while (!Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked") && !Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+        while (!TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked") && !TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
             yield return null;
         }
         // Confirming only closes the menu; the edits are dropped with the scene and never written
         // to the options.
-        if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+        if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
             IGameUI.CloseSettingsMenu();
             IGameUI.ClosePauseMenu();
@@ -868,11 +868,11 @@ public class UIOptions : TUUIBaseScene
         // into the generic text.
         string confirmMessage = ((!customMessage) ? Cxq.New(TextID.OptionsGenericDefaultConfirmation, pageName).GetLocalizedText() : pageName);
         UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
-        while (!Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked") && !Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+        while (!TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked") && !TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
             yield return null;
         }
-        if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+        if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {
             // Reset functions write and apply the defaults, so a confirmed reset takes effect
             // without pressing Apply.

@@ -147,12 +147,12 @@ public class UIOptionsMenu : TUUIBaseScene
     {
         if (m_bAwaitingLogoutConfirmation)
         {
-            if (Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked"))
+            if (TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked"))
             {
                 m_bAwaitingLogoutConfirmation = false;
                 IGameUI.SetPauseMenuConfirmation(false);
             }
-            else if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+            else if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 m_bAwaitingLogoutConfirmation = false;
                 IGameUI.SetPauseMenuConfirmation(false);
@@ -177,12 +177,12 @@ public class UIOptionsMenu : TUUIBaseScene
         }
         if (m_bAwaitingExitConfirmation)
         {
-            if (Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked"))
+            if (TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked"))
             {
                 m_bAwaitingExitConfirmation = false;
                 IGameUI.SetPauseMenuConfirmation(false);
             }
-            else if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+            else if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 m_bAwaitingExitConfirmation = false;
                 IGameUI.SetPauseMenuConfirmation(false);
@@ -191,12 +191,12 @@ public class UIOptionsMenu : TUUIBaseScene
         }
         if (m_bAwaitingSurrenderConfirmation)
         {
-            if (Ckeb.instance.GetValue<bool>("MessageBox.CancelClicked"))
+            if (TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked"))
             {
                 m_bAwaitingSurrenderConfirmation = false;
                 IGameUI.SetPauseMenuConfirmation(false);
             }
-            else if (Ckeb.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+            else if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
             {
                 m_bAwaitingSurrenderConfirmation = false;
                 IGameUI.SetPauseMenuConfirmation(false);

@@ -26,9 +26,9 @@ public class UIOverview : TUUIBaseScene
         botIconTweens = alphaTweeners.Where(a => a.tweenGroup == fadeBotTweenGroup).ToList();
         vehicleIconTweens = alphaTweeners.Where(a => a.tweenGroup == fadeVehicleTweenGroup).ToList();
 
-        Ckeb.instance.AddListener<bool>("Garage.BotIsVehicle", BotIsVehicleChanged);
+        TUUIDataStore.instance.AddListener<bool>("Garage.BotIsVehicle", BotIsVehicleChanged);
 
-        bool botIsVehicle = Ckeb.instance.GetValue<bool>("Garage.BotIsVehicle");
+        bool botIsVehicle = TUUIDataStore.instance.GetValue<bool>("Garage.BotIsVehicle");
 
         // Applies the current state once at start, because the listener only fires on later
         // changes.
@@ -70,6 +70,6 @@ public class UIOverview : TUUIBaseScene
     {
         // Removes the listener so the global value store keeps no callback into this destroyed
         // scene.
-        Ckeb.instance.RemoveListener<bool>("Garage.BotIsVehicle", BotIsVehicleChanged);
+        TUUIDataStore.instance.RemoveListener<bool>("Garage.BotIsVehicle", BotIsVehicleChanged);
     }
 }

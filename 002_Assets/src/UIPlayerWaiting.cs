@@ -157,17 +157,17 @@ public class UIPlayerWaiting : MonoBehaviour
 		{
 			isChallengeMode = true;
 		}
-		Ckeb.instance.SetValue("PlayerWaiting.MapName", TextManager.Text(gameModeManagerClient.Map.mapNameTextId));
-		Ckeb.instance.SetValue("PlayerWaiting.ModeName", TextManager.Text(gameModeManagerClient.GameModeRuleset.RulesetNameTextId));
-		Ckeb.instance.SetValue("PlayerWaiting.ModeIcon", gameModeManagerClient.GameModeRuleset.groundbridgeIcon);
-		Ckeb.instance.SetValue("PlayerWaiting.ModeDesc", TextManager.Text(gameModeManagerClient.GameModeRuleset.modeDesc));
-		Ckeb.instance.SetValue("PlayerWaiting.MapHeader", gameModeManagerClient.Map.playerWaitingPortrait);
-		Ckeb.instance.SetValue("PlayerWaiting.ShowLeaveButton", false);
-		Ckeb.instance.SetValue("PlayerWaiting.LockInRequestSent", true);
-		Ckeb.instance.SetValue("PlayerWaiting.PlayerLockedIn", true);
-		Ckeb.instance.SetValue("PlayerWaiting.CannotLockIn", true);
-		Ckeb.instance.SetValue("PlayerWaiting.CanSwitchBot", true);
-		Ckeb.instance.SetValue("PlayerWaiting.WaitingCountdown", string.Empty);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.MapName", TextManager.Text(gameModeManagerClient.Map.mapNameTextId));
+		TUUIDataStore.instance.SetValue("PlayerWaiting.ModeName", TextManager.Text(gameModeManagerClient.GameModeRuleset.RulesetNameTextId));
+		TUUIDataStore.instance.SetValue("PlayerWaiting.ModeIcon", gameModeManagerClient.GameModeRuleset.groundbridgeIcon);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.ModeDesc", TextManager.Text(gameModeManagerClient.GameModeRuleset.modeDesc));
+		TUUIDataStore.instance.SetValue("PlayerWaiting.MapHeader", gameModeManagerClient.Map.playerWaitingPortrait);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.ShowLeaveButton", false);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.LockInRequestSent", true);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.PlayerLockedIn", true);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.CannotLockIn", true);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.CanSwitchBot", true);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.WaitingCountdown", string.Empty);
 		m_SentStartReadyTimer = false;
 		SetSlotDefaults();
 	}
@@ -224,27 +224,27 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		for (int i = 0; i < 4; i++)
 		{
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".ShowPortrait", false);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".ShowOutline", false);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".ShowFactionLogo", true);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".PlayerName", string.Empty);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".Status", (!isChallengeMode) ? TextManager.Text(TextID.UIGameMapWaitingFindingPlayers) : string.Empty);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".StatusTextColor", findingPlayerTextColor);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".Portrait", string.Empty);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".FactionLogo", autobotLogo);
-			Ckeb.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".FactionLogoColor", dimFactionLogoColor);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".ShowPortrait", false);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".ShowOutline", false);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".ShowFactionLogo", true);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".PlayerName", string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".Status", (!isChallengeMode) ? TextManager.Text(TextID.UIGameMapWaitingFindingPlayers) : string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".StatusTextColor", findingPlayerTextColor);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".Portrait", string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".FactionLogo", autobotLogo);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.AutobotEntry" + i + ".FactionLogoColor", dimFactionLogoColor);
 		}
 		for (int j = 0; j < 4; j++)
 		{
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".ShowPortrait", false);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".ShowOutline", false);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".ShowFactionLogo", true);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".PlayerName", string.Empty);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".Status", (!isChallengeMode) ? TextManager.Text(TextID.UIGameMapWaitingFindingPlayers) : string.Empty);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".StatusTextColor", findingPlayerTextColor);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".Portrait", string.Empty);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".FactionLogo", decepticonLogo);
-			Ckeb.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".FactionLogoColor", dimFactionLogoColor);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".ShowPortrait", false);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".ShowOutline", false);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".ShowFactionLogo", true);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".PlayerName", string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".Status", (!isChallengeMode) ? TextManager.Text(TextID.UIGameMapWaitingFindingPlayers) : string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".StatusTextColor", findingPlayerTextColor);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".Portrait", string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".FactionLogo", decepticonLogo);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.DecepticonEntry" + j + ".FactionLogoColor", dimFactionLogoColor);
 		}
 	}
 
@@ -272,20 +272,20 @@ public class UIPlayerWaiting : MonoBehaviour
 					if (playerStatus.FullyLoaded() && !m_LastFullyLoaded)
 					{
 						m_SentStartReadyTimer = false;
-						Ckeb.instance.SetValue("PlayerWaiting.LockInRequestSent", false);
-						Ckeb.instance.SetValue("PlayerWaiting.PlayerLockedIn", false);
-						Ckeb.instance.SetValue("PlayerWaiting.CannotLockIn", false);
-						Ckeb.instance.SetValue("PlayerWaiting.ShowLeaveButton", true);
-						Ckeb.instance.SetValue("PlayerWaiting.CanSwitchBot", true);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.LockInRequestSent", false);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.PlayerLockedIn", false);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.CannotLockIn", false);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.ShowLeaveButton", true);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.CanSwitchBot", true);
 					}
 					m_LastFullyLoaded = playerStatus.FullyLoaded();
 					// A Ready status from the server marks the local player as locked in even if
 					// this client never sent the request. This also stops the countdown.
 					if (playerStatus.Ready())
 					{
-						Ckeb.instance.SetValue("PlayerWaiting.PlayerLockedIn", true);
-						Ckeb.instance.SetValue("PlayerWaiting.LockInRequestSent", true);
-						Ckeb.instance.SetValue("PlayerWaiting.CanSwitchBot", true);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.PlayerLockedIn", true);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.LockInRequestSent", true);
+						TUUIDataStore.instance.SetValue("PlayerWaiting.CanSwitchBot", true);
 						lockInRequestSent = true;
 					}
 				}
@@ -382,7 +382,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			}
 			num++;
 		}
-		Ckeb.instance.SetValue("PlayerWaiting.ShowScorebar", value);
+		TUUIDataStore.instance.SetValue("PlayerWaiting.ShowScorebar", value);
 	}
 
 	/// <summary>
@@ -472,18 +472,18 @@ public class UIPlayerWaiting : MonoBehaviour
 			string text3 = text.Substring(0, 8);
 			text = text3 + "...";
 		}
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".StatusTextColor", value8);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowPortrait", value6);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowFactionLogo", value7);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".StatusTextColor", value8);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowPortrait", value6);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowFactionLogo", value7);
 		// Player names are shown only for the local player's own team.
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".PlayerName", (faction != localFaction) ? string.Empty : text);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".Status", value3);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".Portrait", text2);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".FactionLogo", value2);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".FactionLogoColor", value9);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowOutline", value4);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".OutlineText", value3);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".OutlineColor", value5);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".PlayerName", (faction != localFaction) ? string.Empty : text);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".Status", value3);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".Portrait", text2);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".FactionLogo", value2);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".FactionLogoColor", value9);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowOutline", value4);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".OutlineText", value3);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".OutlineColor", value5);
 		string value10 = "BotData/" + text2 + "Data";
 		BotData botData = Resources.Load(value10, typeof(BotData)) as BotData;
 		// When no BotData asset matches the id, which includes an empty id, the class fields and
@@ -496,10 +496,10 @@ public class UIPlayerWaiting : MonoBehaviour
 		string text4 = botData.m_BotClassIcon;
 		string classString = Cpkb.GetClassString(text4);
 		string classDescriptionString = Cpkb.GetClassDescriptionString(text4);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".BotName", localizedName);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassTitle", classString);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassIcon", text4);
-		Ckeb.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassDesc", classDescriptionString);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".BotName", localizedName);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassTitle", classString);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassIcon", text4);
+		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassDesc", classDescriptionString);
 		// The switch-warrior button is shown only once the local player is past loading.
 		if (player == localUser)
 		{
@@ -633,9 +633,9 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		if (!lockInRequestSent)
 		{
-			Ckeb.instance.SetValue("PlayerWaiting.LockInRequestSent", true);
-			Ckeb.instance.SetValue("PlayerWaiting.CannotLockIn", true);
-			Ckeb.instance.SetValue("PlayerWaiting.CanSwitchBot", false);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.LockInRequestSent", true);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.CannotLockIn", true);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.CanSwitchBot", false);
 			lockInRequestSent = true;
 			if (RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser != null && (bool)gameModeManagerClient)
 			{
@@ -697,7 +697,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		}
 		else
 		{
-			Ckeb.instance.SetValue("PlayerWaiting.WaitingCountdown", string.Empty);
+			TUUIDataStore.instance.SetValue("PlayerWaiting.WaitingCountdown", string.Empty);
 		}
 		if (unknownFactionPlayers.Count > 0)
 		{

@@ -4,10 +4,10 @@ public static class UIPopupHelper
 	{
 		// The popup reads these values when it opens, so they must be set before the open event is
 		// sent.
-		Ckeb.instance.SetValue("VideoPopup.VideoName", a);
-		Ckeb.instance.SetValue("VideoPopup.Title", b);
-		Ckeb.instance.SetValue("VideoPopup.Description", string.Format(TextManager.Text(TextID.UIKnowledgeBaseDeployVideoDescription), b));
-		Ckeb.instance.SetValue<bool>("VideoPopup.ShowKBExtras", c);
+		TUUIDataStore.instance.SetValue("VideoPopup.VideoName", a);
+		TUUIDataStore.instance.SetValue("VideoPopup.Title", b);
+		TUUIDataStore.instance.SetValue("VideoPopup.Description", string.Format(TextManager.Text(TextID.UIKnowledgeBaseDeployVideoDescription), b));
+		TUUIDataStore.instance.SetValue<bool>("VideoPopup.ShowKBExtras", c);
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIVideoPopup", TUUILayer.Popup3, false), true);
 	}
 
@@ -23,12 +23,12 @@ public static class UIPopupHelper
 
 	private static void _ShowConfirmationBoxOneButton(string a, string b, TUUILayer c)
 	{
-		Ckeb.instance.SetValue("MessageBox.Text", b);
-		Ckeb.instance.SetValue("MessageBox.Title", a);
+		TUUIDataStore.instance.SetValue("MessageBox.Text", b);
+		TUUIDataStore.instance.SetValue("MessageBox.Title", a);
 		// Both click flags are reset so a caller polling them does not see the result of an
 		// earlier box.
-		Ckeb.instance.SetValue("MessageBox.ConfirmClicked", false);
-		Ckeb.instance.SetValue("MessageBox.CancelClicked", false);
+		TUUIDataStore.instance.SetValue("MessageBox.ConfirmClicked", false);
+		TUUIDataStore.instance.SetValue("MessageBox.CancelClicked", false);
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIConfirmBoxSingleButton", c, false), true);
 	}
 
@@ -39,10 +39,10 @@ public static class UIPopupHelper
 
 	private static void _ShowConfirmationBoxTwoButton(string a, string b, TUUILayer c)
 	{
-		Ckeb.instance.SetValue("MessageBox.Text", b);
-		Ckeb.instance.SetValue("MessageBox.Title", a);
-		Ckeb.instance.SetValue("MessageBox.ConfirmClicked", false);
-		Ckeb.instance.SetValue("MessageBox.CancelClicked", false);
+		TUUIDataStore.instance.SetValue("MessageBox.Text", b);
+		TUUIDataStore.instance.SetValue("MessageBox.Title", a);
+		TUUIDataStore.instance.SetValue("MessageBox.ConfirmClicked", false);
+		TUUIDataStore.instance.SetValue("MessageBox.CancelClicked", false);
 		// Same values as the one-button box, but opens the two-button scene.
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UICOverwritePopup", c, false), true);
 	}
@@ -54,7 +54,7 @@ public static class UIPopupHelper
 
 	private static void _ShowMessageBox(string a)
 	{
-		Ckeb.instance.SetValue("MessageBox.MainText", a);
+		TUUIDataStore.instance.SetValue("MessageBox.MainText", a);
 		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIMessageBox", TUUILayer.Popup3, false), true);
 	}
 

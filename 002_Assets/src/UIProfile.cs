@@ -192,7 +192,7 @@ public class UIProfile : TUUIBaseScene
 			flag = HasNewAugment();
 		}
 		SetProperty("HasNewAugments", HasNewAugment(), false);
-		Ckeb.instance.SetValue("Hangar.ProfileHasNew", flag);
+		TUUIDataStore.instance.SetValue("Hangar.ProfileHasNew", flag);
 	}
 
 	public static bool HasNewAugment()

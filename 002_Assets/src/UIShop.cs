@@ -195,49 +195,49 @@ public class UIShop : TUUIBaseScene
         // Each of these flags is a one-shot request from elsewhere in the hangar. It is cleared
         // once read, and the order below decides which wins if several are set. With none set,
         // Specials opens.
-        if (Ckeb.instance.GetValue<bool>("Hangar.ShopRelicsTab"))
+        if (TUUIDataStore.instance.GetValue<bool>("Hangar.ShopRelicsTab"))
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopRelicsTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopRelicsTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.Relics).FirstOrDefault();
             t.tabButton.startsActive = true;
             OnRelicsClicked();
         }
-        else if (Ckeb.instance.GetValue<bool>("Hangar.ShopSkinsTab"))
+        else if (TUUIDataStore.instance.GetValue<bool>("Hangar.ShopSkinsTab"))
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopSkinsTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopSkinsTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.SkinsAndTints).FirstOrDefault();
             t.tabButton.startsActive = true;
             OnSkinsClicked();
         }
-        else if (Ckeb.instance.GetValue<bool>("Hangar.ShopUpgradesTab"))
+        else if (TUUIDataStore.instance.GetValue<bool>("Hangar.ShopUpgradesTab"))
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopUpgradesTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopUpgradesTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.Upgrades).FirstOrDefault();
             t.tabButton.startsActive = true;
             OnUpgradesClicked();
         }
-        else if (Ckeb.instance.GetValue<bool>("Hangar.ShopWarriorsTab"))
+        else if (TUUIDataStore.instance.GetValue<bool>("Hangar.ShopWarriorsTab"))
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopWarriorsTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopWarriorsTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.Warriors).FirstOrDefault();
             t.tabButton.startsActive = true;
             OnWarriorsClicked();
         }
-        else if (Ckeb.instance.GetValue<bool>("Hangar.ShopConsumablesTab"))
+        else if (TUUIDataStore.instance.GetValue<bool>("Hangar.ShopConsumablesTab"))
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopConsumablesTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopConsumablesTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.Consumable).FirstOrDefault();
             t.tabButton.startsActive = true;
             OnConsumablesClicked();
         }
-        else if(Ckeb.instance.GetValue<bool>("Hangar.ShopPackagesTab"))
+        else if(TUUIDataStore.instance.GetValue<bool>("Hangar.ShopPackagesTab"))
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopPackagesTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopPackagesTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.Packages).FirstOrDefault();
             t.tabButton.startsActive = true;
@@ -245,7 +245,7 @@ public class UIShop : TUUIBaseScene
         }
         else
         {
-            Ckeb.instance.SetValue<bool>("Hangar.ShopSpecialsTab", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShopSpecialsTab", false);
 
             UIShop.TabCategory t = m_categoryTabToggles.Where(a => a.tab == Tab.Specials).FirstOrDefault();
             t.tabButton.startsActive = true;
@@ -1891,7 +1891,7 @@ public class UIShop : TUUIBaseScene
             if (flag)
             {
                 EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBundleConfirmation", TUUILayer.Popup2, false), true);
-                Ckeb.instance.SetValue<string>("BundleConfirmation.Title", string.Format(TextManager.Text(TextID.UIStoreStarterPackBotWarningHeading), TextManager.Text(botData.LocalisedNameTextID)));
+                TUUIDataStore.instance.SetValue<string>("BundleConfirmation.Title", string.Format(TextManager.Text(TextID.UIStoreStarterPackBotWarningHeading), TextManager.Text(botData.LocalisedNameTextID)));
                 UIBundleConfirmation.OnCancelClicked += OnConfirmationPopupCancel;
                 UIBundleConfirmation.OnConfirmClicked += OnConfirmationPopupConfirm;
             }

@@ -43,7 +43,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, this.OnClose);
 
         // A stored tab value of 1 opens the popup on the skins tab.
-        if (Ckeb.instance.GetValue<int>("Shop.BotPopupTab") == 1) {
+        if (TUUIDataStore.instance.GetValue<int>("Shop.BotPopupTab") == 1) {
             this.skinsToggle.startsActive = true;
             this.skinsToggle.value = true;
         }
@@ -57,7 +57,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         if (sceneEvent.gameObject == this.gameObject) {
             EventDelegate.Remove(this.skinsToggle.onChange, this.SkinsClicked);      
             // The open flag is cleared only when the closing scene is this popup.
-            Ckeb.instance.SetValue<bool>("Shop.BotPopupOpen", false);
+            TUUIDataStore.instance.SetValue<bool>("Shop.BotPopupOpen", false);
             return;
         }
     }
@@ -130,7 +130,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN) {
             Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
-            WelreLia.Bot selectedBotUID = (WelreLia.Bot)Ckeb.instance.GetValue<int>("Shop.SelectedItem.BotUID");
+            WelreLia.Bot selectedBotUID = (WelreLia.Bot)TUUIDataStore.instance.GetValue<int>("Shop.SelectedItem.BotUID");
             for (int i = 0; i < (int)availableBots.Length; i++) {
                 if (availableBots[i].botUID == selectedBotUID) {
                     this.m_selectedBotIndex = i;
@@ -250,7 +250,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         if (botData != null) {
             int discount = 0;
             this.m_CurrentBotUID = (int)botData.m_uid;
-            Ckeb.instance.SetValue<string>("ShopBotPopup.BotName", Cxq.New(botData._localisedNameTextID, new object[0]).ToString());
+            TUUIDataStore.instance.SetValue<string>("ShopBotPopup.BotName", Cxq.New(botData._localisedNameTextID, new object[0]).ToString());
             Cpkb.SetupBotWeaponInfo(botData);
             Cpkb.SetupBotClassInfo(botData);
             Cpkb.SetupBotDifficultyInfo(botData);
@@ -284,16 +284,16 @@ public class UIShopBotPopup : TUUIBaseScene {
             if (price == -1) {
                 purchasable = false;
             }
-            Ckeb.instance.SetValue<bool>("Shop.Purchasable", purchasable);
+            TUUIDataStore.instance.SetValue<bool>("Shop.Purchasable", purchasable);
             // When purchasable, exactly one of the two price displays is true: not-on-sale for a
             // discount below 1, on-sale above 0. Both are false when the bot can't be bought.
-            Ckeb.instance.SetValue<bool>("Shop.ShowNotOnSalePrice", (purchasable ? discount < 1 : false));
-            Ckeb.instance.SetValue<bool>("Shop.ShowOnSalePrice", (!purchasable ? false : discount > 0));
-            Ckeb.instance.SetValue<bool>("Shop.Owned", ownsBot);
-            Ckeb.instance.SetValue<string>("Shop.BotName", TextManager.Text(botData.LocalisedNameTextID));
-            Ckeb.instance.SetValue<string>("Shop.BotClass", Cpkb.GetClassString(botData.m_BotClassIcon));
-            Ckeb.instance.SetValue<string>("Shop.Price", price.ToString());
-            Ckeb.instance.SetValue<string>("Shop.OriginalPrice", originalPrice.ToString());
+            TUUIDataStore.instance.SetValue<bool>("Shop.ShowNotOnSalePrice", (purchasable ? discount < 1 : false));
+            TUUIDataStore.instance.SetValue<bool>("Shop.ShowOnSalePrice", (!purchasable ? false : discount > 0));
+            TUUIDataStore.instance.SetValue<bool>("Shop.Owned", ownsBot);
+            TUUIDataStore.instance.SetValue<string>("Shop.BotName", TextManager.Text(botData.LocalisedNameTextID));
+            TUUIDataStore.instance.SetValue<string>("Shop.BotClass", Cpkb.GetClassString(botData.m_BotClassIcon));
+            TUUIDataStore.instance.SetValue<string>("Shop.Price", price.ToString());
+            TUUIDataStore.instance.SetValue<string>("Shop.OriginalPrice", originalPrice.ToString());
         }
     }
 
@@ -389,7 +389,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         if (purchaseEvent.bConfirmed) {
             // A confirmed purchase sets the garage's owned flag and plays the purchase animation.
             // Shop info here is refreshed by OnInventoryChanged, not here.
-            Ckeb.instance.SetValue<bool>("Garage.SelectedBot.Owned", true);
+            TUUIDataStore.instance.SetValue<bool>("Garage.SelectedBot.Owned", true);
             if (this.spawnedBot != null) {
                 UIBotNew rendererdUIBot = this.GetRenderedUIBot();
                 if (rendererdUIBot != null) {
@@ -408,7 +408,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             shopItem.uid = -1;
             shopItem.quantity = 1;
             shopItem.isFree = true;
-            int valueOrDefault = Ckeb.instance.GetValue<int>("Garage.SelectedBot.Index");
+            int valueOrDefault = TUUIDataStore.instance.GetValue<int>("Garage.SelectedBot.Index");
             // The text key prefix comes from the garage bot index padded to three digits. For
             // example, index 7 gives "A007Tint1Name".
             string str = "A" + valueOrDefault.ToString("D3");
@@ -488,43 +488,43 @@ public class UIShopBotPopup : TUUIBaseScene {
         }
         // The grid reads ItemsCount and then the keys "Skins.ShopItem0" onward. Their indices must
         // match m_ShopItems, because click handlers read the index back from the sender's name.
-        Ckeb.instance.SetValue<int>("Skins.ShopGrid.ItemsCount", this.m_ShopItems.Count);
+        TUUIDataStore.instance.SetValue<int>("Skins.ShopGrid.ItemsCount", this.m_ShopItems.Count);
         for (int j = 0; j < this.m_ShopItems.Count; j++) {
             ShopItem item = this.m_ShopItems[j];
             string prefix = string.Concat("Skins.ShopItem", j.ToString());
-            Ckeb.instance.SetValue<string>(string.Concat(prefix, ".Name"), item.name);
-            Ckeb.instance.SetValue<string>(string.Concat(prefix, ".Description"), item.description);
-            Ckeb.instance.SetValue<Color>(string.Concat(prefix, ".ColorA"), item.colorA);
-            Ckeb.instance.SetValue<Color>(string.Concat(prefix, ".ColorB"), item.colorB);
-            Ckeb.instance.SetValue<string>(string.Concat(prefix, ".Price"), item.rmtc.ToString());
+            TUUIDataStore.instance.SetValue<string>(string.Concat(prefix, ".Name"), item.name);
+            TUUIDataStore.instance.SetValue<string>(string.Concat(prefix, ".Description"), item.description);
+            TUUIDataStore.instance.SetValue<Color>(string.Concat(prefix, ".ColorA"), item.colorA);
+            TUUIDataStore.instance.SetValue<Color>(string.Concat(prefix, ".ColorB"), item.colorB);
+            TUUIDataStore.instance.SetValue<string>(string.Concat(prefix, ".Price"), item.rmtc.ToString());
             // The original price is rebuilt as price plus discount. For example, 600 with a
             // discount of 150 shows 750.
-            Ckeb.instance.SetValue<string>(string.Concat(prefix, ".OriginalPrice"), (item.rmtc + item.discount).ToString());
-            Ckeb.instance.SetValue<bool>(string.Concat(prefix, ".Draggable"), false);
+            TUUIDataStore.instance.SetValue<string>(string.Concat(prefix, ".OriginalPrice"), (item.rmtc + item.discount).ToString());
+            TUUIDataStore.instance.SetValue<bool>(string.Concat(prefix, ".Draggable"), false);
 
             // A skin can be bought only when it has a price, the bot itself is owned and the skin
             // is not.
             bool purchasable = item.rmtc >= 0 && ownsBot && item.quantity <= 0;
-            Ckeb.instance.SetValue<bool>(string.Concat(prefix, ".Purchasable"), purchasable);
-            Ckeb.instance.SetValue<string>(string.Concat(prefix, ".Count"), string.Empty);
-            Ckeb.instance.SetValue<string>(string.Concat(prefix, ".CurrencyIcon"), "Icon_Relic");
+            TUUIDataStore.instance.SetValue<bool>(string.Concat(prefix, ".Purchasable"), purchasable);
+            TUUIDataStore.instance.SetValue<string>(string.Concat(prefix, ".Count"), string.Empty);
+            TUUIDataStore.instance.SetValue<string>(string.Concat(prefix, ".CurrencyIcon"), "Icon_Relic");
             if (ownsBot) {
                 owned = item.quantity > 0;
             }
             else {
                 owned = false;
             }
-            Ckeb.instance.SetValue<bool>(string.Concat(prefix, ".Owned"), owned);
+            TUUIDataStore.instance.SetValue<bool>(string.Concat(prefix, ".Owned"), owned);
             if (!item.isFree) {
                 showPrice = item.quantity > 0 ? false : true;
             }
             else {
                 showPrice = false;
             }
-            Ckeb.instance.SetValue<bool>(string.Concat(prefix, ".ShowNotOnSalePrice"), (item.discount < 1 ? showPrice : false));
-            Ckeb.instance.SetValue<bool>(string.Concat(prefix, ".ShowOnSalePrice"), (item.discount > 0 ? showPrice : false));
+            TUUIDataStore.instance.SetValue<bool>(string.Concat(prefix, ".ShowNotOnSalePrice"), (item.discount < 1 ? showPrice : false));
+            TUUIDataStore.instance.SetValue<bool>(string.Concat(prefix, ".ShowOnSalePrice"), (item.discount > 0 ? showPrice : false));
             // The free badge shows only while the bot is not owned.
-            Ckeb.instance.SetValue<bool>(string.Concat(prefix, ".IsFree"), (!item.isFree ? false : !ownsBot));
+            TUUIDataStore.instance.SetValue<bool>(string.Concat(prefix, ".IsFree"), (!item.isFree ? false : !ownsBot));
             // Unavailable skins get a tooltip with the store-unavailable text instead of a price.
             if (!item.isAvailable) {
                 this.SetProperty<bool>(string.Concat(prefix, ".EnableTooltip"), true, false);

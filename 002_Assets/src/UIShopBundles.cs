@@ -295,10 +295,10 @@ public class UIShopBundles : TUUIBaseScene
                     botPurchasable = false;
                 }
 
-                Ckeb.instance.SetValue<bool>("Shop.Purchasable", botPurchasable);
-                Ckeb.instance.SetValue<bool>("Shop.Owned", botOwned);
-                Ckeb.instance.SetValue<string>("Shop.BotName", TextManager.Text(data.LocalisedNameTextID));
-                Ckeb.instance.SetValue<string>("Shop.BotClass", Cpkb.GetClassString(data.m_BotClassIcon));
+                TUUIDataStore.instance.SetValue<bool>("Shop.Purchasable", botPurchasable);
+                TUUIDataStore.instance.SetValue<bool>("Shop.Owned", botOwned);
+                TUUIDataStore.instance.SetValue<string>("Shop.BotName", TextManager.Text(data.LocalisedNameTextID));
+                TUUIDataStore.instance.SetValue<string>("Shop.BotClass", Cpkb.GetClassString(data.m_BotClassIcon));
             }
         }
     }
@@ -309,8 +309,8 @@ public class UIShopBundles : TUUIBaseScene
     /// </summary>
     private void SetPackInfo()
     {
-        var selectedPackageID = Ckeb.instance.GetValue<string>("Shop.ShopBundlePopup.SelectedPackageID");
-        m_CurrentBotUID = Ckeb.instance.GetValue<int>("Shop.ShopBundlePopup.BotUID");
+        var selectedPackageID = TUUIDataStore.instance.GetValue<string>("Shop.ShopBundlePopup.SelectedPackageID");
+        m_CurrentBotUID = TUUIDataStore.instance.GetValue<int>("Shop.ShopBundlePopup.BotUID");
         var package = UIShop.GetPackageByID(selectedPackageID);
         var pointOfSale = mtx.GetPointOfSale("packages");
         var sku = pointOfSale.GetSkuByExternalId(package.externalID);
@@ -327,8 +327,8 @@ public class UIShopBundles : TUUIBaseScene
 		var priceInt = package.price / 100;
 		var priceDec = package.price % 100;
 
-		Ckeb.instance.SetValue<string>("Shop.Price", priceInt.ToString() + "." + priceDec.ToString());
-		Ckeb.instance.SetValue<string>("Shop.BundleCurrency", package.currencyCode);
+		TUUIDataStore.instance.SetValue<string>("Shop.Price", priceInt.ToString() + "." + priceDec.ToString());
+		TUUIDataStore.instance.SetValue<string>("Shop.BundleCurrency", package.currencyCode);
 
 		int itemCount = 0;
 		for (int i = 0; i < sku.Items.Length; i++)
@@ -415,15 +415,15 @@ public class UIShopBundles : TUUIBaseScene
 	/// </summary>
 	private void OnPurchaseClicked()
 	{
-		var selectedPackageID = Ckeb.instance.GetValue<string>("Shop.ShopBundlePopup.SelectedPackageID");
-		var purchasable = Ckeb.instance.GetValue<bool>("Shop.Owned");
+		var selectedPackageID = TUUIDataStore.instance.GetValue<string>("Shop.ShopBundlePopup.SelectedPackageID");
+		var purchasable = TUUIDataStore.instance.GetValue<bool>("Shop.Owned");
 		if (purchasable)
 		{
 			var myEvent = new TUUIRoot.TUUIEvent_OpenScene("UIBundleConfirmation", TUUILayer.Popup3);
 			TUUIRoot.instance.DispatchEvent(myEvent);
 
 
-			Ckeb.instance.SetValue<string>("BundleConfirmation.Title", string.Format(TextManager.Text(TextID.UIStoreStarterPackBotWarningHeading), Ckeb.instance.GetValue<string>("Shop.BotName")));
+			TUUIDataStore.instance.SetValue<string>("BundleConfirmation.Title", string.Format(TextManager.Text(TextID.UIStoreStarterPackBotWarningHeading), TUUIDataStore.instance.GetValue<string>("Shop.BotName")));
 
 			// These handlers are static events. Each handler removes both subscriptions, so a
 			// second click does not leave a duplicate.
@@ -444,7 +444,7 @@ public class UIShopBundles : TUUIBaseScene
 	{
 		UIBundleConfirmation.OnCancelClicked -= OnConfirmationPopupCancel;
 		UIBundleConfirmation.OnConfirmClicked -= OnConfirmationPopupConfirm;
-		var selectedPackageID = Ckeb.instance.GetValue<string>("Shop.ShopBundlePopup.SelectedPackageID");
+		var selectedPackageID = TUUIDataStore.instance.GetValue<string>("Shop.ShopBundlePopup.SelectedPackageID");
 		ClientApplication.instance.ShowLightbox("weblogin", "loginform.ws?mod=billing_core&ssl=1&dest=popupredirect.ws?externalName=" + UIShop.websitePackNamesForPackages[selectedPackageID]);
 	}
 

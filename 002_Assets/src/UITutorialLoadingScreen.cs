@@ -131,7 +131,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		{
 			// Space skips only while the movie flag is set. GetKey fires on every frame the key is
 			// held, and SkipVideo clears the flag on the first one.
-			if(Ckeb.instance.GetValue<bool>("TutorialLoadingScreen.MoviePlaying") == true)
+			if(TUUIDataStore.instance.GetValue<bool>("TutorialLoadingScreen.MoviePlaying") == true)
 			{
 				SkipVideo();
 			}
@@ -214,8 +214,8 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		
 		// Notify player they can skip video
 		m_allowContinue = true;
-		Ckeb.instance.SetValue("TutorialLoadingScreen.AllowContinue", true);
-		Ckeb.instance.SetValue("TutorialLoadingScreen.ContinueButtonText", TextManager.Text(TextID.TutorialLoadingScreenBegin));
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.AllowContinue", true);
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.ContinueButtonText", TextManager.Text(TextID.TutorialLoadingScreenBegin));
 		
 		if (m_onReady == ReadyBehavior.ShowButton)
 		{
@@ -237,8 +237,8 @@ public class UITutorialLoadingScreen : MonoBehaviour
 	private void DisallowContinue()
 	{
 		m_allowContinue = false;
-		Ckeb.instance.SetValue("TutorialLoadingScreen.AllowContinue", false);
-		Ckeb.instance.SetValue("TutorialLoadingScreen.ContinueButtonText", TextManager.Text(TextID.TutorialLoadingScreenLoading));
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.AllowContinue", false);
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.ContinueButtonText", TextManager.Text(TextID.TutorialLoadingScreenLoading));
 	}
 	
 	public void OnContinue()
@@ -263,7 +263,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 		StartVideo();
 		
 		// Don't allow continue button to be clicked while video is up
-		Ckeb.instance.SetValue("TutorialLoadingScreen.AllowContinue", false);
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.AllowContinue", false);
 	}
 	
 
@@ -333,7 +333,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 
 		// We've disabled the cam so we won't see the UI change when loading, now tweening background to black (otherwise
 		// the quick flash from the old to new background layer can be very distracting
-		Ckeb.instance.RemoveListener<bool>("Movie.Finished",OnMovieStateChanged);
+		TUUIDataStore.instance.RemoveListener<bool>("Movie.Finished",OnMovieStateChanged);
 		
 		// Find our background image 
 		UIWidget background = GameObjectExtensions.GetComponentInParents<UIWidget>(m_background, true);
@@ -371,10 +371,10 @@ public class UITutorialLoadingScreen : MonoBehaviour
 			
         CancelInvoke("NextPage");
 		
-		Ckeb.instance.SetValue("TutorialLoadingScreen.MoviePlaying", true);
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.MoviePlaying", true);
 		m_movie.PlayMovie();		
 		// The listener is removed in Coroutine_CloseUI.
-		Ckeb.instance.AddListener<bool>("Movie.Finished", OnMovieStateChanged);
+		TUUIDataStore.instance.AddListener<bool>("Movie.Finished", OnMovieStateChanged);
 	}
 
 	private void OnMovieStateChanged(bool p_previous, bool p_value)
@@ -387,7 +387,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 	
 	private void OnMovieComplete()
 	{
-		Ckeb.instance.SetValue("TutorialLoadingScreen.MoviePlaying", false);
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.MoviePlaying", false);
 		
 		m_movie.gameObject.SetActive(false); // Restores the background
 		CloseUI();
@@ -396,7 +396,7 @@ public class UITutorialLoadingScreen : MonoBehaviour
 	public void SkipVideo()
 	{	
 		// The movie is stopped manually here, so reset the playing flag ourselves
-		Ckeb.instance.SetValue("TutorialLoadingScreen.MoviePlaying", false);
+		TUUIDataStore.instance.SetValue("TutorialLoadingScreen.MoviePlaying", false);
 		
 		// Stop script that shows helpful description texts
 		StopAllCoroutines();
