@@ -622,7 +622,7 @@ public sealed class SafeGameObject
     /// <returns>The clone.</returns>
     public GameObject InstantiateWithPrefabLink()
     {
-        return Ckh.InstantiateWithPrefabLink<GameObject>(obj);
+        return UnityObjectExtensions.InstantiateWithPrefabLink<GameObject>(obj);
     }
 
     /// <summary>
@@ -633,7 +633,7 @@ public sealed class SafeGameObject
     /// <returns>The clone.</returns>
     public GameObject InstantiateWithPrefabLink(Vector3 position, Quaternion rotation)
     {
-        return Ckh.InstantiateWithPrefabLink<GameObject>(obj, position, rotation);
+        return UnityObjectExtensions.InstantiateWithPrefabLink<GameObject>(obj, position, rotation);
     }
 
     /// <summary>

@@ -403,7 +403,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
     /// <returns>The clone.</returns>
     public TComponent InstantiateWithPrefabLink()
     {
-        return Ckh.InstantiateWithPrefabLink<TComponent>(obj);
+        return UnityObjectExtensions.InstantiateWithPrefabLink<TComponent>(obj);
     }
 
     /// <summary>
@@ -414,7 +414,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
     /// <returns>The clone.</returns>
     public TComponent InstantiateWithPrefabLink(Vector3 position, Quaternion rotation)
     {
-        return Ckh.InstantiateWithPrefabLink<TComponent>(obj, position, rotation);
+        return UnityObjectExtensions.InstantiateWithPrefabLink<TComponent>(obj, position, rotation);
     }
 
     /// <summary>

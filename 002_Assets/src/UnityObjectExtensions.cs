@@ -1,4 +1,3 @@
-global using Ckh = UnityObjectExtensions;
 global using PrefabLink = UnityObjectExtensions;
 global using PrefabLinkUtils = UnityObjectExtensions;
 using UnityEngine;
