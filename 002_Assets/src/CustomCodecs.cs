@@ -1,4 +1,3 @@
-global using Ckp = CustomCodecs;
 using System.Collections.Generic;
 using UnityEngine;
 using uLink;

@@ -10,14 +10,14 @@ public class PlayerControlStateSerializer:MonoBehaviour
     {
 		//-------------------------------------------------------
 		// All packets that client needs to send to server
-		uLink.BitStreamCodec.Add<PlayerControlState>		(Ckp.DeserializePlayerControlState, Ckp.SerializePlayerControlState);
-		uLink.BitStreamCodec.Add<PlayerStateForServer>		(Ckp.DeserializePlayerStateForServer, Ckp.SerializePlayerStateForServer);
+		uLink.BitStreamCodec.Add<PlayerControlState>		(CustomCodecs.DeserializePlayerControlState, CustomCodecs.SerializePlayerControlState);
+		uLink.BitStreamCodec.Add<PlayerStateForServer>		(CustomCodecs.DeserializePlayerStateForServer, CustomCodecs.SerializePlayerStateForServer);
 		
 		//-------------------------------------------------------
 		// All packets server needs to send to clients
-		uLink.BitStreamCodec.Add<PlayerStateForProxyBot>	(Ckp.DeserializePlayerStateForProxyBot, Ckp.SerializePlayerStateForProxyBot);
-		uLink.BitStreamCodec.Add<PlayerStateForProxyVehicle>(Ckp.DeserializePlayerStateForProxyVehicle, Ckp.SerializePlayerStateForProxyVehicle);
+		uLink.BitStreamCodec.Add<PlayerStateForProxyBot>	(CustomCodecs.DeserializePlayerStateForProxyBot, CustomCodecs.SerializePlayerStateForProxyBot);
+		uLink.BitStreamCodec.Add<PlayerStateForProxyVehicle>(CustomCodecs.DeserializePlayerStateForProxyVehicle, CustomCodecs.SerializePlayerStateForProxyVehicle);
 		// Each pair maps deserialize then serialize; swapping the order breaks the codec.
-		uLink.BitStreamCodec.Add<AddModuleEffectData>						(Ckp.DeserializeAddModuleEffectData, Ckp.SerializeAddModuleEffectData);
+		uLink.BitStreamCodec.Add<AddModuleEffectData>						(CustomCodecs.DeserializeAddModuleEffectData, CustomCodecs.SerializeAddModuleEffectData);
     }
 }
