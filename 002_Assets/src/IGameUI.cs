@@ -1,4 +1,3 @@
-global using Clan = IGameUI;
 global using Common = IGameUI;
 global using CommonFunctions = IGameUI;
 global using CommonRefs = IGameUI;

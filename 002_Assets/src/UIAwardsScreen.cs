@@ -223,7 +223,7 @@ public class UIAwardsScreen : TUUIBaseScene
     string GetAwardCountString(AwardType type, int inItemUID)
     {
         NetworkUserClientState userState = null;
-        GameObject localUser = Clan.GetLocalUser();
+        GameObject localUser = IGameUI.GetLocalUser();
         if (localUser != null)
         {
             userState = localUser.GetComponent<NetworkUserClientState>();

@@ -110,7 +110,7 @@ public class UIAwayFromKeyboard : MonoBehaviour
         // The kicked message waits until the hangar instance is open, then shows once.
         if (m_ClientKicked)
         {
-            if(Clan.IsHangarInstanceOpen())
+            if(IGameUI.IsHangarInstanceOpen())
             {
                 if (AwayNotificationObj.activeSelf)
                 {
