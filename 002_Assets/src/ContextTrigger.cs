@@ -106,20 +106,20 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 	/// </summary>
 	public virtual void OnTriggerEnter(Collider a)
 	{
-		if (!Clp.IsLocalPlayer(a.gameObject))
+		if (!ReferenceExtensions.IsLocalPlayer(a.gameObject))
 		{
 			return;
 		}
-		m_playerInside = Clp.GetPlayerObject(a.gameObject);
+		m_playerInside = ReferenceExtensions.GetPlayerObject(a.gameObject);
 		m_colliderInside = a.gameObject;
 		ContextSystem.s_contextSystem.AddTrigger(this);
 	}
 
 	public virtual void OnTriggerExit(Collider a)
 	{
-		if (Clp.IsLocalPlayer(a.gameObject))
+		if (ReferenceExtensions.IsLocalPlayer(a.gameObject))
 		{
-			GameObject playerObject = Clp.GetPlayerObject(a.gameObject);
+			GameObject playerObject = ReferenceExtensions.GetPlayerObject(a.gameObject);
 			m_playerInside = null;
 			m_colliderInside = null;
 			InteractBaseStop(playerObject);

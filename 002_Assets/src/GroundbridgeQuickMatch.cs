@@ -11,7 +11,7 @@ public class GroundbridgeQuickMatch : MonoBehaviour
 	/// </summary>
 	private void OnTriggerEnter(Collider other)
 	{
-		if (!Clp.IsLocalPlayer(other.gameObject))
+		if (!ReferenceExtensions.IsLocalPlayer(other.gameObject))
 		{
 			return;
 		}

@@ -55,7 +55,7 @@ public class InCombatComponent : uLink.MonoBehaviour
 				this.m_InCombat = value;
 				// Music cues play only for the local player, and only when the state actually
 				// changes.
-				if (Clp.IsLocalPlayer(base.gameObject))
+				if (ReferenceExtensions.IsLocalPlayer(base.gameObject))
 				{
 					if (this.m_InCombat)
 					{

@@ -25,7 +25,7 @@ public class InnerOuterBaseTravelTrigger : uLink.MonoBehaviour
 	public void OnTriggerEnter(Collider other)
 	{
 		GameObject gameObject = other.gameObject;
-		if (!Clp.IsLocalPlayer(gameObject))
+		if (!ReferenceExtensions.IsLocalPlayer(gameObject))
 		{
 			return;
 		}

@@ -92,7 +92,7 @@ public class LootDropClient : MonoBehaviour
 		GameObject gameObject = a.gameObject;
 		// Only the local player's tagged object can claim it; other players' copies ignore the
 		// touch.
-		if (gameObject && gameObject.tag == "Player" && Clp.IsLocalPlayer(gameObject))
+		if (gameObject && gameObject.tag == "Player" && ReferenceExtensions.IsLocalPlayer(gameObject))
 		{
 			this.AttemptCollect(gameObject);
 		}

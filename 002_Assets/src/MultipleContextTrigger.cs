@@ -67,21 +67,21 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 
 	public void OnTriggerEnter(Collider a)
 	{
-		if (!Clp.IsLocalPlayer(a.gameObject))
+		if (!ReferenceExtensions.IsLocalPlayer(a.gameObject))
 		{
 			return;
 		}
-		GameObject playerObject = Clp.GetPlayerObject(a.gameObject);
+		GameObject playerObject = ReferenceExtensions.GetPlayerObject(a.gameObject);
 		playerInside = playerObject;
 	}
 
 	public virtual void OnTriggerExit(Collider a)
 	{
-		if (!Clp.IsLocalPlayer(a.gameObject))
+		if (!ReferenceExtensions.IsLocalPlayer(a.gameObject))
 		{
 			return;
 		}
-		GameObject playerObject = Clp.GetPlayerObject(a.gameObject);
+		GameObject playerObject = ReferenceExtensions.GetPlayerObject(a.gameObject);
 		// The popup is hidden before clearing the player, because Update stops refreshing it once
 		// playerInside is null.
 		HidePopup();

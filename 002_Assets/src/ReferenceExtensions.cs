@@ -1,6 +1,5 @@
 global using ComponentHelper = ReferenceExtensions;
 global using EntityUtils = ReferenceExtensions;
-global using Clp = ReferenceExtensions;
 using UnityEngine;
 using Logging;
 

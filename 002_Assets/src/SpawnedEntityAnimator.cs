@@ -21,7 +21,7 @@ public class SpawnedEntityAnimator : uLink.MonoBehaviour
             return;
         }
 
-        m_ModuleController = Clp.GetComponentInParentsOrChildren<ModuleController>(gameObject);
+        m_ModuleController = ReferenceExtensions.GetComponentInParentsOrChildren<ModuleController>(gameObject);
 
         m_AnimationController.Init(gameObject, false);
         RegisterAnimationHandlers();

@@ -187,7 +187,7 @@ public class TUUIKillLog : MonoBehaviour
         string action = evt.action;
         string icon = evt.icon;
 
-        DisplayNameProviderClient displayNameClient = Clp.GetComponentInParentsOrChildren<DisplayNameProviderClient>(evt.player);
+        DisplayNameProviderClient displayNameClient = ReferenceExtensions.GetComponentInParentsOrChildren<DisplayNameProviderClient>(evt.player);
         if (displayNameClient)
         {
             playerName = displayNameClient.displayName.DisplayNamePlain;
