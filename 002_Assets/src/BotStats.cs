@@ -1,4 +1,3 @@
-global using Clq = BotStatsExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -220,7 +220,7 @@ public static class CommanderStatsExtensions
 			{
 				MapStatsExtensions.Aggregate(stats.m_MapStats[i], ref bots);
 			}
-			return Clq.MostPlayed(bots);
+			return BotStatsExtensions.MostPlayed(bots);
 		}
 		return null;
 	}

@@ -22,7 +22,7 @@ public static class GameModeStatsExtensions
 		{
 			for (int i = 0; i < stats.m_BotStats.Length; i++)
 			{
-				Clq.Aggregate(stats.m_BotStats[i], ref bots);
+				BotStatsExtensions.Aggregate(stats.m_BotStats[i], ref bots);
 			}
 		}
 	}
@@ -32,7 +32,7 @@ public static class GameModeStatsExtensions
 		{
 			for (int i = 0; i < stats.m_BotStats.Length; i++)
 			{
-				Clq.Aggregate(stats.m_BotStats[i], proficiencies);
+				BotStatsExtensions.Aggregate(stats.m_BotStats[i], proficiencies);
 			}
 		}
 	}

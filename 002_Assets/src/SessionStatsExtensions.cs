@@ -9,11 +9,11 @@ public static class SessionStatsExtensions
 		return stats.m_PointsScore;
 	}
 	/// <summary>
-	/// Delegates to Clq.MostPlayed with the session's bot list.
+	/// Delegates to BotStatsExtensions.MostPlayed with the session's bot list.
 	/// </summary>
 	public static BotStats[] MostPlayedBot(this SessionStats stats)
 	{
-		return Clq.MostPlayed(stats.m_BotStats);
+		return BotStatsExtensions.MostPlayed(stats.m_BotStats);
 	}
 	/// <summary>
 	/// Relics, energon and bot experience are summed from each bot. These throw if m_BotStats is
