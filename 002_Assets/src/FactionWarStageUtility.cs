@@ -1,4 +1,3 @@
-global using Cls = FactionWarStageUtility;
 using System;
 
 public class FactionWarStageUtility

@@ -41,7 +41,7 @@ public class TUUIFactionWar : MonoBehaviour
 
             FactionWarCounter counter;
 
-            if (Cls.TryGetCounter(stage, "factionWar", out counter))
+            if (FactionWarStageUtility.TryGetCounter(stage, "factionWar", out counter))
             {
                 //value to percent and truncated to int
                 int op = (int)((counter.swingometerValue + 100d) / 2d);
