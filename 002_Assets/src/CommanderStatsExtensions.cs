@@ -1,5 +1,4 @@
 global using CommanderStatsUtils = CommanderStatsExtensions;
-global using Cmq = CommanderStatsExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

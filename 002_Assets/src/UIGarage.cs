@@ -695,7 +695,7 @@ public class UIGarage : MonoBehaviour
             return;
         }
 
-        var botStats = Cmq.MostPlayedBot(netUserClientState.Character.commanderStats);
+        var botStats = CommanderStatsExtensions.MostPlayedBot(netUserClientState.Character.commanderStats);
         // Each bot must appear once in the list, because Dictionary.Add throws on a duplicate UID.
         Dictionary<int, double> botsWithTimePlayed = new Dictionary<int, double>(bots.Count);
         foreach (var gameBot in bots)

@@ -430,7 +430,7 @@ public class UIProfile : TUUIBaseScene
 			{
 				// Achievements show progress instead of a count. A factor of 0.999 becomes 99.9,
 				// which is floored to "99%", so only full completion reads 100%.
-				float achievementProgressFactor = Cmq.GetAchievementProgressFactor(networkUserClientState.Character.commanderStats, (Achievement)b);
+				float achievementProgressFactor = CommanderStatsExtensions.GetAchievementProgressFactor(networkUserClientState.Character.commanderStats, (Achievement)b);
 				float num2 = achievementProgressFactor * 100f;
 				return Mathf.FloorToInt(num2) + "%";
 			}
@@ -483,7 +483,7 @@ public class UIProfile : TUUIBaseScene
 	private void InitMostPlayedMap()
 	{
 		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
-		MapStats[] array = Cmq.MostPlayedMap(component.Character.commanderStats);
+		MapStats[] array = CommanderStatsExtensions.MostPlayedMap(component.Character.commanderStats);
 		string value = "-";
 		int num = 0;
 		int num2 = 0;
@@ -524,8 +524,8 @@ public class UIProfile : TUUIBaseScene
 			if (val != null && IsValidMap(val.m_Uid))
 			{
 				List<IGameMode> gameModesWithMap = RegistrySingleton<GameModeProvider>.instance.GetGameModesWithMap(val.m_Uid);
-				num = Cmq.Results(component.Character.commanderStats, val.m_Uid).m_WinCount;
-				num2 = Cmq.Results(component.Character.commanderStats, val.m_Uid).m_LossCount;
+				num = CommanderStatsExtensions.Results(component.Character.commanderStats, val.m_Uid).m_WinCount;
+				num2 = CommanderStatsExtensions.Results(component.Character.commanderStats, val.m_Uid).m_LossCount;
 				num3 = num + num2;
 				// The map name comes from the first game mode that uses the map. If no mode uses
 				// it, or its text is empty, the name stays "-".
@@ -585,7 +585,7 @@ public class UIProfile : TUUIBaseScene
 		int num = 0;
 		int num2 = 0;
 		int num3 = 0;
-		BotStats[] array = Cmq.MostPlayedBot(component.Character.commanderStats);
+		BotStats[] array = CommanderStatsExtensions.MostPlayedBot(component.Character.commanderStats);
 		Faction factionClient = IGameUI.GetFactionClient(null);
 		Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
 		if (array != null && array.Length != 0)
@@ -598,7 +598,7 @@ public class UIProfile : TUUIBaseScene
 			{
 				value = TextManager.Text(val.m_botData.GetLocalisedNameTextID());
 			}
-			WeaponProficiencyStats val2 = Cmq.WeaponProficiency(component.Character.commanderStats, mostPlayedBot.m_Uid);
+			WeaponProficiencyStats val2 = CommanderStatsExtensions.WeaponProficiency(component.Character.commanderStats, mostPlayedBot.m_Uid);
 			num = ((val2 == null) ? 0 : val2.m_Kills);
 			num2 = ((val2 == null) ? 0 : val2.m_Assists);
 			num3 = ((val2 == null) ? 0 : val2.m_Deaths);

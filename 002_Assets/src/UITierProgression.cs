@@ -545,7 +545,7 @@ public class UITierProgression : MonoBehaviour
     {
         if ( isInInnerBase )
         {
-            float[] achievementProgress = Cmq.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.CompletedTier1);
+            float[] achievementProgress = CommanderStatsExtensions.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.CompletedTier1);
             AchievementData achievementData = GameItemDatabase.GetItem<AchievementData>(823132192);
             if (!achievementData)
             {
@@ -563,7 +563,7 @@ public class UITierProgression : MonoBehaviour
                 return true;
             }
 
-            achievementProgress = Cmq.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.PlasmaDamageToShields);
+            achievementProgress = CommanderStatsExtensions.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.PlasmaDamageToShields);
             if (achievementProgress != null)
             {
                 for (int i = 0; i < achievementProgress.Length; i++)
@@ -575,7 +575,7 @@ public class UITierProgression : MonoBehaviour
                 }
             }
 
-            achievementProgress = Cmq.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.PhysicalDamageToHealth);
+            achievementProgress = CommanderStatsExtensions.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.PhysicalDamageToHealth);
             if (achievementProgress != null)
             {
                 for (int i = 0; i < achievementProgress.Length; i++)
@@ -587,7 +587,7 @@ public class UITierProgression : MonoBehaviour
                 }
             }
 
-            achievementProgress = Cmq.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.ElectricalDamageToHealthAndShields);
+            achievementProgress = CommanderStatsExtensions.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.ElectricalDamageToHealthAndShields);
             if (achievementProgress != null)
             {
                 for (int i = 0; i < achievementProgress.Length; i++)
@@ -599,7 +599,7 @@ public class UITierProgression : MonoBehaviour
                 }
             }
 
-            achievementProgress = Cmq.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.RepairHealthAndShields);
+            achievementProgress = CommanderStatsExtensions.GetAchievementProgress(NUCS.Character.commanderStats, WelreLia.Achievement.RepairHealthAndShields);
             if (achievementProgress != null)
             {
                 for (int i = 0; i < achievementProgress.Length; i++)
