@@ -9,7 +9,6 @@ namespace PropertySystem
 	using Object = System.Object;
 	using Cxt = IPropertyHolder;
 	using Cst = PropertyEnablerAttribute;
-	using Cnc = global::MatchmakingInfoExtensions;
 
 	public static class PropertyValidator
 	{
@@ -129,8 +128,8 @@ namespace PropertySystem
 				{
 					problems.Add("must not be static");
 				}
-				Cpt propertyAttribute = Cnc.GetCustomAttribute<Cpt>(fieldInfo);
-				Cst enablerAttribute = Cnc.GetCustomAttribute<Cst>(fieldInfo);
+				Cpt propertyAttribute = MatchmakingInfoExtensions.GetCustomAttribute<Cpt>(fieldInfo);
+				Cst enablerAttribute = MatchmakingInfoExtensions.GetCustomAttribute<Cst>(fieldInfo);
 
 				if (propertyAttribute == null && enablerAttribute == null)
 				{
@@ -144,7 +143,7 @@ namespace PropertySystem
 				{
 					// An enabler may bind only to a [Property] field whose scope is not saved; a
 					// saved field with the same name counts as missing.
-					FieldInfo boundField = fieldInfos.FirstOrDefault(f => f.Name == enablerAttribute.PropertyName && Cnc.GetCustomAttribute<Cpt>(f) != null && !PropertyFlagsExtensions.IsSave(Cnc.GetCustomAttribute<Cpt>(f).scope));
+					FieldInfo boundField = fieldInfos.FirstOrDefault(f => f.Name == enablerAttribute.PropertyName && MatchmakingInfoExtensions.GetCustomAttribute<Cpt>(f) != null && !PropertyFlagsExtensions.IsSave(MatchmakingInfoExtensions.GetCustomAttribute<Cpt>(f).scope));
 
 					if (boundField == null)
 					{
