@@ -41,7 +41,7 @@ public struct EdgePair {
 	}
 	public void ReplaceIfBetter(EdgePair other) {
 		// A NaN first point marks an unset value, which any candidate replaces.
-		if(Cnh.IsNaN(n1Left) || other.Quality > Quality) this = other;
+		if(Vector3Extensions.IsNaN(n1Left) || other.Quality > Quality) this = other;
 	}
 }
 

@@ -35,7 +35,7 @@ public class FaceTargetGameObject : MonoBehaviour
 			// Flattening the direction keeps the rotation to yaw only.
 			dir.y = 0;
 
-			this.transform.rotation = Cnh.AlignToDir(dir);
+			this.transform.rotation = Vector3Extensions.AlignToDir(dir);
 		}
 	}
 }

@@ -554,7 +554,7 @@ public partial class ModuleController : MonoBehaviour
 			roundsToFire = 1; //stop our of control firing
 		}
 
-		Quaternion quatFromForward = Cnh.AlignToDir(vDir);
+		Quaternion quatFromForward = Vector3Extensions.AlignToDir(vDir);
 		while (roundsToFire-- > 0)
 		{
 			//get new random angle

@@ -148,7 +148,7 @@ public class Turret : uLink.MonoBehaviour
                     }
                 }
 
-                Projectile.Launch(gameObject, m_WeaponProjectile, weaponPos, Cnh.AlignToDir(dirToFire),
+                Projectile.Launch(gameObject, m_WeaponProjectile, weaponPos, Vector3Extensions.AlignToDir(dirToFire),
                                     Distance, m_Target, m_moduleGuid, false, result, projectileVFXPrefab,
                                     null, impactVFXPrefab, null, null, null, null);
 
@@ -165,18 +165,18 @@ public class Turret : uLink.MonoBehaviour
                     // Spreads the extras over half the fire interval. For example, a rate of 1 and
                     // 4 tracers gives 0.125 s between each.
                     float delay = m_FireRate / (float) nTracersToCreate * 0.5f;
-                    StartCoroutine(CreateTracers(nTracersToCreate, delay, weaponPos, Cnh.AlignToDir(dirToFire).eulerAngles, projectileVFXPrefab));
+                    StartCoroutine(CreateTracers(nTracersToCreate, delay, weaponPos, Vector3Extensions.AlignToDir(dirToFire).eulerAngles, projectileVFXPrefab));
                 }
             }
             else
             {
-                Projectile.Launch(gameObject, -1, m_WeaponProjectile, weaponPos, Cnh.AlignToDir(dirToFire), m_moduleGuid, false,
+                Projectile.Launch(gameObject, -1, m_WeaponProjectile, weaponPos, Vector3Extensions.AlignToDir(dirToFire), m_moduleGuid, false,
                                 0, 0.0f, 1.0f, 1.0f, false, null, null, false);
             }
         }
         else
         {
-            Projectile.Launch(gameObject, -1, m_WeaponProjectile, weaponPos, Cnh.AlignToDir(dirToFire), m_moduleGuid, false,
+            Projectile.Launch(gameObject, -1, m_WeaponProjectile, weaponPos, Vector3Extensions.AlignToDir(dirToFire), m_moduleGuid, false,
                                 0, 0.0f, 1.0f, 1.0f, false, null, null, false);
         }
 

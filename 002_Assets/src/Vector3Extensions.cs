@@ -3,7 +3,6 @@ global using RotationUtils = Vector3Extensions;
 global using VectorExtensions = Vector3Extensions;
 global using VectorHelper = Vector3Extensions;
 global using VectorUtils = Vector3Extensions;
-global using Cnh = Vector3Extensions;
 using UnityEngine;
 public static class Vector3Extensions
 {

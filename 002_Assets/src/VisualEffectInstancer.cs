@@ -106,14 +106,14 @@ public class VisualEffectInstancer : MonoBehaviour
             {
                 // The thresholds are squared distances: 6400 is 80 units (near mode) and 160000 is
                 // 400 units (far mode). Outside the range, the effects are torn down.
-                if (!m_distanceCullFar && Cnh.SqrDistance(main.transform.position, transform.position) < 6400f)
+                if (!m_distanceCullFar && Vector3Extensions.SqrDistance(main.transform.position, transform.position) < 6400f)
                 {
                     if (!m_VFXenabled && PrefabAssetStreamer.AssetsAreLoaded(this))
                     {
                         EnableVFX();
                     }
                 }
-                else if (m_distanceCullFar && Cnh.SqrDistance(main.transform.position, transform.position) < 160000f)
+                else if (m_distanceCullFar && Vector3Extensions.SqrDistance(main.transform.position, transform.position) < 160000f)
                 {
                     if (!m_VFXenabled && PrefabAssetStreamer.AssetsAreLoaded(this))
                     {

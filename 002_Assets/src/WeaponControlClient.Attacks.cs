@@ -453,7 +453,7 @@ public partial class WeaponControlClient : WeaponControl
 		}
 		// Normalized here so the rotation, the raycast and the RPC all use a unit vector.
 		direction.Normalize();
-		Quaternion rotation = Cnh.AlignToDir(direction);
+		Quaternion rotation = Vector3Extensions.AlignToDir(direction);
 		GameObject projectilePrefab = ProjectilePrefab(special);
 		if (projectilePrefab != null)
 		{
@@ -529,7 +529,7 @@ public partial class WeaponControlClient : WeaponControl
 							Vector3 toTarget = m_PlayerTargeting.ConeTargetWorldPosition(i) - origin;
 							if (tracersLeft != 0 && roll % tracerChance == 0)
 							{
-								Projectile.Launch(base.gameObject, projectilePrefab, origin, Cnh.AlignToDir(toTarget), targetingRange, m_PlayerTargeting.ConeTarget(i), moduleUid, special, true, projectileVfx, projectileVfxAdditions, impactVfx, impactVfxAdditions, m_CurrentWeaponData, m_CurrentWeaponData.m_WeaponNamesForAudio, impactDecal, impactDecalAdditions);
+								Projectile.Launch(base.gameObject, projectilePrefab, origin, Vector3Extensions.AlignToDir(toTarget), targetingRange, m_PlayerTargeting.ConeTarget(i), moduleUid, special, true, projectileVfx, projectileVfxAdditions, impactVfx, impactVfxAdditions, m_CurrentWeaponData, m_CurrentWeaponData.m_WeaponNamesForAudio, impactDecal, impactDecalAdditions);
 								tracersLeft--;
 							}
 						}

@@ -604,7 +604,7 @@ public partial class WeaponControlClient : WeaponControl
 
             if (shouldFireEffect)
             {
-                MuzzleFlash(muzzlePos, Cnh.AlignToDir(direction), weaponIndex, specialAttack);
+                MuzzleFlash(muzzlePos, Vector3Extensions.AlignToDir(direction), weaponIndex, specialAttack);
                 m_MuzzleFrameCount[weaponIndex]++;
                 BodyVFX(weaponIndex, specialAttack);
             }

@@ -264,7 +264,7 @@ public class WeaponControlProxy: WeaponControl
         }
 
 
-        MuzzleFlash(muzzlePoint, Cnh.AlignToDir(dir), weapon, isSpecialAttack);
+        MuzzleFlash(muzzlePoint, Vector3Extensions.AlignToDir(dir), weapon, isSpecialAttack);
     }
 
     void SetupBodyVFX(int a_BodyVFXLoc, bool isSpecialAttack = false)
@@ -1038,7 +1038,7 @@ public class WeaponControlProxy: WeaponControl
             weaponUid = m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_uid;
         }
 
-        Quaternion dir = Cnh.AlignToDir(direction);
+        Quaternion dir = Vector3Extensions.AlignToDir(direction);
 
         GameObject projectilePrefab = ProjectilePrefab(isSpecial);
 
