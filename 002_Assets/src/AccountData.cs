@@ -10,27 +10,27 @@ public class AccountData : PropertyHolder
     /// <summary>
     /// This is saved but not synced.
     /// </summary>
-    [SyncProperty(Cnt.save)] public int saveSequenceNumber = 0;
+    [SyncProperty(PropertyFlags.save)] public int saveSequenceNumber = 0;
 
     // Session data 
-    [SyncProperty(Cnt.syncOwner | Cnt.save)] public Options m_Options = new Options(); // Account data is now the owner of all options.
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)] public Options m_Options = new Options(); // Account data is now the owner of all options.
 
-    [SyncProperty(Cnt.save)] public MatchmakingData skillScoreData = new MatchmakingData();
+    [SyncProperty(PropertyFlags.save)] public MatchmakingData skillScoreData = new MatchmakingData();
 
     /// <summary>
     /// This is synced to all clients but never saved.
     /// </summary>
-    [SyncProperty(Cnt.syncAll)] public FounderLevel founderLevel;
+    [SyncProperty(PropertyFlags.syncAll)] public FounderLevel founderLevel;
 
-    [SyncProperty(Cnt.save)]
+    [SyncProperty(PropertyFlags.save)]
     public MTXWalletUpdate[] MTXWalletUpdates;
-    [SyncProperty(Cnt.save)]
+    [SyncProperty(PropertyFlags.save)]
     public MTXWalletUpdateTransaction MTXPendingWalletUpdateTransaction;
 }
 
 [Serializable]
 public class MatchmakingData
 {
-    [SyncProperty(Cnt.save)]
+    [SyncProperty(PropertyFlags.save)]
     public float[] skillScoreHistory;
 }

@@ -5,10 +5,10 @@ using UnityEngine;
 [Serializable]
 public class AchievementStats
 {
-    [Cpt(Cnt.syncOwner | Cnt.save)]
+    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
     public int m_Uid;
-    [Cpt(Cnt.syncOwner | Cnt.save)]
+    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
     public bool isNewlyAcquired;
-    [Crt, Cpt(Cnt.syncOwner | Cnt.save)]
+    [Crt, Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float[] m_Progress = new float[0];
 }

@@ -4,17 +4,17 @@ using PropertySystem;
 [Serializable]
 public class GameModeStats
 {
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WelreLia.GameModeRulesetId m_Uid;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	[Crt]
 	public BotStats[] m_BotStats;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public float m_PointsScore;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public float m_TimePlayed;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public ResultStats m_ResultStats = new ResultStats();
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WeaponProficiencyStats m_WeaponProficiencyStats = new WeaponProficiencyStats();
 }

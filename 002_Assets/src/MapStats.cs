@@ -5,17 +5,17 @@ using PropertySystem;
 public class MapStats
 {
 	[Crt]
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WelreLia.MapId m_Uid;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	[Crt]
 	public GameModeStats[] m_GameModeStats;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public float m_PointsScore;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public float m_TimePlayed;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public ResultStats m_ResultStats = new ResultStats();
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WeaponProficiencyStats m_WeaponProficiencyStats = new WeaponProficiencyStats();
 }

@@ -4,8 +4,8 @@ using PropertySystem;
 [Serializable]
 public class ModuleStats
 {
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WelreLia.BotModuleId m_Uid;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WeaponProficiencyStats m_WeaponProficiencyStats = new WeaponProficiencyStats();
 }

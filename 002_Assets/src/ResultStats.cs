@@ -4,14 +4,14 @@ using PropertySystem;
 [Serializable]
 public class ResultStats
 {
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_WinCount;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_LossCount;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_DrawCount;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_LongestWinStreak;
-	[Cpt(Cnt.syncOwner | Cnt.save)]
+	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_CurrentWinStreak;
 }

@@ -12,13 +12,13 @@ public class SavedKeyBinding
     /// Each field carries the same sync and save flags as Options so the bindings are stored along
     /// with it.
     /// </summary>
-    [Cpt(Cnt.syncOwner | Cnt.save)]
+    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
     public InputToAction.InputContext contextIndex;
-    [Cpt(Cnt.syncOwner | Cnt.save)]
+    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
     public byte command;
     /// <summary>
     /// Stored as a short, so the bound key's value must fit in 16 signed bits.
     /// </summary>
-    [Cpt(Cnt.syncOwner | Cnt.save)]
+    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
     public short key;
 }

@@ -14,15 +14,15 @@ namespace PropertySystem
     public sealed class SyncPropertyAttribute : Attribute
     {
         /// <summary>
-        /// The scope is a set of Cnt flags combined with a bitwise OR, for example syncOwner |
+        /// The scope is a set of PropertyFlags flags combined with a bitwise OR, for example syncOwner |
         /// save.
         /// </summary>
-        public SyncPropertyAttribute( Cnt scope ) { this.scope = scope; }
+        public SyncPropertyAttribute( PropertyFlags scope ) { this.scope = scope; }
         /// <summary>
         /// The private setter keeps the attribute immutable after construction, matching
         /// ImmutableObject.
         /// </summary>
-        public Cnt scope { get; private set; }
+        public PropertyFlags scope { get; private set; }
     }
 
     /// <summary>

@@ -62,7 +62,7 @@ namespace PropertySystem
 		/// Scope is the scope of the field that led here, or zero for the root class, so nested
 		/// types are checked against the scope that reached them.
 		/// </summary>
-		private static void RecursiveCheckType(Type type, Cnt scope, StringBuilder path, StringBuilder errors, ICollection<Type> visited)
+		private static void RecursiveCheckType(Type type, PropertyFlags scope, StringBuilder path, StringBuilder errors, ICollection<Type> visited)
 		{
 			// Arrays add an "@" segment to the path and check only their element type, which
 			// matches the "@" member name that AddChangeHandler accepts.
@@ -191,7 +191,7 @@ namespace PropertySystem
 			}
 			// With scope zero, having no saved or synced field is one error, and the
 			// scope-specific checks below are skipped.
-			if (scope == Cnt.Default && !hasSaveField && !hasSyncField)
+			if (scope == PropertyFlags.Default && !hasSaveField && !hasSyncField)
 			{
 				errors.AppendFormat("\"{0}\" doesn't have any fields with [Property] attribute!\n", name);
 				return;
