@@ -695,7 +695,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         {
             if (componentForUnloading != null)
             {
-                foreach (Cobb cobb in componentForUnloading.currentInstances)
+                foreach (ComponentInstance cobb in componentForUnloading.currentInstances)
                 {
                     if (cobb._fadeParameter.HasReachedTarget() && cobb._fadeParameter.GetTarget() == 0f)
                     {
@@ -706,7 +706,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         }
         // A track leaves the list once all its instances have reached their fade target, including
         // a fade-in after a resume, so only a fade still in progress keeps it here.
-        fadingMusicTracks.RemoveAll((FabricComponent component) => component == null || component.currentInstances.All((Cobb a) => a._fadeParameter.HasReachedTarget()));
+        fadingMusicTracks.RemoveAll((FabricComponent component) => component == null || component.currentInstances.All((ComponentInstance a) => a._fadeParameter.HasReachedTarget()));
     }
 
     public static float SfxVolume

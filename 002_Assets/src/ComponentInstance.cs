@@ -1,5 +1,4 @@
 global using FabricInstance = ComponentInstance;
-global using Cobb = ComponentInstance;
 using Fabric;
 using UnityEngine;
 
