@@ -96,7 +96,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 			{
 				yield return null;
 			}
-			int? statusCode = Coh.GetStatusCode(www);
+			int? statusCode = WWWExtensions.GetStatusCode(www);
 			if (statusCode.HasValue && statusCode == 503)
 			{
 				Debug.Log("[GameAccessManager] Game is down for maintenance (503)");
@@ -114,7 +114,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 			}
 			else
 			{
-				string contentType = Coh.GetContentType(www);
+				string contentType = WWWExtensions.GetContentType(www);
 				if (StringExtensions.IsNullOrWhiteSpace(contentType))
 				{
 					Debug.LogError("[GameAccessManager] No content type returned");

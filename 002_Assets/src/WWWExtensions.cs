@@ -1,4 +1,3 @@
-global using Coh = WWWExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
