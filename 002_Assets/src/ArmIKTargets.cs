@@ -1,4 +1,3 @@
-global using Cp = ArmIKTargets;
 using UnityEngine;
 
 /// <summary>

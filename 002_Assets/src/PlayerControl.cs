@@ -192,8 +192,8 @@ public class PlayerControl : uLink.MonoBehaviour
     // Which faction are we from
     protected Faction m_OurFaction = Faction.UNKNOWN;
 
-    public Cp m_LeftArmIK;        // Left  Constrained IK for the arm.
-    public Cp m_RightArmIK;       // Right IK for the arm.
+    public ArmIKTargets m_LeftArmIK;        // Left  Constrained IK for the arm.
+    public ArmIKTargets m_RightArmIK;       // Right IK for the arm.
     protected UnityEngine.Transform m_HeadBone;      // the head bone.
 
     // Very simple threat rating. Calculated by the server for players when they're killed or make 
@@ -394,8 +394,8 @@ public class PlayerControl : uLink.MonoBehaviour
     public AnimationController GetPhysicsVehicleAnimationController() { return m_AnimationController[ (int)RigIndices.PhysicsVehicle ];      }
     public AnimationController GetAnimationController()             { return m_AnimationController[ RigIndex() ]; }     // Handy for all bots
 
-    public Cp LeftArmIK()  { return m_LeftArmIK;  }
-    public Cp RightArmIK() { return m_RightArmIK; }
+    public ArmIKTargets LeftArmIK()  { return m_LeftArmIK;  }
+    public ArmIKTargets RightArmIK() { return m_RightArmIK; }
 
     public virtual void Awake()
     {
@@ -620,14 +620,14 @@ public class PlayerControl : uLink.MonoBehaviour
         }
 
         // Create our arm IK solvers.
-        m_LeftArmIK  = new Cp( m_PlayerObject[ 0 ], "Left",
+        m_LeftArmIK  = new ArmIKTargets( m_PlayerObject[ 0 ], "Left",
                                "T_SH_spineTopJ",
                                "T_SH_lShoulderJ",
                                "T_SH_lElbowJ",
                                "T_SH_lWristJ"
                              );
 
-        m_RightArmIK = new Cp( m_PlayerObject[ 0 ], "Right",
+        m_RightArmIK = new ArmIKTargets( m_PlayerObject[ 0 ], "Right",
                                "T_SH_spineTopJ",
                                "T_SH_rShoulderJ",
                                "T_SH_rElbowJ",
