@@ -27,7 +27,7 @@ public class DisplayNameProviderClient : uLink.MonoBehaviour
 		base.networkView.RPC("SetDisplayName", uLink.RPCMode.Server, newName);
 		// If no reply comes within the action timeout, the callback gets SERVER_ERROR; a reply
 		// clears the callback first, so only one of the two results is delivered.
-		base.StartCoroutine(BetterCoroutines.Delayed(Cph.ActionTimeout(), delegate
+		base.StartCoroutine(BetterCoroutines.Delayed(NetworkHelper.ActionTimeout(), delegate
 		{
 			if (displayNameSettingCallback != null && requestId == displayNameRequestId)
 			{

@@ -1,4 +1,3 @@
-global using Cph = NetworkHelper;
 using Logging;
 using UnityEngine;
 using uLink;
