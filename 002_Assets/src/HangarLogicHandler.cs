@@ -2,7 +2,6 @@ global using StatWidgetTooltips = HangarLogicHandler;
 global using GarageHelper = HangarLogicHandler;
 global using ConsumableRelatedUtil = HangarLogicHandler;
 global using IconUtils = HangarLogicHandler;
-global using Cpkb = HangarLogicHandler;
 using TutorialStage = TutorialSequence.HangarProgress;
 using UnityEngine;
 using System;

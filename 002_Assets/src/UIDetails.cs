@@ -28,7 +28,7 @@ public class UIDetails : TUUIBaseScene
     protected override void InternalStart()
     {
         UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Details);
-        Cpkb.SetStatWidgetTooltipData();
+        HangarLogicHandler.SetStatWidgetTooltipData();
         EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
     }
 

@@ -99,7 +99,7 @@ public class UIGarage : MonoBehaviour
 
     private bool awaitingHonorConfirmation;
     private string _sGameModeName;
-    private List<Cpkb.TAvailableBot> cachedOrderedBotList;
+    private List<HangarLogicHandler.TAvailableBot> cachedOrderedBotList;
     private int _botsCount;
 
     public int botsCount
@@ -151,7 +151,7 @@ public class UIGarage : MonoBehaviour
         TUUIDataStore.instance.SetValue<bool>("Hangar.HangarLoaded", true);
 
         Fade3D();
-        cachedOrderedBotList = Cpkb.GetAvailableBots(faction).ToList();
+        cachedOrderedBotList = HangarLogicHandler.GetAvailableBots(faction).ToList();
         OrderBots(ref cachedOrderedBotList);
         ShowHonorNotificationIfNeeded();
         ShowLevelUpNotificationIfNeeded();
@@ -362,7 +362,7 @@ public class UIGarage : MonoBehaviour
     private void UpdateBotStreaming()
     {
         var faction = IGameUI.GetFactionClient();
-        var availableBots = Cpkb.GetAvailableBots(faction);
+        var availableBots = HangarLogicHandler.GetAvailableBots(faction);
 
         foreach (var botData in availableBots)
         {
@@ -682,7 +682,7 @@ public class UIGarage : MonoBehaviour
     /// while the MTX provider or user state is missing, so the first list built in Start may stay
     /// unsorted.
     /// </summary>
-    private void OrderBots(ref List<Cpkb.TAvailableBot> bots)
+    private void OrderBots(ref List<HangarLogicHandler.TAvailableBot> bots)
     {
         if (mtx == null && netUserClientState != null)
         {
@@ -761,7 +761,7 @@ public class UIGarage : MonoBehaviour
     /// </summary>
     private void OnPurchaseClick()
     {
-        Cpkb.TAvailableBot selectedBot = null;
+        HangarLogicHandler.TAvailableBot selectedBot = null;
         if (cachedOrderedBotList != null && cachedOrderedBotList.Count > 0)
         {
             selectedBot = cachedOrderedBotList[selectedBotIndex];
@@ -1131,7 +1131,7 @@ public class UIGarage : MonoBehaviour
     /// never shown without its audio. m_botPrefab is set once and later calls only change
     /// priorities.
     /// </summary>
-    private void AdvanceBundleLoad(Cpkb.TAvailableBot botData, int bundlePriority, bool allowRespawn)
+    private void AdvanceBundleLoad(HangarLogicHandler.TAvailableBot botData, int bundlePriority, bool allowRespawn)
     {
         if (botData.bundle == null)
         {
@@ -1174,7 +1174,7 @@ public class UIGarage : MonoBehaviour
         var faction = IGameUI.GetFactionClient();
         if (faction != Faction.UNKNOWN)
         {
-            Cpkb.TAvailableBot botData = null;
+            HangarLogicHandler.TAvailableBot botData = null;
             GameObject bundle = null;
             if (cachedOrderedBotList != null && cachedOrderedBotList.Count > 0)
             {
@@ -1555,12 +1555,12 @@ public class UIGarage : MonoBehaviour
             {
                 print("Updating bot info for bot: " + TextManager.Text(botData.LocalisedNameTextID));
 
-                Cpkb.SetupBotWeaponInfo(botData);
-                Cpkb.SetupBotClassInfo(botData);
-                Cpkb.SetupBotDifficultyInfo(botData);
-                Cpkb.SetupBotPassiveInfo(botData);
-                Cpkb.SetupBotBioInfo(botData);
-                Cpkb.SetupBotEquipmentInfo(botData);
+                HangarLogicHandler.SetupBotWeaponInfo(botData);
+                HangarLogicHandler.SetupBotClassInfo(botData);
+                HangarLogicHandler.SetupBotDifficultyInfo(botData);
+                HangarLogicHandler.SetupBotPassiveInfo(botData);
+                HangarLogicHandler.SetupBotBioInfo(botData);
+                HangarLogicHandler.SetupBotEquipmentInfo(botData);
 
                 if (botData.m_IsFounderBot)
                 {
@@ -1715,12 +1715,12 @@ public class UIGarage : MonoBehaviour
         yield return new WaitForEndOfFrame();
         var faction = IGameUI.GetFactionClient();
 
-        List<Cpkb.TAvailableBot> orderedBots = Cpkb.GetAvailableBots(faction).ToList();
+        List<HangarLogicHandler.TAvailableBot> orderedBots = HangarLogicHandler.GetAvailableBots(faction).ToList();
         OrderBots(ref orderedBots);
         // The index into the old list is read before the list is replaced, then the same bot
         // object is looked up in the new order. IndexOf matches by reference, so it returns -1 if
         // GetAvailableBots builds new entries.
-        Cpkb.TAvailableBot oldBot = cachedOrderedBotList[selectedBotIndex];
+        HangarLogicHandler.TAvailableBot oldBot = cachedOrderedBotList[selectedBotIndex];
         int newIndex = orderedBots.IndexOf(oldBot);
         cachedOrderedBotList = orderedBots;
         SetBotGridInfo();
@@ -2235,7 +2235,7 @@ public class UIGarage : MonoBehaviour
     {
         System.Collections.ObjectModel.ReadOnlyCollection<InventoryItem> bots = PlayerInventory.Bots();
         Faction faction = IGameUI.GetFactionClient(null);
-        Cpkb.TAvailableBot[] botDatas = Cpkb.GetAvailableBots(faction);
+        HangarLogicHandler.TAvailableBot[] botDatas = HangarLogicHandler.GetAvailableBots(faction);
         // Counts only new bots that belong to the player's current faction.
         IEnumerable<InventoryItem> filteredBots = bots.Where(e => botDatas.Any(i => (int) i.botUID == e.uid));
         if (filteredBots != null)

@@ -264,7 +264,7 @@ public class UILaboratory : TUUIBaseScene
 			SetProperty(str + ".IsOnSale", cikb.discount > 0);
 			SetProperty(str + ".ShowAbilityCategory", true);
 			SetProperty(str + ".AbilityCategoryIcon", cikb.abilityCategory.ToString());
-			SetProperty(str + ".AbilityCategory", Cpkb.GetAbilityCategoryString(cikb.abilityCategory));
+			SetProperty(str + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(cikb.abilityCategory));
 			SetProperty(str + ".ShowWeaponIcon", true);
 			SetProperty(str + ".Quantity", cikb.quantity.ToString());
 		}

@@ -494,8 +494,8 @@ public class UIPlayerWaiting : MonoBehaviour
 		}
 		string localizedName = TextManager.Text(botData._localisedNameTextID);
 		string text4 = botData.m_BotClassIcon;
-		string classString = Cpkb.GetClassString(text4);
-		string classDescriptionString = Cpkb.GetClassDescriptionString(text4);
+		string classString = HangarLogicHandler.GetClassString(text4);
+		string classDescriptionString = HangarLogicHandler.GetClassDescriptionString(text4);
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".BotName", localizedName);
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassTitle", classString);
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ClassIcon", text4);

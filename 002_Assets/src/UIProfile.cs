@@ -587,13 +587,13 @@ public class UIProfile : TUUIBaseScene
 		int num3 = 0;
 		BotStats[] array = CommanderStatsExtensions.MostPlayedBot(component.Character.commanderStats);
 		Faction factionClient = IGameUI.GetFactionClient(null);
-		Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
+		HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
 		if (array != null && array.Length != 0)
 		{
 			BotStats mostPlayedBot = array[0];
 			// The bot name is shown only if the bot is available to the client's faction. Its
 			// kills, assists and deaths are shown either way.
-			Cpkb.TAvailableBot val = availableBots.Where((Cpkb.TAvailableBot b) => b.botUID == mostPlayedBot.m_Uid).FirstOrDefault();
+			HangarLogicHandler.TAvailableBot val = availableBots.Where((HangarLogicHandler.TAvailableBot b) => b.botUID == mostPlayedBot.m_Uid).FirstOrDefault();
 			if (val != null)
 			{
 				value = TextManager.Text(val.m_botData.GetLocalisedNameTextID());

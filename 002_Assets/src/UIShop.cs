@@ -723,10 +723,10 @@ public class UIShop : TUUIBaseScene
 
     void UpdateWarriorClassFilters()
     {
-        Cpkb.TAvailableBot[] availableBots = null;
+        HangarLogicHandler.TAvailableBot[] availableBots = null;
         Faction faction = IGameUI.GetFactionClient(null);
 
-        availableBots = Cpkb.GetAvailableBots(faction);
+        availableBots = HangarLogicHandler.GetAvailableBots(faction);
 
         for (int i = m_warriorFilterToggles.Length - 1; i >= 0; --i)
         {
@@ -827,7 +827,7 @@ public class UIShop : TUUIBaseScene
             }
 
             //Populate botofthemonth
-            Cpkb.TAvailableBot[] availableBotsPlayer = Cpkb.GetAvailableBots(playerFaction);
+            HangarLogicHandler.TAvailableBot[] availableBotsPlayer = HangarLogicHandler.GetAvailableBots(playerFaction);
             for (int i = 0; i < botOfTheMonthPos.Skus.Count; i++)
             {
                 Cys sku = botOfTheMonthPos.Skus[i];
@@ -943,7 +943,7 @@ public class UIShop : TUUIBaseScene
                             SetProperty<string>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".TooltipBody", cikb.description);
                             SetProperty<bool>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".ShowAbilityCategory", true);
                             SetProperty<string>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".AbilityCategoryIcon", cikb.abilityCategory.ToString());
-                            SetProperty<string>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".AbilityCategory", Cpkb.GetAbilityCategoryString(cikb.abilityCategory));
+                            SetProperty<string>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(cikb.abilityCategory));
                             SetProperty<bool>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".ShowWeaponIcon", true);
                             SetProperty<string>("PackageItem" + i.ToString() + ".Item" + j.ToString() + ".Quantity", cikb.quantity.ToString());
                         }
@@ -967,7 +967,7 @@ public class UIShop : TUUIBaseScene
                         SetProperty<int>("PackageItem" + i.ToString() + ".BotUID", (int)botData.BotUID);
                         SetProperty<string>("PackageItem" + i.ToString() + ".Icon", botData.NumericName);
                         SetProperty<string>("PackageItem" + i.ToString() + ".BotName", TextManager.Text(botData.LocalisedNameTextID));
-                        SetProperty<string>("PackageItem" + i.ToString() + ".BotClass", Cpkb.GetClassString(botData.m_BotClassIcon));
+                        SetProperty<string>("PackageItem" + i.ToString() + ".BotClass", HangarLogicHandler.GetClassString(botData.m_BotClassIcon));
 
                     }
 
@@ -1385,7 +1385,7 @@ public class UIShop : TUUIBaseScene
         }
 
         Faction playerFaction = IGameUI.GetFactionClient(null);
-        Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(playerFaction);
+        HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(playerFaction);
 
         if (availableBots != null)
         {
@@ -1511,7 +1511,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<string>(datastorePrefix + i.ToString() + ".TooltipBody", itemData.description);
             SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowAbilityCategory", true);
             SetProperty<string>(datastorePrefix + i.ToString() + ".AbilityCategoryIcon", itemData.abilityCategory.ToString());
-            SetProperty<string>(datastorePrefix + i.ToString() + ".AbilityCategory", Cpkb.GetAbilityCategoryString(itemData.abilityCategory));
+            SetProperty<string>(datastorePrefix + i.ToString() + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(itemData.abilityCategory));
             SetProperty<bool>(datastorePrefix + i.ToString() + ".ShowWeaponIcon", true);
             SetProperty<string>(datastorePrefix + i.ToString() + ".Quantity", itemData.quantity.ToString());
 
@@ -1559,7 +1559,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<string>(type + ".DurationText", itemData.GetFormattedDuration());
             SetProperty<bool>(type + ".ShowAbilityCategory", true);
             SetProperty<string>(type + ".AbilityCategoryIcon", itemData.abilityCategory.ToString());
-            SetProperty<string>(type + ".AbilityCategory", Cpkb.GetAbilityCategoryString(itemData.abilityCategory));
+            SetProperty<string>(type + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(itemData.abilityCategory));
             SetProperty<bool>(type + ".ShowWeaponIcon", true);
             SetProperty<string>(type + ".Quantity", itemData.quantity.ToString());
 
@@ -1598,7 +1598,7 @@ public class UIShop : TUUIBaseScene
             SetProperty<string>(type + ".DurationText", itemData.GetFormattedDuration());
             SetProperty<bool>(type + ".ShowAbilityCategory", true);
             SetProperty<string>(type + ".AbilityCategoryIcon", itemData.abilityCategory.ToString());
-            SetProperty<string>(type + ".AbilityCategory", Cpkb.GetAbilityCategoryString(itemData.abilityCategory));
+            SetProperty<string>(type + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(itemData.abilityCategory));
             SetProperty<bool>(type + ".ShowWeaponIcon", true);
             SetProperty<string>(type + ".Quantity", itemData.quantity.ToString());
 
@@ -1626,10 +1626,10 @@ public class UIShop : TUUIBaseScene
 
         //Populate 'guest bot' flavour text
         Faction playerFaction = IGameUI.GetFactionClient(netUser);
-        Cpkb.TAvailableBot[] availableBotsPlayer = Cpkb.GetAvailableBots(playerFaction);
+        HangarLogicHandler.TAvailableBot[] availableBotsPlayer = HangarLogicHandler.GetAvailableBots(playerFaction);
 
         //Find corresponding player bot so flavour text populates. only bots appropriate to your allegiance will show up.
-        Cpkb.TAvailableBot playerBotForThisFaction = availableBotsPlayer.Where(a => (int)a.botUID == m_botOfTheMonth.uid).FirstOrDefault();
+        HangarLogicHandler.TAvailableBot playerBotForThisFaction = availableBotsPlayer.Where(a => (int)a.botUID == m_botOfTheMonth.uid).FirstOrDefault();
         SetProperty<string>(datastorePrefix + ".Icon", m_botOfTheMonth.icon);   //Bot portrait in store only works if named correctly
         SetProperty<string>(datastorePrefix + ".Name", m_botOfTheMonth.name);
         SetProperty<string>(datastorePrefix + ".Description", m_botOfTheMonth.description);
@@ -1651,7 +1651,7 @@ public class UIShop : TUUIBaseScene
         if (playerBotForThisFaction != null && playerBotForThisFaction.m_botData != null)
         {
             SetProperty<string>(datastorePrefix + ".TagLine", Cyq.Localize("BotStrapline" + playerBotForThisFaction.m_botData.m_NumericName));
-            SetProperty<string>(datastorePrefix + ".Class", Cpkb.GetClassString(playerBotForThisFaction.m_botData.m_BotClassIcon));
+            SetProperty<string>(datastorePrefix + ".Class", HangarLogicHandler.GetClassString(playerBotForThisFaction.m_botData.m_BotClassIcon));
         }
     }
 

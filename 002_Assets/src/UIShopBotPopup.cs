@@ -81,9 +81,9 @@ public class UIShopBotPopup : TUUIBaseScene {
             return;
         }
         Faction factionClient = IGameUI.GetFactionClient(null);
-        Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
+        HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
         for (int i = 0; i < (int)availableBots.Length; i++) {
-            Cpkb.TAvailableBot tAvailableBot = availableBots[i];
+            HangarLogicHandler.TAvailableBot tAvailableBot = availableBots[i];
             if (!(tAvailableBot.bundle != null)) {
                 continue;
             }
@@ -129,7 +129,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         this.m_selectedBotIndex = -1;
         Faction factionClient = IGameUI.GetFactionClient(null);
         if (factionClient != Faction.UNKNOWN) {
-            Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
+            HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
             WelreLia.Bot selectedBotUID = (WelreLia.Bot)TUUIDataStore.instance.GetValue<int>("Shop.SelectedItem.BotUID");
             for (int i = 0; i < (int)availableBots.Length; i++) {
                 if (availableBots[i].botUID == selectedBotUID) {
@@ -141,7 +141,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                 return;
             }
             this.SetBotInfo();
-            Cpkb.TAvailableBot tAvailableBot = null;
+            HangarLogicHandler.TAvailableBot tAvailableBot = null;
             GameObject botPrefab = null;
             if (availableBots != null && availableBots.Length > 0) {
                 tAvailableBot = availableBots[this.m_selectedBotIndex];
@@ -219,7 +219,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         }
     }
 
-    private void AdvanceBundleLoad(Cpkb.TAvailableBot availableBot, int priority, bool respawnWhenLoaded) {
+    private void AdvanceBundleLoad(HangarLogicHandler.TAvailableBot availableBot, int priority, bool respawnWhenLoaded) {
         if (availableBot.bundle == null) {
             availableBot.bundle = BundleLoader.LoadAsync(this, string.Concat("HangarPrefabs/", availableBot.botUID), priority);
         } else {
@@ -243,7 +243,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             return;
         }
         BotData botData = null;
-        Cpkb.TAvailableBot[] availableBots = Cpkb.GetAvailableBots(factionClient);
+        HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
         if (availableBots != null && botIndex >= 0 && botIndex < (int)availableBots.Length) {
             botData = availableBots[botIndex].m_botData;
         }
@@ -251,13 +251,13 @@ public class UIShopBotPopup : TUUIBaseScene {
             int discount = 0;
             this.m_CurrentBotUID = (int)botData.m_uid;
             TUUIDataStore.instance.SetValue<string>("ShopBotPopup.BotName", Cxq.New(botData._localisedNameTextID, new object[0]).ToString());
-            Cpkb.SetupBotWeaponInfo(botData);
-            Cpkb.SetupBotClassInfo(botData);
-            Cpkb.SetupBotDifficultyInfo(botData);
-            Cpkb.SetupBotPassiveInfo(botData);
-            Cpkb.SetupBotBioInfo(botData);
-            Cpkb.SetupBotEquipmentInfo(botData);
-            Cpkb.SetStatWidgetTooltipData();
+            HangarLogicHandler.SetupBotWeaponInfo(botData);
+            HangarLogicHandler.SetupBotClassInfo(botData);
+            HangarLogicHandler.SetupBotDifficultyInfo(botData);
+            HangarLogicHandler.SetupBotPassiveInfo(botData);
+            HangarLogicHandler.SetupBotBioInfo(botData);
+            HangarLogicHandler.SetupBotEquipmentInfo(botData);
+            HangarLogicHandler.SetStatWidgetTooltipData();
             this.SetStatsInfo(botData);
             Cvs pointOfSale = null;
             int price = -1;
@@ -291,7 +291,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             TUUIDataStore.instance.SetValue<bool>("Shop.ShowOnSalePrice", (!purchasable ? false : discount > 0));
             TUUIDataStore.instance.SetValue<bool>("Shop.Owned", ownsBot);
             TUUIDataStore.instance.SetValue<string>("Shop.BotName", TextManager.Text(botData.LocalisedNameTextID));
-            TUUIDataStore.instance.SetValue<string>("Shop.BotClass", Cpkb.GetClassString(botData.m_BotClassIcon));
+            TUUIDataStore.instance.SetValue<string>("Shop.BotClass", HangarLogicHandler.GetClassString(botData.m_BotClassIcon));
             TUUIDataStore.instance.SetValue<string>("Shop.Price", price.ToString());
             TUUIDataStore.instance.SetValue<string>("Shop.OriginalPrice", originalPrice.ToString());
         }

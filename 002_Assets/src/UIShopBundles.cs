@@ -73,7 +73,7 @@ public class UIShopBundles : TUUIBaseScene
         if (TUUIRoot.instance != null)
         {
             var myFaction = IGameUI.GetFactionClient(null);
-            var availableBots = Cpkb.GetAvailableBots(myFaction);
+            var availableBots = HangarLogicHandler.GetAvailableBots(myFaction);
             foreach (var bot in availableBots)
             {
                 if (bot.bundle != null)
@@ -103,7 +103,7 @@ public class UIShopBundles : TUUIBaseScene
         var myFaction = IGameUI.GetFactionClient(netUser);
         if (myFaction != Faction.UNKNOWN)
         {
-            var availableBots = Cpkb.GetAvailableBots(myFaction);
+            var availableBots = HangarLogicHandler.GetAvailableBots(myFaction);
             SetBotInfo();
 
 			var botToRespawn = availableBots.Where(a => (int)a.botUID == m_CurrentBotUID).FirstOrDefault();
@@ -220,7 +220,7 @@ public class UIShopBundles : TUUIBaseScene
     /// Starts the bundle load on first use and re-prioritises it on later calls. Once the prefab is
     /// cached in m_botPrefab, further calls only update the priority.
     /// </summary>
-    void AdvanceBundleLoad(Cpkb.TAvailableBot availableBot, int loadingPriority, bool respawnOnPrefabLoad)
+    void AdvanceBundleLoad(HangarLogicHandler.TAvailableBot availableBot, int loadingPriority, bool respawnOnPrefabLoad)
     {
         if (availableBot.bundle == null)
         {
@@ -250,17 +250,17 @@ public class UIShopBundles : TUUIBaseScene
         if (myFaction != Faction.UNKNOWN)
         {
             BotData data = null;
-            var availableBot = Cpkb.GetAvailableBots(myFaction);
+            var availableBot = HangarLogicHandler.GetAvailableBots(myFaction);
             data = availableBot.Where(a => (int)a.botUID == m_CurrentBotUID).Select(a => a.m_botData).FirstOrDefault();
             if (data != null)
             {
-                Cpkb.SetupBotWeaponInfo(data);
-                Cpkb.SetupBotClassInfo(data);
-                Cpkb.SetupBotDifficultyInfo(data);
-                Cpkb.SetupBotPassiveInfo(data);
-                Cpkb.SetupBotBioInfo(data);
-                Cpkb.SetupBotEquipmentInfo(data);
-                Cpkb.SetStatWidgetTooltipData();
+                HangarLogicHandler.SetupBotWeaponInfo(data);
+                HangarLogicHandler.SetupBotClassInfo(data);
+                HangarLogicHandler.SetupBotDifficultyInfo(data);
+                HangarLogicHandler.SetupBotPassiveInfo(data);
+                HangarLogicHandler.SetupBotBioInfo(data);
+                HangarLogicHandler.SetupBotEquipmentInfo(data);
+                HangarLogicHandler.SetStatWidgetTooltipData();
 
                 SetStatsInfo(data);
 
@@ -298,7 +298,7 @@ public class UIShopBundles : TUUIBaseScene
                 TUUIDataStore.instance.SetValue<bool>("Shop.Purchasable", botPurchasable);
                 TUUIDataStore.instance.SetValue<bool>("Shop.Owned", botOwned);
                 TUUIDataStore.instance.SetValue<string>("Shop.BotName", TextManager.Text(data.LocalisedNameTextID));
-                TUUIDataStore.instance.SetValue<string>("Shop.BotClass", Cpkb.GetClassString(data.m_BotClassIcon));
+                TUUIDataStore.instance.SetValue<string>("Shop.BotClass", HangarLogicHandler.GetClassString(data.m_BotClassIcon));
             }
         }
     }
