@@ -1,4 +1,3 @@
-global using Cpr = Vorbis.BitArray;
 using System;
 
 namespace Vorbis

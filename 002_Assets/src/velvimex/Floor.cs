@@ -1,3 +1,4 @@
+using Vorbis;
 using System;
 
 namespace velvimex
@@ -31,7 +32,7 @@ class Floor
     private static readonly int[] Ranges = { 256, 128, 86, 64 };
     private static readonly float[] InverseDbTable = BuildInverseDbTable();
 
-    internal Floor(Cpr readBits)
+    internal Floor(BitArray readBits)
     {
         int floorType = readBits.ReadBits(16);
         if (floorType != 1) throw new Exception("floorType " + floorType);
@@ -96,7 +97,7 @@ class Floor
     /// <summary>
     /// Reads the floor values of one channel. False when the packet marks the channel unused.
     /// </summary>
-    internal bool PacketDecode(VorbisHeader header, Cpr bitUnpacker, ref STATE state)
+    internal bool PacketDecode(VorbisHeader header, BitArray bitUnpacker, ref STATE state)
     {
         if (state == null) state = new STATE();
         if (state.Y == null || state.Y.Length < values) state.Y = new int[values];

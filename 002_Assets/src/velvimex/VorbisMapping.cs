@@ -1,3 +1,4 @@
+using Vorbis;
 using System;
 using uLobby;
 
@@ -17,7 +18,7 @@ class VorbisMapping
     internal int[] submapFloor    ;
     internal int[] submapResidue  ;
 
-    internal VorbisMapping(int channels, Cpr readBits)
+    internal VorbisMapping(int channels, BitArray readBits)
     {
         int mapping = readBits.ReadBits(16);
         if (mapping != 0) throw new Exception("mapping " + mapping);

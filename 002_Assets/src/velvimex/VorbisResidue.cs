@@ -1,3 +1,4 @@
+using Vorbis;
 using System      ;
 using uLobby      ;
 using Object = UnityEngine.Object;
@@ -15,7 +16,7 @@ class VorbisResidue
     private int classbook;
     private int[] books; // all ints indexed by classification, or -1
 
-    internal VorbisResidue(Cpr readBits)
+    internal VorbisResidue(BitArray readBits)
     {
         this.type  = readBits.ReadBits(16);
         this.begin = readBits.ReadBits(24);
@@ -59,7 +60,7 @@ class VorbisResidue
     /// <param name="vectors">Vectors.</param>
     /// <param name="blockSizeDiv2">Block size div2.</param>
     /// <param name="do_not_decode">Do not decode.</param>
-    internal void PacketDecode(VorbisHeader header, Cpr bitUnpacker, int c, float[][] vectors, int blockSizeDiv2, int do_not_decode)
+    internal void PacketDecode(VorbisHeader header, BitArray bitUnpacker, int c, float[][] vectors, int blockSizeDiv2, int do_not_decode)
     {
         // Vectors are always zeroed first, so skipped channels and uncoded ranges come out as
         // zero.
