@@ -14,40 +14,40 @@ public class BotStats
     /// <summary>
     /// The unique ID for this bot.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public WelreLia.Bot m_Uid;
 
     /// <summary>
     /// Contains all of the stats for this bot. 
     /// </summary>
-    [Crt, Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [Crt, SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public WeaponStats[] m_WeaponStats;
 
     /// <summary>
     /// The total points earned by the player for this bot. 
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float m_PointsScore;
 
     /// <summary>
     /// The total time played in this bot.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float m_TimePlayed;
 
     /// <summary>
     /// The total relics earned by the player for this bot.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public int m_RelicsEarned;
 
     /// <summary>
     /// The total energon collected by the player for this bot. 
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float m_EnergonCollected;
 
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public float m_XPAwarded;
 }
 public static class BotStatsExtensions

@@ -12,118 +12,118 @@ public class CommanderStats
     /// <summary>
     /// Contains stats for each map this commander has played.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
     public MapStats[] m_MapStats;
 
     /// <summary>
     /// The unique id of the map in which these stats were captured.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public WelreLia.MapId m_MapUid;
 
     /// <summary>
     /// The unique id of the game mode in which these stats were captured.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public WelreLia.GameModeRulesetId m_GameModeUid;
 
     /// <summary>
     /// The unique id of the bot in which these stats were captured.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public WelreLia.Bot m_BotUid;
 
     /// <summary>
     /// The unique id of the weapon in which these stats were captured.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public WelreLia.WeaponId m_WeaponUid;
 
     /// <summary>
     /// The unique id of the module in which these stats were captured.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public WelreLia.BotModuleId m_ModuleUid;
 
     /// <summary>
     /// Stats relating to the player's match play and overall win/loss/draw.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public ResultStats m_ResultStats;
 
     /// <summary>
     /// Stats relating to weapon proficiency.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public WeaponProficiencyStats m_WeaponProficiencyStats;
 
     /// <summary>
     /// The total points earned by the player.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float m_PointsScore;
 
     /// <summary>
     /// The total time played.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float m_TimePlayed;
 
     /// <summary>
     /// The total relics earned by the player.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public int m_RelicsEarned;
 
     /// <summary>
     /// The total energon collected by the player. 
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public float m_EnergonCollected;
 
     /// <summary>
     /// When items have been earned this will contain the info on what medals, how many times and how rare.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
     public AwardsEarned[] m_MedalsEarned;
 
     /// <summary>
     /// When items have been earned this will contain the info on what medals, how many times and how rare.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
     public AwardsEarned[] m_ChampagneMomentsEarned;
 
     /// <summary>
     /// When items have been earned this will contain the info for any achievements etc
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save), Crt]
     public AchievementStats[] m_Achievements;
 
     /// <summary>
     /// The time the match begins.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public DateTime m_matchStartTime;
 
     /// <summary>
     /// Seconds needed to be added to UTC to get to any 'server game mode timezone'
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public int m_utcOffset;
 
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public string m_lastMatchPlayedTime;
 
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public string m_lastMatchWonTime;
 
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public int m_firstMatchBonusEnergon = 0;
 
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public int m_firstWinBonusEnergon = 0;
     
-    [Cpt(PropertyFlags.syncOwner)]
+    [SyncProperty(PropertyFlags.syncOwner)]
     public int m_firstWinBonusXP = 0;
 
     public CommanderStats()

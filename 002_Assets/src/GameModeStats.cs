@@ -4,17 +4,17 @@ using PropertySystem;
 [Serializable]
 public class GameModeStats
 {
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WelreLia.GameModeRulesetId m_Uid;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	[Crt]
 	public BotStats[] m_BotStats;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public float m_PointsScore;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public float m_TimePlayed;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public ResultStats m_ResultStats = new ResultStats();
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public WeaponProficiencyStats m_WeaponProficiencyStats = new WeaponProficiencyStats();
 }

@@ -12,13 +12,13 @@ public class SavedKeyBinding
     /// Each field carries the same sync and save flags as Options so the bindings are stored along
     /// with it.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public InputToAction.InputContext contextIndex;
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public byte command;
     /// <summary>
     /// Stored as a short, so the bound key's value must fit in 16 signed bits.
     /// </summary>
-    [Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+    [SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
     public short key;
 }

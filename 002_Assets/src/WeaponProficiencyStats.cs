@@ -4,18 +4,18 @@ using PropertySystem;
 [Serializable]
 public class WeaponProficiencyStats
 {
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_Kills;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_Heals;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_Deaths;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_Assists;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_KillStreak;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_DamageScore;
-	[Cpt(PropertyFlags.syncOwner | PropertyFlags.save)]
+	[SyncProperty(PropertyFlags.syncOwner | PropertyFlags.save)]
 	public int m_HealingScore;
 }

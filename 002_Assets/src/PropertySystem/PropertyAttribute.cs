@@ -1,5 +1,4 @@
 global using SyncedProperty = PropertySystem.SyncPropertyAttribute;
-global using Cpt = PropertySystem.SyncPropertyAttribute;
 using System;
 using System.ComponentModel;
 using UnityEngine;

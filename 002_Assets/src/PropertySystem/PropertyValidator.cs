@@ -128,7 +128,7 @@ namespace PropertySystem
 				{
 					problems.Add("must not be static");
 				}
-				Cpt propertyAttribute = MatchmakingInfoExtensions.GetCustomAttribute<Cpt>(fieldInfo);
+				SyncPropertyAttribute propertyAttribute = MatchmakingInfoExtensions.GetCustomAttribute<SyncPropertyAttribute>(fieldInfo);
 				Cst enablerAttribute = MatchmakingInfoExtensions.GetCustomAttribute<Cst>(fieldInfo);
 
 				if (propertyAttribute == null && enablerAttribute == null)
@@ -143,7 +143,7 @@ namespace PropertySystem
 				{
 					// An enabler may bind only to a [Property] field whose scope is not saved; a
 					// saved field with the same name counts as missing.
-					FieldInfo boundField = fieldInfos.FirstOrDefault(f => f.Name == enablerAttribute.PropertyName && MatchmakingInfoExtensions.GetCustomAttribute<Cpt>(f) != null && !PropertyFlagsExtensions.IsSave(MatchmakingInfoExtensions.GetCustomAttribute<Cpt>(f).scope));
+					FieldInfo boundField = fieldInfos.FirstOrDefault(f => f.Name == enablerAttribute.PropertyName && MatchmakingInfoExtensions.GetCustomAttribute<SyncPropertyAttribute>(f) != null && !PropertyFlagsExtensions.IsSave(MatchmakingInfoExtensions.GetCustomAttribute<SyncPropertyAttribute>(f).scope));
 
 					if (boundField == null)
 					{

@@ -14,21 +14,21 @@ namespace Game.Progression.Session
 		/// Differs from updateId because this updateId lives on owner and
 		///  does not stream the progression sync data to the server
 		/// </summary>
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int SyncDataUpdateId;
 
 		/// <summary>
 		/// Data associated with all the commander data sync with owner only, used to calculate Progression sessions and perform actions
 		///  on Owner only (example: Hud Timer calcs)
 		/// </summary>
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public ProgressionSessionSyncData CommanderSyncData;
 
 		/// <summary>
 		/// Data associated with all the bots (not including the one owned by the commander), this array will keep sync with owner only
 		///  and is used to update the Choose Bot Screen
 		/// </summary>
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public ProgressionSessionSyncData[] BotSyncData;
 	}
 
@@ -39,29 +39,29 @@ namespace Game.Progression.Session
 	public class ProgressionSessionSyncData
 	{
 		// Reference to owner progressionData
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public ProgressionOwner ProgressionDataOwner;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public WelreLia.Bot BotId;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public bool IsSessionActive;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int StartXP;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int CurrentXP;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int EndXP;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public ProgressionSessionLevelSyncData StartLevelInfo = new ProgressionSessionLevelSyncData();
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public ProgressionSessionLevelSyncData NextLevelInfo = new ProgressionSessionLevelSyncData();
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int SessionLevelGainCount;
 		/// <summary>
 		/// Holds the levels gained this session; SessionLevelGainCount tracks how many of them are
 		/// in use.
 		/// </summary>
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public ProgressionSessionLevelSyncData[] SessionLevelGainHistory;
 		
 	}
@@ -69,9 +69,9 @@ namespace Game.Progression.Session
 	[Serializable]
 	public class ProgressionSessionLevelSyncData
 	{
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int Level;
-		[Cpt(PropertyFlags.syncOwner)]
+		[SyncProperty(PropertyFlags.syncOwner)]
 		public int LevelXP;
 	}
 }
