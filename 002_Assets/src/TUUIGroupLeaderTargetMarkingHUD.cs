@@ -26,7 +26,7 @@ public class TUUIGroupLeaderTargetMarkingHUD : UnityEngine.MonoBehaviour
     PlayerControlClient playerControl;
     GameObject localPlayer;
     GroupingUserClient groupingUser;
-    Cq targetedPlayer;
+    TargetCandidate targetedPlayer;
 
     void Start()
     {

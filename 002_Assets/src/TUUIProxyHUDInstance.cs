@@ -1079,7 +1079,7 @@ public class TUUIProxyHUDInstance : UnityEngine.MonoBehaviour
 			// The target group shows only when the HUD manager's current UI target resolves to
 			// this proxy: its object must exist and its parent health component must be this
 			// proxy's own. Any missing link hides the group.
-			Cq currentUITargetInfo = proxyHUDManager.currentUITargetInfo;
+			TargetCandidate currentUITargetInfo = proxyHUDManager.currentUITargetInfo;
 			if (currentUITargetInfo == null)
 			{
 				DisableTargetElements();

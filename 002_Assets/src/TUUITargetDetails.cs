@@ -68,7 +68,7 @@ public class TUUITargetDetails : MonoBehaviour
 
 	private bool noHideEnabled;
 
-	private Cq lastTarget = new Cq();
+	private TargetCandidate lastTarget = new TargetCandidate();
     private void OnEnable()
 	{
 		this.playerFaction = IGameUI.GetFactionClient(null);
@@ -206,7 +206,7 @@ public class TUUITargetDetails : MonoBehaviour
 
 	private void Update()
 	{
-		Cq currentUITargetInfo = this.proxyHUDManager.currentUITargetInfo;
+		TargetCandidate currentUITargetInfo = this.proxyHUDManager.currentUITargetInfo;
 		if (!currentUITargetInfo.m_Object)
 		{
 			// With nothing targeted, the last target is kept on screen only while no-hide is

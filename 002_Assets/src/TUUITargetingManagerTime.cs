@@ -22,7 +22,7 @@ public class TUUITargetingManagerTime : MonoBehaviour
 
 	private TweenColor[] tweenColor;
 
-	private Cq info;
+	private TargetCandidate info;
 
 	private Camera UICamera;
 

@@ -1,5 +1,4 @@
 global using RetrieveHardLockedObjectResponse = TargetCandidate;
-global using Cq = TargetCandidate;
 global using UITargetInfo = TargetCandidate;
 global using UiTargetInfo = TargetCandidate;
 using UnityEngine;
