@@ -1,4 +1,3 @@
-global using Cqi = EnumExtensions;
 global using EnumUtil = EnumExtensions;
 using System;
 using System.ComponentModel;

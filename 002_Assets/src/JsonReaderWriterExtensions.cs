@@ -83,7 +83,7 @@ public static class JsonReaderWriterExtensions
         string s;
         T result2;
         // This throws JsonException when the token is not a string or does not name a member of T.
-        if (reader.TryReadString(out s) && Cqi.TryParse<T>(s, out result2, ignoreCase)) {
+        if (reader.TryReadString(out s) && EnumExtensions.TryParse<T>(s, out result2, ignoreCase)) {
             return result2;
         }
         throw new Jboy.JsonException("Could not deserialise Enum type: " + typeof(T));
@@ -97,7 +97,7 @@ public static class JsonReaderWriterExtensions
         }
         string s;
         T result;
-        if (reader.TryReadString(out s) && Cqi.TryFromAttribString<T, A>(s, out result, ignoreCase)) {
+        if (reader.TryReadString(out s) && EnumExtensions.TryFromAttribString<T, A>(s, out result, ignoreCase)) {
             return result;
         }
         throw new Jboy.JsonException(
