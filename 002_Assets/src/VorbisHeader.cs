@@ -1,7 +1,8 @@
+using Vorbis;
 using System  ;
 using UnityEngine;
 using uLobby  ;
-using velvimex     ;  // for Cqr
+using velvimex     ;  // for Codebook
 using Object = UnityEngine.Object;
 /// <summary>
 /// Holds the decoded codec setup: channel count, both block sizes, codebooks, floors, residues,
@@ -71,9 +72,9 @@ public class VorbisHeader
         }
 
         int codebookCount = 1 + bitUnpacker.ReadBits(8);
-        this.codebook = new Cqr[codebookCount];
+        this.codebook = new Codebook[codebookCount];
         for (int i = 0; i < codebookCount; i++)
-            this.codebook[i] = new Cqr(bitUnpacker);
+            this.codebook[i] = new Codebook(bitUnpacker);
 
         // These time-domain entries must all be zero, or the header is rejected.
         int timeValue1 = 1 + bitUnpacker.ReadBits(6);
@@ -114,7 +115,7 @@ public class VorbisHeader
 
     internal int channels;
     internal int blocksize0, blocksize1;
-    internal Cqr[] codebook;
+    internal Codebook[] codebook;
     internal Floor[] floor;
     internal VorbisResidue[] residue;
     internal VorbisMapping[] mapping;

@@ -1,4 +1,3 @@
-global using Cqr = Vorbis.Codebook;
 using System;
 using UnityEngine;
 
