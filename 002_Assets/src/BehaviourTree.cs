@@ -213,5 +213,5 @@ public abstract class BooleanConditionCheckTask : ConditionCheckTask {
 	}
 }
 
-public abstract class RepeatDecorator : Cqv {
+public abstract class RepeatDecorator : Decorator {
 }

@@ -1,4 +1,3 @@
-global using Cqv = Decorator;
 global using Cwv = SingleDecorator;
 global using Cxv = Task;
 using UnityEngine;
