@@ -1,4 +1,3 @@
-global using Crc = Matchmaking;
 using Logging;
 
 using uLink;

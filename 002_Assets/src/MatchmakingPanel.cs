@@ -271,10 +271,10 @@ public class MatchmakingPanel
 	private void ProgressChangeHandler(object sender, StringBuilder path, object oldValue, object newValue)
 	{
 		this.matchChanges.Add(MatchmakingPanel.Event.ChangeProgress);
-		int progress = Crc.GetProgress((int)oldValue, MatchmakingProgressField.AUTOBOT_REQUIRED);
-		int progress2 = Crc.GetProgress((int)newValue, MatchmakingProgressField.AUTOBOT_REQUIRED);
-		int progress3 = Crc.GetProgress((int)oldValue, MatchmakingProgressField.DECEPTICON_REQUIRED);
-		int progress4 = Crc.GetProgress((int)newValue, MatchmakingProgressField.DECEPTICON_REQUIRED);
+		int progress = Matchmaking.GetProgress((int)oldValue, MatchmakingProgressField.AUTOBOT_REQUIRED);
+		int progress2 = Matchmaking.GetProgress((int)newValue, MatchmakingProgressField.AUTOBOT_REQUIRED);
+		int progress3 = Matchmaking.GetProgress((int)oldValue, MatchmakingProgressField.DECEPTICON_REQUIRED);
+		int progress4 = Matchmaking.GetProgress((int)newValue, MatchmakingProgressField.DECEPTICON_REQUIRED);
 		// A required count that drops from a positive value to a smaller positive one on either
 		// side is reported as reduced requirements.
 		if ((progress > 0 && progress2 > 0 && progress2 < progress) || (progress3 > 0 && progress4 > 0 && progress4 < progress3))
