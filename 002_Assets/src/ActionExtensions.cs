@@ -1,5 +1,4 @@
 global using ActionHelper = ActionExtensions;
-global using Crh = ActionExtensions;
 using System;
 using UnityEngine;
 public static class ActionExtensions

@@ -34,7 +34,7 @@ public abstract class LobbyService : uLink.MonoBehaviour
 	/// <summary>
 	/// The default is a no-op, so it can be invoked without a null check.
 	/// </summary>
-	public Action OnDisconnectedFromLobby = Crh.NoAction;
+	public Action OnDisconnectedFromLobby = ActionExtensions.NoAction;
 
 	public IPEndPoint GameServerAddress { get; protected set; }
 
