@@ -1,3 +1,4 @@
+using Grouping;
 using System.Collections;
 using System.Text;
 using Logging;
@@ -155,14 +156,14 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 	[RPC]
 	private void RPCMatchmakingRequestFailed(byte code)
 	{
-		Cru reason = (Cru)code;
+		AwaitingGroupMatchmakingStatus reason = (AwaitingGroupMatchmakingStatus)code;
 		if (this.mmPanel != null)
 		{
 			this.mmPanel.Hide();
 		}
 		IGameUI.FadeToBlack(false, false, 0f);
 		ActionPermissionComponent component = base.GetComponent<ActionPermissionComponent>();
-		Logging.Logger.Error(GameEngineLog.MATCHMAKING_LOGIC, "MatchmakingRequestFailed! permissions  " + component.ToString<Cru>());
+		Logging.Logger.Error(GameEngineLog.MATCHMAKING_LOGIC, "MatchmakingRequestFailed! permissions  " + component.ToString<AwaitingGroupMatchmakingStatus>());
 		this.DisplayWarning(reason);
 	}
 	public int GetAverageWaitTimeForGameMode(int gameModeHash, int tier)
@@ -179,12 +180,12 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 	{
 		ActionPermissionComponent component = base.GetComponent<ActionPermissionComponent>();
 		// With no permission component the check passes.
-		if (component != null && !component.CheckActionAllowed<Cru>())
+		if (component != null && !component.CheckActionAllowed<AwaitingGroupMatchmakingStatus>())
 		{
 			Logging.Logger.Info(GameEngineLog.NETWORK_USER, "!permissions.CheckActionAllowed...");
 			if (showWarning)
 			{
-				this.DisplayWarning(component.GetFirstBlockingFlag<Cru>());
+				this.DisplayWarning(component.GetFirstBlockingFlag<AwaitingGroupMatchmakingStatus>());
 			}
 			return false;
 		}
@@ -195,24 +196,24 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		// Only competitive game modes are checked; a null or non-competitive mode always passes.
 		return gameMode == null || !gameMode.gameModeTemplateRuleset.matchmakingType.IsCompetitive() || this.VerifyPermissionsWithErrorMessage(showWarning);
 	}
-	private void DisplayWarning(Cru reason)
+	private void DisplayWarning(AwaitingGroupMatchmakingStatus reason)
 	{
 		switch (reason)
 		{
-		case Cru.BLOCKED_AS_GROUP_NON_LEADER:
+		case AwaitingGroupMatchmakingStatus.BLOCKED_AS_GROUP_NON_LEADER:
 			IGameUI.PrimaryNotification(Cxq.New(TextID.UIGameGroupingBattleMap, new object[0]), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
-		case Cru.BLOCKED_BY_MEMBER_GAMEMODE:
+		case AwaitingGroupMatchmakingStatus.BLOCKED_BY_MEMBER_GAMEMODE:
 			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingGroupMembersEngaged), TUUILayer.OptionsPopup);
 			break;
-		case Cru.BLOCKED_BY_CHALLENGE_IN_PROGRESS:
+		case AwaitingGroupMatchmakingStatus.BLOCKED_BY_CHALLENGE_IN_PROGRESS:
 			IGameUI.PrimaryNotification(TextManager.Text(TextID.MatchmakingActionBlockedInChallenge), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
-		case Cru.BLOCKED_BY_INSTANCES_LOCKED:
+		case AwaitingGroupMatchmakingStatus.BLOCKED_BY_INSTANCES_LOCKED:
 			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByUpdate), TUUILayer.OptionsPopup);
 			break;
-		case Cru.BLOCKED_BY_INSTANCE_SWITCH:
-		case Cru.MATCHMAKING_UNAVAILABLE:
+		case AwaitingGroupMatchmakingStatus.BLOCKED_BY_INSTANCE_SWITCH:
+		case AwaitingGroupMatchmakingStatus.MATCHMAKING_UNAVAILABLE:
 			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingBlockedByMaintenance), TUUILayer.OptionsPopup);
 			break;
 		// Any unlisted reason shows the same maintenance box as MATCHMAKING_UNAVAILABLE.

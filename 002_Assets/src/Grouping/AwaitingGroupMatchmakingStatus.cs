@@ -1,4 +1,3 @@
-global using Cru = Grouping.AwaitingGroupMatchmakingStatus;
 namespace Grouping
 {
   /// <summary>
