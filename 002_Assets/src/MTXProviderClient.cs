@@ -210,7 +210,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             }
 
             // Set before the RPC so that a reply arriving straight away finds the callbacks.
-            PurchaseCallbacks = new Css(success, failure);
+            PurchaseCallbacks = new MarketplaceCallback(success, failure);
 
             networkView.RPC("PurchaseSkuRPC", uLink.RPCMode.Server, wallet, p, sku.Id, sku_price.Reference);
         }
@@ -365,7 +365,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 
     private Dictionary<string, Cvs> PointOfSaleCache;
 
-    private Css PurchaseCallbacks;
+    private MarketplaceCallback PurchaseCallbacks;
 
     private DateTime? LastWalletRefresh;
 

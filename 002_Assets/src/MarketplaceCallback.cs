@@ -1,4 +1,3 @@
-global using Css = MarketplaceCallback;
 using System;
 using Logging;
 using UnityEngine;
