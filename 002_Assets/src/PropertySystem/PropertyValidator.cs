@@ -8,7 +8,6 @@ namespace PropertySystem
 	using UnityEngine;
 	using Object = System.Object;
 	using Cxt = IPropertyHolder;
-	using Cst = PropertyEnablerAttribute;
 
 	public static class PropertyValidator
 	{
@@ -129,7 +128,7 @@ namespace PropertySystem
 					problems.Add("must not be static");
 				}
 				SyncPropertyAttribute propertyAttribute = MatchmakingInfoExtensions.GetCustomAttribute<SyncPropertyAttribute>(fieldInfo);
-				Cst enablerAttribute = MatchmakingInfoExtensions.GetCustomAttribute<Cst>(fieldInfo);
+				PropertyEnablerAttribute enablerAttribute = MatchmakingInfoExtensions.GetCustomAttribute<PropertyEnablerAttribute>(fieldInfo);
 
 				if (propertyAttribute == null && enablerAttribute == null)
 				{
