@@ -67,7 +67,7 @@ public static class BotStatsExtensions
     /// <summary>
     /// Combine our stats with the global proficiency stats.
     /// </summary>
-    public static void Aggregate(this BotStats stats, Dictionary<Ctq, WeaponProficiencyStats> other)
+    public static void Aggregate(this BotStats stats, Dictionary<WeaponModuleKey, WeaponProficiencyStats> other)
     {
         if (stats.m_WeaponStats != null)
         {

@@ -1,4 +1,3 @@
-global using Ctq = WeaponModuleKey;
 /// <summary>
 /// Dictionary key for a weapon paired with a module. Being a struct, its equality compares both
 /// fields by value.
