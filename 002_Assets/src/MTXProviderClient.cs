@@ -21,7 +21,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         BitStreamCodec.Add<Cys>(Cys.RpcDeserializer, null);
         BitStreamCodec.Add<Cus>(Cus.RpcDeserializer, null);
         BitStreamCodec.Add<Cxs>(Cxs.RpcDeserializer, null);
-        BitStreamCodec.Add<Cts>(Cts.RpcDeserializer, null);
+        BitStreamCodec.Add<MarketplaceCategory>(MarketplaceCategory.RpcDeserializer, null);
         BitStreamCodec.Add<MTXWalletSummary>(MTXWalletSummary.RpcDeserializer, null);
         BitStreamCodec.Add<Czs>(Czs.RpcDeserializer, null);
     }

@@ -1,4 +1,3 @@
-global using Cts = MarketplaceCategory;
 using uLink;
 
 /// <summary>
