@@ -1,4 +1,3 @@
-global using Ctw = Public;
 global using EnumUtils = Public;
 using UnityEngine;
 using System;

@@ -443,7 +443,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                 // Without a network user, every skin counts as unowned.
                 shopItem.quantity = (this.netUser != null ? PlayerInventory.ItemCount(shopItem.uid) : 0);
                 TextID unassigned = TextID.Unassigned;
-                if (Ctw.TryParse<TextID>(unassigned, string.Concat(numericName, "Tint", tintIndex, "Name"), out unassigned)) {
+                if (Public.TryParse<TextID>(unassigned, string.Concat(numericName, "Tint", tintIndex, "Name"), out unassigned)) {
                     shopItem.name = TextManager.Text(unassigned);
                 }
                 else {
