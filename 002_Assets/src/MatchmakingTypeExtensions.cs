@@ -1,5 +1,4 @@
 global using UtilsMatchRules = MatchmakingTypeExtensions;
-global using Cuc = MatchmakingTypeExtensions;
 using uLink;
 
 public static class MatchmakingTypeExtensions {

@@ -28,7 +28,7 @@ public class UIOptionsMenu : TUUIBaseScene
 
         // Outside PvP the surrender button stays disabled and shows a fixed tooltip. The countdown
         // coroutine runs only for PvP matchmaking.
-        if (!Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
+        if (!MatchmakingTypeExtensions.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
         {
             if (SurrenderButton != null)
             {
@@ -290,7 +290,7 @@ public class UIOptionsMenu : TUUIBaseScene
             m_bAwaitingSurrenderConfirmation = true;
 
             // only ask confirmation in PVP
-            if (Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
+            if (MatchmakingTypeExtensions.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
             {
                 UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsSurrenderHeading), TextManager.Text(TextID.OptionsSurrenderConfirm), TUUILayer.OptionsPopup);
             }
@@ -313,7 +313,7 @@ public class UIOptionsMenu : TUUIBaseScene
             m_bAwaitingExitConfirmation = true;
 
             // only ask confirmation in PVP
-            if (!isChallengeMode && Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
+            if (!isChallengeMode && MatchmakingTypeExtensions.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
             {
                 UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsGenericLeaveMatchTitle), TextManager.Text(TextID.OptionsGenericLeaveMatchBody), TUUILayer.OptionsPopup);
             }
@@ -342,7 +342,7 @@ public class UIOptionsMenu : TUUIBaseScene
             m_bAwaitingLogoutConfirmation = true;
 
             // only ask confirmation in PVP
-            if (!isChallengeMode && Cuc.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
+            if (!isChallengeMode && MatchmakingTypeExtensions.IsPvP(GameModeManager.Get().GameModeRuleset.matchmakingType))
             {
                 UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsGenericLeaveMatchTitle), TextManager.Text(TextID.OptionsGenericLeaveMatchBody), TUUILayer.OptionsPopup);
             }
