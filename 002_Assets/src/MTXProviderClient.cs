@@ -19,7 +19,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     {
         BitStreamCodec.Add<Cvs>(Cvs.RpcDeserializer, null);
         BitStreamCodec.Add<Cys>(Cys.RpcDeserializer, null);
-        BitStreamCodec.Add<Cus>(Cus.RpcDeserializer, null);
+        BitStreamCodec.Add<MarketplaceItem>(MarketplaceItem.RpcDeserializer, null);
         BitStreamCodec.Add<Cxs>(Cxs.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceCategory>(MarketplaceCategory.RpcDeserializer, null);
         BitStreamCodec.Add<MTXWalletSummary>(MTXWalletSummary.RpcDeserializer, null);

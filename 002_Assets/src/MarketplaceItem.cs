@@ -1,5 +1,4 @@
 global using MTXVirtualItem = MarketplaceItem;
-global using Cus = MarketplaceItem;
 using UnityEngine;
 using uLink;
 

@@ -907,7 +907,7 @@ public class UIShop : TUUIBaseScene
 
                         for (int j = 0; j < (packageSKU.Items.Length); j++)
                         {
-                            Cus item = packageSKU.Items[j];
+                            MarketplaceItem item = packageSKU.Items[j];
 
                             Type t = UidUtils.GetUIDSectionFromFullName(item.ItemExternalId);
 
@@ -952,7 +952,7 @@ public class UIShop : TUUIBaseScene
                     {
                         int botUID = -1;
 
-                        foreach (Cus item in packageSKU.Items)
+                        foreach (MarketplaceItem item in packageSKU.Items)
                         {
                             Type t = UidUtils.GetUIDSectionFromFullName(item.ItemExternalId);
 
@@ -1071,7 +1071,7 @@ public class UIShop : TUUIBaseScene
         {
             string itemExternalId = UidUtils.GetFullUidName(item.uid);
             Cys sku = b.GetSkuByItemExternalId(itemExternalId);
-            Cus cus = sku != null ? sku.Items.Where(e => e.ItemExternalId == itemExternalId).FirstOrDefault() : null;
+            MarketplaceItem cus = sku != null ? sku.Items.Where(e => e.ItemExternalId == itemExternalId).FirstOrDefault() : null;
 
             if (sku != null)
             {
@@ -1123,7 +1123,7 @@ public class UIShop : TUUIBaseScene
         }
 
         string itemExternalId = UidUtils.GetFullUidName(item.uid);
-        Cus cus = b.Items.Where(e => e.ItemExternalId == itemExternalId).FirstOrDefault();
+        MarketplaceItem cus = b.Items.Where(e => e.ItemExternalId == itemExternalId).FirstOrDefault();
         if (cus != null)
         {
             item.rmtc = Mathf.FloorToInt((float)b.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
@@ -1844,7 +1844,7 @@ public class UIShop : TUUIBaseScene
             Cvs gcsPos = mtx.GetPointOfSale("packages");
             Cys packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
 
-            Cus sku = packageSKU.Items.Where(j =>
+            MarketplaceItem sku = packageSKU.Items.Where(j =>
             {
                 Type t = UidUtils.GetUIDSectionFromFullName(j.ItemExternalId);
 
