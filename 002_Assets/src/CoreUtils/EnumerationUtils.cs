@@ -1,4 +1,3 @@
-global using Cvdb = CoreUtils.EnumerationUtils;
 using UnityEngine;
 using System;
 using System.Globalization;

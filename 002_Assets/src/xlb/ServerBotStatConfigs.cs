@@ -1,3 +1,4 @@
+using CoreUtils;
 using System;
 using System.Collections.Generic;
 using WelreLia;
@@ -142,7 +143,7 @@ namespace xlb
 			// Only logs; the lookup still goes ahead with an ID from another UID section.
 			if(!UidUtils.IsUidInSection<Bot>(botId))
 			{
-				Logger.ErrorFormat(ELogProgressionSystem.GameSetupSystem, "Cannot retrieve the bot stat base collection because the ID: {0}, was not recognised as a valid bot ID", Cvdb.IntToHex(botId));
+				Logger.ErrorFormat(ELogProgressionSystem.GameSetupSystem, "Cannot retrieve the bot stat base collection because the ID: {0}, was not recognised as a valid bot ID", EnumerationUtils.IntToHex(botId));
 			}
 
 			BotStatBaseCollectionId baseCollectionId;
@@ -179,7 +180,7 @@ namespace xlb
 			// As with the bot overload, this only logs and the lookup continues.
 			if(!UidUtils.IsUidInSection<BotStatBaseCollectionId>(baseCollectionId))
 			{
-				Logger.ErrorFormat(ELogProgressionSystem.GameSetupSystem, "Cannot retrieve the bot stat base collection because the ID: {0}, was not recognised as a valid bot stat base collection ID", Cvdb.IntToHex(baseCollectionId));
+				Logger.ErrorFormat(ELogProgressionSystem.GameSetupSystem, "Cannot retrieve the bot stat base collection because the ID: {0}, was not recognised as a valid bot stat base collection ID", EnumerationUtils.IntToHex(baseCollectionId));
 			}
 
 			BotStatBaseCollectionAsset baseCollection = null;

@@ -1,3 +1,4 @@
+using CoreUtils;
 using System;
 using Logging;
 using talneria;
@@ -251,7 +252,7 @@ namespace Game.Progression.Assets
 
 			if(!UidUtils.IsUidInSection<BotStatId>(statUid))
 			{
-				Logger.ErrorFormat(ELogProgressionSystem.GameSetupSystem, "Cannot retrieve the stat asset data because the stat ID {0} was not recognised as part of the BotStatId UID section.", Cvdb.IntToHex(statUid));
+				Logger.ErrorFormat(ELogProgressionSystem.GameSetupSystem, "Cannot retrieve the stat asset data because the stat ID {0} was not recognised as part of the BotStatId UID section.", EnumerationUtils.IntToHex(statUid));
 				return false;
 			}
 #pragma warning restore 612
