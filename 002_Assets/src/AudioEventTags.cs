@@ -1,4 +1,3 @@
-global using Cvl = AudioEventTags;
 using System;
 using System.Linq;
 using Logging;

@@ -184,32 +184,32 @@ public class AudioManager : RegistrySingleton<AudioManager>
         {
             return false;
         }
-        e._eventName = Cvl.GetEventNameWithTagsReplaced(e._eventName, e.parentGameObject);
+        e._eventName = AudioEventTags.GetEventNameWithTagsReplaced(e._eventName, e.parentGameObject);
         return eventManager.PostEvent(e, defer);
     }
 
     // Standard play sound API, accepts an event name, a parent GameObject and optional initialisation parameters.
     public static bool PostEvent(string eventName, GameObject gameObject = null, InitialiseParameters initParams = null)
     {
-        return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, gameObject), gameObject, initParams);
+        return CheckLoaded() && eventManager.PostEvent(AudioEventTags.GetEventNameWithTagsReplaced(eventName, gameObject), gameObject, initParams);
     }
 
     // Standard play sound API, accepts an event name, an event action and a parent GameObject.
     public static bool PostEvent(string eventName, ActionType callback, GameObject gameObject = null)
     {
-        return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, gameObject), callback, gameObject);
+        return CheckLoaded() && eventManager.PostEvent(AudioEventTags.GetEventNameWithTagsReplaced(eventName, gameObject), callback, gameObject);
     }
 
     // Standard play sound API, accepts an event name, an event action and a parameter object.
     public static bool PostEvent(string eventName, ActionType callback, object param)
     {
-        return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, null), callback, param);
+        return CheckLoaded() && eventManager.PostEvent(AudioEventTags.GetEventNameWithTagsReplaced(eventName, null), callback, param);
     }
 
     // Standard play sound API, accepts an event name, an event action, a parameter object, a parent GameObject, optional initialisation parameters and a bool if the sound should be Defered.
     public static bool PostEvent(string eventName, ActionType callback, object param, GameObject gameObject, InitialiseParameters initParams = null, bool defer = false)
     {
-        return CheckLoaded() && eventManager.PostEvent(Cvl.GetEventNameWithTagsReplaced(eventName, gameObject), callback, param, gameObject, initParams, defer);
+        return CheckLoaded() && eventManager.PostEvent(AudioEventTags.GetEventNameWithTagsReplaced(eventName, gameObject), callback, param, gameObject, initParams, defer);
     }
 
     // finds which event name in possibleEventNames exists, or returns string Empty if none exist
@@ -249,7 +249,7 @@ public class AudioManager : RegistrySingleton<AudioManager>
         // The query is lazy, so tag replacement runs again on each enumeration (First, the loop
         // and the error message), and possibleEventNames is enumerated once more by Count above.
         possibleEventNames = from possibleEventName in possibleEventNames
-                             select (Cvl.GetEventNameWithTagsReplaced(possibleEventName, parentGameObject));
+                             select (AudioEventTags.GetEventNameWithTagsReplaced(possibleEventName, parentGameObject));
         // With exactly one candidate, its tag-replaced name is returned without checking that the
         // event exists, so a missing single event is neither logged nor replaced with an empty
         // string.
