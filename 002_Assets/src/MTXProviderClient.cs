@@ -17,7 +17,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 {
     static MTXProviderClient()
     {
-        BitStreamCodec.Add<Cvs>(Cvs.RpcDeserializer, null);
+        BitStreamCodec.Add<MarketplaceCatalog>(MarketplaceCatalog.RpcDeserializer, null);
         BitStreamCodec.Add<Cys>(Cys.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceItem>(MarketplaceItem.RpcDeserializer, null);
         BitStreamCodec.Add<Cxs>(Cxs.RpcDeserializer, null);
@@ -51,14 +51,14 @@ public class MTXProviderClient : uLink.MonoBehaviour
         }
     }
 
-    public Cvs GetPointOfSale(string p)
+    public MarketplaceCatalog GetPointOfSale(string p)
     {
         if (p == null || PointOfSaleCache == null)
         {
             return null;
         }
 
-        Cvs point_of_sale;
+        MarketplaceCatalog point_of_sale;
         if (!PointOfSaleCache.TryGetValue(p, out point_of_sale))
         {
             return null;
@@ -66,7 +66,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         return point_of_sale;
     }
 
-    public bool TryGetPointOfSale(string p, out Cvs point_of_sale)
+    public bool TryGetPointOfSale(string p, out MarketplaceCatalog point_of_sale)
     {
         point_of_sale = GetPointOfSale(p);
         if (point_of_sale != null)
@@ -76,7 +76,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         return false;
     }
 
-    public IEnumerable<KeyValuePair<string, Cvs>> GetAllPointsOfSale
+    public IEnumerable<KeyValuePair<string, MarketplaceCatalog>> GetAllPointsOfSale
     {
         get
         {
@@ -106,7 +106,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             return null;
         }
 
-        Cvs point_of_sale = GetPointOfSale(p);
+        MarketplaceCatalog point_of_sale = GetPointOfSale(p);
         if (point_of_sale == null)
         {
             return null;
@@ -137,7 +137,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             }
 
             var ret = new Dictionary<string, ReadOnlyCollection<Cys>>();
-            foreach (KeyValuePair<string, Cvs> pair in PointOfSaleCache)
+            foreach (KeyValuePair<string, MarketplaceCatalog> pair in PointOfSaleCache)
             {
                 ret.Add(pair.Key, pair.Value.PromotedSkus);
             }
@@ -171,7 +171,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
                 return;
             }
 
-            Cvs point_of_sale = GetPointOfSale(p);
+            MarketplaceCatalog point_of_sale = GetPointOfSale(p);
             MTXWalletSummary wallet_obj = GetWallet(wallet);
             if (point_of_sale == null || wallet_obj == null)
             {
@@ -301,7 +301,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         MTXDebugCommands.RegisterDebugCommands();
         // The initial capacity of 2 matches the two named wallet kinds, ACCOUNT and CHARACTER.
         Wallets = new Dictionary<MTXWalletIDType, MTXWalletSummary>(2);
-        PointOfSaleCache = new Dictionary<string, Cvs>();
+        PointOfSaleCache = new Dictionary<string, MarketplaceCatalog>();
         LastWalletRefresh = new DateTime(0);
         PurchaseCallbacks = null;
 
@@ -340,7 +340,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     }
 
     [RPC]
-    private void ReceivePointOfSale(string name, Cvs point_of_sale)
+    private void ReceivePointOfSale(string name, MarketplaceCatalog point_of_sale)
     {
         // A newer entry with the same name replaces the old one, and listeners on this object and
         // its children get the name.
@@ -363,7 +363,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 
     private Dictionary<MTXWalletIDType, MTXWalletSummary> Wallets;
 
-    private Dictionary<string, Cvs> PointOfSaleCache;
+    private Dictionary<string, MarketplaceCatalog> PointOfSaleCache;
 
     private MarketplaceCallback PurchaseCallbacks;
 

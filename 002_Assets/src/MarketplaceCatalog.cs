@@ -1,4 +1,3 @@
-global using Cvs = MarketplaceCatalog;
 using System;
 using uLink;
 using System.Linq;

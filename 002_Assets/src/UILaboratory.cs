@@ -178,7 +178,7 @@ public class UILaboratory : TUUIBaseScene
 	public void OnBuyClicked()
 	{
 		int property = GetProperty<int>("SelectedItem.UID");
-		Cvs cvs = null;
+		MarketplaceCatalog cvs = null;
 		if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
 		{
 			cvs = mtx.GetPointOfSale("Inventory");
@@ -217,7 +217,7 @@ public class UILaboratory : TUUIBaseScene
 		m_PopupItems.Clear();
 		// "crafting" categories cost refined energon; every other category shows raw energon.
 		currencyIcon = ((newMtxCategory.mtxCategory == "crafting") ? "Icon_RefinedEnergon" : "Icon_RawEnergon");
-		Cvs cvs = null;
+		MarketplaceCatalog cvs = null;
 		if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
 		{
 			cvs = mtx.GetPointOfSale("Inventory");
@@ -423,7 +423,7 @@ public class UILaboratory : TUUIBaseScene
 			int property2 = GetProperty<int>(e.item.name + ".ItemID");
 			if (property >= 0 && property2 >= 0)
 			{
-				Cvs pointOfSale = mtx.GetPointOfSale("laboratory");
+				MarketplaceCatalog pointOfSale = mtx.GetPointOfSale("laboratory");
 				if (pointOfSale != null)
 				{
 					string fullUidName = WelreLia.UidUtils.GetFullUidName(property2);
@@ -539,7 +539,7 @@ public class UILaboratory : TUUIBaseScene
 		}
 		else if ((UnityEngine.Object)netUser != (UnityEngine.Object)null)
 		{
-			Cvs cvs = null;
+			MarketplaceCatalog cvs = null;
 			if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
 			{
 				cvs = mtx.GetPointOfSale("laboratory");

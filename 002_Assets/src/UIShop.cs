@@ -561,7 +561,7 @@ public class UIShop : TUUIBaseScene
     {
         int gameItemUID = GetProperty<int>("SelectedItem.UID");
 
-        Cvs gcsPos = null;
+        MarketplaceCatalog gcsPos = null;
         if (mtx != null)
         {
             gcsPos = mtx.GetPointOfSale("Inventory");
@@ -667,7 +667,7 @@ public class UIShop : TUUIBaseScene
         mItems.Clear();
         // Resetting through the property clears the old highlight before the list is refilled.
         m_selectedItemIndex = -1;
-        Cvs gcsPos = null;
+        MarketplaceCatalog gcsPos = null;
         if (mtx != null)
         {
             gcsPos = mtx.GetPointOfSale("Inventory");
@@ -755,9 +755,9 @@ public class UIShop : TUUIBaseScene
     /// </summary>
     private void UpdateItemsSpecials()
     {
-        Cvs featuredItemsPos = null;
-        Cvs topSellingItemsPos = null;
-        Cvs botOfTheMonthPos = null;
+        MarketplaceCatalog featuredItemsPos = null;
+        MarketplaceCatalog topSellingItemsPos = null;
+        MarketplaceCatalog botOfTheMonthPos = null;
 
 
         Faction playerFaction = IGameUI.GetFactionClient(netUser);
@@ -890,7 +890,7 @@ public class UIShop : TUUIBaseScene
 
                     Package package = GetPackageByID(currentPackageID);
 
-                    Cvs gcsPos = mtx.GetPointOfSale("packages");
+                    MarketplaceCatalog gcsPos = mtx.GetPointOfSale("packages");
                     Cys packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
 
                     SetProperty<string>("PackageItem" + i.ToString() + ".PackageID", currentPackageID);
@@ -1014,7 +1014,7 @@ public class UIShop : TUUIBaseScene
         }
     }
 
-    public static HangarItemData GetInventoryItem(IGameItem a, Cvs b)
+    public static HangarItemData GetInventoryItem(IGameItem a, MarketplaceCatalog b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         HangarItemData item = new HangarItemData
@@ -1143,7 +1143,7 @@ public class UIShop : TUUIBaseScene
     /// Like GetInventoryItem, but it also copies the tint's two colours and takes the batch size
     /// from the SKU's first item.
     /// </summary>
-    public static ShopItem GetInventoryTintItem(IGameItem a, Cvs b)
+    public static ShopItem GetInventoryTintItem(IGameItem a, MarketplaceCatalog b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         ShopItem cjkb = new ShopItem();
@@ -1378,7 +1378,7 @@ public class UIShop : TUUIBaseScene
 
         mItems.Clear();
 
-        Cvs gcsPos = null;
+        MarketplaceCatalog gcsPos = null;
         if (mtx != null)
         {
             gcsPos = mtx.GetPointOfSale("catalogue");
@@ -1805,7 +1805,7 @@ public class UIShop : TUUIBaseScene
     {
         int gameItemUID = uid;
 
-        Cvs gcsPos = null;
+        MarketplaceCatalog gcsPos = null;
         if (mtx != null)
         {
             gcsPos = mtx.GetPointOfSale("Inventory");
@@ -1841,7 +1841,7 @@ public class UIShop : TUUIBaseScene
             string packageID = GetProperty<string>(obj.name + ".PackageID");
             Package package = GetPackageByID(packageID);
 
-            Cvs gcsPos = mtx.GetPointOfSale("packages");
+            MarketplaceCatalog gcsPos = mtx.GetPointOfSale("packages");
             Cys packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
 
             MarketplaceItem sku = packageSKU.Items.Where(j =>

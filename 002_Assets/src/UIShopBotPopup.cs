@@ -259,7 +259,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             HangarLogicHandler.SetupBotEquipmentInfo(botData);
             HangarLogicHandler.SetStatWidgetTooltipData();
             this.SetStatsInfo(botData);
-            Cvs pointOfSale = null;
+            MarketplaceCatalog pointOfSale = null;
             int price = -1;
             int originalPrice = -1;
             if (this.mtx != null) {
@@ -456,7 +456,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                 // An rmtc of -1 marks a skin with no price. It fails the purchasable check below.
                 shopItem.rmtc = -1;
                 if (this.mtx != null) {
-                    Cvs cvss = this.mtx.GetPointOfSale("skins");
+                    MarketplaceCatalog cvss = this.mtx.GetPointOfSale("skins");
                     if (cvss != null) {
                         string fullUidName = WelreLia.UidUtils.GetFullUidName(tintDatum.GetItemUID());
                         Cys skuByItemExternalId = cvss.GetSkuByItemExternalId(fullUidName);

@@ -264,7 +264,7 @@ public class UIShopBundles : TUUIBaseScene
 
                 SetStatsInfo(data);
 
-                Cvs pointOfSale = null;
+                MarketplaceCatalog pointOfSale = null;
                 // A value of -1 is the sentinel for "no catalogue price found". It makes the bot
                 // not purchasable.
                 int botUnitValue = -1;
