@@ -35,7 +35,7 @@ public class DebugCommands : UnityEngine.MonoBehaviour
                 {
                     throw new Exception("Server command failed because client is not connected to server");
                 }
-                Cw.VRPC(networkView, "ExecuteServerDebugCommand", 0, RPCMode.Server, new object[] { command.Substring(ServerPrefix.Length) });
+                NetworkViewExtensions.VRPC(networkView, "ExecuteServerDebugCommand", 0, RPCMode.Server, new object[] { command.Substring(ServerPrefix.Length) });
             }
             else
             {

@@ -1,4 +1,3 @@
-global using Cw = NetworkViewExtensions;
 using uLink;
 
 public static class NetworkViewExtensions

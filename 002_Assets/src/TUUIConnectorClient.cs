@@ -265,51 +265,51 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 
 	public void SendOffenceReport(string character, OffenceType offence, string notes)
 	{
-		Cw.VRPC(base.networkView, "SendOffenceReport", 0, uLink.RPCMode.Server, character, offence, notes);
+		NetworkViewExtensions.VRPC(base.networkView, "SendOffenceReport", 0, uLink.RPCMode.Server, character, offence, notes);
 	}
 
 	private void EquipItem(EquipItemEvent request)
 	{
-		Cw.VRPC(base.networkView, "EquipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
+		NetworkViewExtensions.VRPC(base.networkView, "EquipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
 	}
 
 	private void EquipPowerCore(EquipPowerCoreEvent request)
 	{
-		Cw.VRPC(base.networkView, "EquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.slotnum);
+		NetworkViewExtensions.VRPC(base.networkView, "EquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.slotnum);
 	}
 
 	private void UnEquipPowerCore(UnequipPowerCoreEvent request)
 	{
-		Cw.VRPC(base.networkView, "UnEquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.slotnum);
+		NetworkViewExtensions.VRPC(base.networkView, "UnEquipPowerCoreRPC", 0, uLink.RPCMode.Server, request.botUID, request.slotnum);
 	}
 
 	private void UnequipItem(UnequipItemEvent request)
 	{
-		Cw.VRPC(base.networkView, "UnequipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
+		NetworkViewExtensions.VRPC(base.networkView, "UnequipItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID);
 	}
 
 	private void UseItem(UseItemEvent request)
 	{
 		Debug.Log("UseItem " + request.botUID + " " + request.itemUID);
-		Cw.VRPC(base.networkView, "UseItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.count);
+		NetworkViewExtensions.VRPC(base.networkView, "UseItemRPC", 0, uLink.RPCMode.Server, request.botUID, request.itemUID, request.count);
 	}
 
 	private void RespawnNow(RespawnNowEvent request)
 	{
 		Debug.Log("RespawnNow " + request.botUID);
-		Cw.VRPC(base.networkView, "RespawnNowRPC", 0, uLink.RPCMode.Server, request.botUID);
+		NetworkViewExtensions.VRPC(base.networkView, "RespawnNowRPC", 0, uLink.RPCMode.Server, request.botUID);
 	}
 
 	private void AcknowledgeRefund(AcknowledgeRefundEvent request)
 	{
 		Debug.Log("AcknowledgeRefund " + request.RefundAmount);
-		Cw.VRPC(base.networkView, "AcknowledgeRefundRPC", 0, uLink.RPCMode.Server, request.RefundAmount);
+		NetworkViewExtensions.VRPC(base.networkView, "AcknowledgeRefundRPC", 0, uLink.RPCMode.Server, request.RefundAmount);
 	}
 
 	private void GiveFreeTintItem(GiveFreeTintItemEvent request)
 	{
 		Debug.Log("GiveFreeTintItem " + request.itemUID);
-		Cw.VRPC(base.networkView, "GiveFreeTintItemRPC", 0, uLink.RPCMode.Server, request.itemUID);
+		NetworkViewExtensions.VRPC(base.networkView, "GiveFreeTintItemRPC", 0, uLink.RPCMode.Server, request.itemUID);
 	}
 
 	/// <summary>
@@ -337,33 +337,33 @@ public class TUUIConnectorClient : uLink.MonoBehaviour
 
 	public void SetViewedTierCompleteScreen()
 	{
-		Cw.VRPC(base.networkView, "SetViewedTierCompleteScreen", 0, uLink.RPCMode.Server, new object[0]);
+		NetworkViewExtensions.VRPC(base.networkView, "SetViewedTierCompleteScreen", 0, uLink.RPCMode.Server, new object[0]);
 	}
 
 	public void SetViewedHonourReducedScreen()
 	{
-		Cw.VRPC(base.networkView, "SetViewedHonourReducedScreen", 0, uLink.RPCMode.Server, new object[0]);
+		NetworkViewExtensions.VRPC(base.networkView, "SetViewedHonourReducedScreen", 0, uLink.RPCMode.Server, new object[0]);
 	}
 
 	public void LockInRequest(LockInRequestEvent request)
 	{
-		Cw.VRPC(base.networkView, "LockInRequest", 0, uLink.RPCMode.Server, new object[0]);
+		NetworkViewExtensions.VRPC(base.networkView, "LockInRequest", 0, uLink.RPCMode.Server, new object[0]);
 	}
 
 	public void RequestPublicMissionState()
 	{
 		// Sends this object's own view ID so the server knows where to reply with mission state.
-		Cw.VRPC(base.networkView, "SendPublicMissionState", 0, uLink.RPCMode.Server, base.gameObject.GetComponent<uLinkNetworkView>().viewID);
+		NetworkViewExtensions.VRPC(base.networkView, "SendPublicMissionState", 0, uLink.RPCMode.Server, base.gameObject.GetComponent<uLinkNetworkView>().viewID);
 	}
 
 	public void GoNowMatchmakingRequest()
 	{
-		Cw.VRPC(base.networkView, "GoNowStartingMatch", 0, uLink.RPCMode.Server, new object[0]);
+		NetworkViewExtensions.VRPC(base.networkView, "GoNowStartingMatch", 0, uLink.RPCMode.Server, new object[0]);
 	}
 
 	public void AbortMatchmakingRequest()
 	{
-		Cw.VRPC(base.networkView, "AbortStartingMatch", 0, uLink.RPCMode.Server, new object[0]);
+		NetworkViewExtensions.VRPC(base.networkView, "AbortStartingMatch", 0, uLink.RPCMode.Server, new object[0]);
 	}
 
 	[RPC]

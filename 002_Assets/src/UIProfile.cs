@@ -252,15 +252,15 @@ public class UIProfile : TUUIBaseScene
 		// nothing.
 		if (m_currentTabCategory.type == AwardType.Medals)
 		{
-			Cw.VRPC(netUser.networkView, "MarkMedalAsViewed", 0, uLink.RPCMode.Server, item.uid);
+			NetworkViewExtensions.VRPC(netUser.networkView, "MarkMedalAsViewed", 0, uLink.RPCMode.Server, item.uid);
 		}
 		else if (m_currentTabCategory.type == AwardType.ChampagneMoments)
 		{
-			Cw.VRPC(netUser.networkView, "MarkChampagneAsViewed", 0, uLink.RPCMode.Server, item.uid);
+			NetworkViewExtensions.VRPC(netUser.networkView, "MarkChampagneAsViewed", 0, uLink.RPCMode.Server, item.uid);
 		}
 		else if (m_currentTabCategory.type == AwardType.Achievements)
 		{
-			Cw.VRPC(netUser.networkView, "MarkAchievementAsViewed", 0, uLink.RPCMode.Server, item.uid);
+			NetworkViewExtensions.VRPC(netUser.networkView, "MarkAchievementAsViewed", 0, uLink.RPCMode.Server, item.uid);
 		}
 		// Passes the viewed uid so that award no longer counts as new for the tab badges. The
 		// local earned counts still hold their unviewed values until the server's state comes
