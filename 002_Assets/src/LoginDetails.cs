@@ -15,7 +15,7 @@ public class LoginDetails
 	/// </summary>
 	public LoginDetails(string serverAddress, string userEmail, string userPassword, LoginMode type)
 	{
-		serverOverrideAddress = ServerAddressParser.Parse(serverAddress, Cwc.DEFAULT_GAME_PORT_RANGE_START);
+		serverOverrideAddress = ServerAddressParser.Parse(serverAddress, NetworkPorts.DEFAULT_GAME_PORT_RANGE_START);
 		email = userEmail;
 		password = userPassword;
 		loginType = type;

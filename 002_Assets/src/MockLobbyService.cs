@@ -79,7 +79,7 @@ public class MockLobbyService : LobbyService
 
 	public override int GetLobbyPort()
 	{
-		return Cwc.DEFAULT_GAME_PORT_RANGE_START;
+		return NetworkPorts.DEFAULT_GAME_PORT_RANGE_START;
 	}
 
 	public override void GetInstanceInfoList(Action<InstanceInfo[]> onInstanceInfoResult)

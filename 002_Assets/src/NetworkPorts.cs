@@ -1,4 +1,3 @@
-global using Cwc = NetworkPorts;
 /// <summary>
 /// Defaults used when no port or host is configured; game servers take ports 7001 to 7100, next to
 /// the lobby port.

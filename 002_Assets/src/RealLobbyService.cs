@@ -34,7 +34,7 @@ public class RealLobbyService : LobbyService
     private Action<InstanceInfo[]> instanceListCallback;
 
 	private string lobbyIP = "127.0.0.1";
-	private int lobbyPort = Cwc.DEFAULT_LOBBY_PORT;
+	private int lobbyPort = NetworkPorts.DEFAULT_LOBBY_PORT;
 
 	public void Awake()
 	{
