@@ -101,7 +101,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			}
 			// The URL translator and index-version provider must be set before the patcher scene
 			// loads, as bundle loading goes through them.
-			Cwr bundleUrlBuilder = GetBundleUrlBuilder(clientParameters.gameCdnAddress, clientParameters.gameCdnUrlSigningPassPhrase);
+			UrlProvider bundleUrlBuilder = GetBundleUrlBuilder(clientParameters.gameCdnAddress, clientParameters.gameCdnUrlSigningPassPhrase);
 			SharedBundle.bundleUrlTranslator = bundleUrlBuilder.GetUrl;
 			BundleLoader.bundleIndexVersionProvider = () =>
 			{
@@ -130,7 +130,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			{
 				UnityEngine.Object.Destroy(parameterFetcher);
 				clientParameters = _clientParameters;
-				Cwr bundleUrlBuilder2 = GetBundleUrlBuilder(clientParameters.gameCdnAddress, clientParameters.gameCdnUrlSigningPassPhrase);
+				UrlProvider bundleUrlBuilder2 = GetBundleUrlBuilder(clientParameters.gameCdnAddress, clientParameters.gameCdnUrlSigningPassPhrase);
 				SharedBundle.bundleUrlTranslator = bundleUrlBuilder2.GetUrl;
 				BundleLoader.bundleIndexVersionProvider = () =>
 				{
@@ -242,7 +242,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 	/// A signed builder needs both address and pass phrase; address alone gives an unsigned
 	/// builder; no address gives the fallback.
 	/// </summary>
-	public static Cwr GetBundleUrlBuilder(string a, string b)
+	public static UrlProvider GetBundleUrlBuilder(string a, string b)
 	{
 		if (!StringExtensions.IsNullOrWhiteSpace(a))
 		{

@@ -69,7 +69,7 @@ public class UIPatcher : MonoBehaviour
     public UIButton PlayButton;
 
     Patcher m_Patcher;
-    Cwr m_BundleUrlBuilder;
+    UrlProvider m_BundleUrlBuilder;
 
     EState m_CurrentState;
     EState m_LastUpdateState;

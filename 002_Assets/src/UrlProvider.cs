@@ -1,4 +1,3 @@
-global using Cwr = UrlProvider;
 /// <summary>
 /// Base for turning a resource identifier into the URL the client fetches it from.
 /// </summary>
