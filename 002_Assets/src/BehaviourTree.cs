@@ -14,7 +14,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public TNode Container<TNode>(String comment = null) where TNode : Composite, new() {
 		return Node<TNode>("Container", comment);
 	}
-	public TNode LogicalDecorator<TNode>(String comment = null) where TNode : Cwv, new() {
+	public TNode LogicalDecorator<TNode>(String comment = null) where TNode : SingleDecorator, new() {
 		return Node<TNode>("LogicalDecorator", comment);
 	}
 	public TNode BlockingDecorator<TNode>(String comment = null) where TNode : RepeatDecorator, new() {

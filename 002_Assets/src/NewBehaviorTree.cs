@@ -1,4 +1,3 @@
-global using Cwv = SingleDecorator;
 global using Cxv = Task;
 using UnityEngine;
 using System;
