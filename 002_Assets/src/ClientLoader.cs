@@ -38,7 +38,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 
 	public BuildData ClientBuildData { get; private set; }
 
-	public Cx clientParameters { get; private set; }
+	public ClientParameters clientParameters { get; private set; }
 
 	public string LoadFailureMessage { get; private set; }
 
@@ -80,7 +80,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 		
 		if (ClientConfig.Instance.ValidFileExists)
 		{
-			clientParameters = new Cx();
+			clientParameters = new ClientParameters();
 			if (ClientConfig.Instance.HasLobbyHost)
 			{
 				Cy defaultLobby = new Cy(ClientConfig.Instance.LobbyHost);
@@ -126,7 +126,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			var parameterFetcher = gameObject.AddComponent<StandaloneParameterFetcher>();
 			// The fetcher component is destroyed in both the success and error callbacks, so it is
 			// used only once.
-			parameterFetcher.Fetch(delegate(Cx _clientParameters)
+			parameterFetcher.Fetch(delegate(ClientParameters _clientParameters)
 			{
 				UnityEngine.Object.Destroy(parameterFetcher);
 				clientParameters = _clientParameters;

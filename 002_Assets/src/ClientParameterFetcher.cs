@@ -1,5 +1,4 @@
 global using Cy = LobbyAddress;
-global using Cx = ClientParameters;
 using System;
 using UnityEngine;
 
