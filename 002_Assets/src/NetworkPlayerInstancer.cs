@@ -154,7 +154,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 			}
 			else
 			{
-				return Cxb.BasedOnDistanceFromCamera(gameObject) + 5000;
+				return LoadPriority.BasedOnDistanceFromCamera(gameObject) + 5000;
 			}
 		}
 	}
@@ -236,7 +236,7 @@ public class NetworkPlayerInstancer: MonoBehaviour
 				}
 				else
 				{
-					return Cxb.BasedOnDistanceFromCamera(gameObject);
+					return LoadPriority.BasedOnDistanceFromCamera(gameObject);
 				}
 			}
 		);

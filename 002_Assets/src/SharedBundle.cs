@@ -396,7 +396,7 @@ public class SharedBundle : ScriptableObject
 				if (state.request == null)
 				{
 					RequestClipBundleAggregateObjectIfAppropriate();
-					state.request = Cxb.SetPriority(bundle.LoadAsync("/#"+clipBundleIndex,typeof(ClipBundle)),GreatestUserPriority);
+					state.request = LoadPriority.SetPriority(bundle.LoadAsync("/#"+clipBundleIndex,typeof(ClipBundle)),GreatestUserPriority);
 					BundleLoader.instance.sharedBundlesCurrentlyLoadingSomething.Add(this);
 					if (clipBundleAggregateRequest == null)
 						Logger.DebugConcat(GameEngineLog.BUNDLING,"Made async request in bundle \"",bundleName,"\" for clip bundle "+clipBundleIndex+".");
@@ -424,7 +424,7 @@ public class SharedBundle : ScriptableObject
 				return false;
 			}
 			state.reconstructRequest = null;
-			state.createRequest = Cxb.SetPriority(AssetBundle.CreateFromMemory(state.clipBundleAsset.reconstructed),GreatestUserPriority);
+			state.createRequest = LoadPriority.SetPriority(AssetBundle.CreateFromMemory(state.clipBundleAsset.reconstructed),GreatestUserPriority);
 			// The reconstructed bytes are dropped once they have been handed to CreateFromMemory,
 			// and so is the asset, so they are not kept in memory beside the created bundle.
 			state.clipBundleAsset.reconstructed = null;
@@ -1125,7 +1125,7 @@ public class SharedBundle : ScriptableObject
 						fileRequestsForWhichOnObjectWillLoadWasCalled = new BitArray(contents.Length);
 					fileRequestsForWhichOnObjectWillLoadWasCalled[index] = true;
 				}
-				fileRequests[name] = request = Cxb.SetPriority(bundle.LoadAsync(name,typeof(Object)),GreatestUserPriority);
+				fileRequests[name] = request = LoadPriority.SetPriority(bundle.LoadAsync(name,typeof(Object)),GreatestUserPriority);
 				BundleLoader.instance.sharedBundlesCurrentlyLoadingSomething.Add(this);
 
 				if (aggregateRequest == null)
