@@ -9,10 +9,10 @@ public class DisplayNameProviderClient : uLink.MonoBehaviour
 	/// <summary>
 	/// Holds a placeholder until the server sends the real name.
 	/// </summary>
-	public Cxc displayName { get; private set; }
+	public PlayerDisplayName displayName { get; private set; }
 	public void Awake()
 	{
-		displayName = new Cxc("Placeholder");
+		displayName = new PlayerDisplayName("Placeholder");
 	}
 	[RPC]
 	private void ReceiveDisplayName(string newDisplayName)

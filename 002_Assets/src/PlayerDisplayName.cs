@@ -1,5 +1,4 @@
 global using DisplayNameValidator = PlayerDisplayName;
-global using Cxc = PlayerDisplayName;
 using System;
 using System.Text;
 using Logging;
