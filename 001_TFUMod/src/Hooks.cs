@@ -346,7 +346,7 @@ namespace TFUMod
             return false;
         }
 
-        public static bool LobbyLogin(MockLobbyService lobby, LoginDetails details, Cxh unused, Action<LoginSuccessData> onSuccess, Action<LoginResult> onFailure)
+        public static bool LobbyLogin(MockLobbyService lobby, LoginDetails details, ClientSystemInfo unused, Action<LoginSuccessData> onSuccess, Action<LoginResult> onFailure)
         {
             try
             {

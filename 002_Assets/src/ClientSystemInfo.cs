@@ -1,4 +1,3 @@
-global using Cxh = ClientSystemInfo;
 using System;
 using System.Collections.Generic;
 using System.Text;

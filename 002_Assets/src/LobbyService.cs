@@ -47,7 +47,7 @@ public abstract class LobbyService : uLink.MonoBehaviour
 	/// </summary>
 	public abstract void CheckVersion(int version, Action<VersionCheckResponse, UrlData?> onResult);
 
-	public abstract void Login(LoginDetails login, Cxh faction, Action<LoginSuccessData> onLoginSuccess, Action<LoginResult> onLoginFail);
+	public abstract void Login(LoginDetails login, ClientSystemInfo faction, Action<LoginSuccessData> onLoginSuccess, Action<LoginResult> onLoginFail);
 
 	public abstract void FactionSelect(Faction faction, Action onFactionSuccess, Action<CharacterLoginResult> onFactionFail);
 

@@ -33,7 +33,7 @@ public class MockLobbyService : LobbyService
 		onResult(VersionCheckResponse.Ok, null);
 	}
 
-	public override void Login(LoginDetails login, Cxh faction, Action<LoginSuccessData> onLoginSuccess, Action<LoginResult> onLoginFail)
+	public override void Login(LoginDetails login, ClientSystemInfo faction, Action<LoginSuccessData> onLoginSuccess, Action<LoginResult> onLoginFail)
 	{
 		// A hook that returns true takes over the login, and lastLoginDetails is left unchanged.
 		if (Hooks.LobbyLogin(this, login, faction, onLoginSuccess, onLoginFail)) { return; }

@@ -171,7 +171,7 @@ public class RealLobbyService : LobbyService
         checkVersionCallback = null;
     }
 
-    public override void Login(LoginDetails loginData, Cxh device, Action<LoginSuccessData> successCallback, Action<LoginResult> failureCallback)
+    public override void Login(LoginDetails loginData, ClientSystemInfo device, Action<LoginSuccessData> successCallback, Action<LoginResult> failureCallback)
     {
         loginSuccessCallback = successCallback;
         loginFailCallback = failureCallback;
