@@ -1,4 +1,3 @@
-global using Cxi = GUIExtensions;
 using UnityEngine;
 using System;
 

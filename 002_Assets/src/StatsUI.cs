@@ -149,21 +149,21 @@ class StatsUI : uLink.MonoBehaviour
 		GUI.skin = guiSkin;
 		GUI.depth = guiDepth;
 
-		using(Cxi.Area(new Rect(0, 0, Screen.width, Screen.height)))
-		using(Cxi.Horizontal()) {
+		using(GUIExtensions.Area(new Rect(0, 0, Screen.width, Screen.height)))
+		using(GUIExtensions.Horizontal()) {
 			if(position == Position.TopLeft || position == Position.BottomLeft)
 				GUILayout.Space(windowMarginX);
 			else
 				GUILayout.FlexibleSpace();
 
-			using(Cxi.Vertical()) {
+			using(GUIExtensions.Vertical()) {
 				if(position == Position.TopLeft || position == Position.TopRight)
 					GUILayout.Space(windowMarginY);
 				else
 					GUILayout.FlexibleSpace();
 
-				using(Cxi.Vertical(GUILayout.Width(windowWidth))) {
-					using(Cxi.Horizontal()) {
+				using(GUIExtensions.Vertical(GUILayout.Width(windowWidth))) {
+					using(GUIExtensions.Horizontal()) {
 						// Called from OnGUI, so the request check runs once per GUI event while
 						// the overlay is visible, not only once per frame.
 						UpdateServerStats();
@@ -195,12 +195,12 @@ class StatsUI : uLink.MonoBehaviour
 	/// </summary>
 	void DrawLocal()
 	{
-		using(Cxi.Vertical(GUI.skin.box)) {
+		using(GUIExtensions.Vertical(GUI.skin.box)) {
 			GUILayout.Label(uLink.Network.isServer ? "Server:" : "Client:");
 			
 			foreach(System.Reflection.FieldInfo field in fields)
 			{
-				using(Cxi.Horizontal()) {
+				using(GUIExtensions.Horizontal()) {
 					GUILayout.Label(field.Name + ": ", GUILayout.Width(columnWidth));
 					// Before the first snapshot a fresh NetworkStats is built so the rows still have
 					// values.
@@ -215,12 +215,12 @@ class StatsUI : uLink.MonoBehaviour
 	/// </summary>
 	void DrawServer()
 	{
-		using(Cxi.Vertical(GUI.skin.box)) {
+		using(GUIExtensions.Vertical(GUI.skin.box)) {
 			GUILayout.Label("Server:");
 
 			var fields = typeof(NetworkStats).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 			foreach(var field in fields) {
-				using(Cxi.Horizontal()) {
+				using(GUIExtensions.Horizontal()) {
 					GUILayout.Label(field.Name + ": ", GUILayout.Width(columnWidth));
 					GUILayout.Label(field.GetValue(serverStats).ToString() + " " + UnitsAttribute.GetUnits(field));
 				}
