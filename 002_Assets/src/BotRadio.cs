@@ -1,6 +1,5 @@
 global using Radio = BotRadio;
 global using TauntManager = BotRadio;
-global using Cxl = BotRadio;
 global using BotSpeech = BotRadio;
 using System.Collections.Generic;
 using Logging;

@@ -217,7 +217,7 @@ public class PlayerControl : uLink.MonoBehaviour
     protected ProxyHUDComponent m_ProxyHUDComponent;
 
     // Radio Chat Speech Message ID map
-    protected Dictionary <Cxl.Message, TextID> m_RadioChatTextID = new Dictionary<Cxl.Message, TextID>();
+    protected Dictionary <BotRadio.Message, TextID> m_RadioChatTextID = new Dictionary<BotRadio.Message, TextID>();
 
     // Energon shield holder
     protected GameObject m_EnergonShieldParent;
@@ -683,16 +683,16 @@ public class PlayerControl : uLink.MonoBehaviour
         m_ProxyHUDComponent = GetComponent<ProxyHUDComponent>();
 
         // Radio Chat Speech Messages
-        m_RadioChatTextID.Add ( Cxl.Message.Backup,         TextID.BotSpeechBackup       );
-        m_RadioChatTextID.Add ( Cxl.Message.Battlecry,      TextID.BotSpeechBattleCry    );
-        m_RadioChatTextID.Add ( Cxl.Message.Bye,            TextID.BotSpeechGoodbye      );
-        m_RadioChatTextID.Add ( Cxl.Message.Follow,         TextID.BotSpeechFollowMe     );
-        m_RadioChatTextID.Add ( Cxl.Message.Hello,          TextID.BotSpeechHello        );
-        m_RadioChatTextID.Add ( Cxl.Message.Repair,         TextID.BotSpeechRepairMe     );
-        m_RadioChatTextID.Add ( Cxl.Message.Sorry,          TextID.BotSpeechSorry        );
-        m_RadioChatTextID.Add ( Cxl.Message.Taunt,          TextID.BotSpeechTaunt        );
-        m_RadioChatTextID.Add ( Cxl.Message.Thanks,         TextID.BotSpeechThanks       );
-        m_RadioChatTextID.Add ( Cxl.Message.Wait,           TextID.BotSpeechWaitHere     );
+        m_RadioChatTextID.Add ( BotRadio.Message.Backup,         TextID.BotSpeechBackup       );
+        m_RadioChatTextID.Add ( BotRadio.Message.Battlecry,      TextID.BotSpeechBattleCry    );
+        m_RadioChatTextID.Add ( BotRadio.Message.Bye,            TextID.BotSpeechGoodbye      );
+        m_RadioChatTextID.Add ( BotRadio.Message.Follow,         TextID.BotSpeechFollowMe     );
+        m_RadioChatTextID.Add ( BotRadio.Message.Hello,          TextID.BotSpeechHello        );
+        m_RadioChatTextID.Add ( BotRadio.Message.Repair,         TextID.BotSpeechRepairMe     );
+        m_RadioChatTextID.Add ( BotRadio.Message.Sorry,          TextID.BotSpeechSorry        );
+        m_RadioChatTextID.Add ( BotRadio.Message.Taunt,          TextID.BotSpeechTaunt        );
+        m_RadioChatTextID.Add ( BotRadio.Message.Thanks,         TextID.BotSpeechThanks       );
+        m_RadioChatTextID.Add ( BotRadio.Message.Wait,           TextID.BotSpeechWaitHere     );
 
         GameObjectExtensions.SetLayerRecursivelyOnAllRenderers( gameObject, gameObject.layer );
     }
@@ -1549,9 +1549,9 @@ public class PlayerControl : uLink.MonoBehaviour
     }
 
     [UnityEngine.RPC]
-    protected void PlayRadioMessage( Cxl.Message message )
+    protected void PlayRadioMessage( BotRadio.Message message )
     {
-        Cxl.PlayMessage( message, gameObject );
+        BotRadio.PlayMessage( message, gameObject );
     }
 
     protected void Revive( Vector3 position, Quaternion rotation )
