@@ -658,7 +658,7 @@ public class UIGarage : MonoBehaviour
                 int level = 0;
                 if (progressionManagerClient != null)
                 {
-                    Cxp batteryData = null;
+                    LevellingBotProgressionInfo batteryData = null;
                     if (progressionManagerClient.GetLevellingDataBot(cachedOrderedBotList[i].botUID,
                         out batteryData))
                     {
@@ -1499,7 +1499,7 @@ public class UIGarage : MonoBehaviour
 
             if (progressionManagerClient != null)
             {
-                Cxp levellingDataBot = null;
+                LevellingBotProgressionInfo levellingDataBot = null;
                 if (progressionManagerClient.GetLevellingDataBot(selectedBotUid, out levellingDataBot))
                 {
                     TUUIDataStore.instance.SetValue<string>("Garage.SelectedBot.CurrentLevel",

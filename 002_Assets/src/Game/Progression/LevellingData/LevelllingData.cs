@@ -1,6 +1,5 @@
 global using Cyp = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
 global using LevellingProgress = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
-global using Cxp = Game.Progression.LevellingData.LevellingBotProgressionInfo;
 global using CommanderLevellingData = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
 global using BotLevellingData = Game.Progression.LevellingData.LevellingBotProgressionInfo;
 using System;
