@@ -8,7 +8,7 @@ public class ContextSystem : MonoBehaviour
 
 	private List<ContextTrigger> triggers = new List<ContextTrigger>();
 
-	private Cxq displayText;
+	private LocalizedString displayText;
 
 	private GameObject player;
 

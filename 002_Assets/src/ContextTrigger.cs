@@ -74,17 +74,17 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 	/// <summary>
 	/// Default TextID means no custom text, so a cost-aware generic prompt is built.
 	/// </summary>
-	protected virtual Cxq GetDisplayText()
+	protected virtual LocalizedString GetDisplayText()
 	{
 		if (m_interactText == default(TextID))
 		{
 			if (EnergonRequired > 0)
 			{
-				return Cxq.New(TextID.UIGameInteractWithCost, GetInteractKeyName(), EnergonRequired);
+				return LocalizedString.New(TextID.UIGameInteractWithCost, GetInteractKeyName(), EnergonRequired);
 			}
-			return Cxq.New(TextID.UIGameInteractNoCost, GetInteractKeyName());
+			return LocalizedString.New(TextID.UIGameInteractNoCost, GetInteractKeyName());
 		}
-		return Cxq.New(m_interactText, GetInteractKeyName(), EnergonRequired);
+		return LocalizedString.New(m_interactText, GetInteractKeyName(), EnergonRequired);
 	}
 
 	protected string GetInteractKeyName()
@@ -92,11 +92,11 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 		return InputManager.GetKeyName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.ContextInteraction, InputToAction.ActionNameFormat.ShortName);
 	}
 
-	public Cxq GetCostText()
+	public LocalizedString GetCostText()
 	{
 		if (EnergonRequired > 0)
 		{
-			return Cxq.New(TextID.UIGameObjectInteract, string.Empty, EnergonRequired);
+			return LocalizedString.New(TextID.UIGameObjectInteract, string.Empty, EnergonRequired);
 		}
 		return null;
 	}
@@ -127,7 +127,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 		}
 	}
 
-	public Cxq Run()
+	public LocalizedString Run()
 	{
 		if (m_playerInside != null)
 		{
@@ -355,11 +355,11 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 
 	public bool CanInteract(GameObject a)
 	{
-		Cxq b;
+		LocalizedString b;
 		return CanInteract(a, out b);
 	}
 
-	public virtual bool CanInteract(GameObject a, out Cxq b)
+	public virtual bool CanInteract(GameObject a, out LocalizedString b)
 	{
 		CombatEffect component = a.GetComponent<CombatEffect>();
 		if (component.KnockedDown() || component.Stunned())
@@ -400,7 +400,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 			float num = m_coolDownTime - (Time.time - m_cooldownStartTime);
 			if (num > 0f)
 			{
-				b = Cxq.New(CooldownText, (int)num);
+				b = LocalizedString.New(CooldownText, (int)num);
 				return false;
 			}
 		}
@@ -424,7 +424,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 		// still exist.
 		if (!energonStoreInterface.CanSpend(EnergonRequired) && !PlayerIsExeptFromCharges(a))
 		{
-			b = Cxq.New(EnergonRequiredText, EnergonRequired, energonStoreInterface.GetCurrentEnergon());
+			b = LocalizedString.New(EnergonRequiredText, EnergonRequired, energonStoreInterface.GetCurrentEnergon());
 			return false;
 		}
 		if (Camera.main == null)
@@ -449,18 +449,18 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 		return true;
 	}
 
-	public bool CanInteractWithAttachedObject(GameObject a, GameObject b, out Cxq c)
+	public bool CanInteractWithAttachedObject(GameObject a, GameObject b, out LocalizedString c)
 	{
 		HealthComponent healthComponent = a.GetComponent<HealthComponent>();
 		if ((bool)healthComponent && !healthComponent.IsAlive)
 		{
-			c = Cxq.New("That has been destroyed");
+			c = LocalizedString.New("That has been destroyed");
 			return false;
 		}
 		GeneratorPoweredDeviceComponent generatorPoweredDeviceComponent = a.GetComponent<GeneratorPoweredDeviceComponent>();
 		if ((bool)generatorPoweredDeviceComponent && !generatorPoweredDeviceComponent.CanUse())
 		{
-			c = Cxq.New("The generator powering this is destroyed");
+			c = LocalizedString.New("The generator powering this is destroyed");
 			return false;
 		}
 		if (factionCheck)

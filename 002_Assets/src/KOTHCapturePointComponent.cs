@@ -135,7 +135,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 		case Czm.AutobotOwned:
 			this.m_currentEffect = this.m_autobotOwnedEffect;
 			this.m_previousOwner = Faction.AUTOBOT;
-			IGameUI.PrimaryNotification(Cxq.New(this.autobotControlMessage, new object[]
+			IGameUI.PrimaryNotification(LocalizedString.New(this.autobotControlMessage, new object[]
 			{
 				this.siteID.ToString()
 			}), true, Bwk.ajws, Faction.AUTOBOT, "GUI/KOTH/AreaOccupied", null, null, TUUINotification.PriorityLevel.Low);
@@ -144,7 +144,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 		case Czm.DecepticonOwned:
 			this.m_currentEffect = this.m_decepticonOwnedEffect;
 			this.m_previousOwner = Faction.DECEPTICON;
-			IGameUI.PrimaryNotification(Cxq.New(this.decepticonControlMessage, new object[]
+			IGameUI.PrimaryNotification(LocalizedString.New(this.decepticonControlMessage, new object[]
 			{
 				this.siteID.ToString()
 			}), true, Bwk.ajws, Faction.DECEPTICON, "GUI/KOTH/AreaOccupied", null, null, TUUINotification.PriorityLevel.Low);
@@ -161,7 +161,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			// local player's faction was the one that lost it.
 			if (hillState == Czm.AutobotOwned || hillState == Czm.DecepticonOwned)
 			{
-				IGameUI.PrimaryNotification(Cxq.New(this.neutralControlMessage, new object[]
+				IGameUI.PrimaryNotification(LocalizedString.New(this.neutralControlMessage, new object[]
 				{
 					this.siteID.ToString()
 				}), true, Bwk.ajws, Faction.UNKNOWN, "GUI/KOTH/AreaUnoccupied", null, null, TUUINotification.PriorityLevel.Low);
@@ -331,7 +331,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 	{
 		if (a)
 		{
-			IGameUI.PrimaryNotification(Cxq.New(this.spawnMessage, new object[]
+			IGameUI.PrimaryNotification(LocalizedString.New(this.spawnMessage, new object[]
 			{
 				this.siteID.ToString()
 			}), true, Bwk.ajws, Faction.UNKNOWN, "GUI/KOTH/AreaChangedLocation", null, null, TUUINotification.PriorityLevel.Low);

@@ -7,7 +7,6 @@ global using LocalizedTextID = LocalizedString;
 global using LocalizedText = LocalizedString;
 global using Cyq = TextLookup;
 global using LocalizationUtils = TextLookup;
-global using Cxq = LocalizedString;
 global using StringID = LocalizedString;
 global using LocalisedString = LocalizedString;
 global using LocString = LocalizedString;

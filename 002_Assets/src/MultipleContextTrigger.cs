@@ -8,7 +8,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 {
 	private const float LOOK_AT_CENTER_TOLERANCE = 0.8f;
 
-	private Cxq ActionText;
+	private LocalizedString ActionText;
 
 	private GameObject playerInside;
 
@@ -22,7 +22,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 
 	public EnergonType energonType;
 
-	public Cxq interactText;
+	public LocalizedString interactText;
 
 	public bool m_isInteractOverTime;
 
@@ -148,7 +148,7 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 		}
 	}
 
-	public void ShowPopup(Cxq q)
+	public void ShowPopup(LocalizedString q)
 	{
 		IGameUI.SecondaryNotification(q, true, 0, Faction.UNKNOWN, null, PriorityLevel.Low);
 	}
@@ -272,14 +272,14 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 			float num = m_coolDownTime - (Time.time - m_cooldownStartTime);
 			if (num > 0f)
 			{
-				SetDisplayText(Cxq.New(TextID.UIGameGenericCooldown, (int)num));
+				SetDisplayText(LocalizedString.New(TextID.UIGameGenericCooldown, (int)num));
 				return false;
 			}
 		}
 		// Unlike ContextTrigger, no exemption is possible. The cost always has to be affordable.
 		if (!energonStoreInterface.CanSpend(EnergonRequired))
 		{
-			SetDisplayText(Cxq.New(EnergonRequiredText, EnergonRequired, energonStoreInterface.GetCurrentEnergon()));
+			SetDisplayText(LocalizedString.New(EnergonRequiredText, EnergonRequired, energonStoreInterface.GetCurrentEnergon()));
 			return false;
 		}
 		// The subclass hook runs only after all built-in checks pass.
@@ -346,13 +346,13 @@ public class MultipleContextTrigger : uLink.MonoBehaviour
 		m_cooldownStartTime = Time.time;
 	}
 
-	public void SetDisplayText(Cxq q)
+	public void SetDisplayText(LocalizedString q)
 	{
 		ActionText = q;
 	}
 
 	public void SetDisplayText(TextID t)
 	{
-		ActionText = Cxq.New(t);
+		ActionText = LocalizedString.New(t);
 	}
 }

@@ -27,7 +27,7 @@ public class SiphonForObjectTrigger : ContextTrigger
 	public AudioSet autobotAudioSet;
 	public AudioSet decepticonAudioSet;
 
-	public override bool CanInteract(GameObject player, out Cxq displayText){
+	public override bool CanInteract(GameObject player, out LocalizedString displayText){
 		ItemCarryComponent carry = player.GetComponent<ItemCarryComponent>();
 		if (!carry){
 			Logging.Logger.Error<GameLog>(GameLog.TRIGGERS, "Player has no item carry component", this);
@@ -37,7 +37,7 @@ public class SiphonForObjectTrigger : ContextTrigger
 		// A player already carrying an item is refused with the "carrying max" text before the
 		// base checks run.
 		if (carry.IsCarryingAnItem()){
-			displayText = Cxq.New(TextID.GenericHUDCarryingMaxEnergon);
+			displayText = LocalizedString.New(TextID.GenericHUDCarryingMaxEnergon);
 			return false;
 		}
 		return base.CanInteract(player, out displayText);

@@ -25,7 +25,7 @@ internal class SystemMessaging : ChatLoggableBehaviour
 
 	public void LocalSystemMessage(SystemMessageType type, TextID textID, string fromString = null, params object[] args)
 	{
-		string text = Cxq.New(textID, args).ToString();
+		string text = LocalizedString.New(textID, args).ToString();
 		base.Log("system message {0}: {1}", new object[]
 		{
 			type,

@@ -39,7 +39,7 @@ public class TagPlateTrigger : ContextTrigger
 		base.Interact(playerGameObject);
 	}
 
-	public override bool CanInteract(GameObject playerGameObject, out Cxq displayText){
+	public override bool CanInteract(GameObject playerGameObject, out LocalizedString displayText){
 		// Only the local player may use the plate, since opening the hangar is a local action.
 		if (!ReferenceExtensions.IsLocalPlayer(playerGameObject)){
 			displayText = null;
@@ -58,7 +58,7 @@ public class TagPlateTrigger : ContextTrigger
 		
 		InCombatComponent incombat = playerGameObject.GetComponent<InCombatComponent>();
 		if ((bool)incombat && incombat.InCombat){
-			displayText = Cxq.New(inCombatText);
+			displayText = LocalizedString.New(inCombatText);
 			return false;
 		}
 		

@@ -26,13 +26,13 @@ public class TeleportPadTrigger : ContextTrigger
 		}
 	}
 
-	public override bool CanInteract(GameObject player, out Cxq displayText){	
+	public override bool CanInteract(GameObject player, out LocalizedString displayText){	
 		return base.CanInteract(player, out displayText);
 	}
 
-	protected override Cxq GetDisplayText(){	
+	protected override LocalizedString GetDisplayText(){	
 		// Needs destination to be set, or this throws when the prompt is built.
-		return Cxq.New(TextID.UIGameTeleportWithCost, GetInteractKeyName(), destination.destinationText, EnergonRequired);
+		return LocalizedString.New(TextID.UIGameTeleportWithCost, GetInteractKeyName(), destination.destinationText, EnergonRequired);
 	}	
 
 	public override void Start(){

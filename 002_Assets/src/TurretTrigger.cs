@@ -16,10 +16,10 @@ public class TurretTrigger : ContextTrigger
 		}
 	}
 	
-	public override bool CanInteract(GameObject playerObj, out Cxq retText){
+	public override bool CanInteract(GameObject playerObj, out LocalizedString retText){
 		// Requires m_turretComponent; Start only logs when it is missing.
 		if (m_turretComponent.IsActive()){
-			retText = Cxq.New("Turret is already activated!");
+			retText = LocalizedString.New("Turret is already activated!");
 			return false;
 		}
 		retText = null;

@@ -351,14 +351,14 @@ public class UIOptions : TUUIBaseScene
             // This flag tells the key binding panel a confirmation popup is open. It must be
             // cleared on every exit path below.
             keyBindingPanel.waitingForConfirmation = true;
-            string confirmMessage = Cxq.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(15f)).GetLocalizedText();
+            string confirmMessage = LocalizedString.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(15f)).GetLocalizedText();
             UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
             // The player has 15 seconds to keep the new resolution. The loop ends on confirm, on
             // cancel, or when the time runs out, and the message counts down once per frame.
             float revertTime = Time.time + 15f;
             while (!TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked") && !TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked") && revertTime > Time.time)
             {
-                confirmMessage = Cxq.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(revertTime - Time.time)).GetLocalizedText();
+                confirmMessage = LocalizedString.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(revertTime - Time.time)).GetLocalizedText();
                 TUUIDataStore.instance.SetValue("MessageBox.Text", confirmMessage);
                 yield return null;
             }
@@ -866,7 +866,7 @@ public class UIOptions : TUUIBaseScene
         keyBindingPanel.waitingForConfirmation = true;
         // With customMessage set, pageName is shown as the whole message instead of being inserted
         // into the generic text.
-        string confirmMessage = ((!customMessage) ? Cxq.New(TextID.OptionsGenericDefaultConfirmation, pageName).GetLocalizedText() : pageName);
+        string confirmMessage = ((!customMessage) ? LocalizedString.New(TextID.OptionsGenericDefaultConfirmation, pageName).GetLocalizedText() : pageName);
         UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
         while (!TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked") && !TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
         {

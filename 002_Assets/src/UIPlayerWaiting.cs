@@ -751,7 +751,7 @@ public class UIPlayerWaiting : MonoBehaviour
 				boostedLevel = levellingData.boostedLevel;
 				if (boostedLevel > 1)
 				{
-					playerBoostNoticeLabel.text = Cxq.New(TextID.ScoreboardAllPlayersBeingBoosted, boostedLevel).GetLocalizedText();
+					playerBoostNoticeLabel.text = LocalizedString.New(TextID.ScoreboardAllPlayersBeingBoosted, boostedLevel).GetLocalizedText();
 					playerBoostNoticeLabel.gameObject.SetActive(true);
 				}
 				else

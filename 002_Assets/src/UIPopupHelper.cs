@@ -60,13 +60,13 @@ public static class UIPopupHelper
 
 	public static void ShowMessageBox(string a)
 	{
-		// Raw strings may not be localized, so this overload logs a warning; the TextID and Cxq
+		// Raw strings may not be localized, so this overload logs a warning; the TextID and LocalizedString
 		// overloads do not.
 		Logging.Logger.Warning(UILog.INTERNAL, "Localization: ShowMessageBox: '" + a + "'\n May not be localized");
 		_ShowMessageBox(a);
 	}
 
-	public static void ShowMessageBox(Cxq a)
+	public static void ShowMessageBox(LocalizedString a)
 	{
 		_ShowMessageBox(a.GetLocalizedText());
 	}

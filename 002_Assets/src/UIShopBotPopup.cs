@@ -250,7 +250,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         if (botData != null) {
             int discount = 0;
             this.m_CurrentBotUID = (int)botData.m_uid;
-            TUUIDataStore.instance.SetValue<string>("ShopBotPopup.BotName", Cxq.New(botData._localisedNameTextID, new object[0]).ToString());
+            TUUIDataStore.instance.SetValue<string>("ShopBotPopup.BotName", LocalizedString.New(botData._localisedNameTextID, new object[0]).ToString());
             HangarLogicHandler.SetupBotWeaponInfo(botData);
             HangarLogicHandler.SetupBotClassInfo(botData);
             HangarLogicHandler.SetupBotDifficultyInfo(botData);

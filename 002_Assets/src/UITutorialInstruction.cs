@@ -90,7 +90,7 @@ public class UITutorialInstruction : MonoBehaviour
 		if (message.popupType == TutorialInstructionData.PopupType.ClosedByPlayer)
 		{			
 			// Append Press to continue message
-			result += "\n\n" + Cxq.New(TextID.UIGamePressToContinue);
+			result += "\n\n" + LocalizedString.New(TextID.UIGamePressToContinue);
 		}
 		
 		return result;

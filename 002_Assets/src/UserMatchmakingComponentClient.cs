@@ -201,7 +201,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 		switch (reason)
 		{
 		case AwaitingGroupMatchmakingStatus.BLOCKED_AS_GROUP_NON_LEADER:
-			IGameUI.PrimaryNotification(Cxq.New(TextID.UIGameGroupingBattleMap, new object[0]), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.PrimaryNotification(LocalizedString.New(TextID.UIGameGroupingBattleMap, new object[0]), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 			break;
 		case AwaitingGroupMatchmakingStatus.BLOCKED_BY_MEMBER_GAMEMODE:
 			UIPopupHelper.ShowConfirmationBoxOneButton(TextManager.Text(TextID.UIHangarWarningLabel), TextManager.Text(TextID.MatchmakingGroupMembersEngaged), TUUILayer.OptionsPopup);
