@@ -1,4 +1,3 @@
-global using Cxr = CdnUrlProvider;
 using System.Text;
 
 /// <summary>

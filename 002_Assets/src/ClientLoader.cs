@@ -250,7 +250,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			{
 				return new Czr(a, b);
 			}
-			return new Cxr(a);
+			return new CdnUrlProvider(a);
 		}
 		return new Cyr();
 	}
