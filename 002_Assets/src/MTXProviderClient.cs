@@ -20,7 +20,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         BitStreamCodec.Add<MarketplaceCatalog>(MarketplaceCatalog.RpcDeserializer, null);
         BitStreamCodec.Add<Cys>(Cys.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceItem>(MarketplaceItem.RpcDeserializer, null);
-        BitStreamCodec.Add<Cxs>(Cxs.RpcDeserializer, null);
+        BitStreamCodec.Add<MarketplaceOffer>(MarketplaceOffer.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceCategory>(MarketplaceCategory.RpcDeserializer, null);
         BitStreamCodec.Add<MTXWalletSummary>(MTXWalletSummary.RpcDeserializer, null);
         BitStreamCodec.Add<Czs>(Czs.RpcDeserializer, null);
@@ -156,7 +156,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 
     /// <param name="success">Called if the purchase successfully completes</param>
     /// <param name="failure">Called if the purchase fails due to an incomplete condition (for example if the character logs out)</param>
-    public void PurchaseSku(MTXWalletIDType wallet, string p, Cys sku, Cxs sku_price, Action success, Action<MarketplaceError> failure)
+    public void PurchaseSku(MTXWalletIDType wallet, string p, Cys sku, MarketplaceOffer sku_price, Action success, Action<MarketplaceError> failure)
     {
         try
         {

@@ -1,5 +1,4 @@
 global using MTXPriceStrategy = MarketplaceOffer;
-global using Cxs = MarketplaceOffer;
 using UnityEngine;
 using uLink;
 

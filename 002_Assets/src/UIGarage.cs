@@ -730,7 +730,7 @@ public class UIGarage : MonoBehaviour
         string externalId = WelreLia.UidUtils.GetFullUidName(botUid);
         Cys skuByItemExternalId = mtx.GetSkuByItemExternalId("catalogue", externalId);
         if (skuByItemExternalId == null) return false;
-        Cxs priceStrategyByCurrency = skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
+        MarketplaceOffer priceStrategyByCurrency = skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
         return priceStrategyByCurrency.IsPromoted;
     }
 
@@ -740,7 +740,7 @@ public class UIGarage : MonoBehaviour
         string externalId = WelreLia.UidUtils.GetFullUidName(botUid);
         Cys skuByItemExternalId = mtx.GetSkuByItemExternalId("catalogue", externalId);
         if (skuByItemExternalId == null) return -1;
-        Cxs priceStrategyByCurrency = skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
+        MarketplaceOffer priceStrategyByCurrency = skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
         return priceStrategyByCurrency.Amount;
     }
 

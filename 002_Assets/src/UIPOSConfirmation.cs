@@ -362,7 +362,7 @@ public class UIPOSConfirmation : TUUIBaseScene
                 return;
             }
 
-            Cxs price = m_sku.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
+            MarketplaceOffer price = m_sku.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
 
             mtx.PurchaseSku(MTXWalletIDType.ACCOUNT, posName, m_sku, price, () =>
                 {
