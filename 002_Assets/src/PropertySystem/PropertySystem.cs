@@ -5,7 +5,6 @@ namespace PropertySystem
 	using System.Text;
 	using UnityEngine;
 	using Object = System.Object;
-	using Cxt = IPropertyHolder;
 
 	public class MemberNotFoundException : Exception
 	{
@@ -24,7 +23,7 @@ namespace PropertySystem
 		private PropertyChangedHandler[] changeHandlers;
 		private PropertyChangedHandler overallChangeHandlers;
 
-		internal Czt AddChangeHandler(Cxt container, string memberPath, PropertyChangedHandler handler)
+		internal Czt AddChangeHandler(IPropertyHolder container, string memberPath, PropertyChangedHandler handler)
 		{
 			PropertySerializer.SchemaContainer schema = PropertySerializer.GetSchema(container.GetType());
 
@@ -98,7 +97,7 @@ namespace PropertySystem
 		/// Handler exceptions are logged and swallowed so one failing handler does not stop the
 		/// change or the overall handler.
 		/// </summary>
-		internal void OnChange(int handlerId, bool skipOverall, Cxt container, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
+		internal void OnChange(int handlerId, bool skipOverall, IPropertyHolder container, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
 		{
 			if (changeHandlers != null && changeHandlers[handlerId] != null)
 			{
@@ -126,19 +125,19 @@ namespace PropertySystem
 		}
 	}
 
-	public abstract class PropertyHolder : Cxt
+	public abstract class PropertyHolder : IPropertyHolder
 	{
 		private readonly bmb.PropertyState state = new bmb.PropertyState();
 		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
 
-		object Cxt.CreateState()
+		object IPropertyHolder.CreateState()
 		{
 			// State is a new instance of the concrete container type, so a parameterless
 			// constructor is needed.
 			return Activator.CreateInstance(base.GetType());
 		}
 
-		bmb.PropertyState Cxt.State
+		bmb.PropertyState IPropertyHolder.State
 		{
 			get
 			{
@@ -146,9 +145,9 @@ namespace PropertySystem
 			}
 		}
 
-		object Cxt.EmptyState { get; set; }
+		object IPropertyHolder.EmptyState { get; set; }
 
-		void Cxt.OnChange(int handlerId, bool skipOverall, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
+		void IPropertyHolder.OnChange(int handlerId, bool skipOverall, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
 		{
 			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
 		}
@@ -174,13 +173,13 @@ namespace PropertySystem
 		}
 	}
 
-	public abstract class PropertyContainerComponent : uLink.MonoBehaviour, Cxt
+	public abstract class PropertyContainerComponent : uLink.MonoBehaviour, IPropertyHolder
 	{
 		private const string statesName = "PropertyContainersStates";
 		private readonly bmb.PropertyState state = new bmb.PropertyState();
 		private readonly PropertyChangeHandlerRegistry changeHandlers = new PropertyChangeHandlerRegistry();
 
-		object Cxt.CreateState()
+		object IPropertyHolder.CreateState()
 		{
 			// All state components are kept on one child object, created on first use under this
 			// transform.
@@ -194,7 +193,7 @@ namespace PropertySystem
 			return gameObject.AddComponent(base.GetType());
 		}
 
-		bmb.PropertyState Cxt.State
+		bmb.PropertyState IPropertyHolder.State
 		{
 			get
 			{
@@ -202,9 +201,9 @@ namespace PropertySystem
 			}
 		}
 
-		object Cxt.EmptyState { get; set; }
+		object IPropertyHolder.EmptyState { get; set; }
 
-		void Cxt.OnChange(int handlerId, bool skipOverall, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
+		void IPropertyHolder.OnChange(int handlerId, bool skipOverall, StringBuilder path, object oldValue, object newValue, bool notifyOverall)
 		{
 			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
 		}

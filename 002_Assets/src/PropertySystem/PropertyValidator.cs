@@ -7,7 +7,6 @@ namespace PropertySystem
 	using System.Text;
 	using UnityEngine;
 	using Object = System.Object;
-	using Cxt = IPropertyHolder;
 
 	public static class PropertyValidator
 	{
@@ -23,7 +22,7 @@ namespace PropertySystem
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 
-			if (!typeof(Cxt).IsAssignableFrom(type))
+			if (!typeof(IPropertyHolder).IsAssignableFrom(type))
 			{
 				stringBuilder.AppendFormat("\"{0}\" must implement \"IPropertyContainer\"\n", type.Name);
 			}
