@@ -8,7 +8,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	private Int32 leafDepthCount;
 	private Boolean dependentNodeRestartIsPending;
 	protected abstract void BtRoot();
-	public Cxv Root {
+	public Task Root {
 		get { return rootNode == null ? null : rootNode.Child; }
 	}
 	public TNode Container<TNode>(String comment = null) where TNode : Composite, new() {
@@ -29,7 +29,7 @@ public abstract class BehaviourTree : MonoBehaviour {
 	public TNode OngoingAction<TNode>(String comment = null) where TNode : LeafTask, new() {
 		return Node<TNode>("OngoingAction", comment);
 	}
-	private TNode Node<TNode>(String baseType, String comment) where TNode : Cxv, new() {
+	private TNode Node<TNode>(String baseType, String comment) where TNode : Task, new() {
 		// Only valid while a tree tick is running, because TickTree sets the current container for
 		// BtRoot.
 		if(currentContainerOrDecorator == null) throw new InvalidOperationException("Never declare a tree outside BtRoot(), and never call BtRoot() directly!");
@@ -122,8 +122,8 @@ public abstract class BehaviourTree : MonoBehaviour {
 	}
 }
 
-public abstract class ContainerOrDecorator : Cxv {
-	internal abstract TNode Node<TNode>(Boolean shouldRestart) where TNode : Cxv, new();
+public abstract class ContainerOrDecorator : Task {
+	internal abstract TNode Node<TNode>(Boolean shouldRestart) where TNode : Task, new();
 	internal ContainerOrDecorator() {
 	}
 }
@@ -131,9 +131,9 @@ public abstract class ContainerOrDecorator : Cxv {
 public abstract class Composite : ContainerOrDecorator {
 	protected abstract void GetChildShoulds(Int32 childIndex, out Boolean childShouldRestart, out Boolean childShouldRun);
 	protected abstract void ReviewChildResult(Int32 childIndex, Status childResult);
-	private List<Cxv> children = new List<Cxv>();
+	private List<Task> children = new List<Task>();
 	private Int32 nextChildIndex = -1;
-	public IList<Cxv> Children {
+	public IList<Task> Children {
 		get { return children.AsReadOnly(); }
 	}
 	protected void BaseTick(Action body) {
@@ -155,7 +155,7 @@ public abstract class Composite : ContainerOrDecorator {
 		FinishProcessingPreviousChild();
 		TNode node;
 		if(nextChildIndex < children.Count) {
-			Cxv existing = children[nextChildIndex];
+			Task existing = children[nextChildIndex];
 			// Children are matched by position, so each slot must keep its node type between
 			// ticks.
 			if(existing.GetType() != typeof(TNode)) throw new InvalidOperationException("Node in " + TheTree + " changed from " + existing + " to " + typeof(TNode) + " - the tree should have one root, and its structure should be static");
@@ -187,7 +187,7 @@ public abstract class Composite : ContainerOrDecorator {
 	private void FinishProcessingPreviousChild() {
 		if(nextChildIndex > 0) {
 			Int32 index = nextChildIndex - 1;
-			Cxv child = children[index];
+			Task child = children[index];
 			// A child's result is reviewed only when the next child is declared or the body ends,
 			// and only if it ran.
 			if(child.ShouldRun) ReviewChildResult(index, child.Result);

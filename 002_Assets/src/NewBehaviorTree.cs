@@ -1,4 +1,3 @@
-global using Cxv = Task;
 using UnityEngine;
 using System;
 
