@@ -278,7 +278,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 					RaycastHit hitInfo;
 					
 					// The ray reaches only as far as this frame's fall would carry the character.
-					if (Cxw.RaycastAllIgnoreFaction(new Ray(transform.position, Vector3.down), -currentVelocity.y * Time.deltaTime, m_PlayerInterface.m_Faction, out hitInfo, m_CharacterController.collider))
+					if (PhysicsExtension.RaycastAllIgnoreFaction(new Ray(transform.position, Vector3.down), -currentVelocity.y * Time.deltaTime, m_PlayerInterface.m_Faction, out hitInfo, m_CharacterController.collider))
 					{
 						// This turns the distance to 0.1 below the hit point into a speed for this
 						// frame. For example, a floor 0.3 below with deltaTime 0.02 gives (-0.3 -

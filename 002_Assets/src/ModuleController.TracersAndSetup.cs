@@ -533,7 +533,7 @@ public partial class ModuleController : MonoBehaviour
 		rayCastEnd += vDir * aRange;
 
 		RaycastHit raycastHit;
-		bool raycast = Cxw.RaycastIgnoreFaction(rayCastStart, rayCastEnd, FactionProvider.GetFaction(aOwner), out raycastHit, false);
+		bool raycast = PhysicsExtension.RaycastIgnoreFaction(rayCastStart, rayCastEnd, FactionProvider.GetFaction(aOwner), out raycastHit, false);
 		if (raycast == true)
 		{
 			// The range is shortened to 0.5 short of the first non-faction hit. A hit 20.5 away

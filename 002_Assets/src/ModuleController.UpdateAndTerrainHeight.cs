@@ -272,7 +272,7 @@ public partial class ModuleController : MonoBehaviour {
                 RaycastHit[] rayHitInfos;
                 // Cast down from 100 units above to find any object resting on the terrain.
                 Ray ray = new Ray(position + Vector3.up * 100, Vector3.down);
-                if (Cxw.RaycastReturnAllIgnoreFaction(ray, 100,
+                if (PhysicsExtension.RaycastReturnAllIgnoreFaction(ray, 100,
                               casterFaction, out rayHitInfos, null, -1)) {
                     for (int i = 0; i < rayHitInfos.Length; ++i) {
                         HealthComponent healthComponent = rayHitInfos[i].collider.gameObject.GetComponentInChildren<HealthComponent>();
@@ -298,7 +298,7 @@ public partial class ModuleController : MonoBehaviour {
             // Above the terrain, the point drops to the first non-character surface below it, or
             // stays put if nothing is hit.
             Ray ray = new Ray(position + Vector3.up * 100, Vector3.down);
-            if (Cxw.RaycastReturnAllIgnoreFaction(ray, 10000,
+            if (PhysicsExtension.RaycastReturnAllIgnoreFaction(ray, 10000,
                           casterFaction, out rayHitInfos, null, -1)) {
                 for (int i = 0; i < rayHitInfos.Length; ++i) {
                     HealthComponent healthComponent = rayHitInfos[i].collider.gameObject.GetComponentInChildren<HealthComponent>();

@@ -2,7 +2,6 @@ global using PhysicsConstants = PhysicsExtension;
 global using PhysicsUtils = PhysicsExtension;
 global using RaycastUtils = PhysicsExtension;
 global using SafeRaycasts = PhysicsExtension;
-global using Cxw = PhysicsExtension;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -477,7 +477,7 @@ public partial class WeaponControlClient : WeaponControl
 				float targetingRange = m_CurrentWeaponData.m_TargetingData.m_TargetingRange;
 				Ray ray = new Ray(origin, direction.normalized);
 				RaycastHit raycastHit;
-				bool hitSomething = Cxw.RaycastAllIgnoreFaction(ray, targetingRange, FactionProvider.GetFaction(base.gameObject, true), out raycastHit, collider, -1f, false, false);
+				bool hitSomething = PhysicsExtension.RaycastAllIgnoreFaction(ray, targetingRange, FactionProvider.GetFaction(base.gameObject, true), out raycastHit, collider, -1f, false, false);
 				if (hitSomething)
 				{
 					float magnitude = (raycastHit.point - origin).magnitude;

@@ -17,7 +17,7 @@ public partial class WeaponControlClient  : WeaponControl {
         // The intersection comes back relative to origin, which is why origin is added on the next
         // line. It is the point on the bore line (through TargetA toward TargetB, offset from
         // origin) at the same distance from origin as the target.
-        Cxw.RaySphereIntersection((targetA - origin), ((targetB - targetA).normalized), distance, out intersection);
+        PhysicsExtension.RaySphereIntersection((targetA - origin), ((targetB - targetA).normalized), distance, out intersection);
         intersection += origin;
         Quaternion aimRotation = Quaternion.LookRotation(intersection - origin, Vector3.up);
         // Apply the same extra rotation as on the bone so that aimRotation and target.rotation
@@ -48,7 +48,7 @@ public partial class WeaponControlClient  : WeaponControl {
         Vector3 targetB = m_Weapons[weaponIndex].m_TargetB.position;
         Vector3 intersection;
         float distance = (origin - targetPos).magnitude;
-        Cxw.RaySphereIntersection((targetA - origin), ((targetB - targetA).normalized), distance, out intersection);
+        PhysicsExtension.RaySphereIntersection((targetA - origin), ((targetB - targetA).normalized), distance, out intersection);
         intersection += origin;
         Quaternion aimRotation = Quaternion.LookRotation(intersection - origin, Vector3.up);
         aimRotation *= Quaternion.Euler(Vector3.forward * -90.0f);
@@ -69,7 +69,7 @@ public partial class WeaponControlClient  : WeaponControl {
         Vector3 targetB = m_Weapons[weaponIndex].m_TargetB.position;
         Vector3 intersection;
         float distance = (origin - targetPos).magnitude;
-        Cxw.RaySphereIntersection((targetA - origin), ((targetB - targetA).normalized), distance, out intersection);
+        PhysicsExtension.RaySphereIntersection((targetA - origin), ((targetB - targetA).normalized), distance, out intersection);
         intersection += origin;
         Quaternion aimRotation = Quaternion.LookRotation(intersection - origin, up);
         Quaternion correction = Quaternion.Inverse(aimRotation) * m_Weapons[weaponIndex].m_Origin.rotation;

@@ -1067,7 +1067,7 @@ public class WeaponControlProxy: WeaponControl
                 Vector3 dest = start;
                 dest += (direction.normalized * range);
                 RaycastHit hitInfo;
-                bool hit = Cxw.RaycastIgnoreFaction(start, dest, FactionProvider.GetFaction(gameObject, true), out hitInfo, false);
+                bool hit = PhysicsExtension.RaycastIgnoreFaction(start, dest, FactionProvider.GetFaction(gameObject, true), out hitInfo, false);
                 if (hit)
                 {
                     // The tracer range is shortened to 0.5 units short of the hit point, and only
