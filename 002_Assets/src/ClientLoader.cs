@@ -83,9 +83,9 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			clientParameters = new ClientParameters();
 			if (ClientConfig.Instance.HasLobbyHost)
 			{
-				Cy defaultLobby = new Cy(ClientConfig.Instance.LobbyHost);
+				LobbyAddress defaultLobby = new LobbyAddress(ClientConfig.Instance.LobbyHost);
 				clientParameters.defaultLobby = defaultLobby;
-				clientParameters.lobbyHosts = new Cy[1] { defaultLobby };
+				clientParameters.lobbyHosts = new LobbyAddress[1] { defaultLobby };
 			}
 			if (ClientConfig.Instance.HasWebCdnAddress)
 			{

@@ -1,4 +1,3 @@
-global using Cy = LobbyAddress;
 using System;
 using UnityEngine;
 

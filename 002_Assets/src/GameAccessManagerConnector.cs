@@ -26,9 +26,9 @@ public class GameAccessManagerConnector : MonoBehaviour
 
 	public string Message { get; private set; }
 
-	public Cy[] Lobbies { get; private set; }
+	public LobbyAddress[] Lobbies { get; private set; }
 
-	public Cy DefaultLobby { get; private set; }
+	public LobbyAddress DefaultLobby { get; private set; }
 
 	/// <summary>
 	/// Repeated calls while a fetch is running are ignored; IsFetching clears in finally on every
@@ -129,7 +129,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 				{
 					try
 					{
-						List<Cy> lobbies = new List<Cy>();
+						List<LobbyAddress> lobbies = new List<LobbyAddress>();
 						JsonReader reader = new JsonReader(www.text);
 						reader.ReadObjectStart();
 						// "lobbies" must be the first property of the root object, or the whole
@@ -171,7 +171,7 @@ public class GameAccessManagerConnector : MonoBehaviour
 							// Entries without a URL are dropped; a missing name is allowed.
 							if (!StringExtensions.IsNullOrWhiteSpace(lobbyUrl))
 							{
-								lobbies.Add(new Cy(lobbyName, lobbyUrl));
+								lobbies.Add(new LobbyAddress(lobbyName, lobbyUrl));
 							}
 						}
 						reader.TryReadArrayEnd();
