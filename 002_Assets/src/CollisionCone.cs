@@ -1,4 +1,3 @@
-global using Cyg = CollisionCone;
 using System;
 using UnityEngine;
 /// <summary>

@@ -536,7 +536,7 @@ public partial class ModuleController : MonoBehaviour
 		{
 		case ModuleEffect.AreaCategory.AreaType.Cone:
 			{
-				Cyg cyg = new Cyg(Vector3.zero, Vector3.forward, 0.0f, 1.0f);
+				CollisionCone cyg = new CollisionCone(Vector3.zero, Vector3.forward, 0.0f, 1.0f);
 				Transform target1 = gameObject.transform;
 				if (m_IsArea && m_AreaSource)
 				{
