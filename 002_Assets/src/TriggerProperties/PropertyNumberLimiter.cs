@@ -1,4 +1,3 @@
-global using Cyj = TriggerProperties.PropertyNumberLimiter;
 namespace TriggerProperties
 {
   /// <summary>

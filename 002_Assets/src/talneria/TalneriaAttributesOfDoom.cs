@@ -2,6 +2,7 @@ global using RangeGenericProperty = talneria.RangePropertyAttribute;
 global using IntRange = talneria.RangePropertyAttribute;
 namespace talneria
 {
+	using TriggerProperties;
 	using System;
 
 	/// <summary>
@@ -54,13 +55,13 @@ namespace talneria
 		/// <summary>
 		/// Limits come from the kind given. Any kind without a case leaves them all at 0.
 		/// </summary>
-		public NumericFieldAttribute(Cyj numericLimitKind)
+		public NumericFieldAttribute(PropertyNumberLimiter numericLimitKind)
 		{
 			NumberStyle = NumericFieldStyle.Default;
 			SetLimits(numericLimitKind);
 		}
 
-		public NumericFieldAttribute(Cyj numericLimitKind, NumericFieldStyle style)
+		public NumericFieldAttribute(PropertyNumberLimiter numericLimitKind, NumericFieldStyle style)
 		{
 			NumberStyle = style;
 			SetLimits(numericLimitKind);
@@ -109,37 +110,37 @@ namespace talneria
 
 		public NumericFieldStyle NumberStyle { get; private set; }
 
-		private void SetLimits(Cyj numericLimitKind)
+		private void SetLimits(PropertyNumberLimiter numericLimitKind)
 		{
 			switch (numericLimitKind)
 			{
 			// Default and Int share the full int range.
-			case Cyj.Default:
-			case Cyj.Int:
+			case PropertyNumberLimiter.Default:
+			case PropertyNumberLimiter.Int:
 				MinIntValue = int.MinValue;
 				MaxIntValue = int.MaxValue;
 				MinFloatValue = MinIntValue;
 				MaxFloatValue = MaxIntValue;
 				break;
-			case Cyj.Byte:
+			case PropertyNumberLimiter.Byte:
 				MinIntValue = Byte.MinValue;
 				MaxIntValue = Byte.MaxValue;
 				MinFloatValue = MinIntValue;
 				MaxFloatValue = MaxIntValue;
 				break;
-			case Cyj.Short:
+			case PropertyNumberLimiter.Short:
 				MinIntValue = Int16.MinValue;
 				MaxIntValue = Int16.MaxValue;
 				MinFloatValue = MinIntValue;
 				MaxFloatValue = MaxIntValue;
 				break;
-			case Cyj.UnsignedShort:
+			case PropertyNumberLimiter.UnsignedShort:
 				MinIntValue = UInt16.MinValue;
 				MaxIntValue = UInt16.MaxValue;
 				MinFloatValue = MinIntValue;
 				MaxFloatValue = MaxIntValue;
 				break;
-			case Cyj.UnsignedInt:
+			case PropertyNumberLimiter.UnsignedInt:
 				// Capped at int.MaxValue because MaxIntValue is an int.
 				MinIntValue = 0;
 				MaxIntValue = int.MaxValue;

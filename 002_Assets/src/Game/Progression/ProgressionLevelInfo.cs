@@ -1,3 +1,4 @@
+using TriggerProperties;
 using System;
 using Game.Progression.LevellingData;
 using talneria;
@@ -27,7 +28,7 @@ namespace Game.Progression
 		/// <summary>
 		/// Required XP for this level.
 		/// </summary>
-		[UnityEngine.SerializeField, NumericField(Cyj.UnsignedInt)]
+		[UnityEngine.SerializeField, NumericField(PropertyNumberLimiter.UnsignedInt)]
 		private int m_requiredXP;
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using TriggerProperties;
 using System;
 using System.Collections.Generic;
 using Logging;
@@ -161,7 +162,7 @@ namespace Game.Progression.Assets
 		/// <summary>
 		/// The XP value
 		/// </summary>
-		[UnityEngine.SerializeField, NumericField(Cyj.UnsignedInt)]
+		[UnityEngine.SerializeField, NumericField(PropertyNumberLimiter.UnsignedInt)]
 		private int m_xpValue;
 
 		public XPValueInfo()
