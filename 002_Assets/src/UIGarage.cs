@@ -2215,7 +2215,7 @@ public class UIGarage : MonoBehaviour
                     networkUserClientState.GetComponent<ProgressionManagerClient>();
 
 
-                Cyp levellingDataCommander = null;
+                LevellingCommanderProgressionInfo levellingDataCommander = null;
                 if (componentInChildren.GetLevellingDataCommander(out levellingDataCommander) && botUID > -1 &&
                     PlayerInventory.HasBot((WelreLia.Bot) botUID))
                 {

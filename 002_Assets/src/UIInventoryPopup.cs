@@ -1,3 +1,4 @@
+using Game.Progression.LevellingData;
 using UnityEngine;
 using Assets.Scripts.Game.Events.Systems;
 using System;
@@ -271,7 +272,7 @@ public class UIInventoryPopup : TUUIBaseScene
 			levelManager = networkUser.GetComponent<ProgressionManagerClient>();
 			if(levelManager != null)
 			{
-				Cyp levelData = null;
+				LevellingCommanderProgressionInfo levelData = null;
 				levelManager.GetLevellingDataCommander(out levelData);
 				if(levelData != null)
 				{

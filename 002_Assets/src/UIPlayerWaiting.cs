@@ -1,3 +1,4 @@
+using Game.Progression.LevellingData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +54,7 @@ public class UIPlayerWaiting : MonoBehaviour
 
 	private bool isChallengeMode;
 
-	private Cyp levellingData;
+	private LevellingCommanderProgressionInfo levellingData;
 
 	private bool m_Initialised;
 

@@ -1,4 +1,3 @@
-global using Cyp = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
 global using LevellingProgress = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
 global using CommanderLevellingData = Game.Progression.LevellingData.LevellingCommanderProgressionInfo;
 global using BotLevellingData = Game.Progression.LevellingData.LevellingBotProgressionInfo;
