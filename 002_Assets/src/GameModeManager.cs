@@ -295,7 +295,7 @@ public abstract class GameModeManager : uLink.MonoBehaviour
 		}
 		
 		// Just for safety, build the lookups
-		Cyq.BuildLookup();
+		TextLookup.BuildLookup();
 	}
 	
 	protected virtual void Start()

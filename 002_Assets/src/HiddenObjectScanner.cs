@@ -50,7 +50,7 @@ public class HiddenObjectScanner : uLink.MonoBehaviour
 		}
 		else if (base.networkView.isOwner && InputManager.IsActionPressed(InputToAction.ActionIndex.ScanForEnergon, InputToAction.InputContext.InGame) && !this.playerControl.GetEquipmentDisabled())
 		{
-			TextID notificationText = Cyq.Lookup("UIGameCannotUseScanning", true);
+			TextID notificationText = TextLookup.Lookup("UIGameCannotUseScanning", true);
 			IGameUI.SecondaryNotification(notificationText, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 		}
 	}

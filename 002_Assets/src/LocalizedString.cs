@@ -5,7 +5,6 @@ global using GameUtility = TextLookup;
 global using Lang = TextLookup;
 global using LocalizedTextID = LocalizedString;
 global using LocalizedText = LocalizedString;
-global using Cyq = TextLookup;
 global using LocalizationUtils = TextLookup;
 global using StringID = LocalizedString;
 global using LocalisedString = LocalizedString;

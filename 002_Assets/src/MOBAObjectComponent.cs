@@ -143,7 +143,7 @@ public class MOBAObjectComponent : uLink.MonoBehaviour
         {
             var factionText = faction == Faction.AUTOBOT ? "Autobot" : "Decepticon" ;
             var notificationString = "ConstructionHUD" + factionText + MOBAName + "Constructed";
-            IGameUI.PrimaryNotification( Cyq.Lookup(notificationString), Cyq.Lookup(notificationString), 3, null, null, null);    
+            IGameUI.PrimaryNotification( TextLookup.Lookup(notificationString), TextLookup.Lookup(notificationString), 3, null, null, null);    
         } 
 
         // Marks activation again so HQ changes during loading do not rebuild the beam early.

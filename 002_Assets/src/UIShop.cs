@@ -1650,7 +1650,7 @@ public class UIShop : TUUIBaseScene
         SetProperty<bool>(datastorePrefix + ".Recruited", PlayerInventory.HasBot((WelreLia.Bot)m_botOfTheMonth.uid));  //Hides the buy button, replaces it with already recruited button
         if (playerBotForThisFaction != null && playerBotForThisFaction.m_botData != null)
         {
-            SetProperty<string>(datastorePrefix + ".TagLine", Cyq.Localize("BotStrapline" + playerBotForThisFaction.m_botData.m_NumericName));
+            SetProperty<string>(datastorePrefix + ".TagLine", TextLookup.Localize("BotStrapline" + playerBotForThisFaction.m_botData.m_NumericName));
             SetProperty<string>(datastorePrefix + ".Class", HangarLogicHandler.GetClassString(playerBotForThisFaction.m_botData.m_BotClassIcon));
         }
     }

@@ -412,8 +412,8 @@ public class UIShopBotPopup : TUUIBaseScene {
             // The text key prefix comes from the garage bot index padded to three digits. For
             // example, index 7 gives "A007Tint1Name".
             string str = "A" + valueOrDefault.ToString("D3");
-            shopItem.name = Cyq.Localize(string.Concat(str, "Tint1Name"));
-            shopItem.description = Cyq.Localize(string.Concat(str, "Tint1Desc"));
+            shopItem.name = TextLookup.Localize(string.Concat(str, "Tint1Name"));
+            shopItem.description = TextLookup.Localize(string.Concat(str, "Tint1Desc"));
             shopItem.colorA = item.botColours.twoToneColourA;
             shopItem.colorB = item.botColours.twoToneColourB;
             this.m_ShopItems.Add(shopItem);
