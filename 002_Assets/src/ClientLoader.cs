@@ -252,7 +252,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			}
 			return new CdnUrlProvider(a);
 		}
-		return new Cyr();
+		return new DirectUrlProvider();
 	}
 
 	private void OnScreenHasContent(bool screenHasContent)

@@ -1,4 +1,3 @@
-global using Cyr = DirectUrlProvider;
 /// <summary>
 /// Returns the identifier unchanged, for when it is already a full URL.
 /// </summary>
