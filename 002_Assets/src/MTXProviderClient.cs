@@ -18,7 +18,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
     static MTXProviderClient()
     {
         BitStreamCodec.Add<MarketplaceCatalog>(MarketplaceCatalog.RpcDeserializer, null);
-        BitStreamCodec.Add<Cys>(Cys.RpcDeserializer, null);
+        BitStreamCodec.Add<MTXSku>(MTXSku.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceItem>(MarketplaceItem.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceOffer>(MarketplaceOffer.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceCategory>(MarketplaceCategory.RpcDeserializer, null);
@@ -99,7 +99,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         return PointOfSaleCache.Count;
     }
 
-    public Cys GetSkuByItemExternalId(string p, string item_id)
+    public MTXSku GetSkuByItemExternalId(string p, string item_id)
     {
         if (p == null || item_id == null)
         {
@@ -114,7 +114,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         return point_of_sale.GetSkuByItemExternalId(item_id);
     }
 
-    public string GetPointOfSaleNameBySku(Cys sku)
+    public string GetPointOfSaleNameBySku(MTXSku sku)
     {
         if (sku == null || PointOfSaleCache == null)
         {
@@ -127,7 +127,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
             .FirstOrDefault();
     }
 
-    public Dictionary<string, ReadOnlyCollection<Cys>> GetAllPromotedSkus
+    public Dictionary<string, ReadOnlyCollection<MTXSku>> GetAllPromotedSkus
     {
         get
         {
@@ -136,7 +136,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
                 return null;
             }
 
-            var ret = new Dictionary<string, ReadOnlyCollection<Cys>>();
+            var ret = new Dictionary<string, ReadOnlyCollection<MTXSku>>();
             foreach (KeyValuePair<string, MarketplaceCatalog> pair in PointOfSaleCache)
             {
                 ret.Add(pair.Key, pair.Value.PromotedSkus);
@@ -156,7 +156,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
 
     /// <param name="success">Called if the purchase successfully completes</param>
     /// <param name="failure">Called if the purchase fails due to an incomplete condition (for example if the character logs out)</param>
-    public void PurchaseSku(MTXWalletIDType wallet, string p, Cys sku, MarketplaceOffer sku_price, Action success, Action<MarketplaceError> failure)
+    public void PurchaseSku(MTXWalletIDType wallet, string p, MTXSku sku, MarketplaceOffer sku_price, Action success, Action<MarketplaceError> failure)
     {
         try
         {

@@ -1,6 +1,5 @@
 global using MarketplaceSku = MTXSku;
 global using ItemSku = MTXSku;
-global using Cys = MTXSku;
 global using Sku = MTXSku;
 using System;
 using System.Collections.Generic;

@@ -728,7 +728,7 @@ public class UIGarage : MonoBehaviour
     {
         if (mtx == null) return false;
         string externalId = WelreLia.UidUtils.GetFullUidName(botUid);
-        Cys skuByItemExternalId = mtx.GetSkuByItemExternalId("catalogue", externalId);
+        MTXSku skuByItemExternalId = mtx.GetSkuByItemExternalId("catalogue", externalId);
         if (skuByItemExternalId == null) return false;
         MarketplaceOffer priceStrategyByCurrency = skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
         return priceStrategyByCurrency.IsPromoted;
@@ -738,7 +738,7 @@ public class UIGarage : MonoBehaviour
     {
         if (mtx == null) return -1;
         string externalId = WelreLia.UidUtils.GetFullUidName(botUid);
-        Cys skuByItemExternalId = mtx.GetSkuByItemExternalId("catalogue", externalId);
+        MTXSku skuByItemExternalId = mtx.GetSkuByItemExternalId("catalogue", externalId);
         if (skuByItemExternalId == null) return -1;
         MarketplaceOffer priceStrategyByCurrency = skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC);
         return priceStrategyByCurrency.Amount;
@@ -777,7 +777,7 @@ public class UIGarage : MonoBehaviour
                 {
                     WelreLia.Bot uid = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                     string externalId = WelreLia.UidUtils.GetFullUidName((int) uid);
-                    Cys sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", externalId) : null;
+                    MTXSku sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", externalId) : null;
                     if (sku != null)
                     {
                         UIPOSConfirmation.gameItemUID = (int) uid;
@@ -1581,7 +1581,7 @@ public class UIGarage : MonoBehaviour
             }
 
             var externalId = WelreLia.UidUtils.GetFullUidName((int) selectedBotUid);
-            Cys sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", externalId) : null;
+            MTXSku sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", externalId) : null;
             if (mtx != null && !botOwned && sku != null &&
                 !cachedOrderedBotList[selectedBotIndex].m_botData.m_IsGuestBot)
             {

@@ -188,8 +188,8 @@ public class UILaboratory : TUUIBaseScene
 			string fullUidName = WelreLia.UidUtils.GetFullUidName(property);
 			if (!string.IsNullOrEmpty(fullUidName))
 			{
-				ReadOnlyCollection<Cys> skus = cvs.Skus;
-				foreach (Cys cys in skus)
+				ReadOnlyCollection<MTXSku> skus = cvs.Skus;
+				foreach (MTXSku cys in skus)
 				{
 					if (cys != null && cys.Items.Length == 1 && cys.Items[0].ItemExternalId == fullUidName)
 					{
@@ -427,8 +427,8 @@ public class UILaboratory : TUUIBaseScene
 				if (pointOfSale != null)
 				{
 					string fullUidName = WelreLia.UidUtils.GetFullUidName(property2);
-					ReadOnlyCollection<Cys> skus = pointOfSale.Skus;
-					foreach (Cys cys in skus)
+					ReadOnlyCollection<MTXSku> skus = pointOfSale.Skus;
+					foreach (MTXSku cys in skus)
 					{
 						if (cys != null && cys.Items.Length > 0 && cys.Items[0].ItemExternalId == fullUidName)
 						{
@@ -582,8 +582,8 @@ public class UILaboratory : TUUIBaseScene
 				if (cvs != null)
 				{
 					string fullUidName = WelreLia.UidUtils.GetFullUidName(readOnlyCollection[j].itemid);
-					ReadOnlyCollection<Cys> skus = cvs.Skus;
-					foreach (Cys cys in skus)
+					ReadOnlyCollection<MTXSku> skus = cvs.Skus;
+					foreach (MTXSku cys in skus)
 					{
 						if (cys != null && cys.Items.Length > 0 && cys.Items[0].ItemExternalId == fullUidName)
 						{

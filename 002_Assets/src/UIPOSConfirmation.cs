@@ -14,7 +14,7 @@ public class UIPOSConfirmation : TUUIBaseScene
     /// </summary>
     public static bool m_InstantPurchase;
     private static string m_itemName;
-    private static Cys m_sku;
+    private static MTXSku m_sku;
 
     private DetectAwayFromKeyboard m_afkDetectionComponent;
     private bool m_bAutoPurchaseStarted;
@@ -38,7 +38,7 @@ public class UIPOSConfirmation : TUUIBaseScene
     // Caller must set gameItemSKU before opening this dialog.
     private static int m_gameItemUID = -1;
     public static int gameItemUID { set { m_gameItemUID = value; } }
-    public static Cys gameItemSKU { set { m_sku = value; } }
+    public static MTXSku gameItemSKU { set { m_sku = value; } }
     public static String itemName { set { m_itemName = value; } }
 
     bool OneClickPurchaseEnabled

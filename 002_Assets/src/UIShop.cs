@@ -573,7 +573,7 @@ public class UIShop : TUUIBaseScene
 
             if (!string.IsNullOrEmpty(itemExternalId))
             {
-                foreach (Cys sku in gcsPos.Skus)
+                foreach (MTXSku sku in gcsPos.Skus)
                 {
                     // Only SKUs holding exactly this one item match, so bundles that contain it
                     // are passed over. The first match is the one confirmed.
@@ -785,7 +785,7 @@ public class UIShop : TUUIBaseScene
             //Populate Featured
             for (int i = 0; i < featuredItemsPos.Skus.Count; i++)
             {
-                Cys sku = featuredItemsPos.Skus[i];
+                MTXSku sku = featuredItemsPos.Skus[i];
 
                 int itemID = -1;
 
@@ -808,7 +808,7 @@ public class UIShop : TUUIBaseScene
             //Populate top sellers
             for (int i = 0; i < topSellingItemsPos.Skus.Count; i++)
             {
-                Cys sku = topSellingItemsPos.Skus[i];
+                MTXSku sku = topSellingItemsPos.Skus[i];
 
                 int itemID = -1;
 
@@ -830,7 +830,7 @@ public class UIShop : TUUIBaseScene
             HangarLogicHandler.TAvailableBot[] availableBotsPlayer = HangarLogicHandler.GetAvailableBots(playerFaction);
             for (int i = 0; i < botOfTheMonthPos.Skus.Count; i++)
             {
-                Cys sku = botOfTheMonthPos.Skus[i];
+                MTXSku sku = botOfTheMonthPos.Skus[i];
                 int uid = UidUtils.GetUIDValueFromFullName<WelreLia.Bot>(sku.Items[0].ItemExternalId);
                 // Only a bot available to the player's faction becomes bot of the month. If
                 // several qualify, the last one wins.
@@ -891,7 +891,7 @@ public class UIShop : TUUIBaseScene
                     Package package = GetPackageByID(currentPackageID);
 
                     MarketplaceCatalog gcsPos = mtx.GetPointOfSale("packages");
-                    Cys packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
+                    MTXSku packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
 
                     SetProperty<string>("PackageItem" + i.ToString() + ".PackageID", currentPackageID);
 
@@ -1070,7 +1070,7 @@ public class UIShop : TUUIBaseScene
         if (b != null)
         {
             string itemExternalId = UidUtils.GetFullUidName(item.uid);
-            Cys sku = b.GetSkuByItemExternalId(itemExternalId);
+            MTXSku sku = b.GetSkuByItemExternalId(itemExternalId);
             MarketplaceItem cus = sku != null ? sku.Items.Where(e => e.ItemExternalId == itemExternalId).FirstOrDefault() : null;
 
             if (sku != null)
@@ -1101,7 +1101,7 @@ public class UIShop : TUUIBaseScene
     /// Prices the item from this one SKU. The item must be among the SKU's items, or it is marked
     /// unavailable and left unpriced.
     /// </summary>
-    public static HangarItemData GetInventoryItem(IGameItem a, Cys b)
+    public static HangarItemData GetInventoryItem(IGameItem a, MTXSku b)
     {
         NetworkUserClient nuc = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         HangarItemData item = new HangarItemData
@@ -1163,7 +1163,7 @@ public class UIShop : TUUIBaseScene
         if (b != null)
         {
             string itemExternalId = UidUtils.GetFullUidName(cjkb.uid);
-            Cys sku = b.GetSkuByItemExternalId(itemExternalId);
+            MTXSku sku = b.GetSkuByItemExternalId(itemExternalId);
 
             if (sku != null)
             {
@@ -1418,7 +1418,7 @@ public class UIShop : TUUIBaseScene
                             if (gcsPos != null)
                             {
                                 string itemExternalId = UidUtils.GetFullUidName(botInt);
-                                Cys sku = gcsPos.GetSkuByItemExternalId(itemExternalId);
+                                MTXSku sku = gcsPos.GetSkuByItemExternalId(itemExternalId);
 
                                 if (sku != null)
                                 {
@@ -1670,7 +1670,7 @@ public class UIShop : TUUIBaseScene
 
         WelreLia.Bot playerBotUID = (WelreLia.Bot)mItems[index].uid;
         string itemExternalId = UidUtils.GetFullUidName((int)playerBotUID);
-        Cys sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", itemExternalId) : null;
+        MTXSku sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", itemExternalId) : null;
 
         if (sku != null)
         {
@@ -1772,7 +1772,7 @@ public class UIShop : TUUIBaseScene
 
         WelreLia.Bot playerBotUID = (WelreLia.Bot)m_botOfTheMonth.uid;
         string itemExternalId = UidUtils.GetFullUidName((int)playerBotUID);
-        Cys sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", itemExternalId) : null;
+        MTXSku sku = mtx != null ? mtx.GetSkuByItemExternalId("catalogue", itemExternalId) : null;
 
         if (sku != null)
         {
@@ -1816,7 +1816,7 @@ public class UIShop : TUUIBaseScene
             string itemExternalId = UidUtils.GetFullUidName(gameItemUID);
             if (!string.IsNullOrEmpty(itemExternalId))
             {
-                foreach (Cys sku in gcsPos.Skus)
+                foreach (MTXSku sku in gcsPos.Skus)
                 {
                     if (sku != null && sku.Items.Length == 1 && sku.Items[0].ItemExternalId == itemExternalId)
                     {
@@ -1842,7 +1842,7 @@ public class UIShop : TUUIBaseScene
             Package package = GetPackageByID(packageID);
 
             MarketplaceCatalog gcsPos = mtx.GetPointOfSale("packages");
-            Cys packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
+            MTXSku packageSKU = gcsPos.GetSkuByExternalId(package.externalID);
 
             MarketplaceItem sku = packageSKU.Items.Where(j =>
             {

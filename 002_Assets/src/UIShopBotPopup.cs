@@ -267,7 +267,7 @@ public class UIShopBotPopup : TUUIBaseScene {
             }
             if (pointOfSale != null) {
                 string fullUidName = WelreLia.UidUtils.GetFullUidName(this.m_CurrentBotUID);
-                Cys skuByItemExternalId = pointOfSale.GetSkuByItemExternalId(fullUidName);
+                MTXSku skuByItemExternalId = pointOfSale.GetSkuByItemExternalId(fullUidName);
                 if (skuByItemExternalId != null) {
                     // Prices are floored to whole RMTC. For example, an original amount of 1200
                     // and an amount of 900 give a discount of 300, which selects the on-sale
@@ -373,7 +373,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         WelreLia.Bot mCurrentBotUID = (WelreLia.Bot)this.m_CurrentBotUID;
 
         string fullUidName = WelreLia.UidUtils.GetFullUidName((int)mCurrentBotUID);
-        Cys skuByItemExternalId = this.mtx != null ? this.mtx.GetSkuByItemExternalId("catalogue", fullUidName) : null;
+        MTXSku skuByItemExternalId = this.mtx != null ? this.mtx.GetSkuByItemExternalId("catalogue", fullUidName) : null;
         if (skuByItemExternalId != null) {
             UIPOSConfirmation.gameItemUID = (int)mCurrentBotUID;
             UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
@@ -459,7 +459,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                     MarketplaceCatalog cvss = this.mtx.GetPointOfSale("skins");
                     if (cvss != null) {
                         string fullUidName = WelreLia.UidUtils.GetFullUidName(tintDatum.GetItemUID());
-                        Cys skuByItemExternalId = cvss.GetSkuByItemExternalId(fullUidName);
+                        MTXSku skuByItemExternalId = cvss.GetSkuByItemExternalId(fullUidName);
                         if (skuByItemExternalId != null) {
                             shopItem.rmtc = Mathf.FloorToInt((float)skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC).Amount);
                             shopItem.discount = Mathf.FloorToInt((float)skuByItemExternalId.GetPriceStrategyByCurrency(MTXCurrency.RMTC).OriginalAmount.Value - shopItem.rmtc);
@@ -545,7 +545,7 @@ public class UIShopBotPopup : TUUIBaseScene {
 
         if (this.mtx != null) {
             string fullUidName = WelreLia.UidUtils.GetFullUidName(item);
-            Cys skuByItemExternalId = this.mtx.GetSkuByItemExternalId("skins", fullUidName);
+            MTXSku skuByItemExternalId = this.mtx.GetSkuByItemExternalId("skins", fullUidName);
             if (skuByItemExternalId != null) {
                 UIPOSConfirmation.gameItemUID = item;
                 UIPOSConfirmation.gameItemSKU = skuByItemExternalId;

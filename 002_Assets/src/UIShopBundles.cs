@@ -277,7 +277,7 @@ public class UIShopBundles : TUUIBaseScene
                 if (pointOfSale != null)
                 {
                     string itemExternalId = WelreLia.UidUtils.GetFullUidName(m_CurrentBotUID);
-                    Cys sku = pointOfSale.GetSkuByItemExternalId(itemExternalId);
+                    MTXSku sku = pointOfSale.GetSkuByItemExternalId(itemExternalId);
 
                     if (sku != null)
                     {
