@@ -151,9 +151,9 @@ public class UIPatcher : MonoBehaviour
 
                     switch (m_PatchInfo.Action.Value)
                     {
-                        case Cz.None: { m_CurrentState = EState.DONE; } break;
-                        case Cz.Required: { m_CurrentState = EState.APPLY_PATCH; } break;
-                        case Cz.Reinstall: { m_CurrentState = EState.REINSTALL; } break;
+                        case UpdateRequirement.None: { m_CurrentState = EState.DONE; } break;
+                        case UpdateRequirement.Required: { m_CurrentState = EState.APPLY_PATCH; } break;
+                        case UpdateRequirement.Reinstall: { m_CurrentState = EState.REINSTALL; } break;
                         default: { m_CurrentState = EState.DONE; } break;
                     }
                     return;

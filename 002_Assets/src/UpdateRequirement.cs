@@ -1,4 +1,3 @@
-global using Cz = UpdateRequirement;
 /// <summary>
 /// The values are implicit (0, 1, 2), so inserting a member renumbers the ones after it.
 /// </summary>
