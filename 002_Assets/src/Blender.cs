@@ -116,12 +116,12 @@ public class Blender
 					{
 					// DeltaAngle takes the shortest way round, so 350 to 10 moves +20 degrees, not
 					// -340.
-					this.m_CurrentVal += UnityEngine.Mathf.DeltaAngle (this.m_CurrentVal, this.m_DestVal) * Czg.FrameCompensatedInterpRate (this.m_FadeTime, deltaTime);
-					Czg.WrapAngleDegreesSigned (this.m_CurrentVal);
+					this.m_CurrentVal += UnityEngine.Mathf.DeltaAngle (this.m_CurrentVal, this.m_DestVal) * MathExtensions.FrameCompensatedInterpRate (this.m_FadeTime, deltaTime);
+					MathExtensions.WrapAngleDegreesSigned (this.m_CurrentVal);
 					}
 				else
 					{
-					this.m_CurrentVal += (this.m_DestVal - this.m_CurrentVal) * Czg.FrameCompensatedInterpRate (this.m_FadeTime, deltaTime);
+					this.m_CurrentVal += (this.m_DestVal - this.m_CurrentVal) * MathExtensions.FrameCompensatedInterpRate (this.m_FadeTime, deltaTime);
 					}
 				}
 
@@ -146,7 +146,7 @@ public class Blender
 						{
 						if (this.m_IsAngle) // nb: angles have a delta limitation
 							{
-							this.m_CurrentVal = Czg.WrapAngleDegreesSigned (this.m_OriginalVal + UnityEngine.Mathf.DeltaAngle (this.m_OriginalVal, this.m_DestVal) * this.m_CurrentTime / this.m_FadeTime);
+							this.m_CurrentVal = MathExtensions.WrapAngleDegreesSigned (this.m_OriginalVal + UnityEngine.Mathf.DeltaAngle (this.m_OriginalVal, this.m_DestVal) * this.m_CurrentTime / this.m_FadeTime);
 							}
 						else
 							{

@@ -166,7 +166,7 @@ public class ClipDecoder
         // Header stuff
         if (bitUnpacker.ReadBit() != 0) throw new Exception("type");   // packet type
         // The mode number uses just enough bits to index every mode; with 4 modes, that is 2 bits.
-        int mode = bitUnpacker.ReadBits(Czg.BitsRequired((uint)(header.modeMapping.Length - 1)));
+        int mode = bitUnpacker.ReadBits(MathExtensions.BitsRequired((uint)(header.modeMapping.Length - 1)));
         bool blockflag = header.modeBlockflag[mode];
         int blocksize0 = header.blocksize0;
         int blocksize;
@@ -378,7 +378,7 @@ public class ClipDecoder
                     residueVector[4*j + 1] = (i2 - i0) * A0 + (i3 - i1) * A1;
                 }
 
-                int bits = Czg.BitsRequired((uint)(n - 1));
+                int bits = MathExtensions.BitsRequired((uint)(n - 1));
                 // These are log2(n) - 3 butterfly stages. For n = 256 there are 5, each doubling
                 // r's range while shrinking s.
                 for (int l=0;  l < bits - 3;  ++l)

@@ -240,7 +240,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			m_CurrentVelocity = Vector3.Lerp(m_CurrentVelocity, m_DestinationVelocity + knockBackVector + wobble, Czg.FrameCompensatedInterpRate(m_VelocityBlend, Time.deltaTime));	
+			m_CurrentVelocity = Vector3.Lerp(m_CurrentVelocity, m_DestinationVelocity + knockBackVector + wobble, MathExtensions.FrameCompensatedInterpRate(m_VelocityBlend, Time.deltaTime));	
 		}
 		
 		// The vertical part is replaced after the blend, so it never lags behind like the
@@ -251,7 +251,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 			m_CurrentVelocity.y += m_YVelocity;
 		}
 		
-		m_CurrentRotationVelocity = Vector3.Lerp(m_CurrentRotationVelocity, m_DestinationRotationVelocity, Czg.FrameCompensatedInterpRate(m_RotationVelocityBlend, Time.deltaTime));
+		m_CurrentRotationVelocity = Vector3.Lerp(m_CurrentRotationVelocity, m_DestinationRotationVelocity, MathExtensions.FrameCompensatedInterpRate(m_RotationVelocityBlend, Time.deltaTime));
 		
 		switch(m_ControllerType)
 		{

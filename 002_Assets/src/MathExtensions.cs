@@ -6,7 +6,6 @@ global using MathUtility = MathExtensions;
 global using MathfExt = MathExtensions;
 global using Mathx = MathExtensions;
 global using ScreenHelper = MathExtensions;
-global using Czg = MathExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

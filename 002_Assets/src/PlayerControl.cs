@@ -361,7 +361,7 @@ public class PlayerControl : uLink.MonoBehaviour
     /// <summary>
     /// Wrapped to a signed range so repeated adjustments do not grow without bound.
     /// </summary>
-    public void ModifyAimSpineYAdjust( float value)         { m_AimSpineYAdjust = Czg.WrapAngleDegreesSigned( m_AimSpineYAdjust + value); }
+    public void ModifyAimSpineYAdjust( float value)         { m_AimSpineYAdjust = MathExtensions.WrapAngleDegreesSigned( m_AimSpineYAdjust + value); }
 
     public void SetSpineAdjustValues(float locomotionY, float aimX, float aimY )
     {
@@ -710,12 +710,12 @@ public class PlayerControl : uLink.MonoBehaviour
             blendRate = VISUAL_WALK_RUN_BLEND_RATE;
         }
 
-        m_ForwardsDepthBlend.m_CurrentValue =  Czg.LerpMinMax( m_ForwardsDepthBlend.m_CurrentValue,  m_CurrentRunspeed,
-                                                               Czg.FrameCompensatedInterpRate( 10.0f, Time.deltaTime ),
+        m_ForwardsDepthBlend.m_CurrentValue =  MathExtensions.LerpMinMax( m_ForwardsDepthBlend.m_CurrentValue,  m_CurrentRunspeed,
+                                                               MathExtensions.FrameCompensatedInterpRate( 10.0f, Time.deltaTime ),
                                                                -blendRate * Time.deltaTime, blendRate * Time.deltaTime );
 
-        m_BackwardsDepthBlend.m_CurrentValue = Czg.LerpMinMax(m_BackwardsDepthBlend.m_CurrentValue, m_CurrentRunspeed,
-                                                          Czg.FrameCompensatedInterpRate(10.0f, Time.deltaTime),
+        m_BackwardsDepthBlend.m_CurrentValue = MathExtensions.LerpMinMax(m_BackwardsDepthBlend.m_CurrentValue, m_CurrentRunspeed,
+                                                          MathExtensions.FrameCompensatedInterpRate(10.0f, Time.deltaTime),
                                                           -blendRate * Time.deltaTime, blendRate * Time.deltaTime);
 
     }
@@ -1561,7 +1561,7 @@ public class PlayerControl : uLink.MonoBehaviour
         
         // All yaw trackers are set to the spawn yaw so the visual, motion and root rotations
         // agree. Otherwise the model would turn toward a stale heading.
-        m_BotVisualYRotation  = m_BotMotionYRotation = m_BotRootYRotation = Czg.WrapAngleDegreesSigned( rotation.eulerAngles.y );
+        m_BotVisualYRotation  = m_BotMotionYRotation = m_BotRootYRotation = MathExtensions.WrapAngleDegreesSigned( rotation.eulerAngles.y );
         m_BotUpperBodyRotationOffset    = 0.0f;
         SetIsDead( false );
         SetIsDying( false );

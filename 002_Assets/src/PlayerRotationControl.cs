@@ -165,7 +165,7 @@ public class PlayerRotationControl : MonoBehaviour
 			// Yaw to the melee target in degrees, from the XZ offset, shifted by the weapon's
 			// camera offset; it stays 0 when there is no current weapon data.
 			float num4 = Mathf.Atan2(vector.x, vector.z) * 57.29578f - num3;
-			float num5 = Czg.WrapAngleDegreesSigned(Mathf.DeltaAngle(desiredRotation.y, num4));
+			float num5 = MathExtensions.WrapAngleDegreesSigned(Mathf.DeltaAngle(desiredRotation.y, num4));
 			// The pull toward the target ramps from 0 to full over four seconds of continuous
 			// melee targeting and resets once targeting stops.
 			m_MeleeAimBlend = Mathf.Min(m_MeleeAimBlend + Time.deltaTime * 0.25f, 1f);
@@ -178,7 +178,7 @@ public class PlayerRotationControl : MonoBehaviour
 			m_AccumulatedRotation += Mathf.Abs(mouseDelta.x);
 		}
 		// Yaw is kept signed so later DeltaAngle and clamp logic sees a consistent range.
-		desiredRotation.y = Czg.WrapAngleDegreesSigned(desiredRotation.y);
+		desiredRotation.y = MathExtensions.WrapAngleDegreesSigned(desiredRotation.y);
 		if (desiredRotation.x < m_MinCameraXAngle)
 		{
 			desiredRotation.x = m_MinCameraXAngle;
@@ -227,10 +227,10 @@ public class PlayerRotationControl : MonoBehaviour
 		}
 		// The rate is scaled by smoothed frame time so the camera eases toward the target at a
 		// similar speed across frame rates; LerpAngle takes the short way round the 360 wrap.
-		float x = Czg.FrameCompensatedInterpRate(m_VehicleRotationBlendRate, Time.smoothDeltaTime);
+		float x = MathExtensions.FrameCompensatedInterpRate(m_VehicleRotationBlendRate, Time.smoothDeltaTime);
 		float num2 = Mathf.LerpAngle(m_DesiredRotation.x, m_DesiredRotationAngleX, x);
 		float num3 = Mathf.LerpAngle(m_DesiredRotation.y, m_DesiredRotationAngleY, x);
-		m_DesiredRotation = new Vector3(Czg.WrapAngleDegreesSigned(num2), Czg.WrapAngleDegreesSigned(num3), 0f);
+		m_DesiredRotation = new Vector3(MathExtensions.WrapAngleDegreesSigned(num2), MathExtensions.WrapAngleDegreesSigned(num3), 0f);
 	}
 
 	public void SetCameraPositionAndRotation()

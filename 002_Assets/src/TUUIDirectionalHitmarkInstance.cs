@@ -18,7 +18,7 @@ public class TUUIDirectionalHitmarkInstance : MonoBehaviour
 
     void Update()
     {
-        float targetRotation = Czg.WrapAngleDegreesSigned(hit - m_ThirdPersonCamera.transform.rotation.eulerAngles.y);
+        float targetRotation = MathExtensions.WrapAngleDegreesSigned(hit - m_ThirdPersonCamera.transform.rotation.eulerAngles.y);
 
         // The rotation is applied to the parent and negated, so a hit to the right of the camera
         // appears clockwise on screen.

@@ -30,7 +30,7 @@ public class TUUIDirectionalHitmarks : MonoBehaviour
         {
             for (int i = 0; i < mHitmarkDirectionList.Count; i++)
             {
-                float targetRotation = Czg.WrapAngleDegreesSigned(mHitmarkDirectionList[i] - m_ThirdPersonCamera.transform.rotation.eulerAngles.y);
+                float targetRotation = MathExtensions.WrapAngleDegreesSigned(mHitmarkDirectionList[i] - m_ThirdPersonCamera.transform.rotation.eulerAngles.y);
 
                 GameObject hitMarkObj;
                 GameObject instanceTotest;                

@@ -211,10 +211,10 @@ public class ThirdPersonCamera : MonoBehaviour
             float tgt = m_IsNitroActive ? 20.0f : 0.0f;
             // Eases an extra 20 degrees of FOV in and out during nitro; this is added on top of
             // the destination FOV below rather than stored in it.
-            m_NitroFOV += (tgt - m_NitroFOV) * Czg.FrameCompensatedInterpRate(3.0f, Time.smoothDeltaTime);
+            m_NitroFOV += (tgt - m_NitroFOV) * MathExtensions.FrameCompensatedInterpRate(3.0f, Time.smoothDeltaTime);
         }
         //blend to destination FOV
-        m_CurrentCameraOffsets.m_FOV += (m_DestinationCameraOffsets.m_FOV + m_NitroFOV - m_CurrentCameraOffsets.m_FOV) * Czg.FrameCompensatedInterpRate(m_Smoothing, Time.smoothDeltaTime);
+        m_CurrentCameraOffsets.m_FOV += (m_DestinationCameraOffsets.m_FOV + m_NitroFOV - m_CurrentCameraOffsets.m_FOV) * MathExtensions.FrameCompensatedInterpRate(m_Smoothing, Time.smoothDeltaTime);
 
         // Apply the current field of view to the camera
         gameObject.camera.fieldOfView = m_CurrentCameraOffsets.m_FOV;
@@ -229,10 +229,10 @@ public class ThirdPersonCamera : MonoBehaviour
             // farthest, so the clamp takes the lower bound first.
             m_DestZoomValue = Mathf.Clamp(m_DestZoomValue + amountPressed, m_MaxZoom, 0.0f);
 
-            m_ZoomValue += (m_DestZoomValue - m_ZoomValue) * Czg.FrameCompensatedInterpRate(m_ZoomBlendSpeed, Time.deltaTime);
+            m_ZoomValue += (m_DestZoomValue - m_ZoomValue) * MathExtensions.FrameCompensatedInterpRate(m_ZoomBlendSpeed, Time.deltaTime);
         }
         else
-            m_ZoomValue += (0.0f - m_ZoomValue) * Czg.FrameCompensatedInterpRate(m_ZoomBlendSpeed, Time.deltaTime);
+            m_ZoomValue += (0.0f - m_ZoomValue) * MathExtensions.FrameCompensatedInterpRate(m_ZoomBlendSpeed, Time.deltaTime);
         
         // > Half a meter from the target object
         if (m_CurrentCameraOffsets.m_PositionOffset.z > -0.5f)
@@ -254,7 +254,7 @@ public class ThirdPersonCamera : MonoBehaviour
         Quaternion yAngle = Quaternion.Euler(new Vector3(0f, targetAngles.y, 0f));
 
         // Instant blend is consumed after one frame.
-        float blendVal = m_InstantBlend ? 1.0f : Czg.FrameCompensatedInterpRate(2.0f, Time.deltaTime);
+        float blendVal = m_InstantBlend ? 1.0f : MathExtensions.FrameCompensatedInterpRate(2.0f, Time.deltaTime);
         m_InstantBlend = false;
         m_CurrentCameraOffsets.m_PositionOffset = Vector3.Lerp(m_CurrentCameraOffsets.m_PositionOffset,
             m_DestinationCameraOffsets.m_PositionOffset, blendVal);
@@ -290,7 +290,7 @@ public class ThirdPersonCamera : MonoBehaviour
         //apply that to the lookAtPoint
         //this offsets the lookAtPoint with the camera moving nearer or further out.
 
-        float distMultiplier = Mathf.Clamp(Czg.WrapAngleDegreesSigned(targetAngles.x), 0.0f, m_MaxCameraXAngle) / m_MaxCameraXAngle;
+        float distMultiplier = Mathf.Clamp(MathExtensions.WrapAngleDegreesSigned(targetAngles.x), 0.0f, m_MaxCameraXAngle) / m_MaxCameraXAngle;
         pos -= newCamPos.WithY(0) * m_XAngleLookAtModifier * distMultiplier;
         m_LookAtPoint = pos;
 

@@ -54,9 +54,9 @@ public class VorbisHeader
 
             var bitrev = new int[n8];
             // The bit-reverse table indexes the n/8 groups and uses log2(n/8) bits.
-            int l = Czg.BitsRequired((uint)(n8-1));
+            int l = MathExtensions.BitsRequired((uint)(n8-1));
             for (uint j=0;  j<n8;  ++j)
-                bitrev[j] = (int)Czg.BitReverse(j, l);
+                bitrev[j] = (int)MathExtensions.BitReverse(j, l);
 
             if (i != 0) {
                 A1 = A;

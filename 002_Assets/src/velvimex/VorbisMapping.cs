@@ -34,8 +34,8 @@ class VorbisMapping
             for (int i = 0;  i<this.couplingSteps;  ++i)
             {
                 // Channel indices use just enough bits for channels-1; with stereo, that is 1 bit.
-                this.magnitude[i] = readBits.ReadBits(Czg.BitsRequired((uint)(channels - 1)));
-                this.angle    [i] = readBits.ReadBits(Czg.BitsRequired((uint)(channels - 1)));
+                this.magnitude[i] = readBits.ReadBits(MathExtensions.BitsRequired((uint)(channels - 1)));
+                this.angle    [i] = readBits.ReadBits(MathExtensions.BitsRequired((uint)(channels - 1)));
             }
         }
         else
