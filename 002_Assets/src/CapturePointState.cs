@@ -1,6 +1,5 @@
 global using LogicObjectiveState = CapturePointState;
 global using LogicCapturePointState = CapturePointState;
-global using Czm = CapturePointState;
 /// <summary>
 /// The owned states come first (0 and 1), ahead of Contested, Neutral and Inactive.
 /// </summary>

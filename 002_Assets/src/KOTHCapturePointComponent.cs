@@ -67,7 +67,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 
 	public float totalDrainTime = 20f;
 
-	public Czm m_hillState = Czm.Inactive;
+	public CapturePointState m_hillState = CapturePointState.Inactive;
 
 	public KOTHCapturePointComponent.SiteID siteID;
 
@@ -119,7 +119,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 	}
 
 	[UnityEngine.RPC]
-	protected void SetState(Czm a)
+	protected void SetState(CapturePointState a)
 	{
 		// Repeated RPCs with the same state are ignored, so notifications and objectives fire once
 		// per real change.
@@ -128,11 +128,11 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			return;
 		}
 		// The old state is kept so Neutral can tell a lost hold from a fade out of Contested.
-		Czm hillState = this.m_hillState;
+		CapturePointState hillState = this.m_hillState;
 		this.m_hillState = a;
 		switch (this.m_hillState)
 		{
-		case Czm.AutobotOwned:
+		case CapturePointState.AutobotOwned:
 			this.m_currentEffect = this.m_autobotOwnedEffect;
 			this.m_previousOwner = Faction.AUTOBOT;
 			IGameUI.PrimaryNotification(LocalizedString.New(this.autobotControlMessage, new object[]
@@ -141,7 +141,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			}), true, Bwk.ajws, Faction.AUTOBOT, "GUI/KOTH/AreaOccupied", null, null, TUUINotification.PriorityLevel.Low);
 			this.ChangeAnimation();
 			break;
-		case Czm.DecepticonOwned:
+		case CapturePointState.DecepticonOwned:
 			this.m_currentEffect = this.m_decepticonOwnedEffect;
 			this.m_previousOwner = Faction.DECEPTICON;
 			IGameUI.PrimaryNotification(LocalizedString.New(this.decepticonControlMessage, new object[]
@@ -150,16 +150,16 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			}), true, Bwk.ajws, Faction.DECEPTICON, "GUI/KOTH/AreaOccupied", null, null, TUUINotification.PriorityLevel.Low);
 			this.ChangeAnimation();
 			break;
-		case Czm.Contested:
+		case CapturePointState.Contested:
 			this.m_currentEffect = this.m_contestedEffect;
 			this.ChangeAnimation();
 			Objectives.SetObjective(822083597, 1);
 			break;
-		case Czm.Neutral:
+		case CapturePointState.Neutral:
 			this.m_currentEffect = this.m_emptyEffect;
 			// Only an owned-to-neutral change is announced, and the objective is set only when the
 			// local player's faction was the one that lost it.
-			if (hillState == Czm.AutobotOwned || hillState == Czm.DecepticonOwned)
+			if (hillState == CapturePointState.AutobotOwned || hillState == CapturePointState.DecepticonOwned)
 			{
 				IGameUI.PrimaryNotification(LocalizedString.New(this.neutralControlMessage, new object[]
 				{
@@ -199,7 +199,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 			// While owned the frame counts down from full, so a value of 0.3 shows frame 0.7 as
 			// control drains; otherwise it counts up with capture progress.
 			float num = Mathf.Abs(this.currentControlValue);
-			if (this.m_hillState == Czm.AutobotOwned || this.m_hillState == Czm.DecepticonOwned)
+			if (this.m_hillState == CapturePointState.AutobotOwned || this.m_hillState == CapturePointState.DecepticonOwned)
 			{
 				num = 1f - num;
 			}
@@ -228,12 +228,12 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 		}
 		Faction faction = this.localUserFaction;
 		bool flag = false;
-		if (this.m_hillState == Czm.AutobotOwned)
+		if (this.m_hillState == CapturePointState.AutobotOwned)
 		{
 			faction = Faction.AUTOBOT;
 			flag = true;
 		}
-		else if (this.m_hillState == Czm.DecepticonOwned)
+		else if (this.m_hillState == CapturePointState.DecepticonOwned)
 		{
 			faction = Faction.DECEPTICON;
 			flag = true;
@@ -352,7 +352,7 @@ public class KOTHCapturePointComponent : uLink.MonoBehaviour
 		IGameUI.PrimaryNotification(this.incomingMeteorMessage, true, Bwk.ajws, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 	}
 
-	public Czm GetHillState()
+	public CapturePointState GetHillState()
 	{
 		return this.m_hillState;
 	}

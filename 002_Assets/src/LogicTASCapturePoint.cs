@@ -51,10 +51,10 @@ public class LogicTASCapturePoint : KOTHCapturePointComponent
             
             if(faction){
                 switch (m_hillState){
-                    case Czm.AutobotOwned:
+                    case CapturePointState.AutobotOwned:
                         faction.faction = GameplayFactionId.AUTOBOT;
                         break;
-                    case Czm.DecepticonOwned:
+                    case CapturePointState.DecepticonOwned:
                         faction.faction = GameplayFactionId.DECEPTICON;
                         break;
                 }

@@ -351,13 +351,13 @@ public class TUUIScorebarDefenceV2HUDElement_State : TUUIScorebarDefenceV2HUDEle
                 LogicObjectiveTrigger trigger = bpTrigger.m_builtObject.GetComponent<LogicObjectiveTrigger>();
                 if (trigger)
                 {
-                    return trigger.GetHillState() == Czm.Contested;
+                    return trigger.GetHillState() == CapturePointState.Contested;
                 }
             }
             LogicCapturePointDefv2 cap2 = this.hudElementTrigger.blueprint.GetComponent<LogicCapturePointDefv2>();
             if (cap2 && cap2.DropPod2)
             {
-                return cap2.GetHillState() == Czm.Contested;
+                return cap2.GetHillState() == CapturePointState.Contested;
             }
         }
         return false;

@@ -52,10 +52,10 @@ public class TUUITASCapturePoint : TUUILocatorHUDInstance
 
 	public void SetScreenIndicator(LocatorHUDComponent.LocatorDirection dir)
 	{
-		Czm hillState = this.kothCapturePointComponent.GetHillState();
+		CapturePointState hillState = this.kothCapturePointComponent.GetHillState();
 		// An inactive hill hides both the on-screen and off-screen indicators, whatever the
 		// direction.
-		if (hillState == Czm.Inactive)
+		if (hillState == CapturePointState.Inactive)
 		{
 			base.offScreenPanelObject.SetActive(false);
 			base.onScreenObject.SetActive(false);
@@ -109,24 +109,24 @@ public class TUUITASCapturePoint : TUUILocatorHUDInstance
 			color = this.enemyColor;
 			text = this.allyColor;
 		}
-		Czm hillState = this.kothCapturePointComponent.GetHillState();
+		CapturePointState hillState = this.kothCapturePointComponent.GetHillState();
 		switch (hillState)
 		{
-		case Czm.AutobotOwned:
+		case CapturePointState.AutobotOwned:
 			this.offScreenArrow.color = color;
 			this.OffScreenText.color = color;
 			this.arrowSprite.color = color;
 			this.OnScreenText.color = color;
 			break;
-		case Czm.DecepticonOwned:
+		case CapturePointState.DecepticonOwned:
 			this.offScreenArrow.color = text;
 			this.OffScreenText.color = text;
 			this.arrowSprite.color = text;
 			this.OnScreenText.color = text;
 			break;
 		// A contested point is drawn the same way as a neutral one.
-		case Czm.Contested:
-		case Czm.Neutral:
+		case CapturePointState.Contested:
+		case CapturePointState.Neutral:
 			this.offScreenArrow.color = this.neutralColor;
 			this.OffScreenText.color = this.neutralColor;
 			this.arrowSprite.color = this.neutralColor;
