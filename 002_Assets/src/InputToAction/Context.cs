@@ -8,7 +8,7 @@ namespace InputToAction
 		// The files name the input contexts through this class as well (Context.InGame ...).
 		public const InputContext None = InputContext.None, NoContext = InputContext.None, InGame = InputContext.InGame, Chat = InputContext.Chat, FreeMouseMode = InputContext.FreeMouseMode, PauseMenu = InputContext.PauseMenu, Scoreboard = InputContext.Scoreboard, NoInputWithPause = InputContext.NoInputWithPause, NoInputWithoutPause = InputContext.NoInputWithoutPause, TierProgression = InputContext.TierProgression;
 
-		public Czn m_ContextIndex;
+		public InputContext m_ContextIndex;
 
 		public ActionDef leftKey = new ActionDef();
 

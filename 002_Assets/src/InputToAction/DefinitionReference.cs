@@ -8,7 +8,7 @@ namespace InputToAction
 	/// </summary>
 	public class DefinitionReference : IEquatable<DefinitionReference>
 	{
-		public Czn contextIndex;
+		public InputContext contextIndex;
 
 		public BindingKeySlot keyIndex;
 
@@ -22,7 +22,7 @@ namespace InputToAction
 		{
 		}
 
-		public DefinitionReference(Czn context, BindingKeySlot key = BindingKeySlot.action, ActionIndex action = ActionIndex.None, UnityEngine.KeyCode keyboard = UnityEngine.KeyCode.None, MouseAction mouse = MouseAction.None)
+		public DefinitionReference(InputContext context, BindingKeySlot key = BindingKeySlot.action, ActionIndex action = ActionIndex.None, UnityEngine.KeyCode keyboard = UnityEngine.KeyCode.None, MouseAction mouse = MouseAction.None)
 		{
 			contextIndex = context;
 			keyIndex = key;

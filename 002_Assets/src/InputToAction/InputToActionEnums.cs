@@ -1,4 +1,3 @@
-global using Czn = InputToAction.InputContext;
 using System;
 
 namespace InputToAction
