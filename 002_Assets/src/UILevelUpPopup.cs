@@ -95,7 +95,7 @@ public class UILevelUpPopup : TUUIBaseScene
 		int lastKnownLevelUp = character.lastKnownLevelUp;
 		if (lastKnownLevelUp != currentLevel)
 		{
-			LevelUpResult powerCoreInfo = Czp.Instance.BuildLevelUpList(lastKnownLevelUp, currentLevel);
+			LevelUpResult powerCoreInfo = ProgressionAssetManager.Instance.BuildLevelUpList(lastKnownLevelUp, currentLevel);
 			// The displayed level is one higher than CurrentLevel.
 			powerCoreInfo.currentLevel = currentLevel + 1;
 			Show(powerCoreInfo, closeContinuously);

@@ -1,4 +1,3 @@
-global using Czp = Game.Progression.ProgressionAssetManager;
 namespace Game.Progression
 {
     using Game.Progression.LevellingData;

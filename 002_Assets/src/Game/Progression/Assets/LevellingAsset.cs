@@ -77,7 +77,7 @@ namespace Game.Progression.Assets
 			if (m_levellingInfo != null)
 			{
 				for (int i = 0; i < m_levellingInfo.Length; i++)
-					Czp.Instance.ModifyLevelTotalXPValue((int)LevellingAssetType, i, m_levellingInfo[i].RequiredXP);
+					ProgressionAssetManager.Instance.ModifyLevelTotalXPValue((int)LevellingAssetType, i, m_levellingInfo[i].RequiredXP);
 			}
 		}
 
