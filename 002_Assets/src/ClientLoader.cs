@@ -248,7 +248,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 		{
 			if (!StringExtensions.IsNullOrWhiteSpace(b))
 			{
-				return new Czr(a, b);
+				return new SignedCdnUrlProvider(a, b);
 			}
 			return new CdnUrlProvider(a);
 		}

@@ -1,4 +1,3 @@
-global using Czr = SignedCdnUrlProvider;
 using System;
 using System.Security.Cryptography;
 using System.Text;
