@@ -8,7 +8,6 @@ using Logging;
 using uLink;
 
 using UnityEngine;
-using Czs = MTXWalletBalance;
 
 /// <summary>
 /// Client-side access to wallets, points of sale and purchases.
@@ -23,7 +22,7 @@ public class MTXProviderClient : uLink.MonoBehaviour
         BitStreamCodec.Add<MarketplaceOffer>(MarketplaceOffer.RpcDeserializer, null);
         BitStreamCodec.Add<MarketplaceCategory>(MarketplaceCategory.RpcDeserializer, null);
         BitStreamCodec.Add<MTXWalletSummary>(MTXWalletSummary.RpcDeserializer, null);
-        BitStreamCodec.Add<Czs>(Czs.RpcDeserializer, null);
+        BitStreamCodec.Add<MTXWalletBalance>(MTXWalletBalance.RpcDeserializer, null);
     }
 
     public MTXWalletSummary AccountWallet
