@@ -23,7 +23,7 @@ namespace PropertySystem
 		private PropertyChangedHandler[] changeHandlers;
 		private PropertyChangedHandler overallChangeHandlers;
 
-		internal Czt AddChangeHandler(IPropertyHolder container, string memberPath, PropertyChangedHandler handler)
+		internal PropertyChangeListener AddChangeHandler(IPropertyHolder container, string memberPath, PropertyChangedHandler handler)
 		{
 			PropertySerializer.SchemaContainer schema = PropertySerializer.GetSchema(container.GetType());
 
@@ -68,14 +68,14 @@ namespace PropertySystem
 			}
 			int changeHandlerId = current.@field.changeHandlerId;
 			changeHandlers[changeHandlerId] += handler;
-			return new Czt
+			return new PropertyChangeListener
 			{
 				handler = handler,
 				id = changeHandlerId
 			};
 		}
 
-		internal void RemoveChangeHandler(Czt registration)
+		internal void RemoveChangeHandler(PropertyChangeListener registration)
 		{
 			// Assumes the array exists, which holds only after an earlier AddChangeHandler on this
 			// instance.
@@ -152,12 +152,12 @@ namespace PropertySystem
 			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
 		}
 
-		public Czt AddChangeHandler(string memberPath, PropertyChangedHandler handler)
+		public PropertyChangeListener AddChangeHandler(string memberPath, PropertyChangedHandler handler)
 		{
 			return this.changeHandlers.AddChangeHandler(this, memberPath, handler);
 		}
 
-		public void RemoveChangeHandler(Czt registration)
+		public void RemoveChangeHandler(PropertyChangeListener registration)
 		{
 			this.changeHandlers.RemoveChangeHandler(registration);
 		}
@@ -208,12 +208,12 @@ namespace PropertySystem
 			this.changeHandlers.OnChange(handlerId, skipOverall, this, path, oldValue, newValue, notifyOverall);
 		}
 
-		public Czt AddChangeHandler(string memberPath, PropertyChangedHandler handler)
+		public PropertyChangeListener AddChangeHandler(string memberPath, PropertyChangedHandler handler)
 		{
 			return this.changeHandlers.AddChangeHandler(this, memberPath, handler);
 		}
 
-		public void RemoveChangeHandler(Czt registration)
+		public void RemoveChangeHandler(PropertyChangeListener registration)
 		{
 			this.changeHandlers.RemoveChangeHandler(registration);
 		}

@@ -1,6 +1,5 @@
 global using PropertyUsageFlags = PropertySystem.PropertyFlags;
 global using PropertySync = PropertySystem.PropertyFlags;
-global using Czt = PropertySystem.PropertyChangeListener;
 global using ChangeHandlerId = PropertySystem.PropertyChangeListener;
 global using ChangeHandlerHandle = PropertySystem.PropertyChangeListener;
 global using PropertyScope = PropertySystem.PropertyFlags;
