@@ -15,7 +15,7 @@ public static partial class EnumExtensions
 		switch (difficulty)
 		{
 		case QuestDifficulty.Easy:
-			return 1f;
+			return EnumExtensions.easyMultiplier;
 		case QuestDifficulty.Medium:
 			return EnumExtensions.mediumMultiplier;
 		case QuestDifficulty.Hard:
