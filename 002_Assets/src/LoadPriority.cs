@@ -54,11 +54,11 @@ public static class LoadPriority
 
 	public static bool VerifyRange(int priority)
 	{
-		if (priority >= 0 && priority <= 2147483647)
+		if (priority >= MIN_ALLOWED_PRIORITY && priority <= MAX_ALLOWED_PRIORITY)
 		{
 			return true;
 		}
-		Debug.LogError("Invalid priority " + priority + ". Priority must be " + 0 + " to " + 2147483647 + ".");
+		Debug.LogError("Invalid priority " + priority + ". Priority must be " + MIN_ALLOWED_PRIORITY + " to " + MAX_ALLOWED_PRIORITY + ".");
 		return false;
 	}
 
@@ -68,7 +68,7 @@ public static class LoadPriority
 		if (main == null)
 		{
 			// With no main camera every object gets 0, the lowest allowed priority.
-			return 0;
+			return MIN_ALLOWED_PRIORITY;
 		}
 		float distance = Vector3.Distance(main.transform.position, gameObject.transform.position);
 		float scaledDistance = distance / 1f;
@@ -84,7 +84,7 @@ public static class LoadPriority
 		}
 		else
 		{
-			minPriority = 0;
+			minPriority = MIN_PRIORITY_FOR_DISTANCE_BASED_DISABLED;
 			maxPriority = MAX_PRIORITY_FOR_DISTANCE_BASED_DISABLED;
 		}
 		// For example, an active object 100 units away gets 100000 + 50000 * 0.5 = 125000.
