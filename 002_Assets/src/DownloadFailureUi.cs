@@ -43,7 +43,7 @@ public class DownloadFailureUi : MonoBehaviour
 		if (shouldShow)
 		{
 			// 1/0.6 per second makes a full slide take TRANSITION_SECONDS.
-			transitionPos += Time.deltaTime * (1f / 0.6f);
+			transitionPos += Time.deltaTime * (1f / TRANSITION_SECONDS);
 			if (transitionPos > 1f)
 			{
 				transitionPos = 1f;
@@ -51,7 +51,7 @@ public class DownloadFailureUi : MonoBehaviour
 		}
 		else
 		{
-			transitionPos -= Time.deltaTime * (1f / 0.6f);
+			transitionPos -= Time.deltaTime * (1f / TRANSITION_SECONDS);
 			if (transitionPos < 0f)
 			{
 				transitionPos = 0f;
@@ -75,11 +75,11 @@ public class DownloadFailureUi : MonoBehaviour
 
 	private void OnGUI()
 	{
-		Rect area = new Rect(0f, currentHeight - 80f, Screen.width, 80f);
+		Rect area = new Rect(0f, currentHeight - TOTAL_HEIGHT, Screen.width, TOTAL_HEIGHT);
 		// The 16px widening pushes the box border off the top and sides of the screen.
-		area.xMin -= 16f;
-		area.xMax += 16f;
-		area.yMin -= 16f;
+		area.xMin -= OFF_SCREEN_BORDER;
+		area.xMax += OFF_SCREEN_BORDER;
+		area.yMin -= OFF_SCREEN_BORDER;
 		if (boxStyle == null)
 		{
 			boxStyle = new GUIStyle(GUI.skin.box);
