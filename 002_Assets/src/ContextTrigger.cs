@@ -439,7 +439,7 @@ public class ContextTrigger : uLink.MonoBehaviour, IComparable<ContextTrigger>
 			// Camera-relative check: rhs sits 5 units behind the camera, so the dot of the camera
 			// forward with the direction to the collider's bounds centre must be at least 0.5.
 			// That is roughly a 60 degree cone, measured from a point pulled back from the lens.
-			if (!(Vector3.Dot(transform.transform.forward, (base.collider.bounds.center - rhs).normalized) >= 0.5f))
+			if (!(Vector3.Dot(transform.transform.forward, (base.collider.bounds.center - rhs).normalized) >= LOOK_AT_CENTER_ANGLE))
 			{
 				b = null;
 				return false;

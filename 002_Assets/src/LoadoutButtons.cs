@@ -182,7 +182,7 @@ public class LoadoutButtons : MonoBehaviour {
 			int num = 0;
 			foreach (PowerCores thisPowerCore in selectedBotLoadOut.powerCores) {
 				powercoreuids[num++] = (int)thisPowerCore;
-				if (num >= 5)
+				if (num >= maxSlotsOfPowercores)
 					break;
 			}
 		}

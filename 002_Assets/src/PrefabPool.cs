@@ -115,7 +115,7 @@ public class PrefabPool
     /// </summary>
     public bool Update()
     {
-        if (Time.time - this.m_LastAccessedTime > 30f && this.InactiveCount != 0)
+        if (Time.time - this.m_LastAccessedTime > HalfLife && this.InactiveCount != 0)
         {
             int num = Mathf.Max(this.InactiveCount / 2, 1);
             for (int i = 0; i < num; i++)

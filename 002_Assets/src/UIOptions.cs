@@ -355,7 +355,7 @@ public class UIOptions : TUUIBaseScene
             UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
             // The player has 15 seconds to keep the new resolution. The loop ends on confirm, on
             // cancel, or when the time runs out, and the message counts down once per frame.
-            float revertTime = Time.time + 15f;
+            float revertTime = Time.time + RESOLUTION_REVERT_TIME;
             while (!TUUIDataStore.instance.GetValue<bool>("MessageBox.CancelClicked") && !TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked") && revertTime > Time.time)
             {
                 confirmMessage = LocalizedString.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(revertTime - Time.time)).GetLocalizedText();
