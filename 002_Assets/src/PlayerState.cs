@@ -124,7 +124,7 @@ public class PlayerState {
     if (TestBits(PlayerStateFlags_RobotWeaponDeployed) != 0) {
       // The cast binds before the shift, so this reads bits 2-3; for example a state of 0x2D gives
       // a module of 3.
-      int moduleIndex = (int)m_State >> 2 & 0x0003;
+      int moduleIndex = (int)m_State >> PlayerState_ModuleBitShift & 0x0003;
       return moduleIndex;
     }
     return -1; // Not deployed.
