@@ -30,8 +30,8 @@ public class AnimationController : MonoBehaviour
 
         public LayerInfo()
 		{
-            m_PreviousAnimIndex = 255;
-			m_AnimIndex = 255;
+            m_PreviousAnimIndex = NO_ANIM;
+			m_AnimIndex = NO_ANIM;
             m_ClipName = m_ControlName = null;
             m_AnimationData = null;
             m_LastAnimRequestTime = 0.0f;

@@ -799,7 +799,7 @@ public class InputManager : RegistrySingleton<InputManager>
         // A modifier that does not parse falls back to none rather than rejecting the line.
         if( !EnumUtil.TryParse( modifierString, out actionDef.modifier ) )
         {
-            actionDef.modifier = (InputToAction.KeyModifiers)0;
+            actionDef.modifier = InputToAction.KeyModifiers.None;
         }
 
         return true;

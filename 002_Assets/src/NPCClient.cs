@@ -34,7 +34,7 @@ public class NPCClient : uLink.MonoBehaviour
 
     private bool TestMovementFlag(MovementFlags a)
     {
-        return (movementFlags & a) != (MovementFlags)0;
+        return (movementFlags & a) != MovementFlags.None;
     }
 
     private MovementFlags movementFlags;
