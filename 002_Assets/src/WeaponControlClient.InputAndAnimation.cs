@@ -100,10 +100,10 @@ public partial class WeaponControlClient  : WeaponControl {
                 // 0 -> 1 -> 0. Bit 8 goes on that single shot, but only on weapon 0 when all guns
                 // fire together.
                 m_LastDualWeaponFired = (m_LastDualWeaponFired + 1) & 1;
-                AddPendingProjectile(m_LastDualWeaponFired, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | 4 | 8, m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
+                AddPendingProjectile(m_LastDualWeaponFired, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | PROJECTILE_MUZZLE_FLASH | PROJECTILE_SEND_ATTACK_RPC, m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
             } else {
                 for(int weaponIndex = 0; weaponIndex < m_GroundVehicleInterface.WeaponCount(); weaponIndex++) {
-                    AddPendingProjectile(weaponIndex, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | 4 | ((weaponIndex == 0) ? 8 : 0), m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
+                    AddPendingProjectile(weaponIndex, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | PROJECTILE_MUZZLE_FLASH | ((weaponIndex == 0) ? PROJECTILE_SEND_ATTACK_RPC : 0), m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
                 }
             }
             m_AttackActioned = WeaponControlClient.AttackStage.Attack_PendingFire;
@@ -114,10 +114,10 @@ public partial class WeaponControlClient  : WeaponControl {
         if(m_AttackSpecial == WeaponControlClient.AttackStage.Attack_Requested) {
             if(m_DualWeapons && m_CurrentWeaponData.m_PrimaryModuleData[m_CurrentModuleIndex].m_DualWeaponFireMode == ModuleData.DualWeaponFireMode.Alternating) {
                 m_LastDualWeaponFired = (m_LastDualWeaponFired + 1) & 1;
-                AddPendingProjectile(m_LastDualWeaponFired, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | 2 | 4 | 8, m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
+                AddPendingProjectile(m_LastDualWeaponFired, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | PROJECTILE_SPECIAL_ATTACK | PROJECTILE_MUZZLE_FLASH | PROJECTILE_SEND_ATTACK_RPC, m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
             } else {
                 for(int weaponIndex = 0; weaponIndex < m_GroundVehicleInterface.WeaponCount(); weaponIndex++) {
-                    AddPendingProjectile(weaponIndex, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | 2 | 4 | ((weaponIndex == 0) ? 8 : 0), m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
+                    AddPendingProjectile(weaponIndex, m_PlayerTargeting.m_CurrentTarget.WorldPosition, flags | PROJECTILE_SPECIAL_ATTACK | PROJECTILE_MUZZLE_FLASH | ((weaponIndex == 0) ? PROJECTILE_SEND_ATTACK_RPC : 0), m_CurrentWeaponData.m_ProjectilesToFire, m_CurrentWeaponData.m_DelayBetweenShots);
                 }
             }
             m_AttackSpecial = WeaponControlClient.AttackStage.Attack_Fired;

@@ -559,9 +559,9 @@ public partial class WeaponControlClient : WeaponControl
             // named tracer and target bits.
             bool predictedShot = (flags & 0x1) != 0;            
             bool noimpact = (flags & PROJECTILE_TRACER_NO_IMPACT) != 0;            
-            bool specialAttack = (flags & 2) != 0;            
-            bool shouldFireEffect = (flags & 4) != 0;            
-            bool shouldSendAttackRpc = (flags & 8) != 0;            
+            bool specialAttack = (flags & PROJECTILE_SPECIAL_ATTACK) != 0;            
+            bool shouldFireEffect = (flags & PROJECTILE_MUZZLE_FLASH) != 0;            
+            bool shouldSendAttackRpc = (flags & PROJECTILE_SEND_ATTACK_RPC) != 0;            
             bool shouldUseTargetPos = (flags & PROJECTILE_TARGETPOS_VALID) != 0;            
 
             Vector3 muzzlePos;
