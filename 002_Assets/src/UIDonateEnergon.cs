@@ -35,8 +35,7 @@ public class UIDonateEnergon : TUUIBaseScene
         this.SetProperty<bool>("EnabledRefined", base.netUser != null && HangarManagerClient.GetRefinedEnergon(base.netUser) > 0, true);
         // The block also runs when there is no TUUIRoot, which can happen with a null netUser, so
         // the HangarManagerClient getters then receive null.
-        bool flag = base.netUser != null || TUUIRoot.instance == null;
-        if (flag)
+        if (base.netUser != null || TUUIRoot.instance == null)
         {
             int totalRawEnergon = HangarManagerClient.GetTotalRawEnergon(base.netUser);
             int refinedEnergon = HangarManagerClient.GetRefinedEnergon(base.netUser);
@@ -57,15 +56,13 @@ public class UIDonateEnergon : TUUIBaseScene
             int num4 = Mathf.FloorToInt(property4 * 100f);
             // The percentage is written back only when the floored slider value differs, so a
             // still slider sends no update. A slider at 0.999 stores 99, not 100.
-            bool flag2 = donationPercentage != num4;
-            if (flag2)
+            if (donationPercentage != num4)
             {
                 HangarManagerClient.SetDonationPercentage(base.netUser, Mathf.FloorToInt(property4 * 100f));
             }
             int botWithdrawlPercentage = HangarManagerClient.GetBotWithdrawlPercentage(base.netUser);
             int num5 = Mathf.FloorToInt(property * 100f);
-            bool flag3 = botWithdrawlPercentage != num5;
-            if (flag3)
+            if (botWithdrawlPercentage != num5)
             {
                 HangarManagerClient.SetBotWithdrawlPercentage(base.netUser, Mathf.FloorToInt(property * 100f));
             }
@@ -96,8 +93,7 @@ public class UIDonateEnergon : TUUIBaseScene
 
     private void OnDonateClicked()
     {
-        bool flag = base.netUser != null;
-        if (flag)
+        if (base.netUser != null)
         {
             int totalRawEnergon = HangarManagerClient.GetTotalRawEnergon(base.netUser);
             int refinedEnergon = HangarManagerClient.GetRefinedEnergon(base.netUser);
