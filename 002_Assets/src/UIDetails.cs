@@ -40,8 +40,7 @@ public class UIDetails : TUUIBaseScene
 
     private void TUUIEventHandler_TUUIEvent_OnOpen(TUUIScene.TUUIEvent_OnOpen openEvent)
     {
-        bool flag = openEvent.gameObject == base.gameObject;
-        if (flag)
+        if (openEvent.gameObject == base.gameObject)
         {
             AudioManager.PostEvent("GUI/Hangar/SidePanel_Open");
         }
@@ -49,8 +48,7 @@ public class UIDetails : TUUIBaseScene
 
     private void TUUIEventHandler_TUUIEvent_OnClose(TUUIScene.TUUIEvent_OnClose closeEvent)
     {
-        bool flag = closeEvent.gameObject == base.gameObject;
-        if (flag)
+        if (closeEvent.gameObject == base.gameObject)
         {
             AudioManager.PostEvent("GUI/Hangar/SidePanel_Close");
         }
@@ -58,18 +56,15 @@ public class UIDetails : TUUIBaseScene
 
     protected override void InternalUpdate()
     {
-        bool flag = TUUIRoot.instance == null;
-        if (!flag)
+        if (TUUIRoot.instance != null)
         {
-            bool flag2 = TUUIRoot.instance;
-            if (flag2)
+            if (TUUIRoot.instance)
             {
                 int value = TUUIDataStore.instance.GetValue<int>("Garage.SelectedBot.Index");
                 WelreLia.Bot value2 = TUUIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                 // Only the index is compared; a change of UID under the same index does not
                 // refresh the panel.
-                bool flag3 = this.m_nBotIndex != value;
-                if (flag3)
+                if (this.m_nBotIndex != value)
                 {
                     this.m_nBotIndex = value;
                     this.m_selectedBotUID = value2;
@@ -81,16 +76,13 @@ public class UIDetails : TUUIBaseScene
 
     private void SetBotInfo()
     {
-        bool flag = this.m_statsobj != null;
-        if (flag)
+        if (this.m_statsobj != null)
         {
             StatsMeshGenerator component = this.m_statsobj.GetComponent<StatsMeshGenerator>();
-            bool flag2 = component != null;
-            if (flag2)
+            if (component != null)
             {
                 BotData item = GameItemDatabase.GetItem<BotData>((int)this.m_selectedBotUID);
-                bool flag3 = item != null;
-                if (flag3)
+                if (item != null)
                 {
                     float m_OA_Score = item.m_OA_Score;
                     float m_OS_Score = item.m_OS_Score;
