@@ -88,8 +88,7 @@ public class UIFactionSelect : MonoBehaviour
     private void CheckPlayerNumbers()
     {
         int value = TUUIDataStore.instance.GetValue<int>("Login.FactionBalance");
-        bool flag = value > 2 && value < 11;
-        if (flag)
+        if (value > 2 && value < 11)
         {
             TUUIDataStore.instance.SetValue<bool>("FactionSelect.QueueLabelsActive", true);
             TUUIDataStore.instance.SetValue<string>("FactionSelect.AutobotQueueTime", TextManager.Text(TextID.UILoginQueueLow));
@@ -99,8 +98,7 @@ public class UIFactionSelect : MonoBehaviour
         }
         else
         {
-            bool flag2 = value > 10 && value < 26;
-            if (flag2)
+            if (value > 10 && value < 26)
             {
                 TUUIDataStore.instance.SetValue<bool>("FactionSelect.QueueLabelsActive", true);
                 TUUIDataStore.instance.SetValue<string>("FactionSelect.AutobotQueueTime", TextManager.Text(TextID.UILoginQueueLow));
@@ -110,8 +108,7 @@ public class UIFactionSelect : MonoBehaviour
             }
             else
             {
-                bool flag3 = value > 25;
-                if (flag3)
+                if (value > 25)
                 {
                     TUUIDataStore.instance.SetValue<bool>("FactionSelect.QueueLabelsActive", true);
                     TUUIDataStore.instance.SetValue<string>("FactionSelect.AutobotQueueTime", TextManager.Text(TextID.UILoginQueueLow));
@@ -123,8 +120,7 @@ public class UIFactionSelect : MonoBehaviour
                 {
                     // The negative bands mirror the positive ones exactly, so a balance of -11
                     // shows Autobot High as +11 shows Decepticon High.
-                    bool flag4 = value < -2 && value > -11;
-                    if (flag4)
+                    if (value < -2 && value > -11)
                     {
                         TUUIDataStore.instance.SetValue<bool>("FactionSelect.QueueLabelsActive", true);
                         TUUIDataStore.instance.SetValue<string>("FactionSelect.AutobotQueueTime", TextManager.Text(TextID.UILoginQueueMedium));
@@ -134,8 +130,7 @@ public class UIFactionSelect : MonoBehaviour
                     }
                     else
                     {
-                        bool flag5 = value < -10 && value > -26;
-                        if (flag5)
+                        if (value < -10 && value > -26)
                         {
                             TUUIDataStore.instance.SetValue<bool>("FactionSelect.QueueLabelsActive", true);
                             TUUIDataStore.instance.SetValue<string>("FactionSelect.AutobotQueueTime", TextManager.Text(TextID.UILoginQueueHigh));
@@ -145,8 +140,7 @@ public class UIFactionSelect : MonoBehaviour
                         }
                         else
                         {
-                            bool flag6 = value < -25;
-                            if (flag6)
+                            if (value < -25)
                             {
                                 TUUIDataStore.instance.SetValue<bool>("FactionSelect.QueueLabelsActive", true);
                                 TUUIDataStore.instance.SetValue<string>("FactionSelect.AutobotQueueTime", TextManager.Text(TextID.UILoginQueueVeryHigh));
@@ -196,8 +190,7 @@ public class UIFactionSelect : MonoBehaviour
 
     private void OnAutobotClick()
     {
-        bool flag = this.m_bFactionButtonsEnabled;
-        if (flag)
+        if (this.m_bFactionButtonsEnabled)
         {
             EventDispatcher instance = EventDispatcher.instance;
             UIFactionSelect.TUUIEvent_FactionSelected tUUIEvent_FactionSelected = new UIFactionSelect.TUUIEvent_FactionSelected(Faction.AUTOBOT);
@@ -211,8 +204,7 @@ public class UIFactionSelect : MonoBehaviour
 
     private void OnDecepticonClick()
     {
-        bool flag = this.m_bFactionButtonsEnabled;
-        if (flag)
+        if (this.m_bFactionButtonsEnabled)
         {
             EventDispatcher instance = EventDispatcher.instance;
             UIFactionSelect.TUUIEvent_FactionSelected tUUIEvent_FactionSelected = new UIFactionSelect.TUUIEvent_FactionSelected(Faction.DECEPTICON);
@@ -239,8 +231,7 @@ public class UIFactionSelect : MonoBehaviour
     {
         ScreenFader.FadeToBlack(true, true, 0.25f);
         UILoadingScreen.SetSelectedFaction(faction);
-        bool flag = ClientApplication.instance != null;
-        if (flag)
+        if (ClientApplication.instance != null)
         {
             Logging.Logger.Info(UILog.UI_SCENES, new object[]
             {
@@ -258,8 +249,7 @@ public class UIFactionSelect : MonoBehaviour
 
     private void ClientStateChanged(ClientApplication.ClientState state)
     {
-        bool flag = state == ClientApplication.ClientState.FACTION_SELECT;
-        if (flag)
+        if (state == ClientApplication.ClientState.FACTION_SELECT)
         {
             this.m_bFactionButtonsEnabled = true;
         }
@@ -273,8 +263,7 @@ public class UIFactionSelect : MonoBehaviour
     {
         // Polls fullscreen each frame because Unity raises no event when it changes; the store is
         // written only on a change.
-        bool flag = Screen.fullScreen != this.lastFullScreen;
-        if (flag)
+        if (Screen.fullScreen != this.lastFullScreen)
         {
             bool fullScreen = Screen.fullScreen;
             if (fullScreen)
