@@ -90,8 +90,7 @@ public class TUUIScene : MonoBehaviour
 			UIPanel[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIPanel>();
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				bool flag = componentsInChildren[i].GetComponent<UITweener>() != null;
-				if (flag)
+				if (componentsInChildren[i].GetComponent<UITweener>() != null)
 				{
 					componentsInChildren[i].alpha = 0f;
 				}

@@ -117,16 +117,14 @@ public class UIDeploying : MonoBehaviour
     /// </summary>
     private void OnLoadingWheelEvent(UIShowLoadingWheelEvent loadingWheelEvent)
     {
-        bool flag = !this.loadingWheelObject;
-        if (flag)
+        if (!this.loadingWheelObject)
         {
             Debug.LogError("loadingWheelObject is null, cannot set to be active");
         }
         else
         {
             this.loadingWheelObject.SetActive(loadingWheelEvent.isShowing);
-            bool flag2 = loadingWheelEvent.percentage == -1;
-            if (flag2)
+            if (loadingWheelEvent.percentage == -1)
             {
                 this.loadingLabel.text = "SYNCING";
                 this.loadingProgressLabel.enabled = false;

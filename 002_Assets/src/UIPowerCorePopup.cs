@@ -573,8 +573,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                     WelreLia.Bot tuBot = UIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                     BotData bot = GameItemDatabase.GetItem<BotData>((int)tuBot);
                     // Throws if the selected bot UID does not resolve to BotData.
-                    var result = bot.m_WeaponData.Any(e => e.m_Uid == weaponUID);
-                    if (result)
+                    if (bot.m_WeaponData.Any(e => e.m_Uid == weaponUID))
                     {
                         botHasWeapon = true;
                         break;
@@ -625,8 +624,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                 {
                     WelreLia.Bot tuBot = UIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                     BotData bot = GameItemDatabase.GetItem<BotData>((int)tuBot);
-                    var result = bot.m_WeaponData.Any(e => e.m_Uid == weaponUID);
-                    if (result)
+                    if (bot.m_WeaponData.Any(e => e.m_Uid == weaponUID))
                     {
                         botHasWeapon = true;
                         break;
@@ -676,8 +674,7 @@ public class UIPowerCorePopup : TUUIBaseScene
                 {
                     WelreLia.Bot tuBot = UIDataStore.instance.GetValue<WelreLia.Bot>("Garage.SelectedBot.UID");
                     BotData bot = GameItemDatabase.GetItem<BotData>((int)tuBot);
-                    var result = bot.m_WeaponData.Any(e => e.m_Uid == weaponUID);
-                    if (result)
+                    if (bot.m_WeaponData.Any(e => e.m_Uid == weaponUID))
                     {
                         botHasWeapon = true;
                         break;

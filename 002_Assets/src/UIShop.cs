@@ -1887,8 +1887,7 @@ public class UIShop : TUUIBaseScene
             BotData botData = GameItemDatabase.GetItem<BotData>(botUID);
             // Buying a bundle whose bot is already owned asks for confirmation first. Both
             // handlers are static events and are removed on either answer.
-            bool flag = PlayerInventory.HasBot((WelreLia.Bot)botUID);
-            if (flag)
+            if (PlayerInventory.HasBot((WelreLia.Bot)botUID))
             {
                 EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIBundleConfirmation", TUUILayer.Popup2, false), true);
                 TUUIDataStore.instance.SetValue<string>("BundleConfirmation.Title", string.Format(TextManager.Text(TextID.UIStoreStarterPackBotWarningHeading), TextManager.Text(botData.LocalisedNameTextID)));
