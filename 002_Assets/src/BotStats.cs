@@ -118,8 +118,7 @@ public static class BotStatsExtensions
         {
             // OrderByDescending returns a new sorted array and leaves the input order as it was;
             // bots with equal time keep their original order.
-            var result = stats.OrderByDescending(vc => vc.m_TimePlayed).ToArray();
-            return result;
+            return stats.OrderByDescending(vc => vc.m_TimePlayed).ToArray();
         }
         return null;
     }

@@ -409,9 +409,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 
         // Group tags are tried before effect tags. A match removes stacks from every entry sharing
         // that group.
-        bool result = RemoveMatchingGroupTags( a_tagToRemove, ref a_nToRemove, ref numDebuffsRemoved );
-
-        if ( result )
+        if ( RemoveMatchingGroupTags( a_tagToRemove, ref a_nToRemove, ref numDebuffsRemoved ) )
         {
             // The method returns early once the count has reached 0 or below. Any positive value
             // falls through to the effect tag pass.

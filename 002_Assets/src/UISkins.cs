@@ -499,7 +499,6 @@ public class UISkins : TUUIBaseScene
     private int GetIndexFromGameobjectName(GameObject obj)
     {
         string value = Regex.Match(obj.name, "\\d+").Value;
-        int result = int.Parse(value);
-        return result;
+        return int.Parse(value);
     }
 }
