@@ -351,7 +351,7 @@ public class UIOptions : TUUIBaseScene
             // This flag tells the key binding panel a confirmation popup is open. It must be
             // cleared on every exit path below.
             keyBindingPanel.waitingForConfirmation = true;
-            string confirmMessage = LocalizedString.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(15f)).GetLocalizedText();
+            string confirmMessage = LocalizedString.New(TextID.OptionsGraphicsResolutionConfirmation, Mathf.FloorToInt(RESOLUTION_REVERT_TIME)).GetLocalizedText();
             UIPopupHelper.ShowConfirmationBoxTwoButton(TextManager.Text(TextID.OptionsConfirmBoxTitle), confirmMessage, TUUILayer.OptionsPopup);
             // The player has 15 seconds to keep the new resolution. The loop ends on confirm, on
             // cancel, or when the time runs out, and the message counts down once per frame.
