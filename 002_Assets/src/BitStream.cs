@@ -148,7 +148,7 @@ public class BitBuffer {
 		WriteBits((uint)value, 32);
 	}
 	public void Write(uint value) {
-		WriteBits((uint)value, 32);
+		WriteBits(value, 32);
 	}
 	public void Write(float value) {
 		WriteBits(BitConverter.GetBytes(value), 32);

@@ -43,10 +43,10 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 	{
 		// Progress is shown only when both a built object and a HUD proxy are set; otherwise the
 		// notification is left as it was.
-		if ((UnityEngine.Object)m_builtObject != (UnityEngine.Object)null && (UnityEngine.Object)proxyHUDComponent != (UnityEngine.Object)null)
+		if (m_builtObject != null && proxyHUDComponent != null)
 		{
 			ConstructableComponent component = m_builtObject.GetComponent<ConstructableComponent>();
-			if ((UnityEngine.Object)component != (UnityEngine.Object)null && component.IsBuilding())
+			if (component != null && component.IsBuilding())
 			{
 				proxyHUDComponent.UpdateBuildNotification(true, "Building: (" + component.GetProgress().ToString("0.0") + "%)");
 			}
@@ -62,23 +62,23 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 	{
 		// The VFX are switched on whatever the new value is.
 		m_canAutotbotsUse = value;
-		((Component)this).gameObject.BroadcastMessage("SetVFXActive", true);
+		this.gameObject.BroadcastMessage("SetVFXActive", true);
 	}
 
 	[RPC]
 	private void SetCanDecepticonsUse(bool value)
 	{
 		m_canDecepticonsUse = value;
-		((Component)this).gameObject.BroadcastMessage("SetVFXActive", true);
+		this.gameObject.BroadcastMessage("SetVFXActive", true);
 	}
 
 	[RPC]
 	private void SetInUse(bool value)
 	{
-		RadarMarker component = ((Component)this).gameObject.GetComponent<RadarMarker>();
-		if ((bool)((UnityEngine.Object)component))
+		RadarMarker component = this.gameObject.GetComponent<RadarMarker>();
+		if ((bool)component)
 		{
-			((Behaviour)component).enabled = !value;
+			component.enabled = !value;
 		}
 		// Broadcasting only on a change, or on the first sync, avoids resending SetVFXActive every
 		// time the server repeats the same state.
@@ -87,18 +87,18 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 			m_hasFirstSync = true;
 			if (Application.isPlaying)
 			{
-				((Component)this).gameObject.BroadcastMessage("SetVFXActive", !value);
+				this.gameObject.BroadcastMessage("SetVFXActive", !value);
 			}
 		}
 		m_InUse = value;
-		((Component)this).gameObject.collider.enabled = true;
-		ContextTrigger component2 = ((Component)this).gameObject.GetComponent<ContextTrigger>();
-		if ((bool)((UnityEngine.Object)component2))
+		this.gameObject.collider.enabled = true;
+		ContextTrigger component2 = this.gameObject.GetComponent<ContextTrigger>();
+		if ((bool)component2)
 		{
-			((Behaviour)component2).enabled = !m_InUse;
+			component2.enabled = !m_InUse;
 		}
-		LocatorHUDComponent component3 = ((Component)this).GetComponent<LocatorHUDComponent>();
-		if ((bool)((UnityEngine.Object)component3))
+		LocatorHUDComponent component3 = this.GetComponent<LocatorHUDComponent>();
+		if ((bool)component3)
 		{
 			component3.isVisible = !value;
 		}
@@ -107,34 +107,34 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 		if (!value)
 		{
 			m_buildfaction = GameplayFactionId.NO_FACTION;
-			((Component)this).gameObject.BroadcastMessage("ShouldHideVFX", false);
+			this.gameObject.BroadcastMessage("ShouldHideVFX", false);
 		}
 	}
 
 	[RPC]
 	private void OnStartBuilding(GameplayFactionId buildfaction, string objectToBuild)
 	{
-		DefenceBuildUITrigger component = ((Component)this).gameObject.GetComponent<DefenceBuildUITrigger>();
+		DefenceBuildUITrigger component = this.gameObject.GetComponent<DefenceBuildUITrigger>();
 		// Assumes a DefenceBuildUITrigger on the same object and a match for the name; if either
 		// is missing this throws before the faction is stored.
 		ConstructedObject constructedObject = component.FindObjectToConstruct(objectToBuild);
 		m_buildfaction = buildfaction;
 		m_prefabToBuild = constructedObject.prefabToConstruct;
 		GameObject dropPodPrefab = GetDropPodPrefab(m_prefabToBuild);
-		if ((UnityEngine.Object)dropPodPrefab == (UnityEngine.Object)null)
+		if (dropPodPrefab == null)
 		{
-			Logging.Logger.Error(GameLog.TRIGGERS, "dropPodPrefab is null: " + m_prefabToBuild, ((Component)this).gameObject);
+			Logging.Logger.Error(GameLog.TRIGGERS, "dropPodPrefab is null: " + m_prefabToBuild, this.gameObject);
 		}
 		else
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(dropPodPrefab, ((Component)this).transform.position, ((Component)this).transform.rotation) as GameObject;
+			GameObject gameObject = UnityEngine.Object.Instantiate(dropPodPrefab, this.transform.position, this.transform.rotation) as GameObject;
 			FactionComponent component2 = gameObject.GetComponent<FactionComponent>();
 			// The drop pod takes the builder's faction and is parented here, so it moves and is
 			// destroyed along with the site.
 			component2.faction = m_buildfaction;
-			gameObject.transform.parent = ((Component)this).transform;
+			gameObject.transform.parent = this.transform;
 		}
-		((Component)this).gameObject.BroadcastMessage("ShouldHideVFX", true);
+		this.gameObject.BroadcastMessage("ShouldHideVFX", true);
 	}
 
 	public void SetPrefabToBuild(GameObject objectToBuild)
@@ -169,12 +169,12 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 
 	public bool IsBuilding()
 	{
-		if ((UnityEngine.Object)m_builtObject == (UnityEngine.Object)null)
+		if (m_builtObject == null)
 		{
 			return false;
 		}
 		ConstructableComponent component = m_builtObject.GetComponent<ConstructableComponent>();
-		if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+		if (component != null)
 		{
 			return component.IsBuilding();
 		}
@@ -184,8 +184,8 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 
 	public bool CanUse(Faction faction)
 	{
-		FactionProvider component = ((Component)this).gameObject.GetComponent<FactionProvider>();
-		if (!(bool)((UnityEngine.Object)component))
+		FactionProvider component = this.gameObject.GetComponent<FactionProvider>();
+		if (!(bool)component)
 		{
 			Logging.Logger.Error(GameLog.TRIGGERS, "Requires a Faction Provider!");
 			// Without a FactionProvider the site is usable by every faction, and an error is
@@ -214,7 +214,7 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 	{
 		// With no built object every faction gets the base rate. With one, only the faction that
 		// built it gets the active rate; by default that is 2 against 1.
-		if (!(bool)((UnityEngine.Object)m_builtObject))
+		if (!(bool)m_builtObject)
 		{
 			return m_baseExtractionMultiplier;
 		}
@@ -227,13 +227,13 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 
 	private GameObject GetDropPodPrefab(GameObject buildObject)
 	{
-		if ((UnityEngine.Object)buildObject == (UnityEngine.Object)null)
+		if (buildObject == null)
 		{
 			Logging.Logger.Warning(GameLog.TRIGGERS, "GetDropPodPrefab failed as object Null");
 			return null;
 		}
 		ConstructableComponent component = buildObject.GetComponent<ConstructableComponent>();
-		if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+		if (component != null)
 		{
 			return component.GetDropPodTimelinePrefab();
 		}

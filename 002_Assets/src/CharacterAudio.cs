@@ -21,7 +21,7 @@ public class CharacterAudioBase : MonoBehaviour {
   /// The casts force Unity's object equality, so a destroyed ModuleData counts as null.
   /// </summary>
   protected void AddAudioRequiresForModule(ModuleData modData) {
-    if ((UnityEngine.Object)modData != (UnityEngine.Object)null) {
+    if (modData != null) {
       foreach (var fmodId in modData.namesForAudio) {
         AddAudioRequire("Modules/" + fmodId);
       }

@@ -72,7 +72,7 @@ public static class TerrainExtensions
     {
         TerrainData terrainData = terrain.terrainData;
         // Without terrain data, zero is returned.
-        if ((bool)(UnityEngine.Object)terrainData)
+        if ((bool)terrainData)
         {
             float num = terrainData.size.x / 2f;
             float num2 = terrainData.size.z / 2f;

@@ -411,7 +411,7 @@ public class ClipDecoder
                 // k.
                 for (int j=1;  j<n8-1;  ++j)
                 {
-                    int k = (int)bitrev[j];
+                    int k = bitrev[j];
                     if (j < k)
                     {
                         int p1 = 8*j;

@@ -142,7 +142,7 @@ public static class GUIExtensions
                 value -= increment;
                 // Clamping happens only after a click. A value passed in outside min..max is shown
                 // unchanged until a button moves it.
-                value = Math.Max(value, (int)min);
+                value = Math.Max(value, min);
             }
 
             // The alignment is changed on the shared skin style and restored right after, so other
@@ -155,7 +155,7 @@ public static class GUIExtensions
             if (GUILayout.Button(">", GUILayout.Width(20)))
             {
                 value += increment;
-                value = Math.Min(value, (int)max);
+                value = Math.Min(value, max);
             }
         }
         GUILayout.EndHorizontal();

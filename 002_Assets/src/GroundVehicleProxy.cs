@@ -1804,11 +1804,11 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         // flag (0x4), so throttle is -0.4 and steer is 0.7.
         int throttleRaw = (int)(inputBitField >> VehicleControlFlags_ThottleBitShift) & 0xf;
         int steerRaw = (int)(inputBitField >> VehicleControlFlags_SteerBitShift) & 0xf;
-        if ((inputBitField & (uint)(VehicleControlFlags_ThottleNegative)) != 0)
+        if ((inputBitField & VehicleControlFlags_ThottleNegative) != 0)
         {
             throttleRaw = -throttleRaw;
         }
-        if ((inputBitField & (uint)(VehicleControlFlags_SteerNegative)) != 0)
+        if ((inputBitField & VehicleControlFlags_SteerNegative) != 0)
         {
             steerRaw = -steerRaw;
         }
@@ -1816,11 +1816,11 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         float steer = steerRaw * 0.1f;
         bool handbrake = false;
         bool firing = false;
-        if ((inputBitField & (uint)(VehicleControlFlags_Handbrake)) != 0)
+        if ((inputBitField & VehicleControlFlags_Handbrake) != 0)
         {
             handbrake = true;
         }
-        if ((inputBitField & (uint)(VehicleControlFlags_Firing)) != 0)
+        if ((inputBitField & VehicleControlFlags_Firing) != 0)
         {
             firing = true;
         }

@@ -756,7 +756,7 @@ public static class IGameUI {
     public static int ConvertBotNumberToBotUID(int botNo)
     {
         string botStr = "A" + botNo.ToString("D3");
-        int botUID = (int)WelreLia.UidUtils.GetUidValueFromName(typeof(WelreLia.Bot), botStr);
+        int botUID = WelreLia.UidUtils.GetUidValueFromName(typeof(WelreLia.Bot), botStr);
         return botUID;
     }
 

@@ -196,7 +196,7 @@ public class LoadoutButtons : MonoBehaviour {
 			}
 			PowerCoreData powercore = null;
 			if( powercoreuids[psi] != 0  ) 
-				powercore = GameItemDatabase.GetItem((int)powercoreuids[psi]) as PowerCoreData;
+				powercore = GameItemDatabase.GetItem(powercoreuids[psi]) as PowerCoreData;
 			// Widget names are 1-based, e.g. index 0 maps to "GaragePowerCoreIcon1".
 			int psiaddtitle=psi + 1;
 			SetProperty("GaragePowerCoreIcon"+psiaddtitle+".PowercoreIconLocked", Locked);
@@ -444,7 +444,7 @@ public class LoadoutButtons : MonoBehaviour {
 		{
 			for(int i=0; i<1; ++i)
 			{
-				ConsumableData data = GameItemDatabase.GetItem((int) selectedBotLoadOut.probe.uid) as ConsumableData;
+				ConsumableData data = GameItemDatabase.GetItem(selectedBotLoadOut.probe.uid) as ConsumableData;
 				if(data != null && data.type == ConsumableData.ConsumableType.Probe)
 				{
 					PointOfSale mainPOS = null;

@@ -41,7 +41,7 @@ public class LocalizedString
             }
             // Formatting runs only when arguments are given, so text with braces but no arguments
             // passes through untouched.
-            ls.localizedText = string.Format((string)ls.localizedText, (object[])vargs);
+            ls.localizedText = string.Format(ls.localizedText, vargs);
         }
         ls.voiceAudioEvent = TextManager.Voice(textid);
         return ls;
@@ -68,7 +68,7 @@ public class LocalizedString
                         vargs[n] = TextManager.Text((TextID)vargs[n]);
                     }
                 }
-                ls.localizedText = string.Format((string)ls.localizedText, (object[])vargs);
+                ls.localizedText = string.Format(ls.localizedText, vargs);
             }
             ls.voiceAudioEvent = textEntry.voice;
         }

@@ -41,7 +41,7 @@ public class NpcSharedAttackData : ScriptableObject
     /// Skips the decrement once the ModuleManager singleton is gone, for example during teardown.
     /// </summary>
     public void DecrementAssetsUserCount() {
-        if ((UnityEngine.Object)RegistrySingleton<ModuleManager>.instance != null)
+        if (RegistrySingleton<ModuleManager>.instance != null)
         {
             ModuleManager.DecrementModuleDataInstantiateCount(uidModule);
         }

@@ -55,7 +55,7 @@ public class SpeechAudioComponent : Fabric.FabricComponent
 		}
 		else
 		{
-			SpeechManager.SpeechQueueId queueId = DetermineQueueId( isLocalObject, ( GameObject )zcomponentInstance_._parentGameObject );
+			SpeechManager.SpeechQueueId queueId = DetermineQueueId( isLocalObject, zcomponentInstance_._parentGameObject );
 			// Drops only when the playing priority is strictly higher. Equal priority falls
 			// through and is queued.
 			if ( queue == SpeechQueueMode.DiscardIfQueueHigherPriority && RegistrySingleton<SpeechManager>.instance.GetPlayingPriority( queueId ) > priority )
@@ -143,7 +143,7 @@ public class SpeechAudioComponent : Fabric.FabricComponent
 		// Also drive the talk animation
 		if ( _parentComponent != null )
 		{
-			GameObject parentObject = ( GameObject )queuedZComponentInstance._parentGameObject;
+			GameObject parentObject = queuedZComponentInstance._parentGameObject;
 			if ( parentObject )
 			{
 				TalkAnimator talkAnimator = parentObject.GetComponentInChildren<TalkAnimator>();

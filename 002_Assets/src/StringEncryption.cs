@@ -45,8 +45,8 @@ internal static class StringEncryption
 
 		// The key must be read before the IV. The 32 key bytes and 16 IV bytes come in sequence
 		// from one derivation stream.
-		algtm.Key = db.GetBytes((int)Keylength);
-		algtm.IV = db.GetBytes((int)IVlength);
+		algtm.Key = db.GetBytes(Keylength);
+		algtm.IV = db.GetBytes(IVlength);
 	}
 
 	public static string EncryptString(string input)

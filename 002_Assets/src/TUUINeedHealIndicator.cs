@@ -72,12 +72,12 @@ public class TUUINeedHealIndicator : MonoBehaviour
 			assets.SetActive(false);
 			Active = false;
 		}
-		if ((UnityEngine.Object)ProxyInstanceOwner == (UnityEngine.Object)null)
+		if (ProxyInstanceOwner == null)
 		{
 			ProxyInstanceOwner = proxyHUDInstance.ReturnOwner();
 			return;
 		}
-		if ((UnityEngine.Object)LocalUser == (UnityEngine.Object)null)
+		if (LocalUser == null)
 		{
 			LocalUser = PlayerControlClient.localPlayer;
 			return;
@@ -86,7 +86,7 @@ public class TUUINeedHealIndicator : MonoBehaviour
 		{
 			float num = Vector3.Distance(LocalUser.gameObject.transform.position, ProxyInstanceOwner.transform.position);
 			distanceLabel.text = Mathf.Round(num).ToString("0") + "m";
-			if ((UnityEngine.Object)netPlayerProxy == (UnityEngine.Object)null)
+			if (netPlayerProxy == null)
 			{
 				netPlayerProxy = ProxyInstanceOwner.GetComponent<NetPlayerProxy>();
 				return;
@@ -97,15 +97,15 @@ public class TUUINeedHealIndicator : MonoBehaviour
 			{
 				if (OffScreenObjectVisible)
 				{
-					if ((UnityEngine.Object)ProxyInstanceOwner == (UnityEngine.Object)null)
+					if (ProxyInstanceOwner == null)
 					{
 						ProxyInstanceOwner = proxyHUDInstance.ReturnOwner();
 					}
 					LocatorHUDComponent componentInChildren = ProxyInstanceOwner.GetComponentInChildren<LocatorHUDComponent>();
-					if ((UnityEngine.Object)componentInChildren != (UnityEngine.Object)null)
+					if (componentInChildren != null)
 					{
 						TUUILocatorHUDInstance tUUILocatorHUDInstance = componentInChildren.ReturnLocatorInstance();
-						if ((UnityEngine.Object)tUUILocatorHUDInstance != (UnityEngine.Object)null)
+						if (tUUILocatorHUDInstance != null)
 						{
 							componentInChildren.isVisible = false;
 							componentInChildren.ReturnLocatorInstance().offScreenColourOveride = prevOffscreenIndicatorColor;
@@ -117,10 +117,10 @@ public class TUUINeedHealIndicator : MonoBehaviour
 			else if (!OffScreenObjectVisible)
 			{
 				LocatorHUDComponent componentInChildren2 = ProxyInstanceOwner.GetComponentInChildren<LocatorHUDComponent>();
-				if ((UnityEngine.Object)componentInChildren2 != (UnityEngine.Object)null)
+				if (componentInChildren2 != null)
 				{
 					TUUILocatorHUDInstance tUUILocatorHUDInstance2 = componentInChildren2.ReturnLocatorInstance();
-					if ((UnityEngine.Object)tUUILocatorHUDInstance2 != (UnityEngine.Object)null)
+					if (tUUILocatorHUDInstance2 != null)
 					{
 						componentInChildren2.isVisible = true;
 						OffScreenObjectVisible = true;

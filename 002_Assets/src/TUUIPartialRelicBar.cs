@@ -35,9 +35,9 @@ public class TUUIPartialRelicBar : MonoBehaviour
 	{
 		EventDispatcher.instance.AddEventListener<PartialRelicRewardToast>(this, new EventDispatcher.EventDelegate<PartialRelicRewardToast>(SetRelicReward));
 		EventDispatcher.instance.AddEventListener<HidePartialRelicRewardEvent>(this, new EventDispatcher.EventDelegate<HidePartialRelicRewardEvent>(HideRelicReward));
-		sliderAnimator = ((Component)slider).GetComponent<TUUITweenFloatParam>();
-		((Behaviour)sliderAnimator).enabled = false;
-		relicIconAnimator = ((Component)relicIcon).GetComponent<UITweener>();
+		sliderAnimator = slider.GetComponent<TUUITweenFloatParam>();
+		sliderAnimator.enabled = false;
+		relicIconAnimator = relicIcon.GetComponent<UITweener>();
 	}
 
 	private void SetRelicReward(PartialRelicRewardToast data)
@@ -84,7 +84,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 			}
 		}
 		// An animation already running picks up the new values when it next finishes.
-		if (!((Behaviour)sliderAnimator).enabled)
+		if (!sliderAnimator.enabled)
 		{
 			StartSliderMoving();
 		}
@@ -156,7 +156,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 	/// </summary>
 	private void PlaySliderAnimator(float speed)
 	{
-		((Behaviour)sliderAnimator).enabled = true;
+		sliderAnimator.enabled = true;
 		float num = Mathf.Abs(sliderAnimator.to - sliderAnimator.from);
 		if (num > 0.1f)
 		{
@@ -176,7 +176,7 @@ public class TUUIPartialRelicBar : MonoBehaviour
 		// value; otherwise it keeps moving.
 		if (fullRelicsToReward == 0 && slider.value == endPartialRelicValue)
 		{
-			((Behaviour)sliderAnimator).enabled = false;
+			sliderAnimator.enabled = false;
 		}
 		else
 		{

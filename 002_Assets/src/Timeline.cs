@@ -1133,7 +1133,7 @@ public class Timeline : MonoBehaviour
         int listSize = commands.Count;
         for (int i = 0; i < listSize; i++)
         {
-            if (commands[i].range && (int)commands[i].uid == (int)rangeID)
+            if (commands[i].range && commands[i].uid == (int)rangeID)
             {
                 return commands[i].rangeID;
             }

@@ -42,7 +42,7 @@ public class TutorialCameraComponent : TutorialActionComponent
         if (component)
         {
             // Removed so the clone does not follow the player while the clips drive it.
-            Destroy((UnityEngine.Object) component);
+            Destroy(component);
         }
 
         if (isFromMaya)

@@ -429,7 +429,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 			{
 				if (momentData.m_RewardType == ChampagneMomentData.RewardType.ENERGON)
 				{
-					rewardXP += (float)momentData.m_RewardAmount;
+					rewardXP += momentData.m_RewardAmount;
 				}
 			}
 			// Repeats collapse into one entry with their summed reward and an "X<count>" label.

@@ -1091,7 +1091,7 @@ public class UIFriendsList : MonoBehaviour {
             case SendChallengeInviteResponse.RECEIVER_CHALLENGE_IN_PROGRESS:
                 // An empty argument array is passed, so this text is expected to have no
                 // placeholders.
-                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInProgress), (object[]) new object[0]), name, SystemMessageType.All);
+                ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInProgress), new object[0]), name, SystemMessageType.All);
                 break;
             case SendChallengeInviteResponse.NAME_INVALID:
                 ClientServices.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxAllUsernameNotFound), name), null, SystemMessageType.All);

@@ -116,11 +116,11 @@ public class UIGarage : MonoBehaviour
     {
         m_bClickedDeploy = false;
 
-        EventDispatcher.instance.AddEventListener<TUUISkinSelectedEvent>((Object)this, TUUIEventHandler_TUUIEvent_ShowTint);
-        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>((Object)this,
+        EventDispatcher.instance.AddEventListener<TUUISkinSelectedEvent>(this, TUUIEventHandler_TUUIEvent_ShowTint);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this,
             TUUIEventHandler_TUUIEvent_OnClose);
-        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>((Object)this, TUUIEventHandler_TUUIEvent_OnHide);
-        EventDispatcher.instance.AddEventListener<EquipPowerCoreEvent>((Object)this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
+        EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnHide>(this, TUUIEventHandler_TUUIEvent_OnHide);
+        EventDispatcher.instance.AddEventListener<EquipPowerCoreEvent>(this, TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
         Faction e = IGameUI.GetFactionClient(null);
 
@@ -246,7 +246,7 @@ public class UIGarage : MonoBehaviour
 
     private void TUUIEventHandler_TUUIEvent_OnClose(TUUIScene.TUUIEvent_OnClose tEvent)
     {
-        if ((Object) tEvent.gameObject == (Object) this.gameObject)
+        if (tEvent.gameObject == this.gameObject)
         {
             this.CloseSubscreen(false);
         }
@@ -258,11 +258,11 @@ public class UIGarage : MonoBehaviour
 
     private void TUUIEventHandler_TUUIEvent_OnHide(TUUIScene.TUUIEvent_OnHide tEvent)
     {
-        if ((Object) tEvent.gameObject == (Object) this.gameObject)
+        if (tEvent.gameObject == this.gameObject)
         {
             this.CloseSubscreen(false);
             UIBotNew renderedUIBot = this.GetRenderedUIBot();
-            if ((Object) renderedUIBot != (Object) null)
+            if (renderedUIBot != null)
                 renderedUIBot.HideBot();
         }
     }
@@ -782,7 +782,7 @@ public class UIGarage : MonoBehaviour
                     {
                         UIPOSConfirmation.gameItemUID = (int) uid;
                         UIPOSConfirmation.gameItemSKU = sku;
-                        EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((Object) this,
+                        EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this,
                             OnConfirmPurchase);
                         IGameUI.OpenUIPOSConfirmation();
                     }

@@ -140,15 +140,15 @@ public class UILaboratory : TUUIBaseScene
 	public void OnTabClicked()
 	{
 		UIToggle current = UIToggle.current;
-		if ((UnityEngine.Object)current != (UnityEngine.Object)null && current.value)
+		if (current != null && current.value)
 		{
 			// Finds the category that owns the clicked tab button; selection is disabled when the
 			// button belongs to no category.
-			MTXCategory mTXCategory = m_mtxCategories.Where((MTXCategory e) => e.tabCategories.Any((TabCategory i) => (UnityEngine.Object)i.tabButton == (UnityEngine.Object)current.gameObject)).FirstOrDefault();
+			MTXCategory mTXCategory = m_mtxCategories.Where((MTXCategory e) => e.tabCategories.Any((TabCategory i) => i.tabButton == current.gameObject)).FirstOrDefault();
 			SetProperty("EnableSelection", mTXCategory != null);
 			if (mTXCategory != null)
 			{
-				TabCategory tabCategory = mTXCategory.tabCategories.Where((TabCategory e) => (UnityEngine.Object)e.tabButton == (UnityEngine.Object)current.gameObject).FirstOrDefault();
+				TabCategory tabCategory = mTXCategory.tabCategories.Where((TabCategory e) => e.tabButton == current.gameObject).FirstOrDefault();
 				UpdateItems(mTXCategory, tabCategory);
 				// Selects the first item only when the tab has craftable items.
 				if (m_PopupItems.Count > 0)
@@ -179,7 +179,7 @@ public class UILaboratory : TUUIBaseScene
 	{
 		int property = GetProperty<int>("SelectedItem.UID");
 		MarketplaceCatalog cvs = null;
-		if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
+		if (mtx != null)
 		{
 			cvs = mtx.GetPointOfSale("Inventory");
 		}
@@ -218,7 +218,7 @@ public class UILaboratory : TUUIBaseScene
 		// "crafting" categories cost refined energon; every other category shows raw energon.
 		currencyIcon = ((newMtxCategory.mtxCategory == "crafting") ? "Icon_RefinedEnergon" : "Icon_RawEnergon");
 		MarketplaceCatalog cvs = null;
-		if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
+		if (mtx != null)
 		{
 			cvs = mtx.GetPointOfSale("Inventory");
 		}
@@ -241,7 +241,7 @@ public class UILaboratory : TUUIBaseScene
 				GameItemDatabase.ItemData itemData = GameItemDatabase.GetItemData(item);
 				RecipeItem[] array = (item != null) ? item.GetRecipe() : null;
 				ConsumableData consumableData = item as ConsumableData;
-				if (array != null && array.Length != 0 && itemData != null && ((UnityEngine.Object)consumableData == (UnityEngine.Object)null || consumableData.type == newTabCategory.type))
+				if (array != null && array.Length != 0 && itemData != null && (consumableData == null || consumableData.type == newTabCategory.type))
 				{
 					m_PopupItems.Add(UIShop.GetInventoryItem(item, cvs));
 				}
@@ -378,16 +378,16 @@ public class UILaboratory : TUUIBaseScene
 		SetProperty("SelectedItem.Count", (item.batchQuantity > 0) ? ("+" + item.batchQuantity.ToString()) : string.Empty);
 		// This writes to the passed copy only; the owned count shown comes from the inventory, not
 		// the list entry.
-		item.quantity = (((UnityEngine.Object)netUser != (UnityEngine.Object)null) ? PlayerInventory.ItemCount(item.uid) : 0);
+		item.quantity = ((netUser != null) ? PlayerInventory.ItemCount(item.uid) : 0);
 		SetProperty("SelectedItem.HaveAmount", item.quantity.ToString());
 	}
 
 	protected override void InternalStart()
 	{
 		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Foundry);
-		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>((UnityEngine.Object)this, OnQueueItemSliderChanged);
-		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>((UnityEngine.Object)this, OnQueueItemAccelerateClicked);
-		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>((UnityEngine.Object)this, OnQueueItemInstantClicked);
+		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_SliderChanged>(this, OnQueueItemSliderChanged);
+		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_AccelerateClicked>(this, OnQueueItemAccelerateClicked);
+		EventDispatcher.instance.AddEventListener<TUUILaboratoryQueueItem.TUUIEvent_InstantClicked>(this, OnQueueItemInstantClicked);
 		selectedItemIndex = -1;
 		SetProperty("EnableSelection", false);
 		UpdateQueue();
@@ -417,7 +417,7 @@ public class UILaboratory : TUUIBaseScene
 	/// </summary>
 	private void OnQueueItemInstantClicked(TUUILaboratoryQueueItem.TUUIEvent_InstantClicked e)
 	{
-		if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
+		if (mtx != null)
 		{
 			int property = GetProperty<int>(e.item.name + ".JobID");
 			int property2 = GetProperty<int>(e.item.name + ".ItemID");
@@ -436,7 +436,7 @@ public class UILaboratory : TUUIBaseScene
 							UIPOSConfirmation.gameItemSKU = cys;
 							HangarManagerClient.PauseCraftingJob(netUser, property, true);
 							SetProperty("PausedJobID", property);
-							EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>((UnityEngine.Object)this, OnConfirmPurchase);
+							EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnConfirmPurchase);
 							IGameUI.OpenUIPOSConfirmation();
 						}
 					}
@@ -492,7 +492,7 @@ public class UILaboratory : TUUIBaseScene
 	public void OnCraftSelectedItemClicked()
 	{
 		int property = GetProperty<int>("SelectedItem.UID");
-		if (property >= 0 && (UnityEngine.Object)netUser != (UnityEngine.Object)null)
+		if (property >= 0 && netUser != null)
 		{
 			int itemBatchSizeDefault = GameItemDatabase.GetItemBatchSizeDefault(property);
 			if (itemBatchSizeDefault > 0)
@@ -527,7 +527,7 @@ public class UILaboratory : TUUIBaseScene
 	/// </summary>
 	private void UpdateQueue()
 	{
-		if ((UnityEngine.Object)TUUIRoot.instance == (UnityEngine.Object)null)
+		if (TUUIRoot.instance == null)
 		{
 			m_Queue.Clear();
 			for (int i = 0; i < 7; i++)
@@ -537,10 +537,10 @@ public class UILaboratory : TUUIBaseScene
 				m_Queue.Add(tLaboratoryQueueItem);
 			}
 		}
-		else if ((UnityEngine.Object)netUser != (UnityEngine.Object)null)
+		else if (netUser != null)
 		{
 			MarketplaceCatalog cvs = null;
-			if ((UnityEngine.Object)mtx != (UnityEngine.Object)null)
+			if (mtx != null)
 			{
 				cvs = mtx.GetPointOfSale("laboratory");
 			}
@@ -566,7 +566,7 @@ public class UILaboratory : TUUIBaseScene
 				tLaboratoryQueueItem.itemid = readOnlyCollection[j].itemid;
 				tLaboratoryQueueItem.secondsLeft = readOnlyCollection[j].time;
 				// The job reports percentcomplete on a 0-100 scale; it is stored as 0-1.
-				tLaboratoryQueueItem.percent = (float)readOnlyCollection[j].percentcomplete * 0.01f;
+				tLaboratoryQueueItem.percent = readOnlyCollection[j].percentcomplete * 0.01f;
 				GameItemDatabase.ItemData itemData = GameItemDatabase.GetItemData(readOnlyCollection[j].itemid);
 				tLaboratoryQueueItem.name = ((itemData != null) ? itemData.name : null);
 				tLaboratoryQueueItem.icon = ((itemData != null) ? itemData.icon : null);
@@ -636,7 +636,7 @@ public class UILaboratory : TUUIBaseScene
 
 	private void OnPopupAnimationFinished(UITweener e)
 	{
-		if ((UnityEngine.Object)popupPanel != (UnityEngine.Object)null && e.direction == UITweener.Direction.Reverse)
+		if (popupPanel != null && e.direction == UITweener.Direction.Reverse)
 		{
 			popupPanel.SetActive(false);
 		}

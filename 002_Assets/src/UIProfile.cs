@@ -57,7 +57,7 @@ public class UIProfile : TUUIBaseScene
 	private void SetAwardTabsNewStatus(int a = -1)
 	{
 		int ignoreUID = a;
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		if (component.Character.commanderStats.m_MedalsEarned != null)
 		{
 			IEnumerable<AwardsEarned> arg = component.Character.commanderStats.m_MedalsEarned.Where((AwardsEarned e) => e.m_AwardlID != ignoreUID);
@@ -146,7 +146,7 @@ public class UIProfile : TUUIBaseScene
 	/// </summary>
 	private void CheckAndSetHasNew(int a)
 	{
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		bool flag = false;
 		HangarItemData excludeItem = mItems[a];
 		if (component.Character.commanderStats.m_MedalsEarned != null)
@@ -208,7 +208,7 @@ public class UIProfile : TUUIBaseScene
 	private void UpdateSelectedItem(HangarItemData a)
 	{
 		HangarItemData item = a;
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		string text = "+0";
 		string value = "0";
 		string value2 = "0";
@@ -295,7 +295,7 @@ public class UIProfile : TUUIBaseScene
 		// Resets the selection while the list is rebuilt, so a stale index never points into the
 		// new list.
 		m_selectedItemIndex = -1;
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		// uidCategory must be the name of an enum in the WelreLia namespace. Any other name gives a
 		// null type, and the tab then shows no items.
 		Type type = Type.GetType("WelreLia." + a.uidCategory);
@@ -315,7 +315,7 @@ public class UIProfile : TUUIBaseScene
 				{
 					HangarItemData entry = new HangarItemData();
 					entry.uid = item2.GetItemUID();
-					entry.quantity = (((UnityEngine.Object)netUser != null) ? PlayerInventory.ItemCount(entry.uid) : 0);
+					entry.quantity = ((netUser != null) ? PlayerInventory.ItemCount(entry.uid) : 0);
 					entry.name = GetAwardName(item3);
 					entry.description = GetAwardDescription(item3);
 					entry.icon = itemData.icon;
@@ -461,7 +461,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitMatches()
 	{
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		ResultStats resultStats = component.Character.commanderStats.m_ResultStats;
 		int num = resultStats.m_LossCount + resultStats.m_WinCount;
 		int num2 = 0;
@@ -482,7 +482,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitMostPlayedMap()
 	{
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		MapStats[] array = CommanderStatsExtensions.MostPlayedMap(component.Character.commanderStats);
 		string value = "-";
 		int num = 0;
@@ -566,7 +566,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitOverallStats()
 	{
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		WeaponProficiencyStats weaponProficiency = component.Character.commanderStats.m_WeaponProficiencyStats;
 		int num = ((weaponProficiency == null) ? 0 : weaponProficiency.m_Kills);
 		int num2 = ((weaponProficiency == null) ? 0 : weaponProficiency.m_Deaths);
@@ -580,7 +580,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitMostPlayedWarriorStats()
 	{
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		string value = "-";
 		int num = 0;
 		int num2 = 0;
@@ -613,7 +613,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitSkillScore()
 	{
-		NetworkUserClientState component = ((Component)netUser).GetComponent<NetworkUserClientState>();
+		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
 		float val = component.Character.initialSkillScore;
 		// The stored skill score is scaled by 50 for display. A value of 1.234 shows as "61.70".
 		val *= 50f;

@@ -82,7 +82,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         }
         Faction factionClient = IGameUI.GetFactionClient(null);
         HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
-        for (int i = 0; i < (int)availableBots.Length; i++) {
+        for (int i = 0; i < availableBots.Length; i++) {
             HangarLogicHandler.TAvailableBot tAvailableBot = availableBots[i];
             if (!(tAvailableBot.bundle != null)) {
                 continue;
@@ -131,7 +131,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         if (factionClient != Faction.UNKNOWN) {
             HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
             WelreLia.Bot selectedBotUID = (WelreLia.Bot)TUUIDataStore.instance.GetValue<int>("Shop.SelectedItem.BotUID");
-            for (int i = 0; i < (int)availableBots.Length; i++) {
+            for (int i = 0; i < availableBots.Length; i++) {
                 if (availableBots[i].botUID == selectedBotUID) {
                     this.m_selectedBotIndex = i;
                     break;
@@ -244,7 +244,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         }
         BotData botData = null;
         HangarLogicHandler.TAvailableBot[] availableBots = HangarLogicHandler.GetAvailableBots(factionClient);
-        if (availableBots != null && botIndex >= 0 && botIndex < (int)availableBots.Length) {
+        if (availableBots != null && botIndex >= 0 && botIndex < availableBots.Length) {
             botData = availableBots[botIndex].m_botData;
         }
         if (botData != null) {
@@ -435,7 +435,7 @@ public class UIShopBotPopup : TUUIBaseScene {
         // Tint name keys are numbered by the order of this bot's tints in the item section,
         // starting at 1. Non-matching tints don't advance the count.
         int tintIndex = 1;
-        for (int i = 0; i < (int)tintDataArray.Length; i++) {
+        for (int i = 0; i < tintDataArray.Length; i++) {
             TintData tintDatum = tintDataArray[i];
             if (tintDatum != null && tintDatum.m_botuid == (int)currentBotUID) {
                 ShopItem shopItem = new ShopItem();

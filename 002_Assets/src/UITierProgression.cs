@@ -108,14 +108,14 @@ public class UITierProgression : MonoBehaviour
                 state.state = TierProgressionState.tierFailed;
                 // When the tier has not changed since the last match, the tier's requirements were
                 // not met, so the same tier's list is shown again.
-                state.achievementListTier = (GameModeTier)currentPlayerTier;
+                state.achievementListTier = currentPlayerTier;
             }
             else if ( currentPlayerTier > lastPlayerTier )
             {
                 state.state = TierProgressionState.tierSuccess;
                 // On success the list shows the tier just passed (the tier at the start of the
                 // last match), not the new one.
-                state.achievementListTier = (GameModeTier)lastPlayerTier;
+                state.achievementListTier = lastPlayerTier;
             }
         }
         else
@@ -140,7 +140,7 @@ public class UITierProgression : MonoBehaviour
                         state.state = TierProgressionState.tierComplete;
                         break;
                 }
-                state.achievementListTier = (GameModeTier)currentPlayerTier;
+                state.achievementListTier = currentPlayerTier;
             }
             else if (currentMapTier == GameModeTier.One)
             {

@@ -10,6 +10,6 @@ public static class UnixEpochExtensions
     /// </summary>
     public static long GetUnixEpochMillisUTC(this DateTime dateTime)
     {
-        return (long) (dateTime.ToUniversalTime() - UNIX_EPOCH_START).Ticks / 10000L;
+        return (dateTime.ToUniversalTime() - UNIX_EPOCH_START).Ticks / 10000L;
     } // method GetUnixEpochMillisUTC
 } // class UnixEpochExtensions
