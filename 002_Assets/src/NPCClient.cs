@@ -1195,7 +1195,7 @@ public class NPCClient : uLink.MonoBehaviour
     // This RPC is here so the server and client can share it, ideally it wouldn't be
     // here.
     [RPC]
-    public void LaunchProjectile(Vector3 muzzlePos, Vector3 dir, FnTu id)
+    public void LaunchProjectile(Vector3 muzzlePos, Vector3 dir, ProjectileTargetData id)
     {
         // currWeaponIdx is not checked against Attacks.Length here.
         if (this.currWeaponIdx < 0 || this.Attacks == null || this.Attacks[this.currWeaponIdx] == null)

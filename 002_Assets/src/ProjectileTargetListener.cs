@@ -1,4 +1,3 @@
-global using FnTu = ProjectileTargetData;
 global using HomingInfo = ProjectileTargetListenerData;
 global using RPCHomingInfo = ProjectileTargetData;
 using UnityEngine;

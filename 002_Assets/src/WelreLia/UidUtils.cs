@@ -13,7 +13,7 @@ namespace WelreLia
 		/// <summary>The target a server sends with a projectile (RPC homing info), resolved to its object.</summary>
 		public class ResolvedFnTu : ProjectileTargetListenerData
 		{
-			public ResolvedFnTu(FnTu id) : base(id)
+			public ResolvedFnTu(ProjectileTargetData id) : base(id)
 			{
 			}
 		}
