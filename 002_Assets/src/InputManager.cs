@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using Logging;
 using UnityEngine;
-using ND = IGameUI;
 
 /// <summary>
 /// The InputManager provides a single interface for querying mouse and keyboard actions.  It manages mapping key presses
@@ -374,17 +373,17 @@ public class InputManager : RegistrySingleton<InputManager>
     {
         if ( !m_IsSinglePlayer )
         {
-            if( !ND.IsPauseMenuOpen() && !ND.IsSettingsMenuOpen() && !ND.IsHangarOpen()
+            if( !IGameUI.IsPauseMenuOpen() && !IGameUI.IsSettingsMenuOpen() && !IGameUI.IsHangarOpen()
                     && Input.GetKeyDown( KeyCode.Escape ) )
             {
                 OpenPauseMenu();
             }
-            else if( !Application.isWebPlayer && ND.IsPauseMenuOpen() &&
-                       !ND.IsSettingsMenuOpen() &&
-                       !ND.IsPauseMenuConfirmationOpen() &&
+            else if( !Application.isWebPlayer && IGameUI.IsPauseMenuOpen() &&
+                       !IGameUI.IsSettingsMenuOpen() &&
+                       !IGameUI.IsPauseMenuConfirmationOpen() &&
                         Input.GetKeyDown( KeyCode.Escape ) )
             {
-                ND.ClosePauseMenu();
+                IGameUI.ClosePauseMenu();
             }
             // ToggleFreeMouseMode is checked in both contexts. The else keeps one press from both
             // pushing and popping in the same frame.
@@ -416,11 +415,11 @@ public class InputManager : RegistrySingleton<InputManager>
 		// m_Contexts directly, which needs a loaded context at the current index.
 		if( m_Contexts[(int)m_CurrentContextIndex].m_CanPause )
 		{
-	        ND.GetChat().chatUIData.ignoreNextCursorLock = true;
+	        IGameUI.GetChat().chatUIData.ignoreNextCursorLock = true;
 	        ClearAllLocks();
 	        // Handle open pause menu if we're closing a selector
-			ND.CloseSelectorHUD();
-	        ND.OpenPauseMenu();
+			IGameUI.CloseSelectorHUD();
+	        IGameUI.OpenPauseMenu();
 		}
     }
 
