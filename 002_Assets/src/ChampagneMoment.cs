@@ -1,4 +1,3 @@
-using TeXtInCsv = TextEntry;
 using Logging;
 using UnityEngine;
 
@@ -44,7 +43,7 @@ public class ChampagneMoment : uLink.MonoBehaviour
     /// </summary>
     private string ConvertTextIDToString(TextID a_textID)
     {
-        TeXtInCsv csvText = TextManager.TextEntry(a_textID);
+        TextEntry csvText = TextManager.TextEntry(a_textID);
         string localisedText = csvText != null ? csvText.text : string.Empty;
         return localisedText;
     }
