@@ -21,7 +21,7 @@ public class ItemCarryComponent : uLink.MonoBehaviour {
 				int objectiveUid = ItemCarried.GetComponent<CarryableItem>().HUDLocatorObjective;
 				if(objectiveUid.IsUidValid())
 				{
-					CcpLocal.SetObjective(objectiveUid, 0);
+					Objectives.SetObjective(objectiveUid, 0);
 				}
 			}
 			ItemCarried = null;
@@ -35,7 +35,7 @@ public class ItemCarryComponent : uLink.MonoBehaviour {
 			int objectiveUid = ItemCarried.GetComponent<CarryableItem> ().HUDLocatorObjective;
 			if (objectiveUid.IsUidValid ()) 
 			{
-				CcpLocal.SetObjective (objectiveUid, 1);
+				Objectives.SetObjective (objectiveUid, 1);
 			}
 		};
 	}

@@ -53,9 +53,9 @@ public class LogicCapturePoint : KOTHCapturePointComponent
 				// A negative delta is applied only while the objective is above zero, which stops
 				// it going below zero from 0; it can still pass zero when the delta is larger than
 				// the value.
-				if(CcpLocal.GetObjective(objective) > 0 || delta > 0)
+				if(Objectives.GetObjective(objective) > 0 || delta > 0)
 				{
-					CcpLocal.IncrementObjective(objective, delta);
+					Objectives.IncrementObjective(objective, delta);
 				}
 			}
 		}

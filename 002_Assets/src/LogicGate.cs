@@ -29,7 +29,7 @@ public class LogicGate : MonoBehaviour
             int val = 0;
             // With an invalid objective id, the comparison is made against 0.
             if (objective.IsUidValid()) 
-				val = CcpLocal.GetObjective(objective);
+				val = Objectives.GetObjective(objective);
             bool result = false;
             switch (comparison)
             {

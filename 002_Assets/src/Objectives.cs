@@ -1,7 +1,6 @@
 global using CTFCoreWrapper = Objectives;
 global using TasObjective = Objectives;
 global using ObjectiveManager = Objectives;
-global using CcpLocal = Objectives;
 global using CampaignObjectiveProvider = Objectives;
 using System;
 using System.Collections.Generic;
