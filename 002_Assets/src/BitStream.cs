@@ -161,7 +161,7 @@ public class BitBuffer {
 
 	public void WriteAngle(float angle, int bitCount) {
 		uint num = (1u << bitCount) - 1u;
-		angle = FIN.WrapAngleDegreesUnsigned(angle);
+		angle = MathExtensions.WrapAngleDegreesUnsigned(angle);
 		// Maps 0..360 onto 0..2^bitCount-1, e.g. 180 degrees with 8 bits gives 127.
 		angle = angle / 360f * num;
 		WriteBits((uint)angle, bitCount);
@@ -270,7 +270,7 @@ public class BitBuffer {
 		// Multiplies before dividing so the float keeps precision; result is wrapped to a signed
 		// angle.
 		float num3 = num2 * 360f;
-		return FIN.WrapAngleDegreesSigned(num3 / num);
+		return MathExtensions.WrapAngleDegreesSigned(num3 / num);
 	}
 
 	public float ReadPackedUnsignedFloat(float scale, int bitCount) {

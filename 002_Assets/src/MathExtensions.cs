@@ -1,6 +1,5 @@
 global using ExtensionsZone = MathExtensions;
 global using VorbisMath = MathExtensions;
-global using FIN = MathExtensions;
 global using MathUtil = MathExtensions;
 global using MathUtility = MathExtensions;
 global using MathfExt = MathExtensions;
