@@ -1,7 +1,6 @@
 using Fabric;
 using System;
 using UnityEngine;
-using TUUUINotificationManager = IGameUI;
 using TextCatalogue = TextLookup;
 using Assets.Scripts.Game.Events.Systems;
 
@@ -378,7 +377,7 @@ public class HealthComponent : uLink.MonoBehaviour
                 // The key is built from prefix, faction word, name and "UnderAttack". The AB and
                 // DC suffixes select the two faction variants of the text.
                 string text3 = this.m_textIDPrefix.ToString() + text2 + text + "UnderAttack";
-                TUUUINotificationManager.PrimaryNotification(TextCatalogue.Lookup(text3 + "AB", true), TextCatalogue.Lookup(text3 + "DC", true), 3, null, null, null, TUUINotification.PriorityLevel.Low);
+                IGameUI.PrimaryNotification(TextCatalogue.Lookup(text3 + "AB", true), TextCatalogue.Lookup(text3 + "DC", true), 3, null, null, null, TUUINotification.PriorityLevel.Low);
             }
         }
         // Only one hit effect is queued at a time. Later hits are dropped until _Update has
@@ -492,7 +491,7 @@ public class HealthComponent : uLink.MonoBehaviour
             if (componentInParents)
             {
                 componentInParents.IncrementTimesKilled();
-                TUUUINotificationManager.PrimaryNotification("Defeated", true, 3, Faction.UNKNOWN, null, gameObject, base.gameObject, TUUINotification.PriorityLevel.Overide);
+                IGameUI.PrimaryNotification("Defeated", true, 3, Faction.UNKNOWN, null, gameObject, base.gameObject, TUUINotification.PriorityLevel.Overide);
             }
         }
         PlayerInterface componentInChildren = gameObject.GetComponentInChildren<PlayerInterface>();
@@ -523,7 +522,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         this.lastDeath = healthData;
         base.BroadcastMessage("OnDeath", healthData, SendMessageOptions.DontRequireReceiver);
-        TUUUINotificationManager.OnDeath(gameObject, base.gameObject, icon);
+        IGameUI.OnDeath(gameObject, base.gameObject, icon);
         if (this.m_DeathEvent != null)
         {
             this.m_DeathEvent(new DeathEventInfo(base.gameObject, gameObject));
