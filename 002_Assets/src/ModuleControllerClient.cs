@@ -644,7 +644,7 @@ public partial class ModuleController : UnityEngine.MonoBehaviour
 
                 // A world-space direction is written as a local rotation. This matches only while
                 // the VFX's parent is unrotated.
-                vfx.gameObject.transform.localRotation = Quaternion3.AlignToDir(direction);
+                vfx.gameObject.transform.localRotation = Vector3Extensions.AlignToDir(direction);
             }            
         }
     }

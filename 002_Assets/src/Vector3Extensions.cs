@@ -1,4 +1,3 @@
-global using Quaternion3 = Vector3Extensions;
 global using RotationUtils = Vector3Extensions;
 global using VectorExtensions = Vector3Extensions;
 global using VectorHelper = Vector3Extensions;
