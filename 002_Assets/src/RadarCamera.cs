@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Top-down minimap camera placed over the local player each frame; registers itself through Cf and
+/// Top-down minimap camera placed over the local player each frame; registers itself through IGameUI and
 /// starts inactive until something enables it.
 /// </summary>
 public class RadarCamera : MonoBehaviour {

@@ -63,7 +63,7 @@ public class TUUIDamageVignette : MonoBehaviour
 
     private void Update()
     {
-        // The health component is looked up again on every frame until Cf.GetHealthComponent
+        // The health component is looked up again on every frame until IGameUI.GetHealthComponent
         // returns one.
         if (!healthComponent)
         {
