@@ -30,9 +30,9 @@ public class UIGarage : MonoBehaviour
     public TUISubscreenButton[] subscreenButtons;
     public SpinWithMouse spinWithMouse;
     public Vector3 botSpawnPosition;
-    [talneria.Cdk(typeof(Texture2D))]
+    [talneria.AssetField(typeof(Texture2D))]
     public ResourceObject backgroundTextureDecepticon;
-    [talneria.Cdk(typeof(Texture2D))]
+    [talneria.AssetField(typeof(Texture2D))]
     public ResourceObject backgroundTextureAutobot;
     public Cubemap cubemapDecepticon;
     public Cubemap cubemapAutobot;

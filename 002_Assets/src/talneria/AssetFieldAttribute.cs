@@ -4,9 +4,9 @@ namespace talneria
 {
     /// <summary>A string field naming an asset of the given type.</summary>
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class CdkAttribute : Attribute
+    public sealed class AssetFieldAttribute : Attribute
     {
-        public CdkAttribute(Type assetType)
+        public AssetFieldAttribute(Type assetType)
         {
             AssetType = assetType;
         }
