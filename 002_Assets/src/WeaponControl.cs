@@ -127,7 +127,7 @@ public class WeaponControl : MonoBehaviour
 	public bool IsVehicleWeapon()
 	{
 		// Slot 3 is the vehicle weapon.
-		return m_CurrentWeaponData != null && m_CurrentWeaponIndex == 3;
+		return m_CurrentWeaponData != null && m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON;
 	}
 	
 	public bool IsIKActive()
@@ -239,7 +239,7 @@ public class WeaponControl : MonoBehaviour
 		m_CurrentWeaponData		= null;
 
 		// -1 means no weapon. Many methods check for it before indexing m_WeaponData.
-		m_RequestedWeaponIndex	= m_CurrentWeaponIndex = -1;
+		m_RequestedWeaponIndex	= m_CurrentWeaponIndex = WEAPONINDEX_NONE;
 		
 		SetCurrentWeaponAnimPrefix();
 		
@@ -291,7 +291,7 @@ public class WeaponControl : MonoBehaviour
 		{
 			m_CachedWeaponAttachInfo[i] = new CachedWeaponAttachInfo();
 			
-			GameObject meshObject = (i < 3) ? m_PlayerControl.GetRobotObject() : m_PlayerControl.GetPhysicsVehicleObject();
+			GameObject meshObject = (i < WEAPONINDEX_VEHICLEWEAPON) ? m_PlayerControl.GetRobotObject() : m_PlayerControl.GetPhysicsVehicleObject();
 			WeaponData wpData = m_PlayerInterface.GetBotData().m_WeaponData[i];
 			if( wpData )
 			{
@@ -308,7 +308,7 @@ public class WeaponControl : MonoBehaviour
 							m_CachedWeaponAttachInfo[i].m_AttachJoints[j] = GameObjectExtensions.FindChildTransformByName( meshObject, ajInfo.m_Joint, true );
 							if( m_CachedWeaponAttachInfo[i].m_AttachJoints[j] == null )
 							{
-								if( i == 3 )
+								if( i == WEAPONINDEX_VEHICLEWEAPON )
 								{
 									Logging.Logger.Error( GameLog.PLAYER, "WeaponControl SetupWeaponAttachInfo - vehicle weapon. Failed to find joint: " + ajInfo.m_Joint + " AttachJoint: " + wpData.m_WeaponAttachInfo[j].m_AttachJoint );
 								}
@@ -354,7 +354,7 @@ public class WeaponControl : MonoBehaviour
 	{
 		// With no weapon equipped there is nothing to remove. The index is also needed below to
 		// find the associated meshes.
-		if( m_CurrentWeaponIndex == -1 )
+		if( m_CurrentWeaponIndex == WEAPONINDEX_NONE )
 			return;
 		
 		if( m_Weapons[a_WeaponNo].m_GameObject != null )
@@ -366,7 +366,7 @@ public class WeaponControl : MonoBehaviour
 			{
 				GameObject.DestroyImmediate(m_Weapons[a_WeaponNo].m_GameObject);
 			}
-			else if( m_RequestedWeaponIndex != -1 )
+			else if( m_RequestedWeaponIndex != WEAPONINDEX_NONE )
 			{
 				m_Weapons[a_WeaponNo].m_AnimHandler.DespawnImmediate();
 			}
@@ -391,9 +391,9 @@ public class WeaponControl : MonoBehaviour
 	{
 		// This only acts when a weapon is requested. Setting both requests to -1 makes
 		// HandleWeaponChange unequip without playing animations.
-		if( m_RequestedWeaponIndex != -1 )
+		if( m_RequestedWeaponIndex != WEAPONINDEX_NONE )
 		{
-			m_RequestedWeaponIndex = -1;
+			m_RequestedWeaponIndex = WEAPONINDEX_NONE;
 			m_RequestedModuleIndex = -1;
 			
 			HandleWeaponChange(false);
@@ -417,7 +417,7 @@ public class WeaponControl : MonoBehaviour
 		m_PreviousModuleIndex		= m_CurrentModuleIndex;
 		
 		WeaponData wpNewData		= null;
-		if( m_RequestedWeaponIndex != -1 )
+		if( m_RequestedWeaponIndex != WEAPONINDEX_NONE )
 		{
 			wpNewData = m_PlayerInterface.GetBotData().m_WeaponData[m_RequestedWeaponIndex];
 		}
@@ -459,7 +459,7 @@ public class WeaponControl : MonoBehaviour
 			
 			// Index 3 is the vehicle weapon. Its weapon objects come from the ground vehicle
 			// interface, so no prefab is instantiated here.
-			if( wpNewData != null && m_RequestedWeaponIndex != 3 )
+			if( wpNewData != null && m_RequestedWeaponIndex != WEAPONINDEX_VEHICLEWEAPON )
 			{
 				GameObject fabInstance = m_PlayerInterface.GetWeaponPrefabData().m_WeaponPrefabs[m_RequestedWeaponIndex][i];
 				
@@ -540,7 +540,7 @@ public class WeaponControl : MonoBehaviour
 			}
 		}
 
-		if( wpNewData != null && m_RequestedWeaponIndex != 3 )
+		if( wpNewData != null && m_RequestedWeaponIndex != WEAPONINDEX_VEHICLEWEAPON )
 		{
 			m_IKInfo[0].Copy(wpNewData.m_ArmIKInfo[0]);
 			m_IKInfo[1].Copy(wpNewData.m_ArmIKInfo[1]);
@@ -587,7 +587,7 @@ public class WeaponControl : MonoBehaviour
 				m_MaterialManager.Refresh();
 			}
 
-			if( m_CurrentWeaponIndex != 3 )
+			if( m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON )
 			{
 				// SetupLODGroupForWeapon reads m_CurrentWeaponIndex, so this call has to follow
 				// the assignment above.
@@ -595,7 +595,7 @@ public class WeaponControl : MonoBehaviour
 			}
 		}
 		
-		if( m_CurrentWeaponIndex == 3 )
+		if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 		{
 			// For a vehicle weapon, dual mode comes from the vehicle's weapon count. Otherwise
 			// both slots must hold an object.
@@ -686,7 +686,7 @@ public class WeaponControl : MonoBehaviour
 		{
 			GameObject VFXParent = null;
 			
-			if( m_CurrentWeaponIndex == 3 )
+			if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 			{
 				VFXParent = m_GroundVehicleInterface.GameObjectWeapon(who);
 			}
@@ -736,7 +736,7 @@ public class WeaponControl : MonoBehaviour
 
 		if( BodyPrefab != null && !IsVFXActive(ref m_VfxBody, who) )
 		{
-			if( m_CurrentWeaponIndex == 3 )
+			if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 			{
 				m_VfxBody[who] = VisualEffect.Play( BodyPrefab, m_PlayerControl.GetPhysicsVehicleObject() );
 			}
@@ -757,7 +757,7 @@ public class WeaponControl : MonoBehaviour
 
 	public GameObject ProjectilePrefab(bool additional = false)
 	{
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			if( additional )
 			{
@@ -784,7 +784,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.BeamPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -814,7 +814,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.BeamNoTargetPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -844,7 +844,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.OverheatChargePrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -874,7 +874,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.CoolingPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -904,7 +904,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.ProjectileVFXPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -934,7 +934,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.MuzzleFlashVFXPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -964,7 +964,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.BodyVFXPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -997,7 +997,7 @@ public class WeaponControl : MonoBehaviour
 			return null;
 		}
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.ImpactVFXPrefab, m_CurrentWeaponIndex, additional );
 			// The override decal is returned even when the override prefab is null and a module
@@ -1034,7 +1034,7 @@ public class WeaponControl : MonoBehaviour
 
 		int idx = (int)a_Type;
 		
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			// Melee override types are consecutive starting at Light, so the attack type is added
 			// as an offset. For example, Heavy (2) picks Light + 2.
@@ -1069,7 +1069,7 @@ public class WeaponControl : MonoBehaviour
 		if( m_DisableWeaponVFX )
 			return null;
 
-		if( m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			GameObject gameObject = m_ModuleController.GetWeaponVFXOverride( ModuleEffect.VFXCategory.WeaponVFXModification.WeaponVFXOverrideType.FullyChargedVFXPrefab, m_CurrentWeaponIndex, additional );
 			if( gameObject != null )
@@ -1101,7 +1101,7 @@ public class WeaponControl : MonoBehaviour
 	{
 		get
 		{
-			if( m_CurrentWeaponIndex != -1 )
+			if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 			{
 				return m_PlayerInterface.GetBotData().m_WeaponData[m_CurrentWeaponIndex];
 			}
@@ -1116,7 +1116,7 @@ public class WeaponControl : MonoBehaviour
 	{
 		get
 		{
-			if( m_CurrentWeaponIndex != -1 )
+			if( m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 			{
 				return m_PlayerInterface.GetBotData().m_WeaponData[m_CurrentWeaponIndex].m_WeaponNamesForAudio;
 			}
@@ -1129,7 +1129,7 @@ public class WeaponControl : MonoBehaviour
 	
 	public UnityEngine.GameObject GetWeaponLeft()
 	{
-		if(m_CurrentWeaponIndex == 3)
+		if(m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
 		{
 			if( m_GroundVehicleInterface.GameObjectWeaponTargetB(0) == null )
 				return null;
@@ -1150,7 +1150,7 @@ public class WeaponControl : MonoBehaviour
 	
 	public UnityEngine.GameObject GetWeaponRight()
 	{
-		if(m_CurrentWeaponIndex == 3)
+		if(m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
 		{
 			// A vehicle with one weapon has no right weapon.
 			if( m_GroundVehicleInterface.WeaponCount() <= 1 )
@@ -1206,7 +1206,7 @@ public class WeaponControl : MonoBehaviour
 		
 		GameObject parent = null;
 		
-		if( m_CurrentWeaponIndex == 3 )
+		if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 		{
 			if(ignoresFiringMode)
 				parent = m_GroundVehicleInterface.GameObjectWeapon(temp);
@@ -1248,7 +1248,7 @@ public class WeaponControl : MonoBehaviour
 			attachNoun[who] = VisualEffect.Play( prefab, parent.transform.parent.gameObject );
 		}
 
-		if( m_CurrentWeaponIndex != 3 )
+		if( m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON )
 		{	
 			// Attached effects on robot weapons are turned 90 degrees around Y to line up with the
 			// weapon's axis. Vehicle weapons are not rotated.
@@ -1363,7 +1363,7 @@ public class WeaponControl : MonoBehaviour
 		if(!overrideStartPos)
 		{
 			//attach to end of beam
-			if(m_CurrentWeaponIndex == 3)
+			if(m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
 			{
 				sourceImpactPoint = m_GroundVehicleInterface.WeaponTargetB(1);
 			}
@@ -1490,7 +1490,7 @@ public class WeaponControl : MonoBehaviour
 		int temp = who;
 		GameObject parent = null;
 		
-		if( m_CurrentWeaponIndex == 3 )
+		if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 		{
 			parent = m_GroundVehicleInterface.GameObjectWeapon(who);
 		}
@@ -1511,7 +1511,7 @@ public class WeaponControl : MonoBehaviour
 		for( int i = 0; i < list.Length; ++i ) 
 		{
 			VisualEffect vfxBeam = VisualEffect.Play( list[i], parent );
-			if( m_CurrentWeaponIndex != 3 )
+			if( m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON )
 			{	
 				vfxBeam.transform.Rotate(0.0f,90.0f,0.0f);
 			}
@@ -1526,7 +1526,7 @@ public class WeaponControl : MonoBehaviour
 
 		GameObject parent = null;
 		
-		if( m_CurrentWeaponIndex == 3 )
+		if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 		{
 			parent = m_GroundVehicleInterface.GameObjectWeaponTargetB(who);
 		}
@@ -1555,7 +1555,7 @@ public class WeaponControl : MonoBehaviour
 		{
 			VisualEffect vfx = null;
 			vfx = VisualEffect.Play( list[i], parent.transform.parent.gameObject );
-			if( m_CurrentWeaponIndex != 3 )
+			if( m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON )
 			{	
 				vfx.transform.Rotate(0.0f,90.0f,0.0f);
 			}
@@ -1657,7 +1657,7 @@ public class WeaponControl : MonoBehaviour
 			
 			GameObject visualEffectParent = null;
 
-			if( m_CurrentWeaponIndex == 3 )
+			if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 			{
 				visualEffectParent = m_GroundVehicleInterface.GameObjectWeapon(who);
 			}
@@ -1735,7 +1735,7 @@ public class WeaponControl : MonoBehaviour
 		for( int i = 0; i < vfxList.Length; ++i ) 
 		{
 			VisualEffect vfx = null;
-			if( m_CurrentWeaponIndex == 3 )
+			if( m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON )
 			{
 				vfx = VisualEffect.Play( vfxList[i], m_PlayerControl.GetPhysicsVehicleObject() );
 			}
@@ -1757,7 +1757,7 @@ public class WeaponControl : MonoBehaviour
 	{
 		// Only robot weapons (0 to 2) have render state. The vehicle weapon and the no-weapon
 		// state are skipped.
-		if( m_CurrentWeaponIndex < 3 && m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex < WEAPONINDEX_VEHICLEWEAPON && m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			for( int i = 0; i < 2; ++i )
 			{
@@ -1771,7 +1771,7 @@ public class WeaponControl : MonoBehaviour
 	
 	public Vector3 GetWeaponDirection( int who )
 	{
-		if( m_CurrentWeaponIndex < 3 && m_CurrentWeaponIndex != -1 && m_Weapons[who] != null )
+		if( m_CurrentWeaponIndex < WEAPONINDEX_VEHICLEWEAPON && m_CurrentWeaponIndex != WEAPONINDEX_NONE && m_Weapons[who] != null )
 			return m_Weapons[who].WeaponTargetB() - m_Weapons[who].WeaponTargetA();
 		return Vector3.zero;
 	}
@@ -1873,7 +1873,7 @@ public class WeaponControl : MonoBehaviour
 	
 	public Vector3 GetWeaponXAxis()
 	{
-		if( m_CurrentWeaponIndex < 3 && m_CurrentWeaponIndex != -1 )
+		if( m_CurrentWeaponIndex < WEAPONINDEX_VEHICLEWEAPON && m_CurrentWeaponIndex != WEAPONINDEX_NONE )
 		{
 			for( int i = 0; i < 2; ++i )
 			{
@@ -1910,7 +1910,7 @@ public class WeaponControl : MonoBehaviour
 	public WeaponData GetWeaponData( int weaponIndex )
 	{
 		// Returns null for -1, an out-of-range index, or missing bot data, instead of throwing.
-		if( m_PlayerInterface && m_PlayerInterface.GetBotData() && weaponIndex != -1 && weaponIndex < m_PlayerInterface.GetBotData().m_WeaponData.Length )
+		if( m_PlayerInterface && m_PlayerInterface.GetBotData() && weaponIndex != WEAPONINDEX_NONE && weaponIndex < m_PlayerInterface.GetBotData().m_WeaponData.Length )
 			return m_PlayerInterface.GetBotData().m_WeaponData[weaponIndex];
 		return null;
 	}
