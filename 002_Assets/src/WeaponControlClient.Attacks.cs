@@ -41,7 +41,7 @@ public partial class WeaponControlClient : WeaponControl
 				}
 			}
 			// Layer 2 holds the upper-body weapon clips.
-			if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2))
+			if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER))
 			{
 				AnimationData chargeFull = m_CurrentWeaponData.m_MeleeAnims.m_ChargeFull;
 				if (chargeFull != null)
@@ -81,16 +81,16 @@ public partial class WeaponControlClient : WeaponControl
 					}
 				}
 				// The speed is set only when it differs, so it is not reassigned every frame.
-				if (m_PlayerControl.GetAnimationController().GetAnimSpeedOnLayer(2) != animSpeed)
+				if (m_PlayerControl.GetAnimationController().GetAnimSpeedOnLayer(UPPER_BODY_LAYER) != animSpeed)
 				{
-					m_PlayerControl.GetAnimationController().SetAnimSpeedOnLayer(2, animSpeed);
+					m_PlayerControl.GetAnimationController().SetAnimSpeedOnLayer(UPPER_BODY_LAYER, animSpeed);
 				}
 			}
 			if (m_AttackActioned == WeaponControlClient.AttackStage.Attack_Requested)
 			{
 				AnimationData animationData = null;
 				WeaponControl.MeleeAttackType meleeAttackType = WeaponControl.MeleeAttackType.Light;
-				float animFrameOnLayer = m_PlayerControl.GetAnimationController().GetAnimFrameOnLayer(2);
+				float animFrameOnLayer = m_PlayerControl.GetAnimationController().GetAnimFrameOnLayer(UPPER_BODY_LAYER);
 				if (animFrameOnLayer < m_CurrentWeaponData.m_MeleeAnims.m_MediumAttackFrame)
 				{
 					animationData = m_CurrentWeaponData.m_MeleeAnims.m_LightAttack;
@@ -185,7 +185,7 @@ public partial class WeaponControlClient : WeaponControl
 		}
 		else
 		{
-			if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2))
+			if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER))
 			{
 				BlendOutUpperBodyAnim();
 				StopVFX(ref m_VfxMelee, true);
@@ -261,7 +261,7 @@ public partial class WeaponControlClient : WeaponControl
 		if (CheckSpecialAttack())
 		{
 		}
-		else if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2))
+		else if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER))
 		{
 			AnimationData animationData = m_CurrentWeaponData.m_SawAnims[this.m_CurrentAttackIndex].m_Grind;
 			// If heat is no longer in the firing state when the start clip ends, the early-out
@@ -290,7 +290,7 @@ public partial class WeaponControlClient : WeaponControl
 				ForcePlayAnim(m_CurrentWeaponData.m_SawAnims[this.m_CurrentAttackIndex].m_GrindLoopEnd.m_AnimName, -1f);
 				IncrementSawAttackIndex();
 			}
-			else if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2))
+			else if (m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER))
 			{
 				AnimationData loop = m_CurrentWeaponData.m_SawAnims[this.m_CurrentAttackIndex].m_Loop;
 				ForcePlayAnim(loop.m_AnimName, -1f);
