@@ -273,7 +273,7 @@ public partial class WeaponControlClient  : WeaponControl {
         string animName;
         // Layer 2 is the upper-body layer. The anim playing there selects its handler from
         // m_AnimationHandlers.
-        if(m_PlayerControl.GetAnimationController().GetAnimPlayingOnLayer(2, out animName)) {
+        if(m_PlayerControl.GetAnimationController().GetAnimPlayingOnLayer(UPPER_BODY_LAYER, out animName)) {
             if(m_AnimationHandlers.ContainsKey(animName) && (m_AnimationHandlers[animName] != null)) {
                 m_AnimationHandlers[animName].Invoke();
             }
@@ -291,7 +291,7 @@ public partial class WeaponControlClient  : WeaponControl {
         string animName;
         // A new delegate equals the stored one when both have the same target and method. This
         // compares true only if HandleSpecialAttack was registered on this instance.
-        return m_PlayerControl.GetAnimationController().GetAnimPlayingOnLayer(2, out animName) && (m_AnimationHandlers.ContainsKey(animName) && (m_AnimationHandlers[animName] == new WeaponControlClient.HandleAnim(HandleSpecialAttack)));
+        return m_PlayerControl.GetAnimationController().GetAnimPlayingOnLayer(UPPER_BODY_LAYER, out animName) && (m_AnimationHandlers.ContainsKey(animName) && (m_AnimationHandlers[animName] == new WeaponControlClient.HandleAnim(HandleSpecialAttack)));
     }
 
     public bool DoesSpecialAttackModuleBlockTransformation() {
@@ -415,7 +415,7 @@ public partial class WeaponControlClient  : WeaponControl {
         }
         if(m_CurrentWeaponData != null) {
             m_WeaponReadyTimer = m_CurrentWeaponData.m_AimHoldTime;
-            if(m_PlayerControl.GetAnimationController() && m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2)) {
+            if(m_PlayerControl.GetAnimationController() && m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER)) {
                 if(m_CurrentWeaponData.m_RobotAimAnim != null) {
                     PlayAnim(m_CurrentWeaponData.m_RobotAimAnim.m_AnimName, 0f);
                 } else {
@@ -447,7 +447,7 @@ public partial class WeaponControlClient  : WeaponControl {
             return;
         }
         m_WeaponReadyTimer = DEFAULT_AIM_TIME;
-        if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2)) {
+        if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER)) {
             if(m_CurrentWeaponData.m_RobotAimAnim != null) {
                 PlayAnim(m_CurrentWeaponData.m_RobotAimAnim.m_AnimName, -1f);
             } else {
@@ -459,7 +459,7 @@ public partial class WeaponControlClient  : WeaponControl {
     private void HandleSpawn() {
         // Spawning ends early once layer 2 time passes 0.4 or a pre-shield target is reinstated.
         // From that point, special attack and aim may take over.
-        if(m_PlayerTargeting.ReinstatePreEnergonShieldTarget() || m_PlayerControl.GetAnimationController().GetAnimTimeOnLayer(2, false) > 0.4f) {
+        if(m_PlayerTargeting.ReinstatePreEnergonShieldTarget() || m_PlayerControl.GetAnimationController().GetAnimTimeOnLayer(UPPER_BODY_LAYER, false) > 0.4f) {
             m_IsSpawning = false;
             if(CheckSpecialAttack()) {
                 return;
@@ -468,7 +468,7 @@ public partial class WeaponControlClient  : WeaponControl {
                 return;
             }
         }
-        if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2)) {
+        if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER)) {
             m_IsSpawning = false;
             BlendOutUpperBodyAnim();
         }
@@ -476,8 +476,8 @@ public partial class WeaponControlClient  : WeaponControl {
 
     private void HandleDespawn() {
         // Near the end of despawn, above 0.9, layer 2 fades to zero weight over 0.4 s.
-        if(m_PlayerControl.GetAnimationController().GetAnimTimeOnLayer(2, true) > 0.9f) {
-            m_PlayerControl.GetAnimationController().BlendAnimOnLayer(2, 0f, 0.4f, true);
+        if(m_PlayerControl.GetAnimationController().GetAnimTimeOnLayer(UPPER_BODY_LAYER, true) > 0.9f) {
+            m_PlayerControl.GetAnimationController().BlendAnimOnLayer(UPPER_BODY_LAYER, 0f, 0.4f, true);
         }
     }
 
@@ -486,11 +486,11 @@ public partial class WeaponControlClient  : WeaponControl {
             return;
         }
         if(!CheckRangedAim(true)) {
-            if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2)) {
+            if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER)) {
                 // With no weapon there is no aim pose to return to, so the layer is faded
                 // directly.
                 if(m_CurrentWeaponIndex == -1) {
-                    m_PlayerControl.GetAnimationController().BlendAnimOnLayer(2, 0f, 0.3f, true);
+                    m_PlayerControl.GetAnimationController().BlendAnimOnLayer(UPPER_BODY_LAYER, 0f, 0.3f, true);
                 } else {
                     BlendOutUpperBodyAnim();
                 }
@@ -522,7 +522,7 @@ public partial class WeaponControlClient  : WeaponControl {
 
     private void HandleSpecialAttack() {
         m_WeaponReadyTimer = m_CurrentWeaponData.m_AimHoldTime;
-        bool advance = m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2);
+        bool advance = m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER);
         // In Start_LoopAndHold_End, anim 1 is the loop. It advances when m_SpecialAttackLoopTimer
         // runs out instead of when the clip finishes.
         if(m_CurrentWeaponData.m_SpecialAnimStructure == WeaponData.SpecialAnimStructure.Start_LoopAndHold_End && (m_CurrentSpecialAttackAnim == 1)) {
@@ -575,8 +575,8 @@ public partial class WeaponControlClient  : WeaponControl {
         m_WeaponReadyTimer = m_CurrentWeaponData.m_AimHoldTime;
         // Past 0.75 of the clip, the blend out takes the remaining quarter of its length, e.g. a 2
         // s clip blends over 0.5 s.
-        if(m_PlayerControl.GetAnimationController().GetAnimTimeOnLayer(2, true) > 0.75f) {
-            AnimationData animData = m_PlayerControl.GetAnimationController().GetAnimationDataOnLayer(2);
+        if(m_PlayerControl.GetAnimationController().GetAnimTimeOnLayer(UPPER_BODY_LAYER, true) > 0.75f) {
+            AnimationData animData = m_PlayerControl.GetAnimationController().GetAnimationDataOnLayer(UPPER_BODY_LAYER);
             float blendTime = animData.m_AnimClip.length * 0.25f;
             if(m_CurrentWeaponData.m_RobotAimAnim != null) {
                 PlayAnim(m_CurrentWeaponData.m_RobotAimAnim.m_AnimName, blendTime);
@@ -590,7 +590,7 @@ public partial class WeaponControlClient  : WeaponControl {
         if(CheckSpecialAttack()) {
             return;
         }
-        if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(2)) {
+        if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER)) {
             if((m_CurrentWeaponData.m_RangedWeaponAnims != null) && (m_CurrentWeaponData.m_RangedWeaponAnims.m_ChargeLoop != null)) {
                 ForcePlayAnim(m_CurrentWeaponData.m_RangedWeaponAnims.m_ChargeLoop.m_AnimName, -1f);
             }
