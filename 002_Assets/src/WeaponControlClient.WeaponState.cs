@@ -333,7 +333,7 @@ public partial class WeaponControlClient : WeaponControl
 
 	private void BlendOutUpperBodyAnim()
 	{
-		m_PlayerControl.GetAnimationController().BlendAnimOnLayer(2, 0.0f, 0.3f, true);
+		m_PlayerControl.GetAnimationController().BlendAnimOnLayer(UPPER_BODY_LAYER, 0.0f, 0.3f, true);
 	}
 
 	private float CalculateSpecialAttackLoopTime()
@@ -389,7 +389,7 @@ public partial class WeaponControlClient : WeaponControl
 		float blendTime = 0.0f;
 		float syncTime = -1.0f;
 		
-		AnimationController.LayerInfo layerInfo = m_PlayerControl.GetAnimationController().GetAnimationLayerInfo(2);	
+		AnimationController.LayerInfo layerInfo = m_PlayerControl.GetAnimationController().GetAnimationLayerInfo(UPPER_BODY_LAYER);	
 		bool shouldTriggerNewAttack = false;
 
 		if (layerInfo == null)
@@ -427,7 +427,7 @@ public partial class WeaponControlClient : WeaponControl
 		if( syncTime > 0.0f )
 		{
 			//get the new layer info
-			layerInfo = m_PlayerControl.GetAnimationController().GetAnimationLayerInfo(2);
+			layerInfo = m_PlayerControl.GetAnimationController().GetAnimationLayerInfo(UPPER_BODY_LAYER);
 
 			//sync the animation time
 			m_PlayerControl.GetAnimationController().SetAnimClipTime( layerInfo.m_ClipName, syncTime, true);
@@ -464,7 +464,7 @@ public partial class WeaponControlClient : WeaponControl
 		{
 			// Layer 2 is the upper body layer used for attack anims; the same layer is blended out
 			// and snapshotted elsewhere.
-			AnimationController.LayerInfo currentLayerInfo = m_PlayerControl.GetAnimationController().GetAnimationLayerInfo(2);
+			AnimationController.LayerInfo currentLayerInfo = m_PlayerControl.GetAnimationController().GetAnimationLayerInfo(UPPER_BODY_LAYER);
 			if (currentLayerInfo != null)
 			{			
 				if (currentLayerInfo.m_AnimationData.DisableAiming())
