@@ -27,7 +27,7 @@ public partial class WeaponControlClient : WeaponControl
         // A dead player or no weapon (index -1) clears the network target and beam effects and
         // stops remote aiming. The rest of the update, which reads m_CurrentWeaponData, is
         // skipped.
-        if (m_PlayerInterface.GetPlayerControl().IsDead() || m_CurrentWeaponIndex == -1)
+        if (m_PlayerInterface.GetPlayerControl().IsDead() || m_CurrentWeaponIndex == WEAPONINDEX_NONE)
         {
             if (m_NetClient != null)
             {
@@ -97,7 +97,7 @@ public partial class WeaponControlClient : WeaponControl
 
     void HandleFOV()
     {
-        if (m_PlayerInterface.GetPlayerControl().IsDead() || m_CurrentWeaponIndex == -1)
+        if (m_PlayerInterface.GetPlayerControl().IsDead() || m_CurrentWeaponIndex == WEAPONINDEX_NONE)
         {
             SetDefaultCameraOffsets();
             return;
@@ -340,7 +340,7 @@ public partial class WeaponControlClient : WeaponControl
 
         // handling of aiming
         // update the projectile aim
-        if (m_CurrentWeaponIndex < (int)WeaponType.Melee && m_CurrentWeaponIndex != -1)
+        if (m_CurrentWeaponIndex < (int)WeaponType.Melee && m_CurrentWeaponIndex != WEAPONINDEX_NONE)
         {
             // The yaw sent to the modules is taken before the close-target adjustment, so it stays
             // on the real aim point.
@@ -361,7 +361,7 @@ public partial class WeaponControlClient : WeaponControl
     {
         if (m_CurrentWeaponData != null && 
             m_CurrentWeaponIndex < (int)WeaponType.Melee && 
-            m_CurrentWeaponIndex != -1)
+            m_CurrentWeaponIndex != WEAPONINDEX_NONE)
         {
             switch (m_CurrentWeaponData.m_IKType)
             {
@@ -386,7 +386,7 @@ public partial class WeaponControlClient : WeaponControl
     {
         if (m_CurrentWeaponData != null && 
             m_CurrentWeaponIndex < (int)WeaponType.Melee && 
-            m_CurrentWeaponIndex != -1)
+            m_CurrentWeaponIndex != WEAPONINDEX_NONE)
         {
             switch (m_CurrentWeaponData.m_IKType)
             {
