@@ -319,7 +319,7 @@ public partial class WeaponControlClient : WeaponControl
 		// The beam is stopped when no weapon is selected, when the weapon is not a beam, or when
 		// the player is dead. Outside a special it also stops when fire is not held, while
 		// spawning, when the charge factor is full, or when heat is not in the firing state.
-		if (m_CurrentWeaponIndex == -1 || (!isSpecial && (!m_PlayerControl.IsHoldingFire() || m_IsSpawning || m_CurrentOverheatChargeFactor >= 1f || CurrentOverheatState != WeaponControlClient.OverheatState.Firing)) || m_CurrentWeaponData.m_WeaponType != WeaponType.Beam || !m_HealthComponent.IsAlive)
+		if (m_CurrentWeaponIndex == WEAPONINDEX_NONE || (!isSpecial && (!m_PlayerControl.IsHoldingFire() || m_IsSpawning || m_CurrentOverheatChargeFactor >= 1f || CurrentOverheatState != WeaponControlClient.OverheatState.Firing)) || m_CurrentWeaponData.m_WeaponType != WeaponType.Beam || !m_HealthComponent.IsAlive)
 		{
 			if (IsVFXActive(ref m_VfxBeam, 0) || IsVFXActive(ref m_VfxBeam, 1))
 			{
