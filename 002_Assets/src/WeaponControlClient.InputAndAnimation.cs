@@ -81,7 +81,7 @@ public partial class WeaponControlClient  : WeaponControl {
     /// instead of the hand weapons.
     /// </summary>
     private void HandleVehicleWeaponAiming() {
-        if(m_CurrentWeaponIndex != 3) {
+        if(m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON) {
             return;
         }
         m_GroundVehicleInterface.SetWeaponTarget(m_PlayerTargeting.m_CurrentTarget.Object());
@@ -264,7 +264,7 @@ public partial class WeaponControlClient  : WeaponControl {
         }
         // On the vehicle slot, holding aim keeps the ready timer refreshed even when no attack is
         // made.
-        if(m_CurrentWeaponIndex == 3 && m_PlayerControl.HasPressedAim()) {
+        if(m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON && m_PlayerControl.HasPressedAim()) {
             m_WeaponReadyTimer = m_CurrentWeaponData.m_AimHoldTime;
         }
     }
@@ -280,7 +280,7 @@ public partial class WeaponControlClient  : WeaponControl {
         } else {
             // When layer 2 is empty, idle handling runs only with a hand weapon. It does not run
             // with no weapon (-1) or with the vehicle slot (3).
-            if(m_CurrentWeaponIndex != -1 && m_CurrentWeaponIndex != 3) {
+            if(m_CurrentWeaponIndex != WEAPONINDEX_NONE && m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON) {
                 HandleIdle();
             }
         }
@@ -489,7 +489,7 @@ public partial class WeaponControlClient  : WeaponControl {
             if(m_PlayerControl.GetAnimationController().IsAnimFinishedOnLayer(UPPER_BODY_LAYER)) {
                 // With no weapon there is no aim pose to return to, so the layer is faded
                 // directly.
-                if(m_CurrentWeaponIndex == -1) {
+                if(m_CurrentWeaponIndex == WEAPONINDEX_NONE) {
                     m_PlayerControl.GetAnimationController().BlendAnimOnLayer(UPPER_BODY_LAYER, 0f, 0.3f, true);
                 } else {
                     BlendOutUpperBodyAnim();
