@@ -64,7 +64,7 @@ public partial class WeaponControlClient : WeaponControl
     {
         // Restores only apply to the weapon currently held; an unarmed state (index -1) or a reply
         // for a different weapon is dropped.
-        if (m_CurrentWeaponIndex == -1)
+        if (m_CurrentWeaponIndex == WEAPONINDEX_NONE)
         {
             return;
         }
@@ -311,7 +311,7 @@ public partial class WeaponControlClient : WeaponControl
             if (m_CurrentWeaponData != null)
             {
                 // Slot 3 is the ground vehicle and gets no robot spawn or despawn animation.
-                if (m_CurrentWeaponIndex != 3)
+                if (m_CurrentWeaponIndex != WEAPONINDEX_VEHICLEWEAPON)
                 {
                     HandleLayer0AnimChange();
 
@@ -327,7 +327,7 @@ public partial class WeaponControlClient : WeaponControl
             }
             else
             {
-                if (lastWeaponIndex != 3)
+                if (lastWeaponIndex != WEAPONINDEX_VEHICLEWEAPON)
                 {
                     HandleLayer0AnimChange();
 
@@ -365,7 +365,7 @@ public partial class WeaponControlClient : WeaponControl
 
         // Spawning is flagged only when a real weapon other than the vehicle is being drawn with
         // animations.
-        if (m_RequestedWeaponIndex != -1 && m_RequestedWeaponIndex != 3 && playAnims)
+        if (m_RequestedWeaponIndex != WEAPONINDEX_NONE && m_RequestedWeaponIndex != WEAPONINDEX_VEHICLEWEAPON && playAnims)
         {
             m_IsSpawning = true;
         }
@@ -453,7 +453,7 @@ public partial class WeaponControlClient : WeaponControl
     /// </summary>
     public void UpdateMuzzleAndWeaponDirection()
     {
-        if (m_CurrentWeaponData && m_CurrentWeaponIndex != -1)
+        if (m_CurrentWeaponData && m_CurrentWeaponIndex != WEAPONINDEX_NONE)
         {
             if (m_CurrentWeaponData.IsMeleeWeapon())
             {
@@ -465,7 +465,7 @@ public partial class WeaponControlClient : WeaponControl
             Vector3 targetASum = Vector3.zero;
             Vector3 targetBSum = Vector3.zero;
             int weaponCount;
-            if (m_CurrentWeaponIndex == 3)
+            if (m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
             {
                 weaponCount = m_GroundVehicleInterface.WeaponCount();
             }
@@ -474,7 +474,7 @@ public partial class WeaponControlClient : WeaponControl
                 weaponCount = m_DualWeapons ? 2 : 1;
             }
 
-            if (m_CurrentWeaponIndex == 3)
+            if (m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
             {
                 // The vehicle averages all its weapons.
                 for (int i = 0; i < weaponCount; i++)
@@ -567,7 +567,7 @@ public partial class WeaponControlClient : WeaponControl
             Vector3 muzzlePos;
             Vector3 originPos;
             Vector3 direction;
-            if (m_CurrentWeaponIndex == 3)
+            if (m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
             {
                 muzzlePos = m_GroundVehicleInterface.WeaponTargetB(weaponIndex);
                 originPos = m_GroundVehicleInterface.WeaponTargetA(weaponIndex);
