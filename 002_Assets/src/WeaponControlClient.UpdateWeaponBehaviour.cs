@@ -405,7 +405,7 @@ public partial class WeaponControlClient : WeaponControl
 							int num5 = this.m_LastDualWeaponFired;
 							// Weapon index 3 spreads across every weapon the ground vehicle
 							// reports, instead of the two dual slots.
-							if (this.m_CurrentWeaponIndex == 3)
+							if (this.m_CurrentWeaponIndex == WEAPONINDEX_VEHICLEWEAPON)
 							{
 								Vector3 position = (!this.m_PlayerTargeting.HasAcquiredTarget()) ? this.m_DefaultTargetPosition : this.m_PlayerTargeting.m_CurrentTarget.WorldPosition;
 								if (this.m_DualWeapons && this.m_CurrentWeaponData.m_PrimaryModuleData[this.m_CurrentModuleIndex].m_DualWeaponFireMode == ModuleData.DualWeaponFireMode.Alternating)
