@@ -519,8 +519,8 @@ public partial class WeaponControlClient : WeaponControl
 	public void ResetShoulderMountedWeaponRotations()
 	{
 		if( m_CurrentWeaponData != null &&
-			m_CurrentWeaponIndex < 3 &&
-			m_CurrentWeaponIndex != -1 &&
+			m_CurrentWeaponIndex < WEAPONINDEX_VEHICLEWEAPON &&
+			m_CurrentWeaponIndex != WEAPONINDEX_NONE &&
 			m_CurrentWeaponData.m_IKType == WeaponData.IKType.ShoulderMounted )
 		{
 			//reset all the rotations because they are filtered out by the additive animations
