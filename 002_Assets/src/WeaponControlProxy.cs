@@ -78,9 +78,9 @@ public class WeaponControlProxy: WeaponControl
 
             // The speed is only written when it differs, so the layer is not reset every frame to
             // the same value.
-            if (m_PlayerControl.GetAnimationController().GetAnimSpeedOnLayer(2) != speedTime)
+            if (m_PlayerControl.GetAnimationController().GetAnimSpeedOnLayer(UPPER_BODY_LAYER) != speedTime)
             {
-                m_PlayerControl.GetAnimationController().SetAnimSpeedOnLayer(2, speedTime);
+                m_PlayerControl.GetAnimationController().SetAnimSpeedOnLayer(UPPER_BODY_LAYER, speedTime);
             }
         }
     }
