@@ -42,8 +42,7 @@ public abstract class FactionProvider : uLink.MonoBehaviour
 	public static bool IsEnemy(GameObject first, GameObject second)
 	{
 		Faction faction = FactionProvider.GetFaction(second, true);
-		Faction faction2 = FactionProvider.GetFaction(first, true);
-		return faction != faction2;
+		return faction != FactionProvider.GetFaction(first, true);
 	}
 
 	public abstract Faction GetFaction();

@@ -627,8 +627,7 @@ public class GroundVehicle : MonoBehaviour
 			{
 				if ((bool)m_TurningSkidEffectData[i].m_Data.m_Effect && (bool)m_TurningSkidEffectData[i].m_Data.m_Particle)
 				{
-					bool enableEmission = m_TurningSkidEffectData[i].m_Data.m_Particle.enableEmission;
-					if (enableEmission)
+					if (m_TurningSkidEffectData[i].m_Data.m_Particle.enableEmission)
 					{
 						m_TurningSkidEffectData[i].m_Data.m_Particle.enableEmission = false;
 						m_TurningSkidEffectData[i].m_Data.m_Particle.Stop(true);
@@ -645,8 +644,7 @@ public class GroundVehicle : MonoBehaviour
 			{
 				if ((bool)m_Wheels[j].m_SkidEffectData.m_Data.m_Effect && (bool)m_Wheels[j].m_SkidEffectData.m_Data.m_Particle)
 				{
-					bool enableEmission2 = m_Wheels[j].m_SkidEffectData.m_Data.m_Particle.enableEmission;
-					if (enableEmission2)
+					if (m_Wheels[j].m_SkidEffectData.m_Data.m_Particle.enableEmission)
 					{
 						m_Wheels[j].m_SkidEffectData.m_Data.m_Particle.enableEmission = false;
 						m_Wheels[j].m_SkidEffectData.m_Data.m_Particle.Stop(true);

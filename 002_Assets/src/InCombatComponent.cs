@@ -60,8 +60,7 @@ public class InCombatComponent : uLink.MonoBehaviour
 					if (this.m_InCombat)
 					{
 						// Range with integer bounds excludes the maximum, so this picks 0, 1 or 2.
-						int num = UnityEngine.Random.Range(0, 3);
-						switch (num)
+						switch (UnityEngine.Random.Range(0, 3))
 						{
 						case 0:
 							AudioManager.PostEvent("Music/Combat/In_Combat_var1", ActionType.PlaySound, null);

@@ -71,9 +71,7 @@ public class LogicObjectiveTrigger : ContextTrigger
 	{
 		// The local user's faction indexes the array; UNKNOWN or an index past 1 would be out of
 		// range.
-		var flag = preconditionsMet[(int)RegistrySingleton<NetworkUserSingleton>.instance.GetFaction(true)];
-	
-		if (!flag)
+		if (!preconditionsMet[(int)RegistrySingleton<NetworkUserSingleton>.instance.GetFaction(true)])
 		{
 			explainWhyNot = null;
 			return false;

@@ -22,8 +22,7 @@ public class OnImpact : MonoBehaviour
             {
                 PhysicsObjectManager.Register(gameObject);
                 gameObject.transform.position = base.gameObject.transform.position;
-                TransformType type = this.transformType;
-                if (type != TransformType.Normalised)
+                if (this.transformType != TransformType.Normalised)
                 {
                     gameObject.transform.rotation = base.gameObject.transform.rotation;
                 }

@@ -21,8 +21,7 @@ public class UIDonateEnergon : TUUIBaseScene
     {
         // Sliders are seeded once from the stored percentages, which are whole numbers from 0 to
         // 100 scaled to 0..1. Seeding every frame would overwrite what the player drags.
-        bool firstupdate = this.bFirstupdate;
-        if (firstupdate)
+        if (this.bFirstupdate)
         {
             float value = (float)HangarManagerClient.GetDonationPercentage(base.netUser) * 0.01f;
             this.SetProperty<float>("SliderAutomatic", value, false);

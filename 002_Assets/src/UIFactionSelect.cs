@@ -51,8 +51,7 @@ public class UIFactionSelect : MonoBehaviour
         TUUIDataStore instance2 = TUUIDataStore.instance;
         instance2.AddListener<bool>("Login.Admin", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
         this.lastFullScreen = Screen.fullScreen;
-        bool fullScreen = Screen.fullScreen;
-        if (fullScreen)
+        if (Screen.fullScreen)
         {
             TUUIDataStore.instance.SetValue<bool>("ShouldDisplayCloseButton", true);
         }
@@ -265,8 +264,7 @@ public class UIFactionSelect : MonoBehaviour
         // written only on a change.
         if (Screen.fullScreen != this.lastFullScreen)
         {
-            bool fullScreen = Screen.fullScreen;
-            if (fullScreen)
+            if (Screen.fullScreen)
             {
                 TUUIDataStore.instance.SetValue<bool>("ShouldDisplayCloseButton", true);
             }

@@ -20,8 +20,7 @@ public class UILevelUpPopup : TUUIBaseScene
 	/// </summary>
 	public static void Close()
 	{
-		bool value = TUUIDataStore.instance.GetValue<bool>("LevelUp.ClearOnClose");
-		if (value)
+		if (TUUIDataStore.instance.GetValue<bool>("LevelUp.ClearOnClose"))
 		{
 			NetworkUserClientState component = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>();
 			component.networkView.RPC("ClearAllSessionUnlocks", uLink.RPCMode.Server);
