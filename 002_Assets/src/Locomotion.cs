@@ -215,8 +215,7 @@ public class Locomotion : UnityEngine.MonoBehaviour
 		if (m_PullEffect.Active())
 		{
 			m_PlayerControl.SetMeleeTargeting(false);
-			bool b = m_ControllerType != ControllerType.CharacterController;
-			m_PullEffect.Update(transform.position, b, m_RadiusForPullEffect, out wobble, out gravityEnabled);
+			m_PullEffect.Update(transform.position, m_ControllerType != ControllerType.CharacterController, m_RadiusForPullEffect, out wobble, out gravityEnabled);
 			// When the pull switches gravity off, built-up falling speed is dropped so it does not
 			// return when gravity comes back on.
 			if (!gravityEnabled && m_YVelocity < 0)

@@ -184,8 +184,7 @@ public class UIOptions : TUUIBaseScene
     {
         // Toggle buttons are told apart by name: a button whose name contains "Off" sets false,
         // any other sets true.
-        bool property = ((!go.name.Contains("Off")) ? true : false);
-        SetProperty("MouseInverted", property);
+        SetProperty("MouseInverted", (!go.name.Contains("Off")) ? true : false);
         UpdateControlsChanged();
     }
 
@@ -413,8 +412,7 @@ public class UIOptions : TUUIBaseScene
 
     public void OnFullScreenClicked(GameObject go)
     {
-        bool property = ((!go.name.Contains("Off")) ? true : false);
-        SetProperty("FullScreen", property);
+        SetProperty("FullScreen", (!go.name.Contains("Off")) ? true : false);
         // Rebuilding the graphics lists also refreshes graphicsChanged after the toggle.
         InitGraphics();
     }
@@ -670,8 +668,7 @@ public class UIOptions : TUUIBaseScene
 
     public void OnChatTransparentWindowClick(GameObject go)
     {
-        bool property = ((!go.name.Contains("Off")) ? true : false);
-        SetProperty("ChatTransparencyWindowClicked", property);
+        SetProperty("ChatTransparencyWindowClicked", (!go.name.Contains("Off")) ? true : false);
         UpdateChatChanged();
     }
 
@@ -740,8 +737,7 @@ public class UIOptions : TUUIBaseScene
 
     public void OnHudWeaponInfoClicked(GameObject go)
     {
-        bool property = ((!go.name.Contains("Off")) ? true : false);
-        SetProperty("HudWeaponInfo", property);
+        SetProperty("HudWeaponInfo", (!go.name.Contains("Off")) ? true : false);
         UpdateHudChanged();
     }
 

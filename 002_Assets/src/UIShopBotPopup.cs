@@ -180,8 +180,7 @@ public class UIShopBotPopup : TUUIBaseScene {
                     UIBotNew component = this.spawnedBot.GetComponent<UIBotNew>();
                     if (component != null) {
                         component.botUID = (WelreLia.Bot)this.visibleBot.botUID;
-                        bool flag = false;
-                        component.Initialise(this.m_selectedBotIndex, flag, true);
+                        component.Initialise(this.m_selectedBotIndex, false, true);
                     }
                     this.AssignBotToCamera(this.spawnedBot.transform, this.botCamera);
                 }
