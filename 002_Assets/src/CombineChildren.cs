@@ -97,16 +97,14 @@ public class CombineChildren : MonoBehaviour
         List<RendererList> list2 = new List<RendererList>();
         for (int n = 0; n < length; n++)
         {
-            RendererList item = new RendererList();
-            list2.Add(item);
+            list2.Add(new RendererList());
             list2[n].renderers = new List<Renderer>();
         }
         for (int m = 0; m < length; m++)
         {
             foreach (DictionaryEntry entry in hashtableArray[m])
             {
-                ArrayList value = (ArrayList) entry.Value;
-                CreateCombinedMesh.MeshInstance[] combines = (CreateCombinedMesh.MeshInstance[]) value.ToArray(typeof(CreateCombinedMesh.MeshInstance));
+                CreateCombinedMesh.MeshInstance[] combines = (CreateCombinedMesh.MeshInstance[]) ((ArrayList) entry.Value).ToArray(typeof(CreateCombinedMesh.MeshInstance));
                 if (hashtableArray[m].Count == 1)
                 {
                     string name = "Combined, " + base.gameObject.name;

@@ -652,8 +652,7 @@ public class HealthComponent : uLink.MonoBehaviour
             // m_healthShowingTime.
             for (int i = 0; i < regenEffects.Length; i++)
             {
-                GameObject gameObject = regenEffects[i];
-                gameObject.SetActive(true);
+                regenEffects[i].SetActive(true);
                 this.m_healthShowingTimeLeft = this.m_healthShowingTime;
             }
         }

@@ -26,8 +26,7 @@ public class TUUIToolTipWidget_ChatRightClick : TUUITooltipWidget
 		UIWidget[] array = componentsInChildren;
 		for (int i = 0; i < array.Length; i++)
 		{
-			UIWidget uIWidget = array[i];
-			uIWidget.UpdateAnchors();
+			array[i].UpdateAnchors();
 		}
 		// Reporting is disabled while a report scene is already open.
 		if (TUUIRoot.instance.IsSceneOpened("UIReportPlayer", true))

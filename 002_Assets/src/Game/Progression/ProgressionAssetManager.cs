@@ -417,10 +417,8 @@ namespace Game.Progression
             LevellingAssetType[] uidSectionElements = UidUtils.GetUidSectionElements<LevellingAssetType>();
             for (int i = 0; i < uidSectionElements.Length; i++)
             {
-                List<int> list = new List<int>();
-                this.m_levelTotalXPInfo.Add(uidSectionElements[i], list);
-                List<int> list2 = new List<int>();
-                this.m_levelRequiredXPInfo.Add(uidSectionElements[i], list2);
+                this.m_levelTotalXPInfo.Add(uidSectionElements[i], new List<int>());
+                this.m_levelRequiredXPInfo.Add(uidSectionElements[i], new List<int>());
             }
             // The assets must be loaded before UpdateLevellingValues, which reads their level
             // counts.
