@@ -106,8 +106,7 @@ public class CubeMapController : MonoBehaviour
         // Starting at int.MinValue lets any other enabled controller win, even one with a negative
         // priority.
         int num = int.MinValue;
-        CubeMapController[] array = Object.FindObjectsOfType(typeof(CubeMapController)) as CubeMapController[];
-        foreach (CubeMapController cubeMapController2 in array)
+        foreach (CubeMapController cubeMapController2 in Object.FindObjectsOfType(typeof(CubeMapController)) as CubeMapController[])
         {
             if (!(cubeMapController2 == this) && cubeMapController2.enabled && cubeMapController2.priority > num)
             {
@@ -139,8 +138,7 @@ public class CubeMapController : MonoBehaviour
     private bool IsAnythingHigherPriority()
     {
         bool result = false;
-        CubeMapController[] array = Object.FindObjectsOfType(typeof(CubeMapController)) as CubeMapController[];
-        foreach (CubeMapController cubeMapController in array)
+        foreach (CubeMapController cubeMapController in Object.FindObjectsOfType(typeof(CubeMapController)) as CubeMapController[])
         {
             if (!(cubeMapController == this) && cubeMapController.enabled && cubeMapController.priority > priority)
             {

@@ -631,11 +631,9 @@ public class DynamicAudioClip : MonoBehaviour
 	/// </summary>
 	private void HandleCurveTriggers(CustomCurve curve, float x, float prev_x)
 	{
-		List<CustomCurve.CustomCurveTriggerResult> list = curve.EvaluateTriggers(x, prev_x);
-		foreach (CustomCurve.CustomCurveTriggerResult item in list)
+		foreach (CustomCurve.CustomCurveTriggerResult item in curve.EvaluateTriggers(x, prev_x))
 		{
-			List<GameObject> list2 = item.ResolveTriggers();
-			foreach (GameObject item2 in list2)
+			foreach (GameObject item2 in item.ResolveTriggers())
 			{
 				CustomCurveTriggeredAction[] components = item2.GetComponents<CustomCurveTriggeredAction>();
 				foreach (CustomCurveTriggeredAction customCurveTriggeredAction in components)

@@ -9,8 +9,7 @@ public static class GameObjectExtensions
     public static void SetComponentEnabledRecursively(this UnityEngine.GameObject gameObject, bool enabled)
     {
         var components = gameObject.GetComponentsInChildren(typeof(UnityEngine.Component), true);
-        var array = components;
-        foreach (var component in array) {
+        foreach (var component in components) {
             var behaviour = component as UnityEngine.Behaviour;
             if (behaviour) {
                 behaviour.enabled = enabled;

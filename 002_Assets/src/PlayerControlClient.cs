@@ -2635,8 +2635,7 @@ public class PlayerControlClient : PlayerControl
 		if (disableOrEnable)
 		{
 			m_TransformationCheckColliderList.Clear();
-			Collider[] list = Physics.OverlapSphere(transform.position, 15.0f, combinedMask);
-			foreach (Collider c in list)
+			foreach (Collider c in Physics.OverlapSphere(transform.position, 15.0f, combinedMask))
 			{
 				if (c.isTrigger)
 				{

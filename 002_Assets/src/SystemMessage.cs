@@ -37,9 +37,7 @@ public class SystemMessage : IEnumerable
 	/// </summary>
 	public static void RpcSerializer(BitStream bitstream, object valueAsObject, params object[] codecOptions)
 	{
-		IEnumerable list = (valueAsObject as SystemMessage).args;
-
-		foreach (var arg in list)
+		foreach (var arg in (valueAsObject as SystemMessage).args)
 		{
 			Type t = arg.GetType();
 			if (t == typeof(string))

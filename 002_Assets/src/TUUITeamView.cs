@@ -173,8 +173,7 @@ public class TUUITeamView : TUUIBaseScene
 		m_LocalInfo = new TeamMemberInfo(localUser, null, null, null);
 		localNetworkUserClientState = localUser.GetComponent<NetworkUserClientState>();
 		m_playerTeamMates.Add(m_LocalInfo);
-		NetworkUserProxyState[] array = (NetworkUserProxyState[])UnityEngine.Object.FindObjectsOfType(typeof(NetworkUserProxyState));
-		foreach (NetworkUserProxyState networkUserProxyState in array)
+		foreach (NetworkUserProxyState networkUserProxyState in (NetworkUserProxyState[])UnityEngine.Object.FindObjectsOfType(typeof(NetworkUserProxyState)))
 		{
 			AddNetWorkUserObjectToList(new TeamMemberInfo(networkUserProxyState.gameObject, null, null, null));
 		}

@@ -663,8 +663,7 @@ public class UILaboratory : TUUIBaseScene
 		}
 		if ((bool)queuePanel)
 		{
-			UITweener[] components2 = queuePanel.GetComponents<UITweener>();
-			foreach (UITweener uITweener2 in components2)
+			foreach (UITweener uITweener2 in queuePanel.GetComponents<UITweener>())
 			{
 				if (uITweener2.tweenGroup == popupTweenGroup)
 				{

@@ -610,8 +610,7 @@ public class UIOptions : TUUIBaseScene
     private void InitAutohideDropDownList()
     {
         AutoHideChatItems.Clear();
-        TUUIChat.AutohideChatTimes[] array = (TUUIChat.AutohideChatTimes[])Enum.GetValues(typeof(TUUIChat.AutohideChatTimes));
-        foreach (TUUIChat.AutohideChatTimes autohideChatTimes in array)
+        foreach (TUUIChat.AutohideChatTimes autohideChatTimes in (TUUIChat.AutohideChatTimes[])Enum.GetValues(typeof(TUUIChat.AutohideChatTimes)))
         {
             // Each enum value is bound to a fixed dropdown slot, so the dropdown items must be
             // listed in this order.

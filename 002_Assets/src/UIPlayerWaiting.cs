@@ -129,9 +129,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		}
 		// Picks up proxies that existed before this screen opened. Proxies with an UNKNOWN faction
 		// are skipped here.
-		NetworkUserProxyState[] array = (NetworkUserProxyState[])UnityEngine.Object.FindObjectsOfType(typeof(NetworkUserProxyState));
-		NetworkUserProxyState[] array2 = array;
-		foreach (NetworkUserProxyState networkUserProxyState in array2)
+		foreach (NetworkUserProxyState networkUserProxyState in (NetworkUserProxyState[])UnityEngine.Object.FindObjectsOfType(typeof(NetworkUserProxyState)))
 		{
 			Faction faction = networkUserProxyState.Character.faction;
 			if (faction == Faction.AUTOBOT)
@@ -351,8 +349,7 @@ public class UIPlayerWaiting : MonoBehaviour
 	{
 		int num = 0;
 		bool value = false;
-		List<GameObject> list = autobotPlayers.ToList();
-		foreach (GameObject item in list)
+		foreach (GameObject item in autobotPlayers.ToList())
 		{
 			if (!item)
 			{
@@ -368,8 +365,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			num++;
 		}
 		num = 0;
-		List<GameObject> list2 = decepticonPlayers.ToList();
-		foreach (GameObject item2 in list2)
+		foreach (GameObject item2 in decepticonPlayers.ToList())
 		{
 			if (!item2)
 			{

@@ -169,8 +169,7 @@ public class UISkins : TUUIBaseScene
         // The name counter starts at 1 and increases only for tints of this bot, so the Nth
         // matching tint reads the "...TintNName" key.
         int num = 1;
-        TintData[] array = itemsInSection;
-        foreach (TintData tintData in array)
+        foreach (TintData tintData in itemsInSection)
         {
             if (!(tintData != null) || tintData.m_botuid != (int)value)
             {

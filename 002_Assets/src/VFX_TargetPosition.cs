@@ -34,9 +34,7 @@ public class VFX_TargetPosition : MonoBehaviour {
 			foreach(var mat in mats)
 			{
 				// Shared materials are changed, so every object using these materials is affected.
-				var materials0 = mat.sharedMaterials;
-				
-				foreach(var material in materials0)
+				foreach(var material in mat.sharedMaterials)
 				{
 					if(material != null)
 					{
