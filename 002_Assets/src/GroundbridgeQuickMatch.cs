@@ -34,8 +34,7 @@ public class GroundbridgeQuickMatch : MonoBehaviour
 		// Once any real entry or exit happens, later entries skip the spawn-time check.
 		this.ignoreTimeCheck = true;
 		GameObject localUser = IGameUI.GetLocalUser();
-		UserMatchmakingComponentClient component2 = localUser.GetComponent<UserMatchmakingComponentClient>();
-		if (!component2.VerifyPermissionsWithErrorMessage(true))
+		if (!localUser.GetComponent<UserMatchmakingComponentClient>().VerifyPermissionsWithErrorMessage(true))
 		{
 			return;
 		}

@@ -414,8 +414,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         if (networkView2 && networkView2.gameObject)
         {
-            GameObject gameObject = networkView2.gameObject;
-            ProxyHUDComponent component2 = gameObject.GetComponent<ProxyHUDComponent>();
+            ProxyHUDComponent component2 = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
             if (component2)
             {
                 component2.SendHitmark(damageType, shieldDamage, healthDamage, isStrafe, absorbed, isImmune, false);
@@ -440,8 +439,7 @@ public class HealthComponent : uLink.MonoBehaviour
         }
         if (networkView2 && networkView2.gameObject)
         {
-            GameObject gameObject = networkView2.gameObject;
-            ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+            ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
             if (component)
             {
                 // The damage arguments are passed to SendHitmark in a different order than in
@@ -461,8 +459,7 @@ public class HealthComponent : uLink.MonoBehaviour
             return;
         }
         // No null check is made on the target's network view.
-        GameObject gameObject = networkView.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendHeal(healthHeal + shieldHeal, isCritical, absorbed, false);
@@ -542,8 +539,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = networkView2.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendMiss(false);
@@ -564,8 +560,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = networkView2.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendEvade(false);
@@ -581,8 +576,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = networkView2.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendAbsorb(false);
@@ -598,8 +592,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = networkView2.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendImmuneToDamage(false);
@@ -615,8 +608,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = networkView2.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendImmuneToHeal(false);
@@ -632,8 +624,7 @@ public class HealthComponent : uLink.MonoBehaviour
         {
             return;
         }
-        GameObject gameObject = networkView2.gameObject;
-        ProxyHUDComponent component = gameObject.GetComponent<ProxyHUDComponent>();
+        ProxyHUDComponent component = networkView2.gameObject.GetComponent<ProxyHUDComponent>();
         if (component)
         {
             component.SendRedirect(damageType, healthDamage, shieldDamage, false);

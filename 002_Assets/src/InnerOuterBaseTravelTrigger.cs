@@ -24,8 +24,7 @@ public class InnerOuterBaseTravelTrigger : uLink.MonoBehaviour
 
 	public void OnTriggerEnter(Collider other)
 	{
-		GameObject gameObject = other.gameObject;
-		if (!ReferenceExtensions.IsLocalPlayer(gameObject))
+		if (!ReferenceExtensions.IsLocalPlayer(other.gameObject))
 		{
 			return;
 		}

@@ -179,8 +179,7 @@ public class TUUITeamView : TUUIBaseScene
 		}
 		if ((bool)localPlayer)
 		{
-			PlayerInterface component = localPlayer.GetComponent<PlayerInterface>();
-			currentBotData = component.GetBotData();
+			currentBotData = localPlayer.GetComponent<PlayerInterface>().GetBotData();
 		}
 		if (botSubstitutionPanel != null)
 		{
@@ -1110,8 +1109,7 @@ public class TUUITeamView : TUUIBaseScene
 			localPlayer = PlayerControlClient.localPlayer;
 			if ((bool)localPlayer)
 			{
-				PlayerInterface component = localPlayer.GetComponent<PlayerInterface>();
-				currentBotData = component.GetBotData();
+				currentBotData = localPlayer.GetComponent<PlayerInterface>().GetBotData();
 			}
 		}
 		if (!localPlayer)
@@ -1405,8 +1403,7 @@ public class TUUITeamView : TUUIBaseScene
 			return;
 		}
 		m_playerTeamMates.Remove(teamMemberInfo);
-		DisplayNameProviderClient component = e.proxyObject.GetComponent<DisplayNameProviderClient>();
-		string displayNamePlain = component.displayName.DisplayNamePlain;
+		string displayNamePlain = e.proxyObject.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain;
 		if (m_playerEnemies.ContainsKey(displayNamePlain))
 		{
 			m_playerEnemies.Remove(displayNamePlain);

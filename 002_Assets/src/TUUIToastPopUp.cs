@@ -80,8 +80,7 @@ public class TUUIToastPopUp : MonoBehaviour
         {
             if (!newPopUpEvent.singleInstanceDontOverwrite)
             {
-                TUUIToastPopUpBase component = currentToastGO.GetComponent<TUUIToastPopUpBase>();
-                component.ContentRefresh(newPopUpEvent);
+                currentToastGO.GetComponent<TUUIToastPopUpBase>().ContentRefresh(newPopUpEvent);
             }
         }
         else
@@ -123,8 +122,7 @@ public class TUUIToastPopUp : MonoBehaviour
             currentToastGO = null;
             currentToast = null;
             GameObject popUp = CreatePopUp(i);
-            TUUIToastPopUpBase component = popUp.GetComponent<TUUIToastPopUpBase>();
-            component.Show();
+            popUp.GetComponent<TUUIToastPopUpBase>().Show();
             if (UIToastPopupStateChange != null)
             {
                 UIToastPopupStateChange(i.toastType);

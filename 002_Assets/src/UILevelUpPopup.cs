@@ -22,8 +22,7 @@ public class UILevelUpPopup : TUUIBaseScene
 	{
 		if (TUUIDataStore.instance.GetValue<bool>("LevelUp.ClearOnClose"))
 		{
-			NetworkUserClientState component = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>();
-			component.networkView.RPC("ClearAllSessionUnlocks", uLink.RPCMode.Server);
+			RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>().networkView.RPC("ClearAllSessionUnlocks", uLink.RPCMode.Server);
 			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UILevelUpPopup"));
 		}
 	}

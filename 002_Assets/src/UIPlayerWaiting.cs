@@ -400,8 +400,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			value = "Autobot";
 			value2 = autobotLogo;
 		}
-		DisplayNameProviderClient component = player.GetComponent<DisplayNameProviderClient>();
-		string text = component.displayName.DisplayNamePlain;
+		string text = player.GetComponent<DisplayNameProviderClient>().displayName.DisplayNamePlain;
 		NetworkUserProxyState component2 = player.GetComponent<NetworkUserProxyState>();
 		string text2 = string.Empty;
 		if ((bool)component2)
@@ -573,8 +572,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			return;
 		}
 		GameObject proxyObject = leaveEvent.proxyObject;
-		NetworkUserProxyState component = proxyObject.GetComponent<NetworkUserProxyState>();
-		Faction faction = component.Character.faction;
+		Faction faction = proxyObject.GetComponent<NetworkUserProxyState>().Character.faction;
 		if (faction == Faction.AUTOBOT)
 		{
 			autobotPlayers.Remove(proxyObject);
@@ -775,8 +773,7 @@ public class UIPlayerWaiting : MonoBehaviour
 			Faction factionClient = IGameUI.GetFactionClient();
 			string name = RegistrySingleton<GameModeProvider>.instance.GetFactionDefaultGameMode(factionClient).name;
 			ChangeMapRequest changeGameModeEvent = new ChangeMapRequest();
-			NetworkUserClientState component = localUser.GetComponent<NetworkUserClientState>();
-			changeGameModeEvent.BotBuildName = component.Character.currentBotId.ToString();
+			changeGameModeEvent.BotBuildName = localUser.GetComponent<NetworkUserClientState>().Character.currentBotId.ToString();
 			changeGameModeEvent.VehicleMode = false;
 			changeGameModeEvent.GameModeName = name;
 			changeGameModeEvent.UseMatchmaking = false;

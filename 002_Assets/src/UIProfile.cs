@@ -461,8 +461,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitMatches()
 	{
-		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
-		ResultStats resultStats = component.Character.commanderStats.m_ResultStats;
+		ResultStats resultStats = netUser.GetComponent<NetworkUserClientState>().Character.commanderStats.m_ResultStats;
 		int num = resultStats.m_LossCount + resultStats.m_WinCount;
 		int num2 = 0;
 		int num3 = 0;
@@ -566,8 +565,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitOverallStats()
 	{
-		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
-		WeaponProficiencyStats weaponProficiency = component.Character.commanderStats.m_WeaponProficiencyStats;
+		WeaponProficiencyStats weaponProficiency = netUser.GetComponent<NetworkUserClientState>().Character.commanderStats.m_WeaponProficiencyStats;
 		int num = ((weaponProficiency == null) ? 0 : weaponProficiency.m_Kills);
 		int num2 = ((weaponProficiency == null) ? 0 : weaponProficiency.m_Deaths);
 		int num3 = ((weaponProficiency == null) ? 0 : weaponProficiency.m_Assists);
@@ -613,8 +611,7 @@ public class UIProfile : TUUIBaseScene
 
 	private void InitSkillScore()
 	{
-		NetworkUserClientState component = netUser.GetComponent<NetworkUserClientState>();
-		float val = component.Character.initialSkillScore;
+		float val = netUser.GetComponent<NetworkUserClientState>().Character.initialSkillScore;
 		// The stored skill score is scaled by 50 for display. A value of 1.234 shows as "61.70".
 		val *= 50f;
 		SetProperty("SkillScore", val.ToString("0.00"), false);

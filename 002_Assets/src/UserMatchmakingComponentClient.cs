@@ -124,8 +124,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 	}
 	public bool AbortQueuing()
 	{
-		ActionPermissionComponent component = base.GetComponent<ActionPermissionComponent>();
-		if (!component.CheckActionAllowed<Csu>())
+		if (!base.GetComponent<ActionPermissionComponent>().CheckActionAllowed<Csu>())
 		{
 			IGameUI.SecondaryNotification(TextID.UIGameGroupingBattleMap, true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 			return false;
@@ -162,8 +161,7 @@ public class UserMatchmakingComponentClient : uLink.MonoBehaviour
 			this.mmPanel.Hide();
 		}
 		IGameUI.FadeToBlack(false, false, 0f);
-		ActionPermissionComponent component = base.GetComponent<ActionPermissionComponent>();
-		Logging.Logger.Error(GameEngineLog.MATCHMAKING_LOGIC, "MatchmakingRequestFailed! permissions  " + component.ToString<AwaitingGroupMatchmakingStatus>());
+		Logging.Logger.Error(GameEngineLog.MATCHMAKING_LOGIC, "MatchmakingRequestFailed! permissions  " + base.GetComponent<ActionPermissionComponent>().ToString<AwaitingGroupMatchmakingStatus>());
 		this.DisplayWarning(reason);
 	}
 	public int GetAverageWaitTimeForGameMode(int gameModeHash, int tier)

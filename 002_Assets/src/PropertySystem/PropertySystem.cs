@@ -224,9 +224,7 @@ namespace PropertySystem
 			// gets one if absent.
 			if (base.gameObject.name != "PropertyContainersStates")
 			{
-				StateSyncClientManager component = base.GetComponent<StateSyncClientManager>();
-
-				if (component == null)
+				if (base.GetComponent<StateSyncClientManager>() == null)
 				{
 					base.gameObject.AddComponent<StateSyncClientManager>();
 				}
