@@ -130,8 +130,7 @@ public sealed class ClientLoader : MonoBehaviour, IDownloadFailureHooks
 			{
 				UnityEngine.Object.Destroy(parameterFetcher);
 				clientParameters = _clientParameters;
-				UrlProvider bundleUrlBuilder2 = GetBundleUrlBuilder(clientParameters.gameCdnAddress, clientParameters.gameCdnUrlSigningPassPhrase);
-				SharedBundle.bundleUrlTranslator = bundleUrlBuilder2.GetUrl;
+				SharedBundle.bundleUrlTranslator = GetBundleUrlBuilder(clientParameters.gameCdnAddress, clientParameters.gameCdnUrlSigningPassPhrase).GetUrl;
 				BundleLoader.bundleIndexVersionProvider = () =>
 				{
 					var bundleIndexVersion = ScriptableObject.CreateInstance<BundleIndexVersion>();

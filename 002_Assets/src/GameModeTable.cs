@@ -35,8 +35,7 @@ public class GameModeTable : MonoBehaviour
         /// </summary>
         public override bool Equals(object obj)
         {
-            GameModeItem item = obj as GameModeItem;
-            return this.Equals(item);
+            return this.Equals(obj as GameModeItem);
         }
 
         public bool Equals(GameModeItem item)

@@ -617,8 +617,7 @@ public class PlayerTargeting : MonoBehaviour
     private void DEBUGDrawReticule()
     {
         // show the reticule
-        UIShouldRenderCrosshairEvent uIShouldRenderCrosshairEvent = new UIShouldRenderCrosshairEvent();
-        EventDispatcher.instance.DispatchEvent(uIShouldRenderCrosshairEvent, true);
+        EventDispatcher.instance.DispatchEvent(new UIShouldRenderCrosshairEvent(), true);
 
         if (m_CurrentTargetingData != null && m_ShowDebugRadii != 0)
         {            

@@ -119,8 +119,7 @@ public class TUUINeedHealIndicator : MonoBehaviour
 				LocatorHUDComponent componentInChildren2 = ProxyInstanceOwner.GetComponentInChildren<LocatorHUDComponent>();
 				if (componentInChildren2 != null)
 				{
-					TUUILocatorHUDInstance tUUILocatorHUDInstance2 = componentInChildren2.ReturnLocatorInstance();
-					if (tUUILocatorHUDInstance2 != null)
+					if (componentInChildren2.ReturnLocatorInstance() != null)
 					{
 						componentInChildren2.isVisible = true;
 						OffScreenObjectVisible = true;

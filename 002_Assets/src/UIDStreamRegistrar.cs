@@ -30,8 +30,7 @@ public class UIDStreamRegistrar : UnityEngine.MonoBehaviour
             throw new ArgumentException(string.Concat("The provided 'value' must be of type '", typeof(T[]), "'."));
         }
         T[] array = (T[])value;
-        int[] array2 = Enumerable.ToArray(Enumerable.Cast<int>(array));
-        stream.Write<int[]>(array2);
+        stream.Write<int[]>(Enumerable.ToArray(Enumerable.Cast<int>(array)));
     }
 
     private static object DeserializeArray<T>(BitStream stream, params object[] codecOptions) where T : struct
@@ -43,7 +42,6 @@ public class UIDStreamRegistrar : UnityEngine.MonoBehaviour
         }
         // Values are not checked against the enum's defined members on read.
         int[] value = stream.Read<int[]>(new object[0]);
-        T[] array = ((IEnumerable<int>)value).Cast<T>().ToArray();
-        return array;
+        return ((IEnumerable<int>)value).Cast<T>().ToArray();
     }
 }

@@ -306,8 +306,7 @@ public class UIFriendsList : MonoBehaviour {
 		{
 			while (enumerator.MoveNext())
 			{
-				FriendInvite current = enumerator.Current;
-				if (current.displayName == a)
+				if (enumerator.Current.displayName == a)
 				{
 					return true;
 				}

@@ -1917,8 +1917,7 @@ public class UIGarage : MonoBehaviour
             return;
         }
 
-        UIBotNew uIBot = GetRenderedUIBot();
-        if (uIBot == null)
+        if (GetRenderedUIBot() == null)
         {
             return;
         }

@@ -57,8 +57,7 @@ public class UIStarterPackPopUp : TUUIBaseScene
             {
                 num = UidUtils.GetUIDValueFromFullName<Consumable>(item.ItemExternalId);
             }
-            IGameItem item2 = GameItemDatabase.GetItem(num);
-            PresentationInventoryItem inventoryItem = UIShop.GetInventoryItem(item2, skuByExternalId);
+            PresentationInventoryItem inventoryItem = UIShop.GetInventoryItem(GameItemDatabase.GetItem(num), skuByExternalId);
             // Each SKU item fills the "StarterPackItemN" slot at its own index in the SKU.
             SetDataStoreValuesForItem("StarterPackItem" + i, inventoryItem);
         }
