@@ -1099,8 +1099,7 @@ public class HealthComponent : uLink.MonoBehaviour
     {
         // The percentage is a fraction, not a value out of 100: MaxHealth 400 and 0.25 give a cap
         // of 100. The result is floored to a whole number.
-        int value = Mathf.FloorToInt(this.m_MaxHealth * percentage);
-        this.SetMinHealthCap(value);
+        this.SetMinHealthCap(Mathf.FloorToInt(this.m_MaxHealth * percentage));
     }
 
     [RPC]

@@ -157,8 +157,7 @@ public static class MathExtensions
     }
     public static float LerpMinMax(float current, float target, float rate, float minStep, float maxStep)
     {
-        float num = Mathf.Clamp((target - current) * rate, minStep, maxStep);
-        return current + num;
+        return current + Mathf.Clamp((target - current) * rate, minStep, maxStep);
     }
     public static float RemapValueInRange(this float value, float inMin, float inMax, float outMin = 0f, float outMax = 1f)
     {
@@ -168,8 +167,7 @@ public static class MathExtensions
         {
             return 0f;
         }
-        float num2 = Mathf.Clamp01((value - inMin) / num);
-        return outMin + (outMax - outMin) * num2;
+        return outMin + (outMax - outMin) * Mathf.Clamp01((value - inMin) / num);
     }
     public static Vector3 GetPointOnArcAngle(Vector3 centre, float radius, float angle)
     {

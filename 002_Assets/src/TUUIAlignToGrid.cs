@@ -57,8 +57,7 @@ public class TUUIAlignToGrid : MonoBehaviour
 		{
 			// A 4 pixel gap is kept beside the insert widget. Example: width 200 and insert 40
 			// leaves 156.
-			int num4 = this.insertWidget.width + 4;
-			num3 -= num4;
+			num3 -= this.insertWidget.width + 4;
 		}
 		if (num > ((float)num3))
 		{

@@ -84,8 +84,7 @@ public class TUUINeedHealIndicator : MonoBehaviour
 		}
 		if (Active)
 		{
-			float num = Vector3.Distance(LocalUser.gameObject.transform.position, ProxyInstanceOwner.transform.position);
-			distanceLabel.text = Mathf.Round(num).ToString("0") + "m";
+			distanceLabel.text = Mathf.Round(Vector3.Distance(LocalUser.gameObject.transform.position, ProxyInstanceOwner.transform.position)).ToString("0") + "m";
 			if (netPlayerProxy == null)
 			{
 				netPlayerProxy = ProxyInstanceOwner.GetComponent<NetPlayerProxy>();

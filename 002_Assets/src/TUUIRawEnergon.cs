@@ -124,8 +124,7 @@ public class TUUIRawEnergon : MonoBehaviour
 			
 			quantityLabel.text = currentValue.ToString("0");
 			
-			float value = currentValue/maxValue;
-			slider.value = value;
+			slider.value = currentValue/maxValue;
 			storedValue = currentValue;
             // Each change restarts the ten second window before the panels dim.
             resetTime = Time.time + 10;

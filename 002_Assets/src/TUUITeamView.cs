@@ -240,16 +240,14 @@ public class TUUITeamView : TUUIBaseScene
 	{
 		string propertyPath = m_propertyPrefix + member + ".buff" + entry + ".buffstack";
 		// A single stack shows no count; from 2 upward the number is shown.
-		string value = ((buff.m_StackSize < 2) ? string.Empty : buff.m_StackSize.ToString());
-		UIPropertyStore.instance.SetValue(propertyPath, value);
+		UIPropertyStore.instance.SetValue(propertyPath, (buff.m_StackSize < 2) ? string.Empty : buff.m_StackSize.ToString());
 	}
 
 	private void SetBuffProgress(BuffInfo buff, int member, int entry)
 	{
 		string propertyPath = m_propertyPrefix + member + ".buff" + entry + ".buffprogress";
 		// The fraction of time remaining, for example 3 s left of 12 s gives 0.25.
-		float num = buff.m_RemainingDuration / buff.m_OriginalDuration;
-		UIPropertyStore.instance.SetValue(propertyPath, num);
+		UIPropertyStore.instance.SetValue(propertyPath, buff.m_RemainingDuration / buff.m_OriginalDuration);
 	}
 
 	private void SetBuffHighlight(BuffInfo buff, int member, int entry)

@@ -66,8 +66,7 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
     private void SetVotesNeededLabel()
     {
         // Needs a strict majority, e.g. 5 users gives floor(2.5)+1 = 3 and 4 users gives 3.
-        int num = Mathf.FloorToInt((float)this.data.votesNeeded / 2f) + 1;
-        this.neededVotesLabel.text = num.ToString();
+        this.neededVotesLabel.text = (Mathf.FloorToInt((float)this.data.votesNeeded / 2f) + 1).ToString();
     }
 
     private void Update()
@@ -149,8 +148,7 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
     private string ConvertTimeToDisplayTime(float time)
     {
         // Truncates toward zero, e.g. 9.7 shows "09".
-        int num = (int)time;
-        return num.ToString("D2");
+        return ((int)time).ToString("D2");
     }
 
     private void SurrenderVoteFinished(bool innerEvent)

@@ -23,10 +23,8 @@ public class UIDonateEnergon : TUUIBaseScene
         // 100 scaled to 0..1. Seeding every frame would overwrite what the player drags.
         if (this.bFirstupdate)
         {
-            float value = (float)HangarManagerClient.GetDonationPercentage(base.netUser) * 0.01f;
-            this.SetProperty<float>("SliderAutomatic", value, false);
-            float num = (float)HangarManagerClient.GetBotWithdrawlPercentage(base.netUser) * 0.01f;
-            this.SetProperty<float>("SliderAllocation", num, false);
+            this.SetProperty<float>("SliderAutomatic", (float)HangarManagerClient.GetDonationPercentage(base.netUser) * 0.01f, false);
+            this.SetProperty<float>("SliderAllocation", (float)HangarManagerClient.GetBotWithdrawlPercentage(base.netUser) * 0.01f, false);
             this.SetProperty<bool>("EnabledAutomatic", true, false);
             this.bFirstupdate = false;
         }
@@ -74,8 +72,7 @@ public class UIDonateEnergon : TUUIBaseScene
             int num6 = Mathf.FloorToInt(property4 * 100f);
             // The faction and hangar shares always sum to 100; a 0.4 automatic slider shows 40%
             // faction and 60% hangar.
-            int num7 = 100 - num6;
-            this.SetProperty<string>("ValueHangar", num7.ToString() + "%", true);
+            this.SetProperty<string>("ValueHangar", (100 - num6).ToString() + "%", true);
             this.SetProperty<string>("ValueFaction", num6.ToString() + "%", true);
             DonationRewardData donationRewardData = HangarManagerClient.CalcDonationRewards(base.netUser, num2, num3);
             this.SetProperty<string>("EarnFWP", donationRewardData.rewardFWP.ToString(), true);
@@ -131,8 +128,6 @@ public class UIDonateEnergon : TUUIBaseScene
     /// </summary>
     public void OnSliderChange_Allocation()
     {
-        UIProgressBar current = UIProgressBar.current;
-        float value = current.value;
-        this.SetProperty<float>("SliderAllocation", value, true);
+        this.SetProperty<float>("SliderAllocation", UIProgressBar.current.value, true);
     }
 }

@@ -407,8 +407,7 @@ public class UILaboratory : TUUIBaseScene
 
 	private void OnQueueItemSliderChanged(TUUILaboratoryQueueItem.TUUIEvent_SliderChanged e)
 	{
-		int property = GetProperty<int>(e.item.name + ".JobID");
-		m_QueueItemSliderValues[property] = e.stepValue;
+		m_QueueItemSliderValues[GetProperty<int>(e.item.name + ".JobID")] = e.stepValue;
 	}
 
 	/// <summary>
@@ -482,8 +481,7 @@ public class UILaboratory : TUUIBaseScene
 			}
 			if (value < 1f)
 			{
-				int num = Mathf.FloorToInt((1f - value) * 100f);
-				HangarManagerClient.BoostCraftingJobWithEnergon(netUser, property, num);
+				HangarManagerClient.BoostCraftingJobWithEnergon(netUser, property, Mathf.FloorToInt((1f - value) * 100f));
 				m_QueueItemSliderValues[property] = 1f;
 			}
 		}

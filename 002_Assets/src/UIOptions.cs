@@ -161,8 +161,7 @@ public class UIOptions : TUUIBaseScene
         SetProperty("MouseSensitivityStr", (cameraSensitivity * 10f).ToString("0.0"));
         // This is the inverse of the slider mapping, so a stored 0.1 to 1.0 puts the knob at 0 to
         // 1. For example, 0.5 gives (0.5 - 0.1) / 0.9 ≈ 0.444.
-        float value = Mathf.InverseLerp(0.1f, 1f, cameraSensitivity);
-        SetProperty("MouseSensitivitySld", value);
+        SetProperty("MouseSensitivitySld", Mathf.InverseLerp(0.1f, 1f, cameraSensitivity));
     }
 
     public void OnSliderChange_MouseSensitivity()
@@ -257,8 +256,7 @@ public class UIOptions : TUUIBaseScene
 
     private void OnQualityApplyClicked()
     {
-        string value = qualityDropDownList.value;
-        int num = qualityDropDownList.items.IndexOf(value);
+        int num = qualityDropDownList.items.IndexOf(qualityDropDownList.value);
         // Quality is only set and saved when the selection differs from the level in use.
         if (num != m_currentQualityLevel)
         {
@@ -293,8 +291,7 @@ public class UIOptions : TUUIBaseScene
 
     private void OnResolutionApplyClicked()
     {
-        string value = resolutionDropDownList.value;
-        int num = resolutionDropDownList.items.IndexOf(value);
+        int num = resolutionDropDownList.items.IndexOf(resolutionDropDownList.value);
         if (num != m_currentResolutionIndex)
         {
             // The resolution switch runs as a coroutine, so ApplyGraphics returns before the

@@ -431,8 +431,7 @@ public class UIProfile : TUUIBaseScene
 				// Achievements show progress instead of a count. A factor of 0.999 becomes 99.9,
 				// which is floored to "99%", so only full completion reads 100%.
 				float achievementProgressFactor = CommanderStatsExtensions.GetAchievementProgressFactor(networkUserClientState.Character.commanderStats, (Achievement)b);
-				float num2 = achievementProgressFactor * 100f;
-				return Mathf.FloorToInt(num2) + "%";
+				return Mathf.FloorToInt(achievementProgressFactor * 100f) + "%";
 			}
 			if (a == AwardType.ChampagneMoments)
 			{
