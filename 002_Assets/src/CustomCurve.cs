@@ -529,8 +529,7 @@ public class CustomCurve
 			trigger.SetCurrentValue( time );
 			int directions = trigger.Evaluate(time, time_previous);
 
-			CustomCurveTriggerResult result = new CustomCurveTriggerResult(trigger, directions);
-			resultList.Add(result);
+			resultList.Add(new CustomCurveTriggerResult(trigger, directions));
 		}
 		return resultList;
 	}

@@ -32,7 +32,6 @@ internal class History {
             return this.current;
         }
 
-        var val = history[history.Count + index];
-        return val;
+        return history[history.Count + index];
     }
 }

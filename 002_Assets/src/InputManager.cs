@@ -886,8 +886,7 @@ public class InputManager : RegistrySingleton<InputManager>
 				if( key == KeyCode.CapsLock ||
 					( keyValue >= (int)KeyCode.RightControl && keyValue <= (int)KeyCode.LeftAlt ) )
 				{
-					string text = GetKeyName(context, directionalKey, actionIndex, nameType);
-					spriteBackground = text;
+					spriteBackground = GetKeyName(context, directionalKey, actionIndex, nameType);
                		return "Keyboard_Wide";
 				}
 
@@ -896,8 +895,7 @@ public class InputManager : RegistrySingleton<InputManager>
 					( keyValue >= (int)KeyCode.Exclaim && keyValue <= (int)KeyCode.KeypadMinus ) ||
 					( keyValue >= (int)KeyCode.Insert && keyValue <= (int)KeyCode.Menu ) )
 				{
-					string text = GetKeyName(context, directionalKey, actionIndex, nameType);
-					spriteBackground = text;
+					spriteBackground = GetKeyName(context, directionalKey, actionIndex, nameType);
                		return "Keyboard_Common";
 				}
 

@@ -43,8 +43,7 @@ public class LoggingConfigurationComponent : UnityEngine.MonoBehaviour
 
                     // Throws when no ".Value" part is given or the name is not in the enum; these
                     // errors reach the console command caller.
-                    Enum value = (Enum)Enum.Parse(enumType, splitLevel[1]);
-                    LogLevel? level = Logger.GetLevel(enumType, value);
+                    LogLevel? level = Logger.GetLevel(enumType, (Enum)Enum.Parse(enumType, splitLevel[1]));
                     if (level.HasValue)
                     {
                         return level.Value;
@@ -81,8 +80,7 @@ public class LoggingConfigurationComponent : UnityEngine.MonoBehaviour
                     }
                     else
                     {
-                        Enum value = (Enum)Enum.Parse(enumType, splitLevel[1]);
-                        if (!Logger.TrySetLevel(enumType, value, newLevel))
+                        if (!Logger.TrySetLevel(enumType, (Enum)Enum.Parse(enumType, splitLevel[1]), newLevel))
                         {
                             return "Invalid logger category";
                         }

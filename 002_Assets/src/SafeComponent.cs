@@ -165,8 +165,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
         }
         set
         {
-            var temp = obj;
-            temp.tag = value;
+            obj.tag = value;
         }
     }
 
@@ -313,8 +312,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
         }
         set
         {
-            var temp = obj;
-            temp.hideFlags = value;
+            obj.hideFlags = value;
         }
     }
 
@@ -326,8 +324,7 @@ public sealed class SafeComponent<TComponent> where TComponent : Component
         }
         set
         {
-            var temp = obj;
-            temp.name = value;
+            obj.name = value;
         }
     }
 

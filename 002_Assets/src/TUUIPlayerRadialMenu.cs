@@ -137,9 +137,7 @@ public class TUUIPlayerRadialMenu : MonoBehaviour
 
     TUUISelectorSelection SetUpPrivateMessageSelection(TUUISelectorHUD.ButtonPosition a)
     {
-        string text = string.Format(TextManager.Text(TextID.UIGamePlayerInteractionPrivateMessage), m_currentInviteeName);
-
-        return CreateSelectorSelection("HUD_Defence_ConstructionUI_PrivateMessage", text, ButtonAction.privateMessage, false, true, a);
+        return CreateSelectorSelection("HUD_Defence_ConstructionUI_PrivateMessage", string.Format(TextManager.Text(TextID.UIGamePlayerInteractionPrivateMessage), m_currentInviteeName), ButtonAction.privateMessage, false, true, a);
     }
 
     TUUISelectorSelection SetUpReportPlayerSelection(TUUISelectorHUD.ButtonPosition a)

@@ -11,8 +11,7 @@ public class Timer : MonoBehaviour
     /// </summary>
     public static Timer NewTimer(float seconds, Action p)
     {
-        var obj = new GameObject("Timer");
-        var timer = obj.AddComponent<Timer>();
+        var timer = new GameObject("Timer").AddComponent<Timer>();
 
         timer.timeLeft = seconds;
         timer.OnTimerFinished = p;

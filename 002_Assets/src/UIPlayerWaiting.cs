@@ -465,8 +465,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		// becomes "Commande...".
 		if (text.Length > 10)
 		{
-			string text3 = text.Substring(0, 8);
-			text = text3 + "...";
+			text = text.Substring(0, 8) + "...";
 		}
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".StatusTextColor", value8);
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowPortrait", value6);
@@ -480,8 +479,7 @@ public class UIPlayerWaiting : MonoBehaviour
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".ShowOutline", value4);
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".OutlineText", value3);
 		TUUIDataStore.instance.SetValue("PlayerWaiting." + value + "Entry" + slotNumber + ".OutlineColor", value5);
-		string value10 = "BotData/" + text2 + "Data";
-		BotData botData = Resources.Load(value10, typeof(BotData)) as BotData;
+		BotData botData = Resources.Load("BotData/" + text2 + "Data", typeof(BotData)) as BotData;
 		// When no BotData asset matches the id, which includes an empty id, the class fields and
 		// the switch button are left as they were.
 		if (!botData)
