@@ -31,16 +31,14 @@ public class UIDeploying : MonoBehaviour
 
     private void Start()
     {
-        EventDispatcher instance = EventDispatcher.instance;
-        instance.AddEventListener<UIFadeEvent>(this, new EventDispatcher.EventDelegate<UIFadeEvent>(this.OnFadeEvent));
+        EventDispatcher.instance.AddEventListener<UIFadeEvent>(this, new EventDispatcher.EventDelegate<UIFadeEvent>(this.OnFadeEvent));
         EventDispatcher eventManager = EventDispatcher.instance;
         eventManager.AddEventListener<UIShowLoadingWheelEvent>(this, new EventDispatcher.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
     }
 
     private void OnDisable()
     {
-        EventDispatcher instance = EventDispatcher.instance;
-        instance.RemoveEventListener<UIFadeEvent>(new EventDispatcher.EventDelegate<UIFadeEvent>(this.OnFadeEvent));
+        EventDispatcher.instance.RemoveEventListener<UIFadeEvent>(new EventDispatcher.EventDelegate<UIFadeEvent>(this.OnFadeEvent));
         EventDispatcher eventManager = EventDispatcher.instance;
         eventManager.RemoveEventListener<UIShowLoadingWheelEvent>(new EventDispatcher.EventDelegate<UIShowLoadingWheelEvent>(this.OnLoadingWheelEvent));
         this.listenersRemoved = true;

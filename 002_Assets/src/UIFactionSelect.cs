@@ -46,10 +46,8 @@ public class UIFactionSelect : MonoBehaviour
 
     private void Start()
     {
-        TUUIDataStore instance = TUUIDataStore.instance;
-        instance.AddListener<bool>("Login.LoggedIn", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
-        TUUIDataStore instance2 = TUUIDataStore.instance;
-        instance2.AddListener<bool>("Login.Admin", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
+        TUUIDataStore.instance.AddListener<bool>("Login.LoggedIn", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
+        TUUIDataStore.instance.AddListener<bool>("Login.Admin", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
         this.lastFullScreen = Screen.fullScreen;
         if (Screen.fullScreen)
         {
@@ -69,8 +67,7 @@ public class UIFactionSelect : MonoBehaviour
         GameObject[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
         for (int i = 0; i < array.Length; i++)
         {
-            GameObject gameObject = array[i];
-            gameObject.BroadcastMessage("OnScreenHasContent", true, SendMessageOptions.DontRequireReceiver);
+            array[i].BroadcastMessage("OnScreenHasContent", true, SendMessageOptions.DontRequireReceiver);
         }
         SwitchPresetData switchPresetData = new SwitchPresetData();
         switchPresetData._targetPreset = "Mixer_Hangar";
@@ -174,10 +171,8 @@ public class UIFactionSelect : MonoBehaviour
 
     private void OnDestroy()
     {
-        TUUIDataStore instance = TUUIDataStore.instance;
-        instance.RemoveListener<bool>("Login.LoggedIn", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
-        TUUIDataStore instance2 = TUUIDataStore.instance;
-        instance2.RemoveListener<bool>("Login.Admin", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
+        TUUIDataStore.instance.RemoveListener<bool>("Login.LoggedIn", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
+        TUUIDataStore.instance.RemoveListener<bool>("Login.Admin", new TUUIDataStore.TUUIDataStoreField<bool>.OnValueChanged<bool>(this.RefreshFactionSelected));
     }
 
     private void RefreshFactionSelected(bool previousValue, bool currentValue)
