@@ -83,8 +83,7 @@ public class GameItemDatabase : ScriptableObject
     {
         if (CheckValid(uid))
         {
-            IGameItem item = GetItem(uid);
-            return GetLocalisedName(item);
+            return GetLocalisedName(GetItem(uid));
         }
 
         return null;
@@ -94,8 +93,7 @@ public class GameItemDatabase : ScriptableObject
     {
         if (CheckValid(uid))
         {
-            IGameItem item = GetItem(uid);
-            return GetLocalisedDescription(item);
+            return GetLocalisedDescription(GetItem(uid));
         }
 
         return null;

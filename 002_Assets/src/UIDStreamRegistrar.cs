@@ -29,8 +29,7 @@ public class UIDStreamRegistrar : UnityEngine.MonoBehaviour
         {
             throw new ArgumentException(string.Concat("The provided 'value' must be of type '", typeof(T[]), "'."));
         }
-        T[] array = (T[])value;
-        stream.Write<int[]>(Enumerable.ToArray(Enumerable.Cast<int>(array)));
+        stream.Write<int[]>(Enumerable.ToArray(Enumerable.Cast<int>((T[])value)));
     }
 
     private static object DeserializeArray<T>(BitStream stream, params object[] codecOptions) where T : struct

@@ -390,8 +390,7 @@ public class UIInventory : TUUIBaseScene
         if (m_items.Count > itemIndex && itemIndex >= 0)
         {
             this.m_selectedItemIndex = itemIndex;
-            LoadoutItemData item = m_items[itemIndex];
-            UpdateSelectedItem(item);
+            UpdateSelectedItem(m_items[itemIndex]);
             this.SetProperty("SelectedItem.Valid", true);
         }
         else

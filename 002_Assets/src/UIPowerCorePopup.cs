@@ -380,8 +380,7 @@ public class UIPowerCorePopup : TUUIBaseScene
             }
 
             int uidOfPowerCoreToEquip = m_SelectedItemUID;
-            PowerCoreData item = GameItemDatabase.GetItem(uidOfPowerCoreToEquip) as PowerCoreData;
-            if (item != null)
+            if ((GameItemDatabase.GetItem(uidOfPowerCoreToEquip) as PowerCoreData) != null)
             {
                 // Dont't try and equip in the same slot
                 int matchingSlot = IsThisPowerCoreAlreadyEquippedInASlot((int)tuBot, uidOfPowerCoreToEquip, selectedPowerCoreSlot);

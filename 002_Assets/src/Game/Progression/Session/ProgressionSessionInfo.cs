@@ -86,8 +86,7 @@ namespace Game.Progression.Session
                 {
                     foreach (ProgressionSessionLevelSyncData data in syncData.SessionLevelGainHistory)
                     {
-                        ProgressionSessionLevelInfo item = new ProgressionSessionLevelInfo(data);
-                        this.SessionLevelGainHistory.Add(item);
+                        this.SessionLevelGainHistory.Add(new ProgressionSessionLevelInfo(data));
                     }
                 }
             }
@@ -111,8 +110,7 @@ namespace Game.Progression.Session
                 {
                     // Expects the history to hold at least SessionLevelGainCount entries; if it
                     // holds fewer, the index throws.
-                    ProgressionSessionLevelInfo item = this.SessionLevelGainHistory[this.SessionLevelGainCount - 1];
-                    levelInfo = new ProgressionSessionLevelInfo(item);
+                    levelInfo = new ProgressionSessionLevelInfo(this.SessionLevelGainHistory[this.SessionLevelGainCount - 1]);
                 }
                 flag = true;
             }
@@ -131,8 +129,7 @@ namespace Game.Progression.Session
             }
             else
             {
-                ProgressionSessionLevelInfo item = this.SessionLevelGainHistory[this.SessionLevelGainCount - 1];
-                levelInfo = new ProgressionSessionLevelInfo(item);
+                levelInfo = new ProgressionSessionLevelInfo(this.SessionLevelGainHistory[this.SessionLevelGainCount - 1]);
             }
         }
 
