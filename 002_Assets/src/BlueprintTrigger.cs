@@ -114,10 +114,9 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 	[RPC]
 	private void OnStartBuilding(GameplayFactionId buildfaction, string objectToBuild)
 	{
-		DefenceBuildUITrigger component = this.gameObject.GetComponent<DefenceBuildUITrigger>();
 		// Assumes a DefenceBuildUITrigger on the same object and a match for the name; if either
 		// is missing this throws before the faction is stored.
-		ConstructedObject constructedObject = component.FindObjectToConstruct(objectToBuild);
+		ConstructedObject constructedObject = this.gameObject.GetComponent<DefenceBuildUITrigger>().FindObjectToConstruct(objectToBuild);
 		m_buildfaction = buildfaction;
 		m_prefabToBuild = constructedObject.prefabToConstruct;
 		GameObject dropPodPrefab = GetDropPodPrefab(m_prefabToBuild);
@@ -128,10 +127,9 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 		else
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(dropPodPrefab, this.transform.position, this.transform.rotation) as GameObject;
-			FactionComponent component2 = gameObject.GetComponent<FactionComponent>();
 			// The drop pod takes the builder's faction and is parented here, so it moves and is
 			// destroyed along with the site.
-			component2.faction = m_buildfaction;
+			gameObject.GetComponent<FactionComponent>().faction = m_buildfaction;
 			gameObject.transform.parent = this.transform;
 		}
 		this.gameObject.BroadcastMessage("ShouldHideVFX", true);

@@ -101,10 +101,9 @@ public class OptionsManager : RegistrySingleton<OptionsManager>
     private void OnInitialSyncFromServer(NetworkUserClient cc)
     {
         NetworkUserSingleton.OnNetworkUserReady -= OnInitialSyncFromServer;
-        float num = OptionsManager.GetMasterVolume(null);
         // SetMasterVolume also resends the full options to the server, so this sync causes one
         // outgoing SetOptions call.
-        OptionsManager.SetMasterVolume(num);
+        OptionsManager.SetMasterVolume(OptionsManager.GetMasterVolume(null));
     }
 
     private NetworkUserClientState GetNetworkUserClientState()

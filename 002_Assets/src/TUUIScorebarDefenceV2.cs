@@ -134,10 +134,9 @@ public class TUUIScorebarDefenceV2HUDElement_Label : TUUIScorebarDefenceV2HUDEle
             UILabel label = this.GetComponent<UILabel>();
             if (label)
             {
-                int val = Objectives.GetObjective(this.hudElementTrigger.valueObjective);
                 // The text is a format string; for example "{0} left" with the value 3 gives "3
                 // left".
-                label.text = string.Format(text, val);
+                label.text = string.Format(text, Objectives.GetObjective(this.hudElementTrigger.valueObjective));
             }
         }
     }

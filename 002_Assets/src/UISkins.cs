@@ -136,9 +136,8 @@ public class UISkins : TUUIBaseScene
             // tint instead of an item UID.
             item.uid = -1;
             item.quantity = 1;
-            int value = DataStoreManager.instance.GetValue<int>("Garage.SelectedBot.Index");
             // Text keys use the zero-padded bot index, e.g. index 7 gives "A007Tint1Name".
-            string text = "A" + value.ToString("D3");
+            string text = "A" + DataStoreManager.instance.GetValue<int>("Garage.SelectedBot.Index").ToString("D3");
             item.name = LocalizationUtils.Localize(text + "Tint1Name");
             item.description = LocalizationUtils.Localize(text + "Tint1Desc");
             item.colorA = botData.botColours.twoToneColourA;

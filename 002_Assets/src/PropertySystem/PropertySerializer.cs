@@ -74,10 +74,9 @@ namespace PropertySystem {
         }
 
         private static Schema BuildType(Type type, ref int changeHandlerIdsCount, IDictionary<Type, Schema.FieldType> alreadyProcessed) {
-            var result = new Schema(type);
             // A fresh copy of the processed-type map is passed down, so a type counts as already
             // seen only along the current nesting path, not across sibling branches.
-            return BuildSchema(result, ref changeHandlerIdsCount, new Dictionary<Type, Schema.FieldType>(alreadyProcessed));
+            return BuildSchema(new Schema(type), ref changeHandlerIdsCount, new Dictionary<Type, Schema.FieldType>(alreadyProcessed));
         }
 
         private static Schema BuildMember(FieldInfo memberField, ref int changeHandlerIdsCount, IDictionary<Type, Schema.FieldType> alreadyProcessed, FieldInfo propertyEnabler) {
