@@ -71,7 +71,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
   {
     if(outgoingChallengeInvite != null)
     {
-      ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeYouCancel), outgoingChallengeInvite.receiverDisplayName));
+      IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeYouCancel), outgoingChallengeInvite.receiverDisplayName));
       outgoingChallengeInvite = null;
       lastChallengeInviteCallback = null;
     }
@@ -117,13 +117,13 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
       // before it picks a game mode.
       if(accepted)
       {
-        ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeFriendUserAccepted), outgoingChallengeInvite.receiverDisplayName));
+        IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeFriendUserAccepted), outgoingChallengeInvite.receiverDisplayName));
         TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UIChallengeScreen", TUUILayer.PopupTierProgress));
         return;
       }
       else
       {
-        ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeUserDeclined), outgoingChallengeInvite.receiverDisplayName));
+        IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeUserDeclined), outgoingChallengeInvite.receiverDisplayName));
         lastChallengeInviteCallback = null;
         outgoingChallengeInvite = null;
       }
@@ -157,7 +157,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
   {
     if(outgoingChallengeInvite != null)
     {
-      ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteUserExpired), outgoingChallengeInvite.receiverDisplayName));
+      IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteUserExpired), outgoingChallengeInvite.receiverDisplayName));
       lastChallengeInviteCallback = null;
       outgoingChallengeInvite = null;
     }
@@ -189,7 +189,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
     }
 
     incomingChallengeInvite = eventChallengeInvite;
-    ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInvitation), eventChallengeInvite.senderDisplayName));
+    IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInvitation), eventChallengeInvite.senderDisplayName));
     // The toast may replace other toasts, but it never overwrites a challenge toast that is
     // already showing.
     TUUIRoot.instance.DispatchEvent(new TUEventChallengeInviteToastPopUp
@@ -215,7 +215,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
       {
         "accept challenge"
       });
-      ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeYouAccepted), incomingChallengeInvite.senderDisplayName));
+      IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeYouAccepted), incomingChallengeInvite.senderDisplayName));
       // Unlike decline, accept leaves incomingChallengeInvite set. Further incoming challenges are
       // then turned away until IncomingChallengeCancelled clears it.
       AnswerChallengeInvite(true);
@@ -230,7 +230,7 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
       {
         "decline challenge"
       });
-      ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInvitationDeclined), incomingChallengeInvite.senderDisplayName));
+      IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInvitationDeclined), incomingChallengeInvite.senderDisplayName));
       // The answer has to be sent before the field is cleared, because AnswerChallengeInvite sends
       // the stored invite.
       AnswerChallengeInvite(false);
@@ -266,25 +266,25 @@ public class ClientChallengeComponent : uLink.MonoBehaviour
       switch(challengeCancelReason)
       {
         case ChallengeCancelledReason.SERVICE_UNAVAILABLE:
-          ChatAccess.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxSystemServerUnavailable));
+          IGameUI.GetChat().LocalSystemMessage(TextManager.Text(TextID.ChatBoxSystemServerUnavailable));
           break;
         case ChallengeCancelledReason.TIME_OUT:
-          ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteExpired), incomingChallengeInvite.senderDisplayName));
+          IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteExpired), incomingChallengeInvite.senderDisplayName));
           break;
         case ChallengeCancelledReason.SENDER_CANCELLED:
-          ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeUserCancel), incomingChallengeInvite.senderDisplayName));
+          IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeUserCancel), incomingChallengeInvite.senderDisplayName));
           break;
         case ChallengeCancelledReason.SENDER_WENT_OFFLINE:
-          ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeSenderOffline), incomingChallengeInvite.senderDisplayName));
+          IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeSenderOffline), incomingChallengeInvite.senderDisplayName));
           break;
         case ChallengeCancelledReason.SENDER_LEFT_GROUP:
-          ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouReceiveSenderNotLeader), incomingChallengeInvite.senderDisplayName));
+          IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouReceiveSenderNotLeader), incomingChallengeInvite.senderDisplayName));
           break;
         case ChallengeCancelledReason.RECEIVER_LEFT_GROUP:
-          ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouReceiveYouNotLeader), incomingChallengeInvite.senderDisplayName));
+          IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeCancelledYouReceiveYouNotLeader), incomingChallengeInvite.senderDisplayName));
           break;
         default:
-          ChatAccess.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteExpired), incomingChallengeInvite.senderDisplayName));
+          IGameUI.GetChat().LocalSystemMessage(string.Format(TextManager.Text(TextID.ChatBoxChallengeInviteExpired), incomingChallengeInvite.senderDisplayName));
           break;
       }
       incomingChallengeInvite = null;

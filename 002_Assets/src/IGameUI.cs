@@ -14,7 +14,6 @@ global using TFUtils = IGameUI;
 global using TUUtils = IGameUI;
 global using Universe = IGameUI;
 global using Util = IGameUI;
-global using ChatAccess = IGameUI;
 global using GameClientUtils = IGameUI;
 global using GameClientState = IGameUI;
 global using ClientUtils = IGameUI;
