@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ClientFaction = IGameUI;
 using LocalizationTable = TextLookup;
 
 public class UILoadingScreen : MonoBehaviour
@@ -64,7 +63,7 @@ public class UILoadingScreen : MonoBehaviour
 			// Faction art is set here only for the static screen; on the animated path
 			// SetLoadingScreenBot already set it from the bot's faction. A faction stored through
 			// SetSelectedFaction is the fallback while the client faction is UNKNOWN.
-			Faction faction = ClientFaction.GetFactionClient(null);
+			Faction faction = IGameUI.GetFactionClient(null);
 			if (faction == Faction.UNKNOWN)
 			{
 				faction = m_SelectedFaction;

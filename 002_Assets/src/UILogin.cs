@@ -2,7 +2,6 @@ using System;
 using TFUMod;
 using UnityEngine;
 using BotCache = HangarLogicHandler;
-using ClientFaction = IGameUI;
 
 public class UILogin : MonoBehaviour
 {
@@ -39,7 +38,7 @@ public class UILogin : MonoBehaviour
 	private void Start()
 	{
 		TUUIDataStore.instance.SetValue<bool>("Login.LoggedIn", false);
-		ClientFaction.ClearFactionClient();
+		IGameUI.ClearFactionClient();
 		BotCache.FlushCachedBots();
 		string email = PlayerPrefs.GetString("loginEmail", string.Empty);
 		string serverIp = PlayerPrefs.GetString("serverIP", string.Empty);
