@@ -19,7 +19,6 @@ global using GameClientState = IGameUI;
 global using ClientUtils = IGameUI;
 global using ClientHelpers = IGameUI;
 global using ClientGameState = IGameUI;
-global using ClientFunctions = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

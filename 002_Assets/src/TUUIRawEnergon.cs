@@ -101,7 +101,7 @@ public class TUUIRawEnergon : MonoBehaviour
             //initialise more members if null
             if (!localUser)
             {
-                localUser = ClientFunctions.GetLocalUser();
+                localUser = IGameUI.GetLocalUser();
             }
 
             if (!networkUserClientState && localUser)

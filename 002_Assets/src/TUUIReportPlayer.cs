@@ -35,7 +35,7 @@ public class TUUIReportPlayer : MonoBehaviour
     {
         // Needs the local user to exist when the scene starts; SendReport looks it up again if it
         // is gone.
-        connectorClient = ClientFunctions.GetLocalUser().GetComponent<TUUIConnectorClient>();
+        connectorClient = IGameUI.GetLocalUser().GetComponent<TUUIConnectorClient>();
 
         // Init repopulates in the same first-init state, so this call only repeats the setup.
         PopulateDropDownList(true);
@@ -269,7 +269,7 @@ public class TUUIReportPlayer : MonoBehaviour
         if (!connectorClient)
         {
             //find connector
-            connectorClient = ClientFunctions.GetLocalUser().GetComponent<TUUIConnectorClient>();
+            connectorClient = IGameUI.GetLocalUser().GetComponent<TUUIConnectorClient>();
         }
         // The reason must be a listed one here, since the offence type is looked up by its
         // position.
@@ -277,7 +277,7 @@ public class TUUIReportPlayer : MonoBehaviour
 
         //Send a UI to chatbox confirming
         string message = string.Format(TextManager.Text(TextID.ChatBoxReportSent), m_playername);
-        ClientFunctions.GetChat().LocalSystemMessage(message, m_playername, SystemMessageType.All);
+        IGameUI.GetChat().LocalSystemMessage(message, m_playername, SystemMessageType.All);
 
         //Close the UI
         mainAssetAlphaTween.Play(false);

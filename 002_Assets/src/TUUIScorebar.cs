@@ -287,7 +287,7 @@ public class TUUIScorebar : MonoBehaviour
     void OnGameModeInitialise()
     {
         // None means the mode is unsupported or not running, so the shared elements are hidden.
-        ScorebarPrefabType gmType = ClientFunctions.GetGameModeHUDPrefab();
+        ScorebarPrefabType gmType = IGameUI.GetGameModeHUDPrefab();
 
         //  If GM is not supported or GM not running, return;
         if (gmType == ScorebarPrefabType.None)
@@ -309,7 +309,7 @@ public class TUUIScorebar : MonoBehaviour
         SetActiveGameMode(gmType);
 
         //align the scoreboard according to the team we are
-        Faction factionForLevel = ClientFunctions.GetFactionClient(null);
+        Faction factionForLevel = IGameUI.GetFactionClient(null);
 
         // With an unknown faction the prefab is still set up but the sides stay where the scene
         // placed them.

@@ -65,10 +65,10 @@ public class TUUIScorebarCTF : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        int autobotScoreLimit = ClientFunctions.GetAutobotScoreTarget();
-        int decepticonScoreLimit = ClientFunctions.GetDecepticonScoreTarget();
+        int autobotScoreLimit = IGameUI.GetAutobotScoreTarget();
+        int decepticonScoreLimit = IGameUI.GetDecepticonScoreTarget();
 
-        Faction playerFaction = ClientFunctions.GetFactionClient(null);
+        Faction playerFaction = IGameUI.GetFactionClient(null);
 
         if (playerFaction == Faction.AUTOBOT)
         {
@@ -145,8 +145,8 @@ public class TUUIScorebarCTF : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        autobotScoreLabelComponent.text = ClientFunctions.GetAutobotScore().ToString();
-        decepticonScoreLabelComponent.text = ClientFunctions.GetDecepticonScore().ToString();
+        autobotScoreLabelComponent.text = IGameUI.GetAutobotScore().ToString();
+        decepticonScoreLabelComponent.text = IGameUI.GetDecepticonScore().ToString();
         FlagStatus();
     }
 

@@ -34,7 +34,7 @@ public class TUUIScorebarDefence : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		Faction factionForLevel = ClientFunctions.GetFactionClient(null);
+		Faction factionForLevel = IGameUI.GetFactionClient(null);
 
 		// Decepticons get the targets in reverse, so slot 0 is always the one nearest their side.
 		if (factionForLevel == Faction.AUTOBOT)
@@ -90,8 +90,8 @@ public class TUUIScorebarDefence : MonoBehaviour
 
 	void Update()
 	{
-		Faction factionForLevel = ClientFunctions.GetFactionClient(null);
-		GameModeDefenceStatus states = ClientFunctions.GetDefenceMapStatus();
+		Faction factionForLevel = IGameUI.GetFactionClient(null);
+		GameModeDefenceStatus states = IGameUI.GetDefenceMapStatus();
 		if(lane==1)
 		{
 			if (factionForLevel == Faction.AUTOBOT)

@@ -29,7 +29,7 @@ public class TutorialFadeToBlackComponent : TutorialActionComponent
 		{
             yield return null;
 		}
-       	ClientFunctions.FadeToBlack(true, false, FADE_DURATION);
+       	IGameUI.FadeToBlack(true, false, FADE_DURATION);
 
 		StartCoroutine(TimedDelay(player));
 	}

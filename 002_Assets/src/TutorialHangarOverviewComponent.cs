@@ -17,11 +17,11 @@ public class TutorialHangarOverviewComponent : TutorialActionComponent
 	{
 		if (show == Show.Show)
 		{
-			ClientFunctions.ShowUIOverview(true);
+			IGameUI.ShowUIOverview(true);
 		}
 		else
 		{
-			ClientFunctions.ShowUIOverview(false);
+			IGameUI.ShowUIOverview(false);
 		}
 
 		// Send a message that the component is complete

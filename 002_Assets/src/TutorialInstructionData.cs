@@ -160,14 +160,14 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 	{
 		get
 		{
-			return TextManager.Voice(GetTextID(ClientFunctions.GetFactionClient()));
+			return TextManager.Voice(GetTextID(IGameUI.GetFactionClient()));
 		}
 	}
 	
 	public string GetText()
 	{
 		// If the text contains special format parameters, check the number and fill them in
-		int numFormatParams = StringUtils.CountFormatParameters(TextManager.Text(GetTextID(ClientFunctions.GetFactionClient())));
+		int numFormatParams = StringUtils.CountFormatParameters(TextManager.Text(GetTextID(IGameUI.GetFactionClient())));
 		if ((numFormatParams > 0) && (actionIndexes != null) && (keyIndexes != null))
 		{
 			if (actionIndexes.Length != keyIndexes.Length)
@@ -185,9 +185,9 @@ public class TutorialInstructionData : IComparable<TutorialInstructionData>
 													  actionIndexes[i], InputToAction.ActionNameFormat.ShortName);
 			}
 			
-			return LocalizedText.New(GetTextID(ClientFunctions.GetFactionClient()), keyNames).GetLocalizedText();
+			return LocalizedText.New(GetTextID(IGameUI.GetFactionClient()), keyNames).GetLocalizedText();
 		}
-		return LocalizedText.New(GetTextID(ClientFunctions.GetFactionClient())).GetLocalizedText();
+		return LocalizedText.New(GetTextID(IGameUI.GetFactionClient())).GetLocalizedText();
 	}
 
 	public void VORequested()

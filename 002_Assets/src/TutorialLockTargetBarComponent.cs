@@ -9,6 +9,6 @@ public class TutorialLockTargetBarComponent : TutorialActionComponent
 	public override void DoActions(GameObject a, params object[] data)
 	{
 		print("SetUITargetNoHide " + m_lock);
-		ClientFunctions.SetUITargetNoHide(m_lock);
+		IGameUI.SetUITargetNoHide(m_lock);
 	}
 }
