@@ -18,7 +18,6 @@ global using GameClientUtils = IGameUI;
 global using GameClientState = IGameUI;
 global using ClientUtils = IGameUI;
 global using ClientHelpers = IGameUI;
-global using ClientGameState = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

@@ -53,7 +53,7 @@ public class TUUIScorebar_PvE : MonoBehaviour
     /// </summary>
     private void OnGameModeInitialise()
     {
-        if (ClientGameState.GetGameModeHUDPrefab() == ScorebarPrefabType.EnergonQuest) timerObject.SetActive(true);
+        if (IGameUI.GetGameModeHUDPrefab() == ScorebarPrefabType.EnergonQuest) timerObject.SetActive(true);
 
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate <StartMiningObjectiveMessage> (StartMiningObjective));
         EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate <StopMiningObjectiveMessage> (StopMiningObjective));

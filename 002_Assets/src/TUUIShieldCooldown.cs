@@ -42,14 +42,14 @@ public class TUUIShieldCooldown : MonoBehaviour
 
     private void Update()
     {
-        bool state = ClientGameState.GetShieldState();
-        bool useability = ClientGameState.GetShieldUseability();
+        bool state = IGameUI.GetShieldState();
+        bool useability = IGameUI.GetShieldUseability();
 
         if (!state)
         {
             if (useability)
             {
-                float fill = ClientGameState.GetShieldFactor();
+                float fill = IGameUI.GetShieldFactor();
                 fillSpriteComponent.fillAmount = fill;
 
                 // With height 40 and fill 0.25 the line sits at -32, that is 2 below the top edge
