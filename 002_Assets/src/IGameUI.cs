@@ -17,7 +17,6 @@ global using Util = IGameUI;
 global using GameClientUtils = IGameUI;
 global using GameClientState = IGameUI;
 global using ClientUtils = IGameUI;
-global using ClientHelpers = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

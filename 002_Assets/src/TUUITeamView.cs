@@ -148,7 +148,7 @@ public class TUUITeamView : TUUIBaseScene
 		EventDispatcher.instance.AddEventListener<UIProxyInstantiatedEvent>(this, OnProxyAdded);
 		EventDispatcher.instance.AddEventListener<UIProxySpawnedEvent>(this, OnProxySpawned);
 		EventDispatcher.instance.AddEventListener<UIProxyLeaveEvent>(this, OnProxyLeave);
-		groupingUser = ClientHelpers.GetGroupingUser();
+		groupingUser = IGameUI.GetGroupingUser();
 		m_classesNamesMapping.Add(815529988, "Assassin");
 		m_classesNamesMapping.Add(815529993, "Sentinel");
 		m_classesNamesMapping.Add(815529996, "Controller");
@@ -161,7 +161,7 @@ public class TUUITeamView : TUUIBaseScene
 		m_classesNamesMapping.Add(815529987, "Specialist");
 		m_classesNamesMapping.Add(815529992, "Technician");
 		m_classesNamesMapping.Add(815529990, "Vanguard");
-		localUser = ClientHelpers.GetLocalUser();
+		localUser = IGameUI.GetLocalUser();
 		// Without a local user the team lists stay empty and the panel visibility is left to
 		// InternalUpdate.
 		if (!localUser)
@@ -331,7 +331,7 @@ public class TUUITeamView : TUUIBaseScene
 			TurnOffBuffs(member, num);
 			return;
 		}
-		HudModuleInfo uITargetModuleInfo = ClientHelpers.GetUITargetModuleInfo(user);
+		HudModuleInfo uITargetModuleInfo = IGameUI.GetUITargetModuleInfo(user);
 		if (uITargetModuleInfo == null)
 		{
 			TurnOffBuffs(member, num);
