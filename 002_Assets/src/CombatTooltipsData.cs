@@ -149,6 +149,6 @@ public class CombatTooltipsData : uLink.MonoBehaviour
 	[RPC]
 	public void SendMiningProbeUsed()
 	{
-		ClientUtils.ConsumableActivated(0);
+		IGameUI.ConsumableActivated(0);
 	}
 }

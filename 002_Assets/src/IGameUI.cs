@@ -16,7 +16,6 @@ global using Universe = IGameUI;
 global using Util = IGameUI;
 global using GameClientUtils = IGameUI;
 global using GameClientState = IGameUI;
-global using ClientUtils = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

@@ -44,33 +44,33 @@ public class KickUserClient : uLink.MonoBehaviour {
         // A shutdown warning overrides the kick type, so the shutdown text is shown whatever
         // reason is sent.
         if (serverShutdown) {
-            ClientUtils.AFKNotification(TextID.UIGameAFKServerShutdownLabel, TextID.UIGameAFKServerShutdownDesc, reason, countdown);
+            IGameUI.AFKNotification(TextID.UIGameAFKServerShutdownLabel, TextID.UIGameAFKServerShutdownDesc, reason, countdown);
         } else {
             switch (reason) {
                 case KickUtility.KickType.KICK_TO_HANGAR:
-                    ClientUtils.AFKNotification(TextID.UIGameAFKLabel, TextID.UIGameAFKDesc, reason, countdown);
+                    IGameUI.AFKNotification(TextID.UIGameAFKLabel, TextID.UIGameAFKDesc, reason, countdown);
                     break;
                 case KickUtility.KickType.LOGOUT:
-                    ClientUtils.AFKNotification(TextID.UIGameAFKLabel, TextID.UIGameLogoutWarning, reason, countdown);
+                    IGameUI.AFKNotification(TextID.UIGameAFKLabel, TextID.UIGameLogoutWarning, reason, countdown);
                     break;
                 case KickUtility.KickType.SERVER_SHUTDOWN:
-                    ClientUtils.AFKNotification(TextID.UIGameAFKServerShutdownLabel, TextID.UIGameAFKServerShutdownDesc, reason, countdown);
+                    IGameUI.AFKNotification(TextID.UIGameAFKServerShutdownLabel, TextID.UIGameAFKServerShutdownDesc, reason, countdown);
                     break;
             }
         }
     }
     [RPC]
     void RPCKickUserFinalMessage(KickUtility.KickType reason) {
-        ClientUtils.GetChat().LocalSystemMessage(strUserKickedChat, null, SystemMessageType.All);
+        IGameUI.GetChat().LocalSystemMessage(strUserKickedChat, null, SystemMessageType.All);
         // The chat line is posted before the client is sent back to the hangar.
-        ClientUtils.AFKKickingClientToHangar();
+        IGameUI.AFKKickingClientToHangar();
     }
     [RPC]
     void RPCKickUserAborted() {
-        ClientUtils.ReturnToKeyboardNotification();
+        IGameUI.ReturnToKeyboardNotification();
     }
     [RPC]
     void RPCWarn_ServerShutdown(int countdown) {
-        ClientUtils.AFKServerShutdownWarning(TextManager.Text(TextID.UIGameAFKServerShutdownLabel), string.Format(TextManager.Text(TextID.UIGameAFKServerWarning), countdown));
+        IGameUI.AFKServerShutdownWarning(TextManager.Text(TextID.UIGameAFKServerShutdownLabel), string.Format(TextManager.Text(TextID.UIGameAFKServerWarning), countdown));
     }
 }

@@ -31,7 +31,7 @@ public class NotificationObjectiveComponent : MonoBehaviour {
 		
 		// GetFactionClient is called with null, so the check is against the local client's
 		// faction.
-		if (checkClientFaction && ClientUtils.GetFactionClient(null) != faction) {
+		if (checkClientFaction && IGameUI.GetFactionClient(null) != faction) {
 			canShow = false;
 		}
 		
@@ -43,13 +43,13 @@ public class NotificationObjectiveComponent : MonoBehaviour {
 			switch (notificationLevel) {
 			case NotificationLevel.Primary:
                 // Always passes Faction.UNKNOWN and low priority, whatever faction field is set.
-                ClientUtils.PrimaryNotification(notificationText, true, duration, Faction.UNKNOWN, soundevent, null, null, TUUINotification.PriorityLevel.Low);
+                IGameUI.PrimaryNotification(notificationText, true, duration, Faction.UNKNOWN, soundevent, null, null, TUUINotification.PriorityLevel.Low);
 				break;
 			case NotificationLevel.Secondary:
-                ClientUtils.SecondaryNotification(notificationText, true, duration, Faction.UNKNOWN, soundevent, TUUINotification.PriorityLevel.Low);
+                IGameUI.SecondaryNotification(notificationText, true, duration, Faction.UNKNOWN, soundevent, TUUINotification.PriorityLevel.Low);
 				break;
 			case NotificationLevel.Tertiary:
-                ClientUtils.TertiaryNotification(notificationText, true, duration, Faction.UNKNOWN, soundevent, TUUINotification.PriorityLevel.Low);
+                IGameUI.TertiaryNotification(notificationText, true, duration, Faction.UNKNOWN, soundevent, TUUINotification.PriorityLevel.Low);
 				break;
 			}
 		}

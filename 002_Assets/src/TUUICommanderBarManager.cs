@@ -114,9 +114,9 @@ public class TUUICommanderBarManager : MonoBehaviour {
 
         LevellingProgress localUserLevellingProgress = null;
         
-        Faction faction = ClientUtils.GetFactionClient(null);
+        Faction faction = IGameUI.GetFactionClient(null);
 
-        UIDataStore.instance.SetValue<string>("Hangar.Commander.Name", ClientUtils.GetDisplayName());
+        UIDataStore.instance.SetValue<string>("Hangar.Commander.Name", IGameUI.GetDisplayName());
 
         if (progressionManager.GetLevellingDataCommander(out localUserLevellingProgress))
         {

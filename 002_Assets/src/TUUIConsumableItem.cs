@@ -53,7 +53,7 @@ public class TUUIConsumableItem : MonoBehaviour {
         AbilityCategory consumableData;
         int keyNumber;
 
-        ClientUtils.GetConsumableState(out purchased, out fillTime, out fillLevel,
+        IGameUI.GetConsumableState(out purchased, out fillTime, out fillLevel,
                                 out refilling, out numAvailable, out consumableData, out keyNumber);
 
         //if not purchased

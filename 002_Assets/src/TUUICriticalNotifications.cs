@@ -260,7 +260,7 @@ public class TUUICriticalNotifications : MonoBehaviour {
         //try to get the healthcomponent if not found
         if (healthComponent == null)
         {
-            healthComponent = ClientUtils.GetHealthComponent();
+            healthComponent = IGameUI.GetHealthComponent();
         }
 
         if (healthComponent != null)

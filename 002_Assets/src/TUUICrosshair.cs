@@ -21,7 +21,7 @@ public class TUUICrosshair : MonoBehaviour {
     void Update()
     {
         //grab our current target
-        UITargetInfo targetInfo = ClientUtils.GetUITargetInfo();
+        UITargetInfo targetInfo = IGameUI.GetUITargetInfo();
 
         //we dont have a target
         if (targetInfo.m_Object == null && trackTargetStatus == true)

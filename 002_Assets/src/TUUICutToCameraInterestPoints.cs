@@ -73,7 +73,7 @@ public class TUUICutToCameraInterestPoints : MonoBehaviour {
             // is shown, then the check repeats after the usual interval.
             MainCameraObj.transform.position = new Vector3(256, 256, 256);
             MainCameraObj.transform.rotation = Quaternion.Euler(new Vector3(280, 300, 0));
-            ClientUtils.PrimaryNotification("PLEASE ADD SOME 'CameraInterestPointComponent' to this level", true, (int)m_timeBetweenCameraCuts, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+            IGameUI.PrimaryNotification("PLEASE ADD SOME 'CameraInterestPointComponent' to this level", true, (int)m_timeBetweenCameraCuts, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
             m_nextCameraCutIn = m_timeBetweenCameraCuts;
             return;
         }

@@ -31,7 +31,7 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
     /// </summary>
     void RefreshTooltip()
     {
-        var player = ClientUtils.GetLocalUser();
+        var player = IGameUI.GetLocalUser();
         playerTier = player.GetComponent<UserGameModeFilter>().GetMatchmakingTierForPlayer();
 
         if (playerTier == GameModeTier.One)
@@ -89,8 +89,8 @@ public class TUUITooltipWidget_Groundbridge : TUUITooltipWidget
             return;
         }
 
-        var player = ClientUtils.GetLocalUser();
-        var localFaction = ClientUtils.GetFactionClient(null);
+        var player = IGameUI.GetLocalUser();
+        var localFaction = IGameUI.GetFactionClient(null);
         var networkUserClientState = player.GetComponent<NetworkUserClientState>();
         var currentMechId = networkUserClientState.Character.currentBotId.ToString();
 

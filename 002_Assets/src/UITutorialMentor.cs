@@ -155,7 +155,7 @@ public class UITutorialMentor : MonoBehaviour
 
 	void Awake()
 	{
-		faction = ClientUtils.GetFactionClient();
+		faction = IGameUI.GetFactionClient();
 	}
 
 	/// <summary>
@@ -238,7 +238,7 @@ public class UITutorialMentor : MonoBehaviour
 		StopAllCoroutines();
 		StartCoroutine(PrintSpeech(m_nextData));
 
-		string voiceAudioEvent = TextManager.Voice(m_nextData.GetTextID(ClientUtils.GetFactionClient()));
+		string voiceAudioEvent = TextManager.Voice(m_nextData.GetTextID(IGameUI.GetFactionClient()));
 		if (!StringUtils.IsNullOrWhiteSpace(voiceAudioEvent))
 		{
 			AudioManager.PostEvent(voiceAudioEvent, gameObject);
@@ -411,7 +411,7 @@ public class UITutorialMentor : MonoBehaviour
 			yield break;
 		}
 		
-		Faction faction = ClientUtils.GetFactionClient();
+		Faction faction = IGameUI.GetFactionClient();
 		TextID textId = data.GetTextID(faction);
 		LocalizedText language = LocalizedText.New(textId);
 		string defaultText = language.GetLocalizedText();
@@ -422,7 +422,7 @@ public class UITutorialMentor : MonoBehaviour
 		// Name insertion runs first. After that, a prefix wins over inserts, so inserts are used
 		// only when there is no prefix.
 		if (defaultText.Contains("{USERNAME}"))
-			defaultText = defaultText.Replace("{USERNAME}", ClientUtils.GetDisplayName());
+			defaultText = defaultText.Replace("{USERNAME}", IGameUI.GetDisplayName());
 
 		string text;
 		if (!StringUtils.IsNullOrWhiteSpace(data.prefix))
@@ -438,7 +438,7 @@ public class UITutorialMentor : MonoBehaviour
 		string visibleText = string.Empty;
 		string textWithHeader;
 
-		string actorName = LocalizedText.New(GetActorData(data.actor, ClientUtils.GetFactionClient()).name).GetLocalizedText();
+		string actorName = LocalizedText.New(GetActorData(data.actor, IGameUI.GetFactionClient()).name).GetLocalizedText();
 
 		// Reveals one more character per 0.02 s. For example, 100 characters takes about 2 s. The
 		// displayed text is upper-cased, but chat gets the original case.
@@ -470,7 +470,7 @@ public class UITutorialMentor : MonoBehaviour
 
 	private void WriteToChat(string text, string user)
 	{
-		ClientUtils.GetChat().LocalMentorMessage(user, ClientUtils.GetFactionClient(), text);
+		IGameUI.GetChat().LocalMentorMessage(user, IGameUI.GetFactionClient(), text);
 	}
 
 	void StopSpeech()

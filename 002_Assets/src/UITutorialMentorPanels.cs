@@ -189,7 +189,7 @@ public class UITutorialMentorPanels : MonoBehaviour
 				yield return new WaitForSeconds(0.5f + voiceDuration + action.extraDuration);
 			else
 			{
-				Faction f = ClientUtils.GetFactionClient();
+				Faction f = IGameUI.GetFactionClient();
 				TextID textId = action.GetTextID(f);
 				LocalizedText language = LocalizedText.New(textId);
 				string voiceAudioEvent = language.GetVoiceAudioEvent();
