@@ -1,4 +1,3 @@
-using CockpitCookerClientPlugin = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,7 +24,7 @@ public class MiniMapCamera : MonoBehaviour {
 
     void Start() {
       camera.orthographicSize = m_zoomLevel[m_currentZoomLevel];
-      CockpitCookerClientPlugin.UpdatedZoomLevel(m_currentZoomLevel);
+      IGameUI.UpdatedZoomLevel(m_currentZoomLevel);
     }
 
 
@@ -56,7 +55,7 @@ public class MiniMapCamera : MonoBehaviour {
 
         Vector3 direction = rel.rotation.eulerAngles;
 
-        Transform c = CockpitCookerClientPlugin.GetCameraTransform();
+        Transform c = IGameUI.GetCameraTransform();
         if (c) {
           direction = c.rotation.eulerAngles;
         } else {
@@ -84,10 +83,10 @@ public class MiniMapCamera : MonoBehaviour {
     void CheckZoom() {
       if (m_currentZoomLevel < (m_zoomLevel.Length - 1) && InputManager.IsActionPressed(InputToAction.ActionIndex.MinimapZoomIn, InputToAction.InputContext.InGame)) {
         ++m_currentZoomLevel;
-        CockpitCookerClientPlugin.UpdatedZoomLevel(m_currentZoomLevel);
+        IGameUI.UpdatedZoomLevel(m_currentZoomLevel);
       } else if (m_currentZoomLevel > 0 && InputManager.IsActionPressed(InputToAction.ActionIndex.MinimapZoomOut, InputToAction.InputContext.InGame)) {
         --m_currentZoomLevel;
-        CockpitCookerClientPlugin.UpdatedZoomLevel(m_currentZoomLevel);
+        IGameUI.UpdatedZoomLevel(m_currentZoomLevel);
       }
     }
 
