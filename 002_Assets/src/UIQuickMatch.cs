@@ -33,7 +33,7 @@ public class UIQuickMatch : MonoBehaviour
 			//Not in in a local game at the moment?
 			return;
 		}
-		UserGameModeFilter userFilter = Common.GetLocalUser().GetComponent<UserGameModeFilter>();
+		UserGameModeFilter userFilter = IGameUI.GetLocalUser().GetComponent<UserGameModeFilter>();
 		tier = (UserMatchmakingTier)userFilter.GetMatchmakingTierForPlayer();
 		
 		//Disabled by default, only players of the advanced tier and above may use them.
@@ -92,7 +92,7 @@ public class UIQuickMatch : MonoBehaviour
 	/// </summary>
 	void SetupQuickMatch(List<GameModeRulesetId> rulesetId, GameModeSelectionSets gameModeSet)
 	{
-		GameObject netUser = Common.GetLocalUser();
+		GameObject netUser = IGameUI.GetLocalUser();
 		TUUIConnectorClient uiConnector = netUser.GetComponent<TUUIConnectorClient>();
 		GameObject localPlayer = PlayerControlClient.localPlayer;
 		PlayerControlClient playerControl = localPlayer.GetComponent<PlayerControlClient>();

@@ -367,7 +367,7 @@ public class UIRecomendationWindow : MonoBehaviour
 						// The listener is added once per purchase click and removed when the
 						// confirmation arrives.
 						EventDispatcher.instance.AddEventListener<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(this, OnConfirmPurchase);
-						Common.OpenUIPOSConfirmation();
+						IGameUI.OpenUIPOSConfirmation();
                         break;
                     }
 				}

@@ -287,7 +287,7 @@ public class UIRepairBay : TUUIBaseScene
 					{
                         UIPOSConfirmation.gameItemUID = item;
                         UIPOSConfirmation.gameItemSKU = sku;
-                        Common.OpenUIPOSConfirmation();
+                        IGameUI.OpenUIPOSConfirmation();
                         break;
                     }
 				}
