@@ -335,7 +335,7 @@ public class CarryableItem : uLink.MonoBehaviour
         // A zero text id means no drop notification is shown.
         if (dropText != 0)
         {
-            CommonFunctions.PrimaryNotification(dropText, true);
+            IGameUI.PrimaryNotification(dropText, true);
         }
     }
 }

@@ -142,7 +142,7 @@ public class ConstructableComponent : uLink.MonoBehaviour
 
             if (player != null)
             {
-                CommonFunctions.AddGenericKillLog(player.gameObject, "building", TextManager.Text(displayNameID));
+                IGameUI.AddGenericKillLog(player.gameObject, "building", TextManager.Text(displayNameID));
             }
         }
 
