@@ -28,7 +28,7 @@ public class TUUIProxyHUDManager : MonoBehaviour
         // A fresh MultiPointRaycast is added to the main camera each time Start runs, so the
         // overlays have one shared line-of-sight helper.
         multiPointRaycastComponent = UnityEngine.Camera.main.gameObject.AddComponent<MultiPointRaycast>();
-        groupingUser = CommonRefs.GetGroupingUser();
+        groupingUser = IGameUI.GetGroupingUser();
         // Listen before scanning the scene so objects announced after startup also get an overlay;
         // anything seen by both paths is caught by the duplicate check in AddProxyHUDInstance.
         EventDispatcher.instance.AddEventListener<ProxyHUDInitialisedEvent>(this, AddProxyHUDInstance);
@@ -120,6 +120,6 @@ public class TUUIProxyHUDManager : MonoBehaviour
 
         // This is refreshed every frame so overlays read the current target without fetching it
         // themselves.
-        currentUITargetInfo = CommonRefs.GetUITargetInfo();
+        currentUITargetInfo = IGameUI.GetUITargetInfo();
     }
 }
