@@ -1,4 +1,3 @@
-global using CommsUI = IGameUI;
 global using GameUtils = IGameUI;
 global using HangarController = IGameUI;
 global using HangarManager = IGameUI;

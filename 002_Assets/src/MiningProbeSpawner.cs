@@ -56,7 +56,7 @@ public class MiningProbeSpawner : uLink.MonoBehaviour
     private void NoMiningSite()
     {
         // Show UI notifcaiton
-        CommsUI.SecondaryNotification("No mining site nearby", true, 3, Faction.UNKNOWN, "Mining/Probe_Fail", TUUINotification.PriorityLevel.Low);
+        IGameUI.SecondaryNotification("No mining site nearby", true, 3, Faction.UNKNOWN, "Mining/Probe_Fail", TUUINotification.PriorityLevel.Low);
     }
 
     [RPC]
