@@ -4,7 +4,6 @@ using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
 using ClientSideDataStore = TUUIDataStore;
-using Garage = IGameUI;
 
 /// <summary>
 /// Hangar loadout panel: reads the selected bot's installed items and publishes display state as
@@ -422,7 +421,7 @@ public class LoadoutButtons : MonoBehaviour {
 								{
 									UIPOSConfirmation.gameItemUID = data.GetItemUID();
 									UIPOSConfirmation.gameItemSKU = sku;
-									Garage.OpenUIPOSConfirmation();
+									IGameUI.OpenUIPOSConfirmation();
 									break;
 								}
 							}
@@ -463,7 +462,7 @@ public class LoadoutButtons : MonoBehaviour {
 								{
 									UIPOSConfirmation.gameItemUID = data.GetItemUID();
 									UIPOSConfirmation.gameItemSKU = sku;
-									Garage.OpenUIPOSConfirmation();
+									IGameUI.OpenUIPOSConfirmation();
 									break;
 								}
 							}
