@@ -1,4 +1,3 @@
-using GameClient = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,7 +35,7 @@ public class TUUIBuffInstanceManager : MonoBehaviour {
     {
         if (!localUser)
         {
-            localUser = GameClient.GetLocalUser();
+            localUser = IGameUI.GetLocalUser();
             return;
         }
 
