@@ -23,7 +23,7 @@ public class GameModeVoteSystem : uLink.MonoBehaviour
             }
         }
         // A player who has been set as a guest bot never sees a vote.
-        if(GameClientState.GetGuestBotOverride())
+        if(IGameUI.GetGuestBotOverride())
         {
             return;
         }

@@ -52,7 +52,7 @@ public class GuestBotManagerClient : uLink.MonoBehaviour
                 {
                     // When this client is the one assigned, the override keeps vote pop-ups from
                     // showing to it.
-                    GameClientState.SetGuestBotOverride();
+                    IGameUI.SetGuestBotOverride();
                 }
             }
         }

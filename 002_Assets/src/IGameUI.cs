@@ -11,7 +11,6 @@ global using TUUtils = IGameUI;
 global using Universe = IGameUI;
 global using Util = IGameUI;
 global using GameClientUtils = IGameUI;
-global using GameClientState = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

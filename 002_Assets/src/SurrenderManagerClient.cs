@@ -51,7 +51,7 @@ public class SurrenderManagerClient : uLink.MonoBehaviour
     public int GetSecondsBeforeAllowed()
     {
         double maxTime = GameModeManager.GetRule<GameModeRuleTimer>().m_timeLimit;
-        TimeSpan timeLeft = GameClientState.GetTimeLeft();
+        TimeSpan timeLeft = IGameUI.GetTimeLeft();
         int seconds = (int)timeLeft.TotalSeconds;
         // This is the time left on the clock at which surrender becomes allowed. With a 600 s
         // limit and a 120 s wait it is 480, so 500 s left gives 20.
