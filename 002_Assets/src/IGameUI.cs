@@ -10,7 +10,6 @@ global using TFUtils = IGameUI;
 global using TUUtils = IGameUI;
 global using Universe = IGameUI;
 global using Util = IGameUI;
-global using GameClientUtils = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

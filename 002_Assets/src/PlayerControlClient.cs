@@ -417,7 +417,7 @@ public class PlayerControlClient : PlayerControl
         localPlayer = gameObject;
 
 		// Register this player with the Radar system.
-        GameClientUtils.EnableRadar();
+        IGameUI.EnableRadar();
 
 		m_SimpleBotStatInterface = GetComponent<SimpleBotStatInterface>();
 		if (m_SimpleBotStatInterface == null)
@@ -846,11 +846,11 @@ public class PlayerControlClient : PlayerControl
 				bool transformActionPressed = InputManager.IsActionPressed(InputToAction.ActionIndex.TransformationAction, InputToAction.Context.InGame);
 				if ((robotTransformPressed || transformActionPressed) && m_CombatEffect.TransformBlocked())
 				{
-					GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameTransformBlocked), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+					IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameTransformBlocked), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				}
 				else if (robotTransformPressed && isInInnerBase)
 				{
-					GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameNotAllowedTransform), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+					IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameNotAllowedTransform), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				}
 				else if (transformActionPressed && IsPhysicsVehicle() && TutorialSequence.ArePlayerControlsEnabled(TutorialSequence.PlayerControls.Transform) && m_EquipmentCooldownStartTime[(int)EquipmentData.EquipmentIndex.TransformationAction] == 0.0f && !EquipmentRestrictedByTier() && !WaitingToStartGame())
 				{
@@ -1021,7 +1021,7 @@ public class PlayerControlClient : PlayerControl
                 {
                     if (InputManager.IsActionPressed(InputToAction.ActionIndex.VehicleEquipment, InputToAction.Context.InGame) && !m_BlockWeaponEquipmentInput)
                     {
-                        GameClientUtils.SecondaryNotification(TextLookup.Lookup("UIGameCannotUseEquipment", true), true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+                        IGameUI.SecondaryNotification(TextLookup.Lookup("UIGameCannotUseEquipment", true), true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
                     }
                 }
             }
@@ -1100,7 +1100,7 @@ public class PlayerControlClient : PlayerControl
                         || InputManager.IsActionPressed(InputToAction.ActionIndex.Weapon2, InputToAction.Context.InGame) ||
                         InputManager.IsActionPressed(InputToAction.ActionIndex.Weapon3, InputToAction.Context.InGame)) && isInInnerBase)
                     {
-                        GameClientUtils.SecondaryNotification(TextLookup.Lookup("UIGameCannotUseWeapons", true), true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+                        IGameUI.SecondaryNotification(TextLookup.Lookup("UIGameCannotUseWeapons", true), true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
                     }
                 }
             }
@@ -1261,11 +1261,11 @@ public class PlayerControlClient : PlayerControl
                     {
                         if (IsTransforming() || HasPressedTransform())
                         {
-                            GameClientUtils.SecondaryNotification(TextID.UIGameCannotUseEquipmentTransform, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+                            IGameUI.SecondaryNotification(TextID.UIGameCannotUseEquipmentTransform, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
                         }
                         else
                         {
-                            GameClientUtils.SecondaryNotification(TextID.UIGameCannotUseEquipment, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+                            IGameUI.SecondaryNotification(TextID.UIGameCannotUseEquipment, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
                         }
                     }
                 }
@@ -1928,7 +1928,7 @@ public class PlayerControlClient : PlayerControl
 					}
 
 					m_EquipmentCooldownStartTime[equipmentIndex] = Time.time;
-					GameClientUtils.EquipmentActivated(equipmentIndex);
+					IGameUI.EquipmentActivated(equipmentIndex);
 				}
 			}
 		}
@@ -1948,19 +1948,19 @@ public class PlayerControlClient : PlayerControl
 				Logger.Error(GameLog.PLAYER, "EquipmentActivateFailed but condition is None");
 				break;
 			case EquipmentData.ConditionalData.Condition.IfHasModuleEffectWithTags:
-				GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentNoEffect), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+				IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentNoEffect), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				break;
 			case EquipmentData.ConditionalData.Condition.IfDoesNotHaveModuleEffectWithTags:
-				GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentEffect), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+				IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentEffect), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				break;
 			case EquipmentData.ConditionalData.Condition.ShieldsRemainingGreaterThanPercentage:
-				GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentNoShield), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+				IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentNoShield), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				break;
 			case EquipmentData.ConditionalData.Condition.WithinRangeOfSpawnedEntityWithTag:
-				GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentOutRange), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+				IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentOutRange), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				break;
 			case EquipmentData.ConditionalData.Condition.EntitiesWithinArea:
-				GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentNoEnemies), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+				IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameCannotUseEquipmentNoEnemies), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 				break;
 			}
 		}
@@ -1970,7 +1970,7 @@ public class PlayerControlClient : PlayerControl
 	{
 		if (m_NetClient)
 		{
-            WelreLia.Bot bot = GameClientUtils.CalcCurrentBotUID();
+            WelreLia.Bot bot = IGameUI.CalcCurrentBotUID();
             LoadOut loadout = LoadoutHelper.GetLoadOut(bot);
 
             if (loadout != null && loadout.consumables != null && loadout.consumables.Length > 0)
@@ -1990,7 +1990,7 @@ public class PlayerControlClient : PlayerControl
                         {
                             networkView.RPC("ActivateConsumable", uLink.RPCMode.Server, Consumable);
                             m_ConsumableCooldownTimer = Time.time + data.cooldownDuration;
-                            GameClientUtils.ConsumableActivated(1);
+                            IGameUI.ConsumableActivated(1);
                         }
                     }
                 }
@@ -2823,7 +2823,7 @@ public class PlayerControlClient : PlayerControl
 			{
 				if (!FindClearTransformPosition(transform.rotation, false, false))
 				{
-					GameClientUtils.SecondaryNotification(TextID.UIGameCannotTransformHere, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+					IGameUI.SecondaryNotification(TextID.UIGameCannotTransformHere, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 					return false;
 				}
 
@@ -2855,7 +2855,7 @@ public class PlayerControlClient : PlayerControl
 			{
 				if (!FindClearTransformPosition(Quaternion.Euler(0.0f, transform.rotation.eulerAngles.y, 0.0f), true, false))
 				{
-					GameClientUtils.SecondaryNotification(TextID.UIGameCannotTransformHere, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+					IGameUI.SecondaryNotification(TextID.UIGameCannotTransformHere, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 					return false;
 				}
 
@@ -2992,7 +2992,7 @@ public class PlayerControlClient : PlayerControl
 
 	public void OnDeath(HealthAdjustInfo source)
 	{
-		GameClientUtils.SecondaryNotification(String.Empty, false, 0, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+		IGameUI.SecondaryNotification(String.Empty, false, 0, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 
 		SetIsDead(true);
 		SetCanRespawn(false);
@@ -3059,8 +3059,8 @@ public class PlayerControlClient : PlayerControl
         OnRespawn(spawnTransform);
 
         Faction faction = FactionProvider.GetFaction(gameObject, true);
-        TextID spawnMessage = GameClientUtils.GetGameModeEnterMessageForFaction(faction);
-        GameClientUtils.PrimaryNotification(spawnMessage, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+        TextID spawnMessage = IGameUI.GetGameModeEnterMessageForFaction(faction);
+        IGameUI.PrimaryNotification(spawnMessage, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 
 		m_SpawnTime = Time.time;
     }
@@ -3092,7 +3092,7 @@ public class PlayerControlClient : PlayerControl
 		// The local spawn state has to be in place before the server is told spawning has begun.
 		networkView.RPC("ClientSpawning", uLink.RPCMode.Server); // Do actual spawn first before telling the server
 
-		GameClientUtils.RefreshPlayerCombatPanel(true, false);
+		IGameUI.RefreshPlayerCombatPanel(true, false);
 		StartCoroutine(DoSpawn(newRespawnPoint));
 
 		bool hasDied = false;
@@ -3154,15 +3154,15 @@ public class PlayerControlClient : PlayerControl
             m_ThirdPersonCamera.SetPlayerInterface(m_PlayerInterface);
 			networkView.RPC("PlayerFinishedSpawning", uLink.RPCMode.Server);
 			m_isSpawning = false;
-			GameClientUtils.ShowLoadingWheel(false, 0);
-			GameClientUtils.FadeToBlack(false, false, 0.0f);
+			IGameUI.ShowLoadingWheel(false, 0);
+			IGameUI.FadeToBlack(false, false, 0.0f);
 			// The event is invoked directly, so it throws if nothing has subscribed.
 			PlayerControlClient.OnPlayerSpawnedHandler.Invoke(true);
             if (TUUIRoot.instance.IsSceneOpened("UIPlayerWaiting"))
             {
                 TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPlayerWaiting", false));
             }
-            GameClientUtils.OpenHangar();
+            IGameUI.OpenHangar();
 			yield break;
 		}
 
@@ -3218,8 +3218,8 @@ public class PlayerControlClient : PlayerControl
 		}
 
 		ShowPlayer();
-		GameClientUtils.ShowLoadingWheel(false, 0);
-		GameClientUtils.FadeToBlack(false, false, 0.0f);
+		IGameUI.ShowLoadingWheel(false, 0);
+		IGameUI.FadeToBlack(false, false, 0.0f);
 
 		if (spawnInfo.runOut && !spawnInfo.tagPlateSpawn)
 		{
@@ -3267,13 +3267,13 @@ public class PlayerControlClient : PlayerControl
 		SetRunningForward(false);
 		networkView.RPC("PlayerFinishedSpawning", uLink.RPCMode.Server);
 		m_isSpawning = false;
-		GameClientUtils.ShowLoadingWheel(false, 0);
-		GameClientUtils.FadeToBlack(false, false, 0.0f);
+		IGameUI.ShowLoadingWheel(false, 0);
+		IGameUI.FadeToBlack(false, false, 0.0f);
 
         TUUIConnectorClient tuuiConnectorClient = m_NetworkUserClientState.GetComponent<TUUIConnectorClient>();
         if (tuuiConnectorClient && !tuuiConnectorClient.tierProgressionShown && !m_NetworkUserClientState.Character.m_ViewedTierCompleteScreen)
         {
-            GameClientUtils.OpenTierProgression(true);
+            IGameUI.OpenTierProgression(true);
             tuuiConnectorClient.tierProgressionShown = true;
         }
 
@@ -3568,7 +3568,7 @@ public class PlayerControlClient : PlayerControl
 		m_ShieldStartTime = Time.time;
 		m_CanActivateShield = false;
 		m_StartShieldFactor = m_CurrentShieldFactor;
-        GameClientUtils.ConsumableActivated(2);
+        IGameUI.ConsumableActivated(2);
 		ForceRemoveWeapon();
 
 		GetRobotAnimationController().ForcePlayAnim("EnergonShield");
@@ -3994,7 +3994,7 @@ public class PlayerControlClient : PlayerControl
 			m_PlayerInterface.SetPlayerProgressState(ProgressStateFlags.AttemptTransform);
 			break;
 		default:
-			GameClientUtils.SecondaryNotification(TextManager.Text(TextID.UIGameStuckTransform), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+			IGameUI.SecondaryNotification(TextManager.Text(TextID.UIGameStuckTransform), true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 			break;
 		}
 		m_LastMovedTime = curTime;
@@ -4251,7 +4251,7 @@ public class PlayerControlClient : PlayerControl
 		m_PlayerRotationControl.InitialiseRotation(transform.rotation);
         m_ThirdPersonCamera.SetCarMode(false);
 		m_ThirdPersonCamera.SetTransformInProgress(false);
-		GameClientUtils.RefreshPlayerCombatPanel(false, false); // So panel doesn't flicker
+		IGameUI.RefreshPlayerCombatPanel(false, false); // So panel doesn't flicker
 		m_CurrentInput.y = m_DestinationInput.y = 0.0f;
 		SetRunningForward(false);
 
