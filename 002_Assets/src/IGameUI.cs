@@ -1,4 +1,3 @@
-global using GameUtils = IGameUI;
 global using HangarController = IGameUI;
 global using HangarManager = IGameUI;
 global using HangarNavigation = IGameUI;

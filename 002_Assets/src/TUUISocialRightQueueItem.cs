@@ -104,7 +104,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             m_GroupingUser = m_LocalUser.GetComponent<GroupingUserClient>();
             this.matchmakingComponent = m_LocalUser.GetComponent<UserMatchmakingComponentClient>();
             this.challengeComponent = m_LocalUser.GetComponent<ClientChallengeComponent>();
-            this.m_faction = GameUtils.GetFactionClient(null);
+            this.m_faction = IGameUI.GetFactionClient(null);
         };
         m_LocalUser = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
         if ( m_LocalUser != null ) {
@@ -242,7 +242,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
                 connectorClient.QuickMatchRequest(quickMatchData);
                 return true;
             }
-            else if (GameUtils.IsHangarOpen()) {
+            else if (IGameUI.IsHangarOpen()) {
                 // In hangar
                 string botNumericName = HangarManagerClient.GetSafeBotNameForDeployment();
                 var quickMatchData = new QuickMatchData {
@@ -676,7 +676,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         // Faction may not be known when the user first resolves, so it is retried here before
         // choosing which progress bar to show.
         if (this.m_faction == Faction.UNKNOWN) {
-            this.m_faction = GameUtils.GetFactionClient(null);
+            this.m_faction = IGameUI.GetFactionClient(null);
         }
         // Shows one centred bar for the player's own faction; any faction other than AUTOBOT takes
         // the Decepticon bar. The other branch re-enables both, since this one hides one.
@@ -731,7 +731,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     {
         // Non-leader group members cannot queue themselves and get a notice instead.
         if (IsGroupMember()) {
-            GameUtils.SecondaryNotification(TextID.UIGameGroupingBattleMap, true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+            IGameUI.SecondaryNotification(TextID.UIGameGroupingBattleMap, true, 3, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
             return;
         }
         // A missing selection is only logged. The request still goes out, and None maps to all PvP
@@ -746,7 +746,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
     private bool IsGroupMember() {
         if (m_GroupingUser == null) {
-            m_GroupingUser = GameUtils.GetGroupingUser();
+            m_GroupingUser = IGameUI.GetGroupingUser();
         }
         if (m_GroupingUser == null) {
             return false;
