@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.Events.Systems;
 using UnityEngine;
-using Get = IGameUI;
 
 public class UIDeathScreen : TUUIBaseScene
 {
@@ -24,7 +23,7 @@ public class UIDeathScreen : TUUIBaseScene
     {
         HangerTimer = 0f;
        
-        HealthComponent healthComponent = Get.GetHealthComponent();
+        HealthComponent healthComponent = IGameUI.GetHealthComponent();
 
         // On a missing kill record or killer the method returns early, leaving TUUIDataStore values and bot
         // data from before; receiverBotDataComponent stays null, so respawn is refused.
@@ -124,7 +123,7 @@ public class UIDeathScreen : TUUIBaseScene
                         // or "A" suffix.
                         if (npc_portrait_name == "NPCTurretName")
                         {
-                            if (Get.GetFactionClient() == Faction.DECEPTICON)
+                            if (IGameUI.GetFactionClient() == Faction.DECEPTICON)
                             {
                                 //If Driller, Append D
                                 npc_portrait_name += "D";
@@ -223,7 +222,7 @@ public class UIDeathScreen : TUUIBaseScene
         {
             blockRespawn = true;
             InputManager.LockCursor(gameObject);
-            Get.OpenHangar();
+            IGameUI.OpenHangar();
             EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
             EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
         }
@@ -302,7 +301,7 @@ public class UIDeathScreen : TUUIBaseScene
             Logging.Logger.Error(UILog.COMPONENTS, "UIDeathScreen.OnRespawnClick calling DispatchEvent with TUUIEvent_DeployBot when GameModeId is Hangar, this is very bad and should not happen.  Use call stack to fix this.");
         }
 
-        GameObject localUser = Get.GetLocalUser();
+        GameObject localUser = IGameUI.GetLocalUser();
         if (!localUser)
         {
             Debug.LogError("UIDeathScreen.OnRespawnClick: Trying to respawn from the death screen, but localUser is null");
@@ -335,7 +334,7 @@ public class UIDeathScreen : TUUIBaseScene
         InputManager.LockCursor(gameObject);
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIDeathScreen", false), true);
         EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UIPOSConfirmation", false), true);
-        Get.OpenHangar();
+        IGameUI.OpenHangar();
         blockRespawn = true;
     }
     /// <summary>
