@@ -1,4 +1,3 @@
-using GroupingManager = IGameUI;
 using Logging;
 using System.Collections;
 using System.Collections.Generic;
@@ -254,7 +253,7 @@ public class PlayerTargeting : MonoBehaviour
 
         m_PlayerInterface       = GetComponent<PlayerInterface>();
 
-        groupingUser            = GroupingManager.GetGroupingUser();
+        groupingUser            = IGameUI.GetGroupingUser();
 
         m_Camera = null;
 
