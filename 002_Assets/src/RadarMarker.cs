@@ -1,7 +1,6 @@
 using System.Collections;
 using Fabric;
 using UnityEngine;
-using HUD = IGameUI;
 /// <summary>
 /// Minimap icon that follows this object. It swaps its icon by side, group and death, and it is
 /// pinned at the minimap edge when out of range.
@@ -63,7 +62,7 @@ public class RadarMarker : MonoBehaviour
         {
             yield return null;
         }
-        this.groupingUser = HUD.GetGroupingUser();
+        this.groupingUser = IGameUI.GetGroupingUser();
         this.m_rootobj = GameObject.FindWithTag("RadarObjects");
         var miniMapObj = GameObject.Find("MiniMapCamera");
         if (miniMapObj != null)

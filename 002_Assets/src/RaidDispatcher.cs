@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using uLink;
 using talneria;
-using HUD = IGameUI;
 
 /// <summary>
 /// Client side of raids. It shows start and end messages, raises RaidWarning, sets raid objectives
@@ -94,7 +93,7 @@ public class RaidDispatcher : uLink.MonoBehaviour
     {
         // No message, warning or objective is shown while the hangar is open, and the seen flag
         // stays false so a later join can show it.
-        if (HUD.IsHangarOpen()) return;
+        if (IGameUI.IsHangarOpen()) return;
 
         GameModeManager gm = GameModeManager.Get();
         // The siren warning is raised when the attackers match the attacking side, or differ from
@@ -127,7 +126,7 @@ public class RaidDispatcher : uLink.MonoBehaviour
             messageId = messageTable.raidOnAutobotBase.raidStart;
         }
 
-        HUD.PrimaryNotification(messageId, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+        IGameUI.PrimaryNotification(messageId, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 
         if (currentRaidAttackers == Faction.DECEPTICON)
         {
@@ -183,7 +182,7 @@ public class RaidDispatcher : uLink.MonoBehaviour
                 TasObjective.SetObjective(813301764, 0);
             }
 
-            HUD.PrimaryNotification(messageId, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+            IGameUI.PrimaryNotification(messageId, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
             RaidWarning(false);
         }
     }
