@@ -1,4 +1,3 @@
-global using HangarController = IGameUI;
 global using HangarManager = IGameUI;
 global using HangarNavigation = IGameUI;
 global using HangarUtils = IGameUI;

@@ -34,7 +34,7 @@ public class TagPlateTrigger : ContextTrigger
 
 		// CanInteract is checked again here because Interact can be called directly, not only
 		// after the HUD check.
-		HangarController.OpenHangar();	
+		IGameUI.OpenHangar();	
 
 		base.Interact(playerGameObject);
 	}
@@ -46,7 +46,7 @@ public class TagPlateTrigger : ContextTrigger
 			return false;
 		}
 		
-		if (HangarController.IsHangarOpen()){
+		if (IGameUI.IsHangarOpen()){
 			displayText = null;
 			return false;
 		}		
