@@ -1,4 +1,3 @@
-global using HangarManager = IGameUI;
 global using HangarNavigation = IGameUI;
 global using HangarUtils = IGameUI;
 global using Heads_Up_Display = IGameUI;

@@ -82,7 +82,7 @@ public class UITutorialInfoPopup : TUUIBaseScene
     public static void ShowHangarTutorial()
     {
         // No popup opens once the user has clicked deploy.
-        if (!HangarManager.HasUserClickedDeploy())
+        if (!IGameUI.HasUserClickedDeploy())
             EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_OpenScene("UITutorialInfoPopUp", TUUILayer.Popup3));
     }
 

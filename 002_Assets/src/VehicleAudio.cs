@@ -209,7 +209,7 @@ public class VehicleAudio : MonoBehaviour
 	{
 		// In the hangar, or with no rigidbody, every loop is stopped each frame and nothing else
 		// updates.
-		if(HangarManager.IsHangarOpen() || m_RigidBody == null )
+		if(IGameUI.IsHangarOpen() || m_RigidBody == null )
 		{
 			if(!m_IdleEngineStopPosted)
 			{
