@@ -421,10 +421,10 @@ public class TutorialSequence : uLink.MonoBehaviour
 			HangarManagerClient.SetHangarTutorialProgress(HangarProgress.HangarTutorial);
 
 			// In some cases this wasn't running after the loading screen, have to ensure windows are closed, etc.
-			if(!HangarNavigation.IsHangarOpen())
+			if(!IGameUI.IsHangarOpen())
 			{
 				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseAll(false), true);
-				HangarNavigation.OpenHangar();
+				IGameUI.OpenHangar();
 			}
 		}
 	}
