@@ -284,7 +284,7 @@ public class OLDVehicleAudio : MonoBehaviour
 	{
 		// While the hangar is open all driving sounds are silenced and the gear is reset, so
 		// closing it replays the engine start.
-		if (HangarUtils.IsHangarOpen ()) {
+		if (IGameUI.IsHangarOpen ()) {
 			StopAllGearSounds();
 			m_DriveSource.Stop ();
 			SetVolumeMixed (m_SkidSource, 0.0f);
