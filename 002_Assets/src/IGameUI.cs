@@ -1,4 +1,3 @@
-global using Heads_Up_Display = IGameUI;
 global using LogicToUIPassthrough = IGameUI;
 global using ScreenFader = IGameUI;
 global using TFUtils = IGameUI;

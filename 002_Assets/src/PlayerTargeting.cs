@@ -393,7 +393,7 @@ public class PlayerTargeting : MonoBehaviour
         {
             if (m_displayText != null)
             {
-                Heads_Up_Display.HideSecondaryNotification();
+                IGameUI.HideSecondaryNotification();
             }
             m_displayText = null;
             return;
@@ -464,7 +464,7 @@ public class PlayerTargeting : MonoBehaviour
     {
         if (message == null)
         {
-            Heads_Up_Display.HideSecondaryNotification();
+            IGameUI.HideSecondaryNotification();
             m_displayText = null;
             return;
         }
@@ -473,7 +473,7 @@ public class PlayerTargeting : MonoBehaviour
         // rather than reference.
         if (m_displayText == null || (message != null && m_displayText.ToString() != message.ToString()))
         {
-            Heads_Up_Display.SecondaryNotification(message, true, 0);
+            IGameUI.SecondaryNotification(message, true, 0);
             m_displayText = message;
         }
     }
@@ -490,7 +490,7 @@ public class PlayerTargeting : MonoBehaviour
             }
             else
             {
-                Heads_Up_Display.HideSecondaryNotification();
+                IGameUI.HideSecondaryNotification();
                 m_displayText = null;
             }
         }
