@@ -1,5 +1,4 @@
 using UnityEngine;
-using LocalPlayerState = IGameUI;
 
 public class TUUIPlayerCombat : MonoBehaviour
 {
@@ -251,7 +250,7 @@ public class TUUIPlayerCombat : MonoBehaviour
 		int quantity;
 		AbilityCategory consumableCatagory;
 		int consumableSubtype;
-		LocalPlayerState.GetConsumableState(out equipped, out readyTimer, out cooldownTimer, out ready, out quantity, out consumableCatagory, out consumableSubtype);
+		IGameUI.GetConsumableState(out equipped, out readyTimer, out cooldownTimer, out ready, out quantity, out consumableCatagory, out consumableSubtype);
 
 		Color consumableColor = GetCategoryColor(consumableCatagory);
 		UIDataStore.instance.SetValue<Color>(dataStorePathIndexStr + ".KeyColor", consumableColor);
@@ -703,7 +702,7 @@ public class TUUIPlayerCombat : MonoBehaviour
 		AbilityCategory consumableCatagory;
 		int consumableSubtype;
 
-		LocalPlayerState.GetConsumableState(out equipped, out readyTimer, out cooldownTimer, out ready, out quantity, out consumableCatagory, out consumableSubtype);
+		IGameUI.GetConsumableState(out equipped, out readyTimer, out cooldownTimer, out ready, out quantity, out consumableCatagory, out consumableSubtype);
 
 		if (!equipped)
 		{
@@ -970,7 +969,7 @@ public class TUUIPlayerCombat : MonoBehaviour
 		UIDataStore.instance.SetValue<Color>(dataStorePathIndexStr + ".SpecialBarLvl1Color", GetSpecialLevel1Color(weaponControlClient.m_CurrentWeaponData.m_AbilityCategory));
 		UIDataStore.instance.SetValue<Color>(dataStorePathIndexStr + ".SpecialBarLvl2Color", GetCategoryColor(weaponControlClient.m_CurrentWeaponData.m_AbilityCategory));
 
-		float ICR = LocalPlayerState.GetICR();
+		float ICR = IGameUI.GetICR();
 
 		// The three branches split ICR at level1MaxICR and level2MaxICR. Negative ICR falls into
 		// the first branch and is clamped to 0 for the fill below.
