@@ -1,5 +1,4 @@
 using UnityEngine;
-using MatchScore = IGameUI;
 
 /// <summary>
 /// Shifts the RenderTweener fraction toward the team with more lives left, with -1..1 mapping to
@@ -37,10 +36,10 @@ public class FactionDynamicLighting : MonoBehaviour
 		float desiredFactionLerp = 0;
 		float hasTimeFactionMultiplier = 1;
 
-		if( MatchScore.HasLimitedLives() )
+		if( IGameUI.HasLimitedLives() )
 		{
-			int[] allowedKills = { MatchScore.GetAutobotKillsMax(), MatchScore.GetDecepticonKillsMax() };
-			int[] currentKills = { MatchScore.GetAutobotKills(), MatchScore.GetDecepticonKills() };
+			int[] allowedKills = { IGameUI.GetAutobotKillsMax(), IGameUI.GetDecepticonKillsMax() };
+			int[] currentKills = { IGameUI.GetAutobotKills(), IGameUI.GetDecepticonKills() };
 
 			// max lives - current lives
 			int[] livesRemaining = { allowedKills[0] - currentKills[0], allowedKills[1] - currentKills[1] };
@@ -54,9 +53,9 @@ public class FactionDynamicLighting : MonoBehaviour
 			hasTimeFactionMultiplier = Mathf.Clamp01(multiplyOutDefensive / (gameAlmostFinishedLivesRemaining + 1.0f));
 		}
 		
-		if( MatchScore.HasTimeLimit() )
+		if( IGameUI.HasTimeLimit() )
 		{
-			System.TimeSpan timeLeft = MatchScore.GetTimeLeft();
+			System.TimeSpan timeLeft = IGameUI.GetTimeLeft();
 			hasTimeFactionMultiplier = Mathf.Min( hasTimeFactionMultiplier, Mathf.Clamp01((float)timeLeft.TotalSeconds / gameAlmostFinishedTime) );
 			
 		}
