@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using uLink;
 using System.Collections.Generic;
-using MessageCenter = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using UINText = TextEntry;
 
@@ -671,19 +670,19 @@ public class NetPlayerClient : uLink.MonoBehaviour
             yield return new WaitForSeconds(0.5f);
         }
 
-        MessageCenter.OpenDeathScreen();
+        IGameUI.OpenDeathScreen();
     }
 
     [UnityEngine.RPC]
     private void ForceLeaveSpawnWarningMessage(float ejectDelay)
     {
-        MessageCenter.PrimaryNotification(LocalizedString.New(TextID.UIGameSpawnEjectSoon, ejectDelay), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+        IGameUI.PrimaryNotification(LocalizedString.New(TextID.UIGameSpawnEjectSoon, ejectDelay), true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
     }
     
     [UnityEngine.RPC]
     private void ForceLeaveSpawnMessage()
     {
-        MessageCenter.PrimaryNotification(TextID.UIGameSpawnEject, true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
+        IGameUI.PrimaryNotification(TextID.UIGameSpawnEject, true, 3, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);
 
         LeftSpawnArea();
     }
@@ -738,7 +737,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
         }
         
 
-        MessageCenter.SecondaryNotification(txt, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+        IGameUI.SecondaryNotification(txt, true, 2, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
     }
     
     //debug
@@ -1041,7 +1040,7 @@ public class NetPlayerProxy : uLink.MonoBehaviour
     public void OnRemoteRespawn(SpawnTransform transform)
     {
         SendMessage("OnRespawn", transform);       
-        MessageCenter.ProxySpawned(gameObject);
+        IGameUI.ProxySpawned(gameObject);
     }
 
     [UnityEngine.RPC]
