@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Logging;
 using UnityEngine;
-using NetworkUser = IGameUI;
 using GameModeMusic = GameModeAudio;
 
 public partial class TUUIRoot : UIRoot
@@ -488,7 +487,7 @@ public partial class TUUIRoot : UIRoot
     {
         OpenSceneRequest(new TUUISceneRequest(TUUILayer.Deploying, "UIDeploying", false));
 
-        GameObject localUser = NetworkUser.GetLocalUser();
+        GameObject localUser = IGameUI.GetLocalUser();
         if (localUser != null)
         {
             UserTransferClient transferClient = localUser.GetComponent<UserTransferClient>();
@@ -517,7 +516,7 @@ public partial class TUUIRoot : UIRoot
 
     private WelreLia.Bot GetDefaultBotForFaction()
     {
-        Faction localFaction = NetworkUser.GetFactionClient(null);
+        Faction localFaction = IGameUI.GetFactionClient(null);
         if (localFaction == Faction.DECEPTICON)
         {
             return WelreLia.Bot.A028;
@@ -546,7 +545,7 @@ public partial class TUUIRoot : UIRoot
         CloseAllLayersExcept(exceptions, true);
         EventDispatcher.instance.DispatchEvent(new TUUIEvent_HideScene("UIBackground"), true);
         OpenSceneRequest(new TUUISceneRequest(TUUILayer.HUD0, "UIHud", false));
-        NetworkUser.OpenPlayerWaiting();
+        IGameUI.OpenPlayerWaiting();
         OpenSceneRequest(new TUUISceneRequest(TUUILayer.Deploying, "UIDeploying", false));
 
         TUUIEvent_DeployBot e = new TUUIEvent_DeployBot();
@@ -580,7 +579,7 @@ public partial class TUUIRoot : UIRoot
 
                 OpenSceneRequest(new TUUISceneRequest(TUUILayer.Menu3, "UIHangar", false));
 
-                NetworkUser.SetHangarInstanceOpenBool(true);
+                IGameUI.SetHangarInstanceOpenBool(true);
 
                 OpenLoadingScreen(true);
                 OpenSceneRequest(new TUUISceneRequest(TUUILayer.Deploying, "UIDeploying", false));
@@ -607,7 +606,7 @@ public partial class TUUIRoot : UIRoot
                 CloseAllLayersExcept(exceptions, true);
             }
             OpenSceneRequest(new TUUISceneRequest(TUUILayer.HUD0, "UIHud", false));
-            NetworkUser.OpenPlayerWaiting();
+            IGameUI.OpenPlayerWaiting();
             OpenSceneRequest(new TUUISceneRequest(TUUILayer.Deploying, "UIDeploying", false));
 
             TutorialSequence.OpenTutorialUI();
