@@ -1,4 +1,3 @@
-using NetworkUtils = NetworkHelper;
 using UnityEngine;
 using uLink;
 using Logging;
@@ -42,7 +41,7 @@ public class NetworkProxyHUDComponent : UnityEngine.MonoBehaviour {
     [RPC]
     void SetGroupTargetMarking(string marker, uLink.NetworkViewID targetViewID) {
 		// This local shadows the component's own gameObject.
-		GameObject gameObject = NetworkUtils.GetGameObject(targetViewID);
+		GameObject gameObject = NetworkHelper.GetGameObject(targetViewID);
 		if (!gameObject) {
 			Logger.Error(GameLog.GAME_COMPONENTS, "No GameObject found from targetedPlayer uLink.NetworkViewID. Cannot proceed with group target marking");
 			return;

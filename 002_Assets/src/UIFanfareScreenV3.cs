@@ -9,7 +9,6 @@ using Logging;
 using UnityEngine;
 using SessionInfo = CommanderProgressionSessionInfo;
 using LevelInfo = Game.Progression.Session.ProgressionSessionLevelInfo;
-using NetworkUtils = IGameUI;
 
 public class UIFanfareScreenV3 : TUUIBaseScene
 {
@@ -508,7 +507,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 
 	protected override void InternalStart()
 	{
-		GameObject localUser = NetworkUtils.GetLocalUser();
+		GameObject localUser = IGameUI.GetLocalUser();
 		if (!localUser)
 		{
 			Logger.Warning(UILog.UI_SCENES, "UIFanfareScreenV3:InternalStart No localUser available, cannot show Fanfare, closing the fanfare screen to be safe");
@@ -598,7 +597,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		GetAchievements();
 		IGameModeRuleset ruleset = GameModeManager.Get().GameModeRuleset;
 		fanfareMode = ruleset.fanfareMode;
-		Faction factionClient = NetworkUtils.GetFactionClient();
+		Faction factionClient = IGameUI.GetFactionClient();
 		int totalXPEarned = 0;
 		ProgressionManagerClient progressionManagerClient = null;
 		if ((bool)networkUserClientState)
@@ -1925,7 +1924,7 @@ public class UIFanfareScreenV3 : TUUIBaseScene
 		TUUIRoot.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene(base.gameObject));
 		StatsDataComponent statsDataComponent = playerStatsManager.GetStatsDataComponent();
 		StatsDataComponent.AwardedMedalData[] awardedMedals = new StatsDataComponent.AwardedMedalData[0];
-		Faction factionClient = NetworkUtils.GetFactionClient();
+		Faction factionClient = IGameUI.GetFactionClient();
 		switch (factionClient)
 		{
 		case Faction.AUTOBOT:
