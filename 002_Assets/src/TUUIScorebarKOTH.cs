@@ -2,7 +2,6 @@ using Assets.Scripts.Game.Events.Objective;
 using talneria;
 using WelreLia;
 using UnityEngine;
-using Root = IGameUI;
 
 /// <summary>
 /// Score bar for the capture-point mode: the left and right targets are set from the local faction,
@@ -87,17 +86,17 @@ public class TUUIScorebarKOTH : MonoBehaviour
 
 		// The local player's side is always on the left: an Autobot sees the Autobot target on the
 		// left, and any other faction sees the Decepticon target there.
-		Faction localPlayerFaction = Root.GetFactionClient();
+		Faction localPlayerFaction = IGameUI.GetFactionClient();
 
 		if (localPlayerFaction == Faction.AUTOBOT)
 		{
-			leftTargetLabel.text = string.Format("/{0}", Root.GetAutobotScoreTarget());
-			rightTargetLabel.text = string.Format("/{0}", Root.GetDecepticonScoreTarget());
+			leftTargetLabel.text = string.Format("/{0}", IGameUI.GetAutobotScoreTarget());
+			rightTargetLabel.text = string.Format("/{0}", IGameUI.GetDecepticonScoreTarget());
 		}
 		else
 		{
-			leftTargetLabel.text = string.Format("/{0}", Root.GetDecepticonScoreTarget());
-			rightTargetLabel.text = string.Format("/{0}", Root.GetAutobotScoreTarget());
+			leftTargetLabel.text = string.Format("/{0}", IGameUI.GetDecepticonScoreTarget());
+			rightTargetLabel.text = string.Format("/{0}", IGameUI.GetAutobotScoreTarget());
 		}
 
 		// Points already running when this bar starts would give no activation alert, so the scene
@@ -119,7 +118,7 @@ public class TUUIScorebarKOTH : MonoBehaviour
 	{
 		// Score labels are set by other code and are hidden in the inspector; they must be
 		// assigned before the first frame or this throws.
-		autobotScoreLabelComponent.text = Root.GetAutobotScore().ToString();
-		decepticonScoreLabelComponent.text = Root.GetDecepticonScore().ToString();
+		autobotScoreLabelComponent.text = IGameUI.GetAutobotScore().ToString();
+		decepticonScoreLabelComponent.text = IGameUI.GetDecepticonScore().ToString();
 	}
 }

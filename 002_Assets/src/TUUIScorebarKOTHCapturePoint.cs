@@ -1,7 +1,6 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
-using Root = IGameUI;
 
 /// <summary>
 /// One capture point icon on the score bar. It colours its status sprite as ally, enemy or neutral
@@ -32,7 +31,7 @@ public class TUUIScorebarKOTHCapturePoint : MonoBehaviour
 	{
 		statusSpriteComponent = statusObject.GetComponent<UISprite>();
 		// The faction is read once at start, so a later change of side is not reflected.
-		localPlayerFaction = Root.GetFactionClient();
+		localPlayerFaction = IGameUI.GetFactionClient();
 	}
 
 	// Update is called once per frame

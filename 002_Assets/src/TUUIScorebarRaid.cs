@@ -1,7 +1,6 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
-using Root = IGameUI;
 
 /// <summary>
 /// Raid bar showing attacker progress as "count/target" with a matching slider, shown only while a
@@ -22,7 +21,7 @@ public class TUUIScorebarRaid : MonoBehaviour
 		EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<GameAlertStopBossObjective>(StopObjective));
 
 		// The target is read once; it seeds the label as "0/target" before any update alert.
-		targetObjective = Root.GetAttackerRaidObjectiveTarget();
+		targetObjective = IGameUI.GetAttackerRaidObjectiveTarget();
 		UpdateObjective(0);
 	}
 

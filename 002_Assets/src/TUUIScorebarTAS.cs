@@ -2,7 +2,6 @@ using Assets.Scripts.Game.Events.Systems;
 using talneria;
 using WelreLia;
 using UnityEngine;
-using Root = IGameUI;
 
 /// <summary>
 /// Capture-and-shield score bar: scores, boss health, buff timers, generator shield colours and
@@ -106,9 +105,9 @@ public class TUUIScorebarTAS : MonoBehaviour
 
 	private void Start()
 	{
-		int autobotScoreTarget = Root.GetAutobotScoreTarget();
-		int decepticonScoreTarget = Root.GetDecepticonScoreTarget();
-		Faction localPlayerFaction = Root.GetFactionClient();
+		int autobotScoreTarget = IGameUI.GetAutobotScoreTarget();
+		int decepticonScoreTarget = IGameUI.GetDecepticonScoreTarget();
+		Faction localPlayerFaction = IGameUI.GetFactionClient();
 
 		if (localPlayerFaction == Faction.AUTOBOT)
 		{
@@ -266,8 +265,8 @@ public class TUUIScorebarTAS : MonoBehaviour
 		{
 			return;
 		}
-		autobotScoreLabelComponent.text = Root.GetAutobotScore().ToString();
-		decepticonScoreLabelComponent.text = Root.GetDecepticonScore().ToString();
+		autobotScoreLabelComponent.text = IGameUI.GetAutobotScore().ToString();
+		decepticonScoreLabelComponent.text = IGameUI.GetDecepticonScore().ToString();
 
 		if (bossHealthComponent != null)
 		{
@@ -307,8 +306,8 @@ public class TUUIScorebarTAS : MonoBehaviour
 	/// </summary>
 	private void FlagStatus()
 	{
-		int autobotScore = Root.GetAutobotScore();
-		int decepticonScore = Root.GetDecepticonScore();
+		int autobotScore = IGameUI.GetAutobotScore();
+		int decepticonScore = IGameUI.GetDecepticonScore();
 
 		if (autobotScore == 0)
 		{

@@ -1,7 +1,6 @@
 using talneria;
 using WelreLia;
 using UnityEngine;
-using Root = IGameUI;
 
 /// <summary>
 /// Team deathmatch bar: kills against the kill limit, with the local side on the left.
@@ -19,9 +18,9 @@ public class TUUIScorebarTDM : MonoBehaviour
 	private void Start()
 	{
 		// Kill limits are read once at start; later changes are not shown.
-		int autobotScoreTarget = Root.GetAutobotKillsMax();
-		int decepticonScoreTarget = Root.GetDecepticonKillsMax();
-		Faction localPlayerFaction = Root.GetFactionClient();
+		int autobotScoreTarget = IGameUI.GetAutobotKillsMax();
+		int decepticonScoreTarget = IGameUI.GetDecepticonKillsMax();
+		Faction localPlayerFaction = IGameUI.GetFactionClient();
 
 		if (localPlayerFaction == Faction.AUTOBOT)
 		{
@@ -42,7 +41,7 @@ public class TUUIScorebarTDM : MonoBehaviour
 		{
 			return;
 		}
-		autobotScoreLabelComponent.text = Root.GetAutobotKills().ToString();
-		decepticonScoreLabelComponent.text = Root.GetDecepticonKills().ToString();
+		autobotScoreLabelComponent.text = IGameUI.GetAutobotKills().ToString();
+		decepticonScoreLabelComponent.text = IGameUI.GetDecepticonKills().ToString();
 	}
 }
