@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SNotifications = IGameUI;
 
 public class TUUICombatTooltips : MonoBehaviour
 {
@@ -181,7 +180,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		DeactivateAll();
 
 		string notification = System.String.Format(TextManager.Text(TextID.TutorialPromptLoadoutMenu), InputManager.GetKeyName(InputToAction.InputContext.InGame, InputToAction.BindingKeySlot.action, InputToAction.ActionIndex.EquipmentToolTips, InputToAction.ActionNameFormat.ShortName));
-		SNotifications.SecondaryNotification(notification, true, 10, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
+		IGameUI.SecondaryNotification(notification, true, 10, Faction.UNKNOWN, null, TUUINotification.PriorityLevel.Low);
 	}
 
 	IEnumerator OnRespawnComplete()
@@ -665,7 +664,7 @@ public class TUUICombatTooltips : MonoBehaviour
 			WeaponData.FireType fType = currentWeapon.m_FireType;
 			
 			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Title", GameUtility.Localize(name + "WeaponName"));
-			bool vehicle = SNotifications.IsInVehicle();
+			bool vehicle = IGameUI.IsInVehicle();
 			if (vehicle == false)
 			{
 				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName") + "\n" + GameUtility.Localize(name + "SpecialEffect"));
@@ -755,7 +754,7 @@ public class TUUICombatTooltips : MonoBehaviour
 			tween.Play(true);
 
 		}
-		bool vehicle = SNotifications.IsInVehicle();
+		bool vehicle = IGameUI.IsInVehicle();
 		if (vehicle == false)
 		{
 			BindingManager.instance.SetValue<string>("CombatTooltips.Passives.Title", GameUtility.Localize(myData.m_NumericName + "PassiveName"));
@@ -959,7 +958,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		
 
 
-		bool isInVehicle = SNotifications.IsInVehicle();
+		bool isInVehicle = IGameUI.IsInVehicle();
 		// On a switch between robot and vehicle form, the shared equipment and passive panels are
 		// hidden first so the activations below fill them with the new form's text. Each
 		// deactivate still waits for its own hide time.
@@ -1041,7 +1040,7 @@ public class TUUICombatTooltips : MonoBehaviour
 		SetWeapon(null, weaponsTooltipOn ? (TransformationTiers)networkUserClientState.Character.m_Tier : TransformationTiers.Invalid);
 
 		// handle button down or held;
-		bool isInVehicle = SNotifications.IsInVehicle();
+		bool isInVehicle = IGameUI.IsInVehicle();
 		// A form change while the key is held counts as a fresh press, so the tooltips are rebuilt
 		// for the new form.
 		bool resetTimer = m_IsInVehicle != isInVehicle;
