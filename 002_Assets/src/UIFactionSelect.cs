@@ -223,7 +223,7 @@ public class UIFactionSelect : MonoBehaviour
 
     private void OnFactionSelected(Faction faction)
     {
-        ScreenFader.FadeToBlack(true, true, 0.25f);
+        IGameUI.FadeToBlack(true, true, 0.25f);
         UILoadingScreen.SetSelectedFaction(faction);
         if (ClientApplication.instance != null)
         {
