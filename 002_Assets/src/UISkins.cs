@@ -7,7 +7,6 @@ using UnityEngine;
 using PointOfSale = MarketplaceCatalog;
 using Assets.Scripts.Game.Events.Systems;
 using SKU = MTXSku;
-using ShopPopupUtils = IGameUI;
 
 /// <summary>
 /// Garage side panel listing colour schemes for the selected vehicle, split into a shop grid and an
@@ -316,7 +315,7 @@ public class UISkins : TUUIBaseScene
                 UIPOSConfirmation.gameItemUID = uID;
                 UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
                 UIPOSConfirmation.itemName = m_ShopItems[index].name;
-                ShopPopupUtils.OpenUIPOSConfirmation();
+                IGameUI.OpenUIPOSConfirmation();
             }
         }
     }
@@ -391,7 +390,7 @@ public class UISkins : TUUIBaseScene
                     UIPOSConfirmation.gameItemUID = uID;
                     UIPOSConfirmation.gameItemSKU = skuByItemExternalId;
                     EventDispatcher.instance.AddEventListener(this, new EventDispatcher.EventDelegate<UIPOSConfirmation.TUUIEvent_ConfirmPurchase>(OnPurchaseConfirm));
-                    ShopPopupUtils.OpenUIPOSConfirmation();
+                    IGameUI.OpenUIPOSConfirmation();
                 }
             }
         }
