@@ -735,7 +735,7 @@ public class GameModePlayerStatus : uLink.MonoBehaviour
                                 if (bIsInHangar == false)
                                 {
                                     if ( !TUUIRoot.instance.IsSceneOpened("UIPlayerWaiting", true) )
-                                        TFUtils.OpenPlayerWaiting();
+                                        IGameUI.OpenPlayerWaiting();
                                 }
                             }
                         }
