@@ -743,7 +743,7 @@ public class UIBotNew : MonoBehaviour
 		}
 
 		string faction;
-		Faction clientFaction = TUUtils.GetFactionClient(null);
+		Faction clientFaction = IGameUI.GetFactionClient(null);
 		switch (clientFaction)
 		{
 			case Faction.AUTOBOT:
