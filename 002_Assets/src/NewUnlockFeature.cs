@@ -1,4 +1,3 @@
-using UIFlow = IGameUI;
 using System;
 using System.Collections.Generic;
 using Logging;
@@ -230,7 +229,7 @@ public class ItemUnlockComponent : uLink.MonoBehaviour
 	[RPC]
 	void GoToHangar()
 	{
-		UIFlow.OpenHangar();
+		IGameUI.OpenHangar();
 	}
 		
 	public class ItemUnlockProgressUIData
