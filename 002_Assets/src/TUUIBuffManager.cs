@@ -1,4 +1,3 @@
-using UIModuleInfoProvider = IGameUI;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,7 +48,7 @@ public class TUUIBuffManager : MonoBehaviour
         // so an event arriving sooner is handled on a later frame.
         if (Time.time < nextUpdateTime)
             return;
-        moduleInfo = UIModuleInfoProvider.GetUIModuleInfo();
+        moduleInfo = IGameUI.GetUIModuleInfo();
         buffInstanceManager.UpdateModuleInfo();
         buffDetailInstanceManager.UpdateModuleInfo();
         nextUpdateTime = Time.time + 1;

@@ -1,4 +1,3 @@
-using UIModuleInfoProvider = IGameUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -264,7 +263,7 @@ public class TUUIBuffTargetManager : MonoBehaviour
 
         nextUpdateTime = Time.time + 0.5f;
 
-        targetModuleInfo = UIModuleInfoProvider.GetUITargetModuleInfo(targetInfo.m_Object);
+        targetModuleInfo = IGameUI.GetUITargetModuleInfo(targetInfo.m_Object);
         UpdateModuleInfo();
     }
 }
