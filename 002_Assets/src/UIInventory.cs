@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Reflection;
 using POS = MarketplaceCatalog;
-using UIScreenOpener = IGameUI;
 
 public class UIInventory : TUUIBaseScene
 {
@@ -449,7 +448,7 @@ public class UIInventory : TUUIBaseScene
 					{
 						UIPOSConfirmation.gameItemUID = itemUID;
 						UIPOSConfirmation.gameItemSKU = sku;
-						UIScreenOpener.OpenUIPOSConfirmation();
+						IGameUI.OpenUIPOSConfirmation();
 						break;
 					}
 				}
