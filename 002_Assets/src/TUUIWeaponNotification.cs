@@ -34,7 +34,7 @@ public class TUUIWeaponNotification : MonoBehaviour
         // and the notice appears only once all are found.
         if (localUser == null)
         {
-            localUser = Universe.GetLocalUser();
+            localUser = IGameUI.GetLocalUser();
             return;
         }
         if(weaponControlClient == null)
