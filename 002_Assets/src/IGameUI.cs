@@ -1,5 +1,4 @@
 global using LogicToUIPassthrough = IGameUI;
-global using Util = IGameUI;
 global using ClientFacade = IGameUI;
 using Assets.Scripts.Game.Events.Systems;
 using Assets.Scripts.Game.Events.Notifications;

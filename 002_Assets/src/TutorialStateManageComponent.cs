@@ -199,7 +199,7 @@ public class TutorialStateManageComponent : TutorialActionComponent
     {
         if (requiredForm == Form.Any) return true;
 
-        bool isBot = Util.IsRobot();
+        bool isBot = IGameUI.IsRobot();
 
         if (requiredForm == Form.Robot)
         {
@@ -315,7 +315,7 @@ public class TutorialStateManageComponent : TutorialActionComponent
     {
         // The popup only appears while the tutorial is in progress, but the objective is hidden
         // either way.
-        if (TutorialSequence.GetTutorialState(Util.GetLocalUser().GetComponent<NetworkUserClient>()) == TutorialSequence.TutorialState.InProgress)
+        if (TutorialSequence.GetTutorialState(IGameUI.GetLocalUser().GetComponent<NetworkUserClient>()) == TutorialSequence.TutorialState.InProgress)
         {
             UITutorialInstruction.Instance.ShowInstruction(pData);
         }

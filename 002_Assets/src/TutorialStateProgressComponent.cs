@@ -10,7 +10,7 @@ public class TutorialStateProgressComponent : TutorialActionComponent {
 		// action.
 		if (ClientOnly)
 		{
-            NetworkUserClient user = Util.GetLocalUser().GetComponent<NetworkUserClient>();
+            NetworkUserClient user = IGameUI.GetLocalUser().GetComponent<NetworkUserClient>();
 
 			TutorialSequence.SetTutorialState(user, newState, false);
 			SetComplete(a);
