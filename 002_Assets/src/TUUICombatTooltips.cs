@@ -267,21 +267,21 @@ public class TUUICombatTooltips : MonoBehaviour
 
 		}
 		string name = "BotCombatData" + myData.m_EquipmentData[0].name;
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Title", GameUtility.Localize(name + "EquipmentName"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Description", GameUtility.Localize(name + "EquipmentEffect"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[0].cooldownDuration));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Key", "4");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Title", GameUtility.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[0].cooldownDuration));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Key", "4");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.KeyBG", "Icon_Keyboard_Plain");
 
 		// An override above zero wins; zero or less falls back to the longest effect duration of
 		// the module.
 		float seconds = myData.m_EquipmentData[0].m_DurationOverride;
 		if(seconds <= 0)
 		{ seconds = GetLongestEffectDuration(myData.m_EquipmentData[0].module.m_ModuleEffects); }
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Duration", seconds.ToString() + " seconds");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Duration", seconds.ToString() + " seconds");
 
 		Color color = GetCategoryColor(myData.m_EquipmentData[0].m_AbilityCategory);
-		BindingManager.instance.SetValue<Color>("CombatTooltips.Equipment1.CategoryColor", color);
+		TUUIDataStore.instance.SetValue<Color>("CombatTooltips.Equipment1.CategoryColor", color);
 
 		equipment1TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(equipment1Widgets));
@@ -314,19 +314,19 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[1].name;
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Title", GameUtility.Localize(name + "EquipmentName"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Description", GameUtility.Localize(name + "EquipmentEffect"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[1].cooldownDuration));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Key", "5");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Title", GameUtility.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[1].cooldownDuration));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Key", "5");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.KeyBG", "Icon_Keyboard_Plain");
 		
 		float seconds = myData.m_EquipmentData[1].m_DurationOverride;
 		if (seconds <= 0)
 		{ seconds = GetLongestEffectDuration(myData.m_EquipmentData[1].module.m_ModuleEffects); }
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
 		
 		Color color = GetCategoryColor(myData.m_EquipmentData[1].m_AbilityCategory);
-		BindingManager.instance.SetValue<Color>("CombatTooltips.Equipment2.CategoryColor", color);
+		TUUIDataStore.instance.SetValue<Color>("CombatTooltips.Equipment2.CategoryColor", color);
 		
 		equipment2TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(equipment2Widgets));
@@ -359,19 +359,19 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[2].name;
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment3.Title", GameUtility.Localize(name + "EquipmentName"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment3.Description", GameUtility.Localize(name + "EquipmentEffect"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment3.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[2].cooldownDuration));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment3.Key", "6");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment3.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Title", GameUtility.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[2].cooldownDuration));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Key", "6");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.KeyBG", "Icon_Keyboard_Plain");
 
 		float seconds = myData.m_EquipmentData[2].m_DurationOverride;
 		if (seconds <= 0)
 		{ seconds = GetLongestEffectDuration(myData.m_EquipmentData[2].module.m_ModuleEffects); }
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment3.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
 		
 		Color color = GetCategoryColor(myData.m_EquipmentData[2].m_AbilityCategory);
-		BindingManager.instance.SetValue<Color>("CombatTooltips.Equipment3.CategoryColor", color);
+		TUUIDataStore.instance.SetValue<Color>("CombatTooltips.Equipment3.CategoryColor", color);
 		
 		equipment3TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(equipment3Widgets));
@@ -408,19 +408,19 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[3].name;
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Title", GameUtility.Localize(name + "EquipmentName"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Description", GameUtility.Localize(name + "EquipmentEffect"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[3].cooldownDuration));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Key", "4");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Title", GameUtility.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[3].cooldownDuration));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Key", "4");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.KeyBG", "Icon_Keyboard_Plain");
 
 		float seconds = myData.m_EquipmentData[3].m_DurationOverride;
 		if (seconds <= 0)
 		{ seconds = GetLongestEffectDuration(myData.m_EquipmentData[3].module.m_ModuleEffects); }
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment1.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
 		
 		Color color = GetCategoryColor(myData.m_EquipmentData[3].m_AbilityCategory);
-		BindingManager.instance.SetValue<Color>("CombatTooltips.Equipment1.CategoryColor", color);
+		TUUIDataStore.instance.SetValue<Color>("CombatTooltips.Equipment1.CategoryColor", color);
 		
 		equipment1TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(equipment1Widgets));
@@ -457,19 +457,19 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[4].name;
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Title", GameUtility.Localize(name + "EquipmentName"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Description", GameUtility.Localize(name + "EquipmentEffect"));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[4].cooldownDuration));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Key", string.Empty);
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.KeyBG", "Icon_Mouse_Scroll");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Title", GameUtility.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[4].cooldownDuration));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Key", string.Empty);
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.KeyBG", "Icon_Mouse_Scroll");
 
 		float seconds = myData.m_EquipmentData[4].m_DurationOverride;
 		if (seconds <= 0)
 		{ seconds = GetLongestEffectDuration(myData.m_EquipmentData[4].module.m_ModuleEffects); }
-		BindingManager.instance.SetValue<string>("CombatTooltips.Equipment2.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Duration", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), seconds.ToString()));
 		
 		Color color = GetCategoryColor(myData.m_EquipmentData[4].m_AbilityCategory);
-		BindingManager.instance.SetValue<Color>("CombatTooltips.Equipment2.CategoryColor", color);
+		TUUIDataStore.instance.SetValue<Color>("CombatTooltips.Equipment2.CategoryColor", color);
 		
 		equipment2TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(equipment2Widgets));
@@ -508,9 +508,9 @@ public class TUUICombatTooltips : MonoBehaviour
 				ConsumableData consumable = GameItemDatabase.GetItem((int)itemUID) as ConsumableData;
 				if (consumable.type == ConsumableData.ConsumableType.Probe)
 				{
-					BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.Title", TextManager.Text(consumable.localisedNameTextID));
-					BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.Description", TextManager.Text(consumable.localisedDescriptionTextID));
-					BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.Key", "F");
+					TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.Title", TextManager.Text(consumable.localisedNameTextID));
+					TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.Description", TextManager.Text(consumable.localisedDescriptionTextID));
+					TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.Key", "F");
 					consumable1TitleLabel.ProcessText();
 					StartCoroutine(UpdateWidgetAnchors(consumable1Widgets));
 					return;
@@ -519,10 +519,10 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		//stat defaults
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.Title", TextManager.Text(TextID.MK1ProbeName));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.Description", TextManager.Text(TextID.MK1ProbeStats));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.Key", "F");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable1.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.Title", TextManager.Text(TextID.MK1ProbeName));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.Description", TextManager.Text(TextID.MK1ProbeStats));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.Key", "F");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable1.KeyBG", "Icon_Keyboard_Plain");
 		consumable1TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(consumable1Widgets));
 
@@ -561,9 +561,9 @@ public class TUUICombatTooltips : MonoBehaviour
 				ConsumableData consumable = GameItemDatabase.GetItem((int)itemUID) as ConsumableData;
 				if (consumable && consumable.type == ConsumableData.ConsumableType.Consumable)
 				{
-					BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.Title", TextManager.Text(consumable.localisedNameTextID));
-					BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.Description", TextManager.Text(consumable.localisedDescriptionTextID));
-					BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.Key", "R");
+					TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.Title", TextManager.Text(consumable.localisedNameTextID));
+					TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.Description", TextManager.Text(consumable.localisedDescriptionTextID));
+					TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.Key", "R");
 					consumable2TitleLabel.ProcessText();
 					StartCoroutine(UpdateWidgetAnchors(consumable2Widgets));
 					return;
@@ -571,10 +571,10 @@ public class TUUICombatTooltips : MonoBehaviour
 			}
 		}
 		//stat defaults
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.Title", TextManager.Text(TextID.UIGamePrototypeLabel));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.Description", TextManager.Text(TextID.UIGamePrototypeNoneDesc));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.Key", "R");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable2.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.Title", TextManager.Text(TextID.UIGamePrototypeLabel));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.Description", TextManager.Text(TextID.UIGamePrototypeNoneDesc));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.Key", "R");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable2.KeyBG", "Icon_Keyboard_Plain");
 		consumable2TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(consumable2Widgets));	
 		return;
@@ -605,10 +605,10 @@ public class TUUICombatTooltips : MonoBehaviour
 
 		}
 
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable3.Title", TextManager.Text(TextID.EnergonShieldBlockName));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable3.Description", TextManager.Text(TextID.EnergonShieldBlockStats));
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable3.Key", "E");
-		BindingManager.instance.SetValue<string>("CombatTooltips.Consumable3.KeyBG", "Icon_Keyboard_Plain");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable3.Title", TextManager.Text(TextID.EnergonShieldBlockName));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable3.Description", TextManager.Text(TextID.EnergonShieldBlockStats));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable3.Key", "E");
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Consumable3.KeyBG", "Icon_Keyboard_Plain");
 		consumable3TitleLabel.ProcessText();
 		StartCoroutine(UpdateWidgetAnchors(consumable3Widgets));
 	}
@@ -663,31 +663,31 @@ public class TUUICombatTooltips : MonoBehaviour
 			ModuleEffect.DamageType dType = currentWeapon.m_PrimaryModuleData[0].m_DamageType;
 			WeaponData.FireType fType = currentWeapon.m_FireType;
 			
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Title", GameUtility.Localize(name + "WeaponName"));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Title", GameUtility.Localize(name + "WeaponName"));
 			bool vehicle = IGameUI.IsInVehicle();
 			if (vehicle == false)
 			{
-				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName") + "\n" + GameUtility.Localize(name + "SpecialEffect"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName") + "\n" + GameUtility.Localize(name + "SpecialEffect"));
 			}
 			else
 			{
-				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Description", GameUtility.Localize(name + "PrimaryDesc"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", GameUtility.Localize(name + "PrimaryDesc"));
 			}
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.DamageType", GameUtility.Localize("UIHangar" + dType + "DamageName") + " / " + ReturnLocalisedFireType(fType));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.DamageType", GameUtility.Localize("UIHangar" + dType + "DamageName") + " / " + ReturnLocalisedFireType(fType));
 
 			TextID textID;
 			// The special attack text is shown only from tech tier 1 up, and only when a
 			// localisation entry exists for it. Update passes the local user's current tier.
 			if (tier >= TransformationTiers.TechTier1 && GameUtility.Lookup(name + "SpecialEffect", out textID))
 			{
-				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName"));
-				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", GameUtility.Localize(name + "SpecialEffect"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", GameUtility.Localize(name + "SpecialEffect"));
 
 			}
 			else
 			{
-				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", string.Empty);
-				BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", TextManager.Text(TextID.AbilityHelpSTechUnavailable));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", string.Empty);
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", TextManager.Text(TextID.AbilityHelpSTechUnavailable));
 			}
 
 			weaponsTitleLabel.ProcessText();
@@ -695,11 +695,11 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 		else
 		{
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Title", TextManager.Text(TextID.AbilityHelpCurrentWeaponLabel));
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.AbilityHelpNoWeaponEquipped));
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", string.Empty);
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", string.Empty);
-			BindingManager.instance.SetValue<string>("CombatTooltips.Weapons.DamageType", string.Empty);
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Title", TextManager.Text(TextID.AbilityHelpCurrentWeaponLabel));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.AbilityHelpNoWeaponEquipped));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", string.Empty);
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", string.Empty);
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.DamageType", string.Empty);
 			weaponsTitleLabel.ProcessText();
 			StartCoroutine(UpdateWidgetAnchors(weaponsWidgets));
 		}
@@ -757,16 +757,16 @@ public class TUUICombatTooltips : MonoBehaviour
 		bool vehicle = IGameUI.IsInVehicle();
 		if (vehicle == false)
 		{
-			BindingManager.instance.SetValue<string>("CombatTooltips.Passives.Title", GameUtility.Localize(myData.m_NumericName + "PassiveName"));
-			BindingManager.instance.SetValue<string>("CombatTooltips.Passives.Description", GameUtility.Localize(myData.m_NumericName + "PassiveStats"));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Title", GameUtility.Localize(myData.m_NumericName + "PassiveName"));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Description", GameUtility.Localize(myData.m_NumericName + "PassiveStats"));
 		}
 		else
 		{
 			// Vehicle form reads the first effect of the first effect group on the vehicle passive
 			// module, so that module must have at least one of each.
 			float modifierAmount = myData.m_VehiclePassiveData.module.m_ModuleEffects[0].m_Effects[0].m_OutputCategoryData.m_HealthPercentage.m_Val1;
-			BindingManager.instance.SetValue<string>("CombatTooltips.Passives.Title", TextManager.Text(TextID.VehiclePassiveName));
-			BindingManager.instance.SetValue<string>("CombatTooltips.Passives.Description", string.Format(TextManager.Text(TextID.VehiclePassiveDesc), modifierAmount.ToString()));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Title", TextManager.Text(TextID.VehiclePassiveName));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Description", string.Format(TextManager.Text(TextID.VehiclePassiveDesc), modifierAmount.ToString()));
 		}
 
 		passivesTitleLabel.ProcessText();
