@@ -4,7 +4,6 @@ global using DataContextStore = TUUIDataStore;
 global using DataStoreManager = TUUIDataStore;
 global using GameData = TUUIDataStore;
 global using InterfaceManager = TUUIDataStore;
-global using CFUIElementKeyedDataStore = TUUIDataStore;
 global using UiDataStore = TUUIDataStore;
 global using GuiDataManager = TUUIDataStore;
 global using SettingsManager = TUUIDataStore;

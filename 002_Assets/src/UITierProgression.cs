@@ -210,7 +210,7 @@ public class UITierProgression : MonoBehaviour
 
         // ShowContinue is written before the invalid check, so the button flag is always updated
         // even if nothing else is.
-        CFUIElementKeyedDataStore.instance.SetValue("TierProgression.ShowContinue", showContinue);
+        TUUIDataStore.instance.SetValue("TierProgression.ShowContinue", showContinue);
         if ( state == TierProgressionState.invalid )
         {
             return;
@@ -246,10 +246,10 @@ public class UITierProgression : MonoBehaviour
                 Vector3 pos = new Vector3(index * entryWidth, 0, -10);
                 achievementEntry.transform.localPosition = pos;
 
-                CFUIElementKeyedDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Completed", achievementProgress.complete);
+                TUUIDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Completed", achievementProgress.complete);
                 // Progress is shown as the fraction progress / target. Completed entries have
                 // target set equal to progress, so they show 1. For example, 3 of 5 gives 0.6.
-                CFUIElementKeyedDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Progress", achievementProgress.progress/achievementProgress.target);
+                TUUIDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Progress", achievementProgress.progress/achievementProgress.target);
 
                 string text = TextManager.Text(achievementProgress.name);
                 // Names and descriptions are run through string.Format only when the achievement
@@ -258,17 +258,17 @@ public class UITierProgression : MonoBehaviour
                 {
                     text = string.Format(TextManager.Text(achievementProgress.name), achievementProgress.insert);
                 }
-                CFUIElementKeyedDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Title", text);
+                TUUIDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Title", text);
 
                 text = TextManager.Text(achievementProgress.description);
                 if (achievementProgress.insert != null)
                 {
                     text = string.Format(TextManager.Text(achievementProgress.description), achievementProgress.insert);
                 }
-                CFUIElementKeyedDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Description", text +
+                TUUIDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Description", text +
                     "\n\nProgress: " + achievementProgress.progress.ToString("0") + " / " + achievementProgress.target.ToString());
 
-                CFUIElementKeyedDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Icon", achievementProgress.icon);
+                TUUIDataStore.instance.SetValue("TierProgression." + achievementEntry.name + ".Icon", achievementProgress.icon);
                 index++;
             }
 
@@ -277,11 +277,11 @@ public class UITierProgression : MonoBehaviour
             progressionEntries.transform.localPosition = new Vector2(-((index - 1) * entryWidth) / 2, -125);
 
             string headerTitleText = GetHeaderTitleFromTier(achievementListTier);
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.ScreenTitle", headerTitleText);
+            TUUIDataStore.instance.SetValue("TierProgression.ScreenTitle", headerTitleText);
             string requiredAchievementsText = GetRequiredAchievementsFromTier(achievementListTier);
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.RequiredAchievements", requiredAchievementsText);
+            TUUIDataStore.instance.SetValue("TierProgression.RequiredAchievements", requiredAchievementsText);
 
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.ProgressPanelActive", true);
+            TUUIDataStore.instance.SetValue("TierProgression.ProgressPanelActive", true);
 
             continueButtonTransform.localPosition = new Vector3(355, -320, -10);
             spriteBGWidget.width = 1000;
@@ -289,23 +289,23 @@ public class UITierProgression : MonoBehaviour
         }
         else
         {
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.ScreenTitle", "Explore the base");
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.ProgressPanelActive", false);
+            TUUIDataStore.instance.SetValue("TierProgression.ScreenTitle", "Explore the base");
+            TUUIDataStore.instance.SetValue("TierProgression.ProgressPanelActive", false);
             continueButtonTransform.localPosition = new Vector3(355, -85, -10);
             spriteBGWidget.width = 1000;
             spriteBGWidget.height = 485;
         }
 
         string mentorChat = GetMentorChat(state, playerFaction, achievementListTier);
-        CFUIElementKeyedDataStore.instance.SetValue("TierProgression.MentorChat", mentorChat);
+        TUUIDataStore.instance.SetValue("TierProgression.MentorChat", mentorChat);
 
         if (playerFaction == Faction.AUTOBOT)
         {
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.MentorIcon", "HUD_Comic_Prowl");
+            TUUIDataStore.instance.SetValue("TierProgression.MentorIcon", "HUD_Comic_Prowl");
         }
         else
         {
-            CFUIElementKeyedDataStore.instance.SetValue("TierProgression.MentorIcon", "HUD_Comic_Switchblade");
+            TUUIDataStore.instance.SetValue("TierProgression.MentorIcon", "HUD_Comic_Switchblade");
         }
 
         if ( state == TierProgressionState.tierComplete )
