@@ -11,7 +11,6 @@ global using PreferenceManager = TUUIDataStore;
 global using Prefs = TUUIDataStore;
 global using CrossSceneData = TUUIDataStore;
 global using MenuControl = TUUIDataStore;
-global using GameConfig = TUUIDataStore;
 global using TUUIController = TUUIDataStore;
 global using UIDataBinder = TUUIDataStore;
 global using TUUIDataModel = TUUIDataStore;

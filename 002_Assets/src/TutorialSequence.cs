@@ -401,7 +401,7 @@ public class TutorialSequence : uLink.MonoBehaviour
 	void Update()
 	{
 		// We aren't in the process of skipping
-		if(Input.GetKey(KeyCode.F12) && loadingScreenComplete && GameConfig.instance.GetValue<bool>("Tutorial.AllowSkipTutorial") && !m_skipping)
+		if(Input.GetKey(KeyCode.F12) && loadingScreenComplete && TUUIDataStore.instance.GetValue<bool>("Tutorial.AllowSkipTutorial") && !m_skipping)
 		{
 			m_skipping = true;
 			// This line yanks the tutorial UI away.  May want to instead just send mentors off screen instead.
