@@ -30,7 +30,7 @@ public class TUUIMouseCursor : MonoBehaviour
             // cursor follows a change of the garage bot type while hovering.
             if ( spinButton != null)
             {
-                bool botIsVehicle = GameData.instance.GetValue<bool>("Garage.BotIsVehicle");
+                bool botIsVehicle = TUUIDataStore.instance.GetValue<bool>("Garage.BotIsVehicle");
                 if (botIsVehicle)
                 {
                     currentCursor = rotatorVehCursor;

@@ -27,7 +27,7 @@ public class TUUIRolloverButtonEnabler : MonoBehaviour
 			// The path is built from the m_UIProperty template, with the placeholder token
 			// replaced by this object's name so one template serves many objects.
 			string path = this.m_UIProperty.Replace("<ObjectName>", base.gameObject.name);
-			GameData.instance.SetValue<bool>(path, flag);
+			TUUIDataStore.instance.SetValue<bool>(path, flag);
 		}
 	}
 }
