@@ -2,7 +2,6 @@ global using DataStore = TUUIDataStore;
 global using DataBindingManager = TUUIDataStore;
 global using DataContextStore = TUUIDataStore;
 global using DataStoreManager = TUUIDataStore;
-global using InterfaceManager = TUUIDataStore;
 global using UiDataStore = TUUIDataStore;
 global using GuiDataManager = TUUIDataStore;
 global using SettingsManager = TUUIDataStore;

@@ -64,19 +64,19 @@ public class TUUIGrouping : TUUIBaseScene
             NetworkUserSingleton.OnNetworkUserReady += action;
         }
 
-        InterfaceManager.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Kick.Title", TextManager.Text(TextID.GroupKickName));
-        InterfaceManager.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Kick.Desc", TextManager.Text(TextID.GroupKickDesc));
+        TUUIDataStore.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Kick.Title", TextManager.Text(TextID.GroupKickName));
+        TUUIDataStore.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Kick.Desc", TextManager.Text(TextID.GroupKickDesc));
 
-        InterfaceManager.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Disband.Title", TextManager.Text(TextID.GroupDisbandName));
-        InterfaceManager.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Disband.Desc", TextManager.Text(TextID.GroupDisbandDesc));
+        TUUIDataStore.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Disband.Title", TextManager.Text(TextID.GroupDisbandName));
+        TUUIDataStore.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Disband.Desc", TextManager.Text(TextID.GroupDisbandDesc));
 
-        InterfaceManager.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Leave.Title", TextManager.Text(TextID.GroupLeaveName));
-        InterfaceManager.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Leave.Desc", TextManager.Text(TextID.GroupLeaveDesc));
+        TUUIDataStore.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Leave.Title", TextManager.Text(TextID.GroupLeaveName));
+        TUUIDataStore.instance.SetValue("Grouping.GroupManagementPanel.Tooltip.Leave.Desc", TextManager.Text(TextID.GroupLeaveDesc));
 
 
         // this only sets the strings for certain UI elements. AKA, tooltips.
-        InterfaceManager.instance.SetValue("SocialRight.GroupButton.Tooltips.Title", TextManager.Text(TextID.UIGameGroupManagementTooltipTitle));
-        InterfaceManager.instance.SetValue("SocialRight.GroupButton.Tooltips.Description", TextManager.Text(TextID.UIGameGroupManagementTooltipDescription));
+        TUUIDataStore.instance.SetValue("SocialRight.GroupButton.Tooltips.Title", TextManager.Text(TextID.UIGameGroupManagementTooltipTitle));
+        TUUIDataStore.instance.SetValue("SocialRight.GroupButton.Tooltips.Description", TextManager.Text(TextID.UIGameGroupManagementTooltipDescription));
     }
 
     private void OnDestroy()
@@ -102,12 +102,12 @@ public class TUUIGrouping : TUUIBaseScene
     private void SetPlayerName(int a, string b)
     {
         string key = this.m_propertyPrefix + a + ".playername";
-        InterfaceManager.instance.SetValue<string>(key, b.ToUpper());
+        TUUIDataStore.instance.SetValue<string>(key, b.ToUpper());
     }
     private void SetPlayerPortrait(int a, string b)
     {
         string key = this.m_propertyPrefix + a + ".playerportrait";
-        InterfaceManager.instance.SetValue<string>(key, b);
+        TUUIDataStore.instance.SetValue<string>(key, b);
     }
     private void SetPlayerGroupInfo(int a, GameObject b, bool c)
     {
@@ -127,7 +127,7 @@ public class TUUIGrouping : TUUIBaseScene
         // unpadded rather than the three-digit form.
         if (isProxy && !isLocal)
         {
-            InterfaceManager.instance.SetValue(this.m_propertyPrefix + a + ".playerrank", num.ToString());
+            TUUIDataStore.instance.SetValue(this.m_propertyPrefix + a + ".playerrank", num.ToString());
             return;
         }
 
@@ -175,34 +175,34 @@ public class TUUIGrouping : TUUIBaseScene
         }
 
         // "D3" pads to three digits, e.g. 7 becomes "007".
-        InterfaceManager.instance.SetValue<string>(this.m_propertyPrefix + a + ".playerrank", num.ToString("D3"));
+        TUUIDataStore.instance.SetValue<string>(this.m_propertyPrefix + a + ".playerrank", num.ToString("D3"));
     }
     private void SetPlayerShowKick(int a, bool isPlayerLeader, bool isPlayerLocal, bool isLocalLeader)
     {
         // Kick shows only on other non-leader members and only when the local player leads.
         if ((!isPlayerLeader && !isPlayerLocal) && isLocalLeader)
         {
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowkick", true);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowkick", true);
         }
         else
         {
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowkick", false);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowkick", false);
         }
     }
     private void SetPlayerLeave(int a, bool isPlayerLocal)
     {
-        InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowleave", isPlayerLocal);
+        TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowleave", isPlayerLocal);
     }
     private void SetPlayerDisband(int a, bool isPlayerLeader, bool isPlayerLocal)
     {
         // Disband shows only on the local player's own slot when that player leads.
         if (isPlayerLeader && isPlayerLocal)
         {
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowdisband", true);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowdisband", true);
         }
         else
         {
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowdisband", false);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + a + ".playershowdisband", false);
         }
     }
     private void RefreshGroupMembers()
@@ -262,12 +262,12 @@ public class TUUIGrouping : TUUIBaseScene
                 //	Draw the proper widget, if remote group member is found. 
                 if (kvp.Value != null)
                 {
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playeractive", true);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerleader", isPlayerLeader);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".crossInstanceOverlay.Active", false);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".PortraitOverlays.DiffrentInstanceActive", false);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerHealth.Active", true);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerShield.Active", true);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playeractive", true);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerleader", isPlayerLeader);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".crossInstanceOverlay.Active", false);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".PortraitOverlays.DiffrentInstanceActive", false);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerHealth.Active", true);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerShield.Active", true);
                     this.SetPlayerName(currentMemberSlot, kvp.Key.displayName);
                     this.SetPlayerShowKick(currentMemberSlot, isPlayerLeader, isPlayerLocal, isLocalLeader);
                     this.SetPlayerLeave(currentMemberSlot, isPlayerLocal);
@@ -288,20 +288,20 @@ public class TUUIGrouping : TUUIBaseScene
                 //  WE ARE CROSS INSTANCE
                 else if ((kvp.Value == null) && (kvp.Key != null))
                 {
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playeractive", true);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerleader", isPlayerLeader);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playeractive", true);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerleader", isPlayerLeader);
 
                     if (!isPlayerLocal)
                     {
-                        InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".crossInstanceOverlay.Active", true);
+                        TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".crossInstanceOverlay.Active", true);
                     }
                     else
                     {
-                        InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".crossInstanceOverlay.Active", false);
+                        TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".crossInstanceOverlay.Active", false);
                     }
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".PortraitOverlays.DiffrentInstanceActive", true);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerHealth.Active", false);
-                    InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerShield.Active", false);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".PortraitOverlays.DiffrentInstanceActive", true);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerHealth.Active", false);
+                    TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playerShield.Active", false);
 
                     this.SetPlayerName(currentMemberSlot, kvp.Key.displayName);
                     this.SetPlayerShowKick(currentMemberSlot, isPlayerLeader, isPlayerLocal, isLocalLeader);
@@ -318,7 +318,7 @@ public class TUUIGrouping : TUUIBaseScene
 
             // Count of filled slots, e.g. three members leave currentMemberSlot at 4 and write
             // "3".
-            InterfaceManager.instance.SetValue("SocialRightQueueItem.ButtonGroupMembers", (currentMemberSlot - 1).ToString());
+            TUUIDataStore.instance.SetValue("SocialRightQueueItem.ButtonGroupMembers", (currentMemberSlot - 1).ToString());
         }
         else
         {
@@ -342,7 +342,7 @@ public class TUUIGrouping : TUUIBaseScene
 
             // Re-enabled so locators show again in the next group.
             allowOffScreenLocRefresh = true;
-            InterfaceManager.instance.SetValue<string>("SocialRightQueueItem.ButtonGroupMembers", String.Empty);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.ButtonGroupMembers", String.Empty);
         }
 
 
@@ -350,18 +350,18 @@ public class TUUIGrouping : TUUIBaseScene
         // four.
         while (currentMemberSlot < 5)
         {
-            InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playeractive", false);
-            InterfaceManager.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playername", string.Empty);
-            InterfaceManager.instance.SetValue<string>(this.m_propertyPrefix + currentMemberSlot + ".playerportrait", String.Empty);
-            InterfaceManager.instance.SetValue<float>(this.m_propertyPrefix + currentMemberSlot + ".playerhealth", 0f);
-            InterfaceManager.instance.SetValue<float>(this.m_propertyPrefix + currentMemberSlot + ".playershield", 0f);
-            InterfaceManager.instance.SetValue<string>(this.m_propertyPrefix + currentMemberSlot + "playerstatustype", String.Empty);
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + "playerstatusactive", false);
+            TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playeractive", false);
+            TUUIDataStore.instance.SetValue(this.m_propertyPrefix + currentMemberSlot + ".playername", string.Empty);
+            TUUIDataStore.instance.SetValue<string>(this.m_propertyPrefix + currentMemberSlot + ".playerportrait", String.Empty);
+            TUUIDataStore.instance.SetValue<float>(this.m_propertyPrefix + currentMemberSlot + ".playerhealth", 0f);
+            TUUIDataStore.instance.SetValue<float>(this.m_propertyPrefix + currentMemberSlot + ".playershield", 0f);
+            TUUIDataStore.instance.SetValue<string>(this.m_propertyPrefix + currentMemberSlot + "playerstatustype", String.Empty);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + "playerstatusactive", false);
 
             // Reset all buttons
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + ".playershowkick", false);
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + ".playershowdisband", false);
-            InterfaceManager.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + ".playershowleave", false);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + ".playershowkick", false);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + ".playershowdisband", false);
+            TUUIDataStore.instance.SetValue<bool>(this.m_propertyPrefix + currentMemberSlot + ".playershowleave", false);
             currentMemberSlot++;
         }
     }

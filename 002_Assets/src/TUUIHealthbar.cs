@@ -31,7 +31,7 @@ public class TUUIHealthbar : MonoBehaviour
         // E.g. 75 of 300 gives 0.25; a zero maximum gives infinity or NaN.
         float healthFraction = healthVal / maxVal;
 
-        InterfaceManager.instance.SetValue(category + "HealthFraction", healthFraction);
+        TUUIDataStore.instance.SetValue(category + "HealthFraction", healthFraction);
     }
 
     private void SetHealthbarGhost(float healthVal, float maxVal)
@@ -39,7 +39,7 @@ public class TUUIHealthbar : MonoBehaviour
         Vector3 healthFractionNow = new Vector3(healthVal / maxVal, 0f, 0f);
         // The previous ghost value is read back from the UI store, so the ghost persists across
         // frames.
-        Vector3 healthFractionPrev = new Vector3(InterfaceManager.instance.GetValue<float>(category + "HealthFractionGhost"), 0f, 0f);
+        Vector3 healthFractionPrev = new Vector3(TUUIDataStore.instance.GetValue<float>(category + "HealthFractionGhost"), 0f, 0f);
 
         // Use the current fraction, but smooth the ghost down when it drops below the previous one.
         float healthFraction = healthFractionNow.x;
@@ -50,20 +50,20 @@ public class TUUIHealthbar : MonoBehaviour
             healthFraction = Vector3.SmoothDamp(healthFractionPrev, healthFractionNow, ref healthSmoothVelocity, 0.5f).x;
         }
 
-        InterfaceManager.instance.SetValue(category + "HealthFractionGhost", healthFraction);
+        TUUIDataStore.instance.SetValue(category + "HealthFractionGhost", healthFraction);
     }
 
     private void SetShieldbarFill(float shieldVal, float maxVal)
     {
         float shieldFraction = shieldVal / maxVal;
 
-        InterfaceManager.instance.SetValue(category + "ShieldFraction", shieldFraction);
+        TUUIDataStore.instance.SetValue(category + "ShieldFraction", shieldFraction);
     }
 
     private void SetShieldbarGhost(float shieldVal, float maxVal)
     {
         Vector3 shieldFractionNow = new Vector3(shieldVal / maxVal, 0f, 0f);
-        Vector3 shieldFractionPrev = new Vector3(InterfaceManager.instance.GetValue<float>(category + "ShieldFractionGhost"), 0f, 0f);
+        Vector3 shieldFractionPrev = new Vector3(TUUIDataStore.instance.GetValue<float>(category + "ShieldFractionGhost"), 0f, 0f);
 
         // Use the current fraction, but smooth the ghost down when it drops below the previous one.
         float shieldFraction = shieldFractionNow.x;
@@ -72,7 +72,7 @@ public class TUUIHealthbar : MonoBehaviour
             shieldFraction = Vector3.SmoothDamp(shieldFractionPrev, shieldFractionNow, ref shieldSmoothVelocity, 0.5f).x;
         }
 
-        InterfaceManager.instance.SetValue(category + "ShieldFractionGhost", shieldFraction);
+        TUUIDataStore.instance.SetValue(category + "ShieldFractionGhost", shieldFraction);
     }
 
     private void SetHealthText(float healthVal, float maxVal)
@@ -81,8 +81,8 @@ public class TUUIHealthbar : MonoBehaviour
         string health = healthVal.ToString("0");
         string maxHealth = maxVal.ToString("0");
 
-        InterfaceManager.instance.SetValue(category + "HealthText", health);
-        InterfaceManager.instance.SetValue(category + "MaxHealthText", maxHealth);
+        TUUIDataStore.instance.SetValue(category + "HealthText", health);
+        TUUIDataStore.instance.SetValue(category + "MaxHealthText", maxHealth);
     }
 
     private void SetShieldText(float shieldVal, float maxVal)
@@ -90,8 +90,8 @@ public class TUUIHealthbar : MonoBehaviour
         string shields = shieldVal.ToString("0");
         string maxShield = maxVal.ToString("0");
 
-        InterfaceManager.instance.SetValue(category + "ShieldText", shields);
-        InterfaceManager.instance.SetValue(category + "MaxShieldText", maxShield);
+        TUUIDataStore.instance.SetValue(category + "ShieldText", shields);
+        TUUIDataStore.instance.SetValue(category + "MaxShieldText", maxShield);
     }
 
     private void SetRecharging()
@@ -113,8 +113,8 @@ public class TUUIHealthbar : MonoBehaviour
             }
         }
 
-        InterfaceManager.instance.SetValue(category + "RechargingHealth", health);
-        InterfaceManager.instance.SetValue(category + "RechargingShields", shield);
+        TUUIDataStore.instance.SetValue(category + "RechargingHealth", health);
+        TUUIDataStore.instance.SetValue(category + "RechargingShields", shield);
 
         // Recharge sliders are reset only when recharging stops.
         if (!healthComponent.recharging)
