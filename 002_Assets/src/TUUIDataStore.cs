@@ -8,7 +8,6 @@ global using SettingsManager = TUUIDataStore;
 global using PreferenceManager = TUUIDataStore;
 global using Prefs = TUUIDataStore;
 global using CrossSceneData = TUUIDataStore;
-global using MenuControl = TUUIDataStore;
 global using TUUIController = TUUIDataStore;
 global using UIDataBinder = TUUIDataStore;
 global using TUUIDataModel = TUUIDataStore;

@@ -112,7 +112,7 @@ public class TUUIStreamMovie : MonoBehaviour
             return;
         }
 
-        MenuControl.instance.SetValue("Movie.Finished", false);
+        TUUIDataStore.instance.SetValue("Movie.Finished", false);
 
         stream = new WWW(url);
 
@@ -129,7 +129,7 @@ public class TUUIStreamMovie : MonoBehaviour
 
     IEnumerator LoadMovieInt(bool autoplay)
     {
-        MenuControl.instance.SetValue("Movie.Loading", true);
+        TUUIDataStore.instance.SetValue("Movie.Loading", true);
         // The movie texture is taken from the stream at once and then polled until it can play.
         movieTexture = stream.movie;
 
@@ -159,14 +159,14 @@ public class TUUIStreamMovie : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
 
-        MenuControl.instance.SetValue("Movie.Loading", false);
+        TUUIDataStore.instance.SetValue("Movie.Loading", false);
 
         if (error)
         {
             // error loading movie
             Logger.Error(GameLog.INTERFACES, "Error encountered. Aborting movie");
             StopStreamAndDispose();
-            MenuControl.instance.SetValue("Movie.Finished", true);
+            TUUIDataStore.instance.SetValue("Movie.Finished", true);
             if (onLoaded != null)
             {
                 onLoaded.Invoke(false);
@@ -224,9 +224,9 @@ public class TUUIStreamMovie : MonoBehaviour
         }
         playing = true;
         // Tell CM that movie is playing.
-        if (MenuControl.instance != null)
+        if (TUUIDataStore.instance != null)
         {
-            MenuControl.instance.SetValue("Movie.Playing", true);
+            TUUIDataStore.instance.SetValue("Movie.Playing", true);
         }
         
         // Music is suspended while the movie plays, and StopVideo restarts it by the returned
@@ -256,10 +256,10 @@ public class TUUIStreamMovie : MonoBehaviour
             audio.Stop();
         }
 
-        if (MenuControl.instance != null)
+        if (TUUIDataStore.instance != null)
         {
-            MenuControl.instance.SetValue("Movie.Finished", true);
-            MenuControl.instance.SetValue("Movie.Playing", false);
+            TUUIDataStore.instance.SetValue("Movie.Finished", true);
+            TUUIDataStore.instance.SetValue("Movie.Playing", false);
         }
 
         // The stopped event fires only when playback had really begun, so repeated stops raise it
@@ -283,7 +283,7 @@ public class TUUIStreamMovie : MonoBehaviour
             Destroy(mMat);
         }
 
-        MenuControl.instance.SetValue("Movie.Loading", false);
+        TUUIDataStore.instance.SetValue("Movie.Loading", false);
 
         // Also cancels a load that is still running, so it cannot report back after the stop.
         StopAllCoroutines();
