@@ -1602,7 +1602,7 @@ public static class IGameUI {
 			{
 				// The stored preference decides whether the overview subscreen is currently
 				// selected. Hiding only closes the subscreen when it was selected.
-				bool alreadyOpen = PreferenceManager.instance.GetValue<bool>("Garage.OverviewButton.Selected");
+				bool alreadyOpen = TUUIDataStore.instance.GetValue<bool>("Garage.OverviewButton.Selected");
 				
 				if(show)
 				{
