@@ -57,7 +57,7 @@ public class TUUIBaseScene : TUUIBaseSceneInterface
     protected override sealed void Start()
     {
         if (m_cleanCategory)
-            Prefs.instance.CleanCategory(category);
+            TUUIDataStore.instance.CleanCategory(category);
         // Initialisation may fail here if the network user is not ready; Update retries it every
         // frame.
         m_initialised = Initialise();
@@ -124,7 +124,7 @@ public class TUUIBaseScene : TUUIBaseSceneInterface
     {
         if (!string.IsNullOrEmpty(category))
         {
-            Prefs.instance.SetValue<T>(category + "." + path, value);
+            TUUIDataStore.instance.SetValue<T>(category + "." + path, value);
         }
         else
         {
@@ -143,7 +143,7 @@ public class TUUIBaseScene : TUUIBaseSceneInterface
     {
         if (!string.IsNullOrEmpty(category))
         {
-            T cachedValue = Prefs.instance.GetValue<T>(category + "." + path);
+            T cachedValue = TUUIDataStore.instance.GetValue<T>(category + "." + path);
             return cachedValue;
         }
         else
