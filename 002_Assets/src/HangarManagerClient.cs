@@ -74,9 +74,9 @@ public class HangarManagerClient : uLink.MonoBehaviour
 
 		if (progress == TutorialSequence.HangarProgress.Complete)
 		{
-            SettingsManager.instance.SetValue<bool>("Hangar.HangarTutorial", false);
-            SettingsManager.instance.SetValue<bool>("Hangar.DisablePowerCoreWidget", false);
-            SettingsManager.instance.SetValue<bool>("Hangar.ShowKnowledgeBaseCallout", true);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.HangarTutorial", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.DisablePowerCoreWidget", false);
+            TUUIDataStore.instance.SetValue<bool>("Hangar.ShowKnowledgeBaseCallout", true);
 		}
 	}
 

@@ -4,7 +4,6 @@ global using DataContextStore = TUUIDataStore;
 global using DataStoreManager = TUUIDataStore;
 global using UiDataStore = TUUIDataStore;
 global using GuiDataManager = TUUIDataStore;
-global using SettingsManager = TUUIDataStore;
 global using CrossSceneData = TUUIDataStore;
 global using TUUIController = TUUIDataStore;
 global using UIDataBinder = TUUIDataStore;
