@@ -75,11 +75,11 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         EventDispatcher.instance.AddEventListener<QuickMatchRequestSent>(this, new EventDispatcher.EventDelegate<QuickMatchRequestSent>(this.QuickMatchRequestSent));
         EventDispatcher.instance.AddEventListener<ClientEvent_PlayerUpdate>(this, new EventDispatcher.EventDelegate<ClientEvent_PlayerUpdate>(this.OnPlayerUpdate));
         TUUIToastPopUp.UIToastPopupStateChange += this.ToastPopupStateChange;
-        TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", "Grounbridge_Icon_TDMGM");
+        TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", "Grounbridge_Icon_TDMGM");
         MapIconElement.SetActive(false);
-        TUUIControlSettings.instance.SetValue<string>("SocialRight.QueueButton.Tooltips.Title", TextManager.Text( TextID.MatchmakingChooseModeTitle ));
-        TUUIControlSettings.instance.SetValue<string>("SocialRight.QueueButton.Tooltips.Description", TextManager.Text(TextID.UIGameQueuingTooltipDescription));
-        TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.PopupTitle", TextManager.Text(TextID.MatchmakingChooseModeTitle));
+        TUUIDataStore.instance.SetValue<string>("SocialRight.QueueButton.Tooltips.Title", TextManager.Text( TextID.MatchmakingChooseModeTitle ));
+        TUUIDataStore.instance.SetValue<string>("SocialRight.QueueButton.Tooltips.Description", TextManager.Text(TextID.UIGameQueuingTooltipDescription));
+        TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.PopupTitle", TextManager.Text(TextID.MatchmakingChooseModeTitle));
 
         // Placeholder values shown until real matchmaking data arrives; ClearQueueingElements also
         // restores these.
@@ -201,7 +201,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             this.m_StartingMatchTimer -= Time.deltaTime;
             if (m_StartingMatchTimer <= 0f)
                 m_StartingMatchTimerActive = false;
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.Timer", Mathf.Round(this.m_StartingMatchTimer).ToString());
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.Timer", Mathf.Round(this.m_StartingMatchTimer).ToString());
         }
     }
 
@@ -311,12 +311,12 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         // shows.
         if (this.m_ChangesMade)
         {
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.MatchmakingProgressA", this.m_MatchmakingProgressA);
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.MatchmakingProgressD", this.m_MatchmakingProgressD);
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.AverageGameTime", this.m_AverageGameTime);
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.TimeInQueue", this.m_TimeInQueue);
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.MapName", this.m_MapName);
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.ButtonLabelProgress", this.m_ButtonLabelProgress);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.MatchmakingProgressA", this.m_MatchmakingProgressA);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.MatchmakingProgressD", this.m_MatchmakingProgressD);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.AverageGameTime", this.m_AverageGameTime);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.TimeInQueue", this.m_TimeInQueue);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.MapName", this.m_MapName);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.ButtonLabelProgress", this.m_ButtonLabelProgress);
             // The icon is derived only when a text ID is set. SetGameMapMode and
             // ClearQueueingElements null the ID so their own icon is not overwritten here.
             if (this.m_GameModeTextID != string.Empty && this.m_GameModeTextID != null)
@@ -345,7 +345,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
                         mapIcon = "Grounbridge_Icon_TDMGM";
                         break;
                 }
-                TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", mapIcon);
+                TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", mapIcon);
                 MapIconElement.SetActive(true);
             }
             string modeName = this.m_MapMode;
@@ -360,7 +360,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
                     modeName += " (Tier 2)";
                     break;
             }
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.GameMode", modeName);
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.GameMode", modeName);
             this.m_ChangesMade = false;
         }
 
@@ -415,7 +415,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             }
             RegistrySingleton<SocialRightSaveState>.instance.openTab = SocialRightSaveState.OpenTab.Queue;
 
-            TUUIControlSettings.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", true);
+            TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", true);
             m_SelectedRuleset = GameModeSelection.GameModeSelectionSets.AnyPvP;
             // Slot indexes 0 to 3 must match numGameModeSelectors and the indexes used in
             // UpdateGameModeSelectors.
@@ -428,9 +428,9 @@ public class TUUISocialRightQueueItem : MonoBehaviour
 
     private void InitGameModeSelector(int index, GameModeSelection.GameModeSelectionSets ruleset, TextID mode, TextID category, TextID expl, string icon) {
         var prefix = "SocialQueue.GameMode.Selector" + index;
-        TUUIControlSettings.instance.SetValue<string>(prefix + ".Title", TextManager.Text(mode).ToUpper() + " (" + TextManager.Text(category).ToUpper() + ")");
-        TUUIControlSettings.instance.SetValue<int>(prefix + ".GameMode", (int)ruleset);
-        TUUIControlSettings.instance.SetValue<string>(prefix + ".Tooltip", TextManager.Text(expl));
+        TUUIDataStore.instance.SetValue<string>(prefix + ".Title", TextManager.Text(mode).ToUpper() + " (" + TextManager.Text(category).ToUpper() + ")");
+        TUUIDataStore.instance.SetValue<int>(prefix + ".GameMode", (int)ruleset);
+        TUUIDataStore.instance.SetValue<string>(prefix + ".Tooltip", TextManager.Text(expl));
         UpdateGameModeSelector(index, ruleset, icon, true);
     }
 
@@ -444,8 +444,8 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             // (selector 0) as the default choice with the queue button enabled.
             SelectGameModeButton(null);
             m_SelectedRuleset = GameModeSelection.GameModeSelectionSets.AnyPvP;
-            TUUIControlSettings.instance.SetValue<bool>("SocialQueue.GameMode.Selector0.Selected", true);
-            TUUIControlSettings.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", true);
+            TUUIDataStore.instance.SetValue<bool>("SocialQueue.GameMode.Selector0.Selected", true);
+            TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", true);
         }
     }
 
@@ -468,30 +468,30 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         // per-frame path refreshes just the wait-time description, and only while unlocked.
         if (forceCompleteUpdate) {
             if (locked) {
-                TUUIControlSettings.instance.SetValue<string>(prefix + ".Icon", "Grounbridge_Icon_Locked");
-                TUUIControlSettings.instance.SetValue<bool>(prefix + ".TitleBtn", false);
-                TUUIControlSettings.instance.SetValue<string>(prefix + ".Description", TextKey.New(TextID.GameModeUnlockLevel, gameModeUnlockLevel).GetLocalizedText());
+                TUUIDataStore.instance.SetValue<string>(prefix + ".Icon", "Grounbridge_Icon_Locked");
+                TUUIDataStore.instance.SetValue<bool>(prefix + ".TitleBtn", false);
+                TUUIDataStore.instance.SetValue<string>(prefix + ".Description", TextKey.New(TextID.GameModeUnlockLevel, gameModeUnlockLevel).GetLocalizedText());
                 // A locked selector is not marked disabled, but its button is turned off, so it
                 // cannot be picked.
-                TUUIControlSettings.instance.SetValue<bool>(prefix + ".Disabled", false);
-                TUUIControlSettings.instance.SetValue<bool>(prefix + ".Button", false);
+                TUUIDataStore.instance.SetValue<bool>(prefix + ".Disabled", false);
+                TUUIDataStore.instance.SetValue<bool>(prefix + ".Button", false);
             }
             else {
-                TUUIControlSettings.instance.SetValue<string>(prefix + ".Icon", icon);
-                TUUIControlSettings.instance.SetValue<bool>(prefix + ".TitleBtn", true);
+                TUUIDataStore.instance.SetValue<string>(prefix + ".Icon", icon);
+                TUUIDataStore.instance.SetValue<bool>(prefix + ".TitleBtn", true);
                 if (notAvail) {
-                    TUUIControlSettings.instance.SetValue<string>(prefix + ".Description", TextManager.Text(TextID.GameModeUnavailable).ToUpper());
+                    TUUIDataStore.instance.SetValue<string>(prefix + ".Description", TextManager.Text(TextID.GameModeUnavailable).ToUpper());
                 }
                 else {
-                    TUUIControlSettings.instance.SetValue<string>(prefix + ".Description", GetAvgQueueTimeString(ruleset));
+                    TUUIDataStore.instance.SetValue<string>(prefix + ".Description", GetAvgQueueTimeString(ruleset));
                 }
-                TUUIControlSettings.instance.SetValue<bool>(prefix + ".Disabled", notAvail);
-                TUUIControlSettings.instance.SetValue<bool>(prefix + ".Button", !notAvail);
+                TUUIDataStore.instance.SetValue<bool>(prefix + ".Disabled", notAvail);
+                TUUIDataStore.instance.SetValue<bool>(prefix + ".Button", !notAvail);
             }
         }
         else {
             if (!locked) {
-                TUUIControlSettings.instance.SetValue<string>(prefix + ".Description", GetAvgQueueTimeString(ruleset));
+                TUUIDataStore.instance.SetValue<string>(prefix + ".Description", GetAvgQueueTimeString(ruleset));
             }
         }
     }
@@ -563,11 +563,11 @@ public class TUUISocialRightQueueItem : MonoBehaviour
                 // Reads back the int ruleset stored by InitGameModeSelector under the same prefix.
                 // The selector must be initialised first or the stored value is not a real
                 // selection.
-                m_SelectedRuleset = (GameModeSelection.GameModeSelectionSets)TUUIControlSettings.instance.GetValue<int>(prefix + ".GameMode");
+                m_SelectedRuleset = (GameModeSelection.GameModeSelectionSets)TUUIDataStore.instance.GetValue<int>(prefix + ".GameMode");
             }
-            TUUIControlSettings.instance.SetValue<bool>(prefix + ".Selected", isButton);
+            TUUIDataStore.instance.SetValue<bool>(prefix + ".Selected", isButton);
         }
-        TUUIControlSettings.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", m_SelectedRuleset != GameModeSelection.GameModeSelectionSets.None);
+        TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", m_SelectedRuleset != GameModeSelection.GameModeSelectionSets.None);
     }
 
     public void InitStartingMatch(UIMatchmakingStartingMatchEvent a)
@@ -590,7 +590,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             challengeMode = a.challengeMode
         });
 
-        TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.ShowAbort", a.showAbortButton);
+        TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.ShowAbort", a.showAbortButton);
 
         if (!this.m_WindowActive)
         {
@@ -626,21 +626,21 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             switch (this.m_CurrentAssetState)
             {
                 case TUUISocialRightQueueItem.QueueItemAssets.queuing:
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.QueuingAssets.Active", true);
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.JoinQueueAssets.Active", false);
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.Active", false);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.QueuingAssets.Active", true);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.JoinQueueAssets.Active", false);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.Active", false);
                     break;
                 case TUUISocialRightQueueItem.QueueItemAssets.join_queue:
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.QueuingAssets.Active", false);
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.JoinQueueAssets.Active", true);
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.Active", false);
-                    TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.PopupTitle", TextManager.Text(TextID.MatchmakingChooseModeTitle));
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.QueuingAssets.Active", false);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.JoinQueueAssets.Active", true);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.Active", false);
+                    TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.PopupTitle", TextManager.Text(TextID.MatchmakingChooseModeTitle));
                     UpdateGameModeSelectors(true);
                     break;
                 case TUUISocialRightQueueItem.QueueItemAssets.starting_match_countdown:
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.QueuingAssets.Active", false);
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.JoinQueueAssets.Active", false);
-                    TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.Active", true);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.QueuingAssets.Active", false);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.JoinQueueAssets.Active", false);
+                    TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.Active", true);
                     break;
             }
         }
@@ -650,24 +650,24 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     {
         if (this.m_CurrentAssetState == TUUISocialRightQueueItem.QueueItemAssets.queuing)
         {
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.QueuingAssets.Header", TextManager.Text(a.headerTextID));
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.QueuingAssets.Header", TextManager.Text(a.headerTextID));
         }
         else if (this.m_CurrentAssetState == TUUISocialRightQueueItem.QueueItemAssets.starting_match_countdown)
         {
-            TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.Header", TextManager.Text(a.headerTextID));
+            TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.Header", TextManager.Text(a.headerTextID));
         }
-        TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.PopupTitle", TextManager.Text(a.titleTextID));
+        TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.StartingMatchAssets.PopupTitle", TextManager.Text(a.titleTextID));
 
         // challengeComponent is read only in challenge mode; it is null until the local user is
         // ready.
         var showModeType = !a.challengeMode || challengeComponent.ShowGameModeInfoText;
-        TUUIControlSettings.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.ShowModeType", showModeType);
+        TUUIDataStore.instance.SetValue<bool>("SocialRightQueueItem.StartingMatchAssets.ShowModeType", showModeType);
     }
 
     private void SetGameMapMode(UIMatchmakingSetGameMapModeEvent a)
     {
         this.m_GameModeTextID = null;
-        TUUIControlSettings.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", a.icon);
+        TUUIDataStore.instance.SetValue<string>("SocialRightQueueItem.GameModeIcon", a.icon);
         MapIconElement.SetActive(true);
         this.m_MapName = a.map;
         this.m_MapMode = a.mode;
