@@ -27,7 +27,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
     {
         // The name key is written before the local-user check, so it is set even when no user
         // exists yet and the rest of Awake is skipped.
-        TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Name", TextManager.Text(mapName));
+        TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + ".Name", TextManager.Text(mapName));
 
         //do ownership stuff
         UnityEngine.GameObject localUser = IGameUI.GetLocalUser();
@@ -63,13 +63,13 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         // the locked icon is shown.
         if (canUse)
         {
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Icon", "Grounbridge_Icon_Locked");
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Locked", true);
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + ".Icon", "Grounbridge_Icon_Locked");
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + ".Locked", true);
         }
         else
         {
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Icon", "Grounbridge_Icon_Location");
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".Locked", false);
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + ".Icon", "Grounbridge_Icon_Location");
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + ".Locked", false);
         }
 
         EventDispatcher.instance.AddEventListener<Event_GameModeChanged>(this, new EventDispatcher.EventDelegate<Event_GameModeChanged>(FilterLocation));
@@ -192,7 +192,7 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
 
         UserMatchmakingComponentClient matchmaking = user.GetComponent<UserMatchmakingComponentClient>();
 
-        TUUIController.instance.SetValue("GroundBridge." + gameObject.name + ".GridSize", dataArray.Length);
+        TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + ".GridSize", dataArray.Length);
 
         // Row keys append the index straight onto the object name, so a location "Map" gets keys
         // "Map0", "Map1" and so on.
@@ -200,45 +200,45 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
         foreach (BattleMapRulesetData d in dataArray)
         {
             if (d.locked)
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Icon", "Grounbridge_Icon_Locked");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Icon", "Grounbridge_Icon_Locked");
             else
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Icon", d.gameMode.gameModeTemplateRuleset.groundbridgeIcon);
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Icon", d.gameMode.gameModeTemplateRuleset.groundbridgeIcon);
 
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Locked", d.locked);
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".ModeName", LocalizationUtils.Localize("GameMode" + d.gameMode.gameModeTemplateRuleset.name));
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".MapName", TextManager.Text(mapName));
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".ModeDesc", TextManager.Text(d.gameMode.gameModeTemplateRuleset.modeDesc));
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Players", GetPlayersString(d.gameMode));
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".QueueTime", GetQueueTime(matchmaking, faction, d.gameMode));
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".TierMode", d.useTier);
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Image", mapImage);
-            TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".GameMode", d.gameMode.gameModeTemplateRuleset.name);
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Locked", d.locked);
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".ModeName", LocalizationUtils.Localize("GameMode" + d.gameMode.gameModeTemplateRuleset.name));
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".MapName", TextManager.Text(mapName));
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".ModeDesc", TextManager.Text(d.gameMode.gameModeTemplateRuleset.modeDesc));
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Players", GetPlayersString(d.gameMode));
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".QueueTime", GetQueueTime(matchmaking, faction, d.gameMode));
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".TierMode", d.useTier);
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Image", mapImage);
+            TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".GameMode", d.gameMode.gameModeTemplateRuleset.name);
 
             // The tier labels describe the player's matchmaking tier and are the same on every
             // row.
             if (prestigeTier == GameModeTier.One)
             {
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - In Progress");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Locked");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Locked");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - In Progress");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Locked");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Locked");
             }
             else if (prestigeTier == GameModeTier.Two)
             {
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - In Progress");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Locked");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - In Progress");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Locked");
             }
             else if (prestigeTier == GameModeTier.Three)
             {
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Complete");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - In Progress");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Complete");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - In Progress");
             }
             else
             {
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Complete");
-                TUUIController.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Complete");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier1Name", "Tier 1 - Complete");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier2Name", "Tier 2 - Complete");
+                TUUIDataStore.instance.SetValue("GroundBridge." + gameObject.name + i + ".Tier3Name", "Tier 3 - Complete");
             }
             
             i++;

@@ -5,7 +5,6 @@ global using DataStoreManager = TUUIDataStore;
 global using UiDataStore = TUUIDataStore;
 global using GuiDataManager = TUUIDataStore;
 global using CrossSceneData = TUUIDataStore;
-global using TUUIController = TUUIDataStore;
 global using UIDataBinder = TUUIDataStore;
 global using TUUIDataModel = TUUIDataStore;
 global using BlackboardClient = TUUIDataStore;
