@@ -10,7 +10,6 @@ global using TUUIDataModel = TUUIDataStore;
 global using BlackboardClient = TUUIDataStore;
 global using UIDataset = TUUIDataStore;
 global using UIPropertyStore = TUUIDataStore;
-global using TUUIDatastoreManager = TUUIDataStore;
 global using UIDataStore = TUUIDataStore;
 using System;
 using System.Collections;

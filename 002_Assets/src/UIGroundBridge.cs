@@ -116,10 +116,10 @@ public class UIGroundBridge : MonoBehaviour
         int currentModeCount = m_GameModeRuleSets.Count + 1;
         string boundProperty = DATASTORE_BOUND_PROPERTY + currentModeCount.ToString(); // Datastore is indexed from 1
 
-        TUUIDatastoreManager.instance.SetValue(boundProperty + ".Active", true);
-        TUUIDatastoreManager.instance.SetValue(boundProperty + ".ModeName", TextDatabase.Localize("GameMode" + ruleset.name).ToUpper());
-        TUUIDatastoreManager.instance.SetValue(boundProperty + ".ModeType", TextManager.Text(ruleset.modeTypeText));
-        TUUIDatastoreManager.instance.SetValue(boundProperty + ".Icon", ruleset.groundbridgeIcon);
+        TUUIDataStore.instance.SetValue(boundProperty + ".Active", true);
+        TUUIDataStore.instance.SetValue(boundProperty + ".ModeName", TextDatabase.Localize("GameMode" + ruleset.name).ToUpper());
+        TUUIDataStore.instance.SetValue(boundProperty + ".ModeType", TextManager.Text(ruleset.modeTypeText));
+        TUUIDataStore.instance.SetValue(boundProperty + ".Icon", ruleset.groundbridgeIcon);
 
         m_GameModeRuleSets.Add(ruleset);
 
@@ -164,13 +164,13 @@ public class UIGroundBridge : MonoBehaviour
         {
             // Selecting "All" clears every mode slot, so only one of All or a single mode shows as
             // selected at a time.
-            TUUIDatastoreManager.instance.SetValue("GroundbridgeModes.ModeAll.Selected", true);
+            TUUIDataStore.instance.SetValue("GroundbridgeModes.ModeAll.Selected", true);
 
             // Unselect all game modes
             for (int i = 1; i < MAX_MODES; i++)
             {
                 string boundProperty = "Mode" + i.ToString();				
-                TUUIDatastoreManager.instance.SetValue(DATASTORE_BOUND_PROPERTY + boundProperty + ".Selected", false);
+                TUUIDataStore.instance.SetValue(DATASTORE_BOUND_PROPERTY + boundProperty + ".Selected", false);
             }
 
             // Setup parameters for TUUIEvent that changes the selected game mode
@@ -182,7 +182,7 @@ public class UIGroundBridge : MonoBehaviour
         }
         else // Otherwise one of the game modes were selected, find out which one
         {
-            TUUIDatastoreManager.instance.SetValue("GroundbridgeModes.ModeAll.Selected", false);
+            TUUIDataStore.instance.SetValue("GroundbridgeModes.ModeAll.Selected", false);
 
             for (int i = 1; i < MAX_MODES; i++)
             {
@@ -191,7 +191,7 @@ public class UIGroundBridge : MonoBehaviour
                 // See if the mode that was clicked was found
                 if (boundProperty == clickedName)
                 {
-                    TUUIDatastoreManager.instance.SetValue(DATASTORE_BOUND_PROPERTY + boundProperty + ".Selected", true);
+                    TUUIDataStore.instance.SetValue(DATASTORE_BOUND_PROPERTY + boundProperty + ".Selected", true);
 
                     // Setup parameters for TUUIEvent that changes the selected game mode
                     UIGroundBridge.GroundBridgeModeChanged groundbridgeModeChanged = new UIGroundBridge.GroundBridgeModeChanged();
@@ -206,7 +206,7 @@ public class UIGroundBridge : MonoBehaviour
                 }
                 else
                 {
-                    TUUIDatastoreManager.instance.SetValue(DATASTORE_BOUND_PROPERTY + boundProperty + ".Selected", false);
+                    TUUIDataStore.instance.SetValue(DATASTORE_BOUND_PROPERTY + boundProperty + ".Selected", false);
                 }
             }
         }

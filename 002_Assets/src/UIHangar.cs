@@ -72,13 +72,13 @@ public class UIHangar : TUUIBaseScene
         Faction faction = Frontend.GetFactionClient();
         if (faction == Faction.AUTOBOT)
         {
-            TUUIDatastoreManager.instance.SetValue("FactionAutoBot", true);
-            TUUIDatastoreManager.instance.SetValue("FactionDecepticon", false);
+            TUUIDataStore.instance.SetValue("FactionAutoBot", true);
+            TUUIDataStore.instance.SetValue("FactionDecepticon", false);
         }
         if (faction == Faction.DECEPTICON)
         {
-            TUUIDatastoreManager.instance.SetValue("FactionAutoBot", false);
-            TUUIDatastoreManager.instance.SetValue("FactionDecepticon", true);
+            TUUIDataStore.instance.SetValue("FactionAutoBot", false);
+            TUUIDataStore.instance.SetValue("FactionDecepticon", true);
         }
 		
 		// Ambience
@@ -449,7 +449,7 @@ public class UIHangar : TUUIBaseScene
         {
             m_nRMTCValue = value;
 
-            TUUIDatastoreManager.instance.SetValue("Hangar.RMTCValue", m_nRMTCValue.ToString());
+            TUUIDataStore.instance.SetValue("Hangar.RMTCValue", m_nRMTCValue.ToString());
         }
     }
 
@@ -463,7 +463,7 @@ public class UIHangar : TUUIBaseScene
         {
             m_nRefinedEnergonValue = value;
 
-            TUUIDatastoreManager.instance.SetValue("Hangar.RefinedEnergonValue", m_nRefinedEnergonValue.ToString());
+            TUUIDataStore.instance.SetValue("Hangar.RefinedEnergonValue", m_nRefinedEnergonValue.ToString());
         }
     }
 
@@ -477,7 +477,7 @@ public class UIHangar : TUUIBaseScene
         {
             m_nRawEnergonValue = value;
             
-            TUUIDatastoreManager.instance.SetValue("Hangar.RawEnergonValue", m_nRawEnergonValue.ToString());
+            TUUIDataStore.instance.SetValue("Hangar.RawEnergonValue", m_nRawEnergonValue.ToString());
 
             // This setter also refreshes the progress bar, so every raw energon assignment,
             // including in InternalUpdate each frame, queries both capacities.
@@ -485,7 +485,7 @@ public class UIHangar : TUUIBaseScene
             // Capacity is the sum of main and trickle capacity. If both are zero, the division
             // yields infinity or NaN rather than throwing, because it is done in float.
             float progress = (float)value / capacity;
-            TUUIDatastoreManager.instance.SetValue("Hangar.RawEnergonProgress", progress);
+            TUUIDataStore.instance.SetValue("Hangar.RawEnergonProgress", progress);
         }
     }
 	
@@ -526,7 +526,7 @@ public class UIHangar : TUUIBaseScene
 		// We only want to be able to do this if we've seen it before (completed tutorial)
 		if (TutorialSequence.GetTutorialState(localUser) == TutorialSequence.TutorialState.Complete)
 		{
-			TUUIDatastoreManager.instance.SetValue("Hangar.ShopRelicsTab", true);
+			TUUIDataStore.instance.SetValue("Hangar.ShopRelicsTab", true);
 
 			// Only set it to true if it's already false, otherwise
 			// go to the tab manually

@@ -103,7 +103,7 @@ public class UIHud : MonoBehaviour
             {
                 // The flag is only cleared, and the server told, once the message box reports a
                 // confirm click.
-                if (TUUIDatastoreManager.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
+                if (TUUIDataStore.instance.GetValue<bool>("MessageBox.ConfirmClicked"))
                 {
                     awaitingHonorConfirmation = false;
                     TUUIConnectorClient connector = NetUserClientState.GetComponent<TUUIConnectorClient>();
