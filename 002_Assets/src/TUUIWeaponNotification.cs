@@ -1,4 +1,3 @@
-using UIManagerEquipment = TUUIDataStore;
 using TextLocalizer = TextLookup;
 using UnityEngine;
 
@@ -87,16 +86,16 @@ public class TUUIWeaponNotification : MonoBehaviour
                 // Only the first primary module's damage type is shown; an empty module list
                 // throws here.
                 var damageType = currentWeaponData.m_PrimaryModuleData[0].m_DamageType;
-                UIManagerEquipment.instance.SetValue<string>("WeaponNotification.DamageTypeText", GetDamageTypeText(damageType));
-                UIManagerEquipment.instance.SetValue<string>("WeaponNotification.DamageTypeIcon", GetDamageTypeIcon(damageType));
+                TUUIDataStore.instance.SetValue<string>("WeaponNotification.DamageTypeText", GetDamageTypeText(damageType));
+                TUUIDataStore.instance.SetValue<string>("WeaponNotification.DamageTypeIcon", GetDamageTypeIcon(damageType));
                 // Slot is one-based and zero-padded, e.g. the third weapon gives "03.".
                 string slot = GetCurrentWeaponSlot(botData.m_WeaponData, currentWeaponData) + ".";
                 // The localisation key is built from the weapon's asset name.
                 string name = "[" + TextLocalizer.Localize("BotCombatData" + currentWeaponData.name + "WeaponName") + "]";
-                UIManagerEquipment.instance.SetValue<string>("WeaponNotification.WeaponNameText", slot + " " + name);
-                UIManagerEquipment.instance.SetValue<string>("WeaponNotification.WeaponNameIcon", GetAbilityCategoryIcon(currentWeaponData.m_AbilityCategory));
-                UIManagerEquipment.instance.SetValue<Color>("WeaponNotification.WeaponNameColor", GetCategoryColor(currentWeaponData.m_AbilityCategory));
-                UIManagerEquipment.instance.SetValue<string>("WeaponNotification.DamageExplainText", GetDamageEffectiveText(damageType));
+                TUUIDataStore.instance.SetValue<string>("WeaponNotification.WeaponNameText", slot + " " + name);
+                TUUIDataStore.instance.SetValue<string>("WeaponNotification.WeaponNameIcon", GetAbilityCategoryIcon(currentWeaponData.m_AbilityCategory));
+                TUUIDataStore.instance.SetValue<Color>("WeaponNotification.WeaponNameColor", GetCategoryColor(currentWeaponData.m_AbilityCategory));
+                TUUIDataStore.instance.SetValue<string>("WeaponNotification.DamageExplainText", GetDamageEffectiveText(damageType));
 
                 // Both tweens get the same duration so fade and movement finish together.
                 alphaTween.duration = duration;
