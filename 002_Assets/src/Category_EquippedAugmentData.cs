@@ -1,4 +1,3 @@
-using AugmentSlotEventAction = HangarLogicHandler;
 using System.Collections.Generic;
 using Job = HBoostersJobInfo;
 /// <summary>
@@ -88,15 +87,15 @@ public class Category_EquippedAugmentData : BlackboardCategoryBaseData
 				{
 				case 0:
 					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategoryIcon", AbilityCategory.Offensive.ToString());
-					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategory", AugmentSlotEventAction.GetAbilityCategoryString(AbilityCategory.Offensive));
+					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(AbilityCategory.Offensive));
 					break;
 				case 1:
 					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategoryIcon", AbilityCategory.Defensive.ToString());
-					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategory", AugmentSlotEventAction.GetAbilityCategoryString(AbilityCategory.Defensive));
+					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(AbilityCategory.Defensive));
 					break;
 				case 2:
 					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategoryIcon", AbilityCategory.Utility.ToString());
-					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategory", AugmentSlotEventAction.GetAbilityCategoryString(AbilityCategory.Utility));
+					BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(AbilityCategory.Utility));
 					break;
 				}
 				BlackboardClient.instance.SetValue(blackboardPath + "." + text + ".ShowWeaponIcon", true);
