@@ -1,7 +1,6 @@
 using System;
 using TFUMod;
 using UnityEngine;
-using BotCache = HangarLogicHandler;
 
 public class UILogin : MonoBehaviour
 {
@@ -39,7 +38,7 @@ public class UILogin : MonoBehaviour
 	{
 		TUUIDataStore.instance.SetValue<bool>("Login.LoggedIn", false);
 		IGameUI.ClearFactionClient();
-		BotCache.FlushCachedBots();
+		HangarLogicHandler.FlushCachedBots();
 		string email = PlayerPrefs.GetString("loginEmail", string.Empty);
 		string serverIp = PlayerPrefs.GetString("serverIP", string.Empty);
 		// An empty saved server falls back to the loopback address.
