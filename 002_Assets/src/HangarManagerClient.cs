@@ -3,7 +3,6 @@ using uLink;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Events.Systems;
-using BotUtils = HangarLogicHandler;
 
 public struct HBotRepairInfo
 {
@@ -838,7 +837,7 @@ public class HangarManagerClient : uLink.MonoBehaviour
 		}
 
 		var faction = IGameUI.GetFactionClient(userclient);
-		var bots = BotUtils.GetAvailableBots(faction);
+		var bots = HangarLogicHandler.GetAvailableBots(faction);
 		
 		return bots.First(a => PlayerInventory.HasBot(a.botUID)).botUID;
 	}
