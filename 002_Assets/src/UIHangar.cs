@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Frontend = IGameUI;
-using BotVisAutoLoader = HangarLogicHandler;
 
 //--------------------------------------------------------------
 // Class: UIHangar
@@ -102,7 +101,7 @@ public class UIHangar : TUUIBaseScene
 		EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnClose>(TUUIEventHandler_TUUIEvent_OnClose);
 		EventDispatcher.instance.RemoveEventListener<Assets.Scripts.Game.Events.Systems.LogoutEvent>(OnLoggingOut);
 		// Cached bot visuals are released when the hangar goes away.
-		BotVisAutoLoader.FlushCachedBots();
+		HangarLogicHandler.FlushCachedBots();
     }
 	
 	//--------------------------------------------------------------------------
