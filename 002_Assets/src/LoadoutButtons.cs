@@ -209,7 +209,7 @@ public class LoadoutButtons : MonoBehaviour {
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".Icon", powercore.icon);
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".ShowSTech", true);
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".AbilityCategoryIcon", PowerCoreData.GetAbilityCategoryFromPowerCoreCategory(powercore.m_Category).ToString());
-				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".AbilityCategory", ConsumableRelatedUtil.GetAbilityCategoryString(PowerCoreData.GetAbilityCategoryFromPowerCoreCategory(powercore.m_Category)));
+				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(PowerCoreData.GetAbilityCategoryFromPowerCoreCategory(powercore.m_Category)));
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".ShowWeaponIcon", true);
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".Quantity", PlayerInventory.ItemCount(powercore.GetItemUID()).ToString());
 				SetProperty("GaragePowerCoreIcon"+psiaddtitle+".Name", TextManager.Text(powercore.GetLocalisedNameTextID()));
@@ -276,7 +276,7 @@ public class LoadoutButtons : MonoBehaviour {
 				SetProperty("ConsumableSlot1.Icon", consumable.icon);
 				SetProperty("ConsumableSlot1.ShowSTech", true);
 				SetProperty("ConsumableSlot1.AbilityCategoryIcon", consumable.m_AbilityCategory.ToString());
-				SetProperty("ConsumableSlot1.AbilityCategory", ConsumableRelatedUtil.GetAbilityCategoryString(consumable.m_AbilityCategory));
+				SetProperty("ConsumableSlot1.AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(consumable.m_AbilityCategory));
 				SetProperty("ConsumableSlot1.ShowWeaponIcon", true);
 				SetProperty("ConsumableSlot1.Quantity", quant.ToString());
 				SetProperty("ConsumableSlot1.HasItem", true);
@@ -322,7 +322,7 @@ public class LoadoutButtons : MonoBehaviour {
 			SetProperty("ProbeSlot1.Icon", prove.icon);
 			SetProperty("ProbeSlot1.ShowSTech", true);
 			SetProperty("ProbeSlot1.AbilityCategoryIcon", prove.m_AbilityCategory.ToString());
-			SetProperty("ProbeSlot1.AbilityCategory", ConsumableRelatedUtil.GetAbilityCategoryString(prove.m_AbilityCategory));
+			SetProperty("ProbeSlot1.AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(prove.m_AbilityCategory));
 			SetProperty("ProbeSlot1.ShowWeaponIcon", true);
 			SetProperty("ProbeSlot1.HasItem", true);
 			SetProperty("ProbeSlot1.ItemName", prove.GetIconName());
@@ -343,7 +343,7 @@ public class LoadoutButtons : MonoBehaviour {
 			SetProperty("ProbeSlot1.ToolTipHeader", TextManager.Text(TextID.MK1ProbeName));
 			SetProperty("ProbeSlot1.ToolTipBody", TextManager.Text(TextID.MK1ProbeStats));
 			SetProperty("ProbeSlot1.AbilityCategoryIcon", AbilityCategory.Utility.ToString());
-			SetProperty("ProbeSlot1.AbilityCategory", ConsumableRelatedUtil.GetAbilityCategoryString(AbilityCategory.Utility));
+			SetProperty("ProbeSlot1.AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(AbilityCategory.Utility));
 			SetProperty("EmptySlotItem.ShowAbilityCategory", true);
 			SetProperty("ProbeSlot1.ShowSTech", true);
 			SetProperty("ProbeSlot1.ShowWeaponIcon", true);
