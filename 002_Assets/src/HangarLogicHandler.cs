@@ -1,6 +1,5 @@
 global using StatWidgetTooltips = HangarLogicHandler;
 global using GarageHelper = HangarLogicHandler;
-global using IconUtils = HangarLogicHandler;
 using TutorialStage = TutorialSequence.HangarProgress;
 using UnityEngine;
 using System;

@@ -76,7 +76,7 @@ public class UIStarterPackPopUp : TUUIBaseScene
         SetProperty<bool>(dataStoreName + ".ShowWeaponIcon", true);
         SetProperty<bool>(dataStoreName + ".ShowAbilityCategory", true);
         SetProperty<string>(dataStoreName + ".AbilityCategoryIcon", pii.abilityCategory.ToString());
-        SetProperty<string>(dataStoreName + ".AbilityCategory", IconUtils.GetAbilityCategoryString(pii.abilityCategory));
+        SetProperty<string>(dataStoreName + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(pii.abilityCategory));
         SetProperty<string>(dataStoreName + ".DurationText", pii.GetFormattedDuration());
         SetProperty<string>(dataStoreName + ".Quantity", pii.quantity.ToString());
     }
