@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using WelreLia;
 using PointOfSale = MarketplaceCatalog;
-using ItemRoot = HangarLogicHandler;
 using Assets.Scripts.Game.Events.Systems;
 
 /**
@@ -306,7 +305,7 @@ public class UIRecomendationWindow : MonoBehaviour
 			// Temp hardcode
 			UIDataset.instance.SetValue<bool>(datasetPropertyName + ".ShowAbilityCategory", 	true);
 			UIDataset.instance.SetValue<string>(datasetPropertyName + ".AbilityCategoryIcon", 	item.abilityCategory.ToString());
-			UIDataset.instance.SetValue<string>(datasetPropertyName + ".AbilityCategory", 		ItemRoot.GetAbilityCategoryString(item.abilityCategory));
+			UIDataset.instance.SetValue<string>(datasetPropertyName + ".AbilityCategory", 		HangarLogicHandler.GetAbilityCategoryString(item.abilityCategory));
 			
 			UIDataset.instance.SetValue<bool>(datasetPropertyName + ".ShowWeaponIcon", 	true);
 			UIDataset.instance.SetValue<string>(datasetPropertyName + ".Quantity", item.quantity.ToString());
