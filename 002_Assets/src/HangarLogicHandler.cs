@@ -1,4 +1,3 @@
-global using StatWidgetTooltips = HangarLogicHandler;
 global using GarageHelper = HangarLogicHandler;
 using TutorialStage = TutorialSequence.HangarProgress;
 using UnityEngine;

@@ -24,7 +24,7 @@ public class UIVideoPopup : TUUIBaseScene
 		movieTexture = m_movieStreamer.gameObject.GetComponent<UITexture>();
 		// Marks the details tutorial as current whenever the popup starts.
 		UITutorialInfoPopup.SetCurrentHangarTutorial(HangarTutorialType.Details);
-		StatWidgetTooltips.SetStatWidgetTooltipData();
+		HangarLogicHandler.SetStatWidgetTooltipData();
         EventDispatcher.instance.AddEventListener<TUUIScene.TUUIEvent_OnClose>(this, new EventDispatcher.EventDelegate<TUUIScene.TUUIEvent_OnClose>(this.TUUIEventHandler_TUUIEvent_OnClose));
 		m_movieStreamer.onStartedPlaying += VideoStartedPlaying;
 		m_movieStreamer.onStoppedPlaying += VideoStoppedPlaying;
