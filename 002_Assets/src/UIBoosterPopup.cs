@@ -4,7 +4,6 @@ using WelreLia;
 using System.Text.RegularExpressions;
 using System;
 using System.Linq;
-using UIStore = HangarLogicHandler;
 
 /// <summary>
 /// Booster popup: lists owned boosters for the selected tab filtered by category, and activates the
@@ -253,7 +252,7 @@ public class UIBoosterPopup : TUUIBaseScene
 
                 SetProperty(itemNamePath + ".ShowAbilityCategory", true);
                 SetProperty(itemNamePath + ".AbilityCategoryIcon", inData.abilityCategory.ToString());
-                SetProperty(itemNamePath + ".AbilityCategory", UIStore.GetAbilityCategoryString(inData.abilityCategory));
+                SetProperty(itemNamePath + ".AbilityCategory", HangarLogicHandler.GetAbilityCategoryString(inData.abilityCategory));
 
                 SetProperty(itemNamePath + ".ShowWeaponIcon", true);
                 SetProperty(itemNamePath + ".Quantity", inData.quantity.ToString());
