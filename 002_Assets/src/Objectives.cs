@@ -1,4 +1,3 @@
-global using CTFCoreWrapper = Objectives;
 global using TasObjective = Objectives;
 global using ObjectiveManager = Objectives;
 global using CampaignObjectiveProvider = Objectives;

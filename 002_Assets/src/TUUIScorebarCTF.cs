@@ -156,16 +156,16 @@ public class TUUIScorebarCTF : MonoBehaviour
     /// </summary>
     void FlagStatus()
     {
-        int AutoBotFlagAtBase = CTFCoreWrapper.GetObjective(AutoBotFlagAtBaseObjective);
-        int DecepFlagAtBase = CTFCoreWrapper.GetObjective(DecepFlagAtBaseObjective);
-        int AutoBotFlagCarried = CTFCoreWrapper.GetObjective(AutoBotFlagCarriedObjective);
-        int DecepFlagCarried = CTFCoreWrapper.GetObjective(DecepFlagCarriedObjective);
-        int AutoBotFlagDropped = CTFCoreWrapper.GetObjective(AutoBotFlagDroppedObjective);
-        int DecepFlagDropped = CTFCoreWrapper.GetObjective(DecepFlagDroppedObjective);
-        int AutoBotFlagCaptured = CTFCoreWrapper.GetObjective(AutoBotFlagCapturedObjective);
-        int DecepFlagCaptured = CTFCoreWrapper.GetObjective(DecepFlagCapturedObjective);
-        int AutoBotFlagReturned = CTFCoreWrapper.GetObjective(AutoBotFlagReturnedObjective);
-        int DecepFlagReturned = CTFCoreWrapper.GetObjective(DecepFlagReturnedObjective);
+        int AutoBotFlagAtBase = Objectives.GetObjective(AutoBotFlagAtBaseObjective);
+        int DecepFlagAtBase = Objectives.GetObjective(DecepFlagAtBaseObjective);
+        int AutoBotFlagCarried = Objectives.GetObjective(AutoBotFlagCarriedObjective);
+        int DecepFlagCarried = Objectives.GetObjective(DecepFlagCarriedObjective);
+        int AutoBotFlagDropped = Objectives.GetObjective(AutoBotFlagDroppedObjective);
+        int DecepFlagDropped = Objectives.GetObjective(DecepFlagDroppedObjective);
+        int AutoBotFlagCaptured = Objectives.GetObjective(AutoBotFlagCapturedObjective);
+        int DecepFlagCaptured = Objectives.GetObjective(DecepFlagCapturedObjective);
+        int AutoBotFlagReturned = Objectives.GetObjective(AutoBotFlagReturnedObjective);
+        int DecepFlagReturned = Objectives.GetObjective(DecepFlagReturnedObjective);
 
         if (AutoBotFlagAtBase == 1)
         {
