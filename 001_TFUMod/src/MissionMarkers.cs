@@ -30,7 +30,7 @@ namespace TFUMod
             {
                 foreach (LocatorHudTrigger t in FindObjectsOfType(typeof(LocatorHudTrigger)))
                 {
-                    t.Callback(t.objective, CampaignObjectiveProvider.GetObjective(t.objective));
+                    t.Callback(t.objective, Objectives.GetObjective(t.objective));
                     n++;
                 }
             }

@@ -46,7 +46,7 @@ public class BaseTrigger : uLink.MonoBehaviour
 	
 	void RegisterListeners()
 	{
-		CampaignObjectiveProvider.RegisterListener(objective, new ObjectiveChangedCallback(Callback), ObjectiveTarget );
+		Objectives.RegisterListener(objective, new ObjectiveChangedCallback(Callback), ObjectiveTarget );
 	}
 	
 	public virtual void OnDestroy()
@@ -55,7 +55,7 @@ public class BaseTrigger : uLink.MonoBehaviour
 		{
 			// A fresh delegate still removes the earlier one, because delegates on the same method
 			// and target compare equal.
-			CampaignObjectiveProvider.DeRegisterListener(objective, new ObjectiveChangedCallback(Callback));
+			Objectives.DeRegisterListener(objective, new ObjectiveChangedCallback(Callback));
 		}
 		
 		if (uLink.Network.isServer && networkView)

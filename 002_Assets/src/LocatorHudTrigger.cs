@@ -47,7 +47,7 @@ public class LocatorHudTrigger : BaseTrigger
 		//HACK: Wait so the players' faction is set as this requires waiting on all player inventories 
 		yield return new WaitForEndOfFrame();
 		
-		Callback(objective, CampaignObjectiveProvider.GetObjective(objective));
+		Callback(objective, Objectives.GetObjective(objective));
 	}
 
 	/// <summary>

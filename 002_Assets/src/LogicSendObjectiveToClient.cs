@@ -24,6 +24,6 @@ public class LogicSendObjectiveToClient : uLink.MonoBehaviour
 	[RPC]
 	void OnObjective(int objective, int objectiveValue)
 	{
-		CampaignObjectiveProvider.SetObjective(objective, objectiveValue);
+		Objectives.SetObjective(objective, objectiveValue);
 	}
 }

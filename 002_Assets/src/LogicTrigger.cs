@@ -64,7 +64,7 @@ public class LogicTrigger : MonoBehaviour
 			{
 				if (trigger.objective.IsUidValid())
 				{
-					CampaignObjectiveProvider.RegisterListener(trigger.objective, new ObjectiveChangedCallback(Callback), trigger.targetValue );
+					Objectives.RegisterListener(trigger.objective, new ObjectiveChangedCallback(Callback), trigger.targetValue );
 				}
 			}
 			
@@ -78,7 +78,7 @@ public class LogicTrigger : MonoBehaviour
 	{
 		foreach (Trigger trigger in triggers)
 		{
-			trigger.SetCurrentValue(CampaignObjectiveProvider.GetObjective(trigger.objective));
+			trigger.SetCurrentValue(Objectives.GetObjective(trigger.objective));
 		}
 
 		ProcessLogic();
@@ -88,7 +88,7 @@ public class LogicTrigger : MonoBehaviour
 	{
 		foreach (Trigger trigger in triggers)
 		{
-			CampaignObjectiveProvider.DeRegisterListener(trigger.objective, new ObjectiveChangedCallback(Callback));
+			Objectives.DeRegisterListener(trigger.objective, new ObjectiveChangedCallback(Callback));
 		}
 	}
 	
@@ -112,11 +112,11 @@ public class LogicTrigger : MonoBehaviour
 	{
 		if (value)
 		{
-			CampaignObjectiveProvider.SetObjective(newObjective, valueIfTrue);
+			Objectives.SetObjective(newObjective, valueIfTrue);
 		}
 		else
 		{
-			CampaignObjectiveProvider.SetObjective(newObjective, valueIfFalse);
+			Objectives.SetObjective(newObjective, valueIfFalse);
 		}
 	}
 	

@@ -1,6 +1,5 @@
 global using TasObjective = Objectives;
 global using ObjectiveManager = Objectives;
-global using CampaignObjectiveProvider = Objectives;
 using System;
 using System.Collections.Generic;
 using Logging;
