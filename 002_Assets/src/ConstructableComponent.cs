@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Logging;
-using RegistryDataAccessing = Objectives;
 using UidUtils = WelreLia.UidUtils;
 using uLink;
 using Logger = Logging.Logger;

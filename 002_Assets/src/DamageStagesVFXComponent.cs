@@ -2,7 +2,6 @@ using Logging;
 using WelreLia;
 using UnityEngine;
 using Logger = Logging.Logger;
-using RegistryDataAccessing = Objectives;
 using UidUtils = WelreLia.UidUtils;
 using Animation = UnityEngine.Animation;
 
@@ -403,7 +402,7 @@ public class DamageStagesVFXComponent : MonoBehaviour
         // The objective is updated only when a valid uid is set.
         if (UidUtils.IsUidValid(m_stateChangeObjective))
         {
-            RegistryDataAccessing.SetObjective(m_stateChangeObjective, m_currentStage + LEVEL_DESIGN_OFFSET);
+            Objectives.SetObjective(m_stateChangeObjective, m_currentStage + LEVEL_DESIGN_OFFSET);
         }
     }
 
