@@ -1,4 +1,3 @@
-global using TasObjective = Objectives;
 global using ObjectiveManager = Objectives;
 using System;
 using System.Collections.Generic;

@@ -130,11 +130,11 @@ public class RaidDispatcher : uLink.MonoBehaviour
 
         if (currentRaidAttackers == Faction.DECEPTICON)
         {
-            TasObjective.SetObjective(813301763, 1);
+            Objectives.SetObjective(813301763, 1);
         }
         else
         {
-            TasObjective.SetObjective(813301764, 1);
+            Objectives.SetObjective(813301764, 1);
         }
 
         m_seenRaidStartMessage = true;
@@ -175,11 +175,11 @@ public class RaidDispatcher : uLink.MonoBehaviour
 
             if (attackers == Faction.DECEPTICON)
             {
-                TasObjective.SetObjective(813301763, 0);
+                Objectives.SetObjective(813301763, 0);
             }
             else
             {
-                TasObjective.SetObjective(813301764, 0);
+                Objectives.SetObjective(813301764, 0);
             }
 
             IGameUI.PrimaryNotification(messageId, true, 5, Faction.UNKNOWN, null, null, null, TUUINotification.PriorityLevel.Low);

@@ -53,6 +53,6 @@ public class RedEnergonStoreComponent : uLink.MonoBehaviour, IEnergonStoreCompon
     private void AdjustEnergon(int total)
     {
         // The server's new total is sent on to the tracking objective.
-        TasObjective.SetObjective(816185503, total);
+        Objectives.SetObjective(816185503, total);
     }
 }
