@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatDefStringTableEventArg = LocalizedString;
 
 public class TutorialDestroyNpcsTriggerComponent : TutorialNpcTriggerComponent
 {
@@ -16,7 +15,7 @@ public class TutorialDestroyNpcsTriggerComponent : TutorialNpcTriggerComponent
             int index = remainingKills - 1;
             // Counts with no matching entry keep the current text.
             if (index >= objectives.Length) return;
-            UITutorialObjective.Instance.SetObjective(CatDefStringTableEventArg.New(objectives[index]).GetLocalizedText());
+            UITutorialObjective.Instance.SetObjective(LocalizedString.New(objectives[index]).GetLocalizedText());
         }
     }
 
