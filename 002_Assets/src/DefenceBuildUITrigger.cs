@@ -5,7 +5,6 @@ using UnityEngine;
 using WelreLia;
 using uLink;
 using Logging;
-using GUIContent = LocalizedString;
 
 /*
  * 
@@ -83,7 +82,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 		base.Start();
 	}
 
-	public override bool CanInteract(GameObject interactingPlayer, out GUIContent explainWhyNot)
+	public override bool CanInteract(GameObject interactingPlayer, out LocalizedString explainWhyNot)
 	{
 		if (!m_interactable)
 		{
@@ -123,7 +122,7 @@ public class DefenceBuildUITrigger: ContextTrigger
 		// A blueprint that is still building or already holds a built object shows "In Use!".
 		if (m_blueprint.IsBuilding() || m_blueprint.GetBuiltObject() != null )
 		{
-			explainWhyNot = GUIContent.New("In Use!");
+			explainWhyNot = LocalizedString.New("In Use!");
 			return false;
 		}
 
@@ -131,11 +130,11 @@ public class DefenceBuildUITrigger: ContextTrigger
 		{
 			if (m_buildsTowersOnly)
 			{
-				explainWhyNot = GUIContent.New(TextID.UIGameDefenseNodeInvalid);
+				explainWhyNot = LocalizedString.New(TextID.UIGameDefenseNodeInvalid);
 			}
 			else
 			{
-				explainWhyNot = GUIContent.New(TextID.UIGameDefenseSubNodeInvalid);
+				explainWhyNot = LocalizedString.New(TextID.UIGameDefenseSubNodeInvalid);
 			}
 			return false;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Logging;
-using GUIContent = LocalizedString;
 
 /* 
  * Handles what happens when you enter a capture point, such as
@@ -67,7 +66,7 @@ public class LogicObjectiveTrigger : ContextTrigger
 		return m_previousOwner;
 	}
 
-	public override bool CanInteract(GameObject interactingPlayer, out GUIContent explainWhyNot)
+	public override bool CanInteract(GameObject interactingPlayer, out LocalizedString explainWhyNot)
 	{
 		// The local user's faction indexes the array; UNKNOWN or an index past 1 would be out of
 		// range.
