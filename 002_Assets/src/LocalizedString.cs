@@ -1,6 +1,5 @@
 global using KeybindingsText = LocalizedString;
 global using TextUtility = LocalizedString;
-global using KeyBindings = LocalizedString;
 global using GameUtility = TextLookup;
 global using Lang = TextLookup;
 global using LocalizedTextID = LocalizedString;

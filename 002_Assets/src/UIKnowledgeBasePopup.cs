@@ -216,7 +216,7 @@ public class UIKnowledgeBasePopup : TUUIBaseScene
         SetProperty("SelectedTitleText", _title);
 
         // Set body text.
-        string _bodyText = KeyBindings.GetKeybindingsDynamicText(item.bodyTextID, item.actionIndexes, item.keyIndexes);
+        string _bodyText = LocalizedString.GetKeybindingsDynamicText(item.bodyTextID, item.actionIndexes, item.keyIndexes);
         SetProperty("SelectedSubEntryBody", _bodyText);
 
         selectedSubEntry = item;
