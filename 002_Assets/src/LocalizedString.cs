@@ -1,4 +1,3 @@
-global using KeybindingsText = LocalizedString;
 global using TextUtility = LocalizedString;
 global using GameUtility = TextLookup;
 global using Lang = TextLookup;

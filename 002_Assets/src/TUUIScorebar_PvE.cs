@@ -104,7 +104,7 @@ public class TUUIScorebar_PvE : MonoBehaviour
         defaultElementsObject.SetActive(true);
 
         target = message.target;
-        ObjectiveLabelComponent.text = KeybindingsText.GetKeybindingsDynamicText(message.Objective, InputToAction.ActionIndex.ScanForEnergon, InputToAction.BindingKeySlot.action);
+        ObjectiveLabelComponent.text = LocalizedString.GetKeybindingsDynamicText(message.Objective, InputToAction.ActionIndex.ScanForEnergon, InputToAction.BindingKeySlot.action);
         iconSpriteComponent.spriteName = message.icon;
         iconSpriteComponent.MakePixelPerfect ();
         iconSpriteComponent2.spriteName = message.icon;

@@ -125,7 +125,7 @@ public class UILoadingScreen : MonoBehaviour
 		// it at the front of LoadingTips and extending both arrays.
 		if (TipIndex < 3)
 		{
-			TUUIDataStore.instance.SetValue<string>("LoadingScreen.LoadingTip", KeybindingsText.GetKeybindingsDynamicText(LoadingTips[TipIndex], actionIndexes[TipIndex], keyIndexes[TipIndex]));
+			TUUIDataStore.instance.SetValue<string>("LoadingScreen.LoadingTip", LocalizedString.GetKeybindingsDynamicText(LoadingTips[TipIndex], actionIndexes[TipIndex], keyIndexes[TipIndex]));
 		}
 		else
 		{
