@@ -1,4 +1,3 @@
-using LocalizedInputText = LocalizedString;
 using System;
 using UnityEngine;
 using Language = TextLookup;
@@ -101,7 +100,7 @@ public class GroundBridgeNodeData : ScriptableObject
         }
         if (!string.IsNullOrEmpty(m_NodeNameLocalized))
         {
-            return LocalizedInputText.New(m_NodeNameLocalized).GetLocalizedText();
+            return LocalizedString.New(m_NodeNameLocalized).GetLocalizedText();
         }
         return string.Empty;
     }
@@ -133,7 +132,7 @@ public class GroundBridgeNodeData : ScriptableObject
         }
         if (!string.IsNullOrEmpty(m_NodeDescriptionLocalized))
         {
-            return LocalizedInputText.New(m_NodeDescriptionLocalized).GetLocalizedText();
+            return LocalizedString.New(m_NodeDescriptionLocalized).GetLocalizedText();
         }
         return string.Empty;
     }
