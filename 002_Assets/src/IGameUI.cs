@@ -1052,7 +1052,7 @@ public static class IGameUI {
 		_PrimaryNotification(text, state, duration, faction, voiceOverAudioEvent, killer, target, priority);
 	}
 
-    public static void PrimaryNotification(LocalizedTextID text, bool state, int duration, Faction faction = Faction.UNKNOWN, string voiceOverAudioEvent = null,
+    public static void PrimaryNotification(LocalizedString text, bool state, int duration, Faction faction = Faction.UNKNOWN, string voiceOverAudioEvent = null,
                                            GameObject killer = null, GameObject target = null, TUUINotification.PriorityLevel priority = TUUINotification.PriorityLevel.Overwrite)
     {
         // The voice event attached to the text is used only when the caller passed null. Any
@@ -1131,7 +1131,7 @@ public static class IGameUI {
 	}
 
 	
-	public static void SecondaryNotification(LocalizedTextID textID, bool state, int duration, Faction faction = Faction.UNKNOWN,
+	public static void SecondaryNotification(LocalizedString textID, bool state, int duration, Faction faction = Faction.UNKNOWN,
 	                                         string voiceOverAudioEvent = null, TUUINotification.PriorityLevel priority = TUUINotification.PriorityLevel.Overwrite)
 	{
 		_SecondaryNotification(textID.GetLocalizedText(), state, duration, faction, voiceOverAudioEvent, priority);		
@@ -1174,7 +1174,7 @@ public static class IGameUI {
 	}
 
 
-	public static void TertiaryNotification(LocalizedTextID textID, bool state, int duration, Faction faction = Faction.UNKNOWN,
+	public static void TertiaryNotification(LocalizedString textID, bool state, int duration, Faction faction = Faction.UNKNOWN,
 	                                        string voiceOverAudioEvent = null, TUUINotification.PriorityLevel priority = TUUINotification.PriorityLevel.Overwrite)
 	{
 		_TertiaryNotification(textID.GetLocalizedText(), state, duration, faction, voiceOverAudioEvent, priority);

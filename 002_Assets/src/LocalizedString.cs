@@ -1,7 +1,6 @@
 global using TextUtility = LocalizedString;
 global using GameUtility = TextLookup;
 global using Lang = TextLookup;
-global using LocalizedTextID = LocalizedString;
 global using LocalizedText = LocalizedString;
 global using LocalizationUtils = TextLookup;
 global using StringID = LocalizedString;
