@@ -1,6 +1,5 @@
 using System;
 using TextArguments = LocalizedString;
-using Localizer = TextLookup;
 using MatchmakingRules = MatchmakingTypeExtensions;
 using ClientServices = IGameUI;
 
@@ -18,7 +17,7 @@ public class MoveMapTrigger : ContextTrigger
         }
         // Competitive modes are labelled by their ruleset name in upper case, all others by the
         // map's scene name.
-        string str = this.IsCompetitiveMode() ? Localizer.Localize("GameMode" + this.m_gameMode.gameModeTemplateRuleset.name).ToUpper() : Localizer.Localize("Map" + this.m_gameMode.map.sceneName);
+        string str = this.IsCompetitiveMode() ? TextLookup.Localize("GameMode" + this.m_gameMode.gameModeTemplateRuleset.name).ToUpper() : TextLookup.Localize("Map" + this.m_gameMode.map.sceneName);
         return TextArguments.New(TextID.UIGameMapTransition, new object[] { base.GetInteractKeyName(), str });
     }
 

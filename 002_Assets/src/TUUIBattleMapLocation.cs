@@ -1,4 +1,3 @@
-using Localizer = LocalizedString;
 using System.Linq;
 using System.Collections.Generic;
 using System;
@@ -262,9 +261,9 @@ public class TUUIBattleMapLocation : UnityEngine.MonoBehaviour
             // A zero limit on one side means a single-side mode, so the larger limit is shown as a
             // plain player count.
             if (autoLimit == 0 || deceptLimit == 0)
-                players = Localizer.New("UIGamePlayerLimit", UnityEngine.Mathf.Max(autoLimit, deceptLimit).ToString()).GetLocalizedText();
+                players = LocalizedString.New("UIGamePlayerLimit", UnityEngine.Mathf.Max(autoLimit, deceptLimit).ToString()).GetLocalizedText();
             else
-                players = Localizer.New("UIGameVersus", autoLimit.ToString(), deceptLimit.ToString()).GetLocalizedText();
+                players = LocalizedString.New("UIGameVersus", autoLimit.ToString(), deceptLimit.ToString()).GetLocalizedText();
         }
 
         return players;

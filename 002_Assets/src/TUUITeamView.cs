@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Logger = Logging.Logger;
-using Localizer = TextLookup;
 using HudModuleInfo = BuffDataCollection;
 using Assets.Scripts.Game.Events.Systems;
 using MatchmakingTypeUtils = MatchmakingTypeExtensions;
@@ -803,51 +802,51 @@ public class TUUITeamView : TUUIBaseScene
 	{
 		if (ISC_ClassName == "Grouping_Icon_Soldier")
 		{
-			return Localizer.Localize("BotClassDefaultName");
+			return TextLookup.Localize("BotClassDefaultName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Controller")
 		{
-			return Localizer.Localize("BotClassControllerName");
+			return TextLookup.Localize("BotClassControllerName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Sentinel")
 		{
-			return Localizer.Localize("BotClassBurstHealerName");
+			return TextLookup.Localize("BotClassBurstHealerName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Engineer")
 		{
-			return Localizer.Localize("BotClassSupportName");
+			return TextLookup.Localize("BotClassSupportName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Technician")
 		{
-			return Localizer.Localize("BotClassSustainedHealerName");
+			return TextLookup.Localize("BotClassSustainedHealerName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Auxiliary")
 		{
-			return Localizer.Localize("BotClassHybridName");
+			return TextLookup.Localize("BotClassHybridName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Assassin")
 		{
-			return Localizer.Localize("BotClassBurstDPSName");
+			return TextLookup.Localize("BotClassBurstDPSName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Specialist")
 		{
-			return Localizer.Localize("BotClassSustainedDPSName");
+			return TextLookup.Localize("BotClassSustainedDPSName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Demolisher")
 		{
-			return Localizer.Localize("BotClassGlassCannonDPSName");
+			return TextLookup.Localize("BotClassGlassCannonDPSName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Guardian")
 		{
-			return Localizer.Localize("BotClassHealerTankName");
+			return TextLookup.Localize("BotClassHealerTankName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Vanguard")
 		{
-			return Localizer.Localize("BotClassTankName");
+			return TextLookup.Localize("BotClassTankName");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Medic")
 		{
-			return Localizer.Localize("BotClassDedicatedHealerName");
+			return TextLookup.Localize("BotClassDedicatedHealerName");
 		}
 		// "???" is the fallback for an unknown icon name.
 		return "???";
@@ -857,51 +856,51 @@ public class TUUITeamView : TUUIBaseScene
 	{
 		if (ISC_ClassName == "Grouping_Icon_Soldier")
 		{
-			return Localizer.Localize("BotClassDefaultDesc");
+			return TextLookup.Localize("BotClassDefaultDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Controller")
 		{
-			return Localizer.Localize("BotClassControllerDesc");
+			return TextLookup.Localize("BotClassControllerDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Sentinel")
 		{
-			return Localizer.Localize("BotClassBurstHealerDesc");
+			return TextLookup.Localize("BotClassBurstHealerDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Engineer")
 		{
-			return Localizer.Localize("BotClassSupportDesc");
+			return TextLookup.Localize("BotClassSupportDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Technician")
 		{
-			return Localizer.Localize("BotClassSustainedHealerDesc");
+			return TextLookup.Localize("BotClassSustainedHealerDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Auxiliary")
 		{
-			return Localizer.Localize("BotClassHybridDesc");
+			return TextLookup.Localize("BotClassHybridDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Assassin")
 		{
-			return Localizer.Localize("BotClassBurstDPSDesc");
+			return TextLookup.Localize("BotClassBurstDPSDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Specialist")
 		{
-			return Localizer.Localize("BotClassSustainedDPSDesc");
+			return TextLookup.Localize("BotClassSustainedDPSDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Demolisher")
 		{
-			return Localizer.Localize("BotClassGlassCannonDPSDesc");
+			return TextLookup.Localize("BotClassGlassCannonDPSDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Guardian")
 		{
-			return Localizer.Localize("BotClassHealerTankDesc");
+			return TextLookup.Localize("BotClassHealerTankDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Vanguard")
 		{
-			return Localizer.Localize("BotClassTankDesc");
+			return TextLookup.Localize("BotClassTankDesc");
 		}
 		if (ISC_ClassName == "Grouping_Icon_Medic")
 		{
-			return Localizer.Localize("BotClassDedicatedHealerDesc");
+			return TextLookup.Localize("BotClassDedicatedHealerDesc");
 		}
 		return "???";
 	}
