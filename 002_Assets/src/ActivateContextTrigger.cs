@@ -32,7 +32,7 @@ public class ActivateContextTrigger : ContextTrigger
     /// The attached-object check runs first, so its reason takes precedence over the already-active
     /// reason.
     /// </summary>
-    public override bool CanInteract(GameObject user, out StringID reason)
+    public override bool CanInteract(GameObject user, out LocalizedString reason)
     {
         // Check to see if the target object is probably destroyed first... 
         if (!CanInteractWithAttachedObject(targetObject, user, out reason))
@@ -44,7 +44,7 @@ public class ActivateContextTrigger : ContextTrigger
         // to provide immediate feedback.
         if (isActive)
         {
-            reason = StringID.New(TextID.UIGameInteractionAlreadyActive);
+            reason = LocalizedString.New(TextID.UIGameInteractionAlreadyActive);
             return false;
         }
 

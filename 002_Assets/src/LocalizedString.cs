@@ -3,7 +3,6 @@ global using GameUtility = TextLookup;
 global using Lang = TextLookup;
 global using LocalizedText = LocalizedString;
 global using LocalizationUtils = TextLookup;
-global using StringID = LocalizedString;
 global using LocalisedString = LocalizedString;
 global using LocString = LocalizedString;
 using System;
