@@ -3,7 +3,6 @@ using UnityEngine;
 using StringChecks = StringExtensions;
 using AudioEventArgs = Fabric.InitialiseParameters;
 using AudioEventAction = Fabric.ActionType;
-using TextArguments = LocalizedString;
 
 /// <summary>
 /// Healing station. It stays unusable until construction finishes, then refuses the wrong faction
@@ -25,19 +24,19 @@ public class MedbayTrigger : ContextTrigger
         UpdateParticleEffect(false);
     }
 	
-	public override bool CanInteract(GameObject activator, out TextArguments namedArguments)
+	public override bool CanInteract(GameObject activator, out LocalizedString namedArguments)
 	{
 		// Until ConstructionFinished has run, every activator gets the under-construction message.
 		if (!m_active)
 		{
-            namedArguments = TextArguments.New(TextID.UIGameUnderConstruction, new object[] { TextManager.Text(TextID.NPCMedbayName) });
+            namedArguments = LocalizedString.New(TextID.UIGameUnderConstruction, new object[] { TextManager.Text(TextID.NPCMedbayName) });
             return false;
         }
         HealthComponent component = activator.GetComponent<HealthComponent>();
         if (!component)
 		{
             Logging.Logger.Warning(GameLog.TRIGGERS, new object[] { "Game object can't be healed", this });
-            namedArguments = TextArguments.New("Game object can't be healed", new object[0]);
+            namedArguments = LocalizedString.New("Game object can't be healed", new object[0]);
             return false;
         }
 		// With factionCheck set, usedByOtherFaction decides who may use the station: false admits
@@ -60,7 +59,7 @@ public class MedbayTrigger : ContextTrigger
         // the other can still heal.
         if (component.GetNormalisedHealthValue() >= 1f && component.GetNormalisedShieldValue() >= 1f)
 		{
-            namedArguments = TextArguments.New(TextID.UIGameFullHealthAlready, new object[0]);
+            namedArguments = LocalizedString.New(TextID.UIGameFullHealthAlready, new object[0]);
             return false;
         }
         return base.CanInteract(activator, out namedArguments);

@@ -1,5 +1,4 @@
 using System;
-using TextArguments = LocalizedString;
 using MatchmakingRules = MatchmakingTypeExtensions;
 using ClientServices = IGameUI;
 
@@ -8,7 +7,7 @@ using ClientServices = IGameUI;
 /// </summary>
 public class MoveMapTrigger : ContextTrigger
 {
-    protected override TextArguments GetDisplayText()
+    protected override LocalizedString GetDisplayText()
     {
         if (this.m_gameMode == null)
         {
@@ -18,7 +17,7 @@ public class MoveMapTrigger : ContextTrigger
         // Competitive modes are labelled by their ruleset name in upper case, all others by the
         // map's scene name.
         string str = this.IsCompetitiveMode() ? TextLookup.Localize("GameMode" + this.m_gameMode.gameModeTemplateRuleset.name).ToUpper() : TextLookup.Localize("Map" + this.m_gameMode.map.sceneName);
-        return TextArguments.New(TextID.UIGameMapTransition, new object[] { base.GetInteractKeyName(), str });
+        return LocalizedString.New(TextID.UIGameMapTransition, new object[] { base.GetInteractKeyName(), str });
     }
 
     public bool IsCompetitiveMode()

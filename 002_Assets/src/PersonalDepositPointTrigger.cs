@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using global::UnityEngine;
-using TextArguments = LocalizedString;
 using InputContext = InputToAction.InputContext;
 using InputActionKind = InputToAction.BindingKeySlot;
 using KeyNameFormat = InputToAction.ActionNameFormat;
@@ -36,7 +35,7 @@ public class PersonalDepositPointTrigger : MultipleContextTrigger
 
     private void OnKeyBindingsReloaded()
     {
-        this.interactText = TextArguments.New(TextID.UIGameDepositEnergonPersonal, new object[] { global::InputManager.GetKeyName(InputContext.InGame, InputActionKind.action, global::InputToAction.ActionIndex.ContextInteraction, KeyNameFormat.ShortName) });
+        this.interactText = LocalizedString.New(TextID.UIGameDepositEnergonPersonal, new object[] { global::InputManager.GetKeyName(InputContext.InGame, InputActionKind.action, global::InputToAction.ActionIndex.ContextInteraction, KeyNameFormat.ShortName) });
     }
 
     /// <summary>
@@ -176,7 +175,7 @@ public class PersonalDepositPointTrigger : MultipleContextTrigger
         global::EnergonStoreComponent component = activator.GetComponent<global::EnergonStoreComponent>();
         if (component != null && component.GetCurrentEnergon() <= 0)
         {
-            base.SetDisplayText(TextArguments.New(TextID.GenericHUDNoEnergonToDeposit, new object[0]));
+            base.SetDisplayText(LocalizedString.New(TextID.GenericHUDNoEnergonToDeposit, new object[0]));
             return false;
         }
         if (global::UnityEngine.Time.time < this.nextInteractAllowed)

@@ -1,6 +1,5 @@
 using System;
 using global::UnityEngine;
-using TextArguments = LocalizedString;
 using talneria;
 using ObjectiveTracker = Objectives;
 
@@ -15,7 +14,7 @@ public class PhotonCannonDefenceTrigger : ContextTrigger
         return (this.flags & flag) != (PhotonCannonDefenceTrigger.Flags)0;
     }
 
-    public override bool CanInteract(global::UnityEngine.GameObject activator, out TextArguments namedArguments)
+    public override bool CanInteract(global::UnityEngine.GameObject activator, out LocalizedString namedArguments)
     {
         int num = 0;
         // Every faction other than Autobot reads the Decepticon objective.
@@ -31,7 +30,7 @@ public class PhotonCannonDefenceTrigger : ContextTrigger
         {
             return base.CanInteract(activator, out namedArguments);
         }
-        namedArguments = TextArguments.New("All 3 Power Sources required to Upgrade", new object[0]);
+        namedArguments = LocalizedString.New("All 3 Power Sources required to Upgrade", new object[0]);
         return false;
     }
 

@@ -1,4 +1,3 @@
-using TextArguments = LocalizedString;
 using UnityEngine;
 
 /// <summary>
@@ -8,9 +7,9 @@ public class PhotonCannonTrigger : ContextTrigger
 {
   public override void Start() { }
 
-  public override bool CanInteract(GameObject activator, out TextArguments namedArguments)
+  public override bool CanInteract(GameObject activator, out LocalizedString namedArguments)
   {
-    namedArguments = TextArguments.New("Photon Cannon is WIP!", new object[0]);
+    namedArguments = LocalizedString.New("Photon Cannon is WIP!", new object[0]);
     return false;
   }
 
