@@ -1,4 +1,3 @@
-using TextDynamicBinder = LocalizedString;
 using UnityEngine;
 using Fabric;
 using Logging;
@@ -37,7 +36,7 @@ public class NotificationObjectiveComponent : MonoBehaviour {
 		
 		// Built even when the notification is hidden, filling in key bindings for the listed
 		// actions and keys.
-		notificationText = TextDynamicBinder.GetKeybindingsDynamicText(notificationMessage, actionIndexes, keyIndexes);
+		notificationText = LocalizedString.GetKeybindingsDynamicText(notificationMessage, actionIndexes, keyIndexes);
 		
 		if (canShow) {
 			switch (notificationLevel) {
