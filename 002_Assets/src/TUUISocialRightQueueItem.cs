@@ -2,7 +2,6 @@ using Logging;
 using System;
 using Assets.Scripts.Game.Events.Systems;
 using MatchmakingFSM = TextLookup;
-using TextKey = LocalizedString;
 using UnityEngine;
 
 public class TUUISocialRightQueueItem : MonoBehaviour
@@ -470,7 +469,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             if (locked) {
                 TUUIDataStore.instance.SetValue<string>(prefix + ".Icon", "Grounbridge_Icon_Locked");
                 TUUIDataStore.instance.SetValue<bool>(prefix + ".TitleBtn", false);
-                TUUIDataStore.instance.SetValue<string>(prefix + ".Description", TextKey.New(TextID.GameModeUnlockLevel, gameModeUnlockLevel).GetLocalizedText());
+                TUUIDataStore.instance.SetValue<string>(prefix + ".Description", LocalizedString.New(TextID.GameModeUnlockLevel, gameModeUnlockLevel).GetLocalizedText());
                 // A locked selector is not marked disabled, but its button is turned off, so it
                 // cannot be picked.
                 TUUIDataStore.instance.SetValue<bool>(prefix + ".Disabled", false);
