@@ -1,4 +1,3 @@
-global using TextUtility = LocalizedString;
 global using GameUtility = TextLookup;
 global using Lang = TextLookup;
 global using LocalizedText = LocalizedString;

@@ -7,7 +7,7 @@ public class TutorialSetObjectiveComponent : TutorialActionComponent {
 	{
 		// The text is localized at the moment this action runs, not when the objective is shown
 		// later.
-		UITutorialObjective.Instance.SetObjective(TextUtility.New(m_objectiveText).GetLocalizedText());
+		UITutorialObjective.Instance.SetObjective(LocalizedString.New(m_objectiveText).GetLocalizedText());
 		SetComplete(a);
 	}
 }

@@ -29,7 +29,7 @@ public class TutorialWaypointTrigger : TutorialEnterVolumeTriggerComponent
 			// A blank text keeps the current objective unchanged.
 			if (objectiveText != TextID.Blank)
 			{
-				UITutorialObjective.Instance.SetObjective(TextUtility.New(objectiveText).GetLocalizedText());
+				UITutorialObjective.Instance.SetObjective(LocalizedString.New(objectiveText).GetLocalizedText());
 			}
 		}
 		else
