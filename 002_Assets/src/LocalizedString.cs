@@ -1,4 +1,3 @@
-global using GameUtility = TextLookup;
 global using Lang = TextLookup;
 global using LocalizedText = LocalizedString;
 global using LocalizationUtils = TextLookup;

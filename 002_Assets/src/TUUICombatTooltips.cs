@@ -267,8 +267,8 @@ public class TUUICombatTooltips : MonoBehaviour
 
 		}
 		string name = "BotCombatData" + myData.m_EquipmentData[0].name;
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Title", GameUtility.Localize(name + "EquipmentName"));
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Title", TextLookup.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Description", TextLookup.Localize(name + "EquipmentEffect"));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[0].cooldownDuration));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Key", "4");
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.KeyBG", "Icon_Keyboard_Plain");
@@ -314,8 +314,8 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[1].name;
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Title", GameUtility.Localize(name + "EquipmentName"));
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Title", TextLookup.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Description", TextLookup.Localize(name + "EquipmentEffect"));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[1].cooldownDuration));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Key", "5");
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.KeyBG", "Icon_Keyboard_Plain");
@@ -359,8 +359,8 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[2].name;
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Title", GameUtility.Localize(name + "EquipmentName"));
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Title", TextLookup.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Description", TextLookup.Localize(name + "EquipmentEffect"));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[2].cooldownDuration));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.Key", "6");
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment3.KeyBG", "Icon_Keyboard_Plain");
@@ -408,8 +408,8 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[3].name;
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Title", GameUtility.Localize(name + "EquipmentName"));
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Title", TextLookup.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Description", TextLookup.Localize(name + "EquipmentEffect"));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[3].cooldownDuration));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.Key", "4");
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment1.KeyBG", "Icon_Keyboard_Plain");
@@ -457,8 +457,8 @@ public class TUUICombatTooltips : MonoBehaviour
 		}
 
 		string name = "BotCombatData" + myData.m_EquipmentData[4].name;
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Title", GameUtility.Localize(name + "EquipmentName"));
-		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Description", GameUtility.Localize(name + "EquipmentEffect"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Title", TextLookup.Localize(name + "EquipmentName"));
+		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Description", TextLookup.Localize(name + "EquipmentEffect"));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Cooldown", System.String.Format(TextManager.Text(TextID.AbilityHelpCooldownSeconds), myData.m_EquipmentData[4].cooldownDuration));
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.Key", string.Empty);
 		TUUIDataStore.instance.SetValue<string>("CombatTooltips.Equipment2.KeyBG", "Icon_Mouse_Scroll");
@@ -663,25 +663,25 @@ public class TUUICombatTooltips : MonoBehaviour
 			ModuleEffect.DamageType dType = currentWeapon.m_PrimaryModuleData[0].m_DamageType;
 			WeaponData.FireType fType = currentWeapon.m_FireType;
 			
-			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Title", GameUtility.Localize(name + "WeaponName"));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Title", TextLookup.Localize(name + "WeaponName"));
 			bool vehicle = IGameUI.IsInVehicle();
 			if (vehicle == false)
 			{
-				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName") + "\n" + GameUtility.Localize(name + "SpecialEffect"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + TextLookup.Localize(name + "ModuleName") + "\n" + TextLookup.Localize(name + "SpecialEffect"));
 			}
 			else
 			{
-				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", GameUtility.Localize(name + "PrimaryDesc"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.Description", TextLookup.Localize(name + "PrimaryDesc"));
 			}
-			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.DamageType", GameUtility.Localize("UIHangar" + dType + "DamageName") + " / " + ReturnLocalisedFireType(fType));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.DamageType", TextLookup.Localize("UIHangar" + dType + "DamageName") + " / " + ReturnLocalisedFireType(fType));
 
 			TextID textID;
 			// The special attack text is shown only from tech tier 1 up, and only when a
 			// localisation entry exists for it. Update passes the local user's current tier.
-			if (tier >= TransformationTiers.TechTier1 && GameUtility.Lookup(name + "SpecialEffect", out textID))
+			if (tier >= TransformationTiers.TechTier1 && TextLookup.Lookup(name + "SpecialEffect", out textID))
 			{
-				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + GameUtility.Localize(name + "ModuleName"));
-				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", GameUtility.Localize(name + "SpecialEffect"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialTitle", TextManager.Text(TextID.UIHangarSpecialAttackHeading) + " - " + TextLookup.Localize(name + "ModuleName"));
+				TUUIDataStore.instance.SetValue<string>("CombatTooltips.Weapons.SpecialDescription", TextLookup.Localize(name + "SpecialEffect"));
 
 			}
 			else
@@ -757,8 +757,8 @@ public class TUUICombatTooltips : MonoBehaviour
 		bool vehicle = IGameUI.IsInVehicle();
 		if (vehicle == false)
 		{
-			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Title", GameUtility.Localize(myData.m_NumericName + "PassiveName"));
-			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Description", GameUtility.Localize(myData.m_NumericName + "PassiveStats"));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Title", TextLookup.Localize(myData.m_NumericName + "PassiveName"));
+			TUUIDataStore.instance.SetValue<string>("CombatTooltips.Passives.Description", TextLookup.Localize(myData.m_NumericName + "PassiveStats"));
 		}
 		else
 		{
