@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Language = TextLookup;
 
 [Serializable]
 public class GroundBridgeNodeData : ScriptableObject 
@@ -96,7 +95,7 @@ public class GroundBridgeNodeData : ScriptableObject
         GameModeImpl gamemode = GetGameMode(forFaction);
         if (gamemode != null && gamemode.map != null)
         {
-            return Language.Localize("Map" + gamemode.map.sceneName);
+            return TextLookup.Localize("Map" + gamemode.map.sceneName);
         }
         if (!string.IsNullOrEmpty(m_NodeNameLocalized))
         {
@@ -114,16 +113,16 @@ public class GroundBridgeNodeData : ScriptableObject
             // "MapAlphaDescAutobot"; the shared key is tried first.
             string tag = "Map" + gamemode.map.sceneName + "Desc";
             string suffix = (forFaction == Faction.AUTOBOT) ? "Autobot" : ((forFaction == Faction.DECEPTICON) ? "Decepticon" : string.Empty);
-            TextID id = Language.Lookup(tag, true);
+            TextID id = TextLookup.Lookup(tag, true);
             if (id == TextID.Null)
             {
-                id = Language.Lookup(tag + suffix, true);
+                id = TextLookup.Lookup(tag + suffix, true);
             }
             // When neither key is found, the shared key is still passed to Localize, so the caller
             // gets whatever Localize returns for an unknown key.
             if (id == TextID.Null)
             {
-                return Language.Localize(tag);
+                return TextLookup.Localize(tag);
             }
             else
             {
