@@ -1,7 +1,6 @@
 using Logging;
 using System;
 using Assets.Scripts.Game.Events.Systems;
-using MatchmakingFSM = TextLookup;
 using UnityEngine;
 
 public class TUUISocialRightQueueItem : MonoBehaviour
@@ -322,7 +321,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             {
                 TextID textID;
                 string mapIcon;
-                MatchmakingFSM.Lookup(this.m_GameModeTextID, out textID);
+                TextLookup.Lookup(this.m_GameModeTextID, out textID);
                 switch (textID)
                 {
                     case TextID.GameModeTDM:
