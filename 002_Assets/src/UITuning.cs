@@ -7,7 +7,6 @@ using Game.Progression.SaveData;
 using Game.Progression.LevellingData;
 using System.Linq;
 using WelreLia;
-using TextField = TextLookup;
 
 public class UITuning : TUUIBaseScene
 {
@@ -127,9 +126,9 @@ public class UITuning : TUUIBaseScene
         foreach (WelreLia.BotStatId botStatId in botStatIds)
         {
             StatParam statParam = new StatParam();
-            TextID nameTextId = TextField.Lookup("UIHangarStats" + botStatId.ToString());            
+            TextID nameTextId = TextLookup.Lookup("UIHangarStats" + botStatId.ToString());            
             statParam.name = TextManager.Text(nameTextId);
-            TextID descriptionTextId = TextField.Lookup("UIHangarStats" + botStatId.ToString() + "Desc");
+            TextID descriptionTextId = TextLookup.Lookup("UIHangarStats" + botStatId.ToString() + "Desc");
             statParam.description = TextManager.Text(descriptionTextId);
             statParam.type = botStatId;
             // m_Stats is sized from every BotStatId enum name, and this fills slots in the order
