@@ -211,8 +211,8 @@ public class DebugCamera : MonoBehaviour
         }
       
         cameraNewRotation = Quaternion.Euler(
-            ExtensionsZone.WrapAngleDegreesSigned(x),
-            ExtensionsZone.WrapAngleDegreesSigned(y),
+            MathExtensions.WrapAngleDegreesSigned(x),
+            MathExtensions.WrapAngleDegreesSigned(y),
             0);
 
         // The delta is turned into the new view space, so W always moves along the direction the
@@ -267,9 +267,9 @@ public class DebugCamera : MonoBehaviour
         }
 
         cameraNewRotation = Quaternion.Euler(
-            ExtensionsZone.WrapAngleDegreesSigned(x),
-            ExtensionsZone.WrapAngleDegreesSigned(y),
-            ExtensionsZone.WrapAngleDegreesSigned(z));
+            MathExtensions.WrapAngleDegreesSigned(x),
+            MathExtensions.WrapAngleDegreesSigned(y),
+            MathExtensions.WrapAngleDegreesSigned(z));
 
         cameraPositionDelta = cameraNewRotation * posDelta * Time.deltaTime;
 

@@ -35,9 +35,9 @@ public class DebugRandomMove : MonoBehaviour
 
 		// Wrapping keeps the phase small so float precision holds up over long runs; the sine
 		// value is unchanged.
-		m_CurrentCycle.x = ExtensionsZone.WrapAngleDegreesSigned(m_CurrentCycle.x);
-		m_CurrentCycle.y = ExtensionsZone.WrapAngleDegreesSigned(m_CurrentCycle.y);
-		m_CurrentCycle.z = ExtensionsZone.WrapAngleDegreesSigned(m_CurrentCycle.z);
+		m_CurrentCycle.x = MathExtensions.WrapAngleDegreesSigned(m_CurrentCycle.x);
+		m_CurrentCycle.y = MathExtensions.WrapAngleDegreesSigned(m_CurrentCycle.y);
+		m_CurrentCycle.z = MathExtensions.WrapAngleDegreesSigned(m_CurrentCycle.z);
 
         movement.x = Mathf.Sin(m_CurrentCycle.x * Mathf.Deg2Rad) * m_Range.x;
 		movement.y = Mathf.Abs(Mathf.Sin(m_CurrentCycle.y * Mathf.Deg2Rad)) * m_Range.y;

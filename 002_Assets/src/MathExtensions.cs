@@ -1,4 +1,3 @@
-global using ExtensionsZone = MathExtensions;
 global using VorbisMath = MathExtensions;
 global using MathUtil = MathExtensions;
 global using MathUtility = MathExtensions;
