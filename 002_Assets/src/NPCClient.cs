@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WelreLia;
 using Logging;
-using Helper = MathExtensions;
 using Animation = UnityEngine.Animation;
 
 public class NPCClient : uLink.MonoBehaviour
@@ -571,7 +570,7 @@ public class NPCClient : uLink.MonoBehaviour
         }
         else
         {
-            this.stickDir = Helper.WrapAngleDegreesSigned(this.stickDir);
+            this.stickDir = MathExtensions.WrapAngleDegreesSigned(this.stickDir);
             this.stickDir = stickDirTarget;
         }
 
@@ -841,8 +840,8 @@ public class NPCClient : uLink.MonoBehaviour
     {
         Vector2 startAngle = start.GetXYAngles();
         Vector2 endAngle = target.GetXYAngles();
-        endAngle.x = Helper.WrapAngleDegreesSigned(endAngle.x - startAngle.x);
-        endAngle.y = Helper.WrapAngleDegreesSigned(endAngle.y - startAngle.y);
+        endAngle.x = MathExtensions.WrapAngleDegreesSigned(endAngle.x - startAngle.x);
+        endAngle.y = MathExtensions.WrapAngleDegreesSigned(endAngle.y - startAngle.y);
         return endAngle;
     }
 
@@ -869,8 +868,8 @@ public class NPCClient : uLink.MonoBehaviour
             maxChangePerSecond = 10;
         }
 
-        this.forwardsDepthBlend.m_CurrentValue = Helper.LerpMinMax(this.forwardsDepthBlend.m_CurrentValue, currentVelocity, Helper.FrameCompensatedInterpRate(10f, Time.deltaTime), -(maxChangePerSecond * Time.deltaTime), (maxChangePerSecond * Time.deltaTime));
-        this.backwardsDepthBlend.m_CurrentValue = Helper.LerpMinMax(this.backwardsDepthBlend.m_CurrentValue, currentVelocity, Helper.FrameCompensatedInterpRate(10f, Time.deltaTime), -(maxChangePerSecond * Time.deltaTime), (maxChangePerSecond * Time.deltaTime));
+        this.forwardsDepthBlend.m_CurrentValue = MathExtensions.LerpMinMax(this.forwardsDepthBlend.m_CurrentValue, currentVelocity, MathExtensions.FrameCompensatedInterpRate(10f, Time.deltaTime), -(maxChangePerSecond * Time.deltaTime), (maxChangePerSecond * Time.deltaTime));
+        this.backwardsDepthBlend.m_CurrentValue = MathExtensions.LerpMinMax(this.backwardsDepthBlend.m_CurrentValue, currentVelocity, MathExtensions.FrameCompensatedInterpRate(10f, Time.deltaTime), -(maxChangePerSecond * Time.deltaTime), (maxChangePerSecond * Time.deltaTime));
     }
 
     /// <summary>
