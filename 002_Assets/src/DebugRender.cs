@@ -107,8 +107,8 @@ public class DebugRender : MonoBehaviour
 	/// </summary>
 	public static void DrawLine2D(Vector2 start, Vector2 end, Color colour)
 	{
-		start.y = ScreenHelper.InvertScreenYPos(start.y);
-		end.y = ScreenHelper.InvertScreenYPos(end.y);
+		start.y = MathExtensions.InvertScreenYPos(start.y);
+		end.y = MathExtensions.InvertScreenYPos(end.y);
 		DebugRender.LineInfo lineInfo = new DebugRender.LineInfo();
 		lineInfo.Colour = colour;
 		lineInfo.Start = start;

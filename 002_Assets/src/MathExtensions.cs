@@ -3,7 +3,6 @@ global using MathUtil = MathExtensions;
 global using MathUtility = MathExtensions;
 global using MathfExt = MathExtensions;
 global using Mathx = MathExtensions;
-global using ScreenHelper = MathExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
