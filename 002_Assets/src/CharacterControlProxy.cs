@@ -1,4 +1,3 @@
-using Utils = MathExtensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -307,7 +306,7 @@ public class CharacterControlProxy: PlayerControl
 				// slide across the map.
 				if(offset.sqrMagnitude < m_MaxInterpMoveDelta*m_MaxInterpMoveDelta)
 				{
-					transform.localPosition = beforeLocalPosition +  offset * Utils.FrameCompensatedInterpRate(m_InterpMoveRate*60.0f, Time.deltaTime);
+					transform.localPosition = beforeLocalPosition +  offset * MathExtensions.FrameCompensatedInterpRate(m_InterpMoveRate*60.0f, Time.deltaTime);
 				}
 				else
 				{
