@@ -1,4 +1,3 @@
-global using VorbisMath = MathExtensions;
 global using MathUtil = MathExtensions;
 global using MathUtility = MathExtensions;
 global using MathfExt = MathExtensions;

@@ -39,7 +39,7 @@ namespace Vorbis
                 int length = bitReader.ReadBits(5) + 1;
                 while (i < numEntries)
                 {
-                    int num = bitReader.ReadBits(VorbisMath.BitsRequired((uint)(numEntries - i)));
+                    int num = bitReader.ReadBits(MathExtensions.BitsRequired((uint)(numEntries - i)));
                     for (int j = 0; j < num; j++)
                     {
                         codewordLength[i++] = length;
@@ -169,7 +169,7 @@ namespace Vorbis
         private static int Lookup1Values(int entries, int dimensions)
         {
             int result = (int) Mathf.Pow(entries, 1f / dimensions) + 1;
-            while (VorbisMath.IntPow(result, dimensions) > entries)
+            while (MathExtensions.IntPow(result, dimensions) > entries)
             {
                 result--;
             }
