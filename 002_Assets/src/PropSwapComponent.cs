@@ -1,4 +1,3 @@
-using FactionManager = FactionUtils;
 using UnityEngine;
 
 /// <summary>
@@ -42,7 +41,7 @@ public class PropSwapComponent : MonoBehaviour
 
 	private void CheckFaction()
 	{
-		if (FactionManager.GetDefendingFaction() != this.faction)
+		if (FactionUtils.GetDefendingFaction() != this.faction)
 		{
 			base.gameObject.SetActive(false);
 		}

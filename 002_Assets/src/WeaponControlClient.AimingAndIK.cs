@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Logging;
 using uLink;
-using FactionManager = PhysicsExtension;
 
 public partial class WeaponControlClient : WeaponControl
 {
@@ -205,7 +204,7 @@ public partial class WeaponControlClient : WeaponControl
 				float fDistCameraToPlayer = (ray.origin - transform.position).magnitude + 3.0f;
                 
                 RaycastHit hit;
-                bool bHit = FactionManager.RaycastAllIgnoreFaction(ray, m_CurrentWeaponData.m_TargetingData.m_TargetingRange, FactionProvider.GetFaction(gameObject, true), out hit, collider, fDistCameraToPlayer);
+                bool bHit = PhysicsExtension.RaycastAllIgnoreFaction(ray, m_CurrentWeaponData.m_TargetingData.m_TargetingRange, FactionProvider.GetFaction(gameObject, true), out hit, collider, fDistCameraToPlayer);
                 if (bHit)
                 {
                     endPos = hit.point;
