@@ -301,7 +301,7 @@ public class BotData : AbstractConfigData, IGameItem
         get
         {
             // Heavier bots fall faster. The result is negative, so it points downward.
-            return -m_Mass / PhysicsConstants.MassToGravity;
+            return -m_Mass / PhysicsExtension.MassToGravity;
         }
     }
 

@@ -1,4 +1,3 @@
-global using PhysicsConstants = PhysicsExtension;
 global using PhysicsUtils = PhysicsExtension;
 global using RaycastUtils = PhysicsExtension;
 global using SafeRaycasts = PhysicsExtension;
