@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using WeaponHelper = PhysicsExtension;
 using Fabric;
 
 /// <summary>
@@ -136,7 +135,7 @@ public class Turret : uLink.MonoBehaviour
                 float Distance = m_Distance;
 
                 RaycastHit hit;
-                bool result = WeaponHelper.RaycastIgnoreFaction(weaponPos, endPos, FactionProvider.GetFaction(gameObject), out hit);
+                bool result = PhysicsExtension.RaycastIgnoreFaction(weaponPos, endPos, FactionProvider.GetFaction(gameObject), out hit);
                 if (result)
                 {
                     // Distance is taken to the hit collider's origin, not the hit point, minus
