@@ -1,4 +1,3 @@
-global using Faction_Helpers = FactionUtils;
 using Logging;
 
 /// <summary>

@@ -98,7 +98,7 @@ public class RaidDispatcher : uLink.MonoBehaviour
         GameModeManager gm = GameModeManager.Get();
         // The siren warning is raised when the attackers match the attacking side, or differ from
         // the mode's allowed side.
-        if(Faction_Helpers.GetAttackingFaction() == attackers || gm.GameMode.allowedFaction != attackers)
+        if(FactionUtils.GetAttackingFaction() == attackers || gm.GameMode.allowedFaction != attackers)
         {
             RaidWarning(true);
         }
