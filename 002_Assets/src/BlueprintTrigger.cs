@@ -1,4 +1,3 @@
-using MissionDirectives = FactionUtils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -162,7 +161,7 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 
 	public Faction GetBuildFaction()
 	{
-		return MissionDirectives.GetFactionFromGameplayFaction(m_buildfaction);
+		return FactionUtils.GetFactionFromGameplayFaction(m_buildfaction);
 	}
 
 	public bool IsBuilding()
@@ -216,7 +215,7 @@ public class BlueprintTrigger : uLink.MonoBehaviour, INetworkInfo
 		{
 			return m_baseExtractionMultiplier;
 		}
-		if (faction == MissionDirectives.GetFactionFromGameplayFaction(m_buildfaction))
+		if (faction == FactionUtils.GetFactionFromGameplayFaction(m_buildfaction))
 		{
 			return m_activeFactionExtractionMultiplier;
 		}
