@@ -1,4 +1,3 @@
-using ModuleUtils = InternalConfigUtils;
 using System.Collections.Generic;
 using WelreLia;
 using UnityEngine;
@@ -161,13 +160,13 @@ public class CarryableItem : uLink.MonoBehaviour
         ModuleData debuff = ModuleManager.GetModule(DeBuff);
         if (debuff != null)
         {
-            ModuleUtils.InstantiateAsChild(this, ref debuff);
+            InternalConfigUtils.InstantiateAsChild(this, ref debuff);
         }
 
         ModuleData vfxCarry = ModuleManager.GetModule(CarryVFX);
         if (vfxCarry != null)
         {
-            ModuleUtils.InstantiateAsChild(this, ref vfxCarry);
+            InternalConfigUtils.InstantiateAsChild(this, ref vfxCarry);
         }
     }
 

@@ -1,4 +1,3 @@
-using ModuleUtils = PrefabAssetStreamer;
 using System;
 using System.Linq;
 using System.Collections;
@@ -249,7 +248,7 @@ public class NPCClient : uLink.MonoBehaviour
     IEnumerator ApplySpawnEffectModule(ModuleData moduleToApply)
     {
         //Wait until the module and prefab have been loaded
-        while(!ModuleUtils.AssetsAreLoaded(moduleToApply)) { yield return null; }
+        while(!PrefabAssetStreamer.AssetsAreLoaded(moduleToApply)) { yield return null; }
 
         //apply module upgrades
         this.moduleController.AddModuleEffects(moduleToApply.m_uid, networkView.viewID, WelreLia.Bot.None, -1, 0, false, 1.0f, Vector3.zero);
