@@ -1,5 +1,4 @@
 global using InstantiateUtils = InternalConfigUtils;
-global using ScriptableObjectUtility = InternalConfigUtils;
 using System;
 using UnityEngine;
 

@@ -12,6 +12,6 @@ public class PassiveData : AbstractConfigData
 	/// </summary>
 	void Awake()
 	{
-		ScriptableObjectUtility.InstantiateAsChild<ModuleData>(this, ref module);
+		InternalConfigUtils.InstantiateAsChild<ModuleData>(this, ref module);
 	}
 }
