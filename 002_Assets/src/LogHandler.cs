@@ -1,5 +1,4 @@
 using System;
-using CUtils = StringExtensions;
 using System.IO;
 using System.Threading;
 using Logging;
@@ -101,7 +100,7 @@ internal class LogHandler : MonoBehaviour
                 // Arguments are given as "+name value". Missing, empty or whitespace values are
                 // skipped.
                 string value = FindCommandLineArgument(directoryArg);
-                if (CUtils.IsNullOrWhiteSpace(value))
+                if (StringExtensions.IsNullOrWhiteSpace(value))
                 {
                     continue;
                 }
@@ -109,15 +108,15 @@ internal class LogHandler : MonoBehaviour
                 // one folder name, so "+a x +b y" gives "-x-y".
                 if (Nest)
                 {
-                    LogDir = Path.Combine(LogDir, CUtils.SanitiseFilename(value));
+                    LogDir = Path.Combine(LogDir, StringExtensions.SanitiseFilename(value));
                 }
                 else
                 {
-                    subDirectory = subDirectory + "-" + CUtils.SanitiseFilename(value);
+                    subDirectory = subDirectory + "-" + StringExtensions.SanitiseFilename(value);
                 }
             }
         }
-        if (!Nest && !CUtils.IsNullOrWhiteSpace(subDirectory))
+        if (!Nest && !StringExtensions.IsNullOrWhiteSpace(subDirectory))
         {
             LogDir = Path.Combine(LogDir, subDirectory);
         }
@@ -131,7 +130,7 @@ internal class LogHandler : MonoBehaviour
                 // Only missing arguments are skipped here. Empty values still append a "-".
                 if (value != null)
                 {
-                    timestamp = timestamp + "-" + CUtils.SanitiseFilename(value);
+                    timestamp = timestamp + "-" + StringExtensions.SanitiseFilename(value);
                 }
             }
         }
@@ -145,8 +144,8 @@ internal class LogHandler : MonoBehaviour
         }
         string logFile;
         // In the editor the file is always named after the timestamp.
-        if (!CUtils.IsNullOrWhiteSpace(LogFileName) && !Application.isEditor ) {
-            logFile = CUtils.SanitiseFilename(LogFileName);
+        if (!StringExtensions.IsNullOrWhiteSpace(LogFileName) && !Application.isEditor ) {
+            logFile = StringExtensions.SanitiseFilename(LogFileName);
         } else {
             logFile = now;
         }
