@@ -17,27 +17,27 @@ public class ClientConfig
 
     public bool HasLobbyHost
     {
-        get { return ValidFileExists && !Chars.IsNullOrWhiteSpace(LobbyHost); }
+        get { return ValidFileExists && !StringExtensions.IsNullOrWhiteSpace(LobbyHost); }
     }
 
     public bool HasGameCdnAddress
     {
-        get { return ValidFileExists && !Chars.IsNullOrWhiteSpace(GameCdnAddress); }
+        get { return ValidFileExists && !StringExtensions.IsNullOrWhiteSpace(GameCdnAddress); }
     }
 
     public bool HasGameCdnUrlSigningPassPhrase
     {
-        get { return ValidFileExists && !Chars.IsNullOrWhiteSpace(GameCdnUrlSigningPassPhrase); }
+        get { return ValidFileExists && !StringExtensions.IsNullOrWhiteSpace(GameCdnUrlSigningPassPhrase); }
     }
 
     public bool HasCrashDumpAddress
     {
-        get { return ValidFileExists && !Chars.IsNullOrWhiteSpace(CrashDumpAddress); }
+        get { return ValidFileExists && !StringExtensions.IsNullOrWhiteSpace(CrashDumpAddress); }
     }
 
     public bool HasWebCdnAddress
     {
-        get { return ValidFileExists && !Chars.IsNullOrWhiteSpace(WebCdnAddress); }
+        get { return ValidFileExists && !StringExtensions.IsNullOrWhiteSpace(WebCdnAddress); }
     }
 
     private ClientConfig() : this(true) { }

@@ -41,12 +41,12 @@ public class ClientParameters
             }
         }
 
-        sb.Append("\tssoKey: ").Append(ssoKey == null ? Chars.NullSafeToString(ssoKey) : "<hidden>").Append(Environment.NewLine);
+        sb.Append("\tssoKey: ").Append(ssoKey == null ? StringExtensions.NullSafeToString(ssoKey) : "<hidden>").Append(Environment.NewLine);
         sb.Append("\tselectedFaction: Faction.").Append(selectedFaction.ToString()).Append(Environment.NewLine);
-        sb.Append("\twebBrowser: ").Append(Chars.NullSafeToString(webBrowser)).Append(Environment.NewLine);
-        sb.Append("\twebCdnAddress: ").Append(Chars.NullSafeToString(webCdnAddress)).Append(Environment.NewLine);
-        sb.Append("\tgameCdnAddress: ").Append(Chars.NullSafeToString(gameCdnAddress)).Append(Environment.NewLine);
-        sb.Append("\tgameCdnUrlSigningPassPhrase: ").Append(gameCdnUrlSigningPassPhrase == null ? Chars.NullSafeToString(gameCdnUrlSigningPassPhrase) : "<hidden>").Append(Environment.NewLine);
+        sb.Append("\twebBrowser: ").Append(StringExtensions.NullSafeToString(webBrowser)).Append(Environment.NewLine);
+        sb.Append("\twebCdnAddress: ").Append(StringExtensions.NullSafeToString(webCdnAddress)).Append(Environment.NewLine);
+        sb.Append("\tgameCdnAddress: ").Append(StringExtensions.NullSafeToString(gameCdnAddress)).Append(Environment.NewLine);
+        sb.Append("\tgameCdnUrlSigningPassPhrase: ").Append(gameCdnUrlSigningPassPhrase == null ? StringExtensions.NullSafeToString(gameCdnUrlSigningPassPhrase) : "<hidden>").Append(Environment.NewLine);
         sb.Append("\tbundleIndexVersion: ").Append(bundleIndexVersion).Append(Environment.NewLine);
         sb.Append("\tbundleIndexCrc: ").Append(bundleIndexCrc);
 
@@ -71,6 +71,6 @@ public sealed class LobbyAddress
 
     public override string ToString()
     {
-        return "{Name: " + Chars.NullSafeToString(Name) + ", Url: " + Chars.NullSafeToString(Url) + "}";
+        return "{Name: " + StringExtensions.NullSafeToString(Name) + ", Url: " + StringExtensions.NullSafeToString(Url) + "}";
     }
 }

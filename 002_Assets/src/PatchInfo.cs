@@ -26,7 +26,7 @@ public class PatchInfo
     /// <c>true</c> if there is meaningful information in the PatchSize field, <c>false</c> otherwise.
     /// </summary>
     public bool HasPatchSize() {
-        if(Chars.IsNullOrWhiteSpace(PatchSize)) { return false; }
+        if(StringExtensions.IsNullOrWhiteSpace(PatchSize)) { return false; }
 
         try {
             Convert.ToDouble(PatchSize);

@@ -73,7 +73,7 @@ public partial class Patcher : MonoBehaviour
     public void CheckForPatch(Func<string, string> _urlTranslator, string _platform, int currentVersion, Action<string, float, PatchInfo> progressCallback)
     {
         if (_urlTranslator == null) { throw new ArgumentNullException("_urlTranslator"); }
-        if (Chars.IsNullOrWhiteSpace(_platform)) { throw new ArgumentNullException("_platform"); }
+        if (StringExtensions.IsNullOrWhiteSpace(_platform)) { throw new ArgumentNullException("_platform"); }
         if (currentVersion <= 0) { throw new ArgumentException("currentVersion <= 0"); }
         if (progressCallback == null) { throw new ArgumentNullException("progressCallback"); }
 
@@ -103,7 +103,7 @@ public partial class Patcher : MonoBehaviour
             // get rid of the progress bar
             progressCallback(null, PROGRESS_NONE, null);
 
-            if (!Chars.IsNullOrWhiteSpace(www.error))
+            if (!StringExtensions.IsNullOrWhiteSpace(www.error))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.Error + www.error);
                 progressCallback(ErrorMessages.Error + www.error, PROGRESS_DONE, null);
@@ -230,7 +230,7 @@ public partial class Patcher : MonoBehaviour
             while (!www.isDone && progress < 1);
 
             // = Status =
-            if (!Chars.IsNullOrWhiteSpace(www.error))
+            if (!StringExtensions.IsNullOrWhiteSpace(www.error))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.Error + www.error);
                 progressCallback(ErrorMessages.Error + www.error, PROGRESS_DONE);
@@ -308,7 +308,7 @@ public partial class Patcher : MonoBehaviour
             while (!www.isDone && progress < 1);
 
             // = Status =
-            if (!Chars.IsNullOrWhiteSpace(www.error))
+            if (!StringExtensions.IsNullOrWhiteSpace(www.error))
             {
                 Logging.Logger.Error(GameLog.GAME, ErrorMessages.Error + www.error);
                 progressCallback(ErrorMessages.Error + www.error, PROGRESS_DONE);
@@ -411,7 +411,7 @@ public partial class Patcher : MonoBehaviour
     {
         try
         {
-            if (Chars.IsNullOrWhiteSpace(sigBase64) || Chars.IsNullOrWhiteSpace(filePath) || !File.Exists(filePath)) { return false; }
+            if (StringExtensions.IsNullOrWhiteSpace(sigBase64) || StringExtensions.IsNullOrWhiteSpace(filePath) || !File.Exists(filePath)) { return false; }
 
             long fileSize = 0;
             try {

@@ -1,5 +1,4 @@
 global using StringUtils = StringExtensions;
-global using Chars = StringExtensions;
 global using StringHelper = StringExtensions;
 global using StringUtil = StringExtensions;
 global using FormatHelper = StringExtensions;

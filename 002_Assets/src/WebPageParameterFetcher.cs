@@ -39,7 +39,7 @@ public class WebPageParameterFetcher : ClientParameterFetcher
 
     public void SetLobbyHost(string host)
     {
-        if (!Chars.IsNullOrWhiteSpace(host))
+        if (!StringExtensions.IsNullOrWhiteSpace(host))
         {
             LobbyAddress lobby = new LobbyAddress(host);
             parameters.defaultLobby = lobby;
@@ -62,7 +62,7 @@ public class WebPageParameterFetcher : ClientParameterFetcher
 
     public void SetWebBrowser(string browser)
     {
-        if (!Chars.IsNullOrWhiteSpace(browser))
+        if (!StringExtensions.IsNullOrWhiteSpace(browser))
         {
             parameters.webBrowser = browser;
         }
@@ -70,7 +70,7 @@ public class WebPageParameterFetcher : ClientParameterFetcher
 
     public void SetWebCdnAddress(string address)
     {
-        if (!Chars.IsNullOrWhiteSpace(address))
+        if (!StringExtensions.IsNullOrWhiteSpace(address))
         {
             parameters.webCdnAddress = address;
         }
@@ -83,7 +83,7 @@ public class WebPageParameterFetcher : ClientParameterFetcher
 
     public void SetGameCdnAddress(string address)
     {
-        if (!Chars.IsNullOrWhiteSpace(address))
+        if (!StringExtensions.IsNullOrWhiteSpace(address))
         {
             parameters.gameCdnAddress = address;
         }
@@ -96,7 +96,7 @@ public class WebPageParameterFetcher : ClientParameterFetcher
 
     public void SetGameCdnUrlSigningPassPhrase(string passPhrase)
     {
-        if (!Chars.IsNullOrWhiteSpace(passPhrase))
+        if (!StringExtensions.IsNullOrWhiteSpace(passPhrase))
         {
             parameters.gameCdnUrlSigningPassPhrase = passPhrase;
         }
