@@ -77,7 +77,7 @@ public class LocalizedString
     public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex actionIndex, InputToAction.BindingKeySlot keyIndex)
     {
         // Only looks up a key name when the text has placeholders to fill.
-        int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
+        int count = StringExtensions.CountFormatParameters(TextManager.Text(textid));
         if (count > 0 && actionIndex != InputToAction.ActionIndex.None)
         {
             string keyName = InputManager.GetKeyName(InputToAction.InputContext.InGame, keyIndex, actionIndex, InputToAction.ActionNameFormat.ShortName);
@@ -91,7 +91,7 @@ public class LocalizedString
     }
     public static string GetKeybindingsDynamicText(TextID textid, InputToAction.ActionIndex[] actionIndices, InputToAction.BindingKeySlot[] keyIndices)
     {
-        int count = FormatHelper.CountFormatParameters(TextManager.Text(textid));
+        int count = StringExtensions.CountFormatParameters(TextManager.Text(textid));
         if (count > 0 && actionIndices != null && keyIndices != null)
         {
             if (actionIndices.Length != keyIndices.Length)

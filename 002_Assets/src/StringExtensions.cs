@@ -1,7 +1,6 @@
 global using StringUtils = StringExtensions;
 global using StringHelper = StringExtensions;
 global using StringUtil = StringExtensions;
-global using FormatHelper = StringExtensions;
 using System.Globalization;
 using System.IO;
 using System.Linq;
