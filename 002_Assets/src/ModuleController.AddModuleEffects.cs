@@ -353,7 +353,7 @@ public partial class ModuleController : MonoBehaviour {
                                     }
                                 }
                             }
-                            state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, RotationUtils.AlignToDir(Vector3.up)) as GameObject;
+                            state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, Vector3Extensions.AlignToDir(Vector3.up)) as GameObject;
                             if (state.m_Area) {
                                 if (DebugDetailed()) {
                                     Logger.Info(GameLog.MODULES, "ModuleController AddModuleEffects created area - nGroup: " + groupIndex.ToString() + " effect: " + effectIndex.ToString() + " Anchor: " + effect.m_Anchor.ToString() + " At: " + m_Target.transform.position.ToString());
@@ -411,7 +411,7 @@ public partial class ModuleController : MonoBehaviour {
                                 }
                             }
                         }
-                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, RotationUtils.AlignToDir(Vector3.up)) as GameObject;
+                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, Vector3Extensions.AlignToDir(Vector3.up)) as GameObject;
                         if (state.m_Area) {
                             if (DebugDetailed()) {
                                 Logger.Info(GameLog.MODULES, "ModuleController AddModuleEffects created area - nGroup: " + groupIndex.ToString() + " effect: " + effectIndex.ToString() + " Anchor: " + effect.m_Anchor.ToString() + " At: " + areaPosition.ToString());
@@ -461,7 +461,7 @@ public partial class ModuleController : MonoBehaviour {
                                 }
                             }
                         }
-                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, RotationUtils.AlignToDir(Vector3.up)) as GameObject;
+                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, Vector3Extensions.AlignToDir(Vector3.up)) as GameObject;
                         if (state.m_Area) {
                             if (DebugDetailed()) {
                                 Logger.Info(GameLog.MODULES, "ModuleController AddModuleEffects created area - nGroup: " + groupIndex.ToString() + " effect: " + effectIndex.ToString() + " Anchor: " + effect.m_Anchor.ToString() + " At: " + gameObject.transform.position.ToString());
@@ -530,7 +530,7 @@ public partial class ModuleController : MonoBehaviour {
                                 }
                             }
                         }
-                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, RotationUtils.AlignToDir(Vector3.up)) as GameObject;
+                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, Vector3Extensions.AlignToDir(Vector3.up)) as GameObject;
                         if (state.m_Area) {
                             if (DebugDetailed()) {
                                 Logger.Info(GameLog.MODULES, "ModuleController AddModuleEffects created area - nGroup: " + groupIndex.ToString() + " effect: " + effectIndex.ToString() + " Anchor: " + effect.m_Anchor.ToString() + " At: " + gameObject.transform.position.ToString());
@@ -587,7 +587,7 @@ public partial class ModuleController : MonoBehaviour {
                                 }
                             }
                         }
-                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, RotationUtils.AlignToDir(Vector3.up)) as GameObject;
+                        state.m_Area = Object.Instantiate(Resources.Load("DefaultAreaEffect"), areaPosition, Vector3Extensions.AlignToDir(Vector3.up)) as GameObject;
                         if (state.m_Area) {
                             if (DebugDetailed()) {
                                 Logger.Info(GameLog.MODULES, "ModuleController AddModuleEffects created area - nGroup: " + groupIndex.ToString() + " effect: " + effectIndex.ToString() + " Anchor: " + effect.m_Anchor.ToString() + " At: " + state.m_Source.transform.position.ToString());

@@ -1,4 +1,3 @@
-global using RotationUtils = Vector3Extensions;
 global using VectorExtensions = Vector3Extensions;
 global using VectorHelper = Vector3Extensions;
 global using VectorUtils = Vector3Extensions;
