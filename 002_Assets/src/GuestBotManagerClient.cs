@@ -39,7 +39,7 @@ public class GuestBotManagerClient : uLink.MonoBehaviour
             uLink.NetworkView netView = uLink.NetworkView.Find(viewID);
             if (netView)
             {
-                DisplayNameProviderClient displayName = ComponentHelper.GetComponentInParentsOrChildren<DisplayNameProviderClient>(netView.gameObject);
+                DisplayNameProviderClient displayName = ReferenceExtensions.GetComponentInParentsOrChildren<DisplayNameProviderClient>(netView.gameObject);
                 if (displayName)
                 {
                     // The chosen player's name and a separator are passed along with the message.

@@ -1,4 +1,3 @@
-global using ComponentHelper = ReferenceExtensions;
 global using EntityUtils = ReferenceExtensions;
 using UnityEngine;
 using Logging;
