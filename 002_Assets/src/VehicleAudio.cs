@@ -1,4 +1,3 @@
-using PlayerFactory = ReferenceExtensions;
 using UnityEngine;
 using Fabric;
 
@@ -154,7 +153,7 @@ public class VehicleAudio : MonoBehaviour
 	
 	void Start()
 	{
-		m_IsLocalPlayer = PlayerFactory.IsLocalPlayer(this.gameObject);
+		m_IsLocalPlayer = ReferenceExtensions.IsLocalPlayer(this.gameObject);
 		
 		// The local player uses the plain group and everyone else the duckable one; only the local
 		// group has volume metering turned on.
