@@ -1,4 +1,3 @@
-using MatchmakingManager = MatchmakingTypeExtensions;
 using UnityEngine;
 using System;
 using Jboy;
@@ -187,7 +186,7 @@ public class GameModeManagerClient : GameModeManager
     {
         // Blocking applies only in PvP matchmaking, and only once the player status component has
         // been found.
-        if (MatchmakingManager.IsPvP(m_gameMode.gameModeTemplateRuleset.matchmakingType))
+        if (MatchmakingTypeExtensions.IsPvP(m_gameMode.gameModeTemplateRuleset.matchmakingType))
         {
             if (playerStatus != null)
             {
