@@ -1,5 +1,4 @@
 using System;
-using MatchmakingRules = MatchmakingTypeExtensions;
 using ClientServices = IGameUI;
 
 /// <summary>
@@ -22,7 +21,7 @@ public class MoveMapTrigger : ContextTrigger
 
     public bool IsCompetitiveMode()
     {
-        return (this.m_gameMode != null) && MatchmakingRules.IsCompetitive(this.m_gameMode.gameModeTemplateRuleset.matchmakingType);
+        return (this.m_gameMode != null) && MatchmakingTypeExtensions.IsCompetitive(this.m_gameMode.gameModeTemplateRuleset.matchmakingType);
     }
 
     public override void Interact(global::UnityEngine.GameObject activator)
