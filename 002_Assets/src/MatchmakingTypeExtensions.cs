@@ -1,4 +1,3 @@
-global using UtilsMatchRules = MatchmakingTypeExtensions;
 using uLink;
 
 public static class MatchmakingTypeExtensions {

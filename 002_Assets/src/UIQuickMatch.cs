@@ -115,7 +115,7 @@ public class UIQuickMatch : MonoBehaviour
 			matchingInfoEvent.mode = TextManager.Text(modeRuleset.RulesetNameTextId);
 			matchingInfoEvent.map = string.Empty;
 			matchingInfoEvent.icon = GetModeIcon(modeRuleset.RulesetNameTextId);
-			matchingInfoEvent.onlyShowOwnFactionProgress = !UtilsMatchRules.IsPvP(modeRuleset.matchmakingType);
+			matchingInfoEvent.onlyShowOwnFactionProgress = !MatchmakingTypeExtensions.IsPvP(modeRuleset.matchmakingType);
 			// Only tiers below IntermediatePlayer are passed on; every other tier is sent as
 			// Invalid.
 			matchingInfoEvent.tier = (GameModeTier)(userTier < UserMatchmakingTier.IntermediatePlayer ? userTier : UserMatchmakingTier.Invalid);
