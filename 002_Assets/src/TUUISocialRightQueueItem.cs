@@ -46,7 +46,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     private bool m_RecruitFriendSent;
     private bool m_RecruitHidden;
     private IGameModeRuleset m_CurrentRuleset;
-    private GameModeSelection.GameModeSelectionSets m_SelectedRuleset;
+    private MatchmakingSettings.GameModeSelectionSets m_SelectedRuleset;
 
     public delegate void UIMatchmakingAvailbilityUpdate(bool value);
 
@@ -203,19 +203,19 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         }
     }
 
-    private WelreLia.GameModeRulesetId[] GetRulesetsFromSelection(GameModeSelection.GameModeSelectionSets a) {
+    private WelreLia.GameModeRulesetId[] GetRulesetsFromSelection(MatchmakingSettings.GameModeSelectionSets a) {
         switch (a) {
-            case GameModeSelection.GameModeSelectionSets.KOTH: return new[] { WelreLia.GameModeRulesetId.KOTH };
-            case GameModeSelection.GameModeSelectionSets.TDM: return new[] { WelreLia.GameModeRulesetId.TDM };
-            case GameModeSelection.GameModeSelectionSets.CTF: return new[] { WelreLia.GameModeRulesetId.CTF };
-            case GameModeSelection.GameModeSelectionSets.EnergonQuest: return new[] { WelreLia.GameModeRulesetId.EnergonQuest };
-            case GameModeSelection.GameModeSelectionSets.AnyPvP: return GameModeSelection.PvPRulesets;
+            case MatchmakingSettings.GameModeSelectionSets.KOTH: return new[] { WelreLia.GameModeRulesetId.KOTH };
+            case MatchmakingSettings.GameModeSelectionSets.TDM: return new[] { WelreLia.GameModeRulesetId.TDM };
+            case MatchmakingSettings.GameModeSelectionSets.CTF: return new[] { WelreLia.GameModeRulesetId.CTF };
+            case MatchmakingSettings.GameModeSelectionSets.EnergonQuest: return new[] { WelreLia.GameModeRulesetId.EnergonQuest };
+            case MatchmakingSettings.GameModeSelectionSets.AnyPvP: return MatchmakingSettings.PvPRulesets;
         }
         // Unlisted selections, including None, fall back to all PvP rulesets.
-        return GameModeSelection.PvPRulesets;
+        return MatchmakingSettings.PvPRulesets;
     }
 
-    private bool SendQuickMatchRequest(GameModeSelection.GameModeSelectionSets selection) {
+    private bool SendQuickMatchRequest(MatchmakingSettings.GameModeSelectionSets selection) {
         var rulesets = GetRulesetsFromSelection(selection);
         // m_LocalUser is tested first, so matchmakingComponent is only read after the user was
         // resolved. Permission failure returns false with no request sent.
@@ -414,17 +414,17 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             RegistrySingleton<SocialRightSaveState>.instance.openTab = SocialRightSaveState.OpenTab.Queue;
 
             TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", true);
-            m_SelectedRuleset = GameModeSelection.GameModeSelectionSets.AnyPvP;
+            m_SelectedRuleset = MatchmakingSettings.GameModeSelectionSets.AnyPvP;
             // Slot indexes 0 to 3 must match numGameModeSelectors and the indexes used in
             // UpdateGameModeSelectors.
-            InitGameModeSelector(0, GameModeSelection.GameModeSelectionSets.AnyPvP, TextID.GameModeFirstAvailable, TextID.GameModePvPLabel, TextID.GameModeAllExceptPVEExplain, "Grounbridge_Icon_Random");
-            InitGameModeSelector(1, GameModeSelection.GameModeSelectionSets.TDM, TextID.GameModeTDM, TextID.GameModePvPLabel, TextID.GameModeTDMExplain, "Grounbridge_Icon_TDMGM");
-            InitGameModeSelector(2, GameModeSelection.GameModeSelectionSets.KOTH, TextID.GameModeKOTH, TextID.GameModePvPLabel, TextID.GameModeKOTHExplain, "Grounbridge_Icon_KOTHGM");
-            InitGameModeSelector(3, GameModeSelection.GameModeSelectionSets.EnergonQuest, TextID.GameModeEnergonQuest, TextID.GameModePvELabel, TextID.GameModeCrisisExplain, "Grounbridge_Icon_EQuestGM");
+            InitGameModeSelector(0, MatchmakingSettings.GameModeSelectionSets.AnyPvP, TextID.GameModeFirstAvailable, TextID.GameModePvPLabel, TextID.GameModeAllExceptPVEExplain, "Grounbridge_Icon_Random");
+            InitGameModeSelector(1, MatchmakingSettings.GameModeSelectionSets.TDM, TextID.GameModeTDM, TextID.GameModePvPLabel, TextID.GameModeTDMExplain, "Grounbridge_Icon_TDMGM");
+            InitGameModeSelector(2, MatchmakingSettings.GameModeSelectionSets.KOTH, TextID.GameModeKOTH, TextID.GameModePvPLabel, TextID.GameModeKOTHExplain, "Grounbridge_Icon_KOTHGM");
+            InitGameModeSelector(3, MatchmakingSettings.GameModeSelectionSets.EnergonQuest, TextID.GameModeEnergonQuest, TextID.GameModePvELabel, TextID.GameModeCrisisExplain, "Grounbridge_Icon_EQuestGM");
         }
     }
 
-    private void InitGameModeSelector(int index, GameModeSelection.GameModeSelectionSets ruleset, TextID mode, TextID category, TextID expl, string icon) {
+    private void InitGameModeSelector(int index, MatchmakingSettings.GameModeSelectionSets ruleset, TextID mode, TextID category, TextID expl, string icon) {
         var prefix = "SocialQueue.GameMode.Selector" + index;
         TUUIDataStore.instance.SetValue<string>(prefix + ".Title", TextManager.Text(mode).ToUpper() + " (" + TextManager.Text(category).ToUpper() + ")");
         TUUIDataStore.instance.SetValue<int>(prefix + ".GameMode", (int)ruleset);
@@ -433,21 +433,21 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     }
 
     private void UpdateGameModeSelectors(bool forceCompleteUpdate) {
-        UpdateGameModeSelector(0, GameModeSelection.GameModeSelectionSets.AnyPvP, "Grounbridge_Icon_Random", forceCompleteUpdate);
-        UpdateGameModeSelector(1, GameModeSelection.GameModeSelectionSets.TDM, "Grounbridge_Icon_TDMGM", forceCompleteUpdate);
-        UpdateGameModeSelector(2, GameModeSelection.GameModeSelectionSets.KOTH, "Grounbridge_Icon_KOTHGM", forceCompleteUpdate);
-        UpdateGameModeSelector(3, GameModeSelection.GameModeSelectionSets.EnergonQuest, "Grounbridge_Icon_EQuestGM", forceCompleteUpdate);
+        UpdateGameModeSelector(0, MatchmakingSettings.GameModeSelectionSets.AnyPvP, "Grounbridge_Icon_Random", forceCompleteUpdate);
+        UpdateGameModeSelector(1, MatchmakingSettings.GameModeSelectionSets.TDM, "Grounbridge_Icon_TDMGM", forceCompleteUpdate);
+        UpdateGameModeSelector(2, MatchmakingSettings.GameModeSelectionSets.KOTH, "Grounbridge_Icon_KOTHGM", forceCompleteUpdate);
+        UpdateGameModeSelector(3, MatchmakingSettings.GameModeSelectionSets.EnergonQuest, "Grounbridge_Icon_EQuestGM", forceCompleteUpdate);
         if (forceCompleteUpdate) {
             // A full update clears every selection through a null button, then marks AnyPvP
             // (selector 0) as the default choice with the queue button enabled.
             SelectGameModeButton(null);
-            m_SelectedRuleset = GameModeSelection.GameModeSelectionSets.AnyPvP;
+            m_SelectedRuleset = MatchmakingSettings.GameModeSelectionSets.AnyPvP;
             TUUIDataStore.instance.SetValue<bool>("SocialQueue.GameMode.Selector0.Selected", true);
             TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", true);
         }
     }
 
-    private void UpdateGameModeSelector(int index, GameModeSelection.GameModeSelectionSets ruleset, string icon, bool forceCompleteUpdate) {
+    private void UpdateGameModeSelector(int index, MatchmakingSettings.GameModeSelectionSets ruleset, string icon, bool forceCompleteUpdate) {
         var prefix = "SocialQueue.GameMode.Selector" + index;
         // Precedence of the flags: an unavailable mode is never shown as locked, AnyPvP is never
         // shown as unavailable, and KOTH is never shown as locked.
@@ -456,10 +456,10 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         if (notAvail) {
             locked = false;
         }
-        if (ruleset == GameModeSelection.GameModeSelectionSets.AnyPvP) {
+        if (ruleset == MatchmakingSettings.GameModeSelectionSets.AnyPvP) {
             notAvail = false;
         }
-        else if (ruleset == GameModeSelection.GameModeSelectionSets.KOTH) {
+        else if (ruleset == MatchmakingSettings.GameModeSelectionSets.KOTH) {
             locked = false;
         }
         // Only a full update rewrites icon, title button, disabled and button states. The
@@ -498,11 +498,11 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         return false;
     }
 
-    private int GetConcurrencyState(GameModeSelection.GameModeSelectionSets ruleset) {
+    private int GetConcurrencyState(MatchmakingSettings.GameModeSelectionSets ruleset) {
         return 1;
     }
 
-    private string GetAvgQueueTimeString(GameModeSelection.GameModeSelectionSets ruleset) {
+    private string GetAvgQueueTimeString(MatchmakingSettings.GameModeSelectionSets ruleset) {
         // Before the local user is ready there is no matchmaking component, so a zero time is
         // shown instead of reading concurrency state.
         if (matchmakingComponent == null) {
@@ -511,12 +511,12 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         // Starts at int.MaxValue so the first real queue time always replaces it; the value also
         // marks "nothing found" below.
         int secs = int.MaxValue;
-        if (ruleset == GameModeSelection.GameModeSelectionSets.AnyPvP) {
+        if (ruleset == MatchmakingSettings.GameModeSelectionSets.AnyPvP) {
             // Skips enum values whose integer is 0 or 1, and CTF, so AnyPvP's estimate is the
             // minimum over the remaining selection sets only. This depends on the enum's numeric
             // order; reordering GameModeSelectionSets changes which modes count.
-            foreach (GameModeSelection.GameModeSelectionSets pvpRuleset in Enum.GetValues(typeof(GameModeSelection.GameModeSelectionSets))) {
-                if ((int)pvpRuleset <= 1 || pvpRuleset == GameModeSelection.GameModeSelectionSets.CTF) {
+            foreach (MatchmakingSettings.GameModeSelectionSets pvpRuleset in Enum.GetValues(typeof(MatchmakingSettings.GameModeSelectionSets))) {
+                if ((int)pvpRuleset <= 1 || pvpRuleset == MatchmakingSettings.GameModeSelectionSets.CTF) {
                     continue;
                 }
                 QueueTimeList queueTimes = matchmakingComponent.ConcurrencyState.GetQueueTimes(pvpRuleset);
@@ -550,7 +550,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
     public void SelectGameModeButton(GameObject button) {
         // Resets to None first, so a null or unmatched button clears every selector and disables
         // the queue button.
-        m_SelectedRuleset = GameModeSelection.GameModeSelectionSets.None;
+        m_SelectedRuleset = MatchmakingSettings.GameModeSelectionSets.None;
         for (int i=0; i<numGameModeSelectors; i++) {
             var prefix = "SocialQueue.GameMode.Selector" + i;
             // Matches by substring: the button's GameObject name must appear inside the selector
@@ -561,11 +561,11 @@ public class TUUISocialRightQueueItem : MonoBehaviour
                 // Reads back the int ruleset stored by InitGameModeSelector under the same prefix.
                 // The selector must be initialised first or the stored value is not a real
                 // selection.
-                m_SelectedRuleset = (GameModeSelection.GameModeSelectionSets)TUUIDataStore.instance.GetValue<int>(prefix + ".GameMode");
+                m_SelectedRuleset = (MatchmakingSettings.GameModeSelectionSets)TUUIDataStore.instance.GetValue<int>(prefix + ".GameMode");
             }
             TUUIDataStore.instance.SetValue<bool>(prefix + ".Selected", isButton);
         }
-        TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", m_SelectedRuleset != GameModeSelection.GameModeSelectionSets.None);
+        TUUIDataStore.instance.SetValue<bool>("SocialRight.JoinQueue.QueueButton", m_SelectedRuleset != MatchmakingSettings.GameModeSelectionSets.None);
     }
 
     public void InitStartingMatch(UIMatchmakingStartingMatchEvent a)
@@ -734,7 +734,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
         }
         // A missing selection is only logged. The request still goes out, and None maps to all PvP
         // rulesets.
-        if (m_SelectedRuleset == GameModeSelection.GameModeSelectionSets.None) {
+        if (m_SelectedRuleset == MatchmakingSettings.GameModeSelectionSets.None) {
             Logging.Logger.ErrorFormat(UILog.HUD, "No ruleset selected");
         }
         EventDispatcher.instance.DispatchEvent(new TUUIConnectingPopupData(), true);
