@@ -1,6 +1,5 @@
 global using RulesetDefs = MatchmakingSettings;
 global using QuickMatchSelection = MatchmakingSettings;
-global using MatchmakerRequest = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;

@@ -67,7 +67,7 @@ public class UserTransferClient : uLink.MonoBehaviour
         }
     }
 
-    public void Quickmatch(string botName, bool privateServer, GameModeRulesetId[] rulesets, MatchmakerRequest.GameModeSelectionSets gameModeSelection)
+    public void Quickmatch(string botName, bool privateServer, GameModeRulesetId[] rulesets, MatchmakingSettings.GameModeSelectionSets gameModeSelection)
     {
         if (!this.matchmakingComponent.VerifyPermissionsWithErrorMessage(true))
         {
@@ -219,7 +219,7 @@ public class UserTransferClient : uLink.MonoBehaviour
                 }
 
                 string botName = HangarManagerClient.GetSafeBotNameForDeployment();
-                this.Quickmatch(botName, false, rulesetIds, MatchmakerRequest.GameModeSelectionSets.None);
+                this.Quickmatch(botName, false, rulesetIds, MatchmakingSettings.GameModeSelectionSets.None);
                 return "Quickmatch for " + string.Join(", ", rulesetIds.Select(f => f.ToString()).ToArray());
             });
     }
