@@ -1,5 +1,4 @@
 global using RulesetDefs = MatchmakingSettings;
-global using QuickMatchSelection = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;
