@@ -65,7 +65,7 @@ public class GroundBridgeTrigger : ContextTrigger
 		}
 		
 		// The bridge always queues quick matchmaking across the PvP rulesets, not vehicle mode.
-		GameModeRulesetId[] rulesets = RulesetDefs.PvPRulesets;
+		GameModeRulesetId[] rulesets = MatchmakingSettings.PvPRulesets;
 		GameObject pLocalUser = IGameUI.GetLocalUser();
 		
 		if(pLocalUser)

@@ -1,4 +1,3 @@
-global using RulesetDefs = MatchmakingSettings;
 using Logging;
 using uLink;
 using UnityEngine;
