@@ -1,6 +1,5 @@
 using Fabric;
 using UnityEngine;
-using AudioEventFlags = Fabric.ActionType;
 
 /// <summary>
 /// Drives the base siren sound and the warning and active objects from raid events. The active
@@ -28,7 +27,7 @@ public class RaidSirenComponent : MonoBehaviour
         RaidManager.AttackersInBase -= AttackersInBase;
 
         // The looping siren is stopped so it does not outlive the object.
-        AudioManager.PostEvent(audioEvent, AudioEventFlags.StopSound, gameObject);
+        AudioManager.PostEvent(audioEvent, ActionType.StopSound, gameObject);
     }
 
     void RaidWarning(bool on)
@@ -37,11 +36,11 @@ public class RaidSirenComponent : MonoBehaviour
         if (on)
         {
             //sounds for events
-            AudioManager.PostEvent(audioEvent, AudioEventFlags.PlaySound, gameObject);
+            AudioManager.PostEvent(audioEvent, ActionType.PlaySound, gameObject);
         }
         else if (!on && !m_attackersInBase)
         {
-            AudioManager.PostEvent(audioEvent, AudioEventFlags.StopSound, gameObject);
+            AudioManager.PostEvent(audioEvent, ActionType.StopSound, gameObject);
         }
 
         // While attackers are in base, the warning objects stay hidden.
@@ -62,11 +61,11 @@ public class RaidSirenComponent : MonoBehaviour
         if (enemiesInBase)
         {
             //sounds for events
-            AudioManager.PostEvent(audioEvent, AudioEventFlags.PlaySound, gameObject);
+            AudioManager.PostEvent(audioEvent, ActionType.PlaySound, gameObject);
         }
         else if (!enemiesInBase && !m_raidWarning)
         {
-            AudioManager.PostEvent(audioEvent, AudioEventFlags.StopSound, gameObject);
+            AudioManager.PostEvent(audioEvent, ActionType.StopSound, gameObject);
         }
 
         // When attackers leave during a warning, the warning objects are shown again.
