@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using PointOfSale = MarketplaceCatalog;
 using RepairPack = HangarItemData;
 using Assets.Scripts.Game.Events.Systems;
-using FabricCallBackType = Fabric.ActionType;
+using Fabric;
 
 public class UIStatus : TUUIBaseScene
 {
@@ -186,7 +186,7 @@ public class UIStatus : TUUIBaseScene
 		// opening.
 		if (evt.gameObject == gameObject)
 		{
-			AudioManager.PostEvent("GUI/Hangar/SidePanel_Open", FabricCallBackType.PlaySound, null);
+			AudioManager.PostEvent("GUI/Hangar/SidePanel_Open", ActionType.PlaySound, null);
 		}
 	}
 
@@ -194,7 +194,7 @@ public class UIStatus : TUUIBaseScene
 	{
 		if (evt.gameObject == gameObject)
 		{
-			AudioManager.PostEvent("GUI/Hangar/SidePanel_Close", FabricCallBackType.PlaySound, null);
+			AudioManager.PostEvent("GUI/Hangar/SidePanel_Close", ActionType.PlaySound, null);
 		}
 	}
 
