@@ -71,7 +71,7 @@ public class UIFactionSelect : MonoBehaviour
         }
         SwitchPresetData switchPresetData = new SwitchPresetData();
         switchPresetData._targetPreset = "Mixer_Hangar";
-        AudioManager.PostEvent("DynamicMixer", MixerParameter.SwitchPreset, switchPresetData);
+        AudioManager.PostEvent("DynamicMixer", ActionType.SwitchPreset, switchPresetData);
         AudioManager.SuspendMusic();
     }
 
