@@ -1794,13 +1794,13 @@ public class PlayerControlClient : PlayerControl
 				{
 				case 0:
 				case 3:
-					AudioManager.PostEvent("GUI/CombatHud/Equipment4_Ready", PlayOptions.PlaySound, gameObject);
+					AudioManager.PostEvent("GUI/CombatHud/Equipment4_Ready", ActionType.PlaySound, gameObject);
 					break;
 				case 1:
-					AudioManager.PostEvent("GUI/CombatHud/Equipment5_Ready", PlayOptions.PlaySound, gameObject);
+					AudioManager.PostEvent("GUI/CombatHud/Equipment5_Ready", ActionType.PlaySound, gameObject);
 					break;
 				case 2:
-					AudioManager.PostEvent("GUI/CombatHud/Equipment6_Ready", PlayOptions.PlaySound, gameObject);
+					AudioManager.PostEvent("GUI/CombatHud/Equipment6_Ready", ActionType.PlaySound, gameObject);
 					break;
 				}
 			}
@@ -1827,7 +1827,7 @@ public class PlayerControlClient : PlayerControl
 	void ResetEquipmentCooldown(int equipmentIndex)
 	{
 		m_EquipmentCooldownStartTime[equipmentIndex] = 0.0f;
-		AudioManager.PostEvent("GUI/CombatHud/EquipmentReady", PlayOptions.PlaySound, gameObject);
+		AudioManager.PostEvent("GUI/CombatHud/EquipmentReady", ActionType.PlaySound, gameObject);
 	}
 
 	/// <summary>
@@ -1941,7 +1941,7 @@ public class PlayerControlClient : PlayerControl
 		if (equipmentIndex < equipmentData.Length)
 		{
 			m_EquipmentCooldownStartTime[equipmentIndex] = 0.0f;
-			AudioManager.PostEvent("GUI/CombatHud/EquipmentReady", PlayOptions.PlaySound, gameObject);
+			AudioManager.PostEvent("GUI/CombatHud/EquipmentReady", ActionType.PlaySound, gameObject);
 			switch (equipmentData[equipmentIndex].m_ConditionalData.m_Condition)
 			{
 			case EquipmentData.ConditionalData.Condition.None:
@@ -3104,7 +3104,7 @@ public class PlayerControlClient : PlayerControl
 
         if (m_PlayerInterface && m_PlayerInterface.GetBotData() != null && hasDied)
 		{
-			AudioManager.PostEvent(m_PlayerInterface.GetBotData().m_RespawnVO, PlayOptions.PlaySound, gameObject);
+			AudioManager.PostEvent(m_PlayerInterface.GetBotData().m_RespawnVO, ActionType.PlaySound, gameObject);
 		}
 	}
 
@@ -3646,7 +3646,7 @@ public class PlayerControlClient : PlayerControl
 	{
 		SwitchPresetData spd = new SwitchPresetData();
 		spd._targetPreset = "Mixer_KillSting";     
-		AudioManager.PostEvent("DynamicMixer", PlayOptions.SwitchPreset, spd);
+		AudioManager.PostEvent("DynamicMixer", ActionType.SwitchPreset, spd);
 
         if (m_HealthComponent)
         {
@@ -3659,7 +3659,7 @@ public class PlayerControlClient : PlayerControl
                     BotData BDcomp = PCcomp.GetBotData();
                     if (BDcomp)
                     {
-                        AudioManager.PostEvent(BDcomp.m_KillStingFX, PlayOptions.PlaySound, gameObject);
+                        AudioManager.PostEvent(BDcomp.m_KillStingFX, ActionType.PlaySound, gameObject);
                     }
                 }
                 else
@@ -3667,14 +3667,14 @@ public class PlayerControlClient : PlayerControl
                     NPCClient NPCcomp = deathData.m_Dealer.GetComponentInChildren<NPCClient>();
                     if (NPCcomp)
                     {
-                        AudioManager.PostEvent(NPCcomp.AudioParams.m_KillStingFX, PlayOptions.PlaySound, gameObject);
+                        AudioManager.PostEvent(NPCcomp.AudioParams.m_KillStingFX, ActionType.PlaySound, gameObject);
                     }
                     else
                     {
                         Turret TURRETcomp = deathData.m_Dealer.GetComponentInChildren<Turret>();
                         if (TURRETcomp)
                         {
-                            AudioManager.PostEvent(TURRETcomp.m_KillStingFX, PlayOptions.PlaySound, gameObject);
+                            AudioManager.PostEvent(TURRETcomp.m_KillStingFX, ActionType.PlaySound, gameObject);
                         }
                     }
                 }

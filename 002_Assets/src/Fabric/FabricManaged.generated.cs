@@ -1,5 +1,4 @@
 global using EffectType = Fabric.ObjectType;
-global using PlayOptions = Fabric.ActionType;
 using Fabric.TimelineComponent;
 
 namespace Fabric
