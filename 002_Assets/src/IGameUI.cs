@@ -1240,7 +1240,7 @@ public static class IGameUI {
        EventDispatcher.instance.DispatchEvent(evt);
     }
 
-    public static void AFKNotification(TextID title, TextID details, AfkDetection.KickType type, float time)
+    public static void AFKNotification(TextID title, TextID details, NetworkKick.KickType type, float time)
     {
         UIAFKNotificationEvent afkEvent = new UIAFKNotificationEvent();
         afkEvent.timeTillKick = time;

@@ -1,4 +1,3 @@
-global using AfkDetection = NetworkKick;
 global using KickUtility = NetworkKick;
 global using Kick = NetworkKick;
 public class NetworkKick
