@@ -1,4 +1,3 @@
-global using CBEventToast = TUEventGroupInviteToastPopUp;
 /// <summary>Toast asking the player to accept a group invitation.</summary>
 public class TUEventGroupInviteToastPopUp : Assets.Scripts.Game.Events.Systems.TUEventToastPopUp
 {

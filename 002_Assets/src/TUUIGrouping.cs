@@ -472,7 +472,7 @@ public class TUUIGrouping : TUUIBaseScene
         canceltoastdata.type = TUUIChat.promptTypes.group;
         EventDispatcher.instance.DispatchEvent(canceltoastdata, true);
 
-        CBEventToast toastinviteData = new CBEventToast();
+        TUEventGroupInviteToastPopUp toastinviteData = new TUEventGroupInviteToastPopUp();
         toastinviteData.toastType = TUUIToastPopUp.ToastType.GroupInvite;
         toastinviteData.groupingUser = groupingUser;
         toastinviteData.inviter = inviter;
