@@ -1,4 +1,3 @@
-global using CameraDistancePriority = LoadPriority;
 using UnityEngine;
 /// <summary>
 /// Priorities fall in bands: inactive objects 0 to 50000, garage bot loads at 60000 and 60001,

@@ -183,13 +183,13 @@ public sealed class PrefabAssetStreamer : MonoBehaviour
             {
                 int priorityOverride = priorityEvaluator(GreatestLoadedSequenceId());
 
-                if (CameraDistancePriority.VerifyRange(priorityOverride))
+                if (LoadPriority.VerifyRange(priorityOverride))
                 {
                     return priorityOverride;
                 }
             }
 
-            return CameraDistancePriority.BasedOnDistanceFromCamera(gameObject);
+            return LoadPriority.BasedOnDistanceFromCamera(gameObject);
         }
     }
 
