@@ -18,7 +18,7 @@ public class TUUIFactionWar : MonoBehaviour
     private UISprite decepticonFillBarComponent;
 
     private FactionWarStateComponent factionWarComponent;
-    private ChangeHandlerHandle? onChangeHandlerHandle = null;
+    private PropertyChangeListener? onChangeHandlerHandle = null;
 
     void Awake()
     {

@@ -1,7 +1,6 @@
 global using PropertyUsageFlags = PropertySystem.PropertyFlags;
 global using PropertySync = PropertySystem.PropertyFlags;
 global using ChangeHandlerId = PropertySystem.PropertyChangeListener;
-global using ChangeHandlerHandle = PropertySystem.PropertyChangeListener;
 global using PropertyScope = PropertySystem.PropertyFlags;
 using System;
 using System.Text;
