@@ -4,7 +4,6 @@ using UnityEngine;
 using Jboy;
 using Fabric;
 using Logging;
-using CloakStateFlags = CloakState;
 
 
 /// <summary>
@@ -29,7 +28,7 @@ public class CharacterControlProxy: PlayerControl
 	private NetPlayerProxy m_NetPlayerProxy = null;
 	private bool m_PassivesApplied = false;
 	private PlayerStateFlags m_PlayerState = null;
-	private CloakStateFlags m_CloakState = new CloakStateFlags();
+	private CloakState m_CloakState = new CloakState();
 	private WeaponControlProxy m_WeaponControlProxy = null;
 
 	private float m_UpperBodyAnimWeight = 1.0f;
