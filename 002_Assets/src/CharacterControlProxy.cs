@@ -1122,7 +1122,7 @@ public class CharacterControlProxy: PlayerControl
 	/// A cloaked robot's position is applied directly with no smoothing. Pitch and roll keep their
 	/// local values.
 	/// </summary>
-	private void OnCloakedRobotUpdate( CloakedRobotUpdate a_CphUpdate )
+	private void OnCloakedRobotUpdate( PlayerStateForProxyBot a_CphUpdate )
 	{
 		Vector3 localRotation = transform.localRotation.eulerAngles;
 		transform.localPosition = a_CphUpdate.m_Position;

@@ -1,5 +1,4 @@
 global using CloakedVehicleUpdate = PlayerStateForProxyVehicle;
-global using CloakedRobotUpdate = PlayerStateForProxyBot;
 using UnityEngine;
 using PropertySystem;
 using Property = PropertySystem.SyncPropertyAttribute;
