@@ -1136,7 +1136,7 @@ public class CharacterControlProxy: PlayerControl
 		}
 	}
 
-	private void OnCloakedVehicleUpdate( CloakedVehicleUpdate a_VphUpdate  )
+	private void OnCloakedVehicleUpdate( PlayerStateForProxyVehicle a_VphUpdate  )
 	{
 		transform.localPosition = a_VphUpdate.m_Position;
 

@@ -1,4 +1,3 @@
-global using CloakedVehicleUpdate = PlayerStateForProxyVehicle;
 using UnityEngine;
 using PropertySystem;
 using Property = PropertySystem.SyncPropertyAttribute;
