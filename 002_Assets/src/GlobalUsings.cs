@@ -4,7 +4,6 @@
 global using UtilsNGUI = NGUIMath;
 global using UIUtil = NGUIText;
 global using GuiTools = NGUITools;
-global using CommonInstantiate = NGUITools;
 
 // The engine stand-in's Object, under the name Chat uses.
 global using UnityObjectUtility = UnityEngine.Object;
