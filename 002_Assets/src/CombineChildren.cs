@@ -45,7 +45,7 @@ public class CombineChildren : MonoBehaviour
             Renderer renderer = componentsInChildren[j].renderer;
             if (renderer != null)
             {
-                CreateCombinedMesh.MeshInstance instance = new CreateCombinedMesh.MeshInstance {
+                MeshCombiner.MeshInstance instance = new MeshCombiner.MeshInstance {
                     mesh = filter.sharedMesh
                 };
                 // Renderers not in any LOD list count as level 0.
@@ -104,7 +104,7 @@ public class CombineChildren : MonoBehaviour
         {
             foreach (DictionaryEntry entry in hashtableArray[m])
             {
-                CreateCombinedMesh.MeshInstance[] combines = (CreateCombinedMesh.MeshInstance[]) ((ArrayList) entry.Value).ToArray(typeof(CreateCombinedMesh.MeshInstance));
+                MeshCombiner.MeshInstance[] combines = (MeshCombiner.MeshInstance[]) ((ArrayList) entry.Value).ToArray(typeof(MeshCombiner.MeshInstance));
                 if (hashtableArray[m].Count == 1)
                 {
                     string name = "Combined, " + base.gameObject.name;
@@ -132,7 +132,7 @@ public class CombineChildren : MonoBehaviour
                     gameObject.renderer.castShadows = this.m_castShadows;
                     MeshFilter filter2 = (MeshFilter) gameObject.GetComponent(typeof(MeshFilter));
                     // One combined mesh per material per LOD level.
-                    filter2.mesh = CreateCombinedMesh.Combine(combines, this.generateTriangleStrips, base.gameObject);
+                    filter2.mesh = MeshCombiner.Combine(combines, this.generateTriangleStrips, base.gameObject);
                     list2[m].renderers.Add(gameObject.renderer);
                     str = str + "   piece " + num + " has " + filter2.mesh.triangles.Length + " polys\n";
                 }
@@ -160,7 +160,7 @@ public class CombineChildren : MonoBehaviour
                     obj4.renderer.material = (Material) entry.Key;
                     obj4.renderer.castShadows = this.m_castShadows;
                     MeshFilter filter3 = (MeshFilter) obj4.GetComponent(typeof(MeshFilter));
-                    filter3.mesh = CreateCombinedMesh.Combine(combines, this.generateTriangleStrips, base.gameObject);
+                    filter3.mesh = MeshCombiner.Combine(combines, this.generateTriangleStrips, base.gameObject);
                     list2[m].renderers.Add(obj4.renderer);
                     str = str + "   piece " + num + " has " + filter3.mesh.triangles.Length + " polys\n";
                     num++;

@@ -1,4 +1,3 @@
-global using CreateCombinedMesh = MeshCombiner;
 using System.Collections.Generic;
 using UnityEngine;
 
