@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using DetectKeyboardListener = DetectAwayFromKeyboard;
 
 /** 
  * Displays an interactive knowledge base and a movie to play if available
@@ -77,7 +76,7 @@ public class UIKnowledgeBasePopup : TUUIBaseScene
 
 		// Away-from-keyboard detection is switched off while a video plays so that watching
 		// without input is not treated as being idle. OnMovieStoppedPlaying switches it back on.
-		DetectKeyboardListener detectKeyboardListener = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
+		DetectAwayFromKeyboard detectKeyboardListener = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
 		detectKeyboardListener.SetStopDetecting(true);
     }
 
@@ -91,7 +90,7 @@ public class UIKnowledgeBasePopup : TUUIBaseScene
 
         SetProperty("ShowPlayButton", true);
         
-		DetectKeyboardListener detectKeyboardListener = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
+		DetectAwayFromKeyboard detectKeyboardListener = RegistrySingleton<InputManager>.instance.GetDetectAwayFromKeyboard();
 		detectKeyboardListener.SetStopDetecting(false);
     }
     #endregion
