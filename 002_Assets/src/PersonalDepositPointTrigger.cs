@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using global::UnityEngine;
+using InputToAction;
 using InputContext = InputToAction.InputContext;
-using InputActionKind = InputToAction.BindingKeySlot;
 using KeyNameFormat = InputToAction.ActionNameFormat;
 
 /// <summary>
@@ -35,7 +35,7 @@ public class PersonalDepositPointTrigger : MultipleContextTrigger
 
     private void OnKeyBindingsReloaded()
     {
-        this.interactText = LocalizedString.New(TextID.UIGameDepositEnergonPersonal, new object[] { global::InputManager.GetKeyName(InputContext.InGame, InputActionKind.action, global::InputToAction.ActionIndex.ContextInteraction, KeyNameFormat.ShortName) });
+        this.interactText = LocalizedString.New(TextID.UIGameDepositEnergonPersonal, new object[] { global::InputManager.GetKeyName(InputContext.InGame, BindingKeySlot.action, global::InputToAction.ActionIndex.ContextInteraction, KeyNameFormat.ShortName) });
     }
 
     /// <summary>
