@@ -528,7 +528,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             // No ruleset was visited, so fall back to the matchmaking minimum instead of
             // formatting int.MaxValue seconds.
             if (secs == int.MaxValue) {
-                secs = MatchmakingConstants.AVG_WAITTIME_MIN;
+                secs = WaitingTimes.AVG_WAITTIME_MIN;
             }
             else {
                 // The shortest per-mode time is shown 5 seconds lower for AnyPvP. Example: minimum

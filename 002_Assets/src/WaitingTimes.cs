@@ -1,4 +1,3 @@
-global using MatchmakingConstants = WaitingTimes;
 using System;
 using System.Text;
 /// <summary>
