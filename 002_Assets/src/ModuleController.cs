@@ -2,7 +2,6 @@ using Logging;
 using UnityEngine;
 using System.Collections.Generic;
 using NetworkView = uLink.NetworkView;
-using MissileProperties = ProjectileTargetListenerData;
 
 public partial class ModuleController : MonoBehaviour
 {
@@ -513,7 +512,7 @@ public partial class ModuleController : MonoBehaviour
 			Logger.Info(GameLog.MODULES, "vStartPosition: " + vStartPosition.ToString() + " qDirection: " + qDirection.ToString() + " originID: " + originNetworkViewID.ToString() + " targetID: " + targetNetworkViewID.ToString());
 		}
 
-		MissileProperties missileProperties = new MissileProperties();
+		ProjectileTargetListenerData missileProperties = new ProjectileTargetListenerData();
 
 		uLink.NetworkView originNetworkView = uLink.NetworkView.Find(originNetworkViewID);
 
