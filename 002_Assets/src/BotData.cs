@@ -12,7 +12,7 @@ internal static class InternalConfigUtils
         {
             // Replaces the reference in place, so after this point the caller's field points to
             // the new copy, not to the prefab.
-            _obj = PrefabLink.InstantiateWithPrefabLink( _obj );
+            _obj = UnityObjectExtensions.InstantiateWithPrefabLink( _obj );
             _obj.transform.parent = _owner.transform;
             _obj.transform.localPosition = Vector3.zero;
         }

@@ -1,4 +1,3 @@
-global using PrefabLink = UnityObjectExtensions;
 global using PrefabLinkUtils = UnityObjectExtensions;
 using UnityEngine;
 public static class UnityObjectExtensions
