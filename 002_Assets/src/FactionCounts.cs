@@ -1,4 +1,3 @@
-global using QueueTimeList = FactionCounts;
 using System;
 using Logging;
 using uLink;

@@ -519,7 +519,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
                 if ((int)pvpRuleset <= 1 || pvpRuleset == MatchmakingSettings.GameModeSelectionSets.CTF) {
                     continue;
                 }
-                QueueTimeList queueTimes = matchmakingComponent.ConcurrencyState.GetQueueTimes(pvpRuleset);
+                FactionCounts queueTimes = matchmakingComponent.ConcurrencyState.GetQueueTimes(pvpRuleset);
                 int time = queueTimes.Get(m_faction);
                 if (time < secs) {
                     secs = time;
@@ -538,7 +538,7 @@ public class TUUISocialRightQueueItem : MonoBehaviour
             }
         }
         else {
-            QueueTimeList queueTimes = matchmakingComponent.ConcurrencyState.GetQueueTimes(ruleset);
+            FactionCounts queueTimes = matchmakingComponent.ConcurrencyState.GetQueueTimes(ruleset);
             secs = queueTimes.Get(m_faction);
         }
         // TimeSpan(0, 0, secs) normalises seconds into hours, minutes and seconds, e.g. 125
