@@ -1297,9 +1297,9 @@ public class PlayerTargeting : MonoBehaviour
     /// Builds the locked-target UI data. With no current target, the cached previous target is
     /// shown unless it was lost to a blocked ray or cloaking, and it is shown as fully locked.
     /// </summary>
-    public RetrieveHardLockedObjectResponse SetupUITargetInfo()
+    public TargetCandidate SetupUITargetInfo()
     {
-            RetrieveHardLockedObjectResponse retrieveHardLockedObjectResponse = new RetrieveHardLockedObjectResponse();
+            TargetCandidate retrieveHardLockedObjectResponse = new TargetCandidate();
 
         if (m_CurrentTargetingData!=null)
         {

@@ -1,4 +1,3 @@
-global using RetrieveHardLockedObjectResponse = TargetCandidate;
 global using UITargetInfo = TargetCandidate;
 global using UiTargetInfo = TargetCandidate;
 using UnityEngine;
