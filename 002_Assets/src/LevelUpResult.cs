@@ -1,4 +1,3 @@
-global using SetLevellingXPData = LevelUpResult;
 using UnityEngine;
 using Game.Progression.Session;
 

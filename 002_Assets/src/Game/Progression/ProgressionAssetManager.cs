@@ -491,9 +491,9 @@ namespace Game.Progression
         /// currentLevel, inclusive. For example, previousLevel 2 and currentLevel 4 sum indices 3
         /// and 4.
         /// </summary>
-        public SetLevellingXPData BuildLevelUpList(int previousLevel, int currentLevel)
+        public LevelUpResult BuildLevelUpList(int previousLevel, int currentLevel)
         {
-            SetLevellingXPData data = new SetLevellingXPData();
+            LevelUpResult data = new LevelUpResult();
             data.currentLevel = currentLevel;
             LevellingAsset asset = this.m_levellingAssetList[LevellingAssetType.Commander];
             int num = 0;
