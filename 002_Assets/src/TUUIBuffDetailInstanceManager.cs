@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TUUIBuffCategory = TextID;
 
 /// <summary>
 /// Builds the detailed buff panel while the buff-panel key is held, with one category block per
@@ -111,7 +110,7 @@ public class TUUIBuffDetailInstanceManager : MonoBehaviour {
             if (!m_BuffIconGenericCategoryMapping.ContainsKey(buffInfo.m_GenericIconGuid))
                 continue;
 
-            if (buffInfo.m_Category == TUUIBuffCategory.None)
+            if (buffInfo.m_Category == TextID.None)
             {
                 ModuleData buffModule = ModuleManager.GetModule(buffInfo.m_ModuleGuid);
                 string msgModuleName = "No module found from moduleGUID " + buffInfo.m_ModuleGuid;
