@@ -1,4 +1,3 @@
-global using TUUIRecomendationWindowDS = HangarItemData;
 global using PresentationInventoryItem = HangarItemData;
 global using LoadoutItemData = HangarItemData;
 global using InventoryData = HangarItemData;

@@ -38,7 +38,7 @@ public class UIRecomendationWindow : MonoBehaviour
 	/// Set by Init and read again by the purchase handler, which indexes it by the digit in the
 	/// clicked slot's parent name.
 	/// </summary>
-	private TUUIRecomendationWindowDS[] m_items = null;
+	private HangarItemData[] m_items = null;
 	
 	/// <summary>
 	/// These values are custom default recommendations. Any values the game
@@ -84,18 +84,18 @@ public class UIRecomendationWindow : MonoBehaviour
 	/// Always builds three entries; more than three defaults would run past the array, and with
 	/// fewer the extra entries stay blank and are still shown.
 	/// </summary>
-	private TUUIRecomendationWindowDS[] GetDefaultItems()
+	private HangarItemData[] GetDefaultItems()
 	{
-		TUUIRecomendationWindowDS item1 =
-			new TUUIRecomendationWindowDS();
+		HangarItemData item1 =
+			new HangarItemData();
 		
-		TUUIRecomendationWindowDS item2 =
-			new TUUIRecomendationWindowDS();
+		HangarItemData item2 =
+			new HangarItemData();
 		
-		TUUIRecomendationWindowDS item3 =
-			new TUUIRecomendationWindowDS();
+		HangarItemData item3 =
+			new HangarItemData();
 		
-		TUUIRecomendationWindowDS[] items = new TUUIRecomendationWindowDS[] {item1, item2, item3};
+		HangarItemData[] items = new HangarItemData[] {item1, item2, item3};
 
 		PointOfSale defaultRecommenededSku = null;
 		if (mtx != null)
@@ -173,7 +173,7 @@ public class UIRecomendationWindow : MonoBehaviour
 	{
 		if (items == null)
 		{
-			Init((TUUIRecomendationWindowDS[])null);
+			Init((HangarItemData[])null);
 			return;
 		}
 		// Guard
@@ -186,14 +186,14 @@ public class UIRecomendationWindow : MonoBehaviour
 		{
 			recommenededSku = mtx.GetPointOfSale("Inventory");
 		}
-		TUUIRecomendationWindowDS[] itemsToRecommend = new TUUIRecomendationWindowDS[items.Length];
+		HangarItemData[] itemsToRecommend = new HangarItemData[items.Length];
 		
 		//In case we got specific recommendations we should enrich them with the information
 		// that comes from the item codex
 		for (Int32 index = 0; index < itemsToRecommend.Length; index++)
 		{
-			TUUIRecomendationWindowDS item =
-				new TUUIRecomendationWindowDS();
+			HangarItemData item =
+				new HangarItemData();
 			
 			int itemUid = items[index];
 			
@@ -243,7 +243,7 @@ public class UIRecomendationWindow : MonoBehaviour
 	/// The default values are there but not visibile because we remove the material.
 	///
 	/// </summary>
-	public void Init(TUUIRecomendationWindowDS[] itemsToRecommend = null)
+	public void Init(HangarItemData[] itemsToRecommend = null)
 	{
 		if (itemsToRecommend == null)
 		{
@@ -285,7 +285,7 @@ public class UIRecomendationWindow : MonoBehaviour
 	{
 		for (Int32 index = 0; index < m_items.Length; index++)
 		{
-			TUUIRecomendationWindowDS item = m_items[index];
+			HangarItemData item = m_items[index];
 			
 			// RecommendationItem0.Icon
 			String datasetPropertyName = "Recommendation.RecommendationItem" + index;

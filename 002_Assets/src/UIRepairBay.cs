@@ -186,7 +186,7 @@ public class UIRepairBay : TUUIBaseScene
 	/// Our items! We only want one reparpak for the repairbay. While the behaviour
 	/// can be fitted into UIShop as the repack button etc as well, this is a lot cleaner and uses less CPU time.
 	/// </summary>
-	private List<TUUIRecomendationWindowDS> mItems = new List<TUUIRecomendationWindowDS>();
+	private List<HangarItemData> mItems = new List<HangarItemData>();
 	
 	/// <summary>
 	/// Copy of old updateShop function from UIShop - only DoRefresh etc removed where possible, adapted where necessary
@@ -211,8 +211,8 @@ public class UIRepairBay : TUUIBaseScene
 		//don't require more than one consumable-type here, loop not required
 		if (gItem != null && itemData != null && consData.type == ConsumableData.ConsumableType.Repair_Pack)
 		{
-			TUUIRecomendationWindowDS item = 
-				new TUUIRecomendationWindowDS();
+			HangarItemData item = 
+				new HangarItemData();
 			
 			item.uid        = gItem.GetItemUID();
 			item.quantity	= netUser != null ? PlayerInventory.ItemCount(item.uid):0;
@@ -243,7 +243,7 @@ public class UIRepairBay : TUUIBaseScene
 		bool enableUseRepairPack = false;
 		for (int i = 0; i < mItems.Count; i++)
 		{
-			TUUIRecomendationWindowDS item = mItems[i];
+			HangarItemData item = mItems[i];
 			string slotKey = "RepairPack" + i.ToString();
 		
 			SetProperty<Int32> (slotKey + ".UID", item.uid);
