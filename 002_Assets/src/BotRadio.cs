@@ -1,5 +1,4 @@
 global using Radio = BotRadio;
-global using TauntManager = BotRadio;
 global using BotSpeech = BotRadio;
 using System.Collections.Generic;
 using Logging;

@@ -65,7 +65,7 @@ public class UIDeathScreen : TUUIBaseScene
             {
                 AudioManager.PostEvent(botDataComponent.m_KillStingMusic, dealer);
 
-                TauntManager.PlayMessage(TauntManager.Message.DeathScreen, dealer);
+                BotRadio.PlayMessage(BotRadio.Message.DeathScreen, dealer);
             }
         }
         else
