@@ -1,4 +1,3 @@
-global using Timeslicer = TimeSlicer;
 using System;
 using System.Diagnostics;
 

@@ -68,7 +68,7 @@ public static class BundleThread
     private static IEnumerator Coroutine()
     {
         yield return null;
-        var timeslicer = new Timeslicer(0.1f);
+        var timeslicer = new TimeSlicer(0.1f);
         while (true) {
             Request chosenRequest;
             lock (requests) {
