@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.Events.Systems;
 using TFUMod;
 using UnityEngine;
-using ToastPopUpCancelEventData = RecruitHidden;
 
 /// <summary>
 /// Recruit pop-up: both buttons dispatch the same cancel event before hiding.
@@ -17,14 +16,14 @@ public class TUUIToastPopupRecruitFriend : TUUIToastPopUpBase
 		Hooks.OpenURL("https://www.game-community.example/community/recruit-a-friend");
 		// Both handlers pass true as the event's default value.
 		bool defaultValue = true;
-		EventDispatcher.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
+		EventDispatcher.instance.DispatchEvent(new RecruitHidden(), defaultValue);
 		Hide();
 	}
 	
 	private void OnCancelClick()
 	{
 		bool defaultValue = true;
-		EventDispatcher.instance.DispatchEvent(new ToastPopUpCancelEventData(), defaultValue);
+		EventDispatcher.instance.DispatchEvent(new RecruitHidden(), defaultValue);
 		Hide();
 	}
 	
