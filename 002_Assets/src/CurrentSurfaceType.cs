@@ -10,9 +10,9 @@ public class CurrentSurfaceType : MonoBehaviour
 
     public GameObject stoodOn;
     public Texture lastTexture;
-    public Type_SoundInfo lastSurface;
+    public GroundDefinition.TerrainType lastSurface;
 
-    public Type_SoundInfo GetCurrentTerrainType()
+    public GroundDefinition.TerrainType GetCurrentTerrainType()
     {
         // Probes from the bottom of the collider at the character's x and z, so the downward ray
         // starts at foot level rather than the pivot.
@@ -54,7 +54,7 @@ public class CurrentSurfaceType : MonoBehaviour
         return main;
     }
 
-    public Type_SoundInfo GetCurrentSurface(Vector3 position)
+    public GroundDefinition.TerrainType GetCurrentSurface(Vector3 position)
     {
         stoodOn = GetObjectBelow(position);
         Texture newMainTexture = null;

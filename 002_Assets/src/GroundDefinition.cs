@@ -1,5 +1,4 @@
 global using TerrainType = GroundDefinition.TerrainType;
-global using Type_SoundInfo = GroundDefinition.TerrainType;
 global using TerrainSurfaceType = GroundDefinition.TerrainType;
 global using SurfaceType = GroundDefinition.TerrainType;
 /// <summary>The kind of surface under a vehicle or impact, for its sounds, friction and decals.</summary>

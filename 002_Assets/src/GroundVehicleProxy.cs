@@ -179,7 +179,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         public float m_LastEmitTime;
         public Vector3 m_LastEmitPosition;
         public float m_LastGroundSpeedZ;
-        public Type_SoundInfo m_LastTerrainType;
+        public GroundDefinition.TerrainType m_LastTerrainType;
         public SkidEffectData m_SkidEffectData;       
     }
 
@@ -305,7 +305,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
     private TerrainFrictionManager m_TerrainFrictionManager;
     private CurrentSurfaceType m_CurrentSurfaceType;
 
-    private Type_SoundInfo m_LastTerrainType = Type_SoundInfo.NoSurface;
+    private GroundDefinition.TerrainType m_LastTerrainType = GroundDefinition.TerrainType.NoSurface;
 
     /// <summary>
     /// Terrain stiffness adjustments. They are shared by all wheels and take the value from the
@@ -617,11 +617,11 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         {
             // Sampled slightly above the chassis joint, so the surface probe does not start
             // exactly on the ground plane.
-            Type_SoundInfo newSurfaceType = m_CurrentSurfaceType.GetCurrentSurface(m_ChassisJoint.position + (Vector3.up * 0.1f));
+            GroundDefinition.TerrainType newSurfaceType = m_CurrentSurfaceType.GetCurrentSurface(m_ChassisJoint.position + (Vector3.up * 0.1f));
 
             if (m_WheelsOnGround == 0)
             {
-                newSurfaceType = Type_SoundInfo.NoSurface;
+                newSurfaceType = GroundDefinition.TerrainType.NoSurface;
             }
 
             if (newSurfaceType != m_LastTerrainType)
@@ -1234,7 +1234,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
         data.m_LastEmitTime = Time.time;
         data.m_LastEmitPosition = Vector3.zero;
         data.m_LastGroundSpeedZ = 0f;
-        data.m_LastTerrainType = Type_SoundInfo.NoSurface;
+        data.m_LastTerrainType = GroundDefinition.TerrainType.NoSurface;
         data.m_SkidEffectData.m_Data.m_Effect = null;
         data.m_SkidEffectData.m_Data.m_Particle = null;
         data.m_SkidEffectData.m_MaxStartSpeed = 0f;
@@ -3031,7 +3031,7 @@ public class GroundVehicleProxy : UnityEngine.MonoBehaviour
 
             if (m_CurrentSurfaceType && m_TerrainFrictionManager)
             {
-                Type_SoundInfo surfaceType = m_CurrentSurfaceType.GetCurrentSurface(m_Wheels[i].m_Collider.transform.position);
+                GroundDefinition.TerrainType surfaceType = m_CurrentSurfaceType.GetCurrentSurface(m_Wheels[i].m_Collider.transform.position);
 
                 if (surfaceType != m_Wheels[i].m_LastTerrainType)
                 {

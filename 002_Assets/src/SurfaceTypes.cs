@@ -6,9 +6,9 @@ using System.Collections.Generic;
 public class SurfacePair
 {
     public string textureName;
-    public Type_SoundInfo terrainType;
+    public GroundDefinition.TerrainType terrainType;
 
-    public SurfacePair(string name, Type_SoundInfo type)
+    public SurfacePair(string name, GroundDefinition.TerrainType type)
     {
         textureName = name;
         terrainType = type;
@@ -21,30 +21,30 @@ public class SurfacePair
 /// </summary>
 public class SurfaceTypes : ScriptableObject
 {
-    public Dictionary<string, Type_SoundInfo> surfacesByTextureName;
+    public Dictionary<string, GroundDefinition.TerrainType> surfacesByTextureName;
 
     public List<SurfacePair> surfacePairs = new List<SurfacePair>();
 
-    public Type_SoundInfo GetSurfaceType(Texture tex)
+    public GroundDefinition.TerrainType GetSurfaceType(Texture tex)
     {
-        if (tex == null) return Type_SoundInfo.NoSurface;
+        if (tex == null) return GroundDefinition.TerrainType.NoSurface;
         // The dictionary is built only once. Later edits to surfacePairs are not seen until it is
         // reset to null. A duplicate texture name keeps its last pair.
         if (surfacesByTextureName == null)
         {
-            surfacesByTextureName = new Dictionary<string, Type_SoundInfo>();
+            surfacesByTextureName = new Dictionary<string, GroundDefinition.TerrainType>();
             foreach (SurfacePair p in surfacePairs)
             {
                 surfacesByTextureName[p.textureName] = p.terrainType;
             }
         }
-        Type_SoundInfo type;
+        GroundDefinition.TerrainType type;
         // Matching uses the texture's asset name, so renaming a texture breaks its mapping.
         if (surfacesByTextureName.TryGetValue(tex.name, out type))
         {
             return type;
         }
 
-        return Type_SoundInfo.NoSurface;
+        return GroundDefinition.TerrainType.NoSurface;
     }
 }
