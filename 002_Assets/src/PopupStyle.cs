@@ -1,5 +1,4 @@
 global using TUUITooltipType = PopupStyle;
-global using UIDataStoreBundleTypes = PopupStyle;
 /// <summary>
 /// Values follow declaration order from zero, so inserting a style shifts the numbers of all later
 /// ones.

@@ -25,7 +25,7 @@ public class TUUIChatRightClickMessageReciever : MonoBehaviour
 		TUUITooltipSceneEvent showTooltipEvent = new TUUITooltipSceneEvent();
 		showTooltipEvent.tooltipSceneID = 0;
 		showTooltipEvent.initiator = base.gameObject;
-		showTooltipEvent.type = UIDataStoreBundleTypes.ChatRightClick;
+		showTooltipEvent.type = PopupStyle.ChatRightClick;
 		showTooltipEvent.dataStoreStrings = this.dataStoreStrings;
 		showTooltipEvent.m_xOffset = 100;
 		showTooltipEvent.m_yOffset = 0;
