@@ -3,7 +3,6 @@ using UnityEngine;
 using uLink;
 using System.Collections.Generic;
 using Assets.Scripts.Game.Events.Systems;
-using UINText = TextEntry;
 
 [RequireComponent(typeof(uLinkNetworkView))]
 public class NetPlayerClient : uLink.MonoBehaviour
@@ -696,7 +695,7 @@ public class NetPlayerClient : uLink.MonoBehaviour
 
     private string ConvertTextIDToString(TextID id)
     {
-        UINText uinText = TextManager.TextEntry(id);
+        TextEntry uinText = TextManager.TextEntry(id);
         string txt = uinText != null ? uinText.text : string.Empty;
 
         return txt;
