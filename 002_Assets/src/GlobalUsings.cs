@@ -2,7 +2,6 @@
 // name. An alias whose target is declared in the game's files sits at the top of the file that declares it.
 // NGUI's helpers under the names some files call them (their members are NGUITools', NGUIMath's and NGUIText's).
 global using UtilsNGUI = NGUIMath;
-global using UIUtil = NGUIText;
 global using GuiTools = NGUITools;
 
 // The engine stand-in's Object, under the name Chat uses.

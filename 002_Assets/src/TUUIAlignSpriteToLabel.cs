@@ -17,7 +17,7 @@ public class TUUIAlignSpriteToLabel : MonoBehaviour
 		}
 		lastString = labelComponent.text;
 		float x = labelComponent.transform.localPosition.x;
-		Vector2 vector = UIUtil.CalculatePrintedSize(lastString);
+		Vector2 vector = NGUIText.CalculatePrintedSize(lastString);
 		Vector3 localPosition = spriteObject.transform.localPosition;
 		// The sprite sits 35 units past the printed text. A label at x = 100 with a text width of
 		// 80 puts the sprite at 215.
