@@ -1,4 +1,3 @@
-using UUIEvent_IgnorePlayer = AddIgnoreEvent;
 using UnityEngine;
 
 ///////////////////////
@@ -232,7 +231,7 @@ public class TUUIReportPlayer : MonoBehaviour
 
     void SendIgnorePlayerEvent()
     {
-        UUIEvent_IgnorePlayer evt = new UUIEvent_IgnorePlayer();
+        AddIgnoreEvent evt = new AddIgnoreEvent();
         evt.playerName = m_playername;
         EventDispatcher.instance.DispatchEvent(evt, true);
     }
