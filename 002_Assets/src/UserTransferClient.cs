@@ -3,7 +3,6 @@ using System.Linq;
 using WelreLia;
 using UnityEngine;
 using Fabric;
-using UpdateMatchmakingData = QuickMatchRequestSent;
 
 /// <summary>
 /// Client side of user transfers. It sends map change, queue, quickmatch, tutorial and base travel
@@ -74,7 +73,7 @@ public class UserTransferClient : uLink.MonoBehaviour
             return;
         }
 
-        var dataSync = new UpdateMatchmakingData();
+        var dataSync = new QuickMatchRequestSent();
         // The event is dispatched before the request goes out. Unlike ChangeMap, Quickmatch never
         // starts deploying.
         EventDispatcher.instance.DispatchEvent(dataSync, true);
