@@ -1,5 +1,4 @@
 using UnityEngine;
-using VehicleFootprint = TerrainTextureHelper;
 using System.Collections.Generic;
 using WelreLia;
 
@@ -345,7 +344,7 @@ public class VehicleAudioImpact : MonoBehaviour
 				// Terrain has no single material texture, so the texture is sampled at the first
 				// contact point, which OnImpact guarantees exists.
 				Vector3 pointOfCollision = collision.contacts[0].point;
-				maintexture = VehicleFootprint.GetMainTexture(pointOfCollision, collisionGameObject.GetComponent<Terrain>());
+				maintexture = TerrainTextureHelper.GetMainTexture(pointOfCollision, collisionGameObject.GetComponent<Terrain>());
 			}
 			else if(null != collisionGameObject.renderer)
 			{
