@@ -1,6 +1,5 @@
 global using Debugging = DebugDraw;
 global using GizmoHelper = DebugDraw;
-global using WorldUtility = DebugDraw;
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -13,7 +13,7 @@ public class KnockbackComponent : MonoBehaviour
     {
         if (m_useDirectionVector)
         {
-            WorldUtility.DrawArrow(transform.position, transform.position + transform.TransformDirection(m_knockbackDirection.normalized) * 10.0f, Color.blue,  16.0f, 1.0f, 0.5f);
+            DebugDraw.DrawArrow(transform.position, transform.position + transform.TransformDirection(m_knockbackDirection.normalized) * 10.0f, Color.blue,  16.0f, 1.0f, 0.5f);
         }
     }
 }
