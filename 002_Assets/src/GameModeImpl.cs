@@ -1,4 +1,3 @@
-global using GroundBridgeNode = GameModeImpl;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -36,7 +36,7 @@ public class UIGroundBridge : MonoBehaviour
         /// <summary>
         /// The node whose gameModeTemplateRuleset may add a new selectable mode.
         /// </summary>
-        public GroundBridgeNode mode;
+        public GameModeImpl mode;
     }
 
     public class GroundBridgeModeChanged : TUUIEvent
