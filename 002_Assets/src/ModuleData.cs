@@ -145,9 +145,9 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
 
     public ItemUnlockData m_itemUnlockData;
 
-    [BundleNameAttribute( "Modules/", true)]
+    [BundleName( "Modules/", true)]
     public string[] namesForAudio;
-    [BundleNameAttribute("Weapons/", true)]
+    [BundleName("Weapons/", true)]
     public string[] m_NamesForAudioProjectile;
 
     public bool m_ActivationDoesNotRevealCloakPosition = false;

@@ -9,6 +9,6 @@ public class NpcWeaponData
 {
     public GameObject RigPrefab;
     public WeaponAttachmentInfo.AttachJoint AttachJoint;
-    [BundleNameAttribute("Weapons/", true)]
+    [BundleName("Weapons/", true)]
     public string[] NamesForAudio;
 }

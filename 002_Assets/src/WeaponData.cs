@@ -135,7 +135,7 @@ public class WeaponData : AbstractConfigData, IGameItem
 	public CameraModifierInfo m_CameraModifierInfo;
 
 	// External Weapon Data
-	[BundleNameAttribute("Weapons/", true)] public string[] m_WeaponNamesForAudio;
+	[BundleName("Weapons/", true)] public string[] m_WeaponNamesForAudio;
 	public bool m_SpecialAppliesToSelf;
 	public float m_SpecialProjectileDelayTime;
 	
