@@ -10,7 +10,6 @@ using PropertyAttribute = PropertySystem.SyncPropertyAttribute;
 
 namespace PropertySystem {
     using PropertyContainer = IPropertyHolder;
-    using CustomAttributeExtensions = global::MatchmakingInfoExtensions;
 
     /// <summary>
     /// Builds a reflected schema for each property container type once, then uses it to find, write
@@ -80,7 +79,7 @@ namespace PropertySystem {
         }
 
         private static Schema BuildMember(FieldInfo memberField, ref int changeHandlerIdsCount, IDictionary<Type, Schema.FieldType> alreadyProcessed, FieldInfo propertyEnabler) {
-            var property = CustomAttributeExtensions.GetCustomAttribute<PropertyAttribute>(memberField);
+            var property = MatchmakingInfoExtensions.GetCustomAttribute<PropertyAttribute>(memberField);
             if (property == null) {
                 throw new DataAttributeBuildException(string.Format("field {0} doesn't have [Property] attribute", memberField.Name));
             }
@@ -96,8 +95,8 @@ namespace PropertySystem {
             var schema = new Schema(
                 memberField.Name,
                 property.scope,
-                CustomAttributeExtensions.HasCustomAttribute<InstantPropertyAttribute>(memberField),
-                CustomAttributeExtensions.HasCustomAttribute<InstantChangeAttribute>(memberField),
+                MatchmakingInfoExtensions.HasCustomAttribute<InstantPropertyAttribute>(memberField),
+                MatchmakingInfoExtensions.HasCustomAttribute<InstantChangeAttribute>(memberField),
                 memberField.FieldType,
                 isEnabled,
                 isArrayItemEnabled,
@@ -177,10 +176,10 @@ namespace PropertySystem {
             sortedFields.Sort((j, l) => String.CompareOrdinal(j.Name, l.Name));
             // Enabler fields are not sent themselves; each one is matched to its property by name
             // and used only as a gate.
-            foreach (var fieldInfo in sortedFields.Where(field => !CustomAttributeExtensions.HasCustomAttribute<PropertyEnablerAttribute>(field))) {
+            foreach (var fieldInfo in sortedFields.Where(field => !MatchmakingInfoExtensions.HasCustomAttribute<PropertyEnablerAttribute>(field))) {
                 var field = fieldInfo;
                 var member = BuildMember(field, ref changeHandlerIdsCount, alreadyProcessed, sortedFields.FirstOrDefault(f => {
-                    var attr = CustomAttributeExtensions.GetCustomAttribute<PropertyEnablerAttribute>(f);
+                    var attr = MatchmakingInfoExtensions.GetCustomAttribute<PropertyEnablerAttribute>(f);
                     return attr != null && attr.PropertyName == field.Name;
                 }));
                 // Array members already got an id for their element; every other member gets the
