@@ -152,6 +152,35 @@ public class ModStartupTests
         }
     }
 
+    // Auto-update: a file the server serves that isn't the one its list names (a stale list) is not installed
+    [Fact]
+    public void ADownloadThatDiffersFromTheListedMd5IsNotInstalled()
+    {
+        string game = TestGame.Folder, client = Path.Combine(TestGame.Content.Folder, "tfu", "client");
+        string bat = Path.Combine(game, "tfu_update.bat");
+        Directory.CreateDirectory(client);
+        File.WriteAllText(Path.Combine(game, "changed.txt"), "old");
+        File.WriteAllText(Path.Combine(client, "changed.txt"), "newer than the list");
+        File.WriteAllText(Path.Combine(client, "files.txt"), Md5("new") + " changed.txt\n");
+        GameObject host = new GameObject("UpdateHost");
+        try
+        {
+            typeof(ClientUpdate).GetField("started", Static).SetValue(null, false);   // a new process
+            ClientUpdate.Begin(host);
+            FieldInfo message = typeof(ClientUpdate).GetField("message", BindingFlags.Instance | BindingFlags.NonPublic);
+            EngineHost.RunUntil(() => File.Exists(bat) || ((string)message.GetValue(host.GetComponent<ClientUpdate>()) ?? "").StartsWith("The update could not"), 10);
+            Assert.False(File.Exists(bat));
+            Assert.False(File.Exists(Path.Combine(game, "changed.txt.tfu_new")));
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(host);
+            EngineHost.Frame();
+            foreach (string file in new[] { "changed.txt", "changed.txt.tfu_new", "tfu_update.bat" }) File.Delete(Path.Combine(game, file));
+            Directory.Delete(client, true);
+        }
+    }
+
     static string Md5(string text)
     {
         using (MD5 md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLowerInvariant();

@@ -12,9 +12,9 @@ namespace TFUMod
 {
     // Keeps client files identical to the server's list. On start the
     // client reads tfu/client/files.txt from the content address, compares
-    // MD5s, downloads what differs, and restarts through a batch file that
-    // waits for this process to exit, swaps the files in, and starts the
-    // game again.
+    // MD5s, downloads what differs (giving up if a download lacks its listed
+    // MD5), and restarts through a batch file that waits for this process to
+    // exit, swaps the files in, and starts the game again.
     public class ClientUpdate : MonoBehaviour
     {
         private static readonly char[] UnsafeBatchChars = { '"', '%', '&', '|', '<', '>', '^', '\r', '\n' };
@@ -38,6 +38,7 @@ namespace TFUMod
             if (!string.IsNullOrEmpty(list.error)) { Log.Info("Update check: the server has no update list (" + list.error + ")"); yield break; }
             string root = Config.GameFolder;
             List<string> todo = new List<string>();
+            Dictionary<string, string> listed = new Dictionary<string, string>();
             foreach (string raw in list.text.Split('\n'))
             {
                 string line = raw.Trim();
@@ -48,7 +49,10 @@ namespace TFUMod
                 if (file.Contains("..") || Path.IsPathRooted(file)) continue;
                 if (file.IndexOfAny(UnsafeBatchChars) >= 0) continue;
                 if (!string.Equals(Md5(Path.Combine(root, file)), md5, StringComparison.OrdinalIgnoreCase))
+                {
                     todo.Add(file);
+                    listed[file] = md5;
+                }
             }
             if (todo.Count == 0) { Log.Info("Game is up to date"); yield break; }
             Log.Info("Update available: " + string.Join(", ", todo.ToArray()));
@@ -57,7 +61,7 @@ namespace TFUMod
             {
                 WWW w = new WWW(cdn + "/tfu/client/" + Uri.EscapeUriString(rel));
                 yield return w;
-                if (!string.IsNullOrEmpty(w.error) || w.bytes == null || w.bytes.Length == 0)
+                if (!string.IsNullOrEmpty(w.error) || w.bytes == null || w.bytes.Length == 0 || !string.Equals(Md5(w.bytes), listed[rel], StringComparison.OrdinalIgnoreCase))
                 {
                     Log.Info("Update download failed for " + rel + ": " + w.error);
                     message = "The update could not be downloaded - playing with the current version.";
@@ -132,6 +136,11 @@ namespace TFUMod
         {
             try { using (MD5 md5 = MD5.Create()) using (FileStream fs = File.OpenRead(path)) return BitConverter.ToString(md5.ComputeHash(fs)).Replace("-", "").ToLowerInvariant(); }
             catch { return ""; }
+        }
+
+        private static string Md5(byte[] bytes)
+        {
+            using (MD5 md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").ToLowerInvariant();
         }
     }
 }
