@@ -52,6 +52,31 @@ public class HudTests
         EngineHost.Frame();
     }
 
+    // HUD score targets (GameModeRuleScore): in an attack mode the attackers play to the attacker target, the defenders to theirs.
+    [Fact]
+    public void AttackModeGivesEachFactionItsOwnScoreTarget()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject map = Hidden("GameModeManager");
+        map.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(703);
+        GameModeManagerClient manager = map.AddComponent<GameModeManagerClient>();
+        map.SetActive(true);
+        GameModeImpl mode = ScriptableObject.CreateInstance<GameModeImpl>();
+        mode._gameModeTemplateRuleset = ScriptableObject.CreateInstance<GameModeRulesetImpl>();
+        mode._gameModeTemplateRuleset._hasScoreTarget = true;
+        mode._gameModeTemplateRuleset._isSpecificFactionAttacking = true;
+        mode.attackingFaction = Faction.DECEPTICON;
+        mode.attackerScoreTarget = 300;
+        mode.defenderScoreTarget = 100;
+        manager.Setup(mode);
+        Assert.Equal(100, IGameUI.GetAutobotScoreTarget());
+        Assert.Equal(300, IGameUI.GetDecepticonScoreTarget());
+        manager.Shutdown();
+        foreach (Object made in new Object[] { map, mode._gameModeTemplateRuleset, mode })
+            Object.Destroy(made);
+        EngineHost.Frame();
+    }
+
     // HUD kill log (IGameUI.OnDeath): a player's kill gets a row with both names, an NPC killing an NPC none.
     [Fact]
     public void KillLogRowsAPlayersKillButNotAnNpcs()

@@ -73,17 +73,16 @@ public class GameModeRuleScore : GameModeRule
 
 		if (m_gameMode.isSpecificFactionAttacking)
         {
-            // Both factions get the same target, chosen by whether Autobots are the attacking
-            // side.
+            // The attacking faction gets the attacker target and the other the defender target.
             if (m_gameMode.attackingFaction == Faction.AUTOBOT)
             {
                 m_autobotScoreTarget = m_gameMode.attackerScoreTarget;
-                m_decepticonScoreTarget = m_gameMode.attackerScoreTarget;
+                m_decepticonScoreTarget = m_gameMode.defenderScoreTarget;
             }
             else
             {
                 m_autobotScoreTarget = m_gameMode.defenderScoreTarget;
-                m_decepticonScoreTarget = m_gameMode.defenderScoreTarget;
+                m_decepticonScoreTarget = m_gameMode.attackerScoreTarget;
             }
         }
         else
