@@ -430,6 +430,13 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
     /// </summary>
     public float GetMaxEffectRange()
     {
+        // Modules that add or spawn each other lead back here; one already being searched adds
+        // nothing more.
+        if (m_searchingMaxEffectRange)
+        {
+            return 0f;
+        }
+        m_searchingMaxEffectRange = true;
         float maxRange = 0f;
         for (int i = 0; i < m_ModuleEffects.Count; i++)
         {
@@ -457,8 +464,7 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
                     }
                     else
                     {
-                        // Non-area effects that add or spawn a module take that module's range;
-                        // this recursion has no guard against modules that reference each other.
+                        // Non-area effects that add or spawn a module take that module's range.
                         switch (m_ModuleEffects[i].m_Effects[j].m_EffectName)
                         {
                             case ModuleEffect.EffectName.Module_Add:
@@ -490,6 +496,8 @@ public class ModuleData : AbstractConfigData, ModuleDataCategory
                 }
             }
         }
+        m_searchingMaxEffectRange = false;
         return maxRange;
     }
+    private bool m_searchingMaxEffectRange;
 }
