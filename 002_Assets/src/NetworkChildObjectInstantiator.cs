@@ -11,8 +11,8 @@ public class NetworkChildObjectInstantiator : uLink.MonoBehaviour {
 		public GameObject proxyPrefab;
 		
 		/// <summary>
-		/// Asks for a creator prefab plus at least one of owner and proxy. The names of all three
-		/// are read, so a null owner or proxy prefab still throws.
+		/// Asks for a creator prefab plus at least one of owner and proxy. A missing owner or proxy
+		/// prefab is passed on as a null name.
 		/// </summary>
 		public void Instantiate(uLink.NetworkPlayer owner, GameObject parent) {
 			if (!creatorPrefab) {
@@ -27,7 +27,7 @@ public class NetworkChildObjectInstantiator : uLink.MonoBehaviour {
 			
 			// The prefabs are passed by name, so each prefab's name must match a prefab the
 			// network instantiation can find.
-			NetworkObjectUtil.InstantiateNetworkChildObject(owner, parent.transform, proxyPrefab.transform.name, ownerPrefab.transform.name, creatorPrefab.transform.name);
+			NetworkObjectUtil.InstantiateNetworkChildObject(owner, parent.transform, proxyPrefab ? proxyPrefab.transform.name : null, ownerPrefab ? ownerPrefab.transform.name : null, creatorPrefab.transform.name);
 		}
 	}
 	public NetworkChildObjectInstantiator.NetworkObject[] networkObjects;
