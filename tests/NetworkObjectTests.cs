@@ -39,4 +39,39 @@ public class NetworkObjectTests
             EngineHost.Frame();
         }
     }
+
+    // Each prefab the configurator lists is spawned on the player and nested under it; a later one does not clear an earlier one.
+    [Fact]
+    public void EveryConfiguredPlayerPrefabStaysOnThePlayer()
+    {
+        Assert.NotNull(TestGame.Folder);
+        string[] names = { "Radar", "Shield" };
+        foreach (string name in names)
+        {
+            Prefab(name + "@Creator").AddComponent<NestedNetworkObject>().parentName = "";
+        }
+        GameObject player = new GameObject("configured-player");
+        player.AddComponent<uLink.NetworkView>()._manualViewID = 31;
+        GameObject configuratorObject = new GameObject("configurator");
+        NetworkUserConfigurator configurator = configuratorObject.AddComponent<NetworkUserConfigurator>();
+        configurator.playerPrefabs = System.Array.ConvertAll(names, name => new NetworkUserConfigurator.NetworkPrefab { prefabName = name, instantiateType = NetworkUserConfigurator.NetworkInstantiateType.NO_PROXY });
+        try
+        {
+            configurator.ConfigureUser(uLink.NetworkPlayer.unassigned, player);
+            EngineHost.Frame();
+            Assert.NotNull(player.transform.Find("Radar@Creator(Clone)"));
+            Assert.NotNull(player.transform.Find("Shield@Creator(Clone)"));
+        }
+        finally
+        {
+            foreach (string name in names)
+            {
+                Object.Destroy(EngineHost.Assets[name + "@Creator"]);
+                EngineHost.Assets.Remove(name + "@Creator");
+            }
+            Object.Destroy(player);
+            Object.Destroy(configuratorObject);
+            EngineHost.Frame();
+        }
+    }
 }

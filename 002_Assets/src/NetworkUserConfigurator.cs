@@ -37,8 +37,9 @@ public class NetworkUserConfigurator : MonoBehaviour
 	
 	public void ConfigureUser(NetworkPlayer player, GameObject playerObject)
 	{
-		// Each configured prefab first clears the player's existing network children, then spawns
-		// its own. Children spawned earlier in this same loop are therefore cleared too.
+		// The player's existing network children are cleared once, then each configured prefab
+		// spawns its own.
+		NetworkObjectUtil.DestroyNetworkChildObjects(playerObject.transform);
 		foreach (NetworkPrefab playerPrefab in playerPrefabs)
 		{
 			string serverPrefabName = NetworkObjectUtil.GetServerPrefabName(playerPrefab.prefabName);
@@ -66,7 +67,6 @@ public class NetworkUserConfigurator : MonoBehaviour
 					throw new Exception("Unsupported NetworkInstantiateType " + playerPrefab.instantiateType);
 			}
 			
-			NetworkObjectUtil.DestroyNetworkChildObjects(playerObject.transform);
 			NetworkObjectUtil.InstantiateNetworkChildObject(player, playerObject.transform, proxyPrefabName, clientPrefabName, serverPrefabName);
 		}
 	}
