@@ -789,6 +789,7 @@ public class DummyTerrainComposerSave : MonoBehaviour {
         public Remarks remarks;
         public HeightOutput height_output;
         public ColourOutput color_output;
+        public SplatOutput splat_output;
         public TreeOutput tree_output;
         public GrassOutput grass_output;
         public ObjectOutput object_output;
