@@ -461,6 +461,7 @@ public class DummyTerrainComposerSave : MonoBehaviour {
             public string layer_index;
             public string description_index;
 
+            [System.Serializable]
             public class Description {
 
                 public string foldout;
