@@ -340,4 +340,42 @@ public class HangarTests
         array.SetValue(element, 0);
         return array;
     }
+
+    // Booster popup (UIBoosterPopup): outside the game it lists the boosters the player lacks as well; Equip on one
+    // activates nothing and leaves the list usable, so the owned one can be selected next.
+    [Fact]
+    public void EquippingAnUnownedBoosterLeavesTheListUsable()
+    {
+        Assert.NotNull(TestGame.User);
+        BoosterData owned = ScriptableObject.CreateInstance<BoosterData>(), unowned = ScriptableObject.CreateInstance<BoosterData>();
+        owned.m_uid = (int)WelreLia.Booster.RedDmgRcvd_all_defensive_long_commander;
+        unowned.m_uid = (int)WelreLia.Booster.IncrDmgDlt_all_offensive_long_commander;
+        GameObject items = Items(owned, unowned);
+        TestGame.SyncCharacter(c => c.inventory.boosters = new[] { new InventoryItem { uid = owned.m_uid, count = 1 } });
+        GameObject screen = new GameObject("UIBoosterPopup");
+        screen.SetActive(false);
+        UIBoosterPopup popup = screen.AddComponent<UIBoosterPopup>();
+        popup.category = "Boosters";
+        GameObject tab = new GameObject("AllTab"), ownedRow = new GameObject("BoosterItem0"), unownedRow = new GameObject("BoosterItem1");
+        tab.transform.parent = ownedRow.transform.parent = unownedRow.transform.parent = screen.transform;
+        object tabCategory = Serialized(typeof(UIBoosterPopup), "TabCategory", ("tabButton", tab), ("uidCategory", "Booster"));
+        typeof(UIBoosterPopup).GetField("m_tabCategories", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popup, Array(tabCategory));
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            Assert.Equal(unowned.m_uid, TUUIDataStore.instance.GetValue<int>("Boosters.BoosterItem1.UID"));
+            popup.SendMessage("OnLoadoutItemClicked", unownedRow);
+            popup.OnEquipClicked();
+            popup.SendMessage("OnLoadoutItemClicked", ownedRow);
+            Assert.True(TUUIDataStore.instance.GetValue<bool>("Boosters.BoosterItem0.Selected"));
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            RemoveItems(items);
+            TestGame.SyncCharacter(c => c.inventory.boosters = null);
+        }
+    }
 }

@@ -411,13 +411,12 @@ public class UIBoosterPopup : TUUIBaseScene
                     if    (!m_bAwaitingConfirmation)
                     { 
                         BoosterManager.ActivateBooster(m_SelectedItemUID);
+                        // Blocks further equips until the inventory changes or a message box is
+                        // cancelled.
+                        isEquipping = true;
                     }
                 }
             }
-
-            // Set even when the booster was not activated (zero count or no booster data), which
-            // blocks further equips until the inventory changes or a message box is cancelled.
-            isEquipping = true;
         }
     }
 
