@@ -52,4 +52,28 @@ public class LevelUpTests
             TestGame.SyncCharacter(c => { c.CharacterProgressionInfo = before; c.lastKnownLevelUp = lastKnown; });
         }
     }
+
+    // The level-up popup shown without closeContinuously (Show's default) closes from its own confirm button.
+    [Fact]
+    public void LevelUpPopupClosesOnConfirm()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject listener = new GameObject("CloseListener"), popup = new GameObject("UILevelUpPopup");
+        popup.SetActive(false);
+        string closed = null;
+        EventDispatcher.EventDelegate<TUUIRoot.TUUIEvent_CloseScene> onClose = e => closed = e.sceneName;
+        EventDispatcher.instance.AddEventListener(listener, onClose);
+        try
+        {
+            UILevelUpPopup.Show(new LevelUpResult { currentLevel = 2 });
+            popup.AddComponent<UILevelUpPopup>().ConfirmClicked();
+            Assert.Equal("UILevelUpPopup", closed);
+        }
+        finally
+        {
+            EventDispatcher.instance.RemoveEventListener(onClose);
+            Object.Destroy(listener);
+            Object.Destroy(popup);
+        }
+    }
 }

@@ -15,16 +15,16 @@ public class UILevelUpPopup : TUUIBaseScene
 	}
 
 	/// <summary>
-	/// Only closes, and clears the server's session unlocks, when it was shown with
-	/// closeContinuously; otherwise this does nothing.
+	/// Closes the popup; clears the server's session unlocks only when it was shown with
+	/// closeContinuously.
 	/// </summary>
 	public static void Close()
 	{
 		if (TUUIDataStore.instance.GetValue<bool>("LevelUp.ClearOnClose"))
 		{
 			RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser.GetComponent<NetworkUserClientState>().networkView.RPC("ClearAllSessionUnlocks", uLink.RPCMode.Server);
-			EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UILevelUpPopup"));
 		}
+		EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_CloseScene("UILevelUpPopup"));
 	}
 
 	public static void Show(LevelUpResult powerCoreInfo, bool closeContinuously = false)
