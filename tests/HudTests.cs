@@ -128,4 +128,49 @@ public class HudTests
         go.SetActive(false);
         return go;
     }
+
+    // HUD scoreboard key (UIHud): holding it in a match opens the scoreboard and sends no close; letting go closes it.
+    [Fact]
+    public void HoldingTheScoreboardKeyOpensItAndReleasingClosesIt()
+    {
+        Assert.NotNull(TestGame.User);
+        // The key bound to ShowScoreboard in the game's and the scoreboard's input contexts, as a schema binds it.
+        InputToAction.Context[] contexts = (InputToAction.Context[])typeof(InputManager).GetField("m_Contexts", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(InputManager.instance);
+        InputToAction.InputContext[] bound = { InputToAction.InputContext.InGame, InputToAction.InputContext.Scoreboard };
+        InputToAction.ActionDef[][] schema = bound.Select(context => contexts[(int)context].actions).ToArray();
+        foreach (InputToAction.InputContext context in bound)
+            contexts[(int)context].actions = new[] { new InputToAction.ActionDef { action = InputToAction.ActionIndex.ShowScoreboard, key = KeyCode.Tab, m_MouseAction = InputToAction.MouseAction.None, m_IsEnabled = true } };
+        GameObject listener = Hidden("ScoreboardListener");
+        int closes = 0;
+        EventDispatcher.EventDelegate<CloseScoreboard> onClose = e => closes++;
+        EventDispatcher.instance.AddEventListener(listener, onClose);
+        try
+        {
+            using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModePlayerStatus)))
+            {
+                UIHud hud = match.Screen<UIHud>("UIHud", TUUILayer.HUD0);
+                InputManager.SetContext(InputToAction.InputContext.InGame);
+                EngineHost.PressKey(KeyCode.Tab);
+                EngineHost.Frame();
+                EngineHost.Frame();
+                Assert.Equal(InputToAction.InputContext.Scoreboard, InputManager.CurrentContext());
+                Assert.Equal(0, closes);
+                EngineHost.ReleaseKey(KeyCode.Tab);
+                EngineHost.Frame();
+                EngineHost.Frame();
+                Assert.Equal(1, closes);
+                Object.Destroy(hud.gameObject);   // before the match's managers go
+                EngineHost.Frame();
+            }
+        }
+        finally
+        {
+            EngineHost.ReleaseKey(KeyCode.Tab);
+            for (int i = 0; i < bound.Length; i++)
+                contexts[(int)bound[i]].actions = schema[i];
+            EventDispatcher.instance.RemoveEventListener(onClose);
+            Object.Destroy(listener);
+            EngineHost.Frame();
+        }
+    }
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Sent by the HUD when the scoreboard (the results screen) is opened or closed.
+/// Sent by the HUD when the scoreboard (the results screen) is closed.
 /// </summary>
 public class CloseScoreboard : GameEvent
 {

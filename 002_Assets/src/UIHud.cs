@@ -64,9 +64,8 @@ public class UIHud : MonoBehaviour
 				InputManager.PushContext(InputToAction.InputContext.Scoreboard);
 				UIResultScreen.SetResultScreenMode(UIResultScreen.ResultScreenMode.LiveEnabled);
 				EventDispatcher.instance.DispatchEvent(new TUUIRoot.TUUIEvent_ShowScene("UIResultScreen"), true);
-				// A CloseScoreboard event is dispatched on open as well as on close.
-				CloseScoreboard closeEvent = new CloseScoreboard();
-				EventDispatcher.instance.DispatchEvent(closeEvent, true);
+				OpenScoreboardEvent openEvent = new OpenScoreboardEvent();
+				EventDispatcher.instance.DispatchEvent(openEvent, true);
 				bScoreboardOpened = true;
 			}
 			// close scoreboard on key un-press
