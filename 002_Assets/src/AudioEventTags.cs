@@ -57,17 +57,15 @@ public class AudioEventTags
 		}
 		else if (eventName.Contains("[ActiveNPC]"))
 		{
-			if (eventName.StartsWith("NPCs/"))
-			{
-				// This reads g.name before the null check below, so a null g with an NPCs/ prefix
-				// fails here instead of logging.
-				ContextLogger.Print("Legacy audio event NPCs/ event received from " + g.name + " - " + eventName + ". Converted to new 'Bots/' format", LogSeverity.Info, g);
-				eventName = eventName.Replace("NPCs/", "Bots/");
-			}
 			if (g == null)
 			{
 				Logger.Error(GameLog.AUDIO, "Attempted to play audio event \"" + eventName + "\" but gameObject is null");
 				return string.Empty;
+			}
+			if (eventName.StartsWith("NPCs/"))
+			{
+				ContextLogger.Print("Legacy audio event NPCs/ event received from " + g.name + " - " + eventName + ". Converted to new 'Bots/' format", LogSeverity.Info, g);
+				eventName = eventName.Replace("NPCs/", "Bots/");
 			}
 			NPCClient npc = g.GetComponentInParents<NPCClient>(true);
 			// Uses Unity's overloaded bool test, so a destroyed NPCClient also counts as missing.
