@@ -122,6 +122,29 @@ public class HudTests
         EngineHost.Frame();
     }
 
+    // Carried item locator (CarriedItemHUDComponent): hidden while the local player carries the flag, shown again once
+    // the server says the flag has no carrier.
+    [Fact]
+    public void FlagLocatorComesBackWhenTheLocalPlayerDropsTheFlag()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject bot = TestGame.LocalBot("LocalBot", 731);
+        bot.SetActive(true);
+        GameObject flag = TestGame.Networked("Flag", 732);
+        CarriedItemHUDComponent locator = flag.AddComponent<CarriedItemHUDComponent>();
+        locator.enabled = false;   // off until the server's SetVisibility, as the HUD draws nothing here
+        flag.AddComponent<CarryableItem>();
+        flag.SetActive(true);
+        uLink.NetworkInstantiatorUtility.BroadcastOnNetworkInstantiate(flag.GetComponent<uLink.NetworkView>(), new uLink.NetworkMessageInfo(uLink.Network.player, 0, null));
+        TestGame.Game.SendRPC(732, "ReplicateParent", new uLink.NetworkViewID(731, uLink.Network.player));
+        Assert.True(EngineHost.RunUntil(() => !locator.isVisible, 10));
+        TestGame.Game.SendRPC(732, "ReplicateParent", uLink.NetworkViewID.unassigned);
+        Assert.True(EngineHost.RunUntil(() => locator.isVisible, 5));
+        Object.Destroy(flag);
+        Object.Destroy(bot);
+        EngineHost.Frame();
+    }
+
     static GameObject Hidden(string name)
     {
         GameObject go = new GameObject(name);

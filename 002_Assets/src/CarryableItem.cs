@@ -184,6 +184,11 @@ public class CarryableItem : uLink.MonoBehaviour
         if (pid == NetworkViewID.unassigned)
         {
             SetParent(null);
+
+            if (hudComponent)
+            {
+                hudComponent.Show();
+            }
         }
         else
         {
