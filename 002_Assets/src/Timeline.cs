@@ -921,8 +921,6 @@ public class Timeline : MonoBehaviour
         if (node == null)
             Logger.Error(GameLog.TIMELINE, "key: " + key.prefab.name);
 
-        List<Node> allNodes = new List<Node>(activeNodes.Values);
-
         // Handle the Zombie nodes seperately
         if (!node.completed)
         {
@@ -931,21 +929,18 @@ public class Timeline : MonoBehaviour
             // Handle Zombie nodes through
             if (key.zombie)
             {
-                // This stops the particles of every node, not only this key's, and caches the
-                // particle systems and trails for the later alive checks.
-                for (int i = allNodes.Count - 1; i >= 0; --i)
+                // This stops this key's particles and caches its particle systems and trails for
+                // the later alive checks.
+                if (node.gameObj)
                 {
-                    if (allNodes[i].gameObj)
+                    node.particleSystems = node.gameObj.GetComponentsInChildren<ParticleSystem>();
+                    for (int j = node.particleSystems.Length - 1; j >= 0; --j)
                     {
-                        allNodes[i].particleSystems = allNodes[i].gameObj.GetComponentsInChildren<ParticleSystem>();
-                        for (int j = allNodes[i].particleSystems.Length - 1; j >= 0; --j)
-                        {
-                            allNodes[i].particleSystems[j].Stop(true);
-                            allNodes[i].particleSystems[j].SendMessage("OnStop", SendMessageOptions.DontRequireReceiver);
-                        }
-
-                        allNodes[i].trails = allNodes[i].gameObj.GetComponentsInChildren<TrailRenderer>();
+                        node.particleSystems[j].Stop(true);
+                        node.particleSystems[j].SendMessage("OnStop", SendMessageOptions.DontRequireReceiver);
                     }
+
+                    node.trails = node.gameObj.GetComponentsInChildren<TrailRenderer>();
                 }
             }
             else
@@ -954,30 +949,27 @@ public class Timeline : MonoBehaviour
         else if (key.zombie)
         {
             // Despite its name, this is true while anything is still alive. Only the first
-            // non-null particle system of each node is tested.
+            // non-null particle system of the node is tested.
             bool allDied = false;
-            for (int i = allNodes.Count - 1; i >= 0; --i)
-            {
-                if (allNodes[i].particleSystems != null)
-                    for (int j = allNodes[i].particleSystems.Length - 1; j >= 0; --j)
-                    {
-                        if (allNodes[i].particleSystems[j])
-                        {
-                            allDied |= allNodes[i].particleSystems[j].IsAlive(true);
-                            break;
-                        }
-                    }
-
-                if (allNodes[i].trails != null && m_ZombieTime != 0.0f)
+            if (node.particleSystems != null)
+                for (int j = node.particleSystems.Length - 1; j >= 0; --j)
                 {
-                    float curTime = Time.time;
-                    for (int j = allNodes[i].trails.Length - 1; j >= 0; --j)
+                    if (node.particleSystems[j])
                     {
-                        if (curTime < m_ZombieTime + allNodes[i].trails[j].time)
-                        {
-                            allDied = true;
-                            break;
-                        }
+                        allDied |= node.particleSystems[j].IsAlive(true);
+                        break;
+                    }
+                }
+
+            if (node.trails != null && m_ZombieTime != 0.0f)
+            {
+                float curTime = Time.time;
+                for (int j = node.trails.Length - 1; j >= 0; --j)
+                {
+                    if (curTime < m_ZombieTime + node.trails[j].time)
+                    {
+                        allDied = true;
+                        break;
                     }
                 }
             }
