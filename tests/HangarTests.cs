@@ -378,4 +378,39 @@ public class HangarTests
             TestGame.SyncCharacter(c => c.inventory.boosters = null);
         }
     }
+
+    // Garage (UIGarage.SetBotGridInfo): once the hangar tutorial is complete, a current bot the server names that is
+    // not in the faction's list (here a bot the database does not hold) selects the list's first bot on opening.
+    [Fact]
+    public void TheGarageSelectsTheFirstBotWhenTheCurrentBotIsNotListed()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject items = Items(Bot(WelreLia.Bot.A022, false), Bot(WelreLia.Bot.A014, false));
+        WelreLia.Bot current = TestGame.Character.currentBotId;
+        TestGame.SyncCharacter(c => { c.currentBotId = WelreLia.Bot.A011; c.inventory.bots = new InventoryItem[0]; });
+        TutorialSequence.HangarProgress progress = HangarManagerClient.m_HangarTutorialProgress;
+        HangarManagerClient.m_HangarTutorialProgress = TutorialSequence.HangarProgress.Complete;
+        TUUIDataStore.instance.SetValue("Garage.SelectedBot.Name", "");
+        GameObject screen = new GameObject("UIGarage");
+        screen.SetActive(false);
+        UIGarage garage = screen.AddComponent<UIGarage>();
+        garage.subscreenButtons = new[] { "UIOverview", "UITuning" }.Select(scene => new UIGarage.TUISubscreenButton { sceneName = scene, button = new GameObject(scene + "Tab") }).ToArray();
+        garage.botCamera = new GameObject("BotCamera").AddComponent<Camera>();
+        garage.botCamera.transform.parent = screen.transform;
+        foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            Assert.Contains(TUUIDataStore.instance.GetValue<string>("Garage.SelectedBot.Name"), new[] { "A022", "A014" });
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(screen);
+            EngineHost.Frame();
+            HangarManagerClient.m_HangarTutorialProgress = progress;
+            RemoveItems(items);
+            TestGame.SyncCharacter(c => { c.currentBotId = current; c.inventory.bots = null; });
+        }
+    }
 }

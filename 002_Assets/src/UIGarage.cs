@@ -556,7 +556,7 @@ public class UIGarage : MonoBehaviour
     /// Rebuilds the per-slot values "Garage.GarageBot{i}.*" from cachedOrderedBotList, so slot i
     /// always matches list index i. It then picks the bot to select: the faction default while the
     /// hangar tutorial is not past Web, otherwise the server's current bot if the selection differs
-    /// from it.
+    /// from it, and the first bot when nothing is selected yet and that bot is not in the list.
     /// </summary>
     private void SetBotGridInfo()
     {
@@ -623,8 +623,8 @@ public class UIGarage : MonoBehaviour
             else if (selectedBotIndex == -1 ||
                      cachedOrderedBotList[selectedBotIndex].botUID != netUserClientState.Character.currentBotId)
             {
-                // If the current bot is not in the list, the index stays unchanged, and it may
-                // still be -1 when the lookup below runs.
+                // If the current bot is not in the list, the index stays unchanged; while it is
+                // still -1, the first bot is selected below.
                 uidToSelect = netUserClientState ? netUserClientState.Character.currentBotId : 0;
                 sendSpringCommand = true;
             }
@@ -639,6 +639,11 @@ public class UIGarage : MonoBehaviour
                     {
                         selectedBotIndex = i;
                     }
+                }
+
+                if (selectedBotIndex == -1)
+                {
+                    selectedBotIndex = 0;
                 }
             }
 
