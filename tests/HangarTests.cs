@@ -413,4 +413,20 @@ public class HangarTests
             TestGame.SyncCharacter(c => { c.currentBotId = current; c.inventory.bots = null; });
         }
     }
+
+    // Garage (UIGarage): a garage that was closed no longer answers the hangar tutorial's end, which an open garage
+    // answers by showing the loadout.
+    [Fact]
+    public void AClosedGarageNoLongerAnswersTheTutorialsEnd()
+    {
+        Assert.NotNull(TestGame.User);
+        GameObject screen = new GameObject("UIGarage");
+        screen.AddComponent<UIGarage>();
+        UnityEngine.Object.Destroy(screen);
+        EngineHost.Frame();
+        TUUIDataStore.instance.SetValue("HangarTutorial.IsActive", true);
+        TUUIDataStore.instance.SetValue("Garage.ShowLoadout", false);
+        TUUIDataStore.instance.SetValue("HangarTutorial.IsActive", false);
+        Assert.False(TUUIDataStore.instance.GetValue<bool>("Garage.ShowLoadout"));
+    }
 }

@@ -209,9 +209,7 @@ public class UIGarage : MonoBehaviour
         EventDispatcher.instance.RemoveEventListener<TUUIScene.TUUIEvent_OnHide>(TUUIEventHandler_TUUIEvent_OnHide);
         EventDispatcher.instance.RemoveEventListener<EquipPowerCoreEvent>(TUUIEventHandler_TUUIEvent_EquipPowerCore);
 
-        // This removes the listener under "Hangar.HangarTutorial", while Awake registered it under
-        // "HangarTutorial.IsActive".
-        TUUIDataStore.instance.RemoveListener<bool>("Hangar.HangarTutorial", OnTutorialChange);
+        TUUIDataStore.instance.RemoveListener<bool>("HangarTutorial.IsActive", OnTutorialChange);
     }
 
     private void OnBotTransformed(UIBotNew.EUIBotState botState)
