@@ -151,4 +151,52 @@ public class SocialTests
         foreach (Component part in new Component[] { section.sectionTitleLabel, section.sectionNumberLabel, section.grid, section.sectionBG, section.foldButton })
             part.transform.parent = section.transform;
     }
+
+    // Friends list (UIFriendsList, refreshed by ClientFriendListComponent.OnFriendsChanged): a friend who stays online
+    // across two refreshes, goes offline and comes online again is announced in the chat the second time too.
+    [Fact]
+    public void AFriendIsAnnouncedEachTimeHeComesOnline()
+    {
+        Assert.NotNull(TestGame.User);
+        Friend[] before = TestGame.Character.friendList;
+        GameObject screen = new GameObject("UIFriendsList");
+        screen.SetActive(false);
+        UIFriendsList friends = screen.AddComponent<UIFriendsList>();
+        friends.friendsListTable = new GameObject("FriendsTable").AddComponent<UIFriendsListTable>();
+        friends.friendsListTable.transform.parent = screen.transform;
+        foreach (string name in new[] { "FoldableSection0", "FoldableSection1", "FoldableSection2" })
+            Section(friends.friendsListTable.transform, name);
+        friends.ignoreListTable = new GameObject("IgnoreTable").AddComponent<UITable>();
+        friends.ignoreListTable.transform.parent = screen.transform;
+        Section(friends.ignoreListTable.transform, "FoldableSectionIgnore");
+        friends.friendsListToggleButton = new GameObject("FriendsTab").AddComponent<UIToggle>();
+        friends.ignoreListToggleButton = new GameObject("IgnoreTab").AddComponent<UIToggle>();
+        friends.friendsListToggleButton.transform.parent = friends.ignoreListToggleButton.transform.parent = screen.transform;
+        UIFriendsListRow row = new GameObject("FriendRow").AddComponent<UIFriendsListRow>();
+        row.userNameLabel = row.gameObject.AddComponent<UILabel>();
+        row.userStatus = new GameObject("Status").AddComponent<UILabel>();
+        row.userStatus.transform.parent = row.transform;
+        new GameObject("RemoveFriendButton").AddComponent<UIButton>().transform.parent = row.transform;
+        foreach (UIFriendsListSection section in screen.GetComponentsInChildren<UIFriendsListSection>(true))
+            section.rowPrefab = row.transform;
+        Chat chat = IGameUI.GetChat();
+        try
+        {
+            screen.SetActive(true);
+            EngineHost.RunUntil(() => false, 0.3);
+            TestGame.SyncCharacter(c => c.friendList = new[] { new Friend { id = 7, displayName = "Skywarp", isOnline = true } });
+            TestGame.SyncCharacter(c => c.friendList[0].faction = Faction.AUTOBOT);
+            TestGame.SyncCharacter(c => c.friendList[0].isOnline = false);
+            chat.GetMessages().RemoveAll(m => m.fromString == "Skywarp");
+            TestGame.SyncCharacter(c => c.friendList[0].isOnline = true);
+            Assert.Contains(chat.GetMessages(), m => m.fromString == "Skywarp");
+        }
+        finally
+        {
+            Object.Destroy(screen);
+            Object.Destroy(row.gameObject);
+            TestGame.SyncCharacter(c => c.friendList = before);
+            chat.GetMessages().RemoveAll(m => m.fromString == "Skywarp");
+        }
+    }
 }

@@ -352,9 +352,12 @@ public class UIFriendsList : MonoBehaviour {
 			if (current2.isOnline)
 			{
 				this.numOnline++;
-				// Friends that stay online are added again on every refresh, so this list can hold
-				// the same friend more than once.
-				this.previousFriendsOnline.Add(current2);
+				// This runs more than once on each refresh, so a friend who stays online is added
+				// only the first time.
+				if (!this.previousFriendsOnline.Contains(current2))
+				{
+					this.previousFriendsOnline.Add(current2);
+				}
 			}
 			else
 			{
