@@ -69,6 +69,58 @@ public class MatchResultTests
         }
     }
 
+    // Surrender vote toast, closed when the vote passes: it stops following the user count; a later vote's toast
+    // follows it.
+    [Fact]
+    public void AClosedSurrenderToastNoLongerFollowsTheUserCount()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem), typeof(SurrenderManagerClient)))
+        {
+            TUUIToastPopUp toasts = SurrenderToasts(match, 0);
+            TUUIToastPopUpSurrenderVote first = SurrenderToast(toasts);
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "SurrenderVoteFinished", true);
+            Assert.True(EngineHost.RunUntil(() => !first, 10));
+
+            TUUIToastPopUpSurrenderVote second = SurrenderToast(toasts);
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "UserCountChanged", 10);
+            Assert.True(EngineHost.RunUntil(() => second.neededVotesLabel.text == "6", 10));
+            Assert.Equal("3", first.neededVotesLabel.text);
+        }
+    }
+
+    // The toasts' screen, its surrender vote toast's prefab shown for timeToShow seconds (0: until closed).
+    static TUUIToastPopUp SurrenderToasts(MatchScene match, int timeToShow)
+    {
+        GameObject prefabs = match.Made(new GameObject("prefabs"));
+        prefabs.SetActive(false);
+        TUUIToastPopUpSurrenderVote prefab = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpSurrenderVote>();
+        prefab.timeToShow = timeToShow;
+        foreach (string label in new[] { "labelName", "labelTimer", "labelTimerTitle", "yesVotesLabel", "neededVotesLabel" })
+            typeof(TUUIToastPopUpSurrenderVote).GetField(label).SetValue(prefab, NGUITools.AddChild(prefab.gameObject).AddComponent<UILabel>());
+        foreach (string part in new[] { "activeVoteParent", "finishedVoteParent", "failedVoteParent", "votedYesLabel", "votedNoLabel" })
+            typeof(TUUIToastPopUpSurrenderVote).GetField(part).SetValue(prefab, NGUITools.AddChild(prefab.gameObject));
+        MatchScene.Button(prefab, "OnYesClicked").name = "Yes";
+        TUUIToastPopUp toasts = match.Screen<TUUIToastPopUp>("ToastPopUp", TUUILayer.HUD1, t =>
+        {
+            Type lookup = typeof(TUUIToastPopUp).Assembly.GetType("ToastPrefabLookup");
+            Array lookups = Array.CreateInstance(lookup, 1);
+            lookups.SetValue(Activator.CreateInstance(lookup, true), 0);
+            lookup.GetField("prefab").SetValue(lookups.GetValue(0), prefab.gameObject);
+            lookup.GetField("type").SetValue(lookups.GetValue(0), TUUIToastPopUp.ToastType.SurrenderVote);
+            typeof(TUUIToastPopUp).GetField("toastTypeLookups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, lookups);
+        });
+        match.AnnounceUser();
+        return toasts;
+    }
+
+    // The server starts a surrender vote of the own side (by another player, 4 users), and its toast shows.
+    static TUUIToastPopUpSurrenderVote SurrenderToast(TUUIToastPopUp toasts)
+    {
+        TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.Surrender, 30f, Faction.AUTOBOT, "Ally", 4);
+        Assert.True(EngineHost.RunUntil(() => toasts.GetComponentInChildren<TUUIToastPopUpSurrenderVote>() != null, 10));
+        return toasts.GetComponentInChildren<TUUIToastPopUpSurrenderVote>();
+    }
+
     // Hangar tutorial (HangarTutorialManager): each tutorial button clicked moves it a stage on; the click on the
     // last stage's button completes it, and the server is told (SetTutorialState Complete).
     [Fact]

@@ -169,10 +169,9 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
         this.voteSystem.OnSurrenderVoteFinished -= SurrenderVoteFinished;
         this.voteSystem.OnSurrenderVoteRecieved -= SurrenderVoteRecieved;
         this.voteSystem.OnUserRemoved -= UserRemoved;
-        // Unsubscribes through the owner network user's component, which may be absent, so it is
-        // checked first.
-        NetworkUserClient ownerNetworkUser = RegistrySingleton<NetworkUserSingleton>.instance.OwnerNetworkUser;
-        SurrenderManagerClient component = ownerNetworkUser.GetComponent<SurrenderManagerClient>();
+        // Unsubscribes through the game mode manager's component, the one OnInit subscribed to,
+        // which may be absent, so it is checked first.
+        SurrenderManagerClient component = GameModeManagerClient.Get().GetComponent<SurrenderManagerClient>();
         if (component)
         {
             component.OnUserCountChanged -= UserCountChanged;
