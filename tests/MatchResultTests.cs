@@ -88,6 +88,20 @@ public class MatchResultTests
         }
     }
 
+    // Surrender vote toast, Yes clicked: when its display time ends the vote is shown failed, and no No is sent.
+    [Fact]
+    public void ASurrenderToastsTimerSendsNoNoAfterYes()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem), typeof(SurrenderManagerClient)))
+        {
+            TUUIToastPopUpSurrenderVote toast = SurrenderToast(SurrenderToasts(match, 1));
+            toast.transform.Find("Yes").gameObject.SendMessage("OnClick");
+            Assert.Equal(1, match.Sent("VoteMade").args[1]);
+            Assert.True(EngineHost.RunUntil(() => toast.failedVoteParent.activeSelf, 10));
+            Assert.Null(match.Sent("VoteMade", r => (int)r.args[1] == 0, 1));
+        }
+    }
+
     // The toasts' screen, its surrender vote toast's prefab shown for timeToShow seconds (0: until closed).
     static TUUIToastPopUp SurrenderToasts(MatchScene match, int timeToShow)
     {

@@ -141,7 +141,10 @@ public class TUUIToastPopUpSurrenderVote : TUUIToastPopUpBase
     /// </summary>
     protected override void ShownTimerFinished()
     {
-        this.OnNoClicked();
+        if (!this.hasVoted)
+        {
+            this.OnNoClicked();
+        }
         base.StartCoroutine(this.showVoteFailedNotification());
     }
 
