@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -102,6 +103,38 @@ public class MatchResultTests
         }
     }
 
+    // Guest bot vote toast (TUUIToastPopUpVote), its content refreshed with the same options: one row per option.
+    [Fact]
+    public void ARefreshedVoteToastShowsEachOptionOnce()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem)))
+        {
+            GameObject prefabs = match.Made(new GameObject("prefabs"));
+            prefabs.SetActive(false);
+            TUUIToastPopUpVoteOption row = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpVoteOption>();
+            row.keyLabel = NGUITools.AddChild(row.gameObject).AddComponent<UILabel>();
+            row.voteDescriptionLabel = NGUITools.AddChild(row.gameObject).AddComponent<UILabel>();
+            TUUIToastPopUpVote prefab = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpVote>();
+            foreach (string label in new[] { "labelVoteHeader", "labelTitle", "labelExplanation", "labelTimer", "labelTimerTitle" })
+                typeof(TUUIToastPopUpVote).GetField(label).SetValue(prefab, NGUITools.AddChild(prefab.gameObject).AddComponent<UILabel>());
+            prefab.botPortrait = NGUITools.AddChild(prefab.gameObject).AddComponent<UISprite>();
+            prefab.optionsGrid = NGUITools.AddChild(prefab.gameObject).AddComponent<TUUIGrid>();
+            prefab.optionsGrid.itemPrefab = row.transform;
+            TUUIToastPopUp toasts = Toasts(match, TUUIToastPopUp.ToastType.Vote, prefab.gameObject);
+            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.GuestBot, 30f, Faction.AUTOBOT, "Ally", 4);
+            Assert.True(EngineHost.RunUntil(() => toasts.GetComponentInChildren<TUUIToastPopUpVote>() != null, 10));
+            TUUIToastPopUpVote toast = toasts.GetComponentInChildren<TUUIToastPopUpVote>();
+            Assert.Equal(3, toast.optionsGrid.transform.childCount);
+            toast.ContentRefresh(new Assets.Scripts.Game.Events.Systems.TUUIToastPopUpVoteData
+            {
+                toastType = TUUIToastPopUp.ToastType.Vote, countdownSeconds = 20, voteSystem = match.Manager.GetComponent<GameModeVoteSystem>(),
+                options = new[] { TextID.GuestBotVoteYes, TextID.GuestBotVoteMaybe, TextID.GuestBotVoteNo }, keys = new[] { KeyCode.Y, KeyCode.M, KeyCode.N },
+            });
+            Assert.Equal(3, toast.optionsGrid.transform.childCount);
+            Assert.Equal(new[] { "Y", "M", "N" }, toast.optionsGrid.GetComponentsInChildren<TUUIToastPopUpVoteOption>().Select(o => o.keyLabel.text));
+        }
+    }
+
     // The toasts' screen, its surrender vote toast's prefab shown for timeToShow seconds (0: until closed).
     static TUUIToastPopUp SurrenderToasts(MatchScene match, int timeToShow)
     {
@@ -114,13 +147,19 @@ public class MatchResultTests
         foreach (string part in new[] { "activeVoteParent", "finishedVoteParent", "failedVoteParent", "votedYesLabel", "votedNoLabel" })
             typeof(TUUIToastPopUpSurrenderVote).GetField(part).SetValue(prefab, NGUITools.AddChild(prefab.gameObject));
         MatchScene.Button(prefab, "OnYesClicked").name = "Yes";
+        return Toasts(match, TUUIToastPopUp.ToastType.SurrenderVote, prefab.gameObject);
+    }
+
+    // The toasts' screen, showing toasts of that type from that prefab, the user announced.
+    static TUUIToastPopUp Toasts(MatchScene match, TUUIToastPopUp.ToastType type, GameObject prefab)
+    {
         TUUIToastPopUp toasts = match.Screen<TUUIToastPopUp>("ToastPopUp", TUUILayer.HUD1, t =>
         {
             Type lookup = typeof(TUUIToastPopUp).Assembly.GetType("ToastPrefabLookup");
             Array lookups = Array.CreateInstance(lookup, 1);
             lookups.SetValue(Activator.CreateInstance(lookup, true), 0);
-            lookup.GetField("prefab").SetValue(lookups.GetValue(0), prefab.gameObject);
-            lookup.GetField("type").SetValue(lookups.GetValue(0), TUUIToastPopUp.ToastType.SurrenderVote);
+            lookup.GetField("prefab").SetValue(lookups.GetValue(0), prefab);
+            lookup.GetField("type").SetValue(lookups.GetValue(0), type);
             typeof(TUUIToastPopUp).GetField("toastTypeLookups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, lookups);
         });
         match.AnnounceUser();

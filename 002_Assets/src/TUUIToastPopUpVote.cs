@@ -40,6 +40,9 @@ public class TUUIToastPopUpVote : TUUIToastPopUpBase
 
 		keys = myData.keys;
 		voteSystem = myData.voteSystem;
+		// A refresh re-runs this, so the rows of the previous options are removed first.
+		optionsGrid.itemsCount = 0;
+		optionsGrid.Reposition();
 		// Options and keys are paired by index, so a length mismatch stops before any option is
 		// built; Update still reads keys, so key votes keep working.
 		if(myData.options.Length != myData.keys.Length)
