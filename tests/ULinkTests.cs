@@ -52,4 +52,35 @@ public class ULinkTests
             server.Stop();
         }
     }
+
+    // The leader moves the skull from target 42 to 43, then to 44: the mark on 43 is cleared.
+    [Fact]
+    public void AMarkMovedOnFromANewTargetIsClearedThere()
+    {
+        TestGame.SignOut();
+        GameServer.Server server = StartServer("Autobot_Interior_InnerBase");
+        try
+        {
+            GameObject leader = new GameObject("leader");
+            leader.AddComponent<uLink.NetworkView>()._manualViewID = 10;
+            leader.AddComponent<GroupingTargetMarker>();
+            GameObject member = new GameObject("member");
+            member.AddComponent<uLink.NetworkView>()._manualViewID = 11;
+            uLink.Network.Connect("127.0.0.1", server.Port, "", "player-one");
+            Assert.True(EngineHost.RunUntil(() => uLink.Network.isClient && server.Logins.Length > 0, 10));
+
+            foreach (int target in new[] { 42, 43, 44 })
+                server.SendRPC(10, "SentGroupingLeaderTargetMark", "skull", new[] { new uLink.NetworkViewID(11) }, new uLink.NetworkViewID(target));
+
+            Assert.True(EngineHost.RunUntil(() => server.ReceivedRpcs.Any(r => Equals(r.args[1], new uLink.NetworkViewID(44))), 10));
+            Assert.Contains(server.ReceivedRpcs, r => Equals(r.args[0], "") && Equals(r.args[1], new uLink.NetworkViewID(43)));
+        }
+        finally
+        {
+            Object.Destroy(GameObject.Find("leader"));
+            Object.Destroy(GameObject.Find("member"));
+            uLink.Network.Disconnect();
+            server.Stop();
+        }
+    }
 }

@@ -49,10 +49,9 @@ public class GroupingTargetMarker : uLink.MonoBehaviour
 					});
 				}
 				AllTargetedPlayers[i].iconName = string.Empty;
-				flag = false;
 			}
 		}
-		// Reached only when no existing entry shared the target or the icon.
+		// Reached only when no existing entry had the target.
 		if (flag)
 		{
 			AddNewTargetedPlayer = new targetedPlayerStruct();
