@@ -9,9 +9,6 @@ public class TutorialMentorSpeechComponent : TutorialActionComponent
 	public override void Start()
 	{
 		base.Start();
-
-		// Overrides the inspector value, so every instance waits for the dialogue to finish.
-		waitForCompletion = true;
 	}
 
 	private void LetterboxComplete()
