@@ -262,7 +262,7 @@ public class UITutorialMentorPanels : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Drops all queued dialogue without calling their onComplete. Only the left panel is hidden.
+	/// Drops all queued dialogue without calling their onComplete. Both panels are hidden.
 	/// </summary>
 	public void HideMentorText()
 	{
@@ -273,5 +273,6 @@ public class UITutorialMentorPanels : MonoBehaviour
 		if (TutorialSequence.instance)
 			TutorialSequence.instance.ClearSpeechBlock(this);
 		m_left.HideSpeechPanel();
+		m_right.HideSpeechPanel();
 	}
 }
