@@ -109,21 +109,7 @@ public class MatchResultTests
     {
         using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem)))
         {
-            GameObject prefabs = match.Made(new GameObject("prefabs"));
-            prefabs.SetActive(false);
-            TUUIToastPopUpVoteOption row = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpVoteOption>();
-            row.keyLabel = NGUITools.AddChild(row.gameObject).AddComponent<UILabel>();
-            row.voteDescriptionLabel = NGUITools.AddChild(row.gameObject).AddComponent<UILabel>();
-            TUUIToastPopUpVote prefab = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpVote>();
-            foreach (string label in new[] { "labelVoteHeader", "labelTitle", "labelExplanation", "labelTimer", "labelTimerTitle" })
-                typeof(TUUIToastPopUpVote).GetField(label).SetValue(prefab, NGUITools.AddChild(prefab.gameObject).AddComponent<UILabel>());
-            prefab.botPortrait = NGUITools.AddChild(prefab.gameObject).AddComponent<UISprite>();
-            prefab.optionsGrid = NGUITools.AddChild(prefab.gameObject).AddComponent<TUUIGrid>();
-            prefab.optionsGrid.itemPrefab = row.transform;
-            TUUIToastPopUp toasts = Toasts(match, TUUIToastPopUp.ToastType.Vote, prefab.gameObject);
-            TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.GuestBot, 30f, Faction.AUTOBOT, "Ally", 4);
-            Assert.True(EngineHost.RunUntil(() => toasts.GetComponentInChildren<TUUIToastPopUpVote>() != null, 10));
-            TUUIToastPopUpVote toast = toasts.GetComponentInChildren<TUUIToastPopUpVote>();
+            TUUIToastPopUpVote toast = GuestBotVoteToast(match, 30f);
             Assert.Equal(3, toast.optionsGrid.transform.childCount);
             toast.ContentRefresh(new Assets.Scripts.Game.Events.Systems.TUUIToastPopUpVoteData
             {
@@ -133,6 +119,39 @@ public class MatchResultTests
             Assert.Equal(3, toast.optionsGrid.transform.childCount);
             Assert.Equal(new[] { "Y", "M", "N" }, toast.optionsGrid.GetComponentsInChildren<TUUIToastPopUpVoteOption>().Select(o => o.keyLabel.text));
         }
+    }
+
+    // Guest bot vote toast, its countdown run out: the timer shows 00:00.
+    [Fact]
+    public void AVoteToastsTimerStopsAtZero()
+    {
+        using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem)))
+        {
+            TUUIToastPopUpVote toast = GuestBotVoteToast(match, 1f);
+            EngineHost.RunUntil(() => false, 1.5);
+            Assert.Equal("00:00", toast.labelTimer.text);
+        }
+    }
+
+    // The toasts' screen with the guest bot vote toast's prefab (its options a grid of rows), and the server's guest
+    // bot vote of the own side, counting down these seconds, shown.
+    static TUUIToastPopUpVote GuestBotVoteToast(MatchScene match, float seconds)
+    {
+        GameObject prefabs = match.Made(new GameObject("prefabs"));
+        prefabs.SetActive(false);
+        TUUIToastPopUpVoteOption row = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpVoteOption>();
+        row.keyLabel = NGUITools.AddChild(row.gameObject).AddComponent<UILabel>();
+        row.voteDescriptionLabel = NGUITools.AddChild(row.gameObject).AddComponent<UILabel>();
+        TUUIToastPopUpVote prefab = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpVote>();
+        foreach (string label in new[] { "labelVoteHeader", "labelTitle", "labelExplanation", "labelTimer", "labelTimerTitle" })
+            typeof(TUUIToastPopUpVote).GetField(label).SetValue(prefab, NGUITools.AddChild(prefab.gameObject).AddComponent<UILabel>());
+        prefab.botPortrait = NGUITools.AddChild(prefab.gameObject).AddComponent<UISprite>();
+        prefab.optionsGrid = NGUITools.AddChild(prefab.gameObject).AddComponent<TUUIGrid>();
+        prefab.optionsGrid.itemPrefab = row.transform;
+        TUUIToastPopUp toasts = Toasts(match, TUUIToastPopUp.ToastType.Vote, prefab.gameObject);
+        TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.GuestBot, seconds, Faction.AUTOBOT, "Ally", 4);
+        Assert.True(EngineHost.RunUntil(() => toasts.GetComponentInChildren<TUUIToastPopUpVote>() != null, 10));
+        return toasts.GetComponentInChildren<TUUIToastPopUpVote>();
     }
 
     // The toasts' screen, its surrender vote toast's prefab shown for timeToShow seconds (0: until closed).

@@ -81,11 +81,11 @@ public class TUUIToastPopUpVote : TUUIToastPopUpBase
 	
 	private void Update()
 	{
-		// Once time goes negative it is pinned to 0 and the loop is never entered again, so votes
-		// are accepted only while the countdown runs.
+		// Time stops at 0, so the timer shows 00:00 once the countdown has run out; key votes are
+		// still read.
 		if(timeInSeconds >= 0)
 		{
-			timeInSeconds -= Time.deltaTime;
+			timeInSeconds = Mathf.Max(timeInSeconds - Time.deltaTime, 0);
 			labelTimer.text = ConvertTimeToDisplayTime(timeInSeconds);
 			
 			for(int i = 0; i < keys.Length; ++i)
