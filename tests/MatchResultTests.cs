@@ -35,25 +35,7 @@ public class MatchResultTests
     {
         using (MatchScene match = new MatchScene("Arena_Pullen_PowerPlant_TDM", MatchmakingType.COMPETITIVE_PvP, null, typeof(GameModeVoteSystem), typeof(SurrenderManagerClient)))
         {
-            GameObject prefabs = match.Made(new GameObject("prefabs"));
-            prefabs.SetActive(false);
-            TUUIToastPopUpSurrenderVote prefab = NGUITools.AddChild(prefabs).AddComponent<TUUIToastPopUpSurrenderVote>();
-            foreach (string label in new[] { "labelName", "labelTimer", "labelTimerTitle", "yesVotesLabel", "neededVotesLabel" })
-                typeof(TUUIToastPopUpSurrenderVote).GetField(label).SetValue(prefab, NGUITools.AddChild(prefab.gameObject).AddComponent<UILabel>());
-            foreach (string part in new[] { "activeVoteParent", "finishedVoteParent", "failedVoteParent", "votedYesLabel", "votedNoLabel" })
-                typeof(TUUIToastPopUpSurrenderVote).GetField(part).SetValue(prefab, NGUITools.AddChild(prefab.gameObject));
-            MatchScene.Button(prefab, "OnYesClicked").name = "Yes";
-            TUUIToastPopUp toasts = match.Screen<TUUIToastPopUp>("ToastPopUp", TUUILayer.HUD1, t =>
-            {
-                Type lookup = typeof(TUUIToastPopUp).Assembly.GetType("ToastPrefabLookup");
-                Array lookups = Array.CreateInstance(lookup, 1);
-                lookups.SetValue(Activator.CreateInstance(lookup, true), 0);
-                lookup.GetField("prefab").SetValue(lookups.GetValue(0), prefab.gameObject);
-                lookup.GetField("type").SetValue(lookups.GetValue(0), TUUIToastPopUp.ToastType.SurrenderVote);
-                typeof(TUUIToastPopUp).GetField("toastTypeLookups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, lookups);
-            });
-
-            match.AnnounceUser();
+            TUUIToastPopUp toasts = SurrenderToasts(match, 0);
             TestGame.Game.SendRPC(MatchScene.ManagerViewID, "StartVote", WelreLia.Bot.None, GameModeVoteSystem.VoteType.Surrender, 30f, Faction.DECEPTICON, "Rival", 4);
             EngineHost.RunUntil(() => false, 0.5);
             Assert.Null(toasts.GetComponentInChildren<TUUIToastPopUpSurrenderVote>());
