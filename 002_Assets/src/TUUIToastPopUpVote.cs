@@ -81,12 +81,12 @@ public class TUUIToastPopUpVote : TUUIToastPopUpBase
 	
 	private void Update()
 	{
-		// Time stops at 0, so the timer shows 00:00 once the countdown has run out; key votes are
-		// still read.
+		// Once time goes negative it is pinned to 0, which passes this test again, so after the
+		// countdown key votes are still read every other frame; the timer shows no less than 00:00.
 		if(timeInSeconds >= 0)
 		{
-			timeInSeconds = Mathf.Max(timeInSeconds - Time.deltaTime, 0);
-			labelTimer.text = ConvertTimeToDisplayTime(timeInSeconds);
+			timeInSeconds -= Time.deltaTime;
+			labelTimer.text = ConvertTimeToDisplayTime(Mathf.Max(timeInSeconds, 0));
 			
 			for(int i = 0; i < keys.Length; ++i)
 			{
