@@ -91,13 +91,8 @@ public class HangarTests
             c.lastKnownLevelUp = 1;
             c.inventory.tints = c.inventory.bots = new InventoryItem[0];
         });
-        GameObject screen = new GameObject("UIGarage");
-        screen.SetActive(false);
-        UIGarage garage = screen.AddComponent<UIGarage>();
-        garage.subscreenButtons = new[] { "UIOverview", "UITuning" }.Select(scene => new UIGarage.TUISubscreenButton { sceneName = scene, button = new GameObject(scene + "Tab") }).ToArray();
-        garage.botCamera = new GameObject("BotCamera").AddComponent<Camera>();
-        garage.botCamera.transform.parent = screen.transform;
-        foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
+        UIGarage garage = Garage();
+        GameObject screen = garage.gameObject;
         // The game modes' rulesets and the map's game mode manager, set up for the map the client is on.
         List<GameModeImpl> ruled = TestGame.GiveRulesets((mode, ruleset) =>
         {
@@ -275,6 +270,19 @@ public class HangarTests
         }
     }
 
+    // The garage screen, inactive, with its two tabs and its bot camera.
+    static UIGarage Garage()
+    {
+        GameObject screen = new GameObject("UIGarage");
+        screen.SetActive(false);
+        UIGarage garage = screen.AddComponent<UIGarage>();
+        garage.subscreenButtons = new[] { "UIOverview", "UITuning" }.Select(scene => new UIGarage.TUISubscreenButton { sceneName = scene, button = new GameObject(scene + "Tab") }).ToArray();
+        garage.botCamera = new GameObject("BotCamera").AddComponent<Camera>();
+        garage.botCamera.transform.parent = screen.transform;
+        foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
+        return garage;
+    }
+
     /// <summary>The interface root's word that a screen is shown or hidden (TUUIConnectorClient sends its events then).</summary>
     static void Shown(string scene, bool visible)
     {
@@ -391,13 +399,8 @@ public class HangarTests
         TutorialSequence.HangarProgress progress = HangarManagerClient.m_HangarTutorialProgress;
         HangarManagerClient.m_HangarTutorialProgress = TutorialSequence.HangarProgress.Complete;
         TUUIDataStore.instance.SetValue("Garage.SelectedBot.Name", "");
-        GameObject screen = new GameObject("UIGarage");
-        screen.SetActive(false);
-        UIGarage garage = screen.AddComponent<UIGarage>();
-        garage.subscreenButtons = new[] { "UIOverview", "UITuning" }.Select(scene => new UIGarage.TUISubscreenButton { sceneName = scene, button = new GameObject(scene + "Tab") }).ToArray();
-        garage.botCamera = new GameObject("BotCamera").AddComponent<Camera>();
-        garage.botCamera.transform.parent = screen.transform;
-        foreach (UIGarage.TUISubscreenButton tab in garage.subscreenButtons) tab.button.transform.parent = screen.transform;
+        UIGarage garage = Garage();
+        GameObject screen = garage.gameObject;
         try
         {
             screen.SetActive(true);
