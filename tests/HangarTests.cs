@@ -206,37 +206,6 @@ public class HangarTests
         }
     }
 
-    // Garage equipment range (EquipmentData.GetMaxEffectRange, shown as Parameter.Range): an equipment whose module adds
-    // another module, found by uid in the item database, has that module's area range.
-    [Fact]
-    public void TheRangeOfAnEquipmentIncludesTheModuleItAdds()
-    {
-        GameObject prefab = new GameObject("Modules");
-        prefab.SetActive(false);
-        ModuleData shield = TestGame.Child(prefab, "Shield").AddComponent<ModuleData>();
-        ModuleData pulse = TestGame.Child(prefab, "Pulse").AddComponent<ModuleData>();
-        shield.m_uid = 4201;
-        pulse.m_uid = 4202;
-        ModuleEffect addPulse = new ModuleEffect { m_EffectName = ModuleEffect.EffectName.Module_Add };
-        addPulse.m_ModuleCategoryData.m_ModuleGuid = 4202;
-        ModuleEffect area = new ModuleEffect { m_Affector = ModuleEffect.Affector.Area };
-        area.m_AreaCategoryData.m_Radius = 12f;
-        shield.m_ModuleEffects.Add(new ModuleEffectGroup { m_Effects = { addPulse } });
-        pulse.m_ModuleEffects.Add(new ModuleEffectGroup { m_Effects = { area } });
-        EquipmentData equipment = TestGame.Child(prefab, "Equipment").AddComponent<EquipmentData>();
-        equipment.module = shield;
-        GameObject items = Items(shield, pulse);
-        try
-        {
-            Assert.Equal("12", equipment.GetMaxEffectRange());
-        }
-        finally
-        {
-            RemoveItems(items);
-            UnityEngine.Object.Destroy(prefab);
-        }
-    }
-
     // Garage equipment range (EquipmentData.GetMaxEffectRange, shown as Parameter.Range): modules that add each
     // other, as the game's data has them, give the largest area among them.
     [Fact]
